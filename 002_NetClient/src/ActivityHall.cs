@@ -1,0 +1,29 @@
+using NetClient;
+using UniRx;
+using COR.UI;
+
+/// <summary>
+/// Activity hall.
+/// 活动建筑物
+/// </summary>
+public class ActivityHall : UnStableBuilding
+{
+    public ActivityHall(BuildingData _bData) : base(_bData)
+    {
+    }
+
+    ~ActivityHall()
+    {
+
+    }
+
+    /// <summary>
+    /// The red point shows only when the building is unlocked and either it can be upgraded or the
+    /// message flag is set.
+    /// </summary>
+    private void OnRedPointState(params object[] objs)
+    {
+        bool isB = (bool)objs[0];
+        redpointState.Value = isUnLocked && (upgradable.Value || isB);
+    }
+}

@@ -1,0 +1,12 @@
+using Battle;
+
+/// <summary>
+/// Adds nothing to BaseBattleManager; it only gives async battles their own type.
+/// </summary>
+public class AsyncBattleManager : BaseBattleManager
+{
+    public AsyncBattleManager()
+    {
+
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using NetClient;
+using UniRx;
+using COR.UI;
+
+/// <summary>
+/// Takes its behaviour from UnStableBuilding unchanged.
+/// </summary>
+public class BeastAssociation :UnStableBuilding
+{
+	public BeastAssociation(BuildingData _data) : base(_data){}
+}

@@ -1,0 +1,139 @@
+using UnityEngine;
+
+/// <summary>
+/// Straight or curve-driven shot. The curve offsets the shot sideways from a straight base path
+/// while forward speed stays constant.
+/// </summary>
+public class BulletNormal : BulletObject
+{
+	private bool __is_curve_move;
+	private Vector3 __temp_move_position;
+	private float __move_time;
+
+	public BulletNormal()
+		: base()
+	{
+	}
+
+	public override void Initialize(Actor _caster, int _skill_id, HitEvent _hit_event, HitData _hit_data, byte _emitId, uint _skill_inst_id, Vector3 _pos, Vector3 _dir, Transform _bind_transform, Quaternion _rot)
+	{
+		base.Initialize(_caster, _skill_id, _hit_event, _hit_data, _emitId, _skill_inst_id, _pos, _dir, _bind_transform, _rot);
+		// A curve needs at least two keys to describe a path; with one or none the shot flies
+		// straight.
+		__is_curve_move = this.__hit_data.animationCure.length > 1;
+		__move_time = 0f;
+		// The straight base path starts at the spawn position; the curve offset is added on top of
+		// it each frame.
+		__temp_move_position = base.__move_position;
+	}
+
+	protected override void ProcessMove(float _delta)
+	{
+		if (__is_curve_move)
+		{
+			__move_time += _delta;
+			// Curve value is a lateral speed, scaled by speed and frame time. With time scale 2
+			// and 0.5 s flown, the curve is sampled at 1.
+			float num = __hit_data.animationCure.Evaluate(base.__time_scale * __move_time) * base.__z_axis_speed * _delta;
+			// Base path advances as if straight, so the lateral offset never feeds back into
+			// forward motion.
+			__temp_move_position += base.__z_axis_speed * base.__move_direction * _delta;
+			// Offset is applied on the horizontal plane only, to the left of the move direction.
+			Vector3 vector = CatMathUtil.RotateCCW90(base.__move_direction);
+			base.__move_position = __temp_move_position + new Vector3(num * vector.x, 0f, num * vector.z);
+		}
+		else
+		{
+			base.__move_position += base.__move_direction * base.__z_axis_speed * _delta;
+		}
+		if (base.__bullet_tf != null)
+		{
+			base.__bullet_tf.transform.position = base.__move_position;
+		}
+	}
+
+	protected override void ProcessHit(float _delta)
+	{
+		// A missing or dead caster ends the shot, because damage checks below read the caster's
+		// data.
+		if (__caster == null || __caster.ActorData == null || __caster.ActorData.IsDead())
+		{
+			base.__is_need_destory = true;
+		}
+		else
+		{
+			Vector3 localScale = __caster.transform.localScale;
+			float num = localScale.x;
+			// Per-skill range scale overrides the caster's X scale; on failure the caster's X
+			// scale is used.
+			if (!RefSkillRangeScale.TryGetScale(__caster.ActorData.Refdata.Id, base.__skill_id, out num))
+			{
+				Vector3 localScale2 = __caster.transform.localScale;
+				num = localScale2.x;
+			}
+			Collider[] array = Physics.OverlapSphere(base.__move_position, __hit_data.Radius * num, base.__attack_layermask);
+			for (int i = 0; i < array.Length; i++)
+			{
+				PowderKeg component = array[i].GetComponent<PowderKeg>();
+				if (component != null && __caster.ActorType == EActorType.Player)
+				{
+					component.DoPreExplosion();
+				}
+				WindWallController component2 = array[i].GetComponent<WindWallController>();
+				if (component2 != null)
+				{
+					// A wind wall ends the shot even on the shooter's own layer; the devour effect
+					// plays only for a wall on another layer.
+					if (component2.gameObject.layer != base.__object_layer && component2.GetHitData().WindWallDevourEffect != 0)
+					{
+						EffectCtrl effectCtrl = Singleton<SFXPlay>.Instance.PlayInPos(array[i].ClosestPointOnBounds(base.__move_position), RefSkillEffect.GetRefData(component2.GetHitData().WindWallDevourEffect).EffectName, 1f);
+						effectCtrl.transform.eulerAngles = Unity.SetY(effectCtrl.transform.eulerAngles, component2.gameObject.transform.eulerAngles.y);
+					}
+					base.__is_need_destory = true;
+					return;
+				}
+				else
+				{
+					UnderAttackDealwithBase component3 = array[i].GetComponent<UnderAttackDealwithBase>();
+					if (component3 == null)
+					{
+						continue;
+					}
+					if (component3 is ActorAttackedDeal)
+					{
+						Actor component4 = array[i].GetComponent<Actor>();
+						// Dead targets stay hittable while a team skill is casting.
+						if (component4.ActorData == null || (component4.ActorData.IsDead() && !TeamSkillManager.Instance.IsTeamSkillCasting) || !__caster.ActorData.CheckCanDamageTarget(component4.ActorData, base.__hit_data.effectTargetType))
+						{
+							continue;
+						}
+						// Single-hit shots record every struck actor and skip it afterwards.
+						if (!__hit_data.MultiHit && __id_to_last_hit_time.ContainsKey(component4.InstId))
+						{
+							continue;
+						}
+						// Offline hits are applied here; online hits on actors are reported to the
+						// server, and non-actor targets are not hit at all online.
+						if (Singleton<DungeonMgr>.Instance.CurrentGameplayType != GameplayType.Online)
+						{
+							HitTargetClient(component3);
+							if (__caster is TrapActor && component4.InstId == Singleton<PlayerMgr>.Instance.GetMainHero().InstId)
+							{
+								MsgSender.SendMsg(SendType.HeroHurtByTrap, null);
+							}
+						}
+						else
+						{
+							HitTargetNet(component4);
+						}
+					}
+					else if (Singleton<DungeonMgr>.Instance.CurrentGameplayType != GameplayType.Online)
+					{
+						HitTargetClient(component3);
+					}
+				}
+			}
+			base.__interval_time = Time.time;
+		}
+	}
+}

@@ -1,0 +1,7 @@
+public interface IItemUse
+{
+	/// <summary>
+	/// Uses the given number of items.
+	/// </summary>
+	void Use(int itemNum);
+}

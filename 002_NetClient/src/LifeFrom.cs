@@ -1,0 +1,12 @@
+/// <summary>
+/// 生命基数计算方法
+/// </summary>
+public enum LifeFrom
+{
+    /// <summary>
+    /// Chooses whose life the base is taken from.
+    /// </summary>
+    self = 0, // 自身
+
+    caster = 1, // 施法者
+}

@@ -1,0 +1,10 @@
+using System;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// Empty type with no members.
+/// </summary>
+public class LightningChainController
+{
+}

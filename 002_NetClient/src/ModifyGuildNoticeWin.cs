@@ -1,0 +1,38 @@
+using UnityEngine;
+
+/// <summary>
+/// Guild notice window. It only calls the base lifecycle.
+/// </summary>
+public class ModifyGuildNoticeWin : UIBaseWindow
+{
+
+    protected override void OnInitGUI()
+    {
+        base.OnInitGUI();
+    }
+
+    protected override void OnPreOpen()
+    {
+        base.OnPreOpen();
+    }
+
+    protected override void AddSubscribe()
+    {
+        base.AddSubscribe();
+    }
+
+    protected override void OnAfterOpen()
+    {
+        base.OnAfterOpen();
+    }
+
+    protected override void OnPreClose()
+    {
+        base.OnPreClose();
+    }
+
+    protected override void OnAfterClose()
+    {
+        base.OnAfterClose();
+    }
+}

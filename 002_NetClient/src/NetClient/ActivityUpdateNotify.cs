@@ -1,0 +1,28 @@
+namespace NetClient
+{
+    /// <summary>
+    /// This body is empty, so Size is 0 and nothing is read or written.
+    /// </summary>
+    public class ActivityUpdateNotify : IProtoBody
+    {
+
+        internal override int Size
+        {
+            get
+            {
+                int __ret = 0;
+
+                return __ret;
+            }
+        }
+
+        internal override void Pack(ProtoBodyStream ps)
+        {
+        }
+
+        internal override bool Unpack(ProtoBodyStream ps)
+        {
+            return true;
+        }
+    }
+}

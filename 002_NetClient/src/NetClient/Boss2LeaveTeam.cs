@@ -1,0 +1,29 @@
+namespace NetClient
+{
+/// <summary>
+/// Body with no fields. Size is 0 and Pack writes nothing.
+/// </summary>
+public class Boss2LeaveTeam : IProtoBody
+{
+
+	public Boss2LeaveTeam()
+	{
+	}
+
+	internal override int Size {
+		get {
+			int size = 0;
+			return size;
+		}
+	}
+
+	internal override void Pack(ProtoBodyStream ps)
+	{
+	}
+
+	internal override bool Unpack(ProtoBodyStream ps)
+	{
+		return true;
+	}
+}
+} /* NetClient */

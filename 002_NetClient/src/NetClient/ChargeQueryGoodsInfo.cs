@@ -1,0 +1,30 @@
+namespace NetClient {
+	/// <summary>
+	/// Request with an empty body: Size is 0 and nothing is written or read.
+	/// </summary>
+	public class ChargeQueryGoodsInfo : IProtoBody {
+
+		public ChargeQueryGoodsInfo() {
+		}
+
+
+
+		override
+		internal int Size {
+			get {
+				int body_size = 0;
+				return body_size;
+			}
+		}
+
+		override
+		internal void Pack(ProtoBodyStream ps) {
+		}
+
+		override
+		internal bool Unpack(ProtoBodyStream ps) {
+			return true;
+		}
+
+	}
+}

@@ -1,0 +1,44 @@
+// AUTO GENERATED, DO NOT MODIFY
+namespace NetClient
+{
+/// <summary>
+/// Removes a free-for-all player identified by the 1-byte id.
+/// </summary>
+public class FSFreePvPRemovePlayerNotify : IProtoBody
+{
+    public byte _player_id;
+
+    public FSFreePvPRemovePlayerNotify()
+    {
+    }
+
+    internal override int Size
+    {
+        get
+        {
+            int size = 0;
+            // One byte for the player id.
+            size++;
+            return size;
+        }
+    }
+
+    internal override void Pack(ProtoBodyStream ps)
+    {
+        ps.WriteByte(_player_id);
+    }
+
+    internal override bool Unpack(ProtoBodyStream ps)
+    {
+        try
+        {
+            _player_id = ps.ReadByte();
+        }
+        catch (ProtoBodyStream.EosException)
+        {
+            return false;
+        }
+        return true;
+    }
+}
+}

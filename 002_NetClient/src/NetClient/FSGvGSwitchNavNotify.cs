@@ -1,0 +1,35 @@
+// AUTO GENERATED, DO NOT MODIFY
+namespace NetClient
+{
+/// <summary>
+/// Message with no payload, so Size is 0 and Pack writes nothing.
+/// </summary>
+public class FSGvGSwitchNavNotify : IProtoBody
+{
+
+    public FSGvGSwitchNavNotify()
+    {
+    }
+
+    internal override int Size
+    {
+        get
+        {
+            int size = 0;
+            return size;
+        }
+    }
+
+    internal override void Pack(ProtoBodyStream ps)
+    {
+    }
+
+    /// <summary>
+    /// There is nothing to read, so this always succeeds.
+    /// </summary>
+    internal override bool Unpack(ProtoBodyStream ps)
+    {
+        return true;
+    }
+}
+}

@@ -1,0 +1,29 @@
+namespace NetClient
+{
+    /// <summary>
+    /// Request with no body: Size is 0 and Pack writes nothing.
+    /// </summary>
+    public class FreePvPQueryScene : IProtoBody
+    {
+
+        internal override int Size
+        {
+            get
+            {
+                int size= 0;
+
+                return size;
+            }
+        }
+
+        internal override void Pack(ProtoBodyStream ps)
+        {
+        }
+
+        internal override bool Unpack(ProtoBodyStream ps)
+        {
+
+            return true;
+        }
+    }
+} // namespace NetClient

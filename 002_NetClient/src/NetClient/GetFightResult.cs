@@ -1,0 +1,30 @@
+using UnityEngine;
+
+namespace NetClient
+{
+    /// <summary>
+    /// Empty body: nothing is written and Unpack always succeeds.
+    /// </summary>
+    public class GetFightResult : IProtoBody
+    {
+        public GetFightResult()
+        {
+        }
+        internal override int Size
+        {
+            get
+            {
+                int size = 0;
+                return size;
+            }
+        }
+        internal override void Pack(ProtoBodyStream ps)
+        {
+        }
+        internal override bool Unpack(ProtoBodyStream ps)
+        {
+            return true;
+        }
+    }
+
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+namespace NetClient
+{
+    /// <summary>
+    /// Empty-body notify: nothing is written and Unpack always succeeds.
+    /// </summary>
+    public class GmPlayerBannedChatNotify : IProtoBody
+    {
+        public GmPlayerBannedChatNotify()
+        {
+        }
+        internal override int Size
+        {
+            get
+            {
+                int size = 0;
+                return size;
+            }
+        }
+        internal override void Pack(ProtoBodyStream ps)
+        {
+        }
+        internal override bool Unpack(ProtoBodyStream ps)
+        {
+            return true;
+        }
+    }
+
+}

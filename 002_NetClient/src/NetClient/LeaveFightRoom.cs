@@ -1,0 +1,31 @@
+namespace NetClient
+{
+	/// <summary>
+	/// Request with an empty body. Size is 0, and Pack writes nothing.
+	/// </summary>
+	public class LeaveFightRoom : IProtoBody
+    {
+
+        public LeaveFightRoom()
+        {
+        }
+
+        override internal int Size
+        {
+            get {
+                int size = 0;
+                return size;
+            }
+        }
+
+        override internal void Pack(ProtoBodyStream ps)
+        {
+        }
+
+        override internal bool Unpack(ProtoBodyStream ps)
+        {
+            return true;
+        }
+    };
+
+}

@@ -1,0 +1,24 @@
+namespace NetClient {
+    /// <summary>
+    /// A notify with an empty body. Only the message type carries meaning.
+    /// </summary>
+    public class NeedGetServerTimeNotify
+        : IProtoBody {
+        internal override int
+        Size {
+            get {
+                int s = 0;
+                return s;
+            }
+        }
+        internal override void
+        Pack(ProtoBodyStream
+             ps) {
+        }
+        internal override bool
+        Unpack(ProtoBodyStream
+               ps) {
+            return true;
+        }
+    }
+}

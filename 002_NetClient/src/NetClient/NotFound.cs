@@ -1,0 +1,24 @@
+namespace NetClient {
+    /// <summary>
+    /// A reply with an empty body and no fields.
+    /// </summary>
+    public class NotFound
+        : IProtoBody {
+        internal override int
+        Size {
+            get {
+                int s = 0;
+                return s;
+            }
+        }
+        internal override void
+        Pack(ProtoBodyStream
+             ps) {
+        }
+        internal override bool
+        Unpack(ProtoBodyStream
+               ps) {
+            return true;
+        }
+    }
+}

@@ -1,0 +1,59 @@
+namespace NetClient
+{
+	/// <summary>
+	/// Same prefix as ShardRobQuick with a trailing one-byte repeat count, ten bytes total.
+	/// </summary>
+	public class ShardRobRepeat :
+		IProtoBody
+	{
+		public uint _id;
+		public ushort _hallows_id;
+		public byte _shard_idx;
+		public ushort _shard_id;
+		public byte _times;
+
+		#region Body Members
+
+		internal override int Size
+		{
+			get
+			{
+				int size = 0;
+				size += 10;
+				return size;
+			}
+		}
+
+		internal override void
+		Pack(ProtoBodyStream ps
+			)
+		{
+			ps.WriteUInt32(_id);
+			ps.WriteUInt16(_hallows_id);
+			ps.WriteByte(_shard_idx);
+			ps.WriteUInt16(_shard_id);
+			ps.WriteByte(_times);
+		}
+
+		internal override bool
+		Unpack(ProtoBodyStream ps
+			)
+		{
+			try
+			{
+				_id = ps.ReadUInt32();
+				_hallows_id = ps.ReadUInt16();
+				_shard_idx = ps.ReadByte();
+				_shard_id = ps.ReadUInt16();
+				_times = ps.ReadByte();
+			}
+			catch( ProtoBodyStream.EosException )
+			{
+				return false;
+			}
+			return true;
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,44 @@
+using System;
+
+namespace NetClient
+{
+    /// <summary>
+    /// Request for the defender form at a given rank; the body is always a 2-byte rank.
+    /// </summary>
+    public class UgcQueryRankDefenderFormDetail : IProtoBody
+    {
+        public UInt16 _rank = 0;
+
+        public UgcQueryRankDefenderFormDetail()
+        {
+        }
+
+        internal override int Size
+        {
+            get
+            {
+                int size = 0;
+                size += 2;
+                return size;
+            }
+        }
+
+        internal override void Pack(ProtoBodyStream ps)
+        {
+            ps.WriteUInt16(_rank);
+        }
+
+        internal override bool Unpack(ProtoBodyStream ps)
+        {
+            try
+            {
+                _rank = ps.ReadUInt16();
+            }
+            catch (ProtoBodyStream.EosException)
+            {
+                return false;
+            }
+            return true;
+        }
+    }
+}

@@ -1,0 +1,30 @@
+namespace NetClient
+{
+    /// <summary>
+    /// Request with no payload; Size is 0 and Pack writes nothing.
+    /// </summary>
+    public class UgcQueryUpgradeTrapScore : IProtoBody
+    {
+        public UgcQueryUpgradeTrapScore()
+        {
+        }
+
+        internal override int Size
+        {
+            get
+            {
+                int size = 0;
+                return size;
+            }
+        }
+
+        internal override void Pack(ProtoBodyStream ps)
+        {
+        }
+
+        internal override bool Unpack(ProtoBodyStream ps)
+        {
+            return true;
+        }
+    }
+}

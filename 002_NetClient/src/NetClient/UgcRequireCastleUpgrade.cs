@@ -1,0 +1,33 @@
+namespace NetClient
+{
+    /// <summary>
+    /// Body carries no fields, so Size is 0 and Pack writes nothing.
+    /// </summary>
+    public class UgcRequireCastleUpgrade: IProtoBody
+    {
+        public UgcRequireCastleUpgrade()
+        {
+        }
+
+        internal override int Size
+        {
+            get
+            {
+                int sz = 0;
+                return sz;
+            }
+        }
+
+        internal override void Pack(ProtoBodyStream ps)
+        {
+        }
+
+        /// <summary>
+        /// Nothing to read, so this always succeeds.
+        /// </summary>
+        internal override bool Unpack(ProtoBodyStream ps)
+        {
+            return true;
+        }
+    }
+}

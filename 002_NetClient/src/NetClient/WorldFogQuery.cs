@@ -1,0 +1,30 @@
+namespace NetClient
+{
+    /// <summary>
+    /// Empty body: Size is 0, Pack writes nothing, and Unpack always succeeds.
+    /// </summary>
+    public class WorldFogQuery : IProtoBody
+    {
+        public WorldFogQuery()
+        {
+        }
+
+        internal override int Size
+        {
+            get
+            {
+                int size = 0;
+                return size;
+            }
+        }
+
+        internal override void Pack(ProtoBodyStream ps)
+        {
+        }
+
+        internal override bool Unpack(ProtoBodyStream ps)
+        {
+            return true;
+        }
+    }
+}

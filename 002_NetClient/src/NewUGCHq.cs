@@ -1,0 +1,40 @@
+using Core;
+using Data;
+using UnityEngine;
+public class NewUGCHq : NewUGCBuilding
+{
+    public NewUGCHq(UGCBuildingMapInfo.UGCBuildingBase _baseBuildingInfo, int _group)
+        : base(_baseBuildingInfo, _group)
+    {
+
+    }
+
+    /// <summary>
+    /// The dead check has no effect here. Subclasses add their own checks.
+    /// </summary>
+    public override void Update()
+    {
+        base.Update();
+
+        if (IsDead())
+        {
+            return;
+        }
+    }
+
+    /// <summary>
+    /// This does not call the base class. Subclasses call this first and then add their own
+    /// cleanup.
+    /// </summary>
+    protected override void OnDeadHandler()
+    {
+        Singleton<SFXPlay>.Instance.Play(actorCache.gameObject, "E_Crystalexplosion_1", 1);
+        OrbitFollowCameraCtrl.Instance.SetTraceTarget(actorCache.transform, true);
+    }
+
+    public void MoveTo(Vector3 _pos, Vector3 _dir)
+    {
+        actorCache.Position = _pos;
+        actorCache.FaceDirectionImmediately(_dir);
+    }
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Parameterless notification for a cancel press.
+/// </summary>
+public delegate void OnCancelPress();

@@ -1,0 +1,4 @@
+/// <summary>
+/// General parameterless callback.
+/// </summary>
+public delegate void OnVoidDelegate();

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+[ExecuteInEditMode]
+public class OtherVertexLightmapper : MonoBehaviour
+{   
+    private Mesh mesh;
+	private Vector3[] vertices;
+	
+	void Start () 
+	{
+	}
+}

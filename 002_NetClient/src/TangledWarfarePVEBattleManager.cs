@@ -1,0 +1,14 @@
+using UnityEngine;
+using Debugger;
+using DungeonData;
+
+/// <summary>
+/// Adds nothing to the base battle manager; all behaviour is inherited.
+/// </summary>
+public class TangledWarfarePVEBattleManager : BaseBattleManager
+{
+    public TangledWarfarePVEBattleManager()
+    {
+
+    }
+}

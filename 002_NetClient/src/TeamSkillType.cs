@@ -1,0 +1,11 @@
+using ClientService;
+using UnityEngine;
+
+/// <summary>
+/// Kinds of team skill.
+/// </summary>
+public enum TeamSkillType
+{
+	TeamSkill,
+	FinalSkill
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class exEventMng : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+
+    void LateUpdate()
+    {
+
+    }
+}
