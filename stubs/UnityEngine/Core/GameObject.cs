@@ -395,7 +395,38 @@ namespace UnityEngine
             return list.ToArray();
         }
 
+        // A primitive with the engine's mesh, renderer and collider components (which draw nothing).
+        public static GameObject CreatePrimitive(PrimitiveType type)
+        {
+            GameObject go = new GameObject(type.ToString());
+            string collider;
+            switch (type)
+            {
+                case PrimitiveType.Sphere: collider = "SphereCollider"; break;
+                case PrimitiveType.Capsule:
+                case PrimitiveType.Cylinder: collider = "CapsuleCollider"; break;
+                case PrimitiveType.Cube: collider = "BoxCollider"; break;
+                default: collider = "MeshCollider"; break;
+            }
+            foreach (string name in new[] { "MeshFilter", "MeshRenderer", collider })
+            {
+                Type t = typeof(GameObject).Assembly.GetType("UnityEngine." + name);
+                if (t != null) go.AddComponent(t);
+            }
+            return go;
+        }
+
         internal override void DestroyNow() => Lifecycle.DestroyGameObject(this);
+    }
+
+    public enum PrimitiveType
+    {
+        Sphere = 0,
+        Capsule = 1,
+        Cylinder = 2,
+        Cube = 3,
+        Plane = 4,
+        Quad = 5,
     }
 
     public enum SendMessageOptions
