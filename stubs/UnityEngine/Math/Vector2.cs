@@ -54,6 +54,7 @@ namespace UnityEngine
 
         public void Set(float newX, float newY) { x = newX; y = newY; }
         public void Normalize() { this = normalized; }
+        public float SqrMagnitude() => x * x + y * y;
 
         public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
         public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
