@@ -8,8 +8,8 @@
 // Resources text files live) and the prefab list (PrefabListFile / AddPrefabRule) that says which
 // component a placeholder prefab carries when its name differs from the type's name.
 //
-// A frame: pending Starts, FixedUpdate steps (and WaitForFixedUpdate), Update, Invoke timers,
-// coroutines (yield null, WaitForSeconds, WaitUntil/WaitWhile, AsyncOperation, WWW), LateUpdate,
+// A frame: pending Starts, FixedUpdate steps, Update, Invoke timers,
+// coroutines (yield null, WaitForSeconds, WaitUntil, AsyncOperation, WWW), LateUpdate,
 // the frame's Destroy calls, WaitForEndOfFrame, then a scene load asked for during the frame.
 using System;
 using System.Collections.Generic;
@@ -51,15 +51,16 @@ namespace UnityEngine
             }
         }
 
-        // A plain-data list of lines "pattern=TypeName" ('*' wildcards, '#' comments), e.g.
-        // "Win_*=*Win": a placeholder prefab named Win_Login carries LoginWin. Setting it reads the file.
+        // A plain-data list of lines "pattern=TypeName[,TypeName...]" ('*' wildcards, '#' comments,
+        // the first matching line counts), e.g. "Win_*=*Win": a placeholder prefab named Win_Login
+        // carries LoginWin (besides a MonoBehaviour named like the prefab). Setting it reads the file.
         public static string PrefabListFile
         {
             get => Placeholders.ListFile;
             set => Placeholders.LoadList(value);
         }
 
-        // Adds one "pattern=TypeName" line to the prefab list (checked before the file's lines).
+        // Adds one "pattern=TypeName[,TypeName...]" line to the prefab list (checked before the file's lines).
         public static void AddPrefabRule(string line) => Placeholders.AddRule(line);
 
         // True once Application.Quit was called; Run/RunUntil/RunSeconds stop then.
@@ -82,7 +83,6 @@ namespace UnityEngine
                 {
                     foreach (MonoBehaviour mb in LiveSnapshot())
                         if (mb.m_Live && mb.m_Started) Lifecycle.Call(mb, ScriptMethods.Of(mb.GetType()).FixedUpdate);
-                    Coroutines.Resume(Coroutines.Wait.FixedUpdate);
                     Time.EndFixedStep();
                 }
                 RunStarts();

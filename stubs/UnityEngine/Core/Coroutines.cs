@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: coroutines and yield instructions (YieldInstruction,
-// WaitForSeconds, WaitForEndOfFrame, WaitForFixedUpdate, CustomYieldInstruction, WaitUntil,
-// WaitWhile, Coroutine) and the Invoke timer, all run by the engine loop (Engine).
+// WaitForSeconds, WaitForEndOfFrame, CustomYieldInstruction, WaitUntil, Coroutine; a nested
+// IEnumerator, an AsyncOperation and a WWW can be yielded too) and the Invoke timer, all run by the engine loop (Engine).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -22,10 +22,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -39,13 +35,6 @@ namespace UnityEngine
         private readonly Func<bool> m_Predicate;
         public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
         public override bool keepWaiting => !m_Predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => m_Predicate();
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -66,7 +55,7 @@ namespace UnityEngine
 
     internal static class Coroutines
     {
-        internal enum Wait { None, NextFrame, Seconds, EndOfFrame, FixedUpdate, Custom, Async, Routine }
+        internal enum Wait { None, NextFrame, Seconds, EndOfFrame, Custom, Async, Routine }
 
         private static readonly List<Coroutine> s_Running = new List<Coroutine>();
 
@@ -131,9 +120,6 @@ namespace UnityEngine
                     return true;
                 case WaitForEndOfFrame _:
                     co.m_Wait = Wait.EndOfFrame;
-                    return true;
-                case WaitForFixedUpdate _:
-                    co.m_Wait = Wait.FixedUpdate;
                     return true;
                 case Coroutine other:
                     if (other.m_Done)
@@ -211,7 +197,6 @@ namespace UnityEngine
                     case Wait.NextFrame: due = phase == Wait.NextFrame && co.m_WaitFrame < frame; break;
                     case Wait.Seconds: due = phase == Wait.NextFrame && co.m_WaitFrame < frame && Time.time >= co.m_WaitTime; break;
                     case Wait.EndOfFrame: due = phase == Wait.EndOfFrame; break;
-                    case Wait.FixedUpdate: due = phase == Wait.FixedUpdate; break;
                     case Wait.Custom: due = phase == Wait.NextFrame && !KeepWaiting(co); break;
                     case Wait.Async: due = phase == Wait.NextFrame && ((AsyncOperation)co.m_WaitObject).isDone; break;
                     default: due = false; break;

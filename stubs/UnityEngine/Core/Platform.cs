@@ -14,14 +14,6 @@ namespace UnityEngine
         public static float dpi { get; set; } = 96f;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static bool fullScreen { get; set; } = true;
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            Screen.width = width;
-            Screen.height = height;
-            fullScreen = fullscreen;
-        }
     }
 
     public sealed class SleepTimeout
@@ -54,25 +46,18 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
-    // Unity's key numbers.
+    // Unity's key numbers (the keys the game names).
     public enum KeyCode
     {
         None = 0,
         Return = 13,
         Escape = 27,
-        Space = 32,
-        A = 97, B = 98, C = 99, D = 100, E = 101, F = 102, G = 103, H = 104, I = 105, J = 106, K = 107, L = 108, M = 109,
-        N = 110, O = 111, P = 112, Q = 113, R = 114, S = 115, T = 116, U = 117, V = 118, W = 119, X = 120, Y = 121, Z = 122,
-        F1 = 282, F2 = 283, F3 = 284, F4 = 285, F5 = 286, F6 = 287, F7 = 288, F8 = 289, F9 = 290, F10 = 291, F11 = 292, F12 = 293,
-        Mouse0 = 323,
-        Mouse1 = 324,
-        Mouse2 = 325,
+        A = 97, B = 98, C = 99, D = 100, E = 101, F = 102, G = 103,
+        Q = 113, R = 114, S = 115, T = 116, U = 117, W = 119, Y = 121,
+        F1 = 282, F2 = 283, F3 = 284, F4 = 285, F5 = 286, F12 = 293,
     }
 
     // No input device: nothing is pressed or touched.
@@ -82,40 +67,20 @@ namespace UnityEngine
         public static int touchCount => 0;
         public static Touch[] touches => new Touch[0];
         public static bool anyKey => false;
-        public static bool anyKeyDown => false;
-        public static bool multiTouchEnabled { get; set; } = true;
 
         public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
         public static bool GetKey(KeyCode key) => false;
-        public static bool GetKey(string name) => false;
         public static bool GetKeyDown(KeyCode key) => false;
-        public static bool GetKeyDown(string name) => false;
-        public static bool GetKeyUp(KeyCode key) => false;
-        public static bool GetKeyUp(string name) => false;
         public static bool GetMouseButton(int button) => false;
         public static bool GetMouseButtonDown(int button) => false;
         public static bool GetMouseButtonUp(int button) => false;
         public static float GetAxis(string axisName) => 0f;
-        public static float GetAxisRaw(string axisName) => 0f;
-        public static bool GetButton(string buttonName) => false;
-        public static bool GetButtonDown(string buttonName) => false;
-        public static bool GetButtonUp(string buttonName) => false;
     }
 
     public sealed class QualitySettings
     {
-        private static int s_Level = 2;
-
+        // Unity's default quality levels.
         public static string[] names => new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
-
-        public static int GetQualityLevel() => s_Level;
-
-        public static void SetQualityLevel(int index) => SetQualityLevel(index, true);
-
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges)
-        {
-            if (index >= 0 && index < names.Length) s_Level = index;
-        }
     }
 
     public sealed class Caching
@@ -147,14 +112,6 @@ namespace UnityEngine
             return true;
         }
 
-        public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode)
-            => PlayFullScreenMovie(path, bgColor, controlMode, FullScreenMovieScalingMode.AspectFit);
-
-        public static bool PlayFullScreenMovie(string path, Color bgColor)
-            => PlayFullScreenMovie(path, bgColor, FullScreenMovieControlMode.Full, FullScreenMovieScalingMode.AspectFit);
-
-        public static bool PlayFullScreenMovie(string path)
-            => PlayFullScreenMovie(path, Color.black, FullScreenMovieControlMode.Full, FullScreenMovieScalingMode.AspectFit);
     }
 
     public enum ThreadPriority
