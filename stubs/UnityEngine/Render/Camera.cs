@@ -48,7 +48,7 @@ namespace UnityEngine
             get
             {
                 foreach (Camera c in allCameras)
-                    if (c.gameObject.tag == "MainCamera") return c;
+                    if (c.CompareTag("MainCamera")) return c;
                 return null;
             }
         }
