@@ -5,16 +5,9 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-    public enum RenderMode
-    {
-        ScreenSpaceOverlay = 0,
-        ScreenSpaceCamera = 1,
-        WorldSpace = 2
-    }
-
+    [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
-        public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
         public bool pixelPerfect { get; set; }
     }
@@ -22,11 +15,7 @@ namespace UnityEngine
     public sealed class CanvasGroup : Behaviour
     {
         private float m_Alpha = 1f;
-
-        public CanvasGroup()
-        {
-            blocksRaycasts = true;
-        }
+        private bool m_BlocksRaycasts = true;
 
         public float alpha
         {
@@ -34,33 +23,16 @@ namespace UnityEngine
             set { m_Alpha = Mathf.Clamp01(value); }
         }
 
-        public bool blocksRaycasts { get; set; }
+        public bool blocksRaycasts
+        {
+            get { return m_BlocksRaycasts; }
+            set { m_BlocksRaycasts = value; }
+        }
     }
 
-    /// <summary>Holds the color a Graphic is drawn with (set by the cross-fades).</summary>
+    /// <summary>Renders a Graphic; nothing is drawn here.</summary>
     public sealed class CanvasRenderer : Component
     {
-        private Color m_Color = Color.white;
-
-        public void SetColor(Color color)
-        {
-            m_Color = color;
-        }
-
-        public Color GetColor()
-        {
-            return m_Color;
-        }
-
-        public void SetAlpha(float alpha)
-        {
-            m_Color.a = alpha;
-        }
-
-        public float GetAlpha()
-        {
-            return m_Color.a;
-        }
     }
 }
 
@@ -85,13 +57,11 @@ namespace UnityEngine.UI
         public Vector2 referenceResolution
         {
             get { return m_ReferenceResolution; }
-            set { m_ReferenceResolution = value; }
         }
 
         public ScreenMatchMode screenMatchMode
         {
             get { return m_ScreenMatchMode; }
-            set { m_ScreenMatchMode = value; }
         }
 
         public float matchWidthOrHeight
@@ -101,20 +71,10 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>Raycasts the canvas's graphics; the camera is the canvas's (none for an overlay canvas).</summary>
+    /// <summary>Raycasts the canvas's graphics; nothing raycasts here.</summary>
     [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : BaseRaycaster
     {
         protected GraphicRaycaster() { }
-
-        public override Camera eventCamera
-        {
-            get
-            {
-                Canvas canvas = GetComponent<Canvas>();
-                if (canvas == null || canvas.renderMode == RenderMode.ScreenSpaceOverlay) return null;
-                return canvas.worldCamera != null ? canvas.worldCamera : Camera.main;
-            }
-        }
     }
 }

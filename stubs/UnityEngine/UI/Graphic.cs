@@ -1,6 +1,5 @@
 // Stand-in for Unity's UI system (UnityEngine.UI): Graphic and MaskableGraphic, the base of Text,
-// Image and RawImage. Nothing is drawn: color, material and the raycast flag are kept and returned;
-// CrossFadeColor/CrossFadeAlpha set the CanvasRenderer's color at once.
+// Image and RawImage. Nothing is drawn: color and material are kept and returned.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -13,9 +12,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] protected Material m_Material;
         [SerializeField] private Color m_Color = Color.white;
-        [SerializeField] private bool m_RaycastTarget = true;
-
-        private CanvasRenderer m_CanvasRenderer;
 
         public virtual Color color
         {
@@ -23,33 +19,9 @@ namespace UnityEngine.UI
             set { m_Color = value; }
         }
 
-        public virtual bool raycastTarget
-        {
-            get { return m_RaycastTarget; }
-            set { m_RaycastTarget = value; }
-        }
-
         public RectTransform rectTransform
         {
             get { return transform as RectTransform; }
-        }
-
-        public Canvas canvas
-        {
-            get { return GetComponentInParent<Canvas>(); }
-        }
-
-        public CanvasRenderer canvasRenderer
-        {
-            get
-            {
-                if (m_CanvasRenderer == null)
-                {
-                    m_CanvasRenderer = GetComponent<CanvasRenderer>();
-                    if (m_CanvasRenderer == null) m_CanvasRenderer = gameObject.AddComponent<CanvasRenderer>();
-                }
-                return m_CanvasRenderer;
-            }
         }
 
         /// <summary>The material set, or null (Unity's default UI material) when none was set.</summary>
@@ -57,25 +29,6 @@ namespace UnityEngine.UI
         {
             get { return m_Material; }
             set { m_Material = value; }
-        }
-
-        public virtual Texture mainTexture
-        {
-            get { return null; }
-        }
-
-        public virtual void SetNativeSize() { }
-
-        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
-        {
-            Color c = canvasRenderer.GetColor();
-            if (!useAlpha) targetColor.a = c.a;
-            canvasRenderer.SetColor(targetColor);
-        }
-
-        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-        {
-            canvasRenderer.SetAlpha(alpha);
         }
 
         /// <summary>Fills the vertex list the canvas draws; the base gives no vertices here.</summary>

@@ -76,13 +76,8 @@ namespace UnityEngine.UI
             set { m_FillOrigin = value; }
         }
 
-        public override Texture mainTexture
-        {
-            get { return overrideSprite != null ? overrideSprite.texture : null; }
-        }
-
         /// <summary>Sizes the rect to the shown sprite's pixel size (one canvas unit per pixel).</summary>
-        public override void SetNativeSize()
+        public void SetNativeSize()
         {
             Sprite s = overrideSprite;
             RectTransform rt = rectTransform;
@@ -104,9 +99,5 @@ namespace UnityEngine.UI
             set { m_Texture = value; }
         }
 
-        public override Texture mainTexture
-        {
-            get { return m_Texture; }
-        }
     }
 }

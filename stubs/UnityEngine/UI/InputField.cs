@@ -43,12 +43,6 @@ namespace UnityEngine.UI
             set { m_CharacterLimit = Math.Max(0, value); }
         }
 
-        public Graphic placeholder
-        {
-            get { return m_Placeholder; }
-            set { m_Placeholder = value; }
-        }
-
         public OnChangeEvent onValueChange
         {
             get { return m_OnValueChange; }

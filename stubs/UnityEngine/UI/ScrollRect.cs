@@ -1,16 +1,18 @@
-// Stand-in for Unity's UI system (UnityEngine.UI): ScrollRect. Dragging and scrolling move the
+// Stand-in for Unity's UI system (UnityEngine.UI): ScrollRect. Dragging moves the
 // content's anchoredPosition as in Unity, with inertia and the movement type applied in LateUpdate;
 // normalized positions are computed from the content's and viewport's rects and setting one moves
 // the content. Where the content does not exceed the view on an axis (as with blank placeholders),
 // the normalized position last set is kept and read back. onValueChanged is invoked from LateUpdate
-// when the content moved.
+// when the content moved. On a placeholder (a blank stand-in for a missing prefab) a missing content
+// is a blank child, as the engine gives for other missing parts of a placeholder.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IEndDragHandler, IDragHandler, IScrollHandler
+    [RequireComponent(typeof(RectTransform))]
+    public class ScrollRect : UIBehaviour, IBeginDragHandler, IEndDragHandler, IDragHandler
     {
         public enum MovementType
         {
@@ -29,7 +31,6 @@ namespace UnityEngine.UI
         [SerializeField] private float m_Elasticity = 0.1f;
         [SerializeField] private bool m_Inertia = true;
         [SerializeField] private float m_DecelerationRate = 0.135f;
-        [SerializeField] private float m_ScrollSensitivity = 1f;
         [SerializeField] private RectTransform m_Viewport;
         [SerializeField] private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
@@ -50,7 +51,11 @@ namespace UnityEngine.UI
 
         public RectTransform content
         {
-            get { return m_Content; }
+            get
+            {
+                if (m_Content == null && gameObject.m_Placeholder) m_Content = Placeholders.CreatePath(transform, "Content") as RectTransform;
+                return m_Content;
+            }
             set { m_Content = value; }
         }
 
@@ -58,30 +63,6 @@ namespace UnityEngine.UI
         {
             get { return m_Horizontal; }
             set { m_Horizontal = value; }
-        }
-
-        public bool vertical
-        {
-            get { return m_Vertical; }
-            set { m_Vertical = value; }
-        }
-
-        public MovementType movementType
-        {
-            get { return m_MovementType; }
-            set { m_MovementType = value; }
-        }
-
-        public bool inertia
-        {
-            get { return m_Inertia; }
-            set { m_Inertia = value; }
-        }
-
-        public RectTransform viewport
-        {
-            get { return m_Viewport; }
-            set { m_Viewport = value; }
         }
 
         public ScrollRectEvent onValueChanged
@@ -93,46 +74,6 @@ namespace UnityEngine.UI
         protected RectTransform viewRect
         {
             get { return m_Viewport != null ? m_Viewport : transform as RectTransform; }
-        }
-
-        public Vector2 velocity
-        {
-            get { return m_Velocity; }
-            set { m_Velocity = value; }
-        }
-
-        public virtual void StopMovement()
-        {
-            m_Velocity = Vector2.zero;
-        }
-
-        public virtual void OnScroll(PointerEventData data)
-        {
-            if (!IsActive() || m_Content == null) return;
-            UpdateBounds();
-            Vector2 delta = data.scrollDelta;
-            delta.y *= -1;
-            if (vertical && !horizontal)
-            {
-                if (Mathf.Abs(delta.x) > Mathf.Abs(delta.y)) delta.y = delta.x;
-                delta.x = 0;
-            }
-            if (horizontal && !vertical)
-            {
-                if (Mathf.Abs(delta.y) > Mathf.Abs(delta.x)) delta.x = delta.y;
-                delta.y = 0;
-            }
-            Vector2 position = m_Content.anchoredPosition;
-            position += delta * m_ScrollSensitivity;
-            if (m_MovementType == MovementType.Clamped) position += CalculateOffset(position - m_Content.anchoredPosition);
-            SetContentAnchoredPosition(position);
-            UpdateBounds();
-        }
-
-        public virtual void OnInitializePotentialDrag(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left) return;
-            m_Velocity = Vector2.zero;
         }
 
         public virtual void OnBeginDrag(PointerEventData eventData)
@@ -173,7 +114,7 @@ namespace UnityEngine.UI
             SetContentAnchoredPosition(position);
         }
 
-        protected virtual void SetContentAnchoredPosition(Vector2 position)
+        private void SetContentAnchoredPosition(Vector2 position)
         {
             if (!m_Horizontal) position.x = m_Content.anchoredPosition.x;
             if (!m_Vertical) position.y = m_Content.anchoredPosition.y;
@@ -270,7 +211,7 @@ namespace UnityEngine.UI
         {
             m_SetNormalized[axis] = value;
             if (axis == 0) m_HasSetX = true; else m_HasSetY = true;
-            if (m_Content == null) return;
+            if (content == null) return;
             UpdateBounds();
             float hidden = (m_ContentMax[axis] - m_ContentMin[axis]) - (m_ViewMax[axis] - m_ViewMin[axis]);
             float contentMinPosition = m_ViewMin[axis] - value * hidden;

@@ -118,6 +118,8 @@ namespace UnityEngine.UI
         public virtual void OnPointerDown(PointerEventData eventData)
         {
             if (eventData.button != PointerEventData.InputButton.Left) return;
+            // A press selects the object, as Unity's Selectable does.
+            if (IsInteractable() && EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject);
             isPointerDown = true;
             EvaluateAndTransitionToSelectionState();
         }

@@ -65,7 +65,7 @@ namespace UnityEngine.UI
             if (m_Group != null && IsActive())
             {
                 // The group keeps one toggle on unless it allows all off.
-                if (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff))
+                if (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.m_AllowSwitchOff))
                 {
                     m_IsOn = true;
                     m_Group.NotifyToggleOn(this);
@@ -90,17 +90,11 @@ namespace UnityEngine.UI
     [DisallowMultipleComponent]
     public class ToggleGroup : UIBehaviour
     {
-        [SerializeField] private bool m_AllowSwitchOff;
+        [SerializeField] internal bool m_AllowSwitchOff;
 
         private readonly List<Toggle> m_Toggles = new List<Toggle>();
 
         protected ToggleGroup() { }
-
-        public bool allowSwitchOff
-        {
-            get { return m_AllowSwitchOff; }
-            set { m_AllowSwitchOff = value; }
-        }
 
         internal void NotifyToggleOn(Toggle toggle)
         {
