@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using CatRPGTown.Constants;
 
 [Serializable]
 public class AIAction_KillBossPart : AIActionNode

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using CatRPGTown.Constants;
 
 [Serializable]
 public class AIAction_UGCMobSearchForenemy : AIActionNode

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using MissionCanvasData;
 using UnityEngine;
 
 /// <summary>

@@ -1,8 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using AppDispatcher;
-using MissionCanvasData;
-using AppClient;
 
 /// <summary>
 /// 检测指定范围内存在num个对象 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using MissionCanvasData;
 
 //检测目标或范围内敌人的角色类型
 [System.Serializable]

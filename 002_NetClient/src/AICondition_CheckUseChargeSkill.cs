@@ -1,7 +1,4 @@
 using UnityEngine;
-using AppDispatcher;
-using MissionCanvasData;
-using AppClient;
 
 /// <summary>
 /// 检查 是否CD 释放  目标是否在蓄力距离内

@@ -1,4 +1,3 @@
-using GameUtils;
 using UnityEngine.UI;
 
 /// <summary>

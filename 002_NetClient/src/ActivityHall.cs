@@ -1,6 +1,5 @@
 using NetClient;
 using UniRx;
-using COR.UI;
 
 /// <summary>
 /// Activity hall.

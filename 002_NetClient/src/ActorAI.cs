@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using ViewModel;
 
 /// <summary>
 /// Base per-actor AI driver. Update throttles OnAITrriger to once per TrrigerInterval and takes

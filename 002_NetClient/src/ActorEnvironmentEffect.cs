@@ -1,5 +1,4 @@
 using UnityEngine;
-using LC.Singleton;
 
 /// <summary>
 /// 角色环境表现

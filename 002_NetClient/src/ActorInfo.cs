@@ -2,10 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using CatLib;
-using CatGame.Modules.Star.Rating;
-using CatGame.Modules.Guide;
-using CatGame.Modules.Item;
-using CatGame.Modules.Skin;
 using UniRx;
 
 /// <summary>

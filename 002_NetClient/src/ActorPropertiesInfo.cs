@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using UniRx;
-using Knights;
 using System.Collections.Generic;
 using Debugger;
 

@@ -1,10 +1,4 @@
 using UnityEngine;
-using Battle.Logic;
-using Component.Message;
-using Component.Interface;
-using Component.Manager;
-using Battle.State;
-using FilterDebug;
 /// <summary>
 /// 角色资源名集合：预制体、动画控制器、各状态材质（UI、游戏、冰冻、死亡）、三套武器材质，以及音效库名称。
 /// </summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using CatLib;
-using CatHttp;
 
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UniRx;
 using UnityEngine;
 using NetClient;
-using COR.UI;
 
 /// <summary>
 /// Station building with no added behaviour; its function comes from BuildingBase.InitFunction by

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Debugger = FL.Utils.Debugger;
 using UniRx;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TelteVia.Biz;
 using NetClient;
 using UniRx;
 using UnityEngine;

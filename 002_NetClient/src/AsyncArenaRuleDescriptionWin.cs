@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Logic.Old;
 using UnityEngine;
 using UnityEngine.UI;
 /// <summary>

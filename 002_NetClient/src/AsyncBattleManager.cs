@@ -1,4 +1,3 @@
-using Battle;
 
 /// <summary>
 /// Adds nothing to BaseBattleManager; it only gives async battles their own type.

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DataModel;
 
 public class BIInvitationListBiz : CatBizBase
 {

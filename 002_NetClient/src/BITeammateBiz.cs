@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using HeroModule;
+using static HeroModule;
 using NetClient;
-using Vip;
 
 /// <summary>
 /// Client-side view of one raid team from the local member's seat. Turns model requests into

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using System;
 using UniRx;
-using MSGPro;
 
 
 public class BackpackEquipToolTipWin : UIBaseWindow

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Logic;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using ArpgUnitBattle;
 
 /// <summary>
 /// Actor for a barrack building: it never moves, does no per-frame update, and on death switches to

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using ArpgUnitBattle;
 
 /// <summary>
 /// Actor for a barrier: it waits out team skills, dies, waits for its death animation, then sinks

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Logic;
 using System.Collections.Generic;
 
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CatDependecies;
 using NetClient;
 
 public class BattleTeamMgr : Singleton<BattleTeamMgr>

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 
-using Msg.ClientMessage;
 
 /// <summary>
 /// Shows dropped items one at a time in a fixed set of five slots; gold skips the queue and goes to

@@ -2,14 +2,9 @@ using UnityEngine;
 
 using UniRx;
 
-using Net.Game;
 
-using Game.BattleSystem.GlobalFunction;
 
-using Msg.ClientMessage;
-using BattleSystem.ActorControllers;
 
-using BattleSystem.GlobalGlobal;
 
 /// <summary>
 /// Battle UI state holder: reactive properties the HUD binds to, plus events relayed from MsgSender

@@ -1,7 +1,6 @@
 using UnityEngine;
 using NetClient;
 using UniRx;
-using COR.UI;
 
 /// <summary>
 /// Takes its behaviour from UnStableBuilding unchanged.

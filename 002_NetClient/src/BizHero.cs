@@ -1,10 +1,8 @@
 using UnityEngine;
 using UniRx;
 using System.Linq;
-using Module.Log;
 using System.Collections.Generic;
 using System;
-using XsdProject;
 using System.Xml.Serialization;
 
 public partial class HeroModule

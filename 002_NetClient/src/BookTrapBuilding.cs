@@ -1,4 +1,3 @@
-using Cross;
 using UnityEngine;
 
 public class BookTrapBuilding : UGCEditTrap {

@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 
-using Msg.ClientMessage;
-using BattleSystem.GlobalGlobal;
 
 /// <summary>
 /// Row of the boss-attack rank list; caches its list item view and starting position when created.

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using SPacket;
-using TsiU3D.Blueprint;
-using TsiU3D;
 
 // 挑战Boss的视图级业务逻辑集
 public class BossChallengeRoomBiz : CatBizBase

@@ -1,9 +1,6 @@
 using System;
-using TsiU3D;
-using TsiU3D.Blueprint;
 using UnityEngine;
 using UnityEngine.UI;
-using SPacket;
 
 public class BossChallengeRoomBreifBehavior : MonoBehaviour
 {

@@ -1,5 +1,3 @@
-using TsiU3D;
-using TsiU3D.Blueprint;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using ResData;
 using System;
-using TsiU3D;
-using TsiU3D.Blueprint;
 
 // 挑战Boss的视图级业务逻辑集
 public class BossChallengeSelectBiz : CatBizBase

@@ -1,4 +1,3 @@
-using TsiU3D.Blueprint;
 using UnityEngine;
 
 // 打赏boss挑战房间的视图级业务逻辑集

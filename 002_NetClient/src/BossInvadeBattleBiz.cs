@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using MF.LocalPVP;
-using MF.LocalPVPProto;
 
 
 /// <summary>

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using HeroModule;
+using static HeroModule;
 using NetClient;
 
 #region structures

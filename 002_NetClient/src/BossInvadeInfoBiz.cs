@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using HeroModule;
+using static HeroModule;
 
 /// <summary>
 /// Boss progress for the info pages, ordered as in the configured id list rather than as the server

@@ -1,14 +1,10 @@
 using System.Collections.Generic;
-using GameClient;
-using Games.GlobeDefine;
-using LevelDesign;
 using OtherItem2 = NetClient.OtherItem2;
 using NetClient;
 using ProtoTable;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Protocol;
 using UniRx;
 using System;
 

@@ -1,4 +1,3 @@
-using Data.Drawing;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using COR.Loader;
 using UnityEngine;
-using COR.UI;
 using UniRx;
 
 public class BuildingController : MonoBehaviour

@@ -1,4 +1,4 @@
-using HeroModule;
+using static HeroModule;
 using ROSystem;
 using UnityEngine.UI;
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GameCmd;
-using common;
 
 /// <summary>
 /// Static pool of chapter building labels; the prefab is loaded once on first request.

@@ -1,5 +1,4 @@
 using System;
-using CatDependecies;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

@@ -1,4 +1,3 @@
-using Welrovo.Util;
 using System;
 using System.Collections.Generic;
 

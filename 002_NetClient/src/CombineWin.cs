@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using System.Linq;
-using SPacket;
 
 /// <summary>
 /// 做一个通用的处理工具；兑换、打造界面通用；中间物品抽离出来，属于公共部分；

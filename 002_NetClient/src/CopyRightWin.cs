@@ -1,7 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
 using UnityEngine.UI;
-using TELSAFEN.ToolsForUnity.Tools;
 using UniRx;
 
 public class CopyRightWin : UIBaseWindow

@@ -2,7 +2,6 @@ using UnityEngine;
 using CatLib;
 using System.Security.Cryptography;
 using System.Text;
-using EventLib;
 
 /// <summary>
 /// 场景相关的调试工具

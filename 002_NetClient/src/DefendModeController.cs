@@ -1,7 +1,5 @@
-using GamePlay;
 using System.Collections;
 using System.Collections.Generic;
-using TableConfig;
 using UnityEngine;
 
 /// <summary>

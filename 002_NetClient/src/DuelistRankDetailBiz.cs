@@ -1,4 +1,3 @@
-using Cat;
 using System;
 using System.Collections.Generic;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TableConfig;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

@@ -1,14 +1,6 @@
-using Lanraria.Protocol.Web.WebLog;
-using Lanraria.Protocol.Web.WebLog.Response;
 using DG.Tweening;
-using Lanraria.Protocol.Web.LanrariaWeb.Response;
-using ProtoTransfer;
 using UnityEngine;
 using UnityEngine.UI;
-using Lanraria.Spark.Protocol.Web;
-using Lanraria.Spark.Protocol.Web.Request;
-using Lanraria.Spark.Protocol.Web.Response;
-using Lanraria.Spark.Util.Utility;
 using AR;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using GamePlay;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

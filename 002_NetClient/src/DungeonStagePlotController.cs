@@ -3,8 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using BrivoRix;
-using XEngineActor;
 
 public class DungeonStagePlotController : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using JsMaker;
 using LitJson;
 using AR;
 

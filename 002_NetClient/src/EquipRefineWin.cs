@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using RO;
 
 /// <summary>
 /// 装备精炼面板

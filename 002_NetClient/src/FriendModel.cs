@@ -7,7 +7,6 @@ using UniRx;
 
 using NetClient;
 
-using UIDefine;
 
 public class FriendModel : IPersistent
 {

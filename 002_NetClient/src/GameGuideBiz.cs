@@ -1,4 +1,3 @@
-using yugioh.net.extend;
 
 public class GameGuideBiz : CatBizBase {
     public GuideInfo GuideInfo;

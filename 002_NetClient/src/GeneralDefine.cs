@@ -1,4 +1,3 @@
-using Cat;
 using System.Collections.Generic;
 
 /// <summary>

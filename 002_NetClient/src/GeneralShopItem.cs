@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Game.UI;
 using System.Collections.Generic;
 using UniRx;
 

@@ -1,6 +1,5 @@
 using Debugger;
 using NetClient;
-using NetBattle;
 using System;
 
 public class GlobalDungeonModel : IGlobalDungeonModel, IPersistent

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using HeroModule;
+using static HeroModule;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using CatClient;
-using Daikon;
 using UnityEngine.EventSystems;
 using System;
 

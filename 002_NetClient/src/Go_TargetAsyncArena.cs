@@ -1,6 +1,5 @@
 using UnityEngine;
 using LuaInterface;
-using RCSBuildScript;
 using UnityEngine.UI;
 
 /// <summary>

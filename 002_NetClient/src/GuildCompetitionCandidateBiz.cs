@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using GF.ProtoBuf;
 
 /// <summary>
 /// Wraps the competition and guild models for the candidate-stage screens; the slot list, stage and

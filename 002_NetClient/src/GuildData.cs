@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using IXTADOR.UI;
 using UnityEngine;
 using NetClient;
 using LitJson;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using HeroModule;
+using static HeroModule;
 /// <summary>
 /// Scroll list that shows heroes five to a row and recycles a fixed pool of row views, moving row
 /// data between three lists as rows scroll past.

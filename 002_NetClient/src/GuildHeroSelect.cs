@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using HeroModule;
+using static HeroModule;
 
 
 /// <summary>

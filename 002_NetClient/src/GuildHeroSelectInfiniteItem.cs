@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using HeroModule;
+using static HeroModule;
 
 /// <summary>
 /// One grid row holding five hero slots, filled from a HeroHelpGroup as the row is recycled.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Utility;
 
 /// <summary>
 /// A recycled row in the guild chest-help list. The scroll rect swaps its data as rows wrap around.

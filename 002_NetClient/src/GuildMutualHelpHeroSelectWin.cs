@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Module.Log;
-using HeroModule;
-using GN;
-using Game.Cooperation.GuildMutualHelp;
+using static HeroModule;
 
 public class GuildMutualHelpHeroSelectWin : UIBaseWindow, IEscapeClickHandler
 {

@@ -4,7 +4,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.Events;
 using System.Collections;
 using System.Collections.Generic;
-using Comp.Data;
 
 /// <summary>
 /// 公会互助

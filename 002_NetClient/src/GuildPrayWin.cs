@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using NetClient;
 using UniRx;
-using CustomEventHandle;
 
 public class GuildPrayWin : UIBaseWindow, IEscapeClickHandler
 {

@@ -1,4 +1,3 @@
-using Attribute;
 using Data;
 using UnityEngine;
 using System.Collections.Generic;

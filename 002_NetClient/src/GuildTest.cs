@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using DataModel;
-using GameCmd;
 
 public class GuildTest : Singleton<GuildTest>
 {

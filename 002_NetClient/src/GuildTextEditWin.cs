@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using TEngine.Core;
 
 /// <summary>
 /// Edits either the guild notice or the guild declaration; the window's biz decides which through

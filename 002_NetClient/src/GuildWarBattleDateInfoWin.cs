@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System;
 using NetClient;
 using UnityEngine.EventSystems;
-using TEngine.Core;
 
 /// <summary>
 /// Shows at most five players per side; rows past the team size are hidden.

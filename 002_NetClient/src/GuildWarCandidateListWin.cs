@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using TEngine.Core;
 
 /// <summary>
 /// Lets the player pick up to PARTNER_COUNT heroes for the guild competition team and save them.

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using EngineCore;
 
 /// <summary>
 /// Bracket window for the cross-server stage. It draws 16 guild slots, the progress lines of later

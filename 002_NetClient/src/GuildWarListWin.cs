@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using EngineCore;
 using UnityEngine;
 using UnityEngine.UI;
 /// <summary>

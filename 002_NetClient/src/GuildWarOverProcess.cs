@@ -1,4 +1,3 @@
-using GameClient;
 using NetClient;
 using System.Collections;
 using System.Collections.Generic;

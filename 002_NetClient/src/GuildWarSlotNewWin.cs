@@ -4,12 +4,8 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using System.Collections.Generic;
-using Config.Product;
-using DataModel;
-using Config;
-using TableConfig;
+using static Config;
 using DG.Tweening;
-using Config.DBProto.Common;
 
 /// <summary>
 /// Preparation screen for one guild-war battlefield with five slots. It refreshes from guild-fight

@@ -1,8 +1,6 @@
-using Config.DBProto.Common;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using TableConfig;
 
 /// <summary>
 /// Dialog for editing the minimum level and power needed to join the guild. Values are capped at

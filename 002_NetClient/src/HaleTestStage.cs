@@ -1,8 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using SuperPlatform;
-using Stage;
+using static Stage;
 
 /// <summary>
 /// Test stage with fixed data: it spawns actor 120 as attacker and actor 260 as defender, then

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using ui;
 
 /// <summary>
 /// Lists every formation bonus, reached ones first, each marked reached or not.

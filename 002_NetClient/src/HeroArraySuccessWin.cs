@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ui;
 
 /// <summary>
 /// Announces a newly reached formation bonus, its name and the stat it grants.

@@ -3,9 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Module.Log;
-using GameSave;
-using HeroModule;
+using static HeroModule;
 
 public class HeroArrayViceHeroBehavior : MonoBehaviour
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using HeroModule;
+using static HeroModule;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using AscENT.AR.Framework.Log;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

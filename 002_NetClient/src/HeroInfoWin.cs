@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using HeroModule;
+using static HeroModule;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using LegendaryTale;
 using System;
 using System.Collections;
 using System.Collections.Generic;

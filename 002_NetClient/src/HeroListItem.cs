@@ -1,6 +1,6 @@
 using UnityEngine.UI;
 using System;
-using HeroModule;
+using static HeroModule;
 using UnityEngine.Events;
 using UnityEngine;
 

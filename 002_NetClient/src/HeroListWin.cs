@@ -4,11 +4,8 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
-using Utils;
-using GameAVG;
 using ProtoTable;
 
-using SPROTO;
 
 /// <summary>
 /// 英雄列表界面

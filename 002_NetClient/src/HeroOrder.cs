@@ -1,5 +1,5 @@
 using UniRx;
-using HeroModule;
+using static HeroModule;
 
 /// <summary>
 /// One team slot. mInHeroId of -1 means empty; mHeroInfo only matters while it is not -1.

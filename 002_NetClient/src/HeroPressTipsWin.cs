@@ -2,9 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
-using GameAVG;
 using ProtoTable;
-using Utils;
 
 public class HeroPressTipsWin : UIBaseWindow
 {

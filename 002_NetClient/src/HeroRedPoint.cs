@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using HeroModule;
+using static HeroModule;
 using UniRx;
 using UnityEngine;
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using GameAVG;
 using ProtoTable;
-using Utils;
 using UniRx;
 
 /// <summary>

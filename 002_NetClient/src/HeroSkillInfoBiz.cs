@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameDefine;
 public class HeroSkillInfoBiz: CatBizBase
 {
     public int ActorId;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Debugger = UnityEngine.Debug;
 using UnityEngine.UI;
-using HeroModule;
+using static HeroModule;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 

@@ -1,4 +1,4 @@
-using HeroModule;
+using static HeroModule;
 
 /// <summary>
 /// Holds one hero's id and a snapshot of its data, read once when the tooltip is built and not

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DataModel;
 
 /// <summary>
 /// Test helper: pressing F opens the hero training window for the current hero once it reaches the

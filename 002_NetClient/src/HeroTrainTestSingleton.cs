@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DataModel;
 
 public class HeroTrainTestSingleton : Singleton<HeroTrainTestSingleton>
 {

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 using UniRx;
 
-using HeroModule;
+using static HeroModule;
 
 /// <summary>
 /// 角色升星预览

@@ -1,4 +1,4 @@
-using HeroModule;
+using static HeroModule;
 
 /// <summary>
 /// Carries what the upgrade success screen shows: which hero, the kind of upgrade and the property

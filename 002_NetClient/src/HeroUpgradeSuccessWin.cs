@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
-using HeroModule;
+using static HeroModule;
 
 public class HeroUpgradeSuccessWin : UIBaseWindow, IPointerClickHandler, IEscapeClickHandler
 {

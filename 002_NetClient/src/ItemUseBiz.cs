@@ -1,5 +1,4 @@
-using AResUpdate;
-using Config;
+using static Config;
 using UniRx;
 using System;
 using UnityEngine;

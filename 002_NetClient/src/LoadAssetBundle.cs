@@ -3,7 +3,6 @@ using System.Text;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using FilterDebug;
 public class LoadAssetBundle : Singleton<LoadAssetBundle>
 {
     public static string EFFECT_ASSETBUNDLE_NAME     = "effect";

@@ -1,4 +1,3 @@
-using GameUtils;
 using ROSystem;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,7 +1,3 @@
-using com.nucleus.h9.net.tcp.ServerPacket;
-using CustomDataStruct;
-using DataStruct;
-using GameModuleAdapter;
 using UnityEngine;
 using Debugger = UnityEngine.Debug;
 using UnityEngine.UI;

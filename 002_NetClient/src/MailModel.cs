@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using NetClient;
-using COR.UI;
 
 /// <summary>
 /// Holds the mail list loaded from the server and handles reading mail and claiming attachments

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using LuaFramework;
-using EventFunc;
 
 /// <summary>
 /// Tracks which home view, airship or world map, is active, and switches cameras, raycasters,

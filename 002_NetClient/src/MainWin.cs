@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using GameFramework;
-using GameFramework.OpenServiceActivity;
 using UniRx;
 
 // 类说明 ：主界面

@@ -1,5 +1,4 @@
 using System;
-using SuperPlatform;
 using UnityEngine;
 
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Talnozo;
-using AppStateFramework;
 
 /// <summary>
 /// Tracks the local player's three heroes and the free-for-all scoreboard, and forwards death,

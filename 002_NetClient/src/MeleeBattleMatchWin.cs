@@ -1,4 +1,3 @@
-using AppStateFramework;
 using UnityEngine;
 using UnityEngine.UI;
 using NetClient;

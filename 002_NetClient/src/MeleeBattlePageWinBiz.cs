@@ -1,5 +1,3 @@
-using EngineUtility;
-using StateBody;
 
 using UnityEngine;
     

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
-using Bacon;
     
 /// <summary>
 /// Win_MeleeBattleTask_乱战任务界面

@@ -1,5 +1,3 @@
-using Battle;
-using ScriptAssembly;
 using System;
 using AR;
 using UniRx;

@@ -3,12 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using CatLib;
 using UnityEngine;
-using RapidJson;
-using MobaHeros.Bussiness.NetState;
-using MobaHeros.PVE;
-using LinqTools;
 using LuaFramework;
-using EventFunc;
 using Newtonsoft.Json;
 using PF;
 

@@ -2,19 +2,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using DragonU3DSDK;
-using DragonU3DSDK.AssetBundle;
-using DragonU3DSDK.Config;
 using System;
 using NetClient;
-using DragonU3DSDK.Storage;
-using U3D_Render;
-using U3D_Render.Common;
-using UtilPlayerPrefs = DragonU3DSDK.Storage.PlayerPrefs;
 using PDataInfo = DragonPlayerInfoInternalModule.PDataInfo;
 using PDataNet = DragonPlayerInfoInternalModule.PDataNet;
 using ProtoBuf;
-using StageModule;
 
 public partial class NetBattleMgr : Singleton<NetBattleMgr> {
     private void OnFingerTouched(CNAbstractController _cNAbstractController) {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System;
 using NetClient;
-using Nirvana;
 
 public partial class NetBattleMgr : Singleton<NetBattleMgr>
 {

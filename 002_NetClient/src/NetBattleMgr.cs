@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using NetClient;
 using System;
-using Kernel.Asset;
 using System.Linq;
 
 public partial class NetBattleMgr: Singleton<NetBattleMgr>

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using GameCmd;
-using DataModel;
 
 public class NetDropGroundItem
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Script.Common;
 
 /// <summary>
 /// Trial stage for a newly unlocked hero: the hero is restored to full HP on every hit, and group 2

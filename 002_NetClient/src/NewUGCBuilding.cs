@@ -1,5 +1,4 @@
 using UnityEngine;
-using ArpgUnitBattle;
 
 /// <summary>
 /// Wraps one map building as a battle actor and forwards its hurt and death events to the battle

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using HeroModule;
+using static HeroModule;
 
 /// <summary>
 /// Binds the hero picker to one defence point, so every hero chosen here goes to mBindPosIndex.

@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using GameCmd;
-using common;
-using HeroModule;
+using static HeroModule;
 
 public class NewUGCCandidateHeroInfoCtrl : MonoBehaviour,IPointerClickHandler
 {

@@ -2,7 +2,7 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.ScrollRectEx;
-using HeroModule;
+using static HeroModule;
 
 public class NewUGCCandidateWin : UIBaseWindow
 {

@@ -1,9 +1,5 @@
 using System.Collections.Generic;
-using Battle;
-using Core;
 using Data;
-using GameLogic;
-using ProtocolBuffer;
 using UnityEngine;
 
 /// <summary>

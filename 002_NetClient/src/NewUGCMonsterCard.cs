@@ -1,5 +1,3 @@
-using Utility;
-using DashFire;
 using PF;
 using UniRx;
 

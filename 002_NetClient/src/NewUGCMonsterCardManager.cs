@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Utility;
 using ProtoBuf;
-using DashFire;
 using PF;
 using UniRx;
 

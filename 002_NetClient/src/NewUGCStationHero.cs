@@ -1,11 +1,7 @@
 using UnityEngine;
-using PrilaTec.SecurityUtils;
 using CatLib;
 using System;
 using System.Collections.Generic;
-using SkillSystem;
-using Cfg;
-using Cfg.StringValueTable;
 
 public class NewUGCStationHero
 {

@@ -1,6 +1,5 @@
 using System;
 using fsm;
-using Mobile.Utils.EventController.InputEvent;
 using UnityEngine;
 
 

@@ -1,4 +1,3 @@
-using DataModel;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

@@ -6,9 +6,7 @@ using UnityEngine.Events;
 
 using CatLib;
 
-using RefUtility;
-using HeroModule;
-using WorldBossModule;
+using static HeroModule;
 
 /// <summary>
 ///  战斗详情界面

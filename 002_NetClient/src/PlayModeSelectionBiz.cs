@@ -2,9 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using CatLib;
-using RefUtility;
 
-using Debugger = CatLib.Debugger;
 
 /// <summary>
 /// Orders the game modes, tells whether they are unlocked or have a notification dot, and opens

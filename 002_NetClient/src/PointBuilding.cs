@@ -1,4 +1,3 @@
-using Cross;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FlyEffectHelper;
 using System.Collections;
 using System.Collections.Generic;
 

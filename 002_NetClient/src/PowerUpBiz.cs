@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using CatLib;
 using UnityEngine;
 using UnityEngine.UI;
-using RefUtility;
-using Debugger = CatLib.Debugger;
 using DG.Tweening;
-using SkillModule;
-using HeroModule;
+using static HeroModule;
 public class PowerUpBiz : CatBizBase {
     public List<CombatPowerSecondGuideData> EquipmentRecommend = new List<CombatPowerSecondGuideData>();
 

@@ -1,11 +1,8 @@
 using CatLib;
 using UnityEngine;
 using UnityEngine.UI;
-using RefUtility;
-using Debugger = CatLib.Debugger;
 using DG.Tweening;
-using SkillModule;
-using HeroModule;
+using static HeroModule;
 
 public class PowerUpEquipInfiniteItem : InfiniteItem {
     private Go_PowerUpListItem item;

@@ -1,4 +1,3 @@
-using Welrovo.Util;
 
 /// <summary>
 /// Maps a quest's content type to the screen where that quest can be done, so the player can jump

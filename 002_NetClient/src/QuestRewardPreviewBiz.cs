@@ -1,4 +1,3 @@
-using Welrovo.Util;
 using System.Collections.Generic;
 
 public class QuestRewardPreviewBiz:CatBizBase

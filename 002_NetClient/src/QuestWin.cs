@@ -1,4 +1,3 @@
-using Assets.Scripts.UI._3DUI;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;

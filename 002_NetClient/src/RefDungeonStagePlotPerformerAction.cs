@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using SQLite4Unity3d;
-using FenraTia;
 using UnityEngine;
 
 /// <summary>

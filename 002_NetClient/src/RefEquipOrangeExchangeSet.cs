@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using SQLite4Unity3d;
 using System.Collections.Generic;
-using EquipType = EquipShopProto.EquipType;
 [NeedToExportSqlite]
 public class RefEquipOrangeExchangeSet : CatConfigDataBase<RefEquipOrangeExchangeSet>, IDirectSQLiteData
 {

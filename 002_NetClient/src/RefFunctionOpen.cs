@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using LitJson;
-using CFG;
 using SQLite4Unity3d;
 
 [NeedToExportSqlite]

@@ -1,4 +1,3 @@
-using AppDto;
 using LZ4;
 using LitJson;
 using SQLite4Unity3d;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FlyEffectHelper;
 
 /// <summary>
 /// Rescue stage rules; here only the time limit can end the stage.

@@ -1,4 +1,3 @@
-using Entity_CatProj;
 using UnityEngine;
 using UniRx;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
 using UniRx;
-using ccmsg;
 
 public class RobWin : UIBaseWindow, IEscapeClickHandler
 {

@@ -1,4 +1,3 @@
-using Assets.Scripts.Framework.Localization;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

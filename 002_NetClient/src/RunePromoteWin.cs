@@ -1,8 +1,7 @@
 // 英雄升阶界面
 
 using System.Collections.Generic;
-using UISystem;
-using HeroModule;
+using static HeroModule;
 using UnityEngine;
 using System.Text;
 using System;

@@ -1,7 +1,6 @@
 using System;
-using GameUtils;
 using ROSystem;
-using HeroModule;
+using static HeroModule;
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;

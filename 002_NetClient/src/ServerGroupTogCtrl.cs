@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SPacket;
 
 /// <summary>
 /// Server group tab; selecting it raises either the index callback or the plain callback, never

@@ -4,7 +4,6 @@ using System.Collections;
 using UnityEngine;
 using FMODUnity;
 using System.Collections.Generic;
-using RangerShareAR;
 
 public class Stage : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Debugger;
-using Braririx.Device;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
-using EasyPerformance;
 
 /// <summary>
 /// 星魂抽卡

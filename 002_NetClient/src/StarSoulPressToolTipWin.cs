@@ -1,6 +1,5 @@
 using Debugger;
 using System.Collections.Generic;
-using UI;
 using UnityEngine;
 using UnityEngine.UI;
 

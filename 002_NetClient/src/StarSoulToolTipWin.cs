@@ -1,4 +1,3 @@
-using Client;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using HeroModule;
+using static HeroModule;
 
 /// <summary>
 /// 英雄星魂界面

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Assets.Scripts.Game.Function.Window.WindowPrefabItem;
 
 public struct DialogData
 {

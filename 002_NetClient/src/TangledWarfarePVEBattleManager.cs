@@ -1,6 +1,5 @@
 using UnityEngine;
 using Debugger;
-using DungeonData;
 
 /// <summary>
 /// Adds nothing to the base battle manager; all behaviour is inherited.

@@ -1,4 +1,4 @@
-using HeroModule;
+using static HeroModule;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

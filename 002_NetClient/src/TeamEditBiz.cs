@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using HeroModule;
+using static HeroModule;
 using UniRx;
 
 /// <summary>

@@ -1,9 +1,7 @@
 using CatLib;
 using Debugger;
-using GameMessageComponent;
-using HeroModule;
+using static HeroModule;
 using NetClient;
-using RefTable;
 using System;
 using System.Collections.Generic;
 using UniRx;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DataTable;
 using NetClient;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using ClientService;
 using UnityEngine;
 
 /// <summary>

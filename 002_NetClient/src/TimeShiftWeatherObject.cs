@@ -1,5 +1,5 @@
 using UnityEngine;
-using Stage;
+using static Stage;
 
 public class  TimeShiftWeatherObject: TimeShiftBaseObject
 {

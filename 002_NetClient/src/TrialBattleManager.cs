@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Npc;
 using System.Collections.Generic;
 using Debugger;
 

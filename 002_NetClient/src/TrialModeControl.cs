@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using AppDataConverter;
-using GameData;
 using NetClient;
 using System;
 using Debugger;

@@ -2,9 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System.Collections.Generic;
-using AppDataConverter;
 using NetClient;
-using GameData;
 
 /// <summary>
 /// Data side of trial mode selection: holds the client list of open modes and asks the model for

@@ -4,11 +4,6 @@ using UnityEngine.EventSystems;
 using System;
 using UniRx;
 using Data;
-using NorneVia.Sound;
-using SLGCommon;
-using Module.Message;
-using NorneVia.CommonProto;
-using DunGeonModule;
 
 /// <summary>
 /// Window for one trial mode: a difficulty list and a detail panel, only one of them visible at a

@@ -1,5 +1,4 @@
 using System;
-using AssetPipeline;
 using fsm;
 using UnityEngine;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using LitJson;
 using UnityEngine;
 using UniRx;
-using HeroModule;
+using static HeroModule;
 
 /// <summary>
 /// Editable grid of one island layout, stored row-major with index = row * mColumn + column. For

@@ -1,4 +1,3 @@
-using LevelRewardTable;
 using System;
 using System.Collections.Generic;
 

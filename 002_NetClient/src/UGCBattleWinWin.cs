@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using Debugger;
 using NetClient;
-using HeroModule;
+using static HeroModule;
 
 /// <summary>
 /// 地图副本战斗结束画面

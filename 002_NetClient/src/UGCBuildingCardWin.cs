@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
-using HeroModule;
-using UGCModule;
+using static HeroModule;
 using UnityEngine;
 using UnityEngine.UI;
 using Debug = UnityEngine.Debug;

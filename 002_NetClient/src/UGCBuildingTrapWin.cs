@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UGCModule;
 using UnityEngine;
 using UnityEngine.UI;
 

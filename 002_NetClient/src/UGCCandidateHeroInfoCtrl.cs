@@ -1,7 +1,7 @@
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine;
-using HeroModule;
+using static HeroModule;
 
 /// <summary>
 /// Clickable candidate entry; clicking stations this hero through the edit logic it was given.

@@ -1,5 +1,4 @@
-using HeroModule;
-using UGCModule;
+using static HeroModule;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-using Attr;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using System;
-using TsiU3DEditor;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,12 +1,7 @@
 using System.Collections.Generic;
 using NetClient;
-using NorneVia.IOC;
-using Ant.Platform;
-using Ant.Common;
 using UnityEngine;
-using Ant.Log;
 using Framework;
-using Ant.DataType;
 
 public struct UGCCastleData
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using UnityEngine.EventSystems;
-using Logic;
 
 /// <summary>
 /// 编辑模式兵营建筑物

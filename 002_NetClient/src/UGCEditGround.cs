@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using DG.Tweening;
-using PeldeTra;
 
 /// <summary>
 /// Drag-and-pinch board. Pan and zoom set destination values, and LateUpdate eases the real

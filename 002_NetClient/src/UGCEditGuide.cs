@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using DG.Tweening;
-using PeldeTra;
 
 /// <summary>
 /// This is the attack start marker. Pressing it starts path drawing, and it eases toward the cell

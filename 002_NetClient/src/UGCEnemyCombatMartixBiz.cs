@@ -1,5 +1,4 @@
 using UnityEngine;
-using PeldeTra;
 
 /// <summary>
 /// This holds one enemy combat matrix together with its index. Both can be set only in the

@@ -1,4 +1,3 @@
-using LevelsModel;
 using System;
 using System.Collections.Generic;
 using UnityEngine.UI;

@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
-using LevelsModel;
-using Assets.Script.Common;
 
 /// <summary>
 /// Ugc 资源条

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GarteVan;
 using UnityEngine.EventSystems;
 
 public class UGCTileCameraController : MonoBehaviour

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using DataModel;
-using libx;
 using System.Collections.Generic;
 
 /// <summary>

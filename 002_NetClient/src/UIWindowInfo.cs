@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using HeroModule;
+using static HeroModule;
 
 /// <summary>
 /// Runs in edit mode so the font context menu actions work on prefabs outside play mode.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameUtil;
 
 /// <summary>
 /// World-map structure on a player island that spawns its prefab and opens the attack deploy window

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using HeroModule;
+using static HeroModule;
 using System;
 
 /// <summary>

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System;
 using Spine.Unity;
-using GameStat;
 
 
 public class UniqueEquipTrainWin : UIBaseWindow

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using NetClient;
-using GameProtocol;
 
 /// <summary>
 /// 鼓舞界面

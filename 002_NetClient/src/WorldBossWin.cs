@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using UnityEngine;
 using UnityEngine.Events;
 using NetClient;
-using Client_Data;
 
 
 /// <summary>

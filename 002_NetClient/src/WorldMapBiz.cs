@@ -2,10 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using CatLib;
-using Cross;
 using NetClient;
 using UnityEngine;
-using bbproto;
 
 /// <summary>
 /// Drives the world map for the stage: binds model callbacks, restores unlocked fog, and steps

@@ -1,6 +1,4 @@
-using Engine.Utility;
 using FMODUnity;
-using Logic;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Utility;
 using System;
 
 /// <summary>

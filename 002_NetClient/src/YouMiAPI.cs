@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
-using elvevex_cyclone;
 
 /// <summary>
 /// Every public entry point returns early while function 70 is closed. Requests go to the SDK as

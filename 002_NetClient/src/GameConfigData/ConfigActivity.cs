@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GameConfigData;
-using GameEnum;
-using GameFramework;
-using GameLogic;
 using LitJson;
 using SQLite4Unity3d;
 using UnityEngine;

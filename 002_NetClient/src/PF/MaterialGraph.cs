@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using PF;
 using PF.Asset;
-using CatJson;
-using GamePlay.BattleWall;
 
 namespace PF
 {
