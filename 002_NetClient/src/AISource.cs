@@ -1,16 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-/// <summary>
-/// Implemented by nodes that own children, so a tree editor or loader can attach and detach nodes
-/// generically. The tag picks the slot where a node has more than one.
-/// </summary>
-public interface IHasChildNode
-{
-    bool AddChildNode(BaseActorAINode _node, string _tag);
-    bool DelChildNode(BaseActorAINode _node, string _tag);
-}
-
 #region AICondition
 
 /// <summary>

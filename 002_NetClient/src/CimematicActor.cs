@@ -1,19 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-/// <summary>
-/// The integer value of each member is used as an index into CinematicActor.emotionList. Reordering
-/// or inserting members shifts which clip is played.
-/// </summary>
-public enum Emotion
-{
-    Normal,
-    Disappointed,
-    Doubt,
-    Shock,
-    Smile,
-}
-
 public class CinematicActor : MonoBehaviour {
 
 	#region FSM references

@@ -251,7 +251,7 @@ public class CombineWin : UIBaseWindow
             AwardReceiveBiz receiveBiz = new AwardReceiveBiz(null,
                                                              Singleton<ItemManager>.Instance.GetCompoundequip(),
                                                              Singleton<ItemManager>.Instance.GetCompoundItem());
-            Singleton<UIWindowController>.Instance.OpenWindow<AwardReceiveWin>(receiveBiz);
+            Singleton<UIWindowController>.Instance.OpenWindow(nameof(AwardReceiveWin), receiveBiz);
         }
 
         Go_CombineResult.Euqip.Value = resultItem;
@@ -282,7 +282,7 @@ public class CombineWin : UIBaseWindow
         List<NetClient.OtherItem2> list = Singleton<ItemManager>.Instance.GetMaterialsItemStack();
 
         AwardReceiveBiz receiveBiz = new AwardReceiveBiz(null, null, list);
-        Singleton<UIWindowController>.Instance.OpenWindow<AwardReceiveWin>(receiveBiz);
+        Singleton<UIWindowController>.Instance.OpenWindow(nameof(AwardReceiveWin), receiveBiz);
         SingletonMonoBehaviour<UIRootTwoD>.Instance.OpenRaycaster();
     }
 

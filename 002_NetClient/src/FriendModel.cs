@@ -1548,5 +1548,3 @@ public class FriendModel : IPersistent
         this.SetRecvInviteRedPoint(true);
     }
 }
-
-public delegate void OnFriendListChange();

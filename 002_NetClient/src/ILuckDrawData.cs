@@ -1,4 +1,4 @@
-public interface ILuckDrawData
+public partial interface ILuckDrawData
 {
     /// <summary>
     /// Returns the draw data held on the client.

@@ -7,5 +7,5 @@ public interface IPersistent
     /// Init and Unit are called as a pair around the object's lifetime.
     /// </summary>
     void Init();
-    void Unit();
+    void Unit() { }
 }

@@ -4,7 +4,7 @@
 using System.Collections.Generic;
 using NetClient;
 
-public interface ILuckDrawNetwork
+public partial interface ILuckDrawNetwork
 {
     event System.Action ActivityLuckdrawStateChangeEvent;
 
@@ -26,7 +26,7 @@ public interface ILuckDrawNetwork
     void SetDiamondLuckdrawCount(int _count);
 }
 
-public interface ILuckDrawData
+public partial interface ILuckDrawData
 {
     /// <summary>
     /// 是否活动抽卡中

@@ -70,33 +70,6 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr> {
         );
     }
     
-    //获取服务器时间
-    private void GetServerTime(System.Action _cb) {
-        this.b_isSynNetInterval = true;
-        this.i_synIntervalTimes = 10;
-        ProtoSender.Send_FSGetServerTime(
-            delegate (ProtoSend _protoSend, ProtoRecv _protoRecv) {
-                switch (_protoRecv.InCode) {
-                    case InCodes.FSGetServerTimeOk:
-                        FSGetServerTimeOk fSGetServerTimeOk = new FSGetServerTimeOk();
-                        _protoRecv.UnPack(fSGetServerTimeOk);
-                        // timeInterval is the server timestamp minus the local clock. It is only
-                        // set on success; OpNg clears the sync flag and the callback never runs,
-                        // so fight responses do not start.
-                        this.timeInterval = fSGetServerTimeOk._timestamp - CatServerTimeUtil.instance.GetTime();
-                        if (null != _cb) {
-                            _cb();
-                        }
-                        break;
-                    case InCodes.OpNg:
-                        this.b_isSynNetInterval = false;
-                        _protoRecv.Buffer.ReadUTF8String();
-                        break;
-                }
-            }
-        );
-    }
-
     //战斗完成
     private void OnBindClientFSFightFinished(FSFightFinished _fSFightFinished) {
         this.b_isFinlish = true;

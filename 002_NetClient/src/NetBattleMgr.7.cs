@@ -371,26 +371,6 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
 
     private object LockBeginFightTime_setter = new object();
 
-    private void OnLoadingEnd(Action _cb)
-    {
-        CatDebugger.Log(string.Format("NetBattleMgr.OnLoadingEnd()，进入同步战斗，场景加载完成 现为 EDungeonStage {0} FightSession.IsFightCrated {1} FightSession.FS_Future {2}", (int)I_GS, FightSession.IsFightCrated, FightSession.IsFightCrated ? (FsFuture != null).ToString() : LocalTimeMs + " "));
-        // Protocol handling is enabled before the loading callback runs, so messages arriving
-        // during or after that callback are processed.
-        NetHandler.EnableReceiveProtoHandler();
-        _cb();
-
-        IsFinishedLoading = true;
-
-        // 通知服务端可以开始接收...第一操作
-        while (LockBeginFightTime_setter != null && FS_Future == null)
-        {
-            // 发送FsLoadOk之前不执行同步，避免载入副本太慢导致帧编号与服务端相差太多几乎全都丢弃
-            Tick();
-        }
-
-        ProtoSender.Send_FsLoadOk();
-    }
-
     private IEnumerator T_DoStartSendGetServerTime(int _time, Action _cb, Action<ProtoSend, ProtoRecv> _onReceive)
     {
         CatDebugger.Log(string.Format("NetBattleMgr.T_DoStartSendGetServerTime()，第1步 同步时间 保护时间 ： {0}", _time));

@@ -2,13 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 
-public enum UGCMapCtrlType
-{
-    None,
-    Move,
-    Scale
-}
-
 public class UGCMapEnviroMgr : SingletonMonoBehaviour<UGCMapEnviroMgr>
 {
     public float cameraDragXMin = -5100;

@@ -5,12 +5,6 @@ using NetClient;
 using System.Collections.Generic;
 using System;
 
-public delegate void OnIdsChange(List<int> idList);
-public delegate void OnUGCOpponentListChange(List<UGCSceneOpponentInfo> list);
-
-public interface IUGCMapInterface
-{
-};
 public class UGCMapModel : IUGCMapInterface, IPersistent
 {
     public string TestDefenderForm

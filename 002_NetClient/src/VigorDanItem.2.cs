@@ -1,11 +1,7 @@
 using System.Collections.Generic;
 using NetClient;
 
-public class VigorDanItem : Item,IItemUseNumLimit,IItemUse {
-    public VigorDanItem(int itemId):base(itemId)
-    {
-    }
-
+public partial class VigorDanItem : Item,IItemUseNumLimit,IItemUse {
     public void Use(int itemNum)
     {
         // 如果数量不足
@@ -33,30 +29,6 @@ public class VigorDanItem : Item,IItemUseNumLimit,IItemUse {
         // Item id and count are narrowed to ushort, so values above 65535 wrap.
         ProtoSender.Send_UseItem((ushort)UniformRefdata.ItemID, (ushort)itemNum, OnRecv_UseItem);
      }
-
-    private void OnRecv_UseItem(NetClient.ProtoSend _protoSend, NetClient.ProtoRecv _protoRecv)
-    {
-        switch (_protoRecv.InCode)
-        {
-            case InCodes.GainItemBatch:
-                GainItemBatch _msg = new GainItemBatch();
-                _protoRecv.UnPack(_msg);
-                List<OtherItem2> _itemSet = _msg._item_set;
-                // The reported gain is the sum of all granted quantities in the reply.
-                int addVigor = 0;
-                for (int i = 0; i < _itemSet.Count; i++)
-                {
-                    int num = (int) _itemSet[i]._quantity;
-                    addVigor += num;
-                }
-                MsgSender.SendMsg(SendType.ResourceBuyReturn,null);
-                GameMessage.TipsMessage(string.Format(RefLanguage.GetLanguage("VigorDanUseSuccess").Content,addVigor), 200f, 1f);
-                break;
-            case InCodes.OpNg:
-                CatDebugger.Log("使用失败");
-                break;
-        }
-    }
 
     public int GetCurMaxCanUseNum()
     {

@@ -1,21 +1,10 @@
 using NetClient;
 
 
-public class VigorDanItem  : Item,IItemUseNumLimit,IItemUse
+public partial class VigorDanItem  : Item,IItemUseNumLimit,IItemUse
 {
     public VigorDanItem(int itemId) :base(itemId)
     {
-    }
-
-    /// <summary>
-    /// 使用道具
-    /// </summary>
-    /// <param name="itemNum">道具数量</param>
-    public void Use(int itemNum)
-    {
-        // Unlike the energy dan, this sends with no client-side stock or cap check, and the id and
-        // count are truncated to ushort.
-        ProtoSender.Send_UseItem((ushort)this.UniformRefdata.ItemID, (ushort)itemNum, OnRecv_UseItem);
     }
 
     //获取道具数量
@@ -61,26 +50,5 @@ public class VigorDanItem  : Item,IItemUseNumLimit,IItemUse
             default:
                 break;
         }
-    }
-
-    /// <summary>
-    /// Overall:Vigor精力值道具一次可使用的最大值
-    /// 取当前精致和上限的差值 除以 当前道具一次可使用产生的精值
-    /// </summary>
-    public int GetCurMaxCanUseNum()
-    {
-        int curValue = Singleton<CurrencyMgr>.Instance.Vigor.Value;
-        int UpValue =  Singleton<CurrencyMgr>.Instance.VigorUpperLimit.Value;
-        int MaxGetNum = GetAddResNumPer();
-
-        if (MaxGetNum <= 0)
-        {
-            CatDebugger.LogError("分母为0");
-            return 0;
-        }
-        // Integer division rounds down, e.g. limit 120, current 50, 20 per item gives 3. A
-        // non-positive gain value returns 0 to avoid dividing by zero.
-        int CanUseMaxNum = (UpValue - curValue) / (MaxGetNum);
-        return CanUseMaxNum;
     }
 }
