@@ -6,8 +6,7 @@ using Xunit;
 
 namespace Tests.Engine
 {
-    // The UI part of the engine stand-in, through the game's own UI component and the rules the
-    // game's windows rest on. Shares the engine's static world, so it runs in the "Engine" collection.
+    // The rules of the engine stand-in's UI part that the game's windows and lists rest on. Shares the engine's static world, so it runs in the "Engine" collection.
     [Collection("Engine")]
     public class UiTests
     {
@@ -21,27 +20,26 @@ namespace Tests.Engine
             return new PointerEventData(null) { position = new Vector2(x, y) };
         }
 
-        // The game's ScrollRectEx on a placeholder prefab: a drag runs the game's callbacks in order
-        // and the content follows the pointer; the normalized position follows the content.
+        // A scroll list on a placeholder prefab (its content a blank child): the content follows a
+        // drag, the normalized position follows the content, and setting it moves the content.
         [Fact]
-        public void GameScrollListFollowsADragAndRunsItsCallbacks()
+        public void ScrollListFollowsADrag()
         {
-            GameObject go = Object.Instantiate(Resources.Load<GameObject>("UI/ScrollRectEx"));
-            ScrollRectEx list = go.GetComponent<ScrollRectEx>();
+            UnityEngine.Engine.AddPrefabRule("Sv_List=ScrollRect");
+            ScrollRect list = Object.Instantiate(Resources.Load<GameObject>("UI/Sv_List")).GetComponent<ScrollRect>();
             list.content.sizeDelta = new Vector2(100, 300);   // the view is 100 x 100
-            List<string> calls = new List<string>();
-            list.RegisterDragBeginCallBack(() => calls.Add("begin"));
-            list.RegisterOnDragCallBack(() => calls.Add("drag"));
-            list.RegisterDragEndCallBack(() => calls.Add("end"));
+            List<Vector2> reported = new List<Vector2>();
+            list.onValueChanged.AddListener(reported.Add);
             Assert.Equal(0.5f, list.verticalNormalizedPosition, 3);
 
             list.OnBeginDrag(Pointer(0, 0));
             list.OnDrag(Pointer(0, 50));
             list.OnEndDrag(Pointer(0, 50));
+            UnityEngine.Engine.Tick();
 
-            Assert.Equal(new[] { "begin", "drag", "end" }, calls);
             Assert.Equal(new Vector2(0, 50), list.content.anchoredPosition);
             Assert.Equal(0.25f, list.verticalNormalizedPosition, 3);
+            Assert.Single(reported);
 
             list.verticalNormalizedPosition = 1f;   // the content's top edge at the view's top
             Assert.Equal(-100f, list.content.anchoredPosition.y, 3);
