@@ -32,7 +32,6 @@ namespace UnityEngine
 
         public static bool isPlaying => true;
         public static bool isEditor => false;
-        public static bool isMobilePlatform => false;
 
         public static RuntimePlatform platform
         {
@@ -75,7 +74,6 @@ namespace UnityEngine
         }
 
         public static string loadedLevelName => SceneLoader.LoadedName;
-        public static int loadedLevel => SceneLoader.LoadedIndex;
 
         public static void LoadLevel(string name) => SceneLoader.Request(name, false);
         public static void LoadLevel(int index) => SceneLoader.Request(SceneLoader.NameOf(index), false);

@@ -74,14 +74,7 @@ namespace UnityEngine
     public class AssetBundleRequest : AsyncOperation
     {
         internal Object m_Asset;
-        internal Object[] m_AllAssets;
         public Object asset => m_Asset;
-        public Object[] allAssets => m_AllAssets ?? (m_Asset != null ? new[] { m_Asset } : new Object[0]);
     }
 
-    public class AssetBundleCreateRequest : AsyncOperation
-    {
-        internal AssetBundle m_AssetBundle;
-        public AssetBundle assetBundle => m_AssetBundle;
-    }
 }

@@ -80,7 +80,6 @@ namespace UnityEngine
             go.m_Placeholder = src.m_Placeholder;
             go.tag = src.tag;
             go.layer = src.layer;
-            go.isStatic = src.isStatic;
             go.hideFlags = src.hideFlags;
             map[src] = go;
             Transform t = go.m_Transform;

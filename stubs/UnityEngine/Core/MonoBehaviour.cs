@@ -13,8 +13,6 @@ namespace UnityEngine
         [NonSerialized] internal bool m_Started;
         [NonSerialized] internal bool m_StartQueued;
 
-        public bool useGUILayout { get; set; } = true;
-
         // ---- Coroutines ----
 
         public Coroutine StartCoroutine(IEnumerator routine)

@@ -124,19 +124,6 @@ namespace UnityEngine
 
         public static AssetBundle LoadFromFile(string path) => Create(path);
         public static AssetBundle CreateFromFile(string path) => Create(path);
-        public static AssetBundle LoadFromMemory(byte[] binary) => Create("memory");
-
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path)
-        {
-            AssetBundleCreateRequest request = new AssetBundleCreateRequest();
-            return AsyncOperation.Begin(request, () => request.m_AssetBundle = Create(path));
-        }
-
-        public static AssetBundleCreateRequest CreateFromMemory(byte[] binary)
-        {
-            AssetBundleCreateRequest request = new AssetBundleCreateRequest();
-            return AsyncOperation.Begin(request, () => request.m_AssetBundle = Create("memory"));
-        }
 
         public Object mainAsset => m_MainAsset ?? (m_MainAsset = Placeholders.CreatePrefab(name));
 

@@ -60,7 +60,6 @@ namespace UnityEngine
                 }
                 s_LoadedName = name ?? string.Empty;
                 s_LoadedIndex = IndexOf(s_LoadedName);
-                Time.LevelLoaded();
             }
             Debug.Log("Loaded level '" + name + "'" + (additive ? " (additive)" : string.Empty));
         }

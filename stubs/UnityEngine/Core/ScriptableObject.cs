@@ -72,9 +72,9 @@ namespace UnityEngine
         private byte[] m_Bytes;
         private string m_Text;
 
-        public TextAsset() : this(string.Empty) { }
+        internal TextAsset() : this(string.Empty) { }
 
-        public TextAsset(string text)
+        internal TextAsset(string text)
         {
             m_Text = text ?? string.Empty;
         }

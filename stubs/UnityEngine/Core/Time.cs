@@ -14,7 +14,6 @@ namespace UnityEngine
         private static float s_TimeScale = 1f;
         private static int s_FrameCount;
         private static bool s_InFixedStep;
-        private static float s_LevelLoadTime;
 
         public static float time => s_InFixedStep ? s_FixedTime : s_Time;
         public static float deltaTime => s_InFixedStep ? s_FixedDeltaTime : s_DeltaTime;
@@ -22,7 +21,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime => s_UnscaledDeltaTime;
         public static float realtimeSinceStartup => s_UnscaledTime;
         public static float fixedTime => s_FixedTime;
-        public static float timeSinceLevelLoad => s_Time - s_LevelLoadTime;
         public static int frameCount => s_FrameCount;
 
         public static float fixedDeltaTime
@@ -65,11 +63,9 @@ namespace UnityEngine
 
         internal static void EndFixedStep() => s_InFixedStep = false;
 
-        internal static void LevelLoaded() => s_LevelLoadTime = s_Time;
-
         internal static void Reset()
         {
-            s_Time = s_DeltaTime = s_UnscaledTime = s_UnscaledDeltaTime = s_FixedTime = s_LevelLoadTime = 0f;
+            s_Time = s_DeltaTime = s_UnscaledTime = s_UnscaledDeltaTime = s_FixedTime = 0f;
             s_FixedDeltaTime = 0.02f;
             s_TimeScale = 1f;
             s_FrameCount = 0;

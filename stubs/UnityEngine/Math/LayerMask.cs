@@ -6,7 +6,6 @@ namespace UnityEngine
 {
     public struct LayerMask
     {
-        private static readonly string[] s_Names = new string[32];
         private static readonly Dictionary<string, int> s_Layers = new Dictionary<string, int>();
         private static int s_NextUser = 8;
 
@@ -21,7 +20,6 @@ namespace UnityEngine
 
         private static void Define(string name, int layer)
         {
-            s_Names[layer] = name;
             s_Layers[name] = layer;
         }
 
@@ -43,23 +41,6 @@ namespace UnityEngine
                 Define(layerName, layer);
                 return layer;
             }
-        }
-
-        public static string LayerToName(int layer)
-        {
-            if (layer < 0 || layer > 31) return string.Empty;
-            lock (s_Layers) return s_Names[layer] ?? string.Empty;
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string name in layerNames)
-            {
-                int layer = NameToLayer(name);
-                if (layer != -1) mask |= 1 << layer;
-            }
-            return mask;
         }
     }
 }
