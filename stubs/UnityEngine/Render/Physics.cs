@@ -36,6 +36,7 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
 
         /// <summary>The world box around the collider's shape.</summary>
         public Bounds bounds => WorldBox(LocalBox());
