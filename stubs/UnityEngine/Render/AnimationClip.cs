@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (rendering/animation/audio/physics part): animation clips,
-// animator controllers and override controllers. No clip data exists: a clip is a named blank (its
-// length is 0 unless the stand-in that makes it says otherwise); a controller lists its clips and an
-// override controller keeps the clips put in for the base's clip names.
+// animator controllers and override controllers. No clip data exists: a clip is a named blank of
+// length 0; a controller lists its clips (none for a blank placeholder) and an override controller
+// keeps the clips put in for the base's clip names.
 using System.Collections.Generic;
 
 namespace UnityEngine
