@@ -1,7 +1,6 @@
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.ScrollRectEx;
 using static HeroModule;
 
 public class NewUGCCandidateWin : UIBaseWindow
