@@ -52,11 +52,8 @@ namespace UnityEngine
         bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera);
     }
 
-    /// <summary>One vertex of a UI mesh.</summary>
+    /// <summary>One vertex of a UI mesh (the game only passes lists of them along).</summary>
     public struct UIVertex
     {
-        public Vector3 position;
-        public Color32 color;
-        public Vector2 uv0;
     }
 }

@@ -41,14 +41,12 @@ namespace UnityEngine.UI
         public Graphic targetGraphic
         {
             get { return m_TargetGraphic; }
-            set { m_TargetGraphic = value; }
         }
 
         /// <summary>The target graphic as an Image (null when it is another graphic).</summary>
         public Image image
         {
             get { return m_TargetGraphic as Image; }
-            set { m_TargetGraphic = value; }
         }
 
         public virtual bool IsInteractable()

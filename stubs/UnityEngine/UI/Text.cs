@@ -1,5 +1,7 @@
 // Stand-in for Unity's UI system (UnityEngine.UI): Text. The string and its settings are kept and
-// returned; no glyphs are laid out or drawn.
+// returned; no glyphs are laid out or drawn. On a placeholder (a blank stand-in for a missing
+// prefab) a Text without a font reads a blank font (named Arial, Unity's default), as the engine
+// fills the other missing parts of a placeholder.
 namespace UnityEngine.UI
 {
     public class Text : MaskableGraphic
@@ -23,7 +25,11 @@ namespace UnityEngine.UI
 
         public Font font
         {
-            get { return m_Font; }
+            get
+            {
+                if (m_Font == null && gameObject.m_Placeholder) m_Font = (Font)Placeholders.CreateAsset("Arial", typeof(Font));
+                return m_Font;
+            }
             set { m_Font = value; }
         }
 
