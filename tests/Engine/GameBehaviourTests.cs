@@ -1,0 +1,56 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Engine
+{
+    [Collection("Engine")]
+    public class GameBehaviourTests
+    {
+        // The game's own scripts on the engine loop: CloudAnimation (Start, then Update each frame)
+        // and HeartBeatScale (Awake, OnEnable/OnDisable, a coroutine started by name). Both compile
+        // with the engine stand-in alone; they are looked up by name because LeftOut.props keeps them
+        // out of the build until the lead regenerates it (until then this test finds them absent).
+        [Fact]
+        public void GameScriptsRunThroughAwakeStartUpdateAndACoroutine()
+        {
+            Assembly game = typeof(NetClient.AccLogin).Assembly;
+            Type cloudType = game.GetType("CloudAnimation");
+            Type heartType = game.GetType("HeartBeatScale");
+            if (cloudType == null || heartType == null) return;
+            UnityEngine.Engine.Reset();
+
+            // 30 units a second at 30 frames a second: one unit a frame, back to `left` past `right`.
+            GameObject cloudObject = new GameObject("cloud");
+            dynamic cloud = cloudObject.AddComponent(cloudType);
+            cloud.direction = (dynamic)Enum.ToObject(game.GetType("cloudDirection"), 1);
+            cloud.velocity = 30f;
+            cloud.left = -1f;
+            cloud.right = 2.5f;
+            UnityEngine.Engine.Run(2);
+            Assert.Equal(2f, cloudObject.transform.localPosition.x, 3);
+            UnityEngine.Engine.Tick();
+            Assert.Equal(-1f, cloudObject.transform.localPosition.x, 3);
+
+            // The beat swells the scale and settles back on the scale Awake saw, after 0.5 s.
+            GameObject heartObject = new GameObject("heart");
+            heartObject.transform.localScale = new Vector3(2f, 2f, 2f);
+            dynamic heart = heartObject.AddComponent(heartType);
+            heart.Trigger(1.5f, 0.5f);
+            UnityEngine.Engine.Run(7);
+            Assert.True(heartObject.transform.localScale.x > 2.5f);
+            UnityEngine.Engine.Run(10);
+            Assert.Equal(2f, heartObject.transform.localScale.x, 3);
+
+            // Deactivation stops the coroutine (OnDisable); OnEnable puts the saved scale back.
+            heart.Trigger(1.5f, 0.5f);
+            UnityEngine.Engine.Run(3);
+            Assert.True(heartObject.transform.localScale.x > 2f);
+            heartObject.SetActive(false);
+            heartObject.SetActive(true);
+            UnityEngine.Engine.Run(3);
+            Assert.Equal(2f, heartObject.transform.localScale.x, 3);
+        }
+    }
+}
