@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -6,7 +7,7 @@ using Xunit;
 
 namespace Tests.Engine
 {
-    // The rules of the engine stand-in's UI part that the game's windows and lists rest on. Shares the engine's static world, so it runs in the "Engine" collection.
+    // The engine stand-in's UI part: a game scroll list, and the rules the game's windows rest on. Shares the engine's static world, so it runs in the "Engine" collection.
     [Collection("Engine")]
     public class UiTests
     {
@@ -21,13 +22,25 @@ namespace Tests.Engine
         }
 
         // A scroll list on a placeholder prefab (its content a blank child): the content follows a
-        // drag, the normalized position follows the content, and setting it moves the content.
+        // drag, the normalized position follows the content, and setting it moves the content. The
+        // list is the game's ScrollRectEx, whose drag callbacks run in order; it is looked up by name
+        // because LeftOut.props keeps it out of the build until the lead regenerates the list (until
+        // then the engine's ScrollRect is dragged and the callbacks are not checked).
         [Fact]
-        public void ScrollListFollowsADrag()
+        public void ScrollListFollowsADragAndRunsTheGameCallbacks()
         {
-            UnityEngine.Engine.AddPrefabRule("Sv_List=ScrollRect");
-            ScrollRect list = Object.Instantiate(Resources.Load<GameObject>("UI/Sv_List")).GetComponent<ScrollRect>();
+            Type gameList = typeof(NetClient.AccLogin).Assembly.GetType("ScrollRectEx");
+            UnityEngine.Engine.AddPrefabRule("Sv_List=" + (gameList != null ? "ScrollRectEx" : "ScrollRect"));
+            ScrollRect list = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("UI/Sv_List")).GetComponent<ScrollRect>();
             list.content.sizeDelta = new Vector2(100, 300);   // the view is 100 x 100
+            List<string> calls = new List<string>();
+            if (gameList != null)
+            {
+                dynamic ex = list;
+                ex.RegisterDragBeginCallBack((Action)(() => calls.Add("begin")));
+                ex.RegisterOnDragCallBack((Action)(() => calls.Add("drag")));
+                ex.RegisterDragEndCallBack((Action)(() => calls.Add("end")));
+            }
             List<Vector2> reported = new List<Vector2>();
             list.onValueChanged.AddListener(reported.Add);
             Assert.Equal(0.5f, list.verticalNormalizedPosition, 3);
@@ -37,6 +50,7 @@ namespace Tests.Engine
             list.OnEndDrag(Pointer(0, 50));
             UnityEngine.Engine.Tick();
 
+            if (gameList != null) Assert.Equal(new[] { "begin", "drag", "end" }, calls);
             Assert.Equal(new Vector2(0, 50), list.content.anchoredPosition);
             Assert.Equal(0.25f, list.verticalNormalizedPosition, 3);
             Assert.Single(reported);
