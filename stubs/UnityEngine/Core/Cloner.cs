@@ -142,7 +142,7 @@ namespace UnityEngine
                 bool engine = IsEngineType(t);
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly) continue;
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                     if (!engine && !f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
                     yield return f;
                 }

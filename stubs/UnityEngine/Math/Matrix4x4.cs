@@ -86,8 +86,8 @@ namespace UnityEngine
         public static Matrix4x4 Inverse(Matrix4x4 m)
         {
             float[] a = new float[16];
-            for (int i = 0; i < 16; i++) a[i] = m[i % 4, i / 4];
             // a is row-major: a[r*4+c]
+            for (int i = 0; i < 16; i++) a[i] = m[i / 4, i % 4];
             float[] inv = new float[16];
             inv[0] = a[5] * a[10] * a[15] - a[5] * a[11] * a[14] - a[9] * a[6] * a[15] + a[9] * a[7] * a[14] + a[13] * a[6] * a[11] - a[13] * a[7] * a[10];
             inv[4] = -a[4] * a[10] * a[15] + a[4] * a[11] * a[14] + a[8] * a[6] * a[15] - a[8] * a[7] * a[14] - a[12] * a[6] * a[11] + a[12] * a[7] * a[10];
