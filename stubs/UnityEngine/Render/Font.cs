@@ -28,9 +28,6 @@ namespace UnityEngine
 
     public struct CharacterInfo
     {
-        public int index;
-        public int size;
-        public FontStyle style;
         /// <summary>The advance of the glyph in pixels.</summary>
         public float width;
     }
@@ -43,7 +40,7 @@ namespace UnityEngine
         internal Font() { }
 
         /// <summary>Makes the glyphs of the text available to GetCharacterInfo at that size and style.</summary>
-        public void RequestCharactersInTexture(string characters, int size, FontStyle style)
+        public void RequestCharactersInTexture(string characters, int size = 0, FontStyle style = FontStyle.Normal)
         {
             foreach (char c in characters) m_Requested.Add((c, size, style));
         }
@@ -51,15 +48,10 @@ namespace UnityEngine
         /// <summary>
         /// False (and an empty info) when the glyph was not requested at that size first, as in Unity.
         /// </summary>
-        public bool GetCharacterInfo(char ch, out CharacterInfo info, int size) => GetCharacterInfo(ch, out info, size, FontStyle.Normal);
-
-        public bool GetCharacterInfo(char ch, out CharacterInfo info, int size, FontStyle style)
+        public bool GetCharacterInfo(char ch, out CharacterInfo info, int size = 0, FontStyle style = FontStyle.Normal)
         {
             info = default(CharacterInfo);
             if (!m_Requested.Contains((ch, size, style))) return false;
-            info.index = ch;
-            info.size = size;
-            info.style = style;
             info.width = Advance(ch, size);
             return true;
         }
