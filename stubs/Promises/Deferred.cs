@@ -1,6 +1,7 @@
-// Stand-in for the Deferred<T> of the promises library whose other pieces are in
-// 002_NetClient/src/Promises (the library's Deferred<T> source is not in the project). Compiled into
-// the game's assembly, beside them, since it keeps its callbacks in their internal Callback class.
+// Stand-in for the Deferred<T> of the promises library whose other pieces (the Promise interfaces,
+// Deferred, Callback) are in 002_NetClient/src/Promises; the library's Deferred<T> source is not in
+// the project. Compiled into the game's assembly, beside them, since it implements their Promise<T>.
+// It keeps its own list of callbacks, so it does not hang on GartaNor.Promises.cs (which needs it).
 // A deferred is pending until Resolve or Reject; each callback runs once, when the outcome it waits
 // for comes (at once if it has already come). With no dispatcher in this program, callbacks run on
 // the thread that resolves or rejects.
@@ -11,7 +12,7 @@ namespace Promises
 {
     public class Deferred<T> : Promise<T>
     {
-        readonly List<Callback> callbacks = new List<Callback>();
+        readonly List<Entry> callbacks = new List<Entry>();
         bool isResolved;
         bool isRejected;
         T result;
@@ -44,17 +45,17 @@ namespace Promises
             RunCallbacks();
         }
 
-        public Promise Done(Action callback) { return Register(callback, Callback.Condition.Success, false); }
+        public Promise Done(Action callback) { return Register(callback, Condition.Success, false); }
 
-        public Promise Fail(Action callback) { return Register(callback, Callback.Condition.Fail, false); }
+        public Promise Fail(Action callback) { return Register(callback, Condition.Fail, false); }
 
-        public Promise Always(Action callback) { return Register(callback, Callback.Condition.Always, false); }
+        public Promise Always(Action callback) { return Register(callback, Condition.Always, false); }
 
-        public Promise<T> Done(Action<T> callback) { return Register(callback, Callback.Condition.Success, true); }
+        public Promise<T> Done(Action<T> callback) { return Register(callback, Condition.Success, true); }
 
-        public Promise<T> Fail(Action<T> callback) { return Register(callback, Callback.Condition.Fail, true); }
+        public Promise<T> Fail(Action<T> callback) { return Register(callback, Condition.Fail, true); }
 
-        public Promise<T> Always(Action<T> callback) { return Register(callback, Callback.Condition.Always, true); }
+        public Promise<T> Always(Action<T> callback) { return Register(callback, Condition.Always, true); }
 
         public Promise<T> Done(IEnumerable<Action<T>> callbacks)
         {
@@ -76,7 +77,7 @@ namespace Promises
 
         public Promise Then(Func<Promise> getNextPromise)
         {
-            Deferred next = new Deferred();
+            Deferred<object> next = new Deferred<object>();
             Done(() => getNextPromise().Done(() => next.Resolve(null)).Fail(() => next.Reject(null)));
             Fail(() => next.Reject(null));
             return next;
@@ -90,10 +91,31 @@ namespace Promises
             return next;
         }
 
-        Deferred<T> Register(Delegate callback, Callback.Condition condition, bool returnValue)
+        enum Condition
+        {
+            Always,
+            Success,
+            Fail
+        }
+
+        sealed class Entry
+        {
+            public readonly Delegate Del;
+            public readonly Condition Cond;
+            public readonly bool IsReturnValue;
+
+            public Entry(Delegate del, Condition cond, bool returnValue)
+            {
+                Del = del;
+                Cond = cond;
+                IsReturnValue = returnValue;
+            }
+        }
+
+        Deferred<T> Register(Delegate callback, Condition condition, bool returnValue)
         {
             if (callback == null) return this;
-            Callback cb = new Callback(callback, condition, returnValue);
+            Entry cb = new Entry(callback, condition, returnValue);
             if (IsFulfilled) Run(cb);
             else callbacks.Add(cb);
             return this;
@@ -101,16 +123,16 @@ namespace Promises
 
         void RunCallbacks()
         {
-            Callback[] pending = callbacks.ToArray();
+            Entry[] pending = callbacks.ToArray();
             callbacks.Clear();
-            foreach (Callback cb in pending) Run(cb);
+            foreach (Entry cb in pending) Run(cb);
         }
 
-        void Run(Callback cb)
+        void Run(Entry cb)
         {
-            bool matches = cb.Cond == Callback.Condition.Always
-                || (cb.Cond == Callback.Condition.Success && isResolved)
-                || (cb.Cond == Callback.Condition.Fail && isRejected);
+            bool matches = cb.Cond == Condition.Always
+                || (cb.Cond == Condition.Success && isResolved)
+                || (cb.Cond == Condition.Fail && isRejected);
             if (!matches) return;
             if (cb.IsReturnValue) ((Action<T>)cb.Del)(result);
             else ((Action)cb.Del)();
