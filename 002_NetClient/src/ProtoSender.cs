@@ -5,7 +5,6 @@ using Debugger;
 using System.Collections.Generic;
 using JsonFx.Json;
 using JsonFx.Serialization;
-using LitJson;
 
 /// <summary>
 /// Static request builders: each fills one protocol message, wraps it in a ProtoSend with its

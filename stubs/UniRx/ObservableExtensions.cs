@@ -1,76 +1,39 @@
 // Stand-in for UniRx's Subscribe helpers and the Where operator (the UniRx library is not in the
 // project): Subscribe(onNext) wraps an action in an observer; an error that reaches an observer
-// without an error handler is thrown on, as UniRx does.
-using System;
+// without an error handler is thrown on, as UniRx does. The extension class is in the global
+// namespace, not in UniRx: TowerWin and AsyncBattleDungeonStage subscribe without a using of UniRx,
+// and the global class serves them and the files that have the using alike.
+using UniRx;
 
-namespace UniRx
+public static class ObservableExtensions
 {
-    public static class ObservableExtensions
+    public static System.IDisposable Subscribe<T>(this IObservable<T> source, System.Action<T> onNext)
     {
-        public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext)
-        {
-            return source.Subscribe(new AnonymousObserver<T>(onNext, null, null));
-        }
-
-        public static IObservable<T> Where<T>(this IObservable<T> source, Func<T, bool> predicate)
-        {
-            return new WhereObservable<T>(source, predicate);
-        }
-
-        sealed class WhereObservable<T> : IObservable<T>
-        {
-            readonly IObservable<T> source;
-            readonly Func<T, bool> predicate;
-
-            public WhereObservable(IObservable<T> source, Func<T, bool> predicate)
-            {
-                this.source = source;
-                this.predicate = predicate;
-            }
-
-            public IDisposable Subscribe(IObserver<T> observer)
-            {
-                return source.Subscribe(new AnonymousObserver<T>(
-                    x => { if (predicate(x)) observer.OnNext(x); },
-                    observer.OnError,
-                    observer.OnCompleted));
-            }
-        }
+        return source.Subscribe(new AnonymousObserver<T>(onNext, null, null));
     }
 
-    internal sealed class AnonymousObserver<T> : IObserver<T>
+    public static IObservable<T> Where<T>(this IObservable<T> source, System.Func<T, bool> predicate)
     {
-        readonly Action<T> onNext;
-        readonly Action<Exception> onError;
-        readonly Action onCompleted;
-        bool isStopped;
+        return new WhereObservable<T>(source, predicate);
+    }
 
-        public AnonymousObserver(Action<T> onNext, Action<Exception> onError, Action onCompleted)
+    sealed class WhereObservable<T> : IObservable<T>
+    {
+        readonly IObservable<T> source;
+        readonly System.Func<T, bool> predicate;
+
+        public WhereObservable(IObservable<T> source, System.Func<T, bool> predicate)
         {
-            if (onNext == null) throw new ArgumentNullException("onNext");
-            this.onNext = onNext;
-            this.onError = onError;
-            this.onCompleted = onCompleted;
+            this.source = source;
+            this.predicate = predicate;
         }
 
-        public void OnNext(T value)
+        public System.IDisposable Subscribe(IObserver<T> observer)
         {
-            if (!isStopped) onNext(value);
-        }
-
-        public void OnError(Exception error)
-        {
-            if (isStopped) return;
-            isStopped = true;
-            if (onError == null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
-            onError(error);
-        }
-
-        public void OnCompleted()
-        {
-            if (isStopped) return;
-            isStopped = true;
-            if (onCompleted != null) onCompleted();
+            return source.Subscribe(new AnonymousObserver<T>(
+                x => { if (predicate(x)) observer.OnNext(x); },
+                observer.OnError,
+                observer.OnCompleted));
         }
     }
 }

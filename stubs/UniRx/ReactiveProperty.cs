@@ -1,7 +1,9 @@
 // Stand-in for UniRx's ReactiveProperty<T> (the UniRx library is not in the project): a value that
 // tells its subscribers when it changes. As in UniRx, a subscriber is told the current value at once
 // on Subscribe, and then each new value, but only when the new value differs from the old one
-// (EqualityComparer<T>.Default). Dispose completes the subscribers and ends the notifications.
+// (EqualityComparer<T>.Default). A subclass may override SetValue to change what is stored (a clamp,
+// say); subscribers are told the value as stored. Dispose completes the subscribers and ends the
+// notifications.
 using System;
 using System.Collections.Generic;
 
@@ -33,10 +35,15 @@ namespace UniRx
             set
             {
                 if (comparer.Equals(this.value, value)) return;
-                this.value = value;
+                SetValue(value);
                 if (isDisposed) return;
-                if (publisher != null) publisher.OnNext(value);
+                if (publisher != null) publisher.OnNext(this.value);
             }
+        }
+
+        protected virtual void SetValue(T value)
+        {
+            this.value = value;
         }
 
         public IDisposable Subscribe(IObserver<T> observer)
