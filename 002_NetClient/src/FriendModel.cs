@@ -7,7 +7,6 @@ using UniRx;
 
 using NetClient;
 
-using UIDefine;
 
 public class FriendModel : IPersistent
 {
@@ -1549,5 +1548,3 @@ public class FriendModel : IPersistent
         this.SetRecvInviteRedPoint(true);
     }
 }
-
-public delegate void OnFriendListChange();
