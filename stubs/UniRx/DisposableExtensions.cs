@@ -1,6 +1,7 @@
-// Stand-in for UniRx's AddTo(gameObject) (the UniRx library is not in the project): ties a
-// subscription to a GameObject, which disposes it when the object is destroyed, through a small
-// ObservableDestroyTrigger component, as in UniRx.
+// Stand-in for UniRx's disposable helpers (the UniRx library is not in the project): AddTo(gameObject)
+// ties a subscription to a GameObject, which disposes it when the object is destroyed, through a
+// small ObservableDestroyTrigger component, as in UniRx; Dispose() on a list of subscriptions
+// disposes every one and empties the list.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -9,6 +10,17 @@ namespace UniRx
 {
     public static class DisposableExtensions
     {
+        public static void Dispose(this ICollection<IDisposable> disposables)
+        {
+            IDisposable[] snapshot = new IDisposable[disposables.Count];
+            disposables.CopyTo(snapshot, 0);
+            disposables.Clear();
+            foreach (IDisposable d in snapshot)
+            {
+                if (d != null) d.Dispose();
+            }
+        }
+
         public static T AddTo<T>(this T disposable, GameObject gameObject) where T : IDisposable
         {
             if (gameObject == null)

@@ -20,14 +20,18 @@ public class lzma
     public static int doDecompress7zip(string filePath, string exctractionPath, bool largeFiles = false, bool fullPaths = false, string entry = null, int[] progress = null)
     {
         if (string.IsNullOrEmpty(filePath) || !File.Exists(filePath)) return -1;
+        try
+        {
+            using (File.OpenRead(filePath)) { }
+        }
+        catch (Exception)
+        {
+            return -1;
+        }
         SevenZipArchive archive;
         try
         {
             archive = SevenZipArchive.Open(filePath);
-        }
-        catch (IOException)
-        {
-            return -1;
         }
         catch (Exception)
         {
