@@ -109,5 +109,11 @@ namespace FMOD.Studio
             FaderLevel = volume;
             return FMOD.RESULT.OK;
         }
+
+        public FMOD.RESULT getFaderLevel(out float volume)
+        {
+            volume = FaderLevel;
+            return FMOD.RESULT.OK;
+        }
     }
 }
