@@ -81,7 +81,7 @@ public class AccountBlindWin : UIBaseWindow
             GameMessage.TipsMessage(GameMessage.GetLang("JalrizoInputTip1"), 200, 1);
             return;
         }
-        Singleton<ROSystem.TWJalriZoAPI>.Instance.BindOldAccount(Ipf_Account.text, Ipf_PassWord.text);
+        Singleton<TWJalriZoAPI>.Instance.BindOldAccount(Ipf_Account.text, Ipf_PassWord.text);
     }
 
     void Btn_CheckOnClick()
@@ -97,11 +97,11 @@ public class AccountBlindWin : UIBaseWindow
 
     void Btn_ArticleOnClick()
     {
-        UnityEngine.Application.OpenURL(Singleton<ROSystem.TWJalriZoAPI>.Instance.GetPolicyURL());
+        UnityEngine.Application.OpenURL(Singleton<TWJalriZoAPI>.Instance.GetPolicyURL());
     }
 
     void Btn_PrivacyPolicyOnClick()
     {
-        UnityEngine.Application.OpenURL(Singleton<ROSystem.TWJalriZoAPI>.Instance.GetPolicypersonURL());
+        UnityEngine.Application.OpenURL(Singleton<TWJalriZoAPI>.Instance.GetPolicypersonURL());
     }
 }

@@ -1,5 +1,4 @@
 using HeroModule;
-using ROSystem;
 using UnityEngine.UI;
 
 /// <summary>
@@ -99,11 +98,11 @@ public class ChangePassWordWin : UIBaseWindow
 
     void Btn_ArticleOnClick()
     {
-        UnityEngine.Application.OpenURL(Singleton<ROSystem.TWJalriZoAPI>.Instance.GetPolicyURL());
+        UnityEngine.Application.OpenURL(Singleton<TWJalriZoAPI>.Instance.GetPolicyURL());
     }
 
     void Btn_PrivacyPolicyOnClick()
     {
-        UnityEngine.Application.OpenURL(Singleton<ROSystem.TWJalriZoAPI>.Instance.GetPolicypersonURL());
+        UnityEngine.Application.OpenURL(Singleton<TWJalriZoAPI>.Instance.GetPolicypersonURL());
     }
 }

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public sealed class Game_NotificationManager : Game_SingleTonGameObject<Game_NotificationManager> {
+public sealed class Game_NotificationManager : Game_SingleTonGameObject<Game_NotificationManager> { }
 
 	/// <summary>
 	/// Members number 0 to 7 in order; reordering changes their values.
@@ -15,4 +15,3 @@ public sealed class Game_NotificationManager : Game_SingleTonGameObject<Game_Not
 		duelDoublePoint,
 		arenaReward
 	}
-}

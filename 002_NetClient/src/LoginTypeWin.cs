@@ -1,5 +1,4 @@
 using GameUtils;
-using ROSystem;
 using UnityEngine.Events;
 using UnityEngine.UI;
 

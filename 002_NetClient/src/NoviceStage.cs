@@ -910,7 +910,7 @@ public class NoviceStage : DungeonStage
 
     public void ActiveHeroHeadIconButton()
     {
-        MsgSender.SendMsg(NetClient.SendType.HeroReborn, Singleton<PlayerMgr>.Instance.GetMainHero(), Singleton<PlayerMgr>.Instance.GetSecondHero(), Singleton<PlayerMgr>.Instance.GetThirdHero());
+        MsgSender.SendMsg(SendType.HeroReborn, Singleton<PlayerMgr>.Instance.GetMainHero(), Singleton<PlayerMgr>.Instance.GetSecondHero(), Singleton<PlayerMgr>.Instance.GetThirdHero());
     }
     
     
@@ -966,7 +966,7 @@ public class NoviceStage : DungeonStage
         // daze is lifted.
         if (_info.ActorType == EActorType.Boss)
         {
-            MsgSender.SendMsg(NetClient.SendType.BossAppear, _info);
+            MsgSender.SendMsg(SendType.BossAppear, _info);
 
             bossActorInfo = _info;
             _info.ActionCallBack_OnHurt.Add((_damage) => OnActorHurt(_info, _damage));
@@ -1465,7 +1465,7 @@ Button commonAttackButton = UGUITool.GetChildControl<Button>(UIRoot2D, "NormalPa
             battleWin.RefreshSkillCD(Singleton<PlayerMgr>.Instance.PlayerInfo.LeaderHero.ActorData);
 
 
-        MsgSender.SendMsg(NetClient.SendType.ActorForceSkillEnable, false);
+        MsgSender.SendMsg(SendType.ActorForceSkillEnable, false);
 
         if (Singleton<PlayerMgr>.Instance.GetSecondHero() != null)
         {

@@ -190,6 +190,53 @@ public class PHPDataCommMgr : Singleton<PHPDataCommMgr>
 
 
     /// <summary>
+    /// 与服务端通讯，使用WWW的Post方式
+    /// Posts the parameters as a form through the engine's WWW and calls _OnComplete once, with
+    /// the reply text, or with the error (also when no reply came within _timeOut seconds).
+    /// </summary>
+    public IEnumerator RequestDataForWWWPost(string _PHPDataRequestURL, IDictionary<string, string> _Parameters, float _timeOut = 10f, Action<bool, string> _OnComplete = null)
+    {
+        WWWForm form = new WWWForm();
+        foreach (KeyValuePair<string, string> pair in _Parameters)
+        {
+            form.AddField(pair.Key, pair.Value ?? string.Empty);
+        }
+        CatDebugger.Log("<color=red>www post:</color>" + _PHPDataRequestURL);
+
+        bool succeed = false;
+        string ret = string.Empty;
+        using (WWW www = new WWW(_PHPDataRequestURL, form))
+        {
+            float startTime = Time.realtimeSinceStartup;
+            while (!www.isDone && Time.realtimeSinceStartup - startTime < _timeOut)
+            {
+                yield return null;
+            }
+            if (!www.isDone)
+            {
+                ret = "timeout";
+            }
+            else if (!string.IsNullOrEmpty(www.error))
+            {
+                ret = www.error;
+            }
+            else
+            {
+                succeed = true;
+                ret = www.text;
+            }
+        }
+        if (!succeed)
+        {
+            CatDebugger.LogWarning("www PHP数据通信 Post请求数据失败：" + ret + " " + _PHPDataRequestURL);
+        }
+        if (_OnComplete != null)
+        {
+            _OnComplete(succeed, ret);
+        }
+    }
+
+    /// <summary>
     /// 1.Post方式需要将参数编码
     /// 2.编码器不可使用UTF8，会产生乱码
     /// </summary>

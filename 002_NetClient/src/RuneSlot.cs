@@ -1,6 +1,5 @@
 using System;
 using GameUtils;
-using ROSystem;
 using HeroModule;
 using UnityEngine;
 using UnityEngine.UI;

@@ -24,7 +24,7 @@ public class StageRushResultWin : UIBaseWindow, IPointerClickHandler, IEscapeCli
     Text Txt_Rush;
     int rewardNum = 0;
 
-    List<GainItemBatch> rewardList = new List<GainItemBatch>();
+    List<NetClient.GainItemBatch> rewardList = new List<NetClient.GainItemBatch>();
     List<int> heroShardIdList = new List<int>();
     List<int> heroShardNumList = new List<int>();
     List<int> equipShardIdList = new List<int>();
@@ -123,7 +123,7 @@ public class StageRushResultWin : UIBaseWindow, IPointerClickHandler, IEscapeCli
     /// while the rewards are shown. Example: owned 10, rewards of 3 and 2 give -5 at first, so the
     /// label reads 10-5+3=8 after the first reward and 10 after the second.
     /// </summary>
-    void SetAllReward(List<GainItemBatch> _rewardList)
+    void SetAllReward(List<NetClient.GainItemBatch> _rewardList)
     {
         rewardNum = _rewardList.Count;
         rewardList = _rewardList;

@@ -233,4 +233,12 @@ public class ThirdPlatformConfig : Singleton<ThirdPlatformConfig> {
 
         return true;
     }
+
+    /// <summary>
+    /// Platforms as GetLoginPlatformName reports them; NONE is the build with no third platform.
+    /// </summary>
+    public static class ThirdPlatform
+    {
+        public const ThirdPlatformAccessType NONE = ThirdPlatformAccessType.None;
+    }
 }

@@ -1006,4 +1006,14 @@ public class ThirdPlatformManager : Singleton<ThirdPlatformManager>
             }
         }
     }
+
+	/// <summary>
+	/// Login platforms as GetLoginPlatformName reports them. The game's own login (COM, also
+	/// called Local) is the build with no third platform: its login window, not an SDK.
+	/// </summary>
+	public static class LoginPlatformName
+	{
+		public const ThirdPlatformAccessType LoginPlatformName_COM = ThirdPlatformAccessType.None;
+		public const ThirdPlatformAccessType Local = LoginPlatformName_COM;
+	}
 }
