@@ -1,4 +1,9 @@
+<<<<<<< HEAD
 using HeroModule;
+=======
+using static HeroModule;
+using ROSystem;
+>>>>>>> splits
 using UnityEngine.UI;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
-using GameUtils;
-using HeroModule;
+using static HeroModule;
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
