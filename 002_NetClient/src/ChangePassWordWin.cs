@@ -2,7 +2,6 @@
 using HeroModule;
 =======
 using static HeroModule;
-using ROSystem;
 >>>>>>> splits
 using UnityEngine.UI;
 
