@@ -1,8 +1,4 @@
-<<<<<<< HEAD
-using HeroModule;
-=======
 using static HeroModule;
->>>>>>> splits
 using UnityEngine.UI;
 
 /// <summary>
