@@ -638,7 +638,7 @@ namespace NetClient
             EnterWorld _body = new EnterWorld();
             _body._class = b_roleClass;
             _body._login_ip = string.Empty;
-            _body._login_mac = UnityEngine.SystemInfo.deviceUniqueIdentifier;
+            _body._login_mac = ThirdPlatformManager.sdkUDID;
             _body._adfrom = ThirdPlatformConfig.ThirdPlatform_Adfrom1;
             _body._adfrom2 = ThirdPlatformConfig.ThirdPlatform_Adfrom2;
             _body._platform = ThirdPlatformConfig.ThirdPlatform_Channel;
