@@ -191,7 +191,7 @@ public class GuildMutualHelpWin : UIBaseWindow, IEscapeClickHandler
 
         if (_isOk)
         {
-            Singleton<UIWindowController>.Instance.OpenWindow("GuildMutualHelpResult", Biz, null);
+            Singleton<UIWindowController>.Instance.OpenWindow("GuildMutualHelpResultWin", Biz, null);
         }
     }
 

@@ -62,7 +62,7 @@ public class PopupList : MonoBehaviour
 
 		// BtnParent is moved relative to its parent below, so the order of these steps matters:
 		// the switch here runs before the offset is applied.
-		p.SwitchParent(c);
+		UGUITool.SwitchParent(p, c);
 
 		// Shift the menu by one full width or height toward its hidden side; Show slides it back
 		// to local 0 on that axis, so the open position is always local 0.

@@ -264,7 +264,7 @@ public class StarSoulMainWin : UIBaseWindow,IEscapeClickHandler
 
         // The backpack window shares this biz, so both windows see the same selection and filter
         // state.
-        Singleton<UIWindowController>.Instance.OpenWindow("StarSoulBackPackWin", biz, null);
+        Singleton<UIWindowController>.Instance.OpenWindow("StarSoulBackpackWin", biz, null);
     }
 
     public void OnUpgradeStarSoul(int _id)
@@ -312,7 +312,7 @@ public class StarSoulMainWin : UIBaseWindow,IEscapeClickHandler
         if (windowState == WindowState.Opened)
         {
             Singleton<UIWindowController>.Instance.CloseWindow("StarSoulMainWin", true);
-            Singleton<UIWindowController>.Instance.CloseWindow("StarSoulBackPackWin", true);
+            Singleton<UIWindowController>.Instance.CloseWindow("StarSoulBackpackWin", true);
             return true;
         }
         return false;
@@ -678,7 +678,7 @@ public class StarSoulMainWin : UIBaseWindow,IEscapeClickHandler
     private void Btn_Back_OnClick()
     {
         Singleton<UIWindowController>.Instance.CloseWindow("StarSoulMainWin", true);
-        Singleton<UIWindowController>.Instance.CloseWindow("StarSoulBackPackWin", true);
+        Singleton<UIWindowController>.Instance.CloseWindow("StarSoulBackpackWin", true);
     }
 
     /// <summary>

@@ -475,7 +475,7 @@ public class UGCTileEditWin : UIBaseWindow, IEscapeClickHandler
                         {
                             // 确保城镇场景打开而且没有打开活动界面
                             MainStage mainStage = Singleton<StageMgr>.Instance.Stage as MainStage;
-                            if (mainStage != null && mainStage.MainCityPresent.viewingBuildingType == EUIModelType.MainCityMap
+                            if (mainStage != null && mainStage.MainCityPresent.viewingBuildingType == BuildingType.None
                                 && Singleton<UIWindowController>.Instance.IsWindowOpened("ActivityWin") == false)
                             {
                                 GeneralRankBiz workBiz = new GeneralRankBiz(GeneralRankType.UGCRank);

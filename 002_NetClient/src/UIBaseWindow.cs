@@ -66,6 +66,16 @@ public class UIBaseWindow : MonoBehaviour
 
     protected virtual void OnInitGUI() { }
 
+    protected T GetChildControl<T>(string _path) where T : Component
+    {
+        return UGUITool.GetChildControl<T>(gameObject, _path);
+    }
+
+    protected T GetChildControl<T>(GameObject _parent, string _path) where T : Component
+    {
+        return UGUITool.GetChildControl<T>(_parent, _path);
+    }
+
 
     protected void OnDestroy()
     {
@@ -106,7 +116,7 @@ public class UIBaseWindow : MonoBehaviour
     }
     #region 打开窗口(不同打开动画的处理)
 
-    public void DoOpenWindow(CatBizBase _windowBiz)
+    public void DoOpenWindow(CatBizBase _windowBiz = null)
     {
         //设置窗口逻辑实例
         windowBiz = _windowBiz;
