@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using System.Linq;
-using SPacket;
 
 /// <summary>
 /// 做一个通用的处理工具；兑换、打造界面通用；中间物品抽离出来，属于公共部分；
@@ -252,7 +251,7 @@ public class CombineWin : UIBaseWindow
             AwardReceiveBiz receiveBiz = new AwardReceiveBiz(null,
                                                              Singleton<ItemManager>.Instance.GetCompoundequip(),
                                                              Singleton<ItemManager>.Instance.GetCompoundItem());
-            Singleton<UIWindowController>.Instance.OpenWindow<AwardReceiveWin>(receiveBiz);
+            Singleton<UIWindowController>.Instance.OpenWindow(nameof(AwardReceiveWin), receiveBiz);
         }
 
         Go_CombineResult.Euqip.Value = resultItem;
@@ -283,7 +282,7 @@ public class CombineWin : UIBaseWindow
         List<NetClient.OtherItem2> list = Singleton<ItemManager>.Instance.GetMaterialsItemStack();
 
         AwardReceiveBiz receiveBiz = new AwardReceiveBiz(null, null, list);
-        Singleton<UIWindowController>.Instance.OpenWindow<AwardReceiveWin>(receiveBiz);
+        Singleton<UIWindowController>.Instance.OpenWindow(nameof(AwardReceiveWin), receiveBiz);
         SingletonMonoBehaviour<UIRootTwoD>.Instance.OpenRaycaster();
     }
 

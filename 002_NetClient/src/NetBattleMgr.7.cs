@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System;
 using NetClient;
-using Nirvana;
 
 public partial class NetBattleMgr : Singleton<NetBattleMgr>
 {
@@ -371,26 +370,6 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
     }
 
     private object LockBeginFightTime_setter = new object();
-
-    private void OnLoadingEnd(Action _cb)
-    {
-        CatDebugger.Log(string.Format("NetBattleMgr.OnLoadingEnd()，进入同步战斗，场景加载完成 现为 EDungeonStage {0} FightSession.IsFightCrated {1} FightSession.FS_Future {2}", (int)I_GS, FightSession.IsFightCrated, FightSession.IsFightCrated ? (FsFuture != null).ToString() : LocalTimeMs + " "));
-        // Protocol handling is enabled before the loading callback runs, so messages arriving
-        // during or after that callback are processed.
-        NetHandler.EnableReceiveProtoHandler();
-        _cb();
-
-        IsFinishedLoading = true;
-
-        // 通知服务端可以开始接收...第一操作
-        while (LockBeginFightTime_setter != null && FS_Future == null)
-        {
-            // 发送FsLoadOk之前不执行同步，避免载入副本太慢导致帧编号与服务端相差太多几乎全都丢弃
-            Tick();
-        }
-
-        ProtoSender.Send_FsLoadOk();
-    }
 
     private IEnumerator T_DoStartSendGetServerTime(int _time, Action _cb, Action<ProtoSend, ProtoRecv> _onReceive)
     {
