@@ -47,36 +47,36 @@ public class AsyncArenaBattleFailureWin : UIBaseWindow
     protected override void OnInitGUI()
     {
         base.OnInitGUI();
-        Btn_Data = this.UGUITool.GetChildControl<Button>(this.gameObject, "Go_BtnList/Btn_Data");
-        Btn_Confirm = this.UGUITool.GetChildControl<Button>(this.gameObject, "Go_BtnList/Btn_Confirm");
+        Btn_Data = UGUITool.GetChildControl<Button>(this.gameObject, "Go_BtnList/Btn_Data");
+        Btn_Confirm = UGUITool.GetChildControl<Button>(this.gameObject, "Go_BtnList/Btn_Confirm");
 
         Go_BoomEffect = this.transform.Find("Failure/Go_BoomEffect").gameObject;
         Go_UGCBattle = this.transform.Find("Go_UGCBattle").gameObject;
 
-        txt_ugc_curScore = this.UGUITool.GetChildControl<Text>(Go_UGCBattle, "Go_RankUp/Go_CurrentRank/Txt_CurrentRankNum");
+        txt_ugc_curScore = UGUITool.GetChildControl<Text>(Go_UGCBattle, "Go_RankUp/Go_CurrentRank/Txt_CurrentRankNum");
 
-        txt_enemyName = this.UGUITool.GetChildControl<Text>(this.gameObject, "Go_PeakBattle/Go_Enemy/Go_EnemyName/Txt_Name");
-        txt_playerName = this.UGUITool.GetChildControl<Text>(this.gameObject, "Go_PeakBattle/Go_Player/Go_PlayerName/Txt_Name");
-        img_playerIcon = this.UGUITool.GetChildControl<Image>(this.gameObject, "Go_PeakBattle/Go_Player/Img_PlayerIcon");
-        img_enemyIcon = this.UGUITool.GetChildControl<Image>(this.gameObject, "Go_PeakBattle/Go_Enemy/Img_EnemyIcon");
+        txt_enemyName = UGUITool.GetChildControl<Text>(this.gameObject, "Go_PeakBattle/Go_Enemy/Go_EnemyName/Txt_Name");
+        txt_playerName = UGUITool.GetChildControl<Text>(this.gameObject, "Go_PeakBattle/Go_Player/Go_PlayerName/Txt_Name");
+        img_playerIcon = UGUITool.GetChildControl<Image>(this.gameObject, "Go_PeakBattle/Go_Player/Img_PlayerIcon");
+        img_enemyIcon = UGUITool.GetChildControl<Image>(this.gameObject, "Go_PeakBattle/Go_Enemy/Img_EnemyIcon");
 
         //元素 Go_DuelistBattle
         go_duelistBattle = transform.FindChild("Go_DuelistBattle").gameObject;
-        txt_curScore_duelist = this.UGUITool.GetChildControl<Text>(this.gameObject, "Go_DuelistBattle/Go_Rank/Go_CurrentRank/Txt_CurrentRankNum");
+        txt_curScore_duelist = UGUITool.GetChildControl<Text>(this.gameObject, "Go_DuelistBattle/Go_Rank/Go_CurrentRank/Txt_CurrentRankNum");
         go_extraScore = transform.FindChild("Go_DuelistBattle/Go_Rank/Go_ExtraRank").gameObject;
-        txt_extraScore_duelist = this.UGUITool.GetChildControl<Text>(this.gameObject, "Go_DuelistBattle/Go_Rank/Go_ExtraRank/Txt_RankNum");
-        text_nextTitleScore_duelist = this.UGUITool.GetChildControl<Text>(this.gameObject, "Go_DuelistBattle/Go_NextRank/Txt_NextRankNum");
+        txt_extraScore_duelist = UGUITool.GetChildControl<Text>(this.gameObject, "Go_DuelistBattle/Go_Rank/Go_ExtraRank/Txt_RankNum");
+        text_nextTitleScore_duelist = UGUITool.GetChildControl<Text>(this.gameObject, "Go_DuelistBattle/Go_NextRank/Txt_NextRankNum");
 
         //资源
         go_coin = transform.Find("Go_Resource/Go_Coin").gameObject;
-        txt_coin = this.UGUITool.GetChildControl<Text>(this.gameObject, "Go_Resource/Go_Coin/Txt_Coin");
+        txt_coin = UGUITool.GetChildControl<Text>(this.gameObject, "Go_Resource/Go_Coin/Txt_Coin");
 
-        Txt_TeamExp = this.UGUITool.GetChildControl<Text>(this.gameObject, "Go_Resource/Go_TeamExp/Txt_Coin");
+        Txt_TeamExp = UGUITool.GetChildControl<Text>(this.gameObject, "Go_Resource/Go_TeamExp/Txt_Coin");
         Go_TeamExp = transform.Find("Go_Resource/Go_TeamExp").gameObject;
         //天梯
         go_AsyncArena = transform.Find("Go_AsyncArena").gameObject;
-        arena_Rank = this.UGUITool.GetChildControl<Text>(go_AsyncArena, "Go_RankUp/Go_CurrentRank/Txt_CurrentRankNum");
-        Img_GradeIcon = this.UGUITool.GetChildControl<Image>(go_AsyncArena, "Go_RankUp/Img_GradeIcon");
+        arena_Rank = UGUITool.GetChildControl<Text>(go_AsyncArena, "Go_RankUp/Go_CurrentRank/Txt_CurrentRankNum");
+        Img_GradeIcon = UGUITool.GetChildControl<Image>(go_AsyncArena, "Go_RankUp/Img_GradeIcon");
     }
 
     protected override void OnAfterOpen()

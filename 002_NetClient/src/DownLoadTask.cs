@@ -140,7 +140,7 @@ public class DownLoadTask
         if (prority > 1)
         {
             FirstScreen.CloseFirestScreen();
-            Singleton<UIWindowController>.Instance.OpenLoadingWindow("UncompressWin");
+            Singleton<UIWindowController>.Instance.OpenUncompressWindow();
         }
 
         CatDebugger.LogWarning(string.Format("Download files: {0}", toDownLoads.Count));

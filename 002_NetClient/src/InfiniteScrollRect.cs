@@ -93,6 +93,23 @@ public class InfiniteScrollRect : MonoBehaviour, IBeginDragHandler, IDragHandler
         }
     }
 
+    /// <summary>
+    /// Where the content stands in its range: 0 at contentMinY, 1 at contentMaxY; 0 when the list
+    /// does not scroll.
+    /// </summary>
+    public float NormalizedHeight
+    {
+        get
+        {
+            float range = contentMaxY - contentMinY;
+            if (content == null || range <= 0f)
+            {
+                return 0f;
+            }
+            return Mathf.Clamp01((content.localPosition.y - contentMinY) / range);
+        }
+    }
+
     #region Lifecycle
 
     protected virtual void Awake()

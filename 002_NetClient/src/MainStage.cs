@@ -546,7 +546,7 @@ public class MainStage : Stage
             lastWinName = win;
             // The action only asks for the window; the wait ends once the controller reports a
             // window under the same name as the key.
-            while (!Singleton<UIWindowController>.Instance.IsWindowExist(lastWinName))
+            while (Singleton<UIWindowController>.Instance.GetWindowGameObject(lastWinName) == null)
             {
                 yield return null;
             }

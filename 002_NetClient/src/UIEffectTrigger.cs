@@ -12,7 +12,7 @@ public class UIEffectTrigger : MonoBehaviour
     public WindowType windowType = WindowType.Flag;
     public int sortingOrder;
 
-    private EffectCtrl effect;
+    private bool isPlaying;
 
     private void Start()
     {
@@ -33,16 +33,17 @@ public class UIEffectTrigger : MonoBehaviour
             return;
         }
         RecyleEffect();
-        effect = Singleton<SFXPlay>.Instance.PlayUIEffect(gameObject, effectName, scale, true, windowType, sortingOrder);
+        Singleton<SFXPlay>.Instance.PlayUIEffect(gameObject, effectName, scale, true, windowType, sortingOrder);
+        isPlaying = true;
     }
 
     public void RecyleEffect()
     {
-        if (effect != null && !string.IsNullOrEmpty(effectName))
+        if (isPlaying && !string.IsNullOrEmpty(effectName))
         {
             Singleton<SFXPlay>.Instance.Stop(gameObject, effectName);
         }
-        effect = null;
+        isPlaying = false;
     }
 
     private void OnDestroy()
