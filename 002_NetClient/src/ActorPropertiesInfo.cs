@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using UniRx;
 using System.Collections.Generic;
-using Debugger;
 
 
 /// <summary>

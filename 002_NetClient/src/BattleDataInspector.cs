@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using SimpleJson;
-using Debugger;
 using NetClient;
 
 public class BattleDataInspector

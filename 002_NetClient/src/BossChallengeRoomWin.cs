@@ -1,5 +1,4 @@
 using System.Collections;
-using Debugger;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CatLib;
 
 // 子弹工厂
 public class BulletFactory : Singleton<BulletFactory>

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using CatLib;
 
 // 子弹对象管理器
 public class BulletObjectManager : Singleton<BulletObjectManager>

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using CatLib;
 
 /// <summary>
 /// Bounces between enemies in range, preferring the one it has hit the fewest times and never the

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using CatLib;
 
 // 传递型激光子弹
 public class BulletTransmitLaser : BulletObject

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CatLib;
 
 /// <summary>
 /// Debug.Log相关的强化调试工具
@@ -60,7 +59,7 @@ public class DebugLog : MonoBehaviour
         get { return CatDebugger.useLog; }
         // The setter writes both flags together so the two loggers stay in step. The getter reads
         // only CatDebugger, so a change made to Debugger alone is not shown here.
-        set { CatDebugger.useLog = value; Debugger.useLog = value; }
+        set { CatLuaInterface.Debugger.useLog = value; LuaInterface.Debugger.useLog = value; }
     }
 
     /// <summary>

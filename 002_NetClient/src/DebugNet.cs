@@ -1,5 +1,4 @@
 using System;
-using CatLib;
 using UnityEngine;
 using NetClient;
 

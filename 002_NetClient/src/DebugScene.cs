@@ -1,5 +1,4 @@
 using UnityEngine;
-using CatLib;
 using System.Security.Cryptography;
 using System.Text;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CatLib;
 
 /// <summary>
 /// 声音相关的调试工具

@@ -1,4 +1,3 @@
-using CatLib;
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -252,7 +252,7 @@ public class HeroUpgradeSuccessWin : UIBaseWindow, IPointerClickHandler, IEscape
 
 		// The tip shows only the gain, in hundredths of a percent: before 500, now 800 gives
 		// "+3%".
-		if (biz.SpecialProperty.Type != CatProperty.None) {
+		if (biz.SpecialProperty.Type != ActorPropertyType.None) {
 
 			goUnCommonSkillUnlockTip.SetActive (true);
 			txtUnCommonSkillUnLockTip.text = StringUtil.StringBuild (

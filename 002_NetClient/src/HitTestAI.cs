@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using CatLib;
 
 /// <summary>
 /// Runs the skill effect hitTestCount times in a row and counts how many runs reported a hit

@@ -485,7 +485,7 @@ public class MainStage : Stage
         #region 签到
         if (OpenDaiySignFlag)
         {
-            if (MainStageAreaConverter.CurrentMainStageArea == Area.City)
+            if (MainStageAreaConverter.CurrentMainStageArea == MainStageAreaType.AirShip)
             {
                 ActivityWinList.Add("MainDailySignWin", () =>
                 {
@@ -499,7 +499,7 @@ public class MainStage : Stage
         #endregion
 
         #region 开服活动
-        if (MainStageAreaConverter.CurrentMainStageArea == Area.City &&Singleton<CharacterMgr>.Instance.OpenServiceSwitch.Value && Singleton<CharacterMgr>.Instance.OpenServiceDayFlag.Value)
+        if (MainStageAreaConverter.CurrentMainStageArea == MainStageAreaType.AirShip &&Singleton<CharacterMgr>.Instance.OpenServiceSwitch.Value && Singleton<CharacterMgr>.Instance.OpenServiceDayFlag.Value)
         {
             ActivityWinList.Add("ActivityGiftWeekWin", () =>
             {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using PF;
-using CatLib;
 
 // NetBehaviorObj 服务器驱动演示obj
 public class NetBehaviorObj
@@ -922,7 +921,7 @@ public class NetBehaviorObj
     {
         if (this.b_isCombinePart)
         {
-            CatLib.CatDebugger.LogError("combinePart set move");
+            CatDebugger.LogError("combinePart set move");
             return;
         }
         if (!this.b_activity)
@@ -1009,7 +1008,7 @@ public class NetBehaviorObj
     {
         if (this.b_isCombinePart)
         {
-            CatLib.CatDebugger.LogError("combinePart set SetMoveAlongCmd");
+            CatDebugger.LogError("combinePart set SetMoveAlongCmd");
             return;
         }
         if (!this.b_activity)
@@ -1032,7 +1031,7 @@ public class NetBehaviorObj
 		// come from points 0 and 1.
 		if (_posV2s.Count < 2)
         {
-            CatLib.CatDebugger.LogError("路点移动错误 路点数量小于 2");
+            CatDebugger.LogError("路点移动错误 路点数量小于 2");
             return;
         }
         // A path order that arrives while in assist form first changes back to the base form. The
@@ -1215,7 +1214,7 @@ public class NetBehaviorObj
                 }
                 else
                 {
-                    CatLib.CatDebugger.LogError(string.Format("SetCastSkillCmd错误 找不到转换技能配置"));
+                    CatDebugger.LogError(string.Format("SetCastSkillCmd错误 找不到转换技能配置"));
                     return;
                 }
             }
@@ -1308,12 +1307,12 @@ public class NetBehaviorObj
             }
             else
             {
-                CatLib.CatDebugger.LogError("SetCastSkillCmd err n_combinePartBehaviorObj is null");
+                CatDebugger.LogError("SetCastSkillCmd err n_combinePartBehaviorObj is null");
             }
         }
         else
         {
-            CatLib.CatDebugger.LogError("SetCastSkillCmd err");
+            CatDebugger.LogError("SetCastSkillCmd err");
         }
     }
 
@@ -1447,7 +1446,7 @@ public class NetBehaviorObj
     {
         if (this.b_isCombinePart)
         {
-            CatLib.CatDebugger.LogError("combinePart ChgSkillMoveState");
+            CatDebugger.LogError("combinePart ChgSkillMoveState");
             return;
         }
 
@@ -1503,7 +1502,7 @@ public class NetBehaviorObj
     {
         if (this.b_isCombinePart)
         {
-            CatLib.CatDebugger.LogError("combinePart ChgSkillRotateState");
+            CatDebugger.LogError("combinePart ChgSkillRotateState");
             return;
         }
         if (!this.b_activity)
@@ -1567,7 +1566,7 @@ public class NetBehaviorObj
     {
         if (this.b_isCombinePart)
         {
-            CatLib.CatDebugger.LogError("combinePart ChgMoveSpeed");
+            CatDebugger.LogError("combinePart ChgMoveSpeed");
             return;
         }
         if (!this.b_activity)
@@ -1716,7 +1715,7 @@ public class NetBehaviorObj
                 this.EnterCastSkillState();
                 break;
             default:
-                CatLib.CatDebugger.LogError("指令类型错误");
+                CatDebugger.LogError("指令类型错误");
                 break;
         }
     }
@@ -1751,7 +1750,7 @@ public class NetBehaviorObj
         }
         else
         {
-            CatLib.CatDebugger.LogError("EnterNoumenon2assistState can not find RefSkill");
+            CatDebugger.LogError("EnterNoumenon2assistState can not find RefSkill");
         }
     }
 
@@ -1773,7 +1772,7 @@ public class NetBehaviorObj
         }
         else
         {
-            CatLib.CatDebugger.LogError("EnterAssist2noumenonState can not find RefSkill");
+            CatDebugger.LogError("EnterAssist2noumenonState can not find RefSkill");
         }
     }
 
@@ -1804,7 +1803,7 @@ public class NetBehaviorObj
     {
         if (this.n_castSkillCmd == null)
         {
-            CatLib.CatDebugger.LogError("EnterCastSkillState err");
+            CatDebugger.LogError("EnterCastSkillState err");
             return;
         }
         // Each skill order is started only once. Later refreshes do nothing.
@@ -1822,14 +1821,14 @@ public class NetBehaviorObj
         RefSkill _refSkill = RefSkill.GetRefData(_skillId);
 		if (_refSkill == null)
 		{
-			CatLib.CatDebugger.LogError(string.Format("技能配置错误 角色ID {0} 技能ID {1}", this.a_actor.ActorData.Refdata.Id, _skillId));
+			CatDebugger.LogError(string.Format("技能配置错误 角色ID {0} 技能ID {1}", this.a_actor.ActorData.Refdata.Id, _skillId));
 			return;
 		}
 
         ActorSkillInfo _skillInfo = this.a_actor.ActorData.SkillMgr.GetSkillInfo(_skillId);
 		if (_skillInfo == null)
 		{
-			CatLib.CatDebugger.LogError(string.Format("技能释放错误 技能ID {0} actorId {1}", _skillId, this.a_actor.ActorData.Refdata.Id));
+			CatDebugger.LogError(string.Format("技能释放错误 技能ID {0} actorId {1}", _skillId, this.a_actor.ActorData.Refdata.Id));
 			return;
 		}
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CatLib;
 using System;
 using System.Collections.Generic;
 

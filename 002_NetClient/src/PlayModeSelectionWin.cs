@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.Events;
 
-using CatLib;
 
 /// <summary>
 /// Lists the game modes in the pooled child controls, ordered by unlock level.

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CatLib;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;

@@ -1,4 +1,3 @@
-using CatLib;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;

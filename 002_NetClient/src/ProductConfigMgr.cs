@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
 using System.Runtime.InteropServices;
-using Debugger;
 using LuaFramework;
 using LuaInterface;
 
@@ -558,7 +557,7 @@ public class ProductConfigMgr : Singleton<ProductConfigMgr>
             // s_ProductConfigInitFinished is released even on failure.
             if (!isSuccess)
             {
-                Debugger.CatDebugger.LogError("获取商品信息失败");
+                CatDebugger.LogError("获取商品信息失败");
                 s_ProductConfigInitFinished = true;
                 return;
             }
@@ -567,7 +566,7 @@ public class ProductConfigMgr : Singleton<ProductConfigMgr>
             {
                 if (String.IsNullOrEmpty(_ProductInfo) || _ProductInfo == "null")
                 {
-                    Debugger.CatDebugger.LogError("后台没有配置商品信息！");
+                    CatDebugger.LogError("后台没有配置商品信息！");
                     s_ProductConfigInitFinished = true;
                     return;
                 }
@@ -577,7 +576,7 @@ public class ProductConfigMgr : Singleton<ProductConfigMgr>
             JsonData productData = JsonMapper.ToObject(_ProductInfo);
             if (productData == null)
             {
-                Debugger.CatDebugger.LogError("后台没有配置商品信息！");
+                CatDebugger.LogError("后台没有配置商品信息！");
                 s_ProductConfigInitFinished = true;
                 return;
             }
@@ -1214,8 +1213,8 @@ public class ProductConfigMgr : Singleton<ProductConfigMgr>
         }
         catch(Exception e)
         {
-            Debugger.CatDebugger.LogError(e);
-            Debugger.CatDebugger.LogError("处理商品信息出错: " + e.Message);
+            CatDebugger.LogError(e);
+            CatDebugger.LogError("处理商品信息出错: " + e.Message);
             s_ProductConfigInitFinished = true;
         }
     }

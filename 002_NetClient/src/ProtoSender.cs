@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using NetClient;
-using Debugger;
 using System.Collections.Generic;
 using JsonFx.Json;
 using JsonFx.Serialization;

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Debugger;
 
 /// <summary>
 ///     单机战斗管理,通过OnActorDeath,

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Debugger;
 
 /// <summary>
 /// Adds nothing to the base battle manager; all behaviour is inherited.

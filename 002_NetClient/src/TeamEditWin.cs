@@ -1,5 +1,3 @@
-using CatLib;
-using Debugger;
 using static HeroModule;
 using NetClient;
 using System;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Debugger;
 
 /// <summary>
 /// Battle manager for tower stages: removes dead actors, reports defeat to the tower model and

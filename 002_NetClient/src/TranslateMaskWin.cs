@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using NetClient;
-using Debugger;
 
 /// <summary>
 /// Loading overlay: tracks resource progress through WinMsg and, once a dungeon has loaded, fades

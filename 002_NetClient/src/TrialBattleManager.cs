@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Debugger;
 
 /// <summary>
 /// Trial battle manager: like the tower one, but it also stops the stage countdown on defeat and

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using NetClient;
 using System;
-using Debugger;
 
 /// <summary>
 /// Trial mode tile: shows the lock, open-time or remaining-attempts state and reward previews, and

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using NetClient;
 using UnityEngine;
-using Framework;
 
 public struct UGCCastleData
 {

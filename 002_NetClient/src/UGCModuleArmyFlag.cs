@@ -12,7 +12,7 @@ public class UGCModuleArmyFlag
     int m_WaveIndex;
     GameObject m_GoMatrix;
     private bool m_IsOver;
-    private List<Framework.ED.UGCBuildingMapInfo.MonsterCard> m_MonsterInfoList;
+    private List<UGCBuildingMapInfo.MonsterCard> m_MonsterInfoList;
     public bool canSendArmy = false;
     private bool m_HasCreateArmy = false;
     private List<UGCModuleMonster> m_MonsterList = new List<UGCModuleMonster>();
@@ -35,7 +35,7 @@ public class UGCModuleArmyFlag
         m_Parent = parent;
         m_WaveIndex = waveIndex;
         m_Position = position;
-        m_MonsterInfoList = new List<Framework.ED.UGCBuildingMapInfo.MonsterCard>();
+        m_MonsterInfoList = new List<UGCBuildingMapInfo.MonsterCard>();
         // Load Effect & Prefab
         Singleton<LocalAssetMgr>.Instance.PreLoadEffectCtrl("E_UGC_Ground_Matrix_01", 1);
         m_GoMatrix = GameObject.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Map("UGC_Ground_Matrix")) as GameObject;
@@ -187,7 +187,7 @@ public class UGCModuleArmyFlag
                     num = 3;
                 for (int i = 0; i < num; i++)
                 {
-                    Framework.ED.UGCBuildingMapInfo.MonsterCard monsterCard = m_MonsterInfoList[i];
+                    UGCBuildingMapInfo.MonsterCard monsterCard = m_MonsterInfoList[i];
                     // In any guide mission, monsters spawn at level 1 whatever the card level.
                     if (UGCModuleBattleManager.GetUGCGuideMission() > 0)
                         CreateEnemyMonster(monsterCard.id, 1);
@@ -245,7 +245,7 @@ public class UGCModuleArmyFlag
             return;
         for (int i = 0; i < m_Stage.mapInfo.defendMonsterCards[m_WaveIndex].monsterCards.Count; i++)
         {
-            Framework.ED.UGCBuildingMapInfo.MonsterCard monsterCardInfo = m_Stage.mapInfo.defendMonsterCards[m_WaveIndex].monsterCards[i];
+            UGCBuildingMapInfo.MonsterCard monsterCardInfo = m_Stage.mapInfo.defendMonsterCards[m_WaveIndex].monsterCards[i];
             // Each card is added count times, so a count of 0 or less adds nothing.
             for (int j = 0; j < monsterCardInfo.count; j++)
                 m_MonsterInfoList.Add(monsterCardInfo);

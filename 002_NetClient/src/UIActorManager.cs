@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using CatLib;
 
 /// <summary>
 /// 角色管理器(GarageManager和其合并)

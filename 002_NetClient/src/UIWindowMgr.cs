@@ -1,6 +1,5 @@
 using static Config;
 using UnityEngine;
-using CatLib;
 
 public class UIWindowMgr : Singleton<UIWindowMgr>, INetWaitingWin
 {

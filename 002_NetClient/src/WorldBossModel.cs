@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using NetClient;
-using Debugger;
 using UnityEngine;
 
 public class WorldBossModel : IPersistent, IWorldBossModel

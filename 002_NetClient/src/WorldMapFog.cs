@@ -1,5 +1,4 @@
 using UnityEngine;
-using CatLib;
 
 //战争迷雾管理
 public class WorldMapFog : MonoBehaviour

@@ -1,4 +1,3 @@
-using Debugger;
 using UnityEngine.UI;
 
 public class WorldTimeWin : UIBaseWindow, IEscapeClickHandler
