@@ -80,7 +80,6 @@ namespace UnityEngine
             go.m_Placeholder = src.m_Placeholder;
             go.tag = src.tag;
             go.layer = src.layer;
-            go.isStatic = src.isStatic;
             go.hideFlags = src.hideFlags;
             map[src] = go;
             Transform t = go.m_Transform;
@@ -143,7 +142,7 @@ namespace UnityEngine
                 bool engine = IsEngineType(t);
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly) continue;
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                     if (!engine && !f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
                     yield return f;
                 }

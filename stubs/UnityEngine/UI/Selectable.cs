@@ -41,14 +41,12 @@ namespace UnityEngine.UI
         public Graphic targetGraphic
         {
             get { return m_TargetGraphic; }
-            set { m_TargetGraphic = value; }
         }
 
         /// <summary>The target graphic as an Image (null when it is another graphic).</summary>
         public Image image
         {
             get { return m_TargetGraphic as Image; }
-            set { m_TargetGraphic = value; }
         }
 
         public virtual bool IsInteractable()
@@ -118,6 +116,8 @@ namespace UnityEngine.UI
         public virtual void OnPointerDown(PointerEventData eventData)
         {
             if (eventData.button != PointerEventData.InputButton.Left) return;
+            // A press selects the object, as Unity's Selectable does.
+            if (IsInteractable() && EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject);
             isPointerDown = true;
             EvaluateAndTransitionToSelectionState();
         }
