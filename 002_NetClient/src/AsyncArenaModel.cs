@@ -910,7 +910,7 @@ public class AsyncArenaModel : IAsyncArenaData, IAyncArenaTeam, IAsyncBattleHero
                 // The challenge data must be stored before loading the battle, because the battle
                 // and the result request read it.
                 ChallengermTeamInfo = PvpFightInfo;
-                DungeonStage.LoadDungeon((int)DungeonType.AsyncBattle);
+                DungeonStage.LoadDungeon((int)EDungeonType.AsyncBattle);
                 break;
             case InCodes.OpNg:
                 GameMessage.TipsMessage(RefLanguage.GetLanguage("ArenaChallengeTips_1").Content,200f);

@@ -122,7 +122,7 @@ public class BreakableAttackedDeal : UnderAttackDealwithBase {
 	void OnTriggerEnter(Collider other){
 		Actor actorTemp = other.gameObject.GetComponent<Actor>();;
 		// A stunned (Dizzy) actor does not break the box by touching it.
-		if(actorTemp != null && actorTemp.ActorState != SCharacterState.Dizzy ){
+		if(actorTemp != null && actorTemp.ActorState != EActorBodyState.Vertigo ){
 			Vector3 hitPos = transform.position;
 			if(collider != null) {
 				hitPos = collider.ClosestPointOnBounds(other.transform.position);	

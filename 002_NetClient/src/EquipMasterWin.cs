@@ -464,7 +464,7 @@ public class EquipMasterWin : UIBaseWindow, IEscapeClickHandler
                     Txt_AttributeValueBefore[i].gameObject.SetActive(true);
                     // Attribute types ordered after PHY_SPEED are shown as percentages; their
                     // table values are in hundredths of a percent, so 250 is shown as +2.50%.
-                    if (_refdata.AttrList[i] > FightAttrType.PHY_SPEED)
+                    if (_refdata.AttrList[i] > ActorPropertyType.MovementSpeed)
                     {
                         Txt_AttributeValueBefore[i].text = "+" + "0.00" + "%";
                     }
@@ -528,7 +528,7 @@ public class EquipMasterWin : UIBaseWindow, IEscapeClickHandler
                 if (i < _refdata.ValueList.Count)
                 {
                     Txt_AttributeValueBefore[i].gameObject.SetActive(true);
-                    if (_refdata.AttrList[i] > FightAttrType.PHY_SPEED)
+                    if (_refdata.AttrList[i] > ActorPropertyType.MovementSpeed)
                     {
                         Txt_AttributeValueBefore[i].text = "+" + (_refdata.ValueList[i] * 0.01f).ToString("f2") + "%";
                     }
@@ -596,7 +596,7 @@ public class EquipMasterWin : UIBaseWindow, IEscapeClickHandler
                 if (i < _refdata.ValueList.Count)
                 {
                     Txt_AttributeValueAfter[i].gameObject.SetActive(true);
-                    if (_refdata.AttrList[i] > FightAttrType.PHY_SPEED)
+                    if (_refdata.AttrList[i] > ActorPropertyType.MovementSpeed)
                     {
                         Txt_AttributeValueAfter[i].text = "+" + (_refdata.ValueList[i] * 0.01f).ToString("f2") + "%";
                     }

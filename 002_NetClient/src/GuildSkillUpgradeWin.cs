@@ -1,4 +1,3 @@
-using Data;
 using UnityEngine;
 using UnityEngine.UI;
 /// <summary>

@@ -1,4 +1,3 @@
-using Data;
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;

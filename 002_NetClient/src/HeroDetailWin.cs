@@ -44,16 +44,16 @@ public class HeroDetailWin : UIBaseWindow
 
             switch (_item.Type)
             {
-                case ActorPropertyType.AttactType:
+                case (int)ActorPropertyType.AttactType:
                     _attList.Add(_item);
                     break;
-                case ActorPropertyType.DeffenceType:
+                case (int)ActorPropertyType.DeffenceType:
                     _endureList.Add(_item);
                     break;
-                case ActorPropertyType.Controlled:
+                case (int)ActorPropertyType.Controlled:
                     _smartList.Add(_item);
                     break;
-                case ActorPropertyType.SpecialSkill:
+                case (int)ActorPropertyType.SpecialSkill:
                     _skillList.Add(_item);
                     break;
                 // Types outside the four sections are left out of the window entirely.

@@ -558,7 +558,7 @@ public class MobaSkillManager : Singleton<MobaSkillManager>
     /// </summary>
     private void CheckCaptainerState()
     {
-        if (this.curMobaSkillInfo != null && this.CaptainActor.ActorState != ActorStateDef.Fight_Idle && this.exitMobaSkillHandler != null)
+        if (this.curMobaSkillInfo != null && this.CaptainActor.ActorState != EActorBodyState.Normal && this.exitMobaSkillHandler != null)
         {
             this.exitMobaSkillHandler(this.curMobaSkillInfo, 0f);
             this.OnAfterExitMobaSkill();

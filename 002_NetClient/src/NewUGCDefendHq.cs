@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Data;
 using UnityEngine;
 
 /// <summary>
@@ -268,7 +267,7 @@ public class NewUGCDefendHq : NewUGCHq
     /// <param name="actorInfo"></param>
     public void ChangeTurretGroup(ActorInfo actorInfo)
     {
-        if (actorInfo.FighterType == Data.EFighterType.Attacker)
+        if (actorInfo.FighterType == EFighterType.Attacker)
         {
             for (int i = 0; i < __attackTurrets.Count; i++)
             {
@@ -279,7 +278,7 @@ public class NewUGCDefendHq : NewUGCHq
                 }
             }
         }
-        else if (actorInfo.FighterType == Data.EFighterType.Defencer)
+        else if (actorInfo.FighterType == EFighterType.Defencer)
         {
             for (int i = 0; i < __turrents.Count; i++)
             {
@@ -310,7 +309,7 @@ public class NewUGCDefendHq : NewUGCHq
     {
         switch (ugcBuilding.FightType)
         {
-            case Data.EFighterType.Attacker:
+            case EFighterType.Attacker:
                 if (__attackTurrets.IndexOf(ugcBuilding) == -1)
                 {
                     CatDebugger.Log("改变阵营的时候在攻击方找不到这个炮塔 : " + ugcBuilding.ActorCache.name);
@@ -319,7 +318,7 @@ public class NewUGCDefendHq : NewUGCHq
                 __attackTurrets.Remove(ugcBuilding);
                 __turrents.Add(ugcBuilding);
                 break;
-            case Data.EFighterType.Defencer:
+            case EFighterType.Defencer:
                 if (__turrents.IndexOf(ugcBuilding) == -1)
                 {
                     CatDebugger.Log("改变阵营的时候在防守方找不到这个炮塔 : " + ugcBuilding.ActorCache.name);

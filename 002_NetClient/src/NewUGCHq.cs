@@ -1,4 +1,3 @@
-using Data;
 using UnityEngine;
 public class NewUGCHq : NewUGCBuilding
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Data;
 using UnityEngine;
 /// <summary>
 /// One-shot area buff. After a 1 s delay, once the main hero comes within the cast radius, it
@@ -86,7 +85,7 @@ public class NewUGCSceneBuff
             if (distanceSqrt <= __cast_radius_square)
             {
                 __calu_actor_list.Clear();
-                if (__ref_data_scene_buff.target == eSceneBuffTargetType.Self)
+                if (__ref_data_scene_buff.target == SceneBuffEffectTarget.self)
                 {
                     __calu_actor_list.Add(owner.ActorData);
                 }

@@ -113,7 +113,7 @@ public class SceneBuffController : MonoBehaviour
 				// 对玩家产生作用
 				List<ActorInfo> players = new List<ActorInfo> ();
 				// 对玩家个人产生效果
-				if (__ref_data.target == ESceneBuffTarget.Person)
+				if (__ref_data.target == SceneBuffEffectTarget.self)
 				{
 					players.Add (hero.ActorData);
 				} 

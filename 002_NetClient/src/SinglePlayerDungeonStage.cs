@@ -1064,7 +1064,7 @@ public class SinglePlayerDungeonStage : DungeonStage
             PreLoadActorAllSkillEffect(_act.Refdata.Id);
             // 技能打击点预加载
             PreLoadAllSkillHitEvent(_act.Refdata);
-            if (_act.Refdata.FootType != FootPrintType.None)
+            if (_act.Refdata.FootType != ActorFootEffectType.None)
             {
                 RefFootPrint footPrint = RefFootPrint.GetHeroFootPrint(_act.Refdata.ModelId, GroundMaterial.Sandy);
                 if (footPrint != null)
@@ -1156,7 +1156,7 @@ public class SinglePlayerDungeonStage : DungeonStage
             // 技能打击点预加载
             PreLoadAllSkillHitEvent(_refActor);
             Singleton<ActorGoFactory>.Instance.DirectCreateCache(_refActor.Id, 1);
-            if (_refActor.FootType != FootPrintType.None)
+            if (_refActor.FootType != ActorFootEffectType.None)
             {
                 RefFootPrint footPrint = RefFootPrint.GetHeroFootPrint(_refActor.ModelId, GroundMaterial.Sandy);
                 if (footPrint != null)

@@ -167,7 +167,7 @@ public class SkillEffectTesterMoveController : MonoBehaviour
 
     protected void ProcessJoystickMovementInput()
     {
-        if (actorCache.ActorState == ActorStateType.Normal && !actorCache.IsAttacking)
+        if (actorCache.ActorState == EActorBodyState.Normal && !actorCache.IsAttacking)
         {
             Vector3 destDir = GetMoveVector();
 

@@ -301,7 +301,7 @@ public class StageRushResultWin : UIBaseWindow, IPointerClickHandler, IEscapeCli
         // shown, and the flag is cleared so it opens once.
         if (Singleton<CharacterMgr>.Instance.hasNewTeamLevelBehavior == true)
         {
-            TeamLevelUpBehavior levelUpItemBatch = Singleton<CharacterMgr>.Instance.teamLevelUpItemBatch;
+            NetClient.GainItemBatch levelUpItemBatch = Singleton<CharacterMgr>.Instance.teamLevelUpItemBatch;
             TeamLevelUpBiz lvlUpBiz = new TeamLevelUpBiz(levelUpItemBatch._hero_set, levelUpItemBatch._equip_set, levelUpItemBatch._item_set);
             Singleton<UIWindowController>.Instance.OpenWindow("TeamLevelUPWin", lvlUpBiz, null);
             Singleton<CharacterMgr>.Instance.hasNewTeamLevelBehavior = false;

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System;
 using UniRx;
-using Data;
 
 /// <summary>
 /// Window for one trial mode: a difficulty list and a detail panel, only one of them visible at a

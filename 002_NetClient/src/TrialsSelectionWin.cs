@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Data;
 /// <summary>
 /// description:试炼模式选择界面。
 /// </summary>

@@ -634,7 +634,7 @@ public class UGCBattlePrepareBiz : CatBizBase
             default:
                 break;
         }
-        DungeonStage.LoadDungeon((int)DungeonAsset.AssetType.UGC, null, null);
+        DungeonStage.LoadDungeon((int)EDungeonType.UGCMode, null, null);
         Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.UGCMode;
     }
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
-using Data;
 using System;
 using System.Collections.Generic;
 

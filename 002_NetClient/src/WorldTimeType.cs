@@ -1,0 +1,7 @@
+/// <summary>
+/// Kind of world-time entry; None is a blank row.
+/// </summary>
+public enum WorldTimeType
+{
+	None = 0,
+}
