@@ -1,11 +1,9 @@
 using UnityEngine;
 using System;
 using NetClient;
-using Debugger;
 using System.Collections.Generic;
 using JsonFx.Json;
 using JsonFx.Serialization;
-using LitJson;
 
 /// <summary>
 /// Static request builders: each fills one protocol message, wraps it in a ProtoSend with its

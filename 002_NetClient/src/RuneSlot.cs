@@ -1,5 +1,4 @@
 using System;
-using ROSystem;
 using static HeroModule;
 using UnityEngine;
 using UnityEngine.UI;
