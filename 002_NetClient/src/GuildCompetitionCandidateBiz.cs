@@ -215,7 +215,7 @@ public class GuildCompetitionCandidateBiz : CatBizBase
     {
         // Whatever GetGuildMemberData returns is dereferenced without a check, so the player must
         // be in guildModel's member data.
-        GuildMemberData memberData = guildModel.GetGuildMemberData(CharacterMgr.Instance.PlayerId.Value);
+        GuildMember memberData = guildModel.GetGuildMemberData(CharacterMgr.Instance.PlayerId.Value);
 
         if (memberData.Job == GuildJob.President)
         {

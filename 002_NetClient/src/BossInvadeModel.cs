@@ -1,0 +1,5 @@
+public class BossInvadeModel : IPersistent
+{
+    public void Init() { }
+    public void Unit() { }
+}

@@ -1,0 +1,5 @@
+public class GeneralRankModel : IPersistent
+{
+    public void Init() { }
+    public void Unit() { }
+}

@@ -1,0 +1,5 @@
+public class GuildModel : IPersistent
+{
+    public void Init() { }
+    public void Unit() { }
+}

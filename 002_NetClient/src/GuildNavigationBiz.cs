@@ -1,0 +1,4 @@
+public class GuildNavigationBiz : CatBizBase
+{
+    public enum ViewType { None }
+}
