@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using OtherItem2 = NetClient.OtherItem2;
 using NetClient;
-using ProtoTable;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

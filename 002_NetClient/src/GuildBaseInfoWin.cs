@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using System;
-using ProtoTable;
 
 public class GuildBaseInfoWin : UIBaseWindow, IEscapeClickHandler
 {

@@ -1,4 +1,3 @@
-using LZ4;
 using LitJson;
 using SQLite4Unity3d;
 using System;
@@ -57,7 +56,7 @@ public class RefPowerRepress :
     public void OnGetValue(IntPtr stmt)
     {
         powerDiffer = SQLite3.ColumnInt( stmt, 0);
-        this.String2List<ActorPropertyType>(ref pveValueType, SQLite3.ColumnString(stmt, 1), typeof(ActorPropertyType));
+        String2List<ActorPropertyType>(ref pveValueType, SQLite3.ColumnString(stmt, 1), typeof(ActorPropertyType));
         String2FloatList(ref pveValue, SQLite3.ColumnString(stmt, 2));
     }
 

@@ -1,4 +1,3 @@
-using LZ4;
 using LitJson;
 using SQLite4Unity3d;
 using System;

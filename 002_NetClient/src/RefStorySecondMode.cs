@@ -34,7 +34,7 @@ public class RefStorySecondMode : CatConfigDataBase<RefStorySecondMode>, IDirect
     public void OnGetValue(IntPtr stmt)
     {
 		challengeID = SQLite3.ColumnInt(stmt, 0);
-        this.String2StringList(ref sceneList, SQLite3.ColumnString(stmt, 1)); 
-        this.String2StringList(ref bgList, SQLite3.ColumnString(stmt, 2));
+        String2StringList(ref sceneList, SQLite3.ColumnString(stmt, 1)); 
+        String2StringList(ref bgList, SQLite3.ColumnString(stmt, 2));
     }
 }

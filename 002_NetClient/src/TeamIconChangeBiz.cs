@@ -1,6 +1,5 @@
 using UnityEngine;
 using NetClient;
-using ProtoTable;
 
 /// <summary>
 /// Handles a team portrait change: in a guild dungeon it switches the local main player directly;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using ProtoTable;
 
 /// <summary>
 /// Picker window listing owned heroes in rows of five, built each time it opens.

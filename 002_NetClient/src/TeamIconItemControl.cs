@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ProtoTable;
 
 /// <summary>
 /// One hero slot in a row; clicking sends the change only for activated heroes and otherwise shows

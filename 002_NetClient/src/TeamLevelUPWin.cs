@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using ProtoTable;
 
 /// <summary>
 /// Shows a comparison of team-level stats before and after, plus up to three newly unlocked
@@ -37,7 +36,7 @@ public class TeamLevelUPWin : UIBaseWindow,IEscapeClickHandler
 
         public void DrawSystemOpenInfo(int _id)
         {
-            ProtoTable.RefFunctionOpen systemOpenData = ProtoTable.RefFunctionOpen.GetRefData(_id);
+            RefFunctionOpen systemOpenData = RefFunctionOpen.GetRefData(_id);
             RefIcon.SetSprite(imgIcon, systemOpenData.SystemIcon);
             txtDescription.text = GameMessage.GetLang(systemOpenData.Name);
             txtUnLockLevel.text = StringUtil.StringBuild(GameMessage.GetLang("LvKey"), systemOpenData.TeamLevelNeed);
@@ -161,8 +160,8 @@ public class TeamLevelUPWin : UIBaseWindow,IEscapeClickHandler
 
     void InitPropertyUp(int _oldLevel, int _newLevel)
     {
-        ProtoTable.RefPlayerExp oldData = ProtoTable.RefPlayerExp.GetRefdata(_oldLevel);
-        ProtoTable.RefPlayerExp newData = ProtoTable.RefPlayerExp.GetRefdata(_newLevel);
+        RefPlayerExp oldData = RefPlayerExp.GetRefdata(_oldLevel);
+        RefPlayerExp newData = RefPlayerExp.GetRefdata(_newLevel);
 
         if (null != oldData && null != newData)
         {

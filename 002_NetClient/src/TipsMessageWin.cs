@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using ProtoTable;
 using System.Collections.Generic;
 
 /// <summary>
