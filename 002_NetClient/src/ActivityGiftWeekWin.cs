@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
+using GameConfigData;
 
 /// <summary>
 /// Window for the seven-day event: seven day buttons, four task tabs (indices 0-3) plus a

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
+using GameConfigData;
 
 /// <summary>
 /// One pooled task row. Init reconfigures it for each task, so it keeps no state between tabs

@@ -15,6 +15,7 @@ public class RefDataMgr : BaseRefDataMgr<RefDataMgr> {
 	public Dictionary<string, RefLanguageType> languageType = new Dictionary<string, RefLanguageType>();
 	public List<string> blockedWordsList = new List<string>();
 	public Dictionary<string, RefDownloadTip> downloadtip = new Dictionary<string, RefDownloadTip>();
+	public Dictionary<string, RefLoadingLanguage> loadingLanguage = new Dictionary<string, RefLoadingLanguage>();
 	public Dictionary<string, RefGeneral> general = new Dictionary<string, RefGeneral>();
 	public Dictionary<string, RefMusic> music = new Dictionary<string, RefMusic>();
     public Dictionary<string, RefAI> ai = new Dictionary<string, RefAI>();

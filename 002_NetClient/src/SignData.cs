@@ -8,7 +8,7 @@ using System.Collections.Generic;
 public class DayInfo
 {
     public int day;
-    public List<RefItem> itemList;
+    public List<RefUniformItem> itemList;
     public List<int> numList;
     public DateTime date;
 }
