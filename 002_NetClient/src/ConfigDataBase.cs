@@ -28,6 +28,15 @@ public abstract class ConfigDataBase
     public abstract void Reset();
 
     /// <summary>
+    /// Whether a table's rows want their parsing put off until they are used; tables say so by
+    /// overriding it.
+    /// </summary>
+    public virtual bool NeedDelayParse()
+    {
+        return false;
+    }
+
+    /// <summary>
     /// Name of the column whose text keys the row in a text table: the member marked
     /// [PrimaryKey], else the first public field of the class.
     /// </summary>

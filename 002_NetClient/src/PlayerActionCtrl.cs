@@ -217,7 +217,7 @@ public class PlayerActionCtrl : ActorActionCtrl
                 m_RefSkill = RefSkill.GetRefData(_cmd.actionId);
                 waittingDuration = m_RefSkill.SkillRangeShowDuration * 0.001f;
             }
-            if (m_RefSkill.skillRangeShowType == RefSkill.SkillRangeShowType.None || actor.ActorData.FighterType == EFighterType.Attacker || waittingDuration <= 0
+            if (m_RefSkill.skillRangeShowType == SkillRangeShowType.None || actor.ActorData.FighterType == EFighterType.Attacker || waittingDuration <= 0
                 || Singleton<DungeonMgr>.Instance.CurrentGameplayType == GameplayType.Online || Singleton<DungeonMgr>.Instance.EDungeonType == EDungeonType.AsyncBattle)
             {
                 m_RefSkill = null;

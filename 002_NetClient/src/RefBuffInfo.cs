@@ -26,6 +26,7 @@ public class RefBuffInfo : CatConfigDataBase<RefBuffInfo>, IDirectSQLiteData
   public List<int> valGrowth;
   public List<int> valPerGrowth;
   public List<int> timeGrowth;
+  public int Type; //Buff效果类型
 
   /// <summary>
   /// Never returns null: a missing key returns an empty instance with Id 0 and null growth lists.
@@ -84,5 +85,6 @@ public class RefBuffInfo : CatConfigDataBase<RefBuffInfo>, IDirectSQLiteData
     String2IntList(ref valGrowth, SQLite3.ColumnString(stmt, 15));
     String2IntList(ref valPerGrowth, SQLite3.ColumnString(stmt, 16));
     String2IntList(ref timeGrowth, SQLite3.ColumnString(stmt, 17));
+    Type = SQLite3.ColumnInt(stmt, 18);
   }
 }

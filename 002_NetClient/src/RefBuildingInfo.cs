@@ -106,6 +106,9 @@ public class RefBuildingInfo : CatConfigDataBase<RefBuildingInfo>, IDirectSQLite
 	/// 灵活生产气泡.特效
 	/// </summary>
 	public string FlexibleBubbleEffect;
+	public BuildingAttrib BuildingAttrib;
+	public string ProductSpeedIcon;
+	public string E_Blast;
 	
     /// <summary>
     /// A missing key logs an error and returns a default row. In that row the six view lists are
@@ -154,5 +157,8 @@ public class RefBuildingInfo : CatConfigDataBase<RefBuildingInfo>, IDirectSQLite
         FlexibleBubble = SQLite4Unity3d.SQLite3.ColumnString(stmt, 20);
         PreferredBubbleEffect = SQLite4Unity3d.SQLite3.ColumnString(stmt, 21);
         FlexibleBubbleEffect = SQLite4Unity3d.SQLite3.ColumnString(stmt, 22);
+        BuildingAttrib = (BuildingAttrib)System.Enum.Parse(typeof(BuildingAttrib), SQLite4Unity3d.SQLite3.ColumnString(stmt, 23), true);
+        ProductSpeedIcon = SQLite4Unity3d.SQLite3.ColumnString(stmt, 24);
+        E_Blast = SQLite4Unity3d.SQLite3.ColumnString(stmt, 25);
     }
 }

@@ -186,6 +186,24 @@ public class RefChallenge : CatConfigDataBase<RefChallenge>, IDirectSQLiteData
 	public float bossRageRate;
 	
 	public List<int> bossRageNum;
+	public int HeroId;
+	public List<int> DialogueIndex = new List<int>();
+	public float LineProgress;
+	public float LineMoveTime;
+	public string StageEffect;
+	public Vector3 EffectPos;
+	public string StarParentName;
+	public Vector3 HeroPos;
+	public float HeroScaler;
+	public Vector3 HeroRot;
+	public string LockPrefabName;
+	public string UnlockPrefabName;
+	public string PassPrefabName;
+	public Vector3 ChallengePos;
+	public Vector3 ChallengeRot;
+	public float ScaleFactor;
+	public Vector3 BoxColliderSize;
+	public string BirthEffectName;
 	
     /// <summary>
     /// Loads the whole table by calling GetAll and discards the result.
@@ -284,6 +302,24 @@ public class RefChallenge : CatConfigDataBase<RefChallenge>, IDirectSQLiteData
         String2IntList(ref eliteRageNum, SQLite4Unity3d.SQLite3.ColumnString(stmt, 60));
         bossRageRate = (float)SQLite4Unity3d.SQLite3.ColumnDouble(stmt, 61);
         String2IntList(ref bossRageNum, SQLite4Unity3d.SQLite3.ColumnString(stmt, 62));
+        HeroId = SQLite4Unity3d.SQLite3.ColumnInt(stmt, 63);
+        String2IntList(ref DialogueIndex, SQLite4Unity3d.SQLite3.ColumnString(stmt, 64));
+        LineProgress = (float)SQLite4Unity3d.SQLite3.ColumnDouble(stmt, 65);
+        LineMoveTime = (float)SQLite4Unity3d.SQLite3.ColumnDouble(stmt, 66);
+        StageEffect = SQLite4Unity3d.SQLite3.ColumnString(stmt, 67);
+        EffectPos = String2Vector3(SQLite4Unity3d.SQLite3.ColumnString(stmt, 68));
+        StarParentName = SQLite4Unity3d.SQLite3.ColumnString(stmt, 69);
+        HeroPos = String2Vector3(SQLite4Unity3d.SQLite3.ColumnString(stmt, 70));
+        HeroScaler = (float)SQLite4Unity3d.SQLite3.ColumnDouble(stmt, 71);
+        HeroRot = String2Vector3(SQLite4Unity3d.SQLite3.ColumnString(stmt, 72));
+        LockPrefabName = SQLite4Unity3d.SQLite3.ColumnString(stmt, 73);
+        UnlockPrefabName = SQLite4Unity3d.SQLite3.ColumnString(stmt, 74);
+        PassPrefabName = SQLite4Unity3d.SQLite3.ColumnString(stmt, 75);
+        ChallengePos = String2Vector3(SQLite4Unity3d.SQLite3.ColumnString(stmt, 76));
+        ChallengeRot = String2Vector3(SQLite4Unity3d.SQLite3.ColumnString(stmt, 77));
+        ScaleFactor = (float)SQLite4Unity3d.SQLite3.ColumnDouble(stmt, 78);
+        BoxColliderSize = String2Vector3(SQLite4Unity3d.SQLite3.ColumnString(stmt, 79));
+        BirthEffectName = SQLite4Unity3d.SQLite3.ColumnString(stmt, 80);
     }
 	
 	#region custom attr

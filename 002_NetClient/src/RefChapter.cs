@@ -14,6 +14,20 @@ public class RefChapter : CatConfigDataBase<RefChapter> ,IDirectSQLiteData
 	public List<int> EliteID;	//精英挑战关
 	public WorldBuildType ChapterType;
 	public string ChapterTitleBG;
+	public string IslandResourceName;
+	public string PrefabName;
+	public string LineName;
+	public Vector3 AnchorPos;
+	public Vector3 CenterPoint;
+	public Vector3 CameraPos;
+	public float CameraZoom;
+	public float CameraMinZoom;
+	public float CameraMaxZoom;
+	public float CameraMaxDragDist;
+	public float CameraZoomInRotX;
+	public float CameraZoomOutRotX;
+	public float AreaMapMinInnerDist;
+	public float AreaMapMaxInnerDist;
 
 	/// <summary>
 	/// Never returns null: a missing id logs a warning and yields a blank chapter with default
@@ -66,5 +80,19 @@ public class RefChapter : CatConfigDataBase<RefChapter> ,IDirectSQLiteData
 		// row.
 		ChapterType = (WorldBuildType)Enum.Parse(typeof(WorldBuildType), SQLite4Unity3d.SQLite3.ColumnString(stmt, 6), true);
 		ChapterTitleBG = SQLite4Unity3d.SQLite3.ColumnString(stmt, 7);
+		IslandResourceName = SQLite4Unity3d.SQLite3.ColumnString(stmt, 8);
+		PrefabName = SQLite4Unity3d.SQLite3.ColumnString(stmt, 9);
+		LineName = SQLite4Unity3d.SQLite3.ColumnString(stmt, 10);
+		AnchorPos = String2Vector3(SQLite4Unity3d.SQLite3.ColumnString(stmt, 11));
+		CenterPoint = String2Vector3(SQLite4Unity3d.SQLite3.ColumnString(stmt, 12));
+		CameraPos = String2Vector3(SQLite4Unity3d.SQLite3.ColumnString(stmt, 13));
+		CameraZoom = (float)SQLite4Unity3d.SQLite3.ColumnDouble(stmt, 14);
+		CameraMinZoom = (float)SQLite4Unity3d.SQLite3.ColumnDouble(stmt, 15);
+		CameraMaxZoom = (float)SQLite4Unity3d.SQLite3.ColumnDouble(stmt, 16);
+		CameraMaxDragDist = (float)SQLite4Unity3d.SQLite3.ColumnDouble(stmt, 17);
+		CameraZoomInRotX = (float)SQLite4Unity3d.SQLite3.ColumnDouble(stmt, 18);
+		CameraZoomOutRotX = (float)SQLite4Unity3d.SQLite3.ColumnDouble(stmt, 19);
+		AreaMapMinInnerDist = (float)SQLite4Unity3d.SQLite3.ColumnDouble(stmt, 20);
+		AreaMapMaxInnerDist = (float)SQLite4Unity3d.SQLite3.ColumnDouble(stmt, 21);
 	}
 }

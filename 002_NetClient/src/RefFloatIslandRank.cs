@@ -35,6 +35,20 @@ public class RefFloatIslandRank : CatConfigDataBase<RefFloatIslandRank>, IDirect
    
     public int timeLimit;
 
+    public int TrapLevelLimit;
+    
+    public int TrapTileCount;
+    
+    public int StrongholdCount;
+    
+    public List<int> TrapUnLockList = new List<int>();
+    
+    public List<int> CardUnLockList = new List<int>();
+    
+    public List<int> GlobalSkillUnLockList = new List<int>();
+    
+    public List<int> CardLocationUnLockList = new List<int>();
+
     public RefFloatIslandRank() { }
 
     public static RefFloatIslandRank GetRefData(int id)
@@ -55,6 +69,93 @@ public class RefFloatIslandRank : CatConfigDataBase<RefFloatIslandRank>, IDirect
         return data;
     }
 
+    /// <summary>
+    /// The rows of ranks 0 to _level. A row's rank is its Id less 12000.
+    /// </summary>
+    static List<RefFloatIslandRank> GetRanksUpTo(int _level)
+    {
+        List<RefFloatIslandRank> ranks = new List<RefFloatIslandRank>();
+        RefFloatIslandRank[] all = GetAll();
+        for (int i = 0; i < all.Length; i++)
+        {
+            if (all[i].Id - 12000 <= _level)
+            {
+                ranks.Add(all[i]);
+            }
+        }
+        return ranks;
+    }
+
+    /// <summary>
+    /// The lowest rank at which card location _location opens; int.MaxValue (never) when no rank
+    /// opens it.
+    /// </summary>
+    public static int GetCardLocaltionUnLockLevel(int _location)
+    {
+        int level = int.MaxValue;
+        RefFloatIslandRank[] all = GetAll();
+        for (int i = 0; i < all.Length; i++)
+        {
+            if (all[i].CardLocationUnLockList.Contains(_location))
+            {
+                level = Math.Min(level, all[i].Id - 12000);
+            }
+        }
+        if (level == int.MaxValue)
+        {
+            CatDebugger.LogError(string.Format("RefFloatIslandRank: no rank opens card location {0}", _location));
+        }
+        return level;
+    }
+
+    /// <summary>
+    /// Every card location open at rank _level, in rising order.
+    /// </summary>
+    public static List<int> GetAllUnLockedCardLocaltion(int _level)
+    {
+        List<int> locations = new List<int>();
+        List<RefFloatIslandRank> ranks = GetRanksUpTo(_level);
+        for (int i = 0; i < ranks.Count; i++)
+        {
+            locations.AddRange(ranks[i].CardLocationUnLockList);
+        }
+        locations.Sort();
+        return locations;
+    }
+
+    public static int CountUnLockedMonsterCard(int _level)
+    {
+        int count = 0;
+        List<RefFloatIslandRank> ranks = GetRanksUpTo(_level);
+        for (int i = 0; i < ranks.Count; i++)
+        {
+            count += ranks[i].CardUnLockList.Count;
+        }
+        return count;
+    }
+
+    public static int CountUnLockGlobalSkill(int _level)
+    {
+        int count = 0;
+        List<RefFloatIslandRank> ranks = GetRanksUpTo(_level);
+        for (int i = 0; i < ranks.Count; i++)
+        {
+            count += ranks[i].GlobalSkillUnLockList.Count;
+        }
+        return count;
+    }
+
+    public static int CountUnLockedTrap(int _level)
+    {
+        int count = 0;
+        List<RefFloatIslandRank> ranks = GetRanksUpTo(_level);
+        for (int i = 0; i < ranks.Count; i++)
+        {
+            count += ranks[i].TrapUnLockList.Count;
+        }
+        return count;
+    }
+
     public void OnGetValue(System.IntPtr stmt)
     {
         Id = SQLite3.ColumnInt(stmt, 0);
@@ -72,5 +173,14 @@ public class RefFloatIslandRank : CatConfigDataBase<RefFloatIslandRank>, IDirect
         HorseFenceNum = SQLite3.ColumnInt(stmt, 11);
         teamLevelLimit = SQLite3.ColumnInt(stmt, 12);
         timeLimit = SQLite3.ColumnInt(stmt, 13);
+        TrapLevelLimit = SQLite3.ColumnInt(stmt, 14);
+        TrapTileCount = SQLite3.ColumnInt(stmt, 15);
+        StrongholdCount = SQLite3.ColumnInt(stmt, 16);
+        // The unlock lists hold what each rank adds: trap, monster card and global skill ids, and
+        // the card locations (1-based) that open at this rank.
+        String2IntList(ref TrapUnLockList, SQLite3.ColumnString(stmt, 17));
+        String2IntList(ref CardUnLockList, SQLite3.ColumnString(stmt, 18));
+        String2IntList(ref GlobalSkillUnLockList, SQLite3.ColumnString(stmt, 19));
+        String2IntList(ref CardLocationUnLockList, SQLite3.ColumnString(stmt, 20));
     }
 }

@@ -44,6 +44,14 @@ public class RefFunctionOpen : CatConfigDataBase<RefFunctionOpen>, IDirectSQLite
 
     private static Dictionary<int, List<int>> functionOpenLevelDict;
     private static List<int> sortedFunctionList;
+
+    /// <summary>
+    /// Function ids by feature (the same ids as FunctionOpenDefineEnum).
+    /// </summary>
+    public static class TYPE
+    {
+        public const int BOSS = 23;     //魔物挑战
+    }
     public RefFunctionOpen() { }
 
     /// <summary>

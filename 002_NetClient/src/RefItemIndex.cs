@@ -20,6 +20,14 @@ public class RefItemIndex : CatConfigDataBase<RefItemIndex>, IDirectSQLiteData
 
     #endregion
 
+    /// <summary>
+    /// Source kinds by their older names: a Challenge source is a stage, its id a RefChallenge id.
+    /// </summary>
+    public static class RefIndextype
+    {
+        public const ItemAcquiringType Challenge = ItemAcquiringType.stage;
+    }
+
     #region Static Method
 
     /// <summary>

@@ -265,6 +265,7 @@ public class RefMosterCard :
         // columns 27 and 28.
         FriendIcon = SQLite3.ColumnString( stmt, 27);
         EnemyIcon = SQLite3.ColumnString( stmt, 28);
+        monType = (MonType)Enum.Parse(typeof(MonType), SQLite3.ColumnString(stmt, 29), true);
     }
 
 	// - gen data end -
@@ -272,6 +273,8 @@ public class RefMosterCard :
 	public string FriendIcon;
 	
 	public string EnemyIcon;
+	
+	public MonType monType;
 	
 }
 //> sqlite_data

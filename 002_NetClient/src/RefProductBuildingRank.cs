@@ -41,6 +41,9 @@ public class RefProductBuildingRank :
 	///  碎片产出
 	/// </summary>
 	public int production_HeroShard;
+	public int ResourcePerHour;
+	public int ResourceMax;
+	public float Modifier;
 	
 	/// <summary>
 	/// Takes the already combined building and level key; the log names RefProductBuildingInfo, not
@@ -72,6 +75,9 @@ public class RefProductBuildingRank :
         production_3 = SQLite3.ColumnInt( stmt, 4);
         production_4 = SQLite3.ColumnInt( stmt, 5);
         production_HeroShard = SQLite3.ColumnInt( stmt, 6);
+        ResourcePerHour = SQLite3.ColumnInt( stmt, 7);
+        ResourceMax = SQLite3.ColumnInt( stmt, 8);
+        Modifier = (float)SQLite3.ColumnDouble( stmt, 9);
     }
 
 	// - gen data end -

@@ -28,6 +28,21 @@ public class RefUGCGlobalSkill : CatConfigDataBase<RefUGCGlobalSkill>, IDirectSQ
     public string controllEffect;
 
     public float controllTime;
+    public UGCGlobalSkillType SkillType;
+    public int skillRare;
+    public int cardCost;
+    public float skillCd;
+    public int Damage;
+    public float Radius;
+    public float AttackRadius;
+    public float EffectTime;
+    public float Duration;
+    public float WaitForFlareTime;
+    public float WaitForAttack;
+    public string FlareEffect;
+    public string AttackEffect;
+    public string HitEffectName;
+    public List<int> BuffList = new List<int>();
 
     private static List<int> mAllGlobalSkillId;
     public RefUGCGlobalSkill()
@@ -39,6 +54,27 @@ public class RefUGCGlobalSkill : CatConfigDataBase<RefUGCGlobalSkill>, IDirectSQ
     }
 
     private static List<int> mGlobalSkillIdList;
+
+    /// <summary>
+    /// The skill id of every level-1 row, one per global skill, in table order. Built once and
+    /// shared.
+    /// </summary>
+    public static List<int> GetGlobalSkillList()
+    {
+        if (mGlobalSkillIdList == null)
+        {
+            mGlobalSkillIdList = new List<int>();
+            var iter = GetEnumeratorT();
+            while (iter.MoveNext())
+            {
+                if (iter.Current.skillLv == 1)
+                {
+                    mGlobalSkillIdList.Add(iter.Current.skillId);
+                }
+            }
+        }
+        return mGlobalSkillIdList;
+    }
 	
 	/// <summary>
 	/// Never returns null. A missing key is logged and yields an empty record.
@@ -79,5 +115,20 @@ public class RefUGCGlobalSkill : CatConfigDataBase<RefUGCGlobalSkill>, IDirectSQ
         HitFliter = (UGCModuleGlobalSkillManager.HitFliter)Enum.Parse(typeof(UGCModuleGlobalSkillManager.HitFliter), SQLite3.ColumnString(stmt, 11), true);
         controllEffect = SQLite3.ColumnString(stmt, 12);
         controllTime = (float)SQLite3.ColumnDouble(stmt, 13);
+        SkillType = (UGCGlobalSkillType)Enum.Parse(typeof(UGCGlobalSkillType), SQLite3.ColumnString(stmt, 14), true);
+        skillRare = SQLite3.ColumnInt(stmt, 15);
+        cardCost = SQLite3.ColumnInt(stmt, 16);
+        skillCd = (float)SQLite3.ColumnDouble(stmt, 17);
+        Damage = SQLite3.ColumnInt(stmt, 18);
+        Radius = (float)SQLite3.ColumnDouble(stmt, 19);
+        AttackRadius = (float)SQLite3.ColumnDouble(stmt, 20);
+        EffectTime = (float)SQLite3.ColumnDouble(stmt, 21);
+        Duration = (float)SQLite3.ColumnDouble(stmt, 22);
+        WaitForFlareTime = (float)SQLite3.ColumnDouble(stmt, 23);
+        WaitForAttack = (float)SQLite3.ColumnDouble(stmt, 24);
+        FlareEffect = SQLite3.ColumnString(stmt, 25);
+        AttackEffect = SQLite3.ColumnString(stmt, 26);
+        HitEffectName = SQLite3.ColumnString(stmt, 27);
+        String2IntList(ref BuffList, SQLite3.ColumnString(stmt, 28));
     }
 }

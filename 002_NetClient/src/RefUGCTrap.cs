@@ -39,6 +39,17 @@ public class RefUGCTrap : CatConfigDataBase<RefUGCTrap>, IDirectSQLiteData
     public Int32 MagicAtkAdd;
     public Int32 PhysDefAdd;
     public Int32 MagicDefAdd;
+    public Int32 trapId;
+    public string trapIcon;
+    public UGCTrapType trapType;
+    public Int32 trapLvl;
+    public Int32 trapRound;
+    public Int32 setNum;
+    public List<int> costId = new List<int>();
+    public List<int> costNum = new List<int>();
+    public string spaceType;
+    public Int32 unit_x;
+    public Int32 unit_z;
 
     private static Dictionary<int, Dictionary<int, RefUGCTrap>> mTrapTypeDict;
     private static List<RefUGCTrap> mAllTrapTypeList;
@@ -147,5 +158,16 @@ public class RefUGCTrap : CatConfigDataBase<RefUGCTrap>, IDirectSQLiteData
         MagicAtkAdd = SQLite3.ColumnInt(stmt, 25);
         PhysDefAdd = SQLite3.ColumnInt(stmt, 26);
         MagicDefAdd = SQLite3.ColumnInt(stmt, 27);
+        trapId = SQLite3.ColumnInt(stmt, 28);
+        trapIcon = SQLite3.ColumnString(stmt, 29);
+        trapType = (UGCTrapType)Enum.Parse(typeof(UGCTrapType), SQLite3.ColumnString(stmt, 30), true);
+        trapLvl = SQLite3.ColumnInt(stmt, 31);
+        trapRound = SQLite3.ColumnInt(stmt, 32);
+        setNum = SQLite3.ColumnInt(stmt, 33);
+        String2IntList(ref costId, SQLite3.ColumnString(stmt, 34));
+        String2IntList(ref costNum, SQLite3.ColumnString(stmt, 35));
+        spaceType = SQLite3.ColumnString(stmt, 36);
+        unit_x = SQLite3.ColumnInt(stmt, 37);
+        unit_z = SQLite3.ColumnInt(stmt, 38);
     }
 }
