@@ -151,10 +151,14 @@ def schema(table):
 
 
 def empty_value(sql_type, field_type, enums):
+    """What a cell a row leaves out holds: 0, empty text, or for an enum read by name (a text
+    column) the enum's first member, so Enum.Parse accepts it."""
+    if sql_type in ('integer', 'real'):
+        return 0
     base = field_type.split('.')[-1]
     if base in enums and enums[base]:
         return enums[base][0]
-    return 0 if sql_type in ('integer', 'real') else ''
+    return ''
 
 
 def cell_value(text, sql_type):
