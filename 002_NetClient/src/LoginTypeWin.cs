@@ -1,4 +1,3 @@
-using ROSystem;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
