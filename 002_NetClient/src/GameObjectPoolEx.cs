@@ -22,6 +22,11 @@ public class GameObjectPoolEx
 
     private int idleCount;
 
+    /// <summary>
+    /// Copies handed out and not yet given back.
+    /// </summary>
+    private List<GameObject> usedList = new List<GameObject>();
+
     public GameObjectPoolEx(int _capacity)
     {
         capacity = _capacity;
@@ -58,6 +63,7 @@ public class GameObjectPoolEx
             go.transform.SetParent(_parent, false);
         }
         go.SetActive(_active);
+        usedList.Add(go);
         return go;
     }
 
@@ -71,6 +77,7 @@ public class GameObjectPoolEx
         {
             return;
         }
+        usedList.Remove(_go);
         GameObject prefab = null;
         if (!prefabOfCopy.TryGetValue(_go, out prefab) || idleCount >= capacity)
         {
@@ -95,6 +102,18 @@ public class GameObjectPoolEx
         }
         idle.Push(_go);
         idleCount++;
+    }
+
+    /// <summary>
+    /// Shows or hides every copy now in use.
+    /// </summary>
+    public void ToggleDisplay(bool _show)
+    {
+        usedList.RemoveAll(go => go == null);
+        for (int i = 0; i < usedList.Count; i++)
+        {
+            usedList[i].SetActive(_show);
+        }
     }
 
     /// <summary>
