@@ -13,7 +13,7 @@ Writes
       integer, ColumnDouble -> real, ColumnString -> text), named after the member each column is
       read into; any other class gets one column per public field. The [PrimaryKey] member is
       the primary key. Rows come from data/config/<Table>.tsv (first line: column names; cells a
-      row leaves out take the empty value of their type, an enum column its first member).
+      row leaves out take the empty value of their type; an enum read by name, its first member).
   <out>/Resources/<name>.txt
       the text tables of data/refdata (RefDataMgr's tables and the language text), where the
       engine stand-in's Resources and AssetBundle loads read text assets.
@@ -33,10 +33,9 @@ import sys
 HERE = os.path.dirname(os.path.abspath(__file__))
 SRC = os.path.join(HERE, '..', 'src')
 
-COLUMN_TYPES = {'ColumnInt': 'integer', 'ColumnInt64': 'integer', 'ColumnDouble': 'real', 'ColumnString': 'text'}
+COLUMN_TYPES = {'ColumnInt': 'integer', 'ColumnDouble': 'real', 'ColumnString': 'text'}
 INT_TYPES = {'int', 'Int32', 'long', 'Int64', 'short', 'byte', 'uint', 'ushort', 'bool', 'Boolean'}
 REAL_TYPES = {'float', 'double', 'Single', 'Double'}
-
 
 LITERAL_RE = re.compile(r'//[^\n]*|/\*.*?\*/|@"(?:[^"]|"")*"|"(?:\\.|[^"\\\n])*"|\'(?:\\.|[^\'\\\n])*\'', re.S)
 
