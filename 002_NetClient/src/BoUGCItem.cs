@@ -330,7 +330,7 @@ public class BoUGCItem
                 {
                     IShopData shopData = Singleton<PersistentMgr>.Instance.GetInterface<IShopData>();
                     ItemPurchaseBiz itemPurchaseBiz = new ItemPurchaseBiz(shopData, 4004);
-                    Singleton<UIWindowController>.Instance.OpenWindow("ResourcePurchaseWin", itemPurchaseBiz, true, false, false);
+                    Singleton<UIWindowController>.Instance.OpenWindow("ResourcePurchaseWin", itemPurchaseBiz);
                 });
 
             CatDebugger.Log("货币数量不足, 资源Id = " + refUGCRate.CostId);
@@ -387,7 +387,7 @@ public class BoUGCItem
                 {
                     IShopData shopData = Singleton<PersistentMgr>.Instance.GetInterface<IShopData>();
                     ItemPurchaseBiz itemPurchaseBiz = new ItemPurchaseBiz(shopData, 4004);
-                    Singleton<UIWindowController>.Instance.OpenWindow("ResourcePurchaseWin", itemPurchaseBiz, true, false, false);
+                    Singleton<UIWindowController>.Instance.OpenWindow("ResourcePurchaseWin", itemPurchaseBiz);
                 });
 
             CatDebugger.Log("货币数量不足, 资源Id = " + refUGCRate.CostId);

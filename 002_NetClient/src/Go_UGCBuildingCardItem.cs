@@ -362,7 +362,7 @@ public class Go_UGCBuildingCardItem : MonoBehaviour, IPointerClickHandler
                 {
                     // The same Biz is handed to the upgrade window so it works on the item just
                     // selected.
-                    Singleton<UIWindowController>.Instance.OpenWindow("UGCUpgradeWin", Biz, false, false, false);
+                    Singleton<UIWindowController>.Instance.OpenWindow("UGCUpgradeWin", Biz);
                 }
             }
             else
@@ -370,7 +370,7 @@ public class Go_UGCBuildingCardItem : MonoBehaviour, IPointerClickHandler
                 if (TrapBiz.CurItemCard.Value != Iteminfo) TrapBiz.CurItemCard.Value = Iteminfo;
                 if (TrapBiz.CurItemCard.Value != null)
                 {
-                    Singleton<UIWindowController>.Instance.OpenWindow("UGCUpgradeWin", TrapBiz, false, false, false);
+                    Singleton<UIWindowController>.Instance.OpenWindow("UGCUpgradeWin", TrapBiz);
                 }
             }
         }

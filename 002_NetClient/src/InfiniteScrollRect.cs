@@ -7,11 +7,12 @@ using UnityEngine.EventSystems;
 /// InfiniteItem children of content, stacked top to bottom in infiniteItemList order. The content
 /// moves between contentMinY and contentMaxY (its localPosition.y), which the derived list sets
 /// from its data after ArrangePositionFromTop or ArrangePositionFromBottom:
-/// - when the content moves up and the first row has left the view over its top edge, and upable
-///   is set, that row goes below the last one and its DoFirstToLast fetches the next data;
-/// - when the content moves down and the last row has left the view under its bottom edge, and
-///   downable is set, that row goes above the first one and its DoLastToFirst fetches the previous
-///   data.
+/// - when the content moves up, the first row has left the view over its top edge and the last row
+///   no longer reaches the bottom edge, and upable is set, the first row goes below the last one
+///   and its DoFirstToLast fetches the next data;
+/// - when the content moves down, the last row has left the view under its bottom edge and the
+///   first row no longer reaches the top edge, and downable is set, the last row goes above the
+///   first one and its DoLastToFirst fetches the previous data.
 /// The derived list keeps upable and downable true while data remains past the shown rows. Content
 /// moves by dragging (unless disableDrag), by the inertia after a drag, back into range when it is
 /// outside (with elasticity), and by addOffsetY, a one-frame step that scripted scrolls set each
@@ -268,8 +269,9 @@ public class InfiniteScrollRect : MonoBehaviour, IBeginDragHandler, IDragHandler
     }
 
     /// <summary>
-    /// Sends rows that have left the view over its top edge to the bottom while upable holds, and
-    /// lets each fetch its data. Also run every frame after the content moved.
+    /// While upable holds, sends a row that has left the view over its top edge to the bottom, once
+    /// the bottom row no longer reaches the view's bottom edge, and lets it fetch its data. Also run
+    /// every frame after the content moved.
     /// </summary>
     protected void ProcessCrossTopBorder()
     {
@@ -277,15 +279,17 @@ public class InfiniteScrollRect : MonoBehaviour, IBeginDragHandler, IDragHandler
         {
             return;
         }
-        float viewTop = mRectTransform.rect.yMax;
+        Rect view = mRectTransform.rect;
         for (int guard = infiniteItemList.Count; guard > 0 && upable; guard--)
         {
             InfiniteItem first = infiniteItemList[0];
-            if (EdgeInView(first.mRect, false) <= viewTop)
+            InfiniteItem last = infiniteItemList[infiniteItemList.Count - 1];
+            // The first row must be wholly out over the top, and a gap must be opening at the
+            // bottom: so the rows never go back and forth.
+            if (EdgeInView(first.mRect, false) <= view.yMax || EdgeInView(last.mRect, false) <= view.yMin)
             {
                 break;
             }
-            InfiniteItem last = infiniteItemList[infiniteItemList.Count - 1];
             PlaceBelow(first.mRect, last.mRect);
             first.transform.SetAsLastSibling();
             infiniteItemList.RemoveAt(0);
@@ -295,8 +299,8 @@ public class InfiniteScrollRect : MonoBehaviour, IBeginDragHandler, IDragHandler
     }
 
     /// <summary>
-    /// Sends rows that have left the view under its bottom edge to the top while downable holds,
-    /// and lets each fetch its data.
+    /// While downable holds, sends a row that has left the view under its bottom edge to the top,
+    /// once the top row no longer reaches the view's top edge, and lets it fetch its data.
     /// </summary>
     protected void ProcessCrossBottomBorder()
     {
@@ -304,15 +308,15 @@ public class InfiniteScrollRect : MonoBehaviour, IBeginDragHandler, IDragHandler
         {
             return;
         }
-        float viewBottom = mRectTransform.rect.yMin;
+        Rect view = mRectTransform.rect;
         for (int guard = infiniteItemList.Count; guard > 0 && downable; guard--)
         {
+            InfiniteItem first = infiniteItemList[0];
             InfiniteItem last = infiniteItemList[infiniteItemList.Count - 1];
-            if (EdgeInView(last.mRect, true) >= viewBottom)
+            if (EdgeInView(last.mRect, true) >= view.yMin || EdgeInView(first.mRect, true) >= view.yMax)
             {
                 break;
             }
-            InfiniteItem first = infiniteItemList[0];
             PlaceAbove(last.mRect, first.mRect);
             last.transform.SetAsFirstSibling();
             infiniteItemList.RemoveAt(infiniteItemList.Count - 1);

@@ -124,7 +124,7 @@ public class ItemSlotCtrl : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
     /// <summary>
     /// Whether holding the cell shows the item's tooltip.
     /// </summary>
-    public ItemSlotCtrl ShowToolTip(bool _show)
+    public ItemSlotCtrl ShowToolTip(bool _show = true)
     {
         showToolTip = _show;
         if (!_show)

@@ -840,7 +840,7 @@ public class NewUGCBattleManager : BaseBattleManager
 			biz.GainIron = (int) ok._gain_cloud_iron;
 			biz.Gold = (int) ok._gain_gold;
 			biz.boxId = 0;
-			Singleton<UIWindowController>.Instance.OpenWindow("AsyncArenaBattleWinWin", biz, true, false, false);
+			Singleton<UIWindowController>.Instance.OpenWindow("AsyncArenaBattleWinWin", biz);
 			
 			CatDebugger.Log(string.Format("获得的黄金 : {0} , 最终的黄金 : {1}", ok._gain_gold, ok._final_gold));
 			CatDebugger.Log(string.Format("获得的水晶 : {0} , 最终的水晶 : {1}", ok._gain_crystal, ok._final_crystal));
@@ -972,7 +972,7 @@ public class NewUGCBattleManager : BaseBattleManager
 			biz.Gold = ok._gain_gold;
 			biz.boxId = ok._box_id;
 			
-			Singleton<UIWindowController>.Instance.OpenWindow("AsyncArenaBattleWinWin", biz, true, false, false);
+			Singleton<UIWindowController>.Instance.OpenWindow("AsyncArenaBattleWinWin", biz);
 			break;
 		}
 		case NetClient.InCodes.OpNg:
@@ -1006,7 +1006,7 @@ public class NewUGCBattleManager : BaseBattleManager
 			
 			Singleton<CurrencyMgr>.Instance.GoldCount.Value = (int)ok._final_gold;
 			
-			Singleton<UIWindowController>.Instance.OpenWindow("AsyncArenaBattleFailureWin", biz, true, false, false);
+			Singleton<UIWindowController>.Instance.OpenWindow("AsyncArenaBattleFailureWin", biz);
 			break;
 		}
 		case NetClient.InCodes.OpNg:

@@ -249,20 +249,20 @@ public class NewUGCDungeonStage : DungeonStage
         player.PushAct(ActionCmd.Stand());
         player.UsePathFinding = false;
 
-        m_BattleWin = Singleton<UIWindowController>.Instance.OpenWindow("BattleWin", null, false);
+        m_BattleWin = Singleton<UIWindowController>.Instance.OpenWindowSync("BattleWin", null);
         UGCMapModel ugcMapInterface = Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>();
         UGCBattleBiz biz = new UGCBattleBiz(__ugc_battle_manager, __ugc_battle_manager.MonsterCardManager, ugcMapInterface);
 
-        m_UGCBattleWin = Singleton<UIWindowController>.Instance.OpenWindow("UGCBattleWin", biz, false);
+        m_UGCBattleWin = Singleton<UIWindowController>.Instance.OpenWindowSync("UGCBattleWin", biz);
 
         UGCBattleMiniMapBiz miniMapBiz = new UGCBattleMiniMapBiz();
 
-        m_MiniMapWin = Singleton<UIWindowController>.Instance.OpenWindow("UGCBattleMiniMapWin", miniMapBiz, false);
+        m_MiniMapWin = Singleton<UIWindowController>.Instance.OpenWindowSync("UGCBattleMiniMapWin", miniMapBiz);
 
         // The countdown window only opens once the guide is finished.
         if (ugcMapInterface.IsGuideFinished)
         {
-            Singleton<UIWindowController>.Instance.OpenWindow("CountDownWin", null, false);
+            Singleton<UIWindowController>.Instance.OpenWindow("CountDownWin", null);
         }
         __ugc_battle_manager.BeganFight();
 

@@ -10,8 +10,8 @@ using UnityEngine.UI;
 /// on one side moves to the other: scrolling on, the top (left) row goes to the bottom (right) and
 /// the first callback fills it with the next index; scrolling back, the bottom row goes to the top
 /// and the second callback fills it with the previous index. Rows are evenly spaced by the
-/// distance between the first two (or the first row's size). A list scrolls horizontally only when
-/// the ScrollRect is horizontal and not vertical.
+/// distance between the first two (or the first row's size). The rows run along the axis on which
+/// the first two differ.
 /// </summary>
 public class SimpleInfiniteScrollRect : ScrollRect
 {
@@ -38,7 +38,11 @@ public class SimpleInfiniteScrollRect : ScrollRect
     /// </summary>
     private float lead;
 
-    private bool isHorizontal { get { return horizontal && !vertical; } }
+    /// <summary>
+    /// Rows run along x when the first two rows stand side by side (with one row, when the
+    /// ScrollRect is horizontal).
+    /// </summary>
+    private bool isHorizontal;
 
     /// <summary>
     /// Starts the list over at index 0 with _count entries. The rows go back to their first
@@ -50,7 +54,6 @@ public class SimpleInfiniteScrollRect : ScrollRect
         onMoveLast = _onMoveLast;
         dataCount = Mathf.Max(0, _count);
         firstIndex = 0;
-        StopMovement();
 
         if (!layoutTaken)
         {
@@ -87,7 +90,6 @@ public class SimpleInfiniteScrollRect : ScrollRect
         onMoveNext = null;
         onMoveLast = null;
         dataCount = 0;
-        StopMovement();
     }
 
     protected override void LateUpdate()
@@ -116,6 +118,7 @@ public class SimpleInfiniteScrollRect : ScrollRect
         contentStart = content.anchoredPosition;
         contentSize = content.sizeDelta;
         contentRectSize = content.rect.size;
+        isHorizontal = horizontal;
         if (originalRows.Count > 0)
         {
             RectTransform first = originalRows[0];
@@ -123,6 +126,8 @@ public class SimpleInfiniteScrollRect : ScrollRect
             if (originalRows.Count > 1)
             {
                 RectTransform second = originalRows[1];
+                Vector2 step = second.anchoredPosition - first.anchoredPosition;
+                isHorizontal = Mathf.Abs(step.x) > Mathf.Abs(step.y);
                 cellSize = isHorizontal
                     ? Mathf.Abs(second.anchoredPosition.x - first.anchoredPosition.x)
                     : Mathf.Abs(second.anchoredPosition.y - first.anchoredPosition.y);

@@ -153,7 +153,7 @@ public class UGCCastle : MonoBehaviour
                 // window reads it.
                 mUGCOpponentInfo.mMapLevel = buildingdata.Level.Value;
                 UGCBattlePrepareBiz mUGCBattlePrepareBiz = new UGCBattlePrepareBiz(campAttr, true, mUGCBiz, mUGCOpponentInfo);
-                Singleton<UIWindowController>.Instance.OpenWindow("UGCDefenseDeployWin", mUGCBattlePrepareBiz, false, false, false);
+                Singleton<UIWindowController>.Instance.OpenWindow("UGCDefenseDeployWin", mUGCBattlePrepareBiz);
             }
             else
             {
@@ -191,7 +191,7 @@ public class UGCCastle : MonoBehaviour
                 mapmodel.RequestUGCOpponentDetail(mUGCOpponentInfo.mPosId, () =>
                 {
                     UGCBattlePrepareBiz mUGCBattlePrepareBiz = new UGCBattlePrepareBiz(campAttr, true, mUGCBiz, mUGCOpponentInfo);
-                    Singleton<UIWindowController>.Instance.OpenWindow("UGCAttackDeployWin", mUGCBattlePrepareBiz, false, false, false);
+                    Singleton<UIWindowController>.Instance.OpenWindow("UGCAttackDeployWin", mUGCBattlePrepareBiz);
                 });
             }
         }

@@ -179,10 +179,10 @@ public class UGCCastleEditMgr : Singleton<UGCCastleEditMgr>
         switch(ugcCampAttr)
         {
             case UGCCampAttr.owner:
-                Singleton<UIWindowController>.Instance.OpenWindow("UGCPlayerEditWin", ugcBiz, false, false, false);
+                Singleton<UIWindowController>.Instance.OpenWindow("UGCPlayerEditWin", ugcBiz);
                 break;
             case UGCCampAttr.enemy:
-                Singleton<UIWindowController>.Instance.OpenWindow("UGCViewOpponentWin", ugcBiz, false, false, false);
+                Singleton<UIWindowController>.Instance.OpenWindow("UGCViewOpponentWin", ugcBiz);
                 break;
         }
         editState = UGCEditState.None;

@@ -187,7 +187,7 @@ public class UGCEditBarrack : UGCBuilding
             });
 
             //打开界面
-            Singleton<UIWindowController>.Instance.OpenWindow("NewUGCCandidateWin", candidateBiz, false, false, false);
+            Singleton<UIWindowController>.Instance.OpenWindow("NewUGCCandidateWin", candidateBiz);
         }, null, null, "UGCEditGarrion");
     }
 
@@ -249,7 +249,7 @@ public class UGCEditBarrack : UGCBuilding
             });
 
             //打开界面
-            Singleton<UIWindowController>.Instance.OpenWindow("NewUGCCandidateWin", candidateBiz, false, false, false);
+            Singleton<UIWindowController>.Instance.OpenWindow("NewUGCCandidateWin", candidateBiz);
         }, null, "UGCEditUnGarrion", "UGCEditChangeGarrion");
     }
 

@@ -203,7 +203,7 @@ public class UGCEditCard : MonoBehaviour, IPointerClickHandler, IPointerDownHand
     private void BtnInfo_OnClick()
     {
         UGCCardInfoBiz cardInfoBiz = new UGCCardInfoBiz(candidateType, id);
-        Singleton<UIWindowController>.Instance.OpenWindow("UGCCardInfoWin", cardInfoBiz, false, false, false);
+        Singleton<UIWindowController>.Instance.OpenWindow("UGCCardInfoWin", cardInfoBiz);
     }
 
     /// <summary>

@@ -281,7 +281,6 @@ public static class UGUITool
         text.fontSize = _fontSize;
         text.color = _color;
         text.text = _content;
-        text.raycastTarget = false;
         return text;
     }
 
