@@ -78,7 +78,7 @@ public class HeroInheritPreviewWin : UIBaseWindow {
         // With no sender or no target chosen (id zero or below) there is nothing to preview, so
         // the window closes and destroys itself instead of drawing.
         if (biz.heroFrom <= 0 || biz.heroTo <= 0) {
-            Singleton<UIWindowController>.Instance.CloseWindow(GetType().Name, isDestroy: true);
+            Singleton<UIWindowController>.Instance.CloseWindow(GetType().Name, true);
             return;
         }
 

@@ -55,7 +55,7 @@ public class HeroInheritSelectedWin : UIBaseWindow {
     /// Click to close this window
     /// </summary>
     private void BtnClose_OnClick() {
-        Singleton<UIWindowController>.Instance.CloseWindow(GetType().Name, isDestroy: true);
+        Singleton<UIWindowController>.Instance.CloseWindow(GetType().Name, true);
     }
 
     /// <summary>

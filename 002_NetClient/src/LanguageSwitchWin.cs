@@ -97,7 +97,7 @@ public static string currentLanguageType {
             if (refData.IsOpen())
             {
                 GameObject item = Singleton<LocalAssetMgr>.Instance.Get_UIPrefabInstantiate(prefabName);
-                item.transform.SwitchParent(Go_Layout.transform);
+                UGUITool.SwitchParent(Go_Layout.transform, item.transform);
                 LanguageItem languageItem = item.AddMissingComponent<LanguageItem>();
                 languageItem.init(key);
             }
