@@ -28,7 +28,9 @@ public class FontResource : Singleton<FontResource>
             CatDebugger.LogError("FontConfig is missing, fonts stay as they are");
             return;
         }
-        defautFont = LoadFont(config.GetFonts(Config.GetConfig().LanguageType).MainBody, null);
+        Config packageConfig = Config.GetConfig();
+        string packageLanguage = packageConfig != null ? packageConfig.LanguageType : language;
+        defautFont = LoadFont(config.GetFonts(packageLanguage).MainBody, null);
 
         FontConfig.Fonts fonts = config.GetFonts(language);
         returnIcon = LoadFont(fonts.ReturnIcon, defautFont);

@@ -237,4 +237,6 @@ public enum SendType
    
     ShowBattleItemDrop,           //战后掉落
     BossInvadeBossDead,
+    UGCModeWin,                 //UGC模式胜利
+    UGCModeFail,                //UGC模式失败
 }   
