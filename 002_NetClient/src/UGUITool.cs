@@ -169,7 +169,8 @@ public static class UGUITool
     /// </summary>
     public static void OpenEventSystem()
     {
-        EventSystem eventSystem = GetEventSystem();
+        // A disabled event system is no longer the current one, so it is looked up in the scene.
+        EventSystem eventSystem = EventSystem.current ?? UnityEngine.Object.FindObjectOfType<EventSystem>();
         if (eventSystem != null)
         {
             eventSystem.enabled = true;
@@ -181,24 +182,11 @@ public static class UGUITool
     /// </summary>
     public static void CloseEventSystem()
     {
-        EventSystem eventSystem = GetEventSystem();
+        EventSystem eventSystem = EventSystem.current ?? UnityEngine.Object.FindObjectOfType<EventSystem>();
         if (eventSystem != null)
         {
             eventSystem.enabled = false;
         }
-    }
-
-    /// <summary>
-    /// The UI root's event system; before the root exists, the current one. A disabled event system
-    /// is no longer current, so the root's field is what finds it again.
-    /// </summary>
-    private static EventSystem GetEventSystem()
-    {
-        if (SingletonMonoBehaviour<UIRootTwoD>.IsValid() && SingletonMonoBehaviour<UIRootTwoD>.Instance.eventSystem != null)
-        {
-            return SingletonMonoBehaviour<UIRootTwoD>.Instance.eventSystem;
-        }
-        return EventSystem.current;
     }
     #endregion
 
@@ -271,17 +259,39 @@ public static class UGUITool
     }
 
     /// <summary>
-    /// A Text under _parent in the current main-body font, on the parent's layer.
+    /// A Text under _parent, on the parent's layer, in the font of the other texts of its window
+    /// (those carry the language's font).
     /// </summary>
     public static Text CreateText(Transform _parent, string _content, int _fontSize, Color _color)
     {
         Text text = CreatUIControl<Text>("Txt_Content");
         SetParentEx(_parent, text.transform);
-        text.font = Singleton<FontResource>.Instance.mainBody ?? Singleton<FontResource>.Instance.defautFont;
+        text.gameObject.layer = _parent.gameObject.layer;
+        Text model = FindWindowText(_parent, text);
+        if (model != null)
+        {
+            text.font = model.font;
+        }
         text.fontSize = _fontSize;
         text.color = _color;
         text.text = _content;
         return text;
+    }
+
+    /// <summary>
+    /// A text with a font under the top of _parent's hierarchy, other than _except.
+    /// </summary>
+    private static Text FindWindowText(Transform _parent, Text _except)
+    {
+        Text[] texts = GetRootParent(_parent).GetComponentsInChildren<Text>(true);
+        for (int i = 0; i < texts.Length; i++)
+        {
+            if (texts[i] != _except && texts[i].font != null)
+            {
+                return texts[i];
+            }
+        }
+        return null;
     }
 
     /// <summary>
@@ -307,42 +317,47 @@ public static class UGUITool
     #region UI根节点
 
     /// <summary>
+    /// Folder of the UI prefabs shipped in the package (Resources), which the roots come from.
+    /// </summary>
+    private const string LocalUIPrefabPath = "Game/UI/Prefab/";
+
+    /// <summary>
     /// Builds the 2D and 3D UI roots once (prefabs UIRootTwoD and UIRootThreeD); they live across
     /// scene loads. The 2D root is named "UIRoot".
     /// </summary>
     public static void CreateUIRoot()
     {
-        if (!SingletonMonoBehaviour<UIRootTwoD>.IsValid())
-        {
-            CreateRoot("UIRootTwoD", "UIRoot");
-        }
-        if (!SingletonMonoBehaviour<UIRootThreeD>.IsValid())
-        {
-            CreateRoot("UIRootThreeD", "UIRootThreeD");
-        }
+        CreateRoot("UIRootTwoD", "UIRoot");
+        CreateRoot("UIRootThreeD", "UIRootThreeD");
     }
 
     /// <summary>
     /// Builds the overlay root (loading and net message canvases) once; it lives across scene
-    /// loads. It comes from the local UI prefabs, since it is needed before any download.
+    /// loads. Like the other roots it comes with the package, since it is needed before any
+    /// download.
     /// </summary>
     public static void CreateUIRootOverLay()
     {
-        if (!SingletonMonoBehaviour<UIRootOverLay>.IsValid())
-        {
-            CreateRoot("UIRootOverLay", "UIRootOverLay");
-        }
+        CreateRoot("UIRootOverLay", "UIRootOverLay");
     }
 
+    /// <summary>
+    /// Instantiates the root prefab under _objectName, unless a root of that name is there.
+    /// </summary>
     private static GameObject CreateRoot(string _prefabName, string _objectName)
     {
-        GameObject prefab = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab(_prefabName, true);
+        GameObject root = GameObject.Find(_objectName);
+        if (root != null)
+        {
+            return root;
+        }
+        GameObject prefab = Resources.Load<GameObject>(LocalUIPrefabPath + _prefabName);
         if (prefab == null)
         {
             CatDebugger.LogError("UI root prefab " + _prefabName + " is missing");
             return null;
         }
-        GameObject root = UnityEngine.Object.Instantiate(prefab) as GameObject;
+        root = UnityEngine.Object.Instantiate(prefab) as GameObject;
         root.name = _objectName;
         UnityEngine.Object.DontDestroyOnLoad(root);
         return root;
