@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using ProtoTable;
 using System.Collections.Generic;
 
 /// <summary>
@@ -151,7 +150,7 @@ public class TipsMessageWin : UIBaseWindow
     IEnumerator Co_Delay(Transform _transfom)
     {
         yield return new WaitForSeconds(0.15f);
-        layout.AddChild(_transfom);
+        layout.AddChild(_transfom, layout.transform.childCount, true);
     }
 
     /// <summary>
