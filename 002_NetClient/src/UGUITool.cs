@@ -247,6 +247,54 @@ public static class UGUITool
     }
     #endregion
 
+    #region 控件事件流
+
+    /// <summary>
+    /// The button's clicks, each as the button; ending a subscription removes its listener.
+    /// </summary>
+    public static UniRx.IObservable<Button> OnClickAsObservable2(this Button _button)
+    {
+        return new UIEventObservable<Button>(_observer =>
+        {
+            UnityEngine.Events.UnityAction listener = () => _observer.OnNext(_button);
+            _button.onClick.AddListener(listener);
+            return UniRx.Disposable.Create(() => _button.onClick.RemoveListener(listener));
+        });
+    }
+
+    /// <summary>
+    /// The toggle's changes, on and off, each as the toggle; ending a subscription removes its
+    /// listener.
+    /// </summary>
+    public static UniRx.IObservable<Toggle> OnValueChangedAsObservable2(this Toggle _toggle)
+    {
+        return new UIEventObservable<Toggle>(_observer =>
+        {
+            UnityEngine.Events.UnityAction<bool> listener = _isOn => _observer.OnNext(_toggle);
+            _toggle.onValueChanged.AddListener(listener);
+            return UniRx.Disposable.Create(() => _toggle.onValueChanged.RemoveListener(listener));
+        });
+    }
+
+    /// <summary>
+    /// An observable that hooks a listener for each subscriber.
+    /// </summary>
+    private class UIEventObservable<T> : UniRx.IObservable<T>
+    {
+        private readonly Func<UniRx.IObserver<T>, IDisposable> subscribe;
+
+        public UIEventObservable(Func<UniRx.IObserver<T>, IDisposable> _subscribe)
+        {
+            subscribe = _subscribe;
+        }
+
+        public IDisposable Subscribe(UniRx.IObserver<T> _observer)
+        {
+            return subscribe(_observer);
+        }
+    }
+    #endregion
+
     #region 控件创建
 
     /// <summary>
