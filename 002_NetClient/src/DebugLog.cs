@@ -59,7 +59,7 @@ public class DebugLog : MonoBehaviour
         get { return CatDebugger.useLog; }
         // The setter writes both flags together so the two loggers stay in step. The getter reads
         // only CatDebugger, so a change made to Debugger alone is not shown here.
-        set { CatLuaInterface.Debugger.useLog = value; LuaInterface.Debugger.useLog = value; }
+        set { CatDebugger.useLog = value; LuaInterface.Debugger.useLog = value; }
     }
 
     /// <summary>
