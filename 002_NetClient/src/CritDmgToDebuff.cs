@@ -35,7 +35,7 @@ public class CritDmgToDebuff : StarSoulEffect
             if (pile == null)
                 continue;
 
-            if (pile.RefDotType.Type == DotType.Slow)
+            if (pile.RefDotType.Type == (int)DotType.Slow)
                 continue;
 
             isHasDebuff = true;

@@ -1,6 +1,7 @@
 /// <summary>
 /// Kind of damage over time. Values start at 1 and run on without gaps: ActorDotManager keeps type N
-/// in slot N - 1, and RefDotType is keyed by the value. Heal (5) is kept by a cleanse.
+/// in slot N - 1, and RefDotType is keyed by the value. Slow (5) is no debuff: a cleanse keeps it and
+/// it does not count for crit-to-debuff.
 /// </summary>
 public enum DotType
 {
@@ -8,6 +9,6 @@ public enum DotType
 	Burn = 2,
 	Bleed = 3,
 	Plague = 4,
-	Heal = 5,
-	Slow = 6,
+	Slow = 5,
+	Heal = 6,
 }

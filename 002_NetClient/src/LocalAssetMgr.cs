@@ -1865,6 +1865,63 @@ public class LocalAssetMgr : Singleton<LocalAssetMgr>
         }
         m_ActiveEffectList[effectName].Clear();
     }
+
+    /// <summary>
+    /// Makes sure the plain GameObject pool of the effect holds at least count instances.
+    /// </summary>
+    public void PreLoadEffect(string name, int count)
+    {
+        if (effectPoolDict.ContainsKey(name))
+        {
+            effectPoolDict[name].ResetCapacity(count);
+            return;
+        }
+
+        GameObject effectPrefab = GetEffectPrefab(name);
+        if (effectPrefab == null)
+        {
+            CatDebugger.LogError("要预加载的特效不存在: {0}", name);
+            return;
+        }
+        effectPoolDict.Add(name, new exEffectPool(effectPrefab, count));
+    }
+
+    /// <summary>
+    /// Takes an instance of the effect from its plain GameObject pool, creating the pool on first
+    /// use. The instance comes inactive; null if the prefab cannot be loaded.
+    /// </summary>
+    public GameObject Load_Effect(string name)
+    {
+        if (!effectPoolDict.ContainsKey(name))
+        {
+            PreLoadEffect(name, 1);
+        }
+
+        exEffectPool pool = GetEffectPoolByName(name);
+        return pool == null ? null : pool.Require();
+    }
+
+    /// <summary>
+    /// Hands an effect instance back: to the GameObject pool of its name when it came from
+    /// Load_Effect, otherwise to the EffectCtrl pool (which destroys what no pool owns).
+    /// </summary>
+    public void RecycleEffect(GameObject go)
+    {
+        if (go == null)
+            return;
+
+        exEffectPool pool = GetEffectPoolByName(go.name);
+        if (pool != null)
+        {
+            pool.Recycle(go);
+            return;
+        }
+        RecyleEffectCtrl(go.GetComponent<EffectCtrl>());
+        if (go.GetComponent<EffectCtrl>() == null)
+        {
+            MonoBehaviour.Destroy(go);
+        }
+    }
     #endregion
 
     #region 加载 Breakable 可破坏物件

@@ -376,7 +376,7 @@ public class UniqueEquipTrainWin : UIBaseWindow
         {
             return;
         }
-        var property = RefProperties.GetRefData(nextconfinfo.attributeList[0]);
+        var property = RefProperties.GetRefData((int)nextconfinfo.attributeList[0]);
         if (property == null)
         {
             return;

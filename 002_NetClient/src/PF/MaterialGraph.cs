@@ -4,7 +4,6 @@ using System.Text;
 using System.Collections.Generic;
 using UnityEngine;
 using PF;
-using PF.Asset;
 
 namespace PF
 {

@@ -12,5 +12,6 @@ namespace PF
 		DetourCW,
 		DetourCCW,
 		HemInWait,
+		Null = -1, // a disabled moving object
 	}
 }
