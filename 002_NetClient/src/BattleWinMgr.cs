@@ -27,6 +27,15 @@ public class BattleWinMgr : Singleton<BattleWinMgr>
     public delegate void StarRating3 (string _content, bool _isFinish);
     public delegate void DungeonStageMessageTip (string _content);
 
+    /// <summary>
+    /// Battle operations that have a skill of their own; the value is the last two digits of that
+    /// skill's id (actor id * 100 + value), e.g. the castle-mode global skill of actor 12 is 1281.
+    /// </summary>
+    public enum EBattleOperateType
+    {
+        GlobalSkill = 81,
+    }
+
     public ReactiveProperty<Player> ControlledPlayer { get; private set; }
     public ReactiveProperty<ActorInfo> ProtectActorInfo { get; private set; }
     public ReactiveProperty<bool> IsAutoBattle { get; private set; }

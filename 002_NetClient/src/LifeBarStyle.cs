@@ -13,4 +13,6 @@ public enum LifeBarStyle
     MobWithSuperArmor = 7, //霸体怪物
     AttackMob = 8,              // 可攻击怪物
     Goblin = 9,  //哥布林怪物
+    TeamHero = AllyHero,    // the same style under the name Actor uses
+    UGCDefend = UGCDefence, // the same style under the name Actor uses
 }
