@@ -6,7 +6,7 @@ using UnityEngine;
 /// Component on every effect instance that skills, bullets and buffs play. It gathers the
 /// particle systems, renderers and animations below it once (keeping each particle system's
 /// original size, speed and gravity so SFXPlay can rescale from them), runs for stopTime seconds
-/// (less than 0: until stopped; 0: while something in it still plays), can follow a transform,
+/// (0 or less: until its owner stops it), can follow a transform,
 /// and when it ends raises EffectCompleteEvent and goes back to its pool through SFXPlay and
 /// LocalAssetMgr.
 /// </summary>
@@ -25,7 +25,7 @@ public class EffectCtrl : MonoBehaviour
     /// </summary>
     public bool syncRootHeight = false;
     /// <summary>
-    /// Seconds it plays; a hit pause adds to it.
+    /// Seconds it plays before it ends by itself (0 or less: until stopped); a hit pause adds to it.
     /// </summary>
     public float stopTime = 0f;
 
@@ -98,14 +98,7 @@ public class EffectCtrl : MonoBehaviour
             return;
         }
         playTime += Time.deltaTime;
-        if (stopTime > 0f)
-        {
-            if (playTime >= stopTime)
-            {
-                StopEffect();
-            }
-        }
-        else if (stopTime == 0f && !IsAnyPartPlaying())
+        if (stopTime > 0f && playTime >= stopTime)
         {
             StopEffect();
         }
@@ -122,25 +115,6 @@ public class EffectCtrl : MonoBehaviour
             Vector3 position = transform.position;
             transform.position = new Vector3(position.x, SyncYTransform.position.y, position.z);
         }
-    }
-
-    bool IsAnyPartPlaying()
-    {
-        for (int i = 0; i < particleSystemList.Count; i++)
-        {
-            if (particleSystemList[i] != null && particleSystemList[i].isPlaying)
-            {
-                return true;
-            }
-        }
-        for (int i = 0; i < effectAnimation.Count; i++)
-        {
-            if (effectAnimation[i] != null && effectAnimation[i].isPlaying)
-            {
-                return true;
-            }
-        }
-        return false;
     }
 
     /// <summary>
