@@ -93,7 +93,7 @@ public class ChapterView : MonoBehaviour
         {
 
             CreateChapterArea(refChapters[i]);
-            if (refChapters[i].ChapterType == EnumChapterType.EnumChapterType_WorldMap)
+            if (refChapters[i].ChapterType == WorldBuildType.Chapter)
             {
                 // -1 is written only when no record exists, so progress already saved for this
                 // chapter is kept.
@@ -129,14 +129,14 @@ public class ChapterView : MonoBehaviour
     /// <param name="objs"></param>
     private void SwitchWorldMapChapterType(params object[] objs)
     {
-        // objs[0] carries the difficulty as an int, which is cast to NormalOrElite.
-        Singleton<DungeonMgr>.Instance.ChallengeDifficulty = (NormalOrElite)((int)objs[0]);
+        // objs[0] carries the difficulty as an int, which is cast to ChapterLevelType.
+        Singleton<DungeonMgr>.Instance.ChallengeDifficulty = (ChapterLevelType)((int)objs[0]);
         List<RefChapter> refChapters = mChapterBiz.mChapterData.GetChapterList();
         int curchapterindex = 0;
         for (int i = 0; i < refChapters.Count; i++)
         {
             RefChapter refChapter = refChapters[i];
-            if (refChapter.ChapterType != EnumChapterType.EnumChapterType_WorldMap)
+            if (refChapter.ChapterType != WorldBuildType.Chapter)
             {
                 continue;
             }
@@ -173,7 +173,7 @@ public class ChapterView : MonoBehaviour
         for (int i = 0; i < refChapters.Count; i++)
         {
             RefChapter refChapter = refChapters[i];
-            if (refChapter.ChapterType != EnumChapterType.EnumChapterType_WorldMap)
+            if (refChapter.ChapterType != WorldBuildType.Chapter)
             {
                 if (isopen)
                 {

@@ -33,7 +33,7 @@ public class StageStarRewardBiz : CatBizBase
         List<RefChapter> chapterlist = chapterModel.GetChapterList();
         foreach (RefChapter it in chapterlist)
         {
-            if (it.ChapterType == ChapterType.ChapterTypeStory)
+            if (it.ChapterType == WorldBuildType.Chapter)
             {
                 Init(it);
             }

@@ -150,7 +150,7 @@ public class WorldMapChapter : MonoBehaviour
         }
         else
         {
-            if (Singleton<DungeonMgr>.Instance.ChallengeDifficulty == NormalOrElite.Normal)
+            if (Singleton<DungeonMgr>.Instance.ChallengeDifficulty == ChapterLevelType.Normal)
             {
                 list = mRefChapter.ChallengeIds;
             }
@@ -483,7 +483,7 @@ public class WorldMapChapter : MonoBehaviour
     {
         if (mRefChapter.ChapterType != IslandType.BasePlay) { return; }
         // 如果介绍关刚过，弹出介绍关对话
-        if (Singleton<DungeonMgr>.Instance.ChallengeDifficulty == NormalOrElite.Normal)
+        if (Singleton<DungeonMgr>.Instance.ChallengeDifficulty == ChapterLevelType.Normal)
         {
             RefChallenge challenge = RefChallenge.GetRefdata(mChapterBiz.mChapterData.GetCurChallengeId().Value);
             // A story record below zero together with a story-type current challenge means the

@@ -522,13 +522,13 @@ public class WorldMapEnviroMgr : SingletonMonoBehaviour<WorldMapEnviroMgr>
                 if (chapter.mRefChapter.ChapterType == IslandType.ChallengeDungeon)
                 {
                     RefChallenge _challenge = RefChallenge.GetRefdata(mChapterBiz.mChapterData.GetCurChallengeId().Value);
-                    mChapterBiz.mChapterData.SetChapterPassChanllenge(_challenge.chapterId, (NormalOrElite)_challenge.challengeType);
+                    mChapterBiz.mChapterData.SetChapterPassChanllenge(_challenge.chapterId, (ChapterLevelType)_challenge.challengeType);
                     if (_challenge.challengeType == ChapterLevelType.Elite || _challenge.challengeType == ChapterLevelType.Normal)
                     {
-                        if ((NormalOrElite)_challenge.challengeType != Singleton<DungeonMgr>.Instance.ChallengeDifficulty)
+                        if ((ChapterLevelType)_challenge.challengeType != Singleton<DungeonMgr>.Instance.ChallengeDifficulty)
                         {
-                            WinMsg.SendMsg(WinMsgType.SetNorOrEliteShader, (NormalOrElite)_challenge.challengeType);
-                            Singleton<DungeonMgr>.Instance.ChallengeDifficulty = (NormalOrElite)_challenge.challengeType;
+                            WinMsg.SendMsg(WinMsgType.SetNorOrEliteShader, (ChapterLevelType)_challenge.challengeType);
+                            Singleton<DungeonMgr>.Instance.ChallengeDifficulty = (ChapterLevelType)_challenge.challengeType;
                         }
                     }
                     WorldMapChapter.mOutOfChallenge = true;
