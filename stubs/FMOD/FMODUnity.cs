@@ -19,6 +19,16 @@ namespace FMODUnity
             loadedBanks.Add(bankName);
         }
 
+        public static void UnloadBank(string bankName)
+        {
+            loadedBanks.Remove(bankName);
+        }
+
+        public static bool HasBankLoaded(string bankName)
+        {
+            return loadedBanks.Contains(bankName);
+        }
+
         public static EventInstance CreateInstance(string path)
         {
             return new EventInstance(path);
