@@ -3,7 +3,7 @@
 // LogicSession makes it: AccLogin/AccLogin2 -> AccLoginOk, BindClient -> PlayerRoleList, role
 // creation (AllocPlayerRoleName -> AllocPlayerRoleNameOk, CreatePlayerRole -> PlayerRoleBriefInfo /
 // NameAlreadyExists / OpNg), EnterWorld -> MyPlayerInfo2 followed by the level, VIP and currency
-// notifies; GetMyPlayerInfo(2), GetServerTime, SetGuideData; and what the main city asks for when
+// notifies; GetMyPlayerInfo(2), GetServerTime, QueryCreateTime, SetGuideData; and what the main city asks for when
 // it opens (MainWin's DailyPlayChallengeQuery, the quest guide's TaskQueryMainLine). A request it
 // does not serve is answered OpNg and logged, so the client's callback runs its failure branch.
 using System;
@@ -68,6 +68,10 @@ namespace GameServer
                         return;
                     case OutCodes.GetServerTime:
                         _c.Reply(_p, InCodes.GetServerTimeOk, ServerTime());
+                        return;
+                    case OutCodes.QueryCreateTime:
+                        if (_c.Role == null) { _c.Reply(_p, InCodes.OpNg, null); return; }
+                        _c.Reply(_p, InCodes.QueryCreateTimeOk, CreateTime(_c.Role));
                         return;
                     case OutCodes.SetGuideData:
                         SetGuideData(_c, _p);
@@ -335,6 +339,20 @@ namespace GameServer
             ok._minute = (byte)now.Minute;
             ok._second = (byte)now.Second;
             ok._time_zone = (sbyte)TimeZoneInfo.Local.GetUtcOffset(now).Hours;
+            return ok;
+        }
+
+        /// <summary>When the role was created, in this machine's time.</summary>
+        private static QueryCreateTimeOk CreateTime(PlayerStore.Role _role)
+        {
+            DateTime t = DateTimeOffset.FromUnixTimeSeconds(_role.CreateTime).LocalDateTime;
+            QueryCreateTimeOk ok = new QueryCreateTimeOk();
+            ok._year = (ushort)t.Year;
+            ok._month = (byte)t.Month;
+            ok._day = (byte)t.Day;
+            ok._hour = (byte)t.Hour;
+            ok._minute = (byte)t.Minute;
+            ok._second = (byte)t.Second;
             return ok;
         }
 
