@@ -17,6 +17,11 @@ namespace GameServer
     {
         private readonly Settings settings;
         private readonly PlayerStore store;
+        /// <summary>
+        /// The login strings AccLogin handed out, to the account they stand for: a client that
+        /// lost its connection binds again with its string on a new one (LogicSession.ReLogin).
+        /// </summary>
+        private readonly Dictionary<string, string> loginStrs = new Dictionary<string, string>();
 
         public LogicHandlers(Settings _settings, PlayerStore _store)
         {
@@ -129,13 +134,14 @@ namespace GameServer
                 }
             }
             _c.Account = account;
-            _c.LoginStr = PlayerStore.NewToken();
             _c.Bound = false;
             _c.Role = null;
+            string loginStr = PlayerStore.NewToken();
+            loginStrs[loginStr] = account.Name;
 
             // No other address: the client binds on this connection.
             AccLoginOk ok = new AccLoginOk();
-            ok._lok._login_str = _c.LoginStr;
+            ok._lok._login_str = loginStr;
             ok._lok._ip = string.Empty;
             ok._lok._port = 0;
             _c.Reply(_p, InCodes.AccLoginOk, ok);
@@ -144,12 +150,15 @@ namespace GameServer
         private void BindClient(LogicConnection _c, Packet _p)
         {
             BindClient body = LogicConnection.Unpack<BindClient>(_p);
-            if (body == null || _c.Account == null || body._acc_name != _c.Account.Name || string.IsNullOrEmpty(_c.LoginStr) || body._login_str != _c.LoginStr)
+            string accountName;
+            if (body == null || string.IsNullOrEmpty(body._login_str) || !loginStrs.TryGetValue(body._login_str, out accountName) || accountName != body._acc_name)
             {
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
             }
+            _c.Account = store.FindAccount(accountName);
             _c.Bound = true;
+            _c.Role = null;
             PlayerRoleList list = new PlayerRoleList();
             foreach (PlayerStore.Role role in store.RolesOn(_c.Account, settings.ServerId))
             {

@@ -99,7 +99,6 @@ namespace GameServer
 
         // Login state (LogicHandlers keeps it here).
         public PlayerStore.Account Account;
-        public string LoginStr = string.Empty;
         public bool Bound;
         public PlayerStore.Role Role;
 

@@ -127,10 +127,38 @@ namespace Tests.Server
 
         private static InCodes Login(Client _c, string _account, string _password, PlayerRoleList _roles)
         {
+            string loginStr;
+            return Login(_c, _account, _password, _roles, out loginStr);
+        }
+
+        private static InCodes Login(Client _c, string _account, string _password, PlayerRoleList _roles, out string _loginStr)
+        {
             AccLoginOk ok = new AccLoginOk();
             InCodes code = _c.Ask(OutCodes.AccLogin, new AccLogin { _sg_id = 1, _acc_name = _account, _password = _password, _extra = string.Empty }, ok);
+            _loginStr = ok._lok._login_str;
             if (code != InCodes.AccLoginOk) return code;
-            return _c.Ask(OutCodes.BindClient, new BindClient { _acc_name = _account, _login_str = ok._lok._login_str }, _roles);
+            return _c.Ask(OutCodes.BindClient, new BindClient { _acc_name = _account, _login_str = _loginStr }, _roles);
+        }
+
+        // A lost connection is rebuilt with BindClient alone (LogicSession.ReLogin): the login
+        // string AccLogin gave binds on a new connection, for its own account only.
+        [Fact]
+        public void LoginStringBindsAgainOnANewConnection()
+        {
+            string loginStr;
+            using (Client c = new Client(ports.Logic))
+            {
+                Assert.Equal(InCodes.PlayerRoleList, Login(c, "again", "pw", new PlayerRoleList(), out loginStr));
+                Assert.Equal(InCodes.PlayerRoleBriefInfo, c.Ask(OutCodes.CreatePlayerRole, new CreatePlayerRole { _name = "Again", _hero_id = 129 }));
+            }
+            using (Client c = new Client(ports.Logic))
+            {
+                Assert.Equal(InCodes.OpNg, c.Ask(OutCodes.BindClient, new BindClient { _acc_name = "other", _login_str = loginStr }));
+                PlayerRoleList roles = new PlayerRoleList();
+                Assert.Equal(InCodes.PlayerRoleList, c.Ask(OutCodes.BindClient, new BindClient { _acc_name = "again", _login_str = loginStr }, roles));
+                Assert.Equal("Again", Assert.Single(roles._roles)._name);
+                Assert.Equal(InCodes.MyPlayerInfo2, c.Ask(OutCodes.EnterWorld, new EnterWorld()));
+            }
         }
 
         // A new account: key exchange, AccLogin, BindClient with no role (so the client goes to role
