@@ -1,15 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net.Sockets;
+using System.Threading;
 using NetClient;
 using Xunit;
 
 namespace Tests.Server
 {
-    // The logic server stand-in, spoken to as the game's client speaks (ProtoSend.Pack's framing,
-    // ProtoControler's key exchange and XOR), with the game's own message classes. LogicSession
-    // itself is not in the build yet; once it is, the login test belongs on it.
+    // The logic server stand-in, spoken to through the game's own connection classes
+    // (ProtoControler with its key exchange and XOR, ProtoSend.Pack) and message classes.
+    // LogicSession itself is not in the build yet; once it is, the login test belongs on it.
     [Collection("Server")]
     public class LogicServerTests : IDisposable
     {
@@ -27,102 +27,52 @@ namespace Tests.Server
             Directory.Delete(folder, true);
         }
 
-        // A client connection: the key packet first, then requests packed as ProtoSend.Pack does
-        // (message type bits 2), each packet XORed from key index 0.
+        // A connection as LogicSession opens it (its dests, encryption on, no delay); messages
+        // are dispatched by polling, as the session's OnFrameUpdate does.
         private sealed class Client : IDisposable
         {
-            private readonly TcpClient tcp;
-            private readonly NetworkStream stream;
-            private byte[] key = new byte[7];
-            private uint sid;
-            public readonly List<(uint code, int wire)> Notifies = new List<(uint, int)>();
+            private readonly ProtoControler pc = new ProtoControler(4096, 100);
+            private readonly List<ProtoRecv> received = new List<ProtoRecv>();
+            private bool connected;
 
             public Client(int _port)
             {
-                tcp = new TcpClient("127.0.0.1", _port);
-                stream = tcp.GetStream();
-                stream.ReadTimeout = 10000;
-                var first = Read();
-                Assert.Equal(0u, first.code);
-                Assert.Equal(7, first.body.Length);
-                // The answer goes under the old key; both directions use the new one after it.
-                Write(0, EncType.RSA, first.body);
-                key = first.body;
+                pc.a_SocketConnectedEvent = _ => connected = true;
+                pc.a_ProtoRecvEvent = r => received.Add(r);
+                pc.Connect("127.0.0.1", _port, new byte[] { Proto.dest_defaule, EncType.RSA, EncType.None }, true, true);
+                Pump(() => connected);
             }
 
-            private static int WidthCode(uint v) { return v == 0 ? 0 : v <= 255 ? 1 : v <= 65535 ? 2 : 3; }
-            private static int Width(int c) { return c == 3 ? 4 : c; }
-
-            private void Write(uint _code, byte _dest, byte[] _body)
+            private void Pump(Func<bool> _done)
             {
-                uint[] fields = { (uint)_body.Length, _code, 0, ++sid };
-                List<byte> p = new List<byte> { 0, (byte)(((_dest - 0x40) << 2) | 2) };
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < 1000 && !_done(); i++)
                 {
-                    p[0] |= (byte)(WidthCode(fields[i]) << (6 - 2 * i));
-                    for (int b = 0; b < Width(WidthCode(fields[i])); b++) p.Add((byte)(fields[i] >> (8 * b)));
+                    pc.DispatchMsg();
+                    Thread.Sleep(5);
                 }
-                p.AddRange(_body);
-                byte[] bytes = p.ToArray();
-                for (int i = 0; i < bytes.Length; i++) bytes[i] ^= key[i % key.Length];
-                stream.Write(bytes, 0, bytes.Length);
+                Assert.True(_done());
             }
 
-            private byte[] ReadExact(int _n, ref int _pos)
+            // Sends a request and returns the code of the response to it (by sid).
+            public InCodes Ask(OutCodes _code, IProtoBody _body, IProtoBody _reply = null, byte _dest = EncType.RSA)
             {
-                byte[] buf = new byte[_n];
-                for (int got = 0; got < _n;)
+                ProtoSend send = new ProtoSend(_code, MessageType.Request, _dest, _body);
+                pc.Send(send.Pack(), send.Dest);
+                ProtoRecv reply = null;
+                Pump(() => (reply = received.Find(r => r.IsRespMsg && r.Sid == send.Sid)) != null);
+                if (_reply != null)
                 {
-                    int r = stream.Read(buf, got, _n - got);
-                    if (r <= 0) throw new EndOfStreamException();
-                    got += r;
+                    reply.UnPack(_reply);
                 }
-                for (int i = 0; i < _n; i++) buf[i] ^= key[(_pos + i) % key.Length];
-                _pos += _n;
-                return buf;
+                return reply.InCode;
             }
 
-            private (uint code, int wire, uint sid, byte[] body) Read()
+            public List<InCodes> Notifies()
             {
-                int pos = 0;
-                byte[] h1 = ReadExact(2, ref pos);
-                uint[] f = new uint[4];
-                for (int i = 0; i < 4; i++)
-                {
-                    byte[] b = ReadExact(Width((h1[0] >> (6 - 2 * i)) & 3), ref pos);
-                    for (int j = 0; j < b.Length; j++) f[i] |= (uint)b[j] << (8 * j);
-                }
-                return (f[1], h1[1] & 3, f[3], ReadExact((int)f[0], ref pos));
+                return received.FindAll(r => r.IsNotifyMsg).ConvertAll(r => r.InCode);
             }
 
-            // Sends a request and returns the response to it (notifies before it are kept).
-            public InCodes Ask<TReq>(OutCodes _code, TReq _body, IProtoBody _reply = null, byte _dest = EncType.RSA) where TReq : IProtoBody
-            {
-                ProtoBodyStream ps = new ProtoBodyStream(Math.Max(_body.Size, 1));
-                _body.Pack(ps);
-                Write((uint)_code, _dest, ps.GetBytes() ?? new byte[0]);
-                uint mine = sid;
-                while (true)
-                {
-                    var r = Read();
-                    if (r.wire != 3) { Notifies.Add((r.code, r.wire)); continue; }
-                    Assert.Equal(mine, r.sid);
-                    if (_reply != null && r.body.Length > 0)
-                    {
-                        byte[] b = r.body;
-                        Assert.True(_reply.Unpack(new ProtoBodyStream(ref b)));
-                    }
-                    return (InCodes)r.code;
-                }
-            }
-
-            public (uint code, int wire) NextNotify()
-            {
-                var r = Read();
-                return (r.code, r.wire);
-            }
-
-            public void Dispose() { tcp.Close(); }
+            public void Dispose() { pc.Disconnect(); }
         }
 
         private static InCodes Login(Client _c, string _account, string _password, PlayerRoleList _roles)
@@ -187,11 +137,12 @@ namespace Tests.Server
                 Assert.Equal(named._name, info._name);
                 Assert.Equal(120, info._role_hero_id);
                 Assert.Equal(120, info._hero_set[0]._hero_id);
-                Assert.Equal(((uint)InCodes.UpdateTeamLevelNotify, 1), c.NextNotify());
 
-                // What the main city asks for when it opens.
+                // What the main city asks for when it opens; the notifies after EnterWorld came
+                // before these answers.
                 Assert.Equal(InCodes.DailyPlayChallengeQueryOk, c.Ask(OutCodes.DailyPlayChallengeQuery, new DailyPlayChallengeQuery()));
                 Assert.Equal(InCodes.TaskQueryMainLineOk, c.Ask(OutCodes.TaskQueryMainLine, new TaskQueryMainLine()));
+                Assert.Contains(InCodes.UpdateTeamLevelNotify, c.Notifies());
             }
         }
 
