@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using UIWidgets;
 using UnityEngine;
 using UnityEngine.UI;
 

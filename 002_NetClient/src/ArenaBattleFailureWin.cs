@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 
 /// <summary>
 /// Arena defeat summary showing prestige, with buttons for battle data and for leaving the stage.

@@ -1,7 +1,5 @@
 using System;
 using NetClient;
-using SimpleJson;
-using ProtoBuf;
 
 /// <summary>
 /// Per-actor combat totals for one battle; FighterType tells whether the actor fought on the

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UIWidgets;
 using UniRx;
 
 public interface IFloatIsland

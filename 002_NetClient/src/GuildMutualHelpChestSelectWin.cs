@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using DG.Tweening;
 
 //宝箱支援选择
 public class GuildMutualHelpChestSelectWin : UIBaseWindow

@@ -5,7 +5,6 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using System.Collections.Generic;
 using static Config;
-using DG.Tweening;
 
 /// <summary>
 /// Preparation screen for one guild-war battlefield with five slots. It refreshes from guild-fight

@@ -1,4 +1,3 @@
-using PathologicalGames;
 using UnityEngine;
 
 /// <summary>

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using FMOD;
 using FMODUnity;
-using DG.Tweening;
 using UnityEngine.UI;
 
 public class MainStage : Stage

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using RedBlueGames;
 using System;
 
 [ExecuteInEditMode]

@@ -1,4 +1,3 @@
-using Holoville.HOTween;
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,3 @@
-using UIWidgets;
 public interface IMysteryStore
 {
 

@@ -6,7 +6,6 @@ using System;
 using NetClient;
 using PDataInfo = DragonPlayerInfoInternalModule.PDataInfo;
 using PDataNet = DragonPlayerInfoInternalModule.PDataNet;
-using ProtoBuf;
 
 public partial class NetBattleMgr : Singleton<NetBattleMgr> {
     private void OnFingerTouched(CNAbstractController _cNAbstractController) {

@@ -3,7 +3,6 @@ using System.Collections;
 using UnityEngine.UI;
 using System;
 using NetClient;
-using DG.Tweening;
 using UnityEngine.EventSystems;
 using System.Collections.Generic;
 using LuaFramework;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 using static HeroModule;
 public class PowerUpBiz : CatBizBase {
     public List<CombatPowerSecondGuideData> EquipmentRecommend = new List<CombatPowerSecondGuideData>();

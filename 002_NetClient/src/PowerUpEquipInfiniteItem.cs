@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 using static HeroModule;
 
 public class PowerUpEquipInfiniteItem : InfiniteItem {

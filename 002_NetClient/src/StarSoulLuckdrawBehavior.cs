@@ -4,7 +4,6 @@
 /////////////////////////////////////////////////////
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 
 /// <summary>
 /// Draw-result slot that also exposes an effect trigger used to play a reveal effect.

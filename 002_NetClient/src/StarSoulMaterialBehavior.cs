@@ -4,7 +4,6 @@
 /////////////////////////////////////////////////////
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 
 /// <summary>
 /// Pickable upgrade-material slot; clicks toggle whether the instance is selected.

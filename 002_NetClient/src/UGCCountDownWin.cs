@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Rendering;
-using DG.Tweening;
 /// <summary>
 /// Counts down whole seconds and shrinks the current number from max scale within each second, then
 /// shows the fight word at zero before closing.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using DG.Tweening;
 
 /// <summary>
 /// Drag-and-pinch board. Pan and zoom set destination values, and LateUpdate eases the real

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using DG.Tweening;
 
 /// <summary>
 /// This is the attack start marker. Pressing it starts path drawing, and it eases toward the cell

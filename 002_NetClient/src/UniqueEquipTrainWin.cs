@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System;
-using Spine.Unity;
 
 
 public class UniqueEquipTrainWin : UIBaseWindow
