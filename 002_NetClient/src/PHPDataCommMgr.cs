@@ -176,8 +176,9 @@ public class PHPDataCommMgr : Singleton<PHPDataCommMgr>
                 CatDebugger.LogWarning("http PHP数据通信 Post请求数据失败：" + ret + "已经尝试" + curRetryTimes.ToString() + "次");
                 // Only a failed response waits 0.1 s before the next attempt, so three failed
                 // attempts add about 0.3 s in all.
-                yield return new WaitForSeconds(0.1f);
             }
+            if (!succeed)
+                yield return new WaitForSeconds(0.1f);
 
         }
         // The callback runs once after the loop with the last attempt's result, either the

@@ -21,10 +21,19 @@ namespace UnityEngine
         private string m_Error;
         private string m_Text;
         private AssetBundle m_AssetBundle;
+        private readonly WWWForm m_Form;
 
         public WWW(string url)
         {
             m_Url = url;
+            Task.Run(Fetch);
+        }
+
+        // A form makes the request a POST of the form's fields (application/x-www-form-urlencoded).
+        public WWW(string url, WWWForm form)
+        {
+            m_Url = url;
+            m_Form = form;
             Task.Run(Fetch);
         }
 
@@ -42,7 +51,9 @@ namespace UnityEngine
                     else m_Error = "Couldn't open file " + local;
                     return;
                 }
-                using (HttpResponseMessage response = await s_Http.GetAsync(m_Url, HttpCompletionOption.ResponseHeadersRead))
+                using (HttpResponseMessage response = m_Form != null
+                    ? await s_Http.PostAsync(m_Url, new FormUrlEncodedContent(m_Form.fields))
+                    : await s_Http.GetAsync(m_Url, HttpCompletionOption.ResponseHeadersRead))
                 {
                     long? total = response.Content.Headers.ContentLength;
                     using (Stream stream = await response.Content.ReadAsStreamAsync())
@@ -121,5 +132,16 @@ namespace UnityEngine
         public override bool keepWaiting => !m_Done;
 
         public void Dispose() { }
+    }
+
+    // Stand-in for UnityEngine.WWWForm: the fields a WWW posts.
+    public class WWWForm
+    {
+        internal readonly System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, string>> fields = new System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, string>>();
+
+        public void AddField(string fieldName, string value)
+        {
+            fields.Add(new System.Collections.Generic.KeyValuePair<string, string>(fieldName, value));
+        }
     }
 }
