@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using UnityEngine;
 using Xunit;
 
 namespace Tests.Core
@@ -23,24 +24,41 @@ namespace Tests.Core
             root.Dispose();
         }
 
-        // Each level writes only while its switch (the keys the debug panel sets) is on, and
-        // useLog silences all of them; arguments format the message.
-        [Fact]
-        public void EachLevelWritesOnlyWhileItsSwitchIsOn()
+        private string[] Lines()
         {
-            CatDebugger.LogError("file {0} failed", "a.txt");
-            Assert.Equal(string.Empty, output.ToString());
+            return output.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+        }
+
+        // The quality config logs a level it does not know through CatDebugger: the error reaches
+        // the engine's log once the error switch (the key the debug panel sets) is on, and useLog
+        // silences it again.
+        [Fact]
+        public void AGameErrorIsWrittenWhileTheErrorSwitchIsOn()
+        {
+            CQuality config = ScriptableObject.CreateInstance<CQuality>();
+
+            Assert.Null(config.GetQualityData("Ultra"));
+            Assert.Empty(Lines());
 
             LocalSave.SetBool("Render_Error", true);
-            CatDebugger.LogError("file {0} failed", "a.txt");
-            CatDebugger.LogWarning("not shown");
-            CatDebugger.LogError("{ kept as is }");
+            config.GetQualityData("Ultra");
             CatDebugger.useLog = false;
-            CatDebugger.LogError("silenced");
-            CatDebugger.LogException(new InvalidOperationException("silenced too"));
+            config.GetQualityData("Ultra");
 
-            string[] lines = output.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
-            Assert.Equal(new[] { "Error: file a.txt failed", "Error: { kept as is }" }, lines);
+            Assert.Equal(new[] { "Error: 没有这个质量等级:Ultra" }, Lines());
+        }
+
+        // Each level has its own switch; arguments format the message, and text without arguments
+        // is written as it is, braces and all.
+        [Fact]
+        public void LevelsHaveTheirOwnSwitchesAndArgumentsFormat()
+        {
+            LocalSave.SetBool("Render_Debug", true);
+            CatDebugger.Log("file {0} failed, size {1}", "a.txt", 3);
+            CatDebugger.LogWarning("not shown");
+            CatDebugger.Log("{ kept as is }");
+
+            Assert.Equal(new[] { "file a.txt failed, size 3", "{ kept as is }" }, Lines());
         }
     }
 }

@@ -12,10 +12,25 @@ namespace Tests.Core
 
         public void Dispose() => root.Dispose();
 
-        // Settings survive a restart: they are written to the prefs file at once. A bool never set
-        // reads as its default; any stored value other than 0 reads as true.
+        // The guide switch of the debug panel is a saved setting: the first read stores false, a
+        // change is written to the prefs file at once and is there after a restart.
         [Fact]
-        public void SettingsAreSavedAtOnceAndReadBackWithTheirDefaults()
+        public void TheGuideSwitchIsSavedAcrossARestart()
+        {
+            Assert.False(LocalSave.HasKey("ToggleGuide"));
+            Assert.False(DebugGuide.ToggleGuide);
+            Assert.True(LocalSave.HasKey("ToggleGuide"));
+
+            DebugGuide.ToggleGuide = true;
+            UnityEngine.Engine.DataRoot = root.Folder; // reloads the prefs from the file
+
+            Assert.True(DebugGuide.ToggleGuide);
+            Assert.True(LocalSave.GetBool("ToggleGuide"));
+        }
+
+        // A setting never set reads as its default; a bool is any stored value other than 0.
+        [Fact]
+        public void SettingsReadBackWithTheirDefaults()
         {
             Assert.True(LocalSave.GetBool("NoticeSwitch_All", true));
             Assert.False(LocalSave.GetBool("Render_Debug"));
@@ -25,7 +40,6 @@ namespace Tests.Core
             LocalSave.SetBool("NoticeSwitch_All", false);
             LocalSave.SetInt("StarSoulMaterialSortPref", 3);
             LocalSave.SetString("currentLanguageType", "EN");
-            UnityEngine.Engine.DataRoot = root.Folder; // reloads the prefs from the file
 
             Assert.False(LocalSave.GetBool("NoticeSwitch_All", true));
             Assert.Equal(3, LocalSave.GetInt("StarSoulMaterialSortPref"));
