@@ -71,6 +71,11 @@ public class ActionCallBack<T>
         return true;
     }
 
+    public void Del(Action<T> _action)
+    {
+        actionList.Remove(_action);
+    }
+
     public void Clear()
     {
         actionList.Clear();
