@@ -1,35 +1,23 @@
 using System.Globalization;
-using System.Text;
 
 /// <summary>
-/// String helpers: building strings without temporary copies and the name checks. The blocked
+/// String helpers: joining parts into one string and the name checks. The blocked
 /// word check (StringUtil.Words.cs) and the chat texts (StringUtil.Chat.cs) are in their own files
 /// because they need the language tables and the chat data.
 /// </summary>
 public static partial class StringUtil
 {
     /// <summary>
-    /// Reused by StringBuild; only the main thread builds strings with it.
-    /// </summary>
-    static StringBuilder builder = new StringBuilder(256);
-
-    /// <summary>
-    /// Concatenates the parts' ToString() values; null parts add nothing.
+    /// Concatenates the parts' ToString() values; null parts add nothing. Safe on any thread and
+    /// inside a part's own ToString().
     /// </summary>
     public static string StringBuild(params object[] _parts)
     {
-        builder.Length = 0;
-        if (_parts != null)
+        if (_parts == null)
         {
-            for (int i = 0; i < _parts.Length; i++)
-            {
-                if (_parts[i] != null)
-                {
-                    builder.Append(_parts[i]);
-                }
-            }
+            return string.Empty;
         }
-        return builder.ToString();
+        return string.Concat(_parts);
     }
 
     /// <summary>
