@@ -2,7 +2,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// Small object helpers: looking a control up by its path under a window or object, and
-    /// destroying objects that may already be gone.
+    /// destroying objects that may already be gone (also as extension methods of Object).
     /// </summary>
     public static class UnityEngineExtends
     {
@@ -43,9 +43,9 @@ namespace UnityEngine
 
         /// <summary>
         /// Destroys the object at the end of the frame; an object already destroyed or null is
-        /// skipped.
+        /// skipped. Also written obj.Destroy().
         /// </summary>
-        public static void Destroy(Object _obj)
+        public static void Destroy(this Object _obj)
         {
             if (_obj != null)
             {
@@ -53,7 +53,7 @@ namespace UnityEngine
             }
         }
 
-        public static void DestroyImmediate(Object _obj)
+        public static void DestroyImmediate(this Object _obj)
         {
             if (_obj != null)
             {
