@@ -46,9 +46,9 @@ public class ChatData
     public BossInfo bossInfo = new BossInfo();
 
     /// <summary>
-    /// The recording of a voice message (specialType Voice); null otherwise.
+    /// The recording of a voice message (specialType Voice); empty otherwise.
     /// </summary>
-    public VoiceInfo voiceInfo;
+    public VoiceInfo voiceInfo = new VoiceInfo();
 
     /// <summary>
     /// The GM message type of a system line from GmScrollerMessageNotify (1: marquee only).
