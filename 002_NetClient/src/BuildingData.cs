@@ -5,7 +5,7 @@ using UniRx;
 /// Client-side state of one home-city building; level, upgrade timer and garrison fields are
 /// overwritten from server replies and pushes.
 /// </summary>
-public class BuildingData
+public class BuildingData : IBuildingData
 {
     #region Data
 
@@ -49,6 +49,56 @@ public class BuildingData
     public ReactiveProperty<int> upGradeRemainTime { get; private set; }
 
     public ReactiveProperty<bool> isUpgrading { get; private set; }
+    #endregion
+
+    #region IBuildingData
+
+    public int BuildingId { get { return buildingId; } }
+
+    public ReactiveProperty<int> Level { get { return level; } }
+
+    public ReactiveProperty<bool> IsUpgrading { get { return isUpgrading; } }
+
+    public ReactiveProperty<int> UpgradeRemainTime { get { return upGradeRemainTime; } }
+
+    public int UpgradeTotalTime { get { return upGradeTotalTime; } }
+
+    public int Hero01 { get { return hero01; } }
+
+    public int Hero02 { get { return hero02; } }
+
+    public int Hero03 { get { return hero03; } }
+
+    /// <summary>
+    /// Each stationed hero adds its value of the attribute the building's RefBuildingInfo favours
+    /// (HeroProperty).
+    /// </summary>
+    public int PrimeAttributeSum
+    {
+        get
+        {
+            PrimaryAttrType attr = RefBuildingInfo.GetRefData(buildingId).HeroProperty;
+            int[] heroes = { hero01, hero02, hero03, hero04 };
+            int sum = 0;
+            for (int i = 0; i < heroes.Length; i++)
+            {
+                if (heroes[i] == 0)
+                {
+                    continue;
+                }
+                HeroModule.BoHeroInfoStruct hero = HeroModule.BizHero.GetBoHeroData(heroes[i]);
+                switch (attr)
+                {
+                    case PrimaryAttrType.Con: sum += hero.constitution; break;
+                    case PrimaryAttrType.Str: sum += hero.strength; break;
+                    case PrimaryAttrType.Dex: sum += hero.dexterity; break;
+                    case PrimaryAttrType.Int: sum += hero.intelligence; break;
+                }
+            }
+            return sum;
+        }
+    }
+
     #endregion
 
     public delegate void BuildingDataHandler();

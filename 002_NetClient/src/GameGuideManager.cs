@@ -829,7 +829,7 @@ public class GameGuideManager : Singleton<GameGuideManager>
             return;
         }
         MainWin _mainWin = Singleton<UIWindowController>.Instance.GetWindow<MainWin>("MainWin");
-        if (MainStageAreaConverter.CurrentMainStageArea == MainStageArea.City || nextFuncGuideStep == GuideType.BossRaid)
+        if (MainStageAreaConverter.CurrentMainStageArea == MainStageAreaType.AirShip || nextFuncGuideStep == GuideType.BossRaid)
         {
             if (!inGuiding && _mainWin != null && _mainWin.windowState == UIBaseWindow.WindowState.Opened)
             {
@@ -1142,7 +1142,7 @@ public class GameGuideManager : Singleton<GameGuideManager>
         WorldMapModel.UGCIsland _islandInfo = null;
         if (_worldMapModel.TryGetUGCIslandInfo(_index, out _islandInfo))
         {
-            if (_islandInfo.islandType == WorldMapModel.eUGCIslandType.Resource)
+            if (_islandInfo.islandType == WorldMapModel.IslandType.UgcResIsland)
             {
                 var _resInfo = _islandInfo as WorldMapModel.UgcResIslandInfo;
                 return _resInfo.garrisonedHero;

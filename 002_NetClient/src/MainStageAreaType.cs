@@ -8,5 +8,12 @@ public enum MainStageAreaType
     /// </summary>
     AirShip = 0,
     
-    WorldMap = 1
+    WorldMap = 1,
+
+    /// <summary>
+    /// Named by WorldMapBiz (no area yet) and WorldCameraController (in battle); no area switch
+    /// sets them, so tests against them stay false.
+    /// </summary>
+    None = -1,
+    Battle = 2,
 }

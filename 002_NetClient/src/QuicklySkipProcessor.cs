@@ -1535,7 +1535,7 @@ public static class QuicklySkipProcessor
         for (int i = 0; i < _ugcIslandlist.Count; i++)
         {
             _selectedIsland = _ugcIslandlist[i];
-            if (_selectedIsland.islandType == WorldMapModel.IslandType.Resource)
+            if (_selectedIsland.islandType == WorldMapModel.IslandType.UgcResIsland)
             {
                 if (_selectedIsland.belongType == WorldMapModel.IslandBelongType.Enemy || _selectedIsland.belongType == WorldMapModel.IslandBelongType.Npc)
                 {

@@ -237,4 +237,9 @@ public enum SendType
    
     ShowBattleItemDrop,           //战后掉落
     BossInvadeBossDead,
+    UGCActorCreated,                //自建地图角色创建（类型，ActorInfo）
+    GetStageStarRewardSuccess,      //领取关卡星级奖励成功
+    OnBuildingUpgrade,              //主城建筑升级成功（建筑ID）
+    UGCModeWin,                     //自建战斗胜利
+    UGCModeFail,                    //自建战斗失败
 }   

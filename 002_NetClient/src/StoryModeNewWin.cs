@@ -165,7 +165,7 @@ public class StoryModeNewWin : UIBaseWindow, IPointerClickHandler,IEscapeClickHa
         if (mainStage != null)
         {
             mainStage.WorldMapPerformanceMgr.WorldCameraController.blur.enabled = false;
-            if(MainStageAreaConverter.CurrentMainStageArea ==MainStageArea.MainCity)
+            if(MainStageAreaConverter.CurrentMainStageArea ==MainStageAreaType.AirShip)
             {
                 SingletonMonoBehaviour<UIRootTwoD>.Instance.ShowMainCityBubble();
                 SingletonMonoBehaviour<UIRootTwoD>.Instance.ShowBuildingName();

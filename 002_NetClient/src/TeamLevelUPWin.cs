@@ -230,7 +230,7 @@ public class TeamLevelUPWin : UIBaseWindow,IEscapeClickHandler
 
             Singleton<UIWindowController>.Instance.CloseWindow(GetType().Name);
 
-            if (mainStage != null && MainStageAreaConverter.CurrentMainStageArea != MainStageAreaConverter.MainStageAreaEnum.EMS_NORMAL)
+            if (mainStage != null && MainStageAreaConverter.CurrentMainStageArea != MainStageAreaType.AirShip)
             {
                 mainStage.AreaConverter.ConvertToAirShipImmediately();
             }
@@ -257,7 +257,7 @@ public class TeamLevelUPWin : UIBaseWindow,IEscapeClickHandler
             {                
                 btnReturn.gameObject.SetActive(true);
 
-                if (MainStageAreaConverter.CurrentMainStageArea == MainStageAreaConverter.MainStageAreaEnum.EMS_NORMAL)
+                if (MainStageAreaConverter.CurrentMainStageArea == MainStageAreaType.AirShip)
                 {
                     txtReturn.text = GameMessage.GetLang("$Close");
                 }

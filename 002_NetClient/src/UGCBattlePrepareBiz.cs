@@ -618,7 +618,7 @@ public class UGCBattlePrepareBiz : CatBizBase
     {
         viewCallBack = _callBack;
         // The stage mode is set before entering the castle edit and loading the dungeon.
-        Throne.UGCSystem.NewUGCDungeonStage.Mode = Throne.UGCSystem.NewUGCDungeonStage.StageMode.View;
+        NewUGCDungeonStage.Mode = NewUGCDungeonStage.StageMode.View;
         switch (CampAttr)
         {
             case UGCCampAttr.owner:

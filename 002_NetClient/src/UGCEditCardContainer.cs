@@ -130,7 +130,7 @@ public class UGCEditCardContainer : MonoBehaviour, IPointerClickHandler, IPointe
         bool replacable = false;
         // Swap rules depend on the side: defend layouts and attack layouts are checked by
         // different functions.
-        if (biz.CampAttr == BoUGCBattlePrepare.CampAttrType.Defend)
+        if (biz.CampAttr == UGCCampAttr.owner)
         {
             replacable = biz.ugcBiz.CheckDefCardReplacable(_oldCardId, _newCardId);
         }

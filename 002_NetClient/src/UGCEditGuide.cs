@@ -61,7 +61,7 @@ public class UGCEditGuide : MonoBehaviour, IPointerDownHandler
     public void OnPointerDown(PointerEventData eventData)
     {
         SingletonMonoBehaviour<UIRootTwoD>.Instance.SendUseInteractiveDataToPhp(gameObject);
-        if (biz.functionType != UGCFunctionType.UGCEdit) {
+        if (biz.functionType != UGCTileEditBiz.FunctionType.All) {
             return;
         }
         Vector2 localPoint;

@@ -246,7 +246,7 @@ public class UGCModuleDungeon : DungeonStage
                         CalculatePrefabLevel(mapInfo, ugcFormRef);
                     }
                 }
-                else if (currentAttackUGCIslandInfo.islandType == WorldMapModel.IslandType.UgcResourceIsland)
+                else if (currentAttackUGCIslandInfo.islandType == WorldMapModel.IslandType.UgcResIsland)
                 {
                     CatDebugger.Log(string.Format("攻打的类型为资源岛 . ID : {0}", currentAttackBaseId));
                     if (currentAttackUGCIslandInfo.prefabId == 0)

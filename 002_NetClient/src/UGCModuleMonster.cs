@@ -131,7 +131,7 @@ public class UGCModuleMonster
 
                     }
                 }
-                else if(ugcIslandInfo.islandType == WorldMapModel.IslandType.ResourceIsland)
+                else if(ugcIslandInfo.islandType == WorldMapModel.IslandType.UgcResIsland)
                 {
                     if(ugcIslandInfo.prefabId == 0)
                     {

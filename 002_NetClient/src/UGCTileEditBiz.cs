@@ -214,7 +214,7 @@ public class UGCTileEditBiz : CatBizBase
 		worldMapModel.TryGetUGCIslandInfo(baseId, out island);
 		List<int> recommondList = null;
 		// Only resource islands give a recommended hero list; other islands sort without one.
-		if (island.islandType == WorldMapModel.UGCIslandType.Resource) {
+		if (island.islandType == WorldMapModel.IslandType.UgcResIsland) {
 			var resIsland = island as WorldMapModel.UgcResIslandInfo;
 			var resInfo = RefUGCResIslands.GetRefData(resIsland.resourceType, resIsland.islandLevel);
 			recommondList = resInfo.recommendHeroes;
@@ -892,7 +892,7 @@ public class UGCTileEditBiz : CatBizBase
 		WorldMapModel.UGCIsland island = null;
 		WorldMapModel.UgcResIslandInfo resourceIsland = null;
 		for (int i = 0; i < islandKeyList.Count; i++ ) {
-			if (worldMapModel.TryGetUGCIslandInfo(islandKeyList[i], out island) && island.islandType == WorldMapModel.UGCIslandType.Resource) {
+			if (worldMapModel.TryGetUGCIslandInfo(islandKeyList[i], out island) && island.islandType == WorldMapModel.IslandType.UgcResIsland) {
 				resourceIsland = island as WorldMapModel.UgcResIslandInfo;
 				// Heroes stationed on the player's other resource islands are collected, except
 				// the one already on this form.

@@ -323,7 +323,7 @@ public class UGCWarModel : IPersistent
 				{
 					if(worldMapModel.TryGetUGCIslandInfo(islandKeyList[i], out universalIsland))
 					{
-						if(universalIsland.islandType == WorldMapModel.UGCIslandType.ResIsland)
+						if(universalIsland.islandType == WorldMapModel.IslandType.UgcResIsland)
 						{
 							WorldMapModel.UgcResIslandInfo resIsland = universalIsland as WorldMapModel.UgcResIslandInfo;
 							if(resIsland.belongType == WorldMapModel.IslandBelongType.Myself)
@@ -477,7 +477,7 @@ public class UGCWarModel : IPersistent
 				{
 					if(worldMapModel.TryGetUGCIslandInfo(islandKeyList[i], out universalIsland))
 					{
-						if(universalIsland.islandType == WorldMapModel.UGCIslandType.ResIsland)
+						if(universalIsland.islandType == WorldMapModel.IslandType.UgcResIsland)
 						{
 							WorldMapModel.UgcResIslandInfo resIsland = universalIsland as WorldMapModel.UgcResIslandInfo;
 							if(resIsland.belongType == WorldMapModel.IslandBelongType.Myself)

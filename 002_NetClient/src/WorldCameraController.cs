@@ -219,7 +219,7 @@ public class WorldCameraController : MonoBehaviour
     private void LateUpdate()
     {
         //如果是在战斗界面，则不处理
-        if (MainStageAreaConverter.CurrentMainStageArea == MainStageArea.Battle || firstEnter)
+        if (MainStageAreaConverter.CurrentMainStageArea == MainStageAreaType.Battle || firstEnter)
         {
             return;
         }

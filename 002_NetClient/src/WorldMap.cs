@@ -609,7 +609,7 @@ public class WorldMap : MonoBehaviour
             win.PlayEffect();
         }
 
-		if (MainStageAreaConverter.CurrentMainStageArea != MainStageArea.MapArea) {
+		if (MainStageAreaConverter.CurrentMainStageArea != MainStageAreaType.WorldMap) {
 			mState = WorldMapState.None;
             // OutWorldMapEvent fires once per visit, guarded by inWorldMap. If nobody is
             // subscribed, inWorldMap stays true and the event fires on a later exit once someone

@@ -515,7 +515,7 @@ public class WorldMapBiz
 	{
 		// Notifications can come while other screens are being built, so fog is cleared only while
 		// the map state is OnWorldMap.
-		if(MainStageAreaConverter.CurrentMainStageArea == MainStageAreaConverter.MainStageArea.None)
+		if(MainStageAreaConverter.CurrentMainStageArea == MainStageAreaType.None)
 			return;
 		//新区域、飞艇与世界地图等界面创建时可能会调用，因此先检查下当前是否在世界地图界面
 		if(mWorldMap != null && mWorldMap.mState == WorldMap.WorldMapState.OnWorldMap)
@@ -591,7 +591,7 @@ public class WorldMapBiz
 		}
 		RefWorldFog worldFog = RefWorldFog.GetRefData(id);
 		//如果是某个区域下是一个区域页面要显示时，查询到章节节点，出现道路连接
-		if(worldFog.showType == StageUnlockShowType.chapterShow)
+		if(worldFog.showType == WorldBuildType.Dungeon)
 		{
 			// Only the first unlocked chapter in this fog gets a road and is marked new.
 			for(int i = 0 ; i < list.Count ; i++)

@@ -1,0 +1,7 @@
+/// <summary>
+/// 自建兵营类型, named by text in RefBarrackForUGC; an actor not from a barrack has None.
+/// </summary>
+public enum UGCBarrackType
+{
+    None,
+}

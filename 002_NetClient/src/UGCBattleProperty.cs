@@ -1,0 +1,7 @@
+/// <summary>
+/// 自建战力: the battle strength UGCWarModel keeps for the player and for each opponent. The
+/// server sends no strength data yet, so it carries no values.
+/// </summary>
+public class UGCBattleProperty
+{
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// 自建卡牌种类, named by text in RefUgcCardId.
+/// </summary>
+public enum UGCCardType
+{
+    MonsterCard,    //怪物卡
+    TrapCard,       //机关卡
+}
