@@ -29,6 +29,16 @@ public class UGCBuildingMapInfo : ScriptableObject
     public List<MonsterCard> attackMonsterCards; //对应怪物牌
     public List<DefendMonsterCards> defendMonsterCards; //对应怪物牌
     public List<Vector2> walkableList;
+    //三条出兵路线的路点
+    public List<Vector2> topWaypoints = new List<Vector2>();
+    public List<Vector2> middleWaypoints = new List<Vector2>();
+    public List<Vector2> bottomWaypoints = new List<Vector2>();
+    //进攻方与防守方的怪物卡（卡牌ID，0为空位）
+    public int[] monsterCard;
+    public int[] defMonsterCard;
+    //地图上的增益怪物，死亡后随机给予一组增益
+    public BuffMonster[] buffMonsters;
+    public RandomBuff[] randomBuff;
     //
     private Dictionary<int, UGCBuildingBase> buildingDict = new Dictionary<int, UGCBuildingBase>();
     //服务器数据
@@ -265,6 +275,8 @@ public class UGCBuildingMapInfo : ScriptableObject
         public int index;
         public UGCBuildingBase parent;
         public int level = 1;
+        //格子开放所需的浮岛等级
+        public int activeLevel;
         //-----------------------
         public UGCBuildingBase Clone()
         {
@@ -278,6 +290,7 @@ public class UGCBuildingMapInfo : ScriptableObject
             clone.frontPosition = frontPosition;
             clone.index = index;
             clone.level = level;
+            clone.activeLevel = activeLevel;
             //-------
             return clone;
         }
@@ -290,6 +303,9 @@ public class UGCBuildingMapInfo : ScriptableObject
         public List<UGCBuildingBase> traps = new List<UGCBuildingBase>();
         public List<UGCBuildingBase> barriers = new List<UGCBuildingBase>();
         public List<StationHero> stationHeros = new List<StationHero>();
+        //驻守点（兵营）及驻守英雄
+        public List<UGCBuildingBarrack> barracks = new List<UGCBuildingBarrack>();
+        public int stationHeroId;
         //---
         public new UGCBuildingHeadquarters Clone()
         {
@@ -369,6 +385,83 @@ public class UGCBuildingMapInfo : ScriptableObject
             }
             return null;
         }
+
+        public UGCBuildingBarrack GetBarrackByIndex(int _index)
+        {
+            for (int i = 0; i < barracks.Count; i++)
+            {
+                if (barracks[i].index == _index)
+                {
+                    return barracks[i];
+                }
+            }
+            return null;
+        }
+    }
+
+    /// <summary>
+    /// 驻守点（兵营）: a stronghold in front of the headquarters with its own traps, turrets and
+    /// stationed hero.
+    /// </summary>
+    [Serializable]
+    public class UGCBuildingBarrack : UGCBuildingHeadquarters
+    {
+        public UGCBuildingBarrack()
+        {
+            this.type = UGC_BUILDING_TYPE.TYPE_BARRACK;
+        }
+
+        public new UGCBuildingBarrack Clone()
+        {
+            UGCBuildingBarrack clone = new UGCBuildingBarrack();
+            clone.parent = parent;
+            clone.id = id;
+            clone.type = type;
+            clone.mapPosition = mapPosition;
+            clone.frontPosition = frontPosition;
+            clone.index = index;
+            clone.level = level;
+            clone.activeLevel = activeLevel;
+            clone.stationHeroId = stationHeroId;
+            for (int i = 0; i < turrents.Count; i++)
+            {
+                clone.turrents.Add(turrents[i].Clone());
+            }
+            for (int i = 0; i < traps.Count; i++)
+            {
+                clone.traps.Add(traps[i].Clone());
+            }
+            for (int i = 0; i < barriers.Count; i++)
+            {
+                clone.barriers.Add(barriers[i].Clone());
+            }
+            for (int i = 0; i < stationHeros.Count; i++)
+            {
+                clone.stationHeros.Add(stationHeros[i].Clone());
+            }
+            return clone;
+        }
+    }
+
+    /// <summary>
+    /// 增益怪物: actor id and where it stands.
+    /// </summary>
+    [Serializable]
+    public class BuffMonster
+    {
+        public int id;
+        public Vector3 position;
+    }
+
+    /// <summary>
+    /// 随机增益: the buffs given together, with the icon and text of the notice.
+    /// </summary>
+    [Serializable]
+    public class RandomBuff
+    {
+        public int[] buffIds;
+        public int iconId;
+        public string descript;
     }
 
     [Serializable]

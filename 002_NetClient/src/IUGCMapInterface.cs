@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -36,4 +37,32 @@ public interface IUGCMapInterface
     /// <summary> 获取UGC远程挑战录像 </summary>
     /// <returns></returns>
     System.Collections.Generic.List<UgcFightRecords> GetRecordsList();
+
+    #region 自建地图编辑与对手（UGCMapModel）
+
+    BoUGCItem GetBoUGCItem(BoUGCItemType type = BoUGCItemType.ME);
+    UGCSceneOpponentInfo GetCurUGCSceneOpponentInfo();
+    List<int> GetAtkInUsedSkillRefDataIdList();
+    bool UnStationHero(int index);
+    bool CanTileId(int index, int trapId, bool isOwn = false);
+    UGCBaseEditMap GetUGCMapEditHandle();
+    bool StationHero(int index, int heroId, Action<int> _callBack);
+    List<int> GetAtkInUsedCardIdList();
+    List<int> GetAtkInUsedSkillIdList();
+    List<int> GetDefInUsedCardIdList();
+    void SubscribeCurOpponentDefCardIdListChange(OnIdsChange func);
+    void SubscribeUGCSceneOpponentInfoListChange(OnUGCOpponentListChange func);
+    void RemoveSubscribeCurOpponentDefCardIdListChange(OnIdsChange func);
+    void RemoveSubscribeUGCSceneOpponentInfoListChange(OnUGCOpponentListChange func);
+    bool DefSwitchCard(int oldInUseId, int avaliableId, int index);
+    bool AtkSwitchCard(int oldInUseId, int avaliableId, int index);
+    bool AtkSwitchSkill(int oldInUseId, int avaliableId, int index);
+    void SetMyDefenderFormToServer(Action callback);
+    UGCSceneOpponentInfo GetTestUGCSceneOpponentInfo();
+    List<UGCGridSerilizeData> GetCurOpponentDefSeriliazeDataList();
+    int GetCurrentTrapCost();
+    bool IsDefFormDirty();
+    void RequestUGCSceneOpponentList();
+
+    #endregion
 }

@@ -172,7 +172,7 @@ public class OrbitFollowCameraCtrl : CameraCtrl
             return;
         }
         RaycastHit hit;
-        if (Physics.Raycast(lookAt, toCamera / length, out hit, length, Physics.DefaultRaycastLayers))
+        if (Physics.Raycast(lookAt, toCamera / length, out hit, length, -1))
         {
             // Stays a little in front of the obstacle.
             destDistance = Mathf.Max(0.5f, hit.distance - 0.2f);
