@@ -1,12 +1,10 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using static HeroModule;
 
 /// <summary>
 /// 阵营编辑里已有建筑的位置: the building's name and description, buttons to change it (to the
-/// placement list) or take it off, and for a barrack the heroes of the UGC attack team that can be
-/// stationed in it.
+/// placement list) or take it off, and for a barrack a button that opens the hero candidates
+/// (UGCCandidateWin) to station one in it.
 /// </summary>
 public class CampBuildingChange : MonoBehaviour
 {
@@ -15,7 +13,7 @@ public class CampBuildingChange : MonoBehaviour
     private Button mBtnRemove;
     private Text mTxtName;
     private Text mTxtDesc;
-    private GameObject mGoHeroList;
+    private Button mBtnStation;
     private CampEditBiz mCampEditBiz;
 
     /// <summary>
@@ -28,7 +26,7 @@ public class CampBuildingChange : MonoBehaviour
         mBtnRemove = UGUITool.GetChildControl<Button>(gameObject, "Btn_Remove");
         mTxtName = UGUITool.GetChildControl<Text>(gameObject, "Txt_Name");
         mTxtDesc = UGUITool.GetChildControl<Text>(gameObject, "Txt_Desc");
-        mGoHeroList = transform.Find("Go_HeroList").gameObject;
+        mBtnStation = UGUITool.GetChildControl<Button>(gameObject, "Btn_Station");
     }
 
     private void OnEnable()
@@ -36,6 +34,7 @@ public class CampBuildingChange : MonoBehaviour
         mBtnBg.onClick.AddListener(BtnBg_OnClick);
         mBtnChange.onClick.AddListener(BtnChange_OnClick);
         mBtnRemove.onClick.AddListener(BtnRemove_OnClick);
+        mBtnStation.onClick.AddListener(BtnStation_OnClick);
     }
 
     private void OnDisable()
@@ -43,7 +42,7 @@ public class CampBuildingChange : MonoBehaviour
         mBtnBg.onClick.RemoveAllListeners();
         mBtnChange.onClick.RemoveAllListeners();
         mBtnRemove.onClick.RemoveAllListeners();
-        ClearHeroList();
+        mBtnStation.onClick.RemoveAllListeners();
     }
 
     public void InitCtrl(CampEditBiz _campEditBiz, UGCBuildingPositionInfo _posInfo)
@@ -66,41 +65,7 @@ public class CampBuildingChange : MonoBehaviour
         }
         mTxtName.text = buildingName;
         mTxtDesc.text = buildingDesc;
-
-        ClearHeroList();
-        bool isBarrack = _posInfo is UGCBarrackItem;
-        mGoHeroList.SetActive(isBarrack);
-        if (isBarrack)
-        {
-            CreateHeroList();
-        }
-    }
-
-    private void CreateHeroList()
-    {
-        BattleTeamBiz teamBiz = Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.UGCMode, EDungeonTeamType.Attacker));
-        GameObject itemPrefab = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("Go_UGCCandidateHero", false, true);
-        for (int i = 0; i < teamBiz.HeroList.Count; i++)
-        {
-            GameObject goHero = GameObject.Instantiate(itemPrefab) as GameObject;
-            UGUITool.SetParentEx(mGoHeroList.transform, goHero.transform);
-            goHero.name = "HeroItem_" + i;
-            goHero.SetActive(true);
-            UGCCandidateHeroInfoCtrl heroCtrl = goHero.AddMissingComponent<UGCCandidateHeroInfoCtrl>();
-            heroCtrl.InitCtrl(BizHero.GetBoHeroInList(teamBiz.HeroList[i]), mCampEditBiz);
-        }
-    }
-
-    private void ClearHeroList()
-    {
-        if (mGoHeroList == null)
-        {
-            return;
-        }
-        for (int i = 0; i < mGoHeroList.transform.childCount; i++)
-        {
-            Destroy(mGoHeroList.transform.GetChild(i).gameObject);
-        }
+        mBtnStation.gameObject.SetActive(_posInfo is UGCBarrackItem);
     }
 
     private void BtnBg_OnClick()
@@ -117,5 +82,10 @@ public class CampBuildingChange : MonoBehaviour
     private void BtnRemove_OnClick()
     {
         mCampEditBiz.RemoveCurBuilding();
+    }
+
+    private void BtnStation_OnClick()
+    {
+        Singleton<UIWindowController>.Instance.OpenWindow("UGCCandidateWin", mCampEditBiz);
     }
 }

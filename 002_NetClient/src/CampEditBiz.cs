@@ -1,3 +1,4 @@
+using static HeroModule;
 using System.Collections.Generic;
 using UniRx;
 
@@ -277,6 +278,34 @@ public class CampEditBiz : CatBizBase
         }
         barrackItem.mStationHeroId.Value = _heroId;
         mCampChange.Value = true;
+    }
+
+    /// <summary>
+    /// Heroes that can be stationed: those of the UGC attack team not stationed in another
+    /// barrack.
+    /// </summary>
+    public List<BoHeroInList> GetCandidateHeroList()
+    {
+        List<int> stationed = new List<int>();
+        for (int i = 0; i < mPosInfoList.Count; i++)
+        {
+            UGCBarrackItem barrackItem = mPosInfoList[i] as UGCBarrackItem;
+            if (barrackItem != null && barrackItem != mCurSelectedPosInfo.Value && barrackItem.mStationHeroId.Value != 0)
+            {
+                stationed.Add(barrackItem.mStationHeroId.Value);
+            }
+        }
+        List<BoHeroInList> result = new List<BoHeroInList>();
+        BattleTeamBiz teamBiz = Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.UGCMode, EDungeonTeamType.Attacker));
+        for (int i = 0; i < teamBiz.HeroList.Count; i++)
+        {
+            int heroId = teamBiz.HeroList[i];
+            if (heroId > 0 && !stationed.Contains(heroId))
+            {
+                result.Add(HeroModule.BizHero.GetBoHeroInList(heroId));
+            }
+        }
+        return result;
     }
 
     public void ResetCurPosInfo()
