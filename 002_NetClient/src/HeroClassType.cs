@@ -1,0 +1,9 @@
+/// <summary>
+/// 英雄职业, as RefActor.Class stores it (1 dps, 2 tank, 3 heals).
+/// </summary>
+public enum HeroClassType
+{
+    Offense = 1,    //输出
+    Defense = 2,    //防御
+    Support = 3,    //辅助
+}
