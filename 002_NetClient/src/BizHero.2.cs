@@ -634,6 +634,20 @@ public partial class HeroModule
         #endregion
 
         #region 请求
+        /// <summary>
+        /// Loads a hero as the server sent it after an inherit.
+        /// </summary>
+        public static void ReInstallWithInheritResult(NetClient.HeroInheritInfo _info)
+        {
+            DataHero dataHero = GetHero(_info._hero_id);
+            if (dataHero == null)
+            {
+                CatDebugger.LogError(string.Format("BizHero.ReInstallWithInheritResult => 英雄{0}不存在", _info._hero_id));
+                return;
+            }
+            dataHero.ReInstallWithInheritResult(_info);
+        }
+
         public static void HeroUpgradeLevel(int _heroId, int _itemId, int _count)
         {
             DataHero dataHero = GetHero(_heroId);

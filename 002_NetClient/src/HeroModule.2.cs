@@ -444,7 +444,7 @@ public partial class HeroModule
                         MsgSender.SendMsg(SendType.HeroActiveSuccess, hero_id, _starLevel.Value);
                         if (SingletonMonoBehaviour<LuckDrawHeroShowProcessor>.IsValid())
                         {
-                            SingletonMonoBehaviour<LuckDrawHeroShowProcessor>.Instance.ShowNewHero(hero_id, _starLevel.Value);
+                            SingletonMonoBehaviour<LuckDrawHeroShowProcessor>.Instance.ShowNewHero(hero_id, _starLevel.Value, null);
                         }
                         // NewHeroActive is called a second time here, after the show processor
                         // runs, in addition to the call above.

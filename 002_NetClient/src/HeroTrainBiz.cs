@@ -1,5 +1,6 @@
 using System;
 using UniRx;
+using static HeroModule;
 
 
 /// <summary>

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using LuaInterface;
 using System.Collections.Generic;
+using NetClient;
 
 namespace LuaFramework {
     /// <summary>
