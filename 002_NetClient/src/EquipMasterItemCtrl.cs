@@ -104,16 +104,16 @@ public class EquipMasterItemCtrl : MonoBehaviour, IPointerClickHandler
         switch (equip.refEquipData.Slot)
         {
             case 0:
-                _equpWin.NormalEquip[0].QuicklySkipByEquipMaster(type);
+                _equpWin.__NormalEquip[0].QuicklySkipByEquipMaster(type);
                 break;
             case 1:
-                _equpWin.NormalEquip[1].QuicklySkipByEquipMaster(type);
+                _equpWin.__NormalEquip[1].QuicklySkipByEquipMaster(type);
                 break;
             case 2:
-                _equpWin.NormalEquip[2].QuicklySkipByEquipMaster(type);
+                _equpWin.__NormalEquip[2].QuicklySkipByEquipMaster(type);
                 break;
             case 3:
-                _equpWin.NormalEquip[3].QuicklySkipByEquipMaster(type);
+                _equpWin.__NormalEquip[3].QuicklySkipByEquipMaster(type);
                 break;
             case 4:
                 _equpWin.HallowsEquip[0].QuicklySkipByEquipMaster(type);

@@ -155,7 +155,7 @@ public class EquipPressToolTipWin : UIBaseWindow
                 propName = biz.equipInfo.GetBasePropertyName(i);
                 // Pendants read their base values through a separate getter. Both results are cut
                 // down to int before display.
-                propValue = biz.IsPyx() ? (int)biz.equipInfo.GetPyxBasePropertyValue(i) : (int)biz.equipInfo.GetBasePropertyValue(i);
+                propValue = biz.IsPyx() ? (int)biz.equipInfo.GetPyxBasePropertyValue(i, 0, 0) : (int)biz.equipInfo.GetBasePropertyValue(i, 0);
 
                 basicPropertySet[i].DrawProperty(propName, propValue, false);
             }

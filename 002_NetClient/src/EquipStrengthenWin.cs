@@ -179,7 +179,7 @@ public class EquipStrengthenWin : UIBaseWindow, IEscapeClickHandler
     {
         for (int i = 0; i < txtAttrValues.Length; i++)
         {
-            Singleton<SFXPlay>.Instance.PlayUIEffect(txtAttrValues[i].gameObject, "E_UI_SoulCraftStrength_4", 1f, sortLayer: winInfo.windowType);
+            Singleton<SFXPlay>.Instance.PlayUIEffect(txtAttrValues[i].gameObject, "E_UI_SoulCraftStrength_4", 1f, _winType: winInfo.windowType);
         }
     }
     private void StopLightEffect()
@@ -248,7 +248,7 @@ public class EquipStrengthenWin : UIBaseWindow, IEscapeClickHandler
     //强化完成效果
     IEnumerator PlayerEffect_2(int _equipLevel)
     {
-        EffectCtrl effect = Singleton<SFXPlay>.Instance.PlayUIEffect(imgEqIcon.gameObject, "E_UI_EquipUpGrade_1", sortLayer: winInfo.windowType);
+        EffectCtrl effect = Singleton<SFXPlay>.Instance.PlayUIEffect(imgEqIcon.gameObject, "E_UI_EquipUpGrade_1", _winType: winInfo.windowType);
         if (effect == null)
             yield break;
 

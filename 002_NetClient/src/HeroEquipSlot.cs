@@ -40,7 +40,7 @@ public class HeroEquipSlot
 	/// <summary>
 	/// State defaults to None, which shows no hint badge.
 	/// </summary>
-	public HeroEquipSlot(EquipmentType _type, HeroEquip _equip, SlotState _state = HeroEquipSlot.SlotState.None)
+	public HeroEquipSlot(EquipmentType _type, HeroEquip _equip = null, SlotState _state = HeroEquipSlot.SlotState.None)
 	{
 		type = _type;
 		Equip = new ReactiveProperty<HeroEquip>(_equip);

@@ -29,7 +29,7 @@ public class HeroPreviewInfiniteItem : MonoBehaviour
                     {
                         RefCard refCard = RefCard.GetRefData(refPreview.ItemID);
                         heroBehaviors[i].gameObject.SetActive(true);
-                        heroBehaviors[i].SetContent(refCard.ActorID);
+                        heroBehaviors[i].SetContent(refCard.ActorID, 0, 0, 0);
                     }
                     else
                     {

@@ -3783,7 +3783,7 @@ public class ItemManager : Singleton<ItemManager>
 				{
 					Singleton<UIWindowController>.Instance.CloseWindow("ResourcePurchaseWin");
 					Singleton<ThirdPlatformManager>.Instance.OpenRechargeScreen();
-				}, GameMessage.GetLang("DiamondBuyWndTitle"), isRechargeMsg: true);
+				}, GameMessage.GetLang("DiamondBuyWndTitle"), isPurchase: true);
 			}
 			else
 			{

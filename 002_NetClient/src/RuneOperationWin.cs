@@ -236,7 +236,7 @@ public class RuneOperationWin : UIBaseWindow, IEscapeClickHandler
             __info_rune_count.color = Constant.CatColorRed;
         }
 
-        if (OperationType == RuneOperationType.Check)
+        if (OperationType == RuneOperationType.Look)
         {
             __info_btn_txt.text = GameMessage.GetLang("$Win_RuneOperation_03");
         }
@@ -401,7 +401,7 @@ public class RuneOperationWin : UIBaseWindow, IEscapeClickHandler
     /// </summary>
     private void OnInfoBtnClicked()
     {
-        if (OperationType == RuneOperationType.Check)
+        if (OperationType == RuneOperationType.Look)
         {
             UIWindowController.Instance.CloseWindow(typeof(RuneOperationWin).Name);
         }

@@ -153,7 +153,7 @@ public class StarSoulMainWin : UIBaseWindow,IEscapeClickHandler
     IEnumerator Co_CancelSelectStarSoulPosition()
     {
         yield return null;
-        if (!isClickStarSoulBtn&& biz.filetrateType == StarSoulBiz.FiltrateType.None) { Btn_StarSoul_OnClick(-1); }
+        if (!isClickStarSoulBtn&& biz.filetrateType == StarSoulBiz.FiltrateType.Set) { Btn_StarSoul_OnClick(-1); }
         if (!isClickStarSoulBtn && biz.filetrateType == StarSoulBiz.FiltrateType.Position)
         {
             biz.SelectBackpackStarSoul(-1);

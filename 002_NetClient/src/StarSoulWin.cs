@@ -288,7 +288,7 @@ public class StarSoulWin : UIBaseWindow
             this.hero.DisposeAll();
         }
 
-        this.hero = HeroModule.BizHero.GetHeroInfo(_hero_id, refresh_equip:true);
+        this.hero = HeroModule.BizHero.GetHeroInfo(_hero_id, true);
 
         SetUiInfo();
     }
