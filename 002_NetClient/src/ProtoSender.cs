@@ -2407,4 +2407,144 @@ public class ProtoSender
     }
 
     #endregion
+
+    #region UGC
+
+    /// <summary>
+    /// The player id counts only when another player's layout is asked for (_self false).
+    /// </summary>
+    public static void Send_QueryCampInfo(bool _self, uint _playerId, Action<ProtoSend, ProtoRecv> _handler)
+    {
+        EmbattleQueueQuery _pb = new EmbattleQueueQuery();
+        _pb._self = _self;
+        _pb._player_id = _playerId;
+        ProtoSend _ps = new ProtoSend(OutCodes.EmbattleQueueQuery, MessageType.Request, EncType.RSA, _pb);
+        LogicSession.Instance.Send(_ps, _handler);
+    }
+
+    public static void Send_SaveCampInfo(List<EmbattleInfo> _queue, Action<ProtoSend, ProtoRecv> _handler)
+    {
+        EmbattleQueueSave _pb = new EmbattleQueueSave();
+        _pb._queue = _queue;
+        ProtoSend _ps = new ProtoSend(OutCodes.EmbattleQueueSave, MessageType.Request, EncType.RSA, _pb);
+        LogicSession.Instance.Send(_ps, _handler);
+    }
+
+    public static void Send_UGCQueryScene(Action<ProtoSend, ProtoRecv> _handler)
+    {
+        UgcQueryScene _pb = new UgcQueryScene();
+        ProtoSend _ps = new ProtoSend(OutCodes.UgcQueryScene, MessageType.Request, EncType.RSA, _pb);
+        LogicSession.Instance.Send(_ps, _handler);
+    }
+
+    public static void Send_UGCQueryOpponentDetail(ushort _posId, Action<ProtoSend, ProtoRecv> _handler)
+    {
+        UgcQueryOpponentDetail _pb = new UgcQueryOpponentDetail();
+        _pb._pos_id = _posId;
+        ProtoSend _ps = new ProtoSend(OutCodes.UgcQueryOpponentDetail, MessageType.Request, EncType.RSA, _pb);
+        LogicSession.Instance.Send(_ps, _handler);
+    }
+
+    public static void Send_UGCSetDefenderForm(string _defenderForm, Action<ProtoSend, ProtoRecv> _handler)
+    {
+        UgcSetDefenderForm _pb = new UgcSetDefenderForm();
+        _pb._defender_form = _defenderForm;
+        ProtoSend _ps = new ProtoSend(OutCodes.UgcSetDefenderForm, MessageType.Request, EncType.RSA, _pb);
+        LogicSession.Instance.Send(_ps, _handler);
+    }
+
+    public static void Send_UGCAttackOpponent(ushort _posId, string _attackerForm, Action<ProtoSend, ProtoRecv> _handler)
+    {
+        UgcAttackOpponent _pb = new UgcAttackOpponent();
+        _pb._pos_id = _posId;
+        _pb._attacker_form = _attackerForm;
+        ProtoSend _ps = new ProtoSend(OutCodes.UgcAttackOpponent, MessageType.Request, EncType.RSA, _pb);
+        LogicSession.Instance.Send(_ps, _handler);
+    }
+
+    public static void Send_UGCAttackOpponentWin(string _fightRecord, Action<ProtoSend, ProtoRecv> _handler)
+    {
+        UgcAttackOpponentWin _pb = new UgcAttackOpponentWin();
+        _pb._fight_record = _fightRecord;
+        ProtoSend _ps = new ProtoSend(OutCodes.UgcAttackOpponentWin, MessageType.Request, EncType.RSA, _pb);
+        LogicSession.Instance.Send(_ps, _handler);
+    }
+
+    public static void Send_UGCAttackOpponentLose(string _fightRecord, Action<ProtoSend, ProtoRecv> _handler)
+    {
+        UgcAttackOpponentLose _pb = new UgcAttackOpponentLose();
+        _pb._fight_record = _fightRecord;
+        ProtoSend _ps = new ProtoSend(OutCodes.UgcAttackOpponentLose, MessageType.Request, EncType.RSA, _pb);
+        LogicSession.Instance.Send(_ps, _handler);
+    }
+
+    public static void Send_UgcSetGuideIslandWin(byte _islandNumber, Action<ProtoSend, ProtoRecv> _handler)
+    {
+        UgcSetGuideIslandWin _pb = new UgcSetGuideIslandWin();
+        _pb._island_number = _islandNumber;
+        ProtoSend _ps = new ProtoSend(OutCodes.UgcSetGuideIslandWin, MessageType.Request, EncType.RSA, _pb);
+        LogicSession.Instance.Send(_ps, _handler);
+    }
+
+    public static void Send_UgcQueryFightRecords(Action<ProtoSend, ProtoRecv> _handler)
+    {
+        UgcQueryFightRecords _pb = new UgcQueryFightRecords();
+        ProtoSend _ps = new ProtoSend(OutCodes.UgcQueryFightRecords, MessageType.Request, EncType.RSA, _pb);
+        LogicSession.Instance.Send(_ps, _handler);
+    }
+
+    /// <summary>
+    /// Upgrades a monster card; the reply is UgcQueryUpgradeMobCardOk.
+    /// </summary>
+    public static void Send_UGCCardUpgrade(byte _cardId, Action<ProtoSend, ProtoRecv> _handler)
+    {
+        UgcQueryUpgradeMobCard _pb = new UgcQueryUpgradeMobCard();
+        _pb._id = _cardId;
+        ProtoSend _ps = new ProtoSend(OutCodes.UgcQueryUpgradeMobCard, MessageType.Request, EncType.RSA, _pb);
+        LogicSession.Instance.Send(_ps, _handler);
+    }
+
+    /// <summary>
+    /// Upgrades a global (map) skill; the reply is UgcQueryUpgradeMapSkillOk.
+    /// </summary>
+    public static void Send_UGCGlobalSkillUpgrade(byte _skillId, Action<ProtoSend, ProtoRecv> _handler)
+    {
+        UgcQueryUpgradeMapSkill _pb = new UgcQueryUpgradeMapSkill();
+        _pb._id = _skillId;
+        ProtoSend _ps = new ProtoSend(OutCodes.UgcQueryUpgradeMapSkill, MessageType.Request, EncType.RSA, _pb);
+        LogicSession.Instance.Send(_ps, _handler);
+    }
+
+    /// <summary>
+    /// Upgrades a trap card; the reply is UgcQueryUpgradeTrapOk.
+    /// </summary>
+    public static void Send_UGCGlobalUpgradeTrap(byte _trapId, Action<ProtoSend, ProtoRecv> _handler)
+    {
+        UgcQueryUpgradeTrap _pb = new UgcQueryUpgradeTrap();
+        _pb._id = _trapId;
+        ProtoSend _ps = new ProtoSend(OutCodes.UgcQueryUpgradeTrap, MessageType.Request, EncType.RSA, _pb);
+        LogicSession.Instance.Send(_ps, _handler);
+    }
+
+    /// <summary>
+    /// Raises the card score level; the reply is UgcQueryUpgradeCardScoreOk.
+    /// </summary>
+    public static void Send_UgcUpgradeCardScoreLevel(Action<ProtoSend, ProtoRecv> _handler)
+    {
+        UgcQueryUpgradeCardScore _pb = new UgcQueryUpgradeCardScore();
+        ProtoSend _ps = new ProtoSend(OutCodes.UgcQueryUpgradeCardScore, MessageType.Request, EncType.RSA, _pb);
+        LogicSession.Instance.Send(_ps, _handler);
+    }
+
+    /// <summary>
+    /// Raises the trap score level; the reply is UgcQueryUpgradeTrapScoreOk.
+    /// </summary>
+    public static void Send_UgcUpgradeTrapScoreLevel(Action<ProtoSend, ProtoRecv> _handler)
+    {
+        UgcQueryUpgradeTrapScore _pb = new UgcQueryUpgradeTrapScore();
+        ProtoSend _ps = new ProtoSend(OutCodes.UgcQueryUpgradeTrapScore, MessageType.Request, EncType.RSA, _pb);
+        LogicSession.Instance.Send(_ps, _handler);
+    }
+
+    #endregion
 }
