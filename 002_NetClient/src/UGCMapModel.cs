@@ -1,4 +1,3 @@
-using Mosframe;
 using FMODUnity;
 using UnityEngine;
 using NetClient;
