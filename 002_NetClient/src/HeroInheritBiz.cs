@@ -289,7 +289,7 @@ public class HeroInheritBiz : CatBizBase
             WorldMapModel.UGCIsland _island = null;
             for (int i = 0; i < _islandKeys.Count; i++)
             {
-                if (_worldMapModel.TryGetUGCIslandInfo(_islandKeys[i], out _island) && _island.islandType == WorldMapModel.UGCIslandType.Resource)
+                if (_worldMapModel.TryGetUGCIslandInfo(_islandKeys[i], out _island) && _island.islandType == WorldMapModel.IslandType.UgcResIsland)
                 {
                     WorldMapModel.UgcResIslandInfo _resIsland = _island as WorldMapModel.UgcResIslandInfo;
                     if (_resIsland.belongType == WorldMapModel.IslandBelongType.Myself && _resIsland.garrisonedHero && _resIsland.heroId == _heroId)
