@@ -90,11 +90,11 @@ public class OrbitFollowCameraCtrl : CameraCtrl
         }
         if (radialBlur == null)
         {
-            radialBlur = cam.gameObject.AddMissingComponent<CC_RadialBlur>();
+            radialBlur = cam.GetComponent<CC_RadialBlur>() ?? cam.gameObject.AddComponent<CC_RadialBlur>();
         }
         if (shakeAnimation == null)
         {
-            shakeAnimation = cam.gameObject.AddMissingComponent<Animation>();
+            shakeAnimation = cam.GetComponent<Animation>() ?? cam.gameObject.AddComponent<Animation>();
         }
         curRotUp = destCameraRotUp;
         curRotSide = destCameraRotSide;

@@ -8,7 +8,6 @@ namespace Tests.UGC
     {
         static OrbitFollowCameraCtrl MakeCamera(Transform _target)
         {
-            UnityEngine.Engine.Reset();
             OrbitFollowCameraCtrl ctrl = new GameObject("OrbitCameraCtrl").AddComponent<OrbitFollowCameraCtrl>();
             ctrl.offset = new Vector3(0f, 1f, 0f);
             ctrl.destCameraRotUp = 30f;
@@ -23,6 +22,7 @@ namespace Tests.UGC
         [Fact]
         public void ApplyJumpsToTargetAnglesAndDistance()
         {
+            UnityEngine.Engine.Reset();
             GameObject target = new GameObject("hero");
             target.transform.position = new Vector3(10f, 0f, 5f);
             OrbitFollowCameraCtrl ctrl = MakeCamera(target.transform);
@@ -42,6 +42,7 @@ namespace Tests.UGC
         [Fact]
         public void ChangedMoveTimeLastsUntilTheTargetIsReached()
         {
+            UnityEngine.Engine.Reset();
             GameObject target = new GameObject("hero");
             OrbitFollowCameraCtrl ctrl = MakeCamera(target.transform);
             ctrl.moveDampingDuration = 1f;
@@ -61,6 +62,7 @@ namespace Tests.UGC
         [Fact]
         public void NullTargetKeepsTheLastPoint()
         {
+            UnityEngine.Engine.Reset();
             GameObject target = new GameObject("hero");
             target.transform.position = new Vector3(3f, 0f, 4f);
             OrbitFollowCameraCtrl ctrl = MakeCamera(target.transform);
