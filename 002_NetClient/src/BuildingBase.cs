@@ -51,6 +51,13 @@ public class BuildingBase : IDefaultHandle
         }
     }
 
+    /// <summary>
+    /// The building windows name the data and the config row BData and BuildingInfo.
+    /// </summary>
+    public BuildingData BData { get { return buildingDataValue; } }
+
+    public RefBuildingInfo BuildingInfo { get { return buildingInfoValue; } }
+
 
     /// <summary>
     /// A building counts as unlocked from level 1 upward; level 0 is still locked.
