@@ -11,9 +11,12 @@ public enum MainStageAreaType
     WorldMap = 1,
 
     /// <summary>
-    /// Named by WorldMapBiz (no area yet) and WorldCameraController (in battle); no area switch
-    /// sets them, so tests against them stay false.
+    /// Named by WorldMapBiz (no area yet), WorldCameraController (in battle) and
+    /// CrossFadeExample (chapter map, UGC overlook); no area switch sets them, so tests against
+    /// them stay false.
     /// </summary>
     None = -1,
     Battle = 2,
+    ChapterMap = 3,
+    UGCOverLook = 4,
 }

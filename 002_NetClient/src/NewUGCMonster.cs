@@ -190,7 +190,7 @@ public class NewUGCMonster
         }
 
         // With no camp attribute chosen, units keep their base stats.
-        if (Singleton<UGCCastleEditMgr>.Instance.UgcCampAttr == UGCCastleEditMgr.UGCCampAttr.UGC_CAMP_ATTR_NONE)
+        if (Singleton<UGCCastleEditMgr>.Instance.UgcCampAttr == UGCCampAttr.UGC_CAMP_ATTR_NONE)
             return;
         
         RefFloatIslandRank monsterRefData;
