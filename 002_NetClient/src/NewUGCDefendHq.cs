@@ -103,6 +103,28 @@ public class NewUGCDefendHq : NewUGCHq
         get { return __stationHero; }
     }
 
+    /// <summary>
+    /// 驻守点（兵营）: the strongholds in front of the headquarters, the nearest first; a fallen
+    /// barrack leaves the queue.
+    /// </summary>
+    public Queue<NewUGCBuilding> Barracks { get; } = new Queue<NewUGCBuilding>();
+
+    /// <summary>
+    /// The hero stationed at the headquarters; it joins StationHero, which the headquarters
+    /// updates and destroys with itself.
+    /// </summary>
+    public NewUGCStationHero stationHero
+    {
+        get { return __stationHero.Count > 0 ? __stationHero[0] : null; }
+        set
+        {
+            if (value != null && !__stationHero.Contains(value))
+            {
+                __stationHero.Add(value);
+            }
+        }
+    }
+
     public List<UGCModuleArmyFlag> ArmyFlags
     {
         get { return __armyFlag; }
