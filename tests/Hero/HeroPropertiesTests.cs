@@ -22,6 +22,15 @@ namespace Tests.Hero
             AddTables();
         }
 
+        // The tables CatConfigDataMgr.Init reads whole are read again once rows are added, as they
+        // would have been with the rows shipped.
+        static void ReloadWholeTables()
+        {
+            CatConfigDataBase<RefHeroStar>.GetAll();
+            CatConfigDataBase<RefEquip>.GetAll();
+            CatConfigDataBase<RefRune>.GetAll();
+        }
+
         static void AddTables()
         {
             // Star 3 phase 1 grows the main stats by 1.5, MaxHp by 1.25 and PhysAtk by 1.5; each level
@@ -48,6 +57,7 @@ namespace Tests.Hero
             {
                 HeroTableRows.Add("RefUgcCardGroupAttribute", ("ID", 9901 + i), ("ReachType", groups[i]), ("ReachCondition", 1));
             }
+            ReloadWholeTables();
         }
 
         [Fact]
@@ -88,6 +98,7 @@ namespace Tests.Hero
                 HeroTableRows.Add("RefActor", ("Id", id), ("Class", 1));
                 HeroTableRows.Add("RefHeroStar", ("actorID", id), ("starLv", 10), ("needShard", 10), ("quality", 2));
             }
+            ReloadWholeTables();
             GeneralDefine.HeroList = heroes;
             Singleton<PersistentMgr>.Instance.Init();
             HeroModule.BizHero.Initialize();
@@ -119,6 +130,7 @@ namespace Tests.Hero
             HeroTableRows.Add("RefUniformItem", ("ItemID", 9203), ("ItemType", "RuneShard"), ("Quality", 2));
             HeroTableRows.Add("RefRune", ("ItemID", 9201), ("CostGold", 100), ("CostMaterialList", "9202"), ("CostCountList", "3"));
             HeroTableRows.Add("RefRune", ("ItemID", 9202), ("CostGold", 10), ("CostMaterialList", "9203"), ("CostCountList", "2"));
+            ReloadWholeTables();
             Singleton<ItemManager>.Instance.SetOneItem(9202, 1);
             Singleton<ItemManager>.Instance.SetOneItem(9203, 4);
 
