@@ -67,7 +67,7 @@ public class ChatScrollView :InfiniteScrollRect{
     }
 
     public void SetPos(float _offset) {
-        this.gameObject.transform.localPosition = CatUtil.Unity.SetX(this.gameObject.transform.localPosition, _offset);
+        this.gameObject.transform.localPosition = Unity.SetX(this.gameObject.transform.localPosition, _offset);
         // An offset of exactly zero means the default layout; any other offset moves the
         // right-hand bubble to the fixed shifted value.
         float _localOffset = _offset == 0f ? RightDialogueDefault : this.RightDialogueOffSet;

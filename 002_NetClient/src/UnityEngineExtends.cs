@@ -1,8 +1,11 @@
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     /// <summary>
-    /// Small object helpers: looking a control up by its path under a window or object, and
-    /// destroying objects that may already be gone (also as extension methods of Object).
+    /// Small object helpers: looking a control up by its path under a window or object, extension
+    /// methods on objects (show/hide only on change, add a component, find components and named
+    /// transforms below), and destroying objects that may already be gone (also go.Destroy()).
     /// </summary>
     public static class UnityEngineExtends
     {
@@ -39,6 +42,61 @@ namespace UnityEngine
                 CatDebugger.LogError("GetChildControl: " + _parent.name + "/" + _path + " has no " + typeof(T).Name);
             }
             return control;
+        }
+
+        /// <summary>
+        /// Shows or hides the object, touching it only when the state changes.
+        /// </summary>
+        public static void SetActiveEx(this GameObject _go, bool _active)
+        {
+            if (_go != null && _go.activeSelf != _active)
+            {
+                _go.SetActive(_active);
+            }
+        }
+
+        /// <summary>
+        /// Adds a new T to the object (so a caller may destroy just that one later).
+        /// </summary>
+        public static T AddComponentEx<T>(this GameObject _go) where T : Component
+        {
+            return _go.AddComponent<T>();
+        }
+
+        /// <summary>
+        /// The T on the object itself or the first one below it.
+        /// </summary>
+        public static T GetComponentInChildrenFast<T>(this GameObject _go) where T : Component
+        {
+            T own = _go.GetComponent<T>();
+            if (own != null)
+            {
+                return own;
+            }
+            return _go.GetComponentInChildren<T>();
+        }
+
+        /// <summary>
+        /// Every transform named _name at or below _root, depth first (a bone may repeat, as the
+        /// shoot points of a multi-barrel model).
+        /// </summary>
+        public static List<Transform> SearchTransforms(this Transform _root, string _name)
+        {
+            List<Transform> found = new List<Transform>();
+            SearchTransforms(_root, _name, found);
+            return found;
+        }
+
+        static void SearchTransforms(Transform _node, string _name, List<Transform> _found)
+        {
+            if (_node.name == _name)
+            {
+                _found.Add(_node);
+            }
+            for (int i = 0; i < _node.childCount; i++)
+            {
+                SearchTransforms(_node.GetChild(i), _name, _found);
+            }
         }
 
         /// <summary>
