@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using FMOD;
 using FMODUnity;
-using DG.Tweening;
 using UnityEngine.UI;
 
 public class MainStage : Stage
@@ -546,7 +545,7 @@ public class MainStage : Stage
             lastWinName = win;
             // The action only asks for the window; the wait ends once the controller reports a
             // window under the same name as the key.
-            while (!Singleton<UIWindowController>.Instance.IsWindowExist(lastWinName))
+            while (Singleton<UIWindowController>.Instance.GetWindowGameObject(lastWinName) == null)
             {
                 yield return null;
             }

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System;
-using Spine.Unity;
 
 
 public class UniqueEquipTrainWin : UIBaseWindow
@@ -376,7 +375,7 @@ public class UniqueEquipTrainWin : UIBaseWindow
         {
             return;
         }
-        var property = RefProperties.GetRefData(nextconfinfo.attributeList[0]);
+        var property = RefProperties.GetRefData((int)nextconfinfo.attributeList[0]);
         if (property == null)
         {
             return;
