@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -106,14 +105,9 @@ public static class UGUITool
     #region 射线开关
 
     /// <summary>
-    /// Every IgnoreRaycast and AcceptRaycast bumps the object's stamp, so a timed release only
-    /// reopens the object when nothing changed its state meanwhile.
-    /// </summary>
-    private static readonly Dictionary<GameObject, int> raycastStamp = new Dictionary<GameObject, int>();
-
-    /// <summary>
     /// Stops _go and its children from taking clicks, through a CanvasGroup on _go. With a time
-    /// above zero they take clicks again after that many seconds (against double clicks).
+    /// above zero they take clicks again after that many seconds of the object being shown
+    /// (against double clicks); without one they wait for AcceptRaycast.
     /// </summary>
     public static void IgnoreRaycast(this GameObject _go, float _time = 0f)
     {
@@ -122,10 +116,20 @@ public static class UGUITool
             return;
         }
         AddMissingComponent<CanvasGroup>(_go).blocksRaycasts = false;
-        int stamp = NextRaycastStamp(_go);
+        RaycastRelease release = _go.GetComponent<RaycastRelease>();
         if (_time > 0f)
         {
-            CoDelegator.Coroutine(Co_AcceptRaycastLater(_go, stamp, _time));
+            if (release == null)
+            {
+                release = _go.AddComponent<RaycastRelease>();
+            }
+            release.remaining = _time;
+            release.enabled = true;
+        }
+        else if (release != null)
+        {
+            // An untimed block outlasts an earlier timed one.
+            release.enabled = false;
         }
     }
 
@@ -138,29 +142,33 @@ public static class UGUITool
         {
             return;
         }
-        raycastStamp.Remove(_go);
         CanvasGroup group = _go.GetComponent<CanvasGroup>();
         if (group != null)
         {
             group.blocksRaycasts = true;
         }
-    }
-
-    private static int NextRaycastStamp(GameObject _go)
-    {
-        int stamp;
-        raycastStamp.TryGetValue(_go, out stamp);
-        raycastStamp[_go] = ++stamp;
-        return stamp;
-    }
-
-    private static IEnumerator Co_AcceptRaycastLater(GameObject _go, int _stamp, float _time)
-    {
-        yield return new WaitForSeconds(_time);
-        int stamp;
-        if (_go != null && raycastStamp.TryGetValue(_go, out stamp) && stamp == _stamp)
+        RaycastRelease release = _go.GetComponent<RaycastRelease>();
+        if (release != null)
         {
-            AcceptRaycast(_go);
+            release.enabled = false;
+        }
+    }
+
+    /// <summary>
+    /// Counts a timed IgnoreRaycast down on the object itself (in unscaled time, while the object
+    /// is shown) and lets it take clicks again at the end.
+    /// </summary>
+    private class RaycastRelease : MonoBehaviour
+    {
+        public float remaining;
+
+        private void Update()
+        {
+            remaining -= Time.unscaledDeltaTime;
+            if (remaining <= 0f)
+            {
+                AcceptRaycast(gameObject);
+            }
         }
     }
 
