@@ -50,8 +50,8 @@ public class SpriteText : MonoBehaviour
         while (i < _content.Length)
         {
             string faceKey;
-            int tagLength;
-            if (TryReadFace(_content, i, out faceKey, out tagLength))
+            int faceLength;
+            if (TryReadFace(_content, i, out faceKey, out faceLength))
             {
                 Transform face = _isChat ? SpriteTextPoolMgr.RequireChatSpriteText() : SpriteTextPoolMgr.RequireSpriteText();
                 if (face != null)
@@ -63,9 +63,17 @@ public class SpriteText : MonoBehaviour
                     PlaceFace(face, faceKey, lineWidth + blankWidth * 0.5f);
                     shown.Append(' ', blanks);
                     lineWidth += blankWidth;
-                    i += tagLength;
+                    i += faceLength;
                     continue;
                 }
+            }
+            int tagLength = RichTextTagLength(_content, i);
+            if (tagLength > 0)
+            {
+                // A color tag is drawn by the Text, not shown: it takes no room on the line.
+                shown.Append(_content, i, tagLength);
+                i += tagLength;
+                continue;
             }
             char c = _content[i];
             shown.Append(c);
@@ -73,6 +81,23 @@ public class SpriteText : MonoBehaviour
             i++;
         }
         label.text = shown.ToString();
+    }
+
+    /// <summary>
+    /// A line of a special message (a world boss invitation, a guild gift bag notice): drawn as
+    /// DrawContent, with the invited boss's name picked out in the highlight color.
+    /// </summary>
+    public void DrawContentBossGodx(ChatData _data, string _content, bool _isChat = false)
+    {
+        string content = _content;
+        string bossName = _data != null && _data.specialType == ChatSpecialType.BossGodx && _data.bossInfo != null ? _data.bossInfo.bossName : null;
+        if (!string.IsNullOrEmpty(content) && !string.IsNullOrEmpty(bossName) && content.Contains(bossName))
+        {
+            Color highlight = Constant.CatColorOrange;
+            string color = StringUtil.StringBuild(Hex(highlight.r), Hex(highlight.g), Hex(highlight.b));
+            content = content.Replace(bossName, StringUtil.StringBuild("<color=#", color, ">", bossName, "</color>"));
+        }
+        DrawContent(content, _isChat);
     }
 
     /// <summary>
@@ -127,6 +152,29 @@ public class SpriteText : MonoBehaviour
         _faceKey = key;
         _length = close - _index + 1;
         return true;
+    }
+
+    private static string Hex(float _channel)
+    {
+        return Mathf.RoundToInt(Mathf.Clamp01(_channel) * 255f).ToString("x2");
+    }
+
+    /// <summary>
+    /// Length of a rich-text color tag ("&lt;color=...&gt;" or "&lt;/color&gt;") starting at
+    /// _index, or 0.
+    /// </summary>
+    private static int RichTextTagLength(string _content, int _index)
+    {
+        if (_content[_index] != '<')
+        {
+            return 0;
+        }
+        if (string.CompareOrdinal(_content, _index, "<color=", 0, 7) != 0 && string.CompareOrdinal(_content, _index, "</color>", 0, 8) != 0)
+        {
+            return 0;
+        }
+        int close = _content.IndexOf('>', _index);
+        return close < 0 ? 0 : close - _index + 1;
     }
 
     private void PlaceFace(Transform _face, string _faceKey, float _centerX)
