@@ -215,16 +215,6 @@ public partial class HeroModule
         }
 
         /// <summary>
-        /// The combat power from the current properties, for a hero whose properties were computed
-        /// without the change message (an inactive one).
-        /// </summary>
-        public int CalculateCombatPower()
-        {
-            CalculateHeroCombatPower();
-            return __fight_power.Value;
-        }
-
-        /// <summary>
         /// Runs between the steps of CalculateProperties: a step that leaves a property that is not
         /// a finite number is logged with the hero and the property, so the faulty table row can be
         /// found.
