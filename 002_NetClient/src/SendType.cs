@@ -239,4 +239,7 @@ public enum SendType
     BossInvadeBossDead,
     UGCModeWin,                 //UGC模式胜利
     UGCModeFail,                //UGC模式失败
+    UGCActorCreated,                //自建地图角色创建（类型，ActorInfo）
+    GetStageStarRewardSuccess,      //领取关卡星级奖励成功
+    OnBuildingUpgrade,              //主城建筑升级成功（建筑ID）
 }   
