@@ -7,6 +7,12 @@ public class ChapterModel : IPersistent
 {
     #region Fields
     /// <summary>
+    /// Key prefixes of the story progress and the first-pass marks kept on this device; the world
+    /// map sets them per player and server (team name + server id + the name) before use.
+    /// </summary>
+    public static string StoryRecord = "StoryRecord";
+    public static string ChapterFristPass = "ChapterFristPass";
+    /// <summary>
     /// 进度章节ID
     /// </summary>
     private int mNorChapterId;
@@ -83,7 +89,7 @@ public class ChapterModel : IPersistent
         {
             ChapterItemModel itemModel = new ChapterItemModel();
             RefChapter item = mChapterList[i];
-            if (item.ChapterType == ChapterLevelType.Normal)
+            if (item.ChapterType == WorldBuildType.Chapter)
             {
                 // Only normal chapters get a model. Each one adds 3 to the game total, no matter
                 // how many stages it has.
@@ -235,7 +241,7 @@ public class ChapterModel : IPersistent
         ChapterGetRewardInfo getInfo = null;
         foreach (var _chapterInfo in GetChapterList())
         {
-            if (_chapterInfo.ChapterType != ChapterLevelType.Normal)
+            if (_chapterInfo.ChapterType != WorldBuildType.Chapter)
             {
                 continue;
             }
@@ -354,7 +360,7 @@ public class ChapterModel : IPersistent
         for (int i = 0; i < mChapterList.Count; i++)
         {
             var chapter = mChapterList[i];
-            if(chapter.ChapterType != ChapterLevelType.Normal)
+            if(chapter.ChapterType != WorldBuildType.Chapter)
             {
                 continue;
             }
@@ -558,7 +564,7 @@ public class ChapterModel : IPersistent
         for (int i = 0; i < mChapterList.Count; i++)
         {
             var chapter = mChapterList[i];
-            if (chapter.ChapterType != ChapterLevelType.Normal)
+            if (chapter.ChapterType != WorldBuildType.Chapter)
             {
                 continue;
             }
@@ -755,7 +761,7 @@ public class ChapterModel : IPersistent
         for (int i = 0; i < mChapterList.Count; i++)
         {
             var chapter = mChapterList[i];
-            if (chapter.ChapterType != ChapterLevelType.Normal)
+            if (chapter.ChapterType != WorldBuildType.Chapter)
             {
                 continue;
             }
@@ -998,7 +1004,7 @@ public class ChapterModel : IPersistent
     private bool CheckNormalChapterIsUnlock(int chapterId)
     {
         var chapter = RefChapter.GetRefData(chapterId);
-        if (chapter.ChapterType != ChapterLevelType.Normal)
+        if (chapter.ChapterType != WorldBuildType.Chapter)
         {
             return false;
         }
@@ -1029,7 +1035,7 @@ public class ChapterModel : IPersistent
     private bool CheckEliteChapterIsUnlock(int chapterId)
     {
         var chapter = RefChapter.GetRefData(chapterId);
-        if (chapter.ChapterType != ChapterLevelType.Normal)
+        if (chapter.ChapterType != WorldBuildType.Chapter)
         {
             return false;
         }
