@@ -1,13 +1,7 @@
-using System;
-
 /// <summary>
-/// Transition between two AnimatorStates: taken when the condition given to when() passes.
+/// Transition between two AnimatorStates (AnimatorState.to makes them); its condition is the
+/// target state's check, given through when().
 /// </summary>
 public class AnimatorStateTransition : fsm.Transition
 {
-    public AnimatorStateTransition when(Func<bool> _onCheck)
-    {
-        onCheck = _onCheck;
-        return this;
-    }
 }

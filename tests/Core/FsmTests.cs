@@ -28,10 +28,9 @@ namespace Tests.Core
             State move = MakeState("move", machine);
             State run = MakeState("run", machine);
             bool moving = false;
-            AnimatorStateTransition toMove = new AnimatorStateTransition { source = idle, target = move };
-            idle.transitionList.Add(toMove.when(() => moving));
-            idle.to(run).onCheck = () => moving; // passes with the first one, but comes later
-            move.to(idle).onCheck = () => !moving;
+            idle.to(move).when(() => moving);
+            idle.to(run).when(() => moving); // passes with the first one, but comes later
+            move.to(idle).when(() => !moving);
             machine.initState = idle;
 
             machine.Update();
@@ -54,6 +53,32 @@ namespace Tests.Core
                 "exit move to -", "enter idle from -",
             }, log);
             Assert.Same(idle, machine.CurrentStates[0]);
+        }
+
+        // A set trigger takes its transition at the next step and clears itself (the chapter map
+        // fires its pass animation this way); the way back waits for its condition.
+        [Fact]
+        public void ATriggerFiresItsTransitionOnce()
+        {
+            Machine machine = new Machine();
+            State none = MakeState("none", machine);
+            State pass = MakeState("pass", machine);
+            machine.initState = none;
+            Transition toPass = none.to(pass);
+            bool passEnd = false;
+            pass.to(none).when(() => passEnd);
+
+            machine.Start();
+            toPass.trigger = true;
+            machine.Update();
+            passEnd = true;
+            machine.Update();
+            machine.Update();
+
+            Assert.False(toPass.trigger);
+            Assert.Same(none, machine.CurrentStates[0]);
+            Assert.Equal(new[] { "enter none from -", "exit none to pass", "enter pass from none", "act pass",
+                "exit pass to none", "enter none from pass", "act none", "act none" }, log);
         }
 
         // A state with its own initial child runs the child while it is active; leaving the parent
