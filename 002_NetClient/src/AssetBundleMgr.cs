@@ -133,6 +133,76 @@ public class AssetBundleMgr : Singleton<AssetBundleMgr> {
     }
 
     /// <summary>
+    /// Unpacks the archive of an entry installed with the game (its copy under the local path,
+    /// SevenZIPUrl) to the entry's load path, a frame later; completeFunc gets whether that worked.
+    /// processFunc gets the progress (0 before, 1 after).
+    /// </summary>
+    public static IEnumerator CO_UncompressAssetBundleFormLocal(string shortUrl, Action<float> processFunc, Action<bool> completeFunc)
+    {
+        RefAssetVersion refAssetVer = null;
+        bool ok = false;
+        if (!Singleton<RefAssetVersionMgr>.Instance.assetVersions.TryGetValue(shortUrl, out refAssetVer))
+        {
+            CatDebugger.LogError("CO_UncompressAssetBundleFormLocal: RefAssetVersionMgr not exist info for " + shortUrl);
+        }
+        else
+        {
+            if (processFunc != null)
+            {
+                processFunc(0f);
+            }
+            yield return null;
+            ok = Singleton<DecompressAssetBundle>.Instance.ProcessDecompress(refAssetVer.SevenZIPUrl, refAssetVer.GetLoadUrl(), true);
+            if (processFunc != null)
+            {
+                processFunc(1f);
+            }
+        }
+        if (completeFunc != null)
+        {
+            completeFunc(ok);
+        }
+    }
+
+    /// <summary>
+    /// Keeps a downloaded sound bank or ini file (the WWW's bytes) at its entry's load path.
+    /// </summary>
+    public static bool SaveBankToLocal(string _shortUrl, WWW _www)
+    {
+        RefAssetVersion refAssetVer = null;
+        if (!Singleton<RefAssetVersionMgr>.Instance.assetVersions.TryGetValue(_shortUrl, out refAssetVer))
+        {
+            CatDebugger.LogError("SaveBankToLocal: RefAssetVersionMgr not exist info for " + _shortUrl);
+            return false;
+        }
+        return LocalSave.SaveFile(refAssetVer.GetLoadUrl(), _www.bytes);
+    }
+
+    /// <summary>
+    /// Keeps a downloaded bundle at its entry's load path; a .7z archive is kept under the local
+    /// path and unpacked to the load path.
+    /// </summary>
+    public static bool SaveAssetBundleToLocal(string _shortUrl, WWW _www)
+    {
+        RefAssetVersion refAssetVer = null;
+        if (!Singleton<RefAssetVersionMgr>.Instance.assetVersions.TryGetValue(_shortUrl, out refAssetVer))
+        {
+            CatDebugger.LogError("SaveAssetBundleToLocal: RefAssetVersionMgr not exist info for " + _shortUrl);
+            return false;
+        }
+        if (_shortUrl.EndsWith(ZIPFILE_EXT))
+        {
+            string archive = LocalSave.GetLocalPath() + _shortUrl;
+            if (!LocalSave.SaveFile(archive, _www.bytes))
+            {
+                return false;
+            }
+            return Singleton<DecompressAssetBundle>.Instance.ProcessDecompress(archive, refAssetVer.GetLoadUrl(), true);
+        }
+        return LocalSave.SaveFile(refAssetVer.GetLoadUrl(), _www.bytes);
+    }
+
+    /// <summary>
     /// A null name returns null without logging, and an empty name returns the main asset. Failures
     /// are logged only when _logError is true.
     /// </summary>

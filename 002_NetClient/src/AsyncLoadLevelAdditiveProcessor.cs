@@ -118,7 +118,7 @@ public class AsyncLoadLevelAdditiveProcessor : MonoBehaviour
                     break;
 
                 case LevelAdditiveType.Effect:
-                    Singleton<LocalAssetMgr>.Instance.PreLoadEffect( data.Name );
+                    Singleton<LocalAssetMgr>.Instance.PreLoadEffect( data.Name, 1 );
                     break;
 
                 case LevelAdditiveType.Breakable:

@@ -58,6 +58,12 @@ public class BuildingBase : IDefaultHandle
 
     public RefBuildingInfo BuildingInfo { get { return buildingInfoValue; } }
 
+    /// <summary>
+    /// The building's production state (what a production building has stored for collecting),
+    /// kept by the production model per building id.
+    /// </summary>
+    public ProduceData PData { get { return Singleton<PersistentMgr>.Instance.GetInterface<IProduceData>().AddProduceData(buildingDataValue.buildingId); } }
+
 
     /// <summary>
     /// A building counts as unlocked from level 1 upward; level 0 is still locked.

@@ -471,6 +471,37 @@ public class BuildingStationBiz : CatBizBase
 		return _fix;
 	}
 	
+	/// <summary>
+	/// The factor the heroes stationed in a building give its production: while they are
+	/// stationed, the award fix of their station mode (BuildingStationModeAwardFix); 1 otherwise.
+	/// </summary>
+	public static float GetAllHeroStationFix(BuildingData _buildingData)
+	{
+		if (_buildingData == null || _buildingData.stationState != BuildingStationState.Stationing)
+		{
+			return 1f;
+		}
+		List<float> _fixList = Singleton<GeneralDefine>.Instance.BuildingStationModeAwardFixList;
+		int _index = -1;
+		switch (_buildingData.stationType)
+		{
+		case StationType.Short:
+			_index = 0;
+			break;
+		case StationType.Medium:
+			_index = 1;
+			break;
+		case StationType.Long:
+			_index = 2;
+			break;
+		}
+		if (_fixList == null || _index < 0 || _index >= _fixList.Count)
+		{
+			return 1f;
+		}
+		return _fixList[_index];
+	}
+
 	public static bool IsStationIndexUnLock       (int _index,int _buildingId,int _buildingLevel)
 	{
 		bool _result = false;

@@ -12,6 +12,10 @@ public class BuildingStationInfoCtrl : MonoBehaviour
 		UnLocked,
 		NextLevelUnLock,
 		Lock,
+		/// <summary>An open slot with no hero: shown as UnStation.</summary>
+		Empty = UnStation,
+		/// <summary>An open slot with a hero stationed: shown as UnLocked (the stationing icon).</summary>
+		Occupied = UnLocked,
 	}
 	public Image[] imgStationingSet=new Image[3];
 	public Image[] imgUnLockSet=new Image[3];

@@ -87,5 +87,9 @@ public class BuildingViewBiz:CatBizBase
 		Info = 1, //界面修改为信息
 		Station = 2, //界面修改为驻守
 		Upgrade = 3, //界面修改为升级
+		/// <summary>
+		/// The window picks the tab that needs attention: station, then upgrade, then info.
+		/// </summary>
+		General = 4,
 	}
 }

@@ -676,7 +676,7 @@ public class CharacterMgr : Singleton<CharacterMgr>, ICharacterCombatPower
         if (shouldPopupVIPBehavior)
         {
             ShopModel model = Singleton<PersistentMgr>.Instance.GetInterface<ShopModel>();
-            model.RequestShopInfo(ShopType.ConvenientBuyShop);
+            model.RequestShopInfo(ShopType.ConvenientBuyShop, null);
             // 重置VIP刷新重置地图次数
             ITowerModel tower = Singleton<PersistentMgr>.Instance.GetInterface<ITowerModel>();
             // VipLevel has already been set to the new level here, so both arguments carry the
@@ -780,7 +780,7 @@ public class CharacterMgr : Singleton<CharacterMgr>, ICharacterCombatPower
     {
         // Unlike the other countdowns, this one uses wall-clock time between frames rather than
         // the frame delta, so it still measures real elapsed time.
-        TriggeredDiscountCountdownTime -= TimeUtil.GetDeltaTimeInSeconds(DateTime.Now, oldDateTime);
+        TriggeredDiscountCountdownTime -= (float)TimeUtil.GetDeltaTimeInSeconds(DateTime.Now, oldDateTime);
         oldDateTime = System.DateTime.Now;
         // The timer stops only once the value is below zero. At exactly 0 it keeps running one
         // more frame.
@@ -852,7 +852,7 @@ public class CharacterMgr : Singleton<CharacterMgr>, ICharacterCombatPower
     public float GetOnlineTime()
     {
         // A negative difference, for example after the clock moves back, is clamped to 0.
-        float onlineTimeTemp = TimeUtil.GetDeltaTimeInSeconds(TimeUtil.GetCurrentTimeByClient(), loginTime);
+        float onlineTimeTemp = (float)TimeUtil.GetDeltaTimeInSeconds(TimeUtil.GetCurrentTimeByClient(), loginTime);
         if (onlineTimeTemp < 0)
         {
             onlineTimeTemp = 0;
@@ -866,7 +866,7 @@ public class CharacterMgr : Singleton<CharacterMgr>, ICharacterCombatPower
     /// </summary>
     public float GetOnlineRewardTime()
     {
-        float onlineTimeTemp = TimeUtil.GetDeltaTimeInSeconds(TimeUtil.GetCurrentTimeByClient(), loginTimeByOnlineRewards);
+        float onlineTimeTemp = (float)TimeUtil.GetDeltaTimeInSeconds(TimeUtil.GetCurrentTimeByClient(), loginTimeByOnlineRewards);
         if (onlineTimeTemp < 0)
         {
             onlineTimeTemp = 0;

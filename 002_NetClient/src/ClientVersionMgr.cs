@@ -163,7 +163,7 @@ public class ClientVersionMgr : Singleton<ClientVersionMgr>
                 {
                     GameMessage.CloseDownloadConfirmCancelBox();
                     Application.Quit();
-                });
+                }, null);
                 return;
             }
             // Any status other than "true" also counts as no update.
@@ -240,7 +240,7 @@ public class ClientVersionMgr : Singleton<ClientVersionMgr>
                 string _rightTxt = string.Empty;
                 GameMessage.DownloadConfirmCancelBox(_cont, _leftTxt, _rightTxt
                         , () => { Application.Quit(); }
-                        );
+                        , null);
             }
             else
             {
@@ -251,7 +251,7 @@ public class ClientVersionMgr : Singleton<ClientVersionMgr>
                     /// 关闭当前包
                     Application.Quit();
                 }
-                        );
+                        , null);
             }
 
         }
@@ -269,7 +269,7 @@ public class ClientVersionMgr : Singleton<ClientVersionMgr>
                     string _rightTxt = string.Empty;
                     GameMessage.DownloadConfirmCancelBox(_cont, _leftTxt, _rightTxt
                             , () => { Application.Quit(); }
-                            );
+                            , null);
                 }
                 else
                 {

@@ -36,6 +36,16 @@ public class DebugAsset : MonoBehaviour {
         set { LocalSave.SetBool("Use_DownloadAssetBundle", value); }
     }
     
+    /// <summary>
+    /// Whether the bundles are shipped and downloaded as .7z archives, unpacked after download
+    /// (otherwise a download is the bundle itself, saved as it came).
+    /// </summary>
+    public static bool CompressAsset_7z
+    {
+        get { return LocalSave.GetBool("CompressAsset_7z"); }
+        set { LocalSave.SetBool("CompressAsset_7z", value); }
+    }
+
     /// <summary> 是否使用不用资源镜像 , 这个模式用于将资源打包进安装包</summary>
     public static bool Use_localAllAssets 
     {

@@ -108,7 +108,7 @@ public class DownLoadTask
                         if (File.Exists(item.GetUrl().Substring("file://".Length)))
                         {
                             LocalSave.DeleteFile(item.GetLoadUrl());
-                            LocalSave.SaveFile(item.GetLoadUrl(), LocalSave.readFile(item.GetUrl().Substring("file://".Length)));
+                            LocalSave.SaveFile(item.GetLoadUrl(), System.Text.Encoding.Default.GetBytes(LocalSave.readFile(item.GetUrl().Substring("file://".Length))));
                         }
                     }
                 }
@@ -529,7 +529,7 @@ public class DownLoadTask
             if (data.IsDownloadedWWW())
                 continue;
 
-            if (null == Singleton<UnLoadAssetBundle>.Instance.GetLocalAssetBundle(data.Path))
+            if (null == Singleton<UnLoadAssetBundle>.Instance.GetLocalAssetBundle(data.Path, string.Empty, false, false))
             {
                 complete = false;
                 break;

@@ -471,6 +471,48 @@ public partial class DownloadAssetBundleMgr : Singleton<DownloadAssetBundleMgr>
         AsyncDecompress(item);
     }
 
+    /// <summary>
+    /// Sorts the bundles of the priority into what must be downloaded (remote entries of a kind
+    /// that is downloaded, not on this device in their version yet) and what must be unpacked
+    /// (archives installed with the game, not unpacked yet), and sets the counters the progress
+    /// is shown from. Spread over frames.
+    /// </summary>
+    IEnumerator CollatingDownLoadOrDecompressAsset()
+    {
+        DownloadTotalCount = 0;
+        DownloadCompleteCount = 0;
+        toDecompressCount = 0;
+        int scanned = 0;
+        foreach (RefAssetVersion asset in mPriorityAssetBundle)
+        {
+            scanned++;
+            if (scanned % 20 == 0)
+            {
+                yield return null;
+            }
+            if (!mNeedDownloadSuffixList.Contains(Path.GetExtension(asset.Path)))
+            {
+                continue;
+            }
+            if (asset.IsFromInstal())
+            {
+                if (asset.IsUncomplessInstallAssetBundle())
+                {
+                    mToDecompressList.Add(asset);
+                    toDecompressCount++;
+                }
+            }
+            else if (!asset.IsDownloadedWWW())
+            {
+                mToDownloadList.Add(asset);
+                mDownloadAssetSize += asset.Size;
+            }
+        }
+        DownloadTotalCount = mToDownloadList.Count;
+        ProcessTotalCount = mToDownloadList.Count + mToDecompressList.Count;
+        printf(string.Format("待下载 {0} 个, 待解压 {1} 个", DownloadTotalCount, toDecompressCount));
+    }
+
     public void ProcessFinish(int _prority)
     {
         sLoadedPriority = _prority;

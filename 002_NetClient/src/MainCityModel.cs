@@ -109,7 +109,7 @@ public partial class MainCityModel : IMainCityData, IMainCityNetWork,IPersistent
 
                 BuildingData data = null;
 
-                if (buildingDataDict.TryGetValue(bldgActivate._bldg_id, out data))
+                if (buildingDataDict.TryGetValue((int)bldgActivate._bldg_id, out data))
                 {
                     RefBuildingInfo refBuildingInfo = RefBuildingInfo.GetRefData(data.buildingId);
                     // Unlocking always sets level 1, whatever level was stored before.

@@ -181,7 +181,7 @@ public class MainStageAreaConverter
     /// Only the camera swap and world touch input happen here; the callback runs synchronously
     /// right after OnEnterWorld.
     /// </summary>
-    public void ConvertAirShipToWorld( Action _endCallBack )
+    public void ConvertAirShipToWorld( Action _endCallBack = null )
     {
         OnBeginConvert();
 
@@ -199,7 +199,7 @@ public class MainStageAreaConverter
             _endCallBack();
     }
 
-    public void ConvertWorldToAirShip( Action _endCallBack )
+    public void ConvertWorldToAirShip( Action _endCallBack = null )
     {
         OnBeginConvert();
 

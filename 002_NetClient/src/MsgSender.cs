@@ -21,5 +21,14 @@ public class MsgSender : BaseMsgManager<SendType, MsgSender>
 	{
 		Singleton<MsgSender>.Instance.BaseUnregisterMsg(_type, _callback);
 	}
+
+	/// <summary>
+	/// Tells the Lua guide (the GameGuide module, which runs the guide steps) that a client event
+	/// happened that a guide step may wait for, with its argument (for WinOpen, the window's name).
+	/// </summary>
+	public static void ClientMsgCallBackHandler(GuideConditionType _type, object _arg)
+	{
+		LuaFramework.Util.CallMethod("GameGuide", "ClientMsgCallBackHandler", (int)_type, _arg);
+	}
 	#endregion
 }

@@ -83,7 +83,7 @@ public class ProduceBuildingController : BuildingController
         refDataStageSet = new RefProduceBuildingBehavior[5];
         for (int i = 0; i < this.refDataStageSet.Length; i++)
         {
-            refDataStageSet[i] = RefProduceBuildingBehavior.GetRefData(bData.BuildingId * 1000 + i);
+            refDataStageSet[i] = RefProduceBuildingBehavior.GetRefData(buildingData.BuildingId * 1000 + i);
         }
         this.capacityStage = new ReactiveProperty<CapacityStage>(CapacityStage.None);
         if (this.OutComeModel != null)
@@ -148,7 +148,7 @@ public class ProduceBuildingController : BuildingController
     /// </summary>
     private void OnACapacityChange(float _count)
     {
-        int key = CatMathUtil.GetBuildingRankKey(this.bData.BuildingId, bData.Level.Value);
+        int key = CatMathUtil.GetBuildingRankKey(this.buildingData.BuildingId, buildingData.Level.Value);
         RefProductBuildingRank rank = RefProductBuildingRank.GetRefData(key);
 
         float ratio = _count / rank.ResourceMax;

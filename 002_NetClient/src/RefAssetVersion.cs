@@ -86,6 +86,48 @@ public class RefAssetVersion : CatConfigDataBase<RefAssetVersion>
         this.fromInstal = fromInstal;
     }
 
+    /// <summary>
+    /// Whether the entry belongs to this client: a voice or font bundle of another language, or a
+    /// config or text table bundle of another region, is not used (the same rules the bundle
+    /// downloader filters its lists by).
+    /// </summary>
+    public bool Enable()
+    {
+        List<RefAssetVersion> one = new List<RefAssetVersion>() { this };
+        DownloadAssetBundleMgr.FiltrateNonLanguageAsset(LanguageSelectedWin.currentLanguageType, ref one);
+        DownloadAssetBundleMgr.FiltrateNonRegionAsset(ref one);
+        return one.Count == 1;
+    }
+
+    /// <summary>
+    /// An archive installed with the game (its copy under the local path) that is not unpacked to
+    /// its load path yet.
+    /// </summary>
+    public bool IsUncomplessInstallAssetBundle()
+    {
+        return fromInstal
+            && !string.IsNullOrEmpty(sevenZIPUrl)
+            && !string.IsNullOrEmpty(loadURL)
+            && !System.IO.File.Exists(loadURL);
+    }
+
+    /// <summary>
+    /// Whether this version of a remote entry is already downloaded to its load path.
+    /// </summary>
+    public bool IsDownloadedWWW()
+    {
+        return !string.IsNullOrEmpty(loadURL) && System.IO.File.Exists(loadURL);
+    }
+
+    /// <summary>
+    /// Entries of a loading priority (1 and up) are loaded into memory when their priority is
+    /// waited for; priority 0 is loaded when first used.
+    /// </summary>
+    public bool NeedPreload()
+    {
+        return Priority > 0;
+    }
+
     public override string GetFirstKeyName()
     {
         return "Path";

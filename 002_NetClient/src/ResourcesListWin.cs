@@ -183,9 +183,7 @@ public class ResourcesListWin : UIBaseWindow,IEscapeClickHandler
         if (PetroleumRef.ItemID != 0)
             RefIcon.SetSprite(Img_Icon_Petroleum, PetroleumRef.Icon);
 
-        // The duelist coin icon comes from ItemType.DuelistCoinHis, not a type named DuelistCoin,
-        // so the row's sprite and its count can come from different item entries.
-        RefUniformItem DuelistCoinRef = RefUniformItem.GetRefdata((int)ItemType.DuelistCoinHis);
+        RefUniformItem DuelistCoinRef = RefUniformItem.GetRefdata((int)ItemType.DuelistCoin);
         if (DuelistCoinRef.ItemID != 0)
             RefIcon.SetSprite(Img_Icon_DuelistCoin, DuelistCoinRef.Icon);
     }

@@ -51,7 +51,7 @@ public class StageBuilding : MonoBehaviour
     public void SetMesh(GamePlayChanllengeMaterialController renderController)
     {
         RefGamePlay gamePlayRef = RefGamePlay.GetRefData(gamePlayerId);
-        renderController.SetMaterial(biz.IsOpen(gamePlayRef.type));
+        renderController.SetMaterial(biz.CheckUnLock(gamePlayRef.type));
     }
 
     void OnDestroy()

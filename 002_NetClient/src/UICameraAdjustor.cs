@@ -43,7 +43,7 @@ public class UICameraAdjustor : MonoBehaviour
         }
 
         var quaLevel = Singleton<CatQualitySetting>.Instance.GetQualityLevel();
-        if (quaLevel <= QualityLevel.ND_MODE)
+        if (quaLevel <= QualityLevel.Med)
             return false;
         return true;
     }

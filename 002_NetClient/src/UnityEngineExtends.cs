@@ -100,6 +100,29 @@ namespace UnityEngine
         }
 
         /// <summary>
+        /// Fits the camera's picture to the design aspect: _deltaHeight is the device aspect over
+        /// the design aspect (UICameraAdjustor.DeltaHeight). Below 1 the picture keeps the full
+        /// width and is centred with bars above and below; above 1 it keeps the full height with
+        /// bars left and right.
+        /// </summary>
+        public static void AdjustScreen(this Camera _camera, float _deltaHeight)
+        {
+            if (_camera == null || _deltaHeight <= 0f)
+            {
+                return;
+            }
+            if (_deltaHeight < 1f)
+            {
+                _camera.rect = new Rect(0f, (1f - _deltaHeight) * 0.5f, 1f, _deltaHeight);
+            }
+            else
+            {
+                float width = 1f / _deltaHeight;
+                _camera.rect = new Rect((1f - width) * 0.5f, 0f, width, 1f);
+            }
+        }
+
+        /// <summary>
         /// Destroys the object at the end of the frame; an object already destroyed or null is
         /// skipped. Also written obj.Destroy().
         /// </summary>

@@ -302,6 +302,19 @@ public class YouMiAPI : Singleton<YouMiAPI> {
 	}
 
 	/// <summary>
+	/// The first field of a chat call (GoingChat's isOpenChat): what the voice recorder does.
+	/// </summary>
+	public static class YouMiType
+	{
+		/// <summary>Drops the recording.</summary>
+		public const int Cancle = 0;
+		/// <summary>Starts recording.</summary>
+		public const int Start = 1;
+		/// <summary>Stops and sends the recording.</summary>
+		public const int Send = 2;
+	}
+
+	/// <summary>
 	/// 进入聊天时
 	/// </summary>
 	/// <param name="isOpenChat">Is open chat.</param>

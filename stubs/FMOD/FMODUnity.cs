@@ -66,7 +66,7 @@ namespace FMODUnity
         }
 
         /// <summary>A position facing +z with +y up, at rest.</summary>
-        public static FMOD.ATTRIBUTES_3D To3DAttributes(Vector3 pos)
+        public static FMOD.ATTRIBUTES_3D To3DAttributes(this Vector3 pos)
         {
             FMOD.ATTRIBUTES_3D attributes = new FMOD.ATTRIBUTES_3D();
             attributes.position = ToFMODVector(pos);

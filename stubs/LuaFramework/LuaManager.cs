@@ -11,7 +11,7 @@ namespace LuaFramework
 {
     public class LuaManager : MonoBehaviour
     {
-        LuaState lua;
+        public LuaState lua;
 
         void Awake()
         {

@@ -51,7 +51,7 @@ namespace LuaInterface
             if (value is bool) return LuaTypes.LUA_TBOOLEAN;
             if (IsNumber(value)) return LuaTypes.LUA_TNUMBER;
             if (value is string) return LuaTypes.LUA_TSTRING;
-            if (value is LuaTable) return LuaTypes.LUA_TTABLE;
+            if (value is LuaTable || value is System.Collections.Generic.Dictionary<object, object>) return LuaTypes.LUA_TTABLE;
             if (value is LuaFunction) return LuaTypes.LUA_TFUNCTION;
             return LuaTypes.LUA_TUSERDATA;
         }
@@ -75,6 +75,23 @@ namespace LuaInterface
         {
             string got = Exists(L, index) ? TypeName(TypeOf(Value(L, index))) : "no value";
             return new LuaException(string.Format("bad argument #{0} ({1} expected, got {2})", index, expected, got));
+        }
+
+        // A new empty table on top of the stack (a table's fields live in the LuaTable made from its reference).
+        public static void lua_newtable(IntPtr L)
+        {
+            Push(L, new System.Collections.Generic.Dictionary<object, object>());
+        }
+
+        // Pops the top value into the state's registry and returns its reference (1 and up).
+        public static int toluaL_ref(IntPtr L)
+        {
+            LuaState state = State(L);
+            if (state.stack.Count == 0) throw new LuaException("toluaL_ref: the stack is empty");
+            object value = state.stack[state.stack.Count - 1];
+            state.stack.RemoveAt(state.stack.Count - 1);
+            state.registry.Add(value);
+            return state.registry.Count;
         }
 
         public static int lua_gettop(IntPtr L)

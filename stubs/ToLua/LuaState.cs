@@ -18,6 +18,8 @@ namespace LuaInterface
         readonly Dictionary<string, KeyValuePair<LuaCSFunction, LuaCSFunction>> vars = new Dictionary<string, KeyValuePair<LuaCSFunction, LuaCSFunction>>();
         readonly Stack<string> openTables = new Stack<string>();
         internal readonly List<object> stack = new List<object>();
+        // The values toluaL_ref took off the stack; a reference is the index + 1.
+        internal readonly List<object> registry = new List<object>();
 
         /// <summary>The handle a LuaCSFunction receives for this state.</summary>
         public IntPtr L { get; private set; }

@@ -78,9 +78,10 @@ namespace LuaInterface
         }
     }
 
-    /// <summary>ToLua's log switch and helpers; the game only names the class.</summary>
+    /// <summary>ToLua's log switch: whether the Lua side's log lines are written (no Lua runs here).</summary>
     public static class Debugger
     {
+        public static bool useLog = true;
     }
 }
 

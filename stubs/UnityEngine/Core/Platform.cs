@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: the device side (Screen, SleepTimeout, ScreenOrientation, Input
 // with no input, Touch/TouchPhase/KeyCode, QualitySettings, Caching, Handheld, Network,
-// ThreadPriority). Screen size is a settable default; there is no keyboard, mouse or touch.
+// ThreadPriority, SystemInfo: this machine's id). Screen size is a settable default; there is no keyboard, mouse or touch.
 using System;
 using System.Net;
 using System.Net.Sockets;
@@ -14,6 +14,22 @@ namespace UnityEngine
         public static float dpi { get; set; } = 96f;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+    }
+
+    public sealed class SystemInfo
+    {
+        // A stable id of this machine and user (Unity hashes the device's hardware ids).
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                using (System.Security.Cryptography.SHA1 sha = System.Security.Cryptography.SHA1.Create())
+                {
+                    byte[] hash = sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName));
+                    return BitConverter.ToString(hash).Replace("-", string.Empty).ToLowerInvariant();
+                }
+            }
+        }
     }
 
     public sealed class SleepTimeout
@@ -81,6 +97,18 @@ namespace UnityEngine
     {
         // Unity's default quality levels.
         public static string[] names => new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
+
+        // The current level (Unity's default project starts on the highest); kept, nothing renders.
+        private static int s_Level = 5;
+
+        public static int GetQualityLevel() => s_Level;
+
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges)
+        {
+            if (index < 0) index = 0;
+            if (index >= names.Length) index = names.Length - 1;
+            s_Level = index;
+        }
     }
 
     public sealed class Caching
