@@ -1,10 +1,15 @@
+using System.Collections;
+using NetClient;
 using UnityEngine;
 
 /// <summary>
 /// The component on the Game/CatGame object that Launch creates: the game's central object, kept
-/// across scene loads. It owns the game's time scale and the screen scale against the UI's design
-/// height; switching between the main city, the guild and dungeons, and going back to the login,
-/// are in CatGame.Stage.cs. A scene run on its own has no CatGame: that is a unit test run.
+/// across scene loads. It runs the start-up (Start: the client and asset version checks, the
+/// config, the UI root, the player's managers, then the login stage) and, every frame, the
+/// server sessions' message dispatch. It owns the game's time scale and the screen scale against
+/// the UI's design height; switching between the main city, the guild and dungeons, and going back
+/// to the login, are in CatGame.Stage.cs. A scene run on its own has no CatGame: that is a unit
+/// test run.
 /// </summary>
 public partial class CatGame : SingletonMonoBehaviour<CatGame>
 {
@@ -63,6 +68,77 @@ public partial class CatGame : SingletonMonoBehaviour<CatGame>
     {
         base.Awake();
         DontDestroyOnLoad(gameObject);
+    }
+
+    /// <summary>
+    /// The start-up, one step after the other, each waiting for the one before: the debug config,
+    /// the platform environment, the client version check (a newer client may be required), the
+    /// asset version check and the bundles of the start priorities, the config tables and the
+    /// language, the UI root, the player's data managers, then the login stage.
+    /// </summary>
+    IEnumerator Start()
+    {
+        CatDebugger.Log(TimeUtil.GetNowTimeString() + " CatGame Start ......");
+        CDebug.ApplyConfig();
+
+        Singleton<ThirdPlatformManager>.Instance.InitPHPServerType();
+        Singleton<ThirdPlatformManager>.Instance.LaunchGame();
+
+        // 客户端版本检查
+        if (!DebugNet.CloseClientVersionUpdate)
+        {
+            Singleton<ClientVersionMgr>.Instance.RequestClientNewVersion();
+            while (!ClientVersionMgr.sIsUpdateSuccess)
+            {
+                yield return null;
+            }
+        }
+
+        // 资源版本检查, then the bundles the start needs in memory
+        Singleton<AssetVersionMgr>.Instance.RequestAssetVersion();
+        while (!AssetVersionMgr.sIsProcessOK)
+        {
+            yield return null;
+        }
+        yield return CoDelegator.Coroutine(Singleton<DownloadMgr>.Instance.LaunchWait());
+
+        // 配置表
+        Singleton<CatConfigDataMgr>.Instance.Init();
+        Singleton<RefDataMgr>.Instance.Init();
+        while (!Singleton<RefDataMgr>.Instance.refdata_Loaded)
+        {
+            yield return null;
+        }
+        bool inGameLanguage = false;
+        bool prestageLanguage = false;
+        Singleton<RefDataMgr>.Instance.InitLanguage(true, true, () => { inGameLanguage = true; }, () => { prestageLanguage = true; });
+        while (!inGameLanguage || !prestageLanguage)
+        {
+            yield return null;
+        }
+
+        // UI根节点
+        Singleton<UIWindowMgr>.Instance.Init();
+        WinMsg.SendMsg(WinMsgType.CreateUIRoot);
+
+        // The player's data: the models and the managers that keep the server's notifies.
+        Singleton<PersistentMgr>.Instance.Init();
+        Singleton<CharacterMgr>.Instance.Init();
+        Singleton<CurrencyMgr>.Instance.Init();
+        Singleton<ItemManager>.Instance.Initialize();
+
+        Singleton<StageMgr>.Instance.LoadStage(GameStage.Login);
+        CatDebugger.Log(TimeUtil.GetNowTimeString() + " CatGame Start End !!!");
+    }
+
+    /// <summary>
+    /// The server sessions hand the messages their threads received to the game here, on the
+    /// main thread, once a frame.
+    /// </summary>
+    void Update()
+    {
+        LogicSession.Instance.OnFrameUpdate();
+        FightSession.Instance.OnFrameUpdate();
     }
 
     void OnApplicationQuit()

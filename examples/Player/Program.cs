@@ -1,12 +1,16 @@
+// The start: does Unity's part and no more. Settings come from player.json beside the program and
+// the command line (see PlayerSettings); the run itself is PlayerRun.
+//   dotnet run --project examples/Player [-- settings.json] [Name=value ...]
 using System;
 
-// The start: does Unity's part and no more. Until the engine stand-in can run the Launch object,
-// it only says so.
-public static class Program
+namespace Player
 {
-    public static int Main(string[] args)
+    public static class Program
     {
-        Console.WriteLine("Player: the engine stand-in is not in the build yet.");
-        return 0;
+        public static int Main(string[] args)
+        {
+            PlayerSettings settings = PlayerSettings.FromArgs(args);
+            return new PlayerRun(settings, Console.Out).Run();
+        }
     }
 }

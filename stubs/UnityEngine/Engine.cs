@@ -5,8 +5,9 @@
 // RunSeconds(seconds) run several. Time is simulated: each frame advances by FrameStep seconds
 // (default 1/30 s) times Time.timeScale; with RealTime set, frames are also paced to the wall clock.
 // Settings: DataRoot (the folder under which Application's data paths, PlayerPrefs and
-// Resources text files live) and the prefab list (PrefabListFile / AddPrefabRule) that says which
-// component a placeholder prefab carries when its name differs from the type's name.
+// Resources text files live), the prefab list (PrefabListFile / AddPrefabRule) that says which
+// component a placeholder prefab carries when its name differs from the type's name, and the scene
+// list (SceneListFile) that says which objects a loaded scene holds.
 //
 // A frame: pending Starts, FixedUpdate steps, Update, Invoke timers,
 // coroutines (yield null, WaitForSeconds, WaitUntil, AsyncOperation, WWW), LateUpdate,
@@ -62,6 +63,15 @@ namespace UnityEngine
 
         // Adds one "pattern=TypeName[,TypeName...]" line to the prefab list (checked before the file's lines).
         public static void AddPrefabRule(string line) => Placeholders.AddRule(line);
+
+        // A plain-data list of what each scene holds: sections "[SceneName]" ('*' wildcards) with
+        // lines "path=TypeName[,TypeName...]" (a path "A/B" is a child B of A). Loading a scene
+        // creates its objects as placeholders with those components. Setting it reads the file.
+        public static string SceneListFile
+        {
+            get => SceneLoader.ListFile;
+            set => SceneLoader.LoadList(value);
+        }
 
         // True once Application.Quit was called; Run/RunUntil/RunSeconds stop then.
         public static bool QuitRequested { get; internal set; }

@@ -2,8 +2,15 @@
 // exists: loading one clears the scene's objects except those marked DontDestroyOnLoad (an
 // additive load clears nothing) and completes its AsyncOperation. A synchronous load, like in
 // Unity, takes effect at the end of the current frame.
+// What a scene holds comes from a plain-data list (Engine.SceneListFile): sections "[SceneName]"
+// ('*' wildcards; every matching section counts) with lines "path=TypeName[,TypeName...]" or just
+// "path" ('#' comments). Loading the scene creates those objects (a path "A/B" makes B a child of
+// A) as placeholders, so Find and GetComponent within them fill in blanks as in a prefab, and adds
+// the components, which wake as the scene's objects do.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
@@ -62,6 +69,83 @@ namespace UnityEngine
                 s_LoadedIndex = IndexOf(s_LoadedName);
             }
             Debug.Log("Loaded level '" + name + "'" + (additive ? " (additive)" : string.Empty));
+            CreateSceneObjects(name ?? string.Empty);
+        }
+
+        // ---- What the scenes hold ----
+
+        private sealed class SceneEntry
+        {
+            public Regex Scene;
+            public string Path;
+            public string[] Types;
+        }
+
+        private static readonly List<SceneEntry> s_Entries = new List<SceneEntry>();
+        private static string s_ListFile;
+
+        internal static string ListFile => s_ListFile;
+
+        internal static void LoadList(string path)
+        {
+            s_Entries.Clear();
+            s_ListFile = path;
+            if (string.IsNullOrEmpty(path)) return;
+            Regex scene = null;
+            foreach (string raw in File.ReadAllLines(path))
+            {
+                string line = raw.Trim();
+                if (line.Length == 0 || line.StartsWith("#")) continue;
+                if (line.StartsWith("[") && line.EndsWith("]"))
+                {
+                    string pattern = line.Substring(1, line.Length - 2).Trim();
+                    scene = new Regex("^" + string.Join(".*", Array.ConvertAll(pattern.Split('*'), Regex.Escape)) + "$", RegexOptions.CultureInvariant);
+                    continue;
+                }
+                if (scene == null) throw new FormatException(path + ": \"" + line + "\" comes before any [SceneName]");
+                int eq = line.IndexOf('=');
+                string objectPath = (eq < 0 ? line : line.Substring(0, eq)).Trim();
+                string[] types = eq < 0 ? new string[0] : Array.ConvertAll(line.Substring(eq + 1).Split(','), t => t.Trim());
+                s_Entries.Add(new SceneEntry { Scene = scene, Path = objectPath, Types = types });
+            }
+        }
+
+        private static void CreateSceneObjects(string scene)
+        {
+            foreach (SceneEntry entry in s_Entries.ToArray())
+            {
+                if (!entry.Scene.IsMatch(scene)) continue;
+                GameObject go = SceneObject(entry.Path);
+                foreach (string typeName in entry.Types)
+                {
+                    if (typeName.Length == 0) continue;
+                    Type t = Placeholders.FindType(typeName);
+                    if (t == null || !typeof(Component).IsAssignableFrom(t))
+                    {
+                        Debug.LogWarning("Scene list: no component type " + typeName + " for " + entry.Path + " in " + scene);
+                        continue;
+                    }
+                    if (!go.m_Components.Exists(c => t.IsInstanceOfType(c))) go.AddComponentInternal(t, 0);
+                }
+            }
+        }
+
+        // The scene object at a path ("A/B"), made (as placeholders) where it does not exist yet.
+        private static GameObject SceneObject(string path)
+        {
+            string[] parts = path.Split('/');
+            GameObject root = null;
+            foreach (GameObject go in Engine.SceneObjectsSnapshot())
+            {
+                if (!go.m_Destroyed && go.m_Transform.m_Parent == null && !go.m_DontDestroyOnLoad && go.name == parts[0])
+                {
+                    root = go;
+                    break;
+                }
+            }
+            if (root == null) root = new GameObject(parts[0], false, true) { m_Placeholder = true };
+            if (parts.Length == 1) return root;
+            return Placeholders.CreatePath(root.m_Transform, path.Substring(parts[0].Length + 1)).m_GameObject;
         }
 
         internal static void Reset()

@@ -1,0 +1,508 @@
+// One run of the game, doing what Unity's player does and no more: it readies the data folder
+// (the config data, the saved prefs), starts the stand-in servers, gives the assets the values
+// Unity's asset files would hold (the Config asset points at the servers), creates the GameObject
+// with Launch, runs the engine loop and delivers the taps of the steps file. After each step it
+// prints the windows that are open and the texts they show; the game's log goes to the console.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public class PlayerRun
+    {
+        private readonly PlayerSettings settings;
+        private readonly TextWriter output;
+        private readonly string runId = DateTime.Now.ToString("MMddHHmmss");
+
+        /// <summary>Where the stand-in servers listen (null when they were not started).</summary>
+        public GameServer.Host.Ports Ports { get; private set; }
+
+        /// <summary>The step that failed, or null.</summary>
+        public string Failure { get; private set; }
+
+        public PlayerRun(PlayerSettings _settings, TextWriter _output)
+        {
+            settings = _settings;
+            output = _output;
+        }
+
+        /// <summary>Readies everything, launches the game, plays the steps file; 0 when every step went through.</summary>
+        public int Run()
+        {
+            try
+            {
+                Prepare();
+                Launch();
+                PlaySteps(File.ReadAllLines(PlayerSettings.Beside(settings.Steps)));
+            }
+            finally
+            {
+                if (Ports != null)
+                {
+                    GameServer.Host.Stop();
+                }
+            }
+            if (Failure != null)
+            {
+                output.WriteLine("FAILED: " + Failure);
+                return 1;
+            }
+            output.WriteLine("All steps done.");
+            return 0;
+        }
+
+        #region Before the start
+        public void Prepare()
+        {
+            string folder = string.IsNullOrEmpty(settings.DataFolder) ? Path.Combine(Path.GetTempPath(), "NetClientPlayer") : Path.GetFullPath(settings.DataFolder);
+            Directory.CreateDirectory(folder);
+            Engine.DataRoot = folder;
+            Engine.FrameStep = settings.FrameStep;
+            Engine.RealTime = settings.RealTime;
+            output.WriteLine("Data folder " + folder);
+            BuildConfigData(folder);
+
+            if (settings.FreshInstall)
+            {
+                PlayerPrefs.DeleteAll();
+                if (Directory.Exists(Application.persistentDataPath))
+                {
+                    Directory.Delete(Application.persistentDataPath, true);
+                }
+            }
+            foreach (KeyValuePair<string, JsonElement> pref in settings.Prefs)
+            {
+                SetPref(pref.Key, pref.Value);
+            }
+            PlayerPrefs.Save();
+
+            string jumpUrl = settings.JumpUrl;
+            string phpUrl = settings.PhpUrl;
+            if (settings.StartServers)
+            {
+                Ports = StartServers(folder);
+                jumpUrl = Ports.JumpUrl;
+                phpUrl = Ports.PhpUrl;
+            }
+            if (string.IsNullOrEmpty(jumpUrl) || string.IsNullOrEmpty(phpUrl))
+            {
+                throw new InvalidOperationException("No server: set StartServers, or JumpUrl and PhpUrl");
+            }
+            output.WriteLine("Jump URL " + jumpUrl + ", PHP URL " + phpUrl);
+
+            Engine.PrefabListFile = PlayerSettings.Beside(settings.PrefabList);
+            Engine.SceneListFile = PlayerSettings.Beside(settings.SceneList);
+
+            // What the Config asset holds: the platform build, the region, the language and the
+            // server-list address; the version URLs of the platform config point at the same back end.
+            UnityEngine.Object config = Resources.Load("Config/Config");
+            SetField(config, "thirdPlatform", settings.ThirdPlatform);
+            SetField(config, "releaseRegion", settings.Region);
+            SetField(config, "LanguageType", settings.Language);
+            SetField(config, "formalJumperURL", jumpUrl);
+            SetStatic("ThirdPlatformConfig", "ThirdPlatform_VersionRequestPHPURL", phpUrl);
+            SetStatic("ThirdPlatformConfig", "ThirdPlatform_VersionRequestPHPIP", phpUrl);
+            foreach (KeyValuePair<string, Dictionary<string, JsonElement>> asset in settings.Assets)
+            {
+                UnityEngine.Object loaded = Resources.Load(asset.Key);
+                foreach (KeyValuePair<string, JsonElement> field in asset.Value)
+                {
+                    FieldInfo f = FieldOf(loaded, field.Key);
+                    f.SetValue(loaded, JsonSerializer.Deserialize(field.Value.GetRawText(), f.FieldType, new JsonSerializerOptions { IncludeFields = true }));
+                }
+            }
+        }
+
+        /// <summary>The config data script writes the data folder when it has none or the data is newer.</summary>
+        private void BuildConfigData(string _folder)
+        {
+            string script = string.IsNullOrEmpty(settings.ConfigScript) ? FindUp(Path.Combine("002_NetClient", "data", "build_config_data.py")) : settings.ConfigScript;
+            string database = Path.Combine(_folder, "Data", "StreamingAssets", "CatConfigData_" + settings.Region + ".unity3d");
+            if (script == null)
+            {
+                if (!File.Exists(database))
+                {
+                    throw new FileNotFoundException("No config data in " + _folder + " and no build_config_data.py to build it");
+                }
+                return;
+            }
+            DateTime newest = Directory.GetFiles(Path.GetDirectoryName(script), "*", SearchOption.AllDirectories).Max(f => File.GetLastWriteTimeUtc(f));
+            if (File.Exists(database) && File.GetLastWriteTimeUtc(database) >= newest)
+            {
+                return;
+            }
+            output.WriteLine("Building the config data: " + settings.Python + " " + script);
+            ProcessStartInfo start = new ProcessStartInfo(settings.Python) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            start.ArgumentList.Add(script);
+            start.ArgumentList.Add("--out");
+            start.ArgumentList.Add(_folder);
+            start.ArgumentList.Add("--region");
+            start.ArgumentList.Add(settings.Region);
+            using (Process p = Process.Start(start))
+            {
+                string text = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
+                p.WaitForExit();
+                output.Write(text);
+                if (p.ExitCode != 0)
+                {
+                    throw new InvalidOperationException("build_config_data.py failed");
+                }
+            }
+        }
+
+        private static string FindUp(string _relative)
+        {
+            for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+            {
+                string path = Path.Combine(dir.FullName, _relative);
+                if (File.Exists(path))
+                {
+                    return path;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The stand-in servers on loopback, with the Server settings; their CDN holds the same
+        /// bundle list as the client installed (a current client, with nothing to download).
+        /// </summary>
+        private GameServer.Host.Ports StartServers(string _folder)
+        {
+            Dictionary<string, JsonElement> values = new Dictionary<string, JsonElement>(settings.Server, StringComparer.OrdinalIgnoreCase);
+            if (!values.ContainsKey("DataFolder"))
+            {
+                values["DataFolder"] = JsonSerializer.SerializeToElement(Path.Combine(_folder, "server"));
+            }
+            string file = Path.Combine(_folder, "server-settings.json");
+            File.WriteAllText(file, JsonSerializer.Serialize(values));
+            GameServer.Settings serverSettings = new GameServer.Settings();
+            serverSettings.LoadFile(file);
+            GameServer.Host.Ports ports = GameServer.Host.Start(serverSettings);
+
+            string cdnList = Path.Combine(ports.DataFolder, "cdn", "android", "assetversion.txt");
+            string installed = Path.Combine(_folder, "Data", "StreamingAssets", "InstallAssetBundle", "android", "assetversion.txt");
+            if (!File.Exists(cdnList) && File.Exists(installed))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(cdnList));
+                File.Copy(installed, cdnList);
+            }
+            output.WriteLine("Servers: http " + ports.Http + ", logic " + ports.Logic + ", data " + ports.DataFolder);
+            return ports;
+        }
+
+        private static void SetPref(string _key, JsonElement _value)
+        {
+            switch (_value.ValueKind)
+            {
+                case JsonValueKind.True:
+                    PlayerPrefs.SetInt(_key, 1);
+                    break;
+                case JsonValueKind.False:
+                    PlayerPrefs.SetInt(_key, 0);
+                    break;
+                case JsonValueKind.Number:
+                    if (_value.TryGetInt32(out int i))
+                    {
+                        PlayerPrefs.SetInt(_key, i);
+                    }
+                    else
+                    {
+                        PlayerPrefs.SetFloat(_key, _value.GetSingle());
+                    }
+                    break;
+                default:
+                    PlayerPrefs.SetString(_key, _value.ToString());
+                    break;
+            }
+        }
+
+        private static FieldInfo FieldOf(object _target, string _name)
+        {
+            if (_target == null)
+            {
+                throw new InvalidOperationException("No asset to set " + _name + " on");
+            }
+            FieldInfo f = _target.GetType().GetField(_name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+            if (f == null)
+            {
+                throw new ArgumentException(_target.GetType().Name + " has no field " + _name);
+            }
+            return f;
+        }
+
+        private static void SetField(object _target, string _name, object _value)
+        {
+            FieldOf(_target, _name).SetValue(_target, _value);
+        }
+
+        private static void SetStatic(string _type, string _name, object _value)
+        {
+            Type t = GameType(_type);
+            FieldInfo f = t.GetField(_name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static);
+            if (f == null)
+            {
+                throw new ArgumentException(_type + " has no static field " + _name);
+            }
+            f.SetValue(null, _value);
+        }
+
+        /// <summary>A class of the game by name (the Player names them as a scene file does).</summary>
+        private static Type GameType(string _name)
+        {
+            Type t = Type.GetType(_name + ", NetClient");
+            if (t == null)
+            {
+                throw new InvalidOperationException("The game has no class " + _name + " in this build");
+            }
+            return t;
+        }
+        #endregion
+
+        #region The game
+        /// <summary>The first scene's one object: a GameObject with Launch.</summary>
+        public void Launch()
+        {
+            output.WriteLine("Launch");
+            GameObject launch = new GameObject("Launch");
+            launch.AddComponent(GameType("Launch"));
+        }
+
+        /// <summary>
+        /// Plays the steps, one a line ('#' comments; {run} in a line is this run's id):
+        ///   wait N                 runs N frames
+        ///   wait-seconds S         runs frames for S seconds of game time
+        ///   wait-window NAME       runs frames until the window NAME is open
+        ///   wait-closed NAME       runs frames until the window NAME is not open
+        ///   click PATH             taps the object at PATH (a window's name or a root object, then
+        ///                          the children's names, e.g. LoginWin/Go_Login/Btn_Login)
+        ///   type PATH TEXT         types TEXT into the input field at PATH (the rest of the line)
+        ///   expect-text TEXT       fails unless an open window shows TEXT
+        /// A tap waits (up to WaitFrames) until its object is there, shown and input is on.
+        /// </summary>
+        public bool PlaySteps(IEnumerable<string> _lines)
+        {
+            int number = 0;
+            foreach (string raw in _lines)
+            {
+                number++;
+                string line = raw.Trim().Replace("{run}", runId);
+                if (line.Length == 0 || line.StartsWith("#"))
+                {
+                    continue;
+                }
+                output.WriteLine();
+                output.WriteLine("> " + line);
+                string error = Play(line);
+                PrintWindows();
+                if (error != null)
+                {
+                    Failure = "step " + number + " (" + line + "): " + error;
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        private string Play(string _line)
+        {
+            int space = _line.IndexOf(' ');
+            string verb = space < 0 ? _line : _line.Substring(0, space);
+            string rest = space < 0 ? string.Empty : _line.Substring(space + 1).Trim();
+            switch (verb)
+            {
+                case "wait":
+                    Engine.Run(int.Parse(rest));
+                    return null;
+                case "wait-seconds":
+                    Engine.RunSeconds(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
+                    return null;
+                case "wait-window":
+                    return Engine.RunUntil(() => OpenWindows().Any(w => w.name == rest), settings.WaitFrames) ? null : "the window did not open";
+                case "wait-closed":
+                    return Engine.RunUntil(() => !OpenWindows().Any(w => w.name == rest), settings.WaitFrames) ? null : "the window did not close";
+                case "click":
+                    return Click(rest);
+                case "type":
+                    {
+                        int split = rest.IndexOf(' ');
+                        string path = split < 0 ? rest : rest.Substring(0, split);
+                        return TypeInto(path, split < 0 ? string.Empty : rest.Substring(split + 1));
+                    }
+                case "expect-text":
+                    return OpenWindows().Any(w => Texts(w).Any(t => t.Value.Contains(rest))) ? null : "no open window shows it";
+                default:
+                    return "unknown step";
+            }
+        }
+
+        /// <summary>Waits until the object at the path is shown and takes taps, then taps it as Unity's input module does (down, up, click).</summary>
+        private string Click(string _path)
+        {
+            GameObject target = null;
+            if (!Engine.RunUntil(() => (target = Find(_path)) != null && Tappable(target), settings.WaitFrames))
+            {
+                return target == null ? "no object at that path" : "the object is hidden or takes no taps";
+            }
+            PointerEventData data = new PointerEventData(EventSystem.current) { position = Vector2.zero };
+            Deliver<IPointerDownHandler>(target, h => h.OnPointerDown(data));
+            Deliver<IPointerUpHandler>(target, h => h.OnPointerUp(data));
+            if (!Deliver<IPointerClickHandler>(target, h => h.OnPointerClick(data)))
+            {
+                return "nothing there takes a tap";
+            }
+            Engine.Tick();
+            return null;
+        }
+
+        private string TypeInto(string _path, string _text)
+        {
+            GameObject target = null;
+            if (!Engine.RunUntil(() => (target = Find(_path)) != null && Tappable(target), settings.WaitFrames))
+            {
+                return target == null ? "no object at that path" : "the field is hidden or takes no taps";
+            }
+            InputField field = target.GetComponent<InputField>();
+            if (field == null || !field.IsInteractable())
+            {
+                return "no input field there";
+            }
+            field.text = _text;
+            field.onEndEdit.Invoke(field.text);
+            Engine.Tick();
+            return null;
+        }
+
+        /// <summary>Unity hands a pointer event to the nearest object up the hierarchy that handles it.</summary>
+        private static bool Deliver<T>(GameObject _target, Action<T> _call) where T : class
+        {
+            for (Transform t = _target.transform; t != null; t = t.parent)
+            {
+                T[] handlers = t.GetComponents<Component>().OfType<T>().ToArray();
+                if (handlers.Length > 0)
+                {
+                    foreach (T h in handlers)
+                    {
+                        _call(h);
+                    }
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>Shown, input on (the event system enabled), and no canvas group above lets taps through.</summary>
+        private static bool Tappable(GameObject _go)
+        {
+            if (!_go.activeInHierarchy || EventSystem.current == null || !EventSystem.current.isActiveAndEnabled)
+            {
+                return false;
+            }
+            for (Transform t = _go.transform; t != null; t = t.parent)
+            {
+                foreach (CanvasGroup group in t.GetComponents<CanvasGroup>())
+                {
+                    if (group.enabled && !group.blocksRaycasts)
+                    {
+                        return false;
+                    }
+                }
+            }
+            return true;
+        }
+
+        /// <summary>The object at a path: an open window's name or a root object's, then child names. Nothing is made.</summary>
+        private GameObject Find(string _path)
+        {
+            string[] parts = _path.Split('/');
+            GameObject start = OpenWindows().FirstOrDefault(w => w.name == parts[0]);
+            if (start == null)
+            {
+                start = UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.transform.parent == null && g.name == parts[0]);
+            }
+            Transform current = start != null ? start.transform : null;
+            for (int i = 1; current != null && i < parts.Length; i++)
+            {
+                Transform next = null;
+                for (int c = 0; c < current.childCount; c++)
+                {
+                    if (current.GetChild(c).name == parts[i])
+                    {
+                        next = current.GetChild(c);
+                        break;
+                    }
+                }
+                current = next;
+            }
+            return current != null ? current.gameObject : null;
+        }
+        #endregion
+
+        #region What the screen shows
+        /// <summary>The windows shown: objects with a window component (UIBaseWindow) that are active.</summary>
+        public static List<GameObject> OpenWindows()
+        {
+            Type window = Type.GetType("UIBaseWindow, NetClient");
+            if (window == null)
+            {
+                return new List<GameObject>();
+            }
+            return UnityEngine.Object.FindObjectsOfType(window).Cast<Component>()
+                .Where(c => c != null && c.gameObject.activeInHierarchy)
+                .Select(c => c.gameObject).Distinct().ToList();
+        }
+
+        /// <summary>The texts a window shows: its active labels and input fields that are not empty, by path.</summary>
+        public static List<KeyValuePair<string, string>> Texts(GameObject _window)
+        {
+            List<KeyValuePair<string, string>> texts = new List<KeyValuePair<string, string>>();
+            foreach (Text text in _window.GetComponentsInChildren<Text>(false))
+            {
+                if (!string.IsNullOrEmpty(text.text))
+                {
+                    texts.Add(new KeyValuePair<string, string>(PathOf(text.transform, _window.transform), text.text));
+                }
+            }
+            foreach (InputField field in _window.GetComponentsInChildren<InputField>(false))
+            {
+                if (!string.IsNullOrEmpty(field.text))
+                {
+                    texts.Add(new KeyValuePair<string, string>(PathOf(field.transform, _window.transform) + " (input)", field.text));
+                }
+            }
+            return texts;
+        }
+
+        private static string PathOf(Transform _t, Transform _root)
+        {
+            List<string> names = new List<string>();
+            for (Transform t = _t; t != null && t != _root; t = t.parent)
+            {
+                names.Insert(0, t.name);
+            }
+            return string.Join("/", names);
+        }
+
+        public void PrintWindows()
+        {
+            List<GameObject> windows = OpenWindows();
+            output.WriteLine("  open windows: " + (windows.Count == 0 ? "none" : string.Join(", ", windows.Select(w => w.name))));
+            foreach (GameObject window in windows)
+            {
+                foreach (KeyValuePair<string, string> text in Texts(window))
+                {
+                    output.WriteLine("    " + window.name + "/" + text.Key + ": " + text.Value.Replace("\n", " / "));
+                }
+            }
+        }
+        #endregion
+    }
+}
