@@ -31,7 +31,7 @@ public class AIAction_SearchOneEnemyByDistance : AIActionNode
         ugcTypeList.Clear();
     }
 
-    public AIAction_SearchOneEnemyByDistance(float _alertRange, string _ugcTypeStr, bool _isUgcFiltrate)
+    public AIAction_SearchOneEnemyByDistance(float _alertRange, string _ugcTypeStr = "", bool _isUgcFiltrate = false)
         : this("AIAction_SearchOneEnemyByDistance", _alertRange, _ugcTypeStr, _isUgcFiltrate)
     {
         

@@ -38,7 +38,7 @@ public class AIAction_UseSkill : AIActionNode
     public AIAction_UseSkill(
         int _skillIndex,
         bool _IsUseTomate,
-        bool _IsUgcGlobalSkill)
+        bool _IsUgcGlobalSkill = false)
         : this("AIAction_UseSkill", _skillIndex, _IsUseTomate, _IsUgcGlobalSkill)
     {
 

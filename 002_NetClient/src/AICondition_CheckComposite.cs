@@ -281,7 +281,7 @@ public class AICondition_CheckComposite : AIConditionNode
                     if (Isswitch)
                     {
                         // The result is discarded, so Isswitch only causes the call itself.
-                        int byte_enanety = actor.GetMaxEnmity(ActorObj.TargetActor.ActorData);
+                        actor.GetMaxEnmity(ActorObj.TargetActor.ActorData);
                     }
                 }
             }

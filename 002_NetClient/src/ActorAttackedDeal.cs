@@ -623,7 +623,7 @@ public class ActorAttackedDeal : UnderAttackDealwithBase
                       !actorCache.ActorData.ShieldMgr.Has(ShieldType.mag) &&
                       !actorCache.ActorData.ShieldMgr.Has(ShieldType.phyMag)
                     ||
-                      _attackInfo.skillInfo.SkillDmgType == SkillDmgType.PhyDmg &&
+                      _attackInfo.skillInfo.SkillDmgType == SkillDmgType.PhysDmg &&
                       !actorCache.ActorData.ShieldMgr.Has(ShieldType.phy) &&
                       !actorCache.ActorData.ShieldMgr.Has(ShieldType.phyMag)
                     ||

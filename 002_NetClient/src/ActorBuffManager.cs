@@ -81,7 +81,7 @@ public class ActorBuffManager
     /// is 777, or when an existing buff in the same group was refreshed instead of a new one being
     /// created.
     /// </summary>
-    public BuffEffect AddBuff(int _buffId, int skillId, Actor _caster = null, float _total_second = 0.0f)
+    public BuffEffect AddBuff(int _buffId, int skillId = 0, Actor _caster = null, float _total_second = 0.0f)
     {
         if (parent == null || parent.IsDead())
         {

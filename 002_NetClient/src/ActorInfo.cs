@@ -375,14 +375,15 @@ public class ActorInfo
     } 
 
     //追加角色怒气,需要检测怒气技能阶段封顶
-    public void AddRage(int value)
+    public void AddRage(int value, bool _isStatistics = true)
     {
         // UGC mode never gains rage.
         if (Singleton<DungeonMgr>.Instance.EDungeonType == EDungeonType.UGCMode)
             return;
         int temp = __rage.Value + value;
         // Rage gains are recorded in battle stats through the cure counter, before any clamping.
-        Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage().BattleMgr.AddCure(this, value);        //增加战力统计怒气值
+        if (_isStatistics)
+            Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage().BattleMgr.AddCure(this, value);        //增加战力统计怒气值
         bool activateAllRageSkill = Singleton<DungeonMgr>.Instance.EDungeonType == EDungeonType.NewHero || CatGame.IsUnitTest();
         // Non-players, new-hero dungeons and unit tests skip the stage caps. The reactive
         // property's own limit, set in Init, still applies.
@@ -660,7 +661,7 @@ public class ActorInfo
                 }
                 else
                 {
-                    actorInfo.Actor.ShowModel();
+                    actorInfo.Actor.ShowModel(true);
                 }
             }
 

@@ -6,6 +6,9 @@ using UnityEngine.UI;
 
 public class AsyncArenaBattleFailureWin : UIBaseWindow
 {
+    /// <summary>The name the window controller knows this window by.</summary>
+    public const string WinName = "AsyncArenaBattleFailureWin";
+
     private Button Btn_Data;
     private Button Btn_Confirm;
 

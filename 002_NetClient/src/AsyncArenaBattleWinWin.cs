@@ -4,6 +4,9 @@ using UnityEngine.UI;
 
 public class AsyncArenaBattleWinWin : UIBaseWindow
 {
+    /// <summary>The name the window controller knows this window by.</summary>
+    public const string WinName = "AsyncArenaBattleWinWin";
+
     #region 变量
 
     /// 特效

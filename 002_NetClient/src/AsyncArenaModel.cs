@@ -1068,7 +1068,7 @@ public class AsyncArenaModel : IAsyncArenaData, IAyncArenaTeam, IAsyncBattleHero
                         RefUniformItem.GetRefdata(resp._reward[i]._item_id);
                     switch (item.ItemType)
                     {
-                        case ItemType.HeroExp:
+                        case ItemType.TeamExp:
                             featExp = (int)resp._reward[i]._quantity;
                             break;
                         case ItemType.Diamond:

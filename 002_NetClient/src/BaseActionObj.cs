@@ -753,7 +753,7 @@ public class BaseActionObj : BaseGameObject, ICoroutineDisposable
     /// <param name="_dstPos"></param>
     /// <param name="_force"></param>
     /// <returns></returns>
-    public bool MoveToDest(Vector3 _dstPos, bool _force)
+    public bool MoveToDest(Vector3 _dstPos, bool _force = false)
     {
         // Covers the whole horizontal gap in one call; the height difference is dropped.
         Vector3 remain = _dstPos - transform.position;

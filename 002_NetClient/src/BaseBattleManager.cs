@@ -738,7 +738,7 @@ public class BaseBattleManager : MonoBehaviour
 		}
 	}
 	//找一个距离地点最近的，不考虑其他，不关心actorInfo种类
-	public static ActorInfo GetActorByMinDistance(List<ActorInfo> _actorInfoList, Vector3 _srcPos, float _minSqlDistance)
+	public static ActorInfo GetActorByMinDistance(List<ActorInfo> _actorInfoList, Vector3 _srcPos, float _minSqlDistance = float.MaxValue)
 	{
 		// This returns the first living actor within the squared distance in list order, not the
 		// nearest one.
@@ -757,7 +757,7 @@ public class BaseBattleManager : MonoBehaviour
 		return null;
 	}
 	//找一个距离地点最近的，不考虑其他，不关心actorInfo种类
-	public static ActorInfo GetActorByMinDistanceHit(List<ActorInfo> _actorInfoList, Vector3 _srcPos, float _minSqrDistance)
+	public static ActorInfo GetActorByMinDistanceHit(List<ActorInfo> _actorInfoList, Vector3 _srcPos, float _minSqrDistance = float.MaxValue)
 	{
 		ActorInfo ret=null;
 		float dis = float.MaxValue;

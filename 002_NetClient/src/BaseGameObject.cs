@@ -353,6 +353,14 @@ public abstract class BaseGameObject : MonoBehaviour
         nowB = _b;
     }
 
+    /// <summary>
+    /// Takes the tint back to the default 1,1,1.
+    /// </summary>
+    public void RecoverColour()
+    {
+        ChangeColor(1f, 1f, 1f);
+    }
+
     public void ReplaceMaterial(Material _mat)
     {
         replaceMaterial = _mat;

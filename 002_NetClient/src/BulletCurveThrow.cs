@@ -13,7 +13,7 @@ public class BulletCurveThrow : BulletObject
     private Vector3 __gravity;
     public float _limitTime;
 
-    public override void Initialize(Actor _caster, int _skill_id, HitEvent _hit_event, Fight.HitData _hit_data, byte _emitId, uint _skill_inst_id, Vector3 _pos, Vector3 _dir, Transform _bind_transform, Quaternion _rot)
+    public override void Initialize(Actor _caster, int _skill_id, HitEvent _hit_event, HitData _hit_data, byte _emitId, uint _skill_inst_id, Vector3 _pos, Vector3 _dir, Transform _bind_transform, Quaternion _rot)
     {
         base.Initialize(_caster, _skill_id, _hit_event, _hit_data, _emitId, _skill_inst_id, _pos, _dir, _bind_transform, _rot);
         // Hard lifetime in seconds, counted down in ProcessMove with Time.deltaTime rather than

@@ -11,7 +11,7 @@ public class BulletFixedTrajectory : BulletObject
     private byte m_Step;
     private bool m_ProcessHit;
 
-    public sealed override void Initialize(Actor _caster, int _skill_id, HitEvent _hit_event, Fight.HitData _hit_data, byte _emitId, uint _skill_inst_id, Vector3 _pos, Vector3 _dir, Transform _bind_transform, Quaternion _rot)
+    public sealed override void Initialize(Actor _caster, int _skill_id, HitEvent _hit_event, HitData _hit_data, byte _emitId, uint _skill_inst_id, Vector3 _pos, Vector3 _dir, Transform _bind_transform, Quaternion _rot)
     {
         base.Initialize(_caster, _skill_id, _hit_event, _hit_data, _emitId, _skill_inst_id, _pos, _dir, _bind_transform, _rot);
 

@@ -14,7 +14,7 @@ public class BulletLaser : BulletObject
     private EffectCtrl m_HitEffect;
     private ActorInfo m_Obstruct;
 
-    public override void Initialize(Actor _caster, int _skill_id, HitEvent _hit_event, Fight.HitData _hit_data, byte _emitId, uint _skill_inst_id, Vector3 _pos, Vector3 _dir, Transform _bind_transform, Quaternion _rot)
+    public override void Initialize(Actor _caster, int _skill_id, HitEvent _hit_event, HitData _hit_data, byte _emitId, uint _skill_inst_id, Vector3 _pos, Vector3 _dir, Transform _bind_transform, Quaternion _rot)
     {
         base.Initialize(_caster, _skill_id, _hit_event, _hit_data, _emitId, _skill_inst_id, _pos, _dir, _bind_transform, _rot);
 

@@ -46,7 +46,7 @@ public class HeadUpNoticeMgr : Singleton<HeadUpNoticeMgr> {
         ClearAll();
     }
 
-    public void RequireHeadUpNotice(Actor _actor, string _content, bool _isBuff) {
+    public void RequireHeadUpNotice(Actor _actor, string _content, bool _isBuff = false) {
         // UGC dungeons show no notices at all.
         if (Singleton<DungeonMgr>.Instance.EDungeonType == EDungeonType.UGCMode) {
             return;

@@ -9,4 +9,6 @@ public enum LifeFrom
     self = 0, // 自身
 
     caster = 1, // 施法者
+
+    Owner = caster, // the one who owns (gave) the buff: ActorBuffManager reads it like ShieldEffect reads caster
 }

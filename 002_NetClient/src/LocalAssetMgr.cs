@@ -1869,7 +1869,7 @@ public class LocalAssetMgr : Singleton<LocalAssetMgr>
     /// <summary>
     /// Makes sure the plain GameObject pool of the effect holds at least count instances.
     /// </summary>
-    public void PreLoadEffect(string name, int count)
+    public void PreLoadEffect(string name, int count = 1)
     {
         if (effectPoolDict.ContainsKey(name))
         {

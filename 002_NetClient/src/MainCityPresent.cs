@@ -69,7 +69,7 @@ public class MainCityPresent
     /// Throws KeyNotFoundException if no building of this type exists. Camera input stays disabled
     /// until one of the StopLookAt methods runs.
     /// </summary>
-    public void LookAtBuilding(BuildingType _type, System.Action _callBack)
+    public void LookAtBuilding(BuildingType _type, System.Action _callBack = null)
     {
         HomeCameraMgr.Instance.IsAcceptOperation = false;
         BuildingController building = buildingDict[(int)_type];

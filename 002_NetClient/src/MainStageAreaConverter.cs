@@ -181,7 +181,7 @@ public class MainStageAreaConverter
     /// Only the camera swap and world touch input happen here; the callback runs synchronously
     /// right after OnEnterWorld.
     /// </summary>
-    public void ConvertAirShipToWorld( Action _endCallBack )
+    public void ConvertAirShipToWorld( Action _endCallBack = null )
     {
         OnBeginConvert();
 

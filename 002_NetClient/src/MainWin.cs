@@ -8,6 +8,9 @@ using UniRx;
 // 类说明 ：主界面
 public class MainWin : UIBaseWindow
 {
+    /// <summary>The name the window controller knows this window by.</summary>
+    public const string WinName = "MainWin";
+
     /// <summary>
     /// Small folding tip beside the menu that points the player at a quest or achievement reward
     /// that can be claimed. The owning window creates it, binds it to the Go_QuestTip object and

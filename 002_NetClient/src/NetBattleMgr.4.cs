@@ -18,7 +18,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr> {
                    case InCodes.FSSetMoveIntentionOk:
                        break;
                    case InCodes.OpNg:
-                       _protoRecv.Buffer.ReadUTF8String();
+                       _protoRecv.GetProtoBodyStream().ReadUtf8StringZ();
                        break;
                }
            }
@@ -34,7 +34,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr> {
                     case InCodes.FSSetStopIntentionOk:
                         break;
                     case InCodes.OpNg:
-                        _protoRecv.Buffer.ReadUTF8String();
+                        _protoRecv.GetProtoBodyStream().ReadUtf8StringZ();
                         break;
                 }
             }
@@ -217,7 +217,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr> {
         ProtoSender.Send_FSSetLoadingProgress(_progress, delegate (ProtoSend _protoSend, ProtoRecv _protoRecv) {
             switch (_protoRecv.InCode) {
                 case InCodes.OpNg:
-                    _protoRecv.Buffer.ReadUTF8String();
+                    _protoRecv.GetProtoBodyStream().ReadUtf8StringZ();
                     break;
             }
         }
@@ -679,15 +679,15 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr> {
         if (actorInfo.Actor is CombinedActor) {
             if (_fsHero._special_state == EnumNetHeroChangeState.Noumenon) {
                 RefSkill RefSkill1 = NetBehaviorObj.GetAssistChg2NoumenonRefSkill(actorInfo);
-                netHero.SetSkill(false, (ushort)0, 0f, 0f, 0f, actorInfo.Position.x, actorInfo.Position.z, actorInfo.Actor.transform.eulerAngles.y, (uint)RefSkill1.Id,0, new List<FSSummonHero>(), new List<ushort>(), this.LocalTimeMs);
+                netHero.SetSkill(false, (ushort)0, 0f, 0f, 0f, actorInfo.Position.x, actorInfo.Position.z, actorInfo.Actor.transform.eulerAngles.y, (uint)RefSkill1.Id,0, new List<FSSummonHero>(), new List<ushort>(), this.LocalTimeMs, false);
             } else if (_fsHero._special_state == EnumNetHeroChangeState.Spirit) {
                 RefSkill RefSkill1 = NetBehaviorObj.GetNoumenonChg2assistRefSkill(actorInfo);
-                netHero.SetSkill(false, (ushort)0, 0f, 0f, 0f, actorInfo.Position.x, actorInfo.Position.z, actorInfo.Actor.transform.eulerAngles.y, (uint)RefSkill1.Id, 0, new List<FSSummonHero>(), new List<ushort>(), this.LocalTimeMs);
+                netHero.SetSkill(false, (ushort)0, 0f, 0f, 0f, actorInfo.Position.x, actorInfo.Position.z, actorInfo.Actor.transform.eulerAngles.y, (uint)RefSkill1.Id, 0, new List<FSSummonHero>(), new List<ushort>(), this.LocalTimeMs, false);
             } else {
                 CombinedActor combinedActor = actorInfo.Actor as CombinedActor;
                 combinedActor.PartActorDead();
                 RefSkill RefSkill1 = NetBehaviorObj.GetAssistChg2NoumenonRefSkill(actorInfo);
-                netHero.SetSkill(false, (ushort)0, 0f, 0f, 0f, actorInfo.Position.x, actorInfo.Position.z, actorInfo.Actor.transform.eulerAngles.y, (uint)RefSkill1.Id, 0, new List<FSSummonHero>(), new List<ushort>(), this.LocalTimeMs);
+                netHero.SetSkill(false, (ushort)0, 0f, 0f, 0f, actorInfo.Position.x, actorInfo.Position.z, actorInfo.Actor.transform.eulerAngles.y, (uint)RefSkill1.Id, 0, new List<FSSummonHero>(), new List<ushort>(), this.LocalTimeMs, false);
             }
         }
         return netHero;
@@ -758,7 +758,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr> {
         string summonDisappearEffect = actorInfo.Refdata.SummonDisappearEffect;
         // A summon's expiry is the local time plus the life time it was sent with. For summons
         // rebuilt in Load, that is the time left from FSInitSummonHero.
-        netHero.Init(actorInfo, _fsStopState, _fsMoveState, _fsMoveAlongState, false, false, _groupId, true, this.LocalTimeMs + _fsSummonHero._life_time, summonEffect, _summonEffectScale, summonDisappearEffect);
+        netHero.Init(actorInfo, _fsStopState, _fsMoveState, _fsMoveAlongState, false, false, _groupId, true, this.LocalTimeMs + _fsSummonHero._life_time, summonEffect, _summonEffectScale, summonDisappearEffect, false, 0, 0, 0, 0);
         this.d_allAliveSummonHeros.Add(nNewHeroInstId, netHero);
         return netHero;
     }

@@ -14,7 +14,10 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
         DungeonReady,        // 副本准备好
         GameBegin,           // 游戏开始
         Finish,              // 结束
-        End                  // 清除
+        End,                 // 清除
+        // The stage from which a finish notice may end the fight: the fight is live.
+        FightLive = GameBegin,
+        Stage_Finish = GameBegin,
     }
 
     //*********************************↓以下用于PreLoad*************************************
@@ -382,7 +385,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
 
         CatDebugger.Log(string.Format("NetBattleMgr.T_DoStartSendGetServerTime()，第二步 发出同步时间 key {0}  发送时刻 {1} 等待返回", _sendTime.GetHashCode(), _sendTime.Second + "." + _sendTime.Millisecond));
 
-        ProtoSender.Send_GetServerTime(_sendTime, _onReceive);
+        ProtoSender.Send_FSGetServerTime(_onReceive);
     }
 
     IEnumerator T_DoEndMission(float time)

@@ -37,6 +37,15 @@ public partial class NetBattleMgr: Singleton<NetBattleMgr>
     /// </summary>
     private uint i_fsDurationClientTickCountMs;
     private int i_curSynIntervalTimes;//累计已发送请求次数
+    /// <summary>
+    /// Game times (one a second at most) at which a clock sync was retried; GetServerTime slows
+    /// down and then gives up as it grows.
+    /// </summary>
+    private List<float> l_allowResetTime = new List<float>();
+    /// <summary>
+    /// Run when SetReady is answered and the dungeon is ready; nothing sets it yet.
+    /// </summary>
+    private System.Action a_onDungeonReadyEvent = null;
 
     private bool b_init = false;//若已经被初始化过
 
@@ -223,6 +232,9 @@ public partial class NetBattleMgr: Singleton<NetBattleMgr>
     public UInt32 DungeonFinTimeMs { get { return i_dungeonFinTickCount; } }
 
     public bool IsStage_Default { get { return e_dungeonStage == EDungeonStage.None; } }
+    /// <summary>The dungeon stage as its number.</summary>
+    private uint I_GS { get { return (uint)e_dungeonStage; } set { e_dungeonStage = (EDungeonStage)value; } }
+    private bool Not_Default() { return !IsStage_Default; }
 
     public bool IsStage_EnterBattleField { get { return e_dungeonStage == EDungeonStage.EnterBattleField; } }
 
@@ -676,6 +688,30 @@ public partial class NetBattleMgr: Singleton<NetBattleMgr>
     /// Resets state for a reconnect without a full teardown. The uuid, player id, camera objects,
     /// config and stage are kept, and proto and message registration stays in place.
     /// </summary>
+    /// <summary>
+    /// Before the fight session rebuilds: the actors kept for preloading are destroyed and their
+    /// lists emptied, as SetReady does once the dungeon is entered.
+    /// </summary>
+    private void ClearCacheResources()
+    {
+        foreach (List<ActorInfo> list in this.d_actorInfosPreLoad.Values)
+        {
+            if (null == list)
+            {
+                continue;
+            }
+            for (int i = 0; i < list.Count; i++)
+            {
+                if (list[i].Actor != null)
+                {
+                    list[i].Actor.HideLifeBar();
+                }
+                list[i].Destroy();
+            }
+            list.Clear();
+        }
+    }
+
     public void ReconnectClear()
     {
         this.i_synIntervalTimes = 0;

@@ -192,9 +192,9 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
         // Clearing the handler first keeps a reused preloaded actor from running an old death
         // callback next to the new one.
         _actorInfo.Actor.OnDeadProcessEnd = null;
-        _actorInfo.Actor.OnDeadProcessEnd += (_arg1) =>
+        _actorInfo.Actor.OnDeadProcessEnd += () =>
         {
-			StartCoroutine(CO_DoDestory(_actorInfo));
+			CatGame.Instance.StartCoroutine(CO_DoDestory(_actorInfo));
         };
 
 

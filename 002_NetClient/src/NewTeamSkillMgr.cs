@@ -40,6 +40,15 @@ public class NewTeamSkillMgr : FSMBase
     {
         get { return teamSkillCasting; }
     }
+    /// <summary>
+    /// The team's energy. There is one store for the battle, kept by TeamSkillManager, whose cast
+    /// spends it and whose button shows it; it clamps to its own upper limit.
+    /// </summary>
+    public int TeamEnergy
+    {
+        get { return TeamSkillManager.Instance.TeamEnergy; }
+        set { TeamSkillManager.Instance.TeamEnergy = value; }
+    }
     private bool cw = true;
     /// <summary>
     /// Begin the team skill invoation
@@ -519,6 +528,25 @@ public class NewTeamSkillMgr : FSMBase
         {
             // Both the timer and the position coroutine must be done before the rush begins.
             return ready && mgr.DesiredPosReady;
+        }
+
+        /// <summary>
+        /// Raising it raises the one-shot trigger of the none state's transition into this state,
+        /// so the next machine update enters it.
+        /// </summary>
+        public bool trigger
+        {
+            set
+            {
+                for (int i = 0; i < mgr.noneState.transitionList.Count; i++)
+                {
+                    TeamSkillStateTransition transition = mgr.noneState.transitionList[i] as TeamSkillStateTransition;
+                    if (transition != null && transition.target == this)
+                    {
+                        transition.trigger = value;
+                    }
+                }
+            }
         }
     }
 

@@ -5,6 +5,9 @@ using UniRx;
 
 public class ResourceWin : UIBaseWindow
 {
+    /// <summary>The name the window controller knows this window by.</summary>
+    public const string WinName = "ResourceWin";
+
     private Button btnDetails01;
     private Button btnDetails02;
     private Button btnDetails03;

@@ -1594,7 +1594,7 @@ public class SFXEventHelper : MonoBehaviour
             hitEventOccur = true;
 
             // process sweep action
-            if (_data.judgmentType == JudgementType.Sphere)
+            if (_data.judgmentType == JudgementType.SphereSweep)
             {
                 ishited = ProcessSphereSweep(_data);
 				

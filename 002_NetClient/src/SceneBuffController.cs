@@ -134,7 +134,7 @@ public class SceneBuffController : MonoBehaviour
 					// 添加SHIELDID
 					for (int j = 0; j < __ref_data.shieldId.Count; j++)
 					{
-						actor.ShieldMgr.Add (__ref_data.shieldId [j]);
+						actor.ShieldMgr.Add (__ref_data.shieldId [j], hero.ActorData);
 					}
 					// 计算治疗
 					int health_value = (int)(__ref_data.healPer * 0.0001f 

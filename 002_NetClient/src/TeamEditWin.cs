@@ -11,6 +11,9 @@ using UnityEngine.UI;
 /// </summary>
 public class TeamEditWin : UIBaseWindow, IEscapeClickHandler
 {
+    /// <summary>The name the window controller knows this window by.</summary>
+    public const string WinName = "TeamEditWin";
+
     #region 控件绑定变量
     #region 顶部栏
     //当前战力

@@ -41,7 +41,7 @@ public class TowerBattleManager : BaseBattleManager
 			DelActor(_info.InstId);
 			
 			_info.Actor.OnDeadProcessEndCallBack.Add(()=>{
-                BaseDungeonStage _dungeonStage = Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage();
+                DungeonStage _dungeonStage = Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage();
 
                 // Only player heroes outside async battles affect star rating and trigger a
                 // substitute hero.

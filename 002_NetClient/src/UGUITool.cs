@@ -69,6 +69,14 @@ public static class UGUITool
     }
 
     /// <summary>
+    /// An EffectCtrl is a Component and also converts to its GameObject; this takes its object.
+    /// </summary>
+    public static T AddMissingComponent<T>(this EffectCtrl _effect) where T : Component
+    {
+        return AddMissingComponent<T>(_effect.gameObject);
+    }
+
+    /// <summary>
     /// The first T on _go or on one of its parents, nearest first; null when there is none.
     /// </summary>
     public static T FindInParents<T>(GameObject _go) where T : Component

@@ -15,7 +15,7 @@ public class UIBloodAnimation : MonoBehaviour
     {
         // Friendly numbers use "Attacker"; enemy crits and gold use "CritAnim"; every other type
         // falls back to "NormalAnim".
-        if (_type == LabelType.FriendCrit || _type == LabelType.FriendNormal || _type == LabelType.FriendAmplify)
+        if (_type == LabelType.FriendCrit || _type == LabelType.FriendHurt || _type == LabelType.FriendAmplify)
         {
             animation.Play("Attacker");
         }

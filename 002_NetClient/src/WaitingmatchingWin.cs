@@ -3,6 +3,9 @@ using UnityEngine.UI;
 
 public class WaitingmatchWin : UIBaseWindow, IEscapeClickHandler
 {
+    /// <summary>The name the window controller knows this window by.</summary>
+    public const string WinName = "WaitingmatchWin";
+
     private Button btnCancel;
     private Animator __roll_animator;
     private Text __txt_waitting_time;

@@ -25,6 +25,12 @@ namespace NetClient
         private System.Action<FSFightFinished> a_onBindClientFSFightFinishedEvent = null;
         private System.Action<ushort, byte, uint, bool, bool, bool, List<FSPlayerInfoForLoading2>> a_onBindClientOkEvent = null;
         private System.Action<byte, FSGvGBindClient3Ok> a_onGvGBindClient3OkEvent = null;
+        /// <summary>
+        /// Set by StartOnFightRes once the fight clock is synchronised; until then the fight
+        /// server's notices wait in l_heldNotify.
+        /// </summary>
+        private bool b_onFightRes = false;
+        private List<ProtoRecv> l_heldNotify = new List<ProtoRecv>();
         #endregion
 
         #region Constructors
@@ -436,7 +442,34 @@ namespace NetClient
             a_onBindClientFSFightFinishedEvent = null;
 
             this.a_SessionBuiltEvent = null;
+            b_onFightRes = false;
+            l_heldNotify.Clear();
 
+        }
+
+        /// <summary>
+        /// Starts handing the fight server's notices to their handlers: the ones that came while
+        /// the clock was being synchronised first, in arrival order, then each as it comes.
+        /// </summary>
+        public void StartOnFightRes()
+        {
+            b_onFightRes = true;
+            List<ProtoRecv> _held = new List<ProtoRecv>(l_heldNotify);
+            l_heldNotify.Clear();
+            for (int i = 0; i < _held.Count; i++)
+            {
+                OnProtoRecv(_held[i]);
+            }
+        }
+
+        protected override bool HoldNotify(ProtoRecv _protoRecv)
+        {
+            if (b_onFightRes)
+            {
+                return false;
+            }
+            l_heldNotify.Add(_protoRecv);
+            return true;
         }
 
         protected override void OnSessionErr()

@@ -606,5 +606,11 @@ namespace NetClient
 		/// 99223 is the highest value. All values fit the default int underlying type.
 		/// </summary>
 		FSFreePvPRemovePlayerNotify = 99223,
+		/// <summary>
+		/// Replies to FSSetMoveIntention/FSSetStopIntention (out 99063/99064). No table gives their
+		/// numbers, so they take the first free ones after 99223.
+		/// </summary>
+		FSSetMoveIntentionOk = 99224,
+		FSSetStopIntentionOk = 99225,
 	}
 }

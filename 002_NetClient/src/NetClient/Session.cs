@@ -485,6 +485,14 @@ namespace NetClient
                 DoProtoRecv(_protoRecv);
             }
         }
+        /// <summary>
+        /// A session that is not ready for notices yet keeps them (and hands them back through
+        /// OnProtoRecv later) by returning true; by default every notice goes to its handlers.
+        /// </summary>
+        protected virtual bool HoldNotify(ProtoRecv _protoRecv)
+        {
+            return false;
+        }
         private void DoProtoRecv(ProtoRecv _protoRecv)
         {
             //增加每秒记录的协议
@@ -496,6 +504,10 @@ namespace NetClient
             if (_msgType == MessageType.Notify)
             {
                 //通知
+                if (HoldNotify(_protoRecv))
+                {
+                    return;
+                }
                 List<Action<ProtoRecv>> _notifyHandler;
 
                 if (d_notifyProtolHandler.TryGetValue(_protoRecv.InCode, out _notifyHandler))

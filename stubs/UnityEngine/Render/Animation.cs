@@ -86,6 +86,13 @@ namespace UnityEngine
             foreach (AnimationState s in m_States) s.m_Playing = false;
         }
 
+        /// <summary>Stops the named state only.</summary>
+        public void Stop(string name)
+        {
+            AnimationState state = this[name];
+            if (state != null) state.m_Playing = false;
+        }
+
         public bool isPlaying => m_States.Exists(s => s.IsPlaying());
 
         public bool IsPlaying(string name)
