@@ -3246,6 +3246,56 @@ public class Actor : ActionObj, ICoroutineDisposable
         }
     }
 
+    /// <summary>
+    /// Shows (or hides) the model without a life bar, as the preloaded actors stand.
+    /// </summary>
+    public void ShowWithOutLifeBar(bool _show)
+    {
+        HideLifeBar();
+        ShowModel(_show);
+    }
+
+    /// <summary>
+    /// Adds the assets this actor needs in battle to _assets: its animator controller and its
+    /// actor effects. Nothing is added for an actor whose id is in _ignoreIds (already loaded);
+    /// _onAdded runs when the assets are listed.
+    /// </summary>
+    public void PreLoad(List<AssetInfo> _assets, HashSet<int> _ignoreIds, System.Action _onAdded)
+    {
+        RefActor refData = ActorData.Refdata;
+        if (_ignoreIds == null || !_ignoreIds.Contains(refData.Id))
+        {
+            _assets.Add(new AssetInfo("Actor_" + refData.ModelId + "_Animator_Controller", false));
+            RefActorEffects effects = RefActorEffects.GetRefData(refData.Id);
+            if (effects != null)
+            {
+                for (int i = 0; i < effects.effectHashCode.Count; i++)
+                {
+                    _assets.Add(new AssetInfo(effects.effectHashCode[i], true));
+                }
+            }
+        }
+        if (_onAdded != null)
+        {
+            _onAdded();
+        }
+    }
+
+    /// <summary>
+    /// A monster kept for the stage _stageId starts it with its properties as the stage sets
+    /// them and full health, armour and mana; a stage other than the one _param describes
+    /// changes nothing.
+    /// </summary>
+    public void CacheMonsterProperty(StageGlobeParam _param, int _stageId)
+    {
+        if (_param == null || _param.Setting == null || _param.Setting.id != _stageId)
+        {
+            return;
+        }
+        ActorData.Properties.InitProperties();
+        ActorData.Properties.Reset();
+    }
+
     public void HideLifeBar()
     {
         if (LifeBar != null)

@@ -235,21 +235,21 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr> {
 
         List<string> _cloneResourceList = new List<string>();
 
-        yield return _onProgress(0);
+        _onProgress(0); yield return null;
         while (bHero == false) {
             bProgress = NetBattleMgr.Instance.GetCurKnightProgress();
             if (bProgress >= 60) {
                 bHero = true;
                 break;
             }
-            yield return _onProgress(bProgress);
+            _onProgress(bProgress); yield return null;
 
             yield return null;
         }
 
         //1、PreLoadNetHeros
 
-        yield return _onProgress(bProgress);
+        _onProgress(bProgress); yield return null;
         BattleObjPreloadingController.Instance.controll(delegate () {
             List<AssetInfo> assetInfos = new List<AssetInfo>();
 
@@ -283,12 +283,12 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr> {
 
         });
 
-        yield return _onProgress(bProgress);
+        _onProgress(bProgress); yield return null;
 
         int cachedPF = 0;
         //2、CacheResources
 
-        yield return _onProgress(cachedPF);
+        _onProgress(cachedPF); yield return null;
         while (bResource == false) {
             bProgress = NetBattleMgr.Instance.GetCurKnightProgress();
 
@@ -296,7 +296,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr> {
             // frame while progress sits between 40 and 99.
             if (cachedPF != 40 && bProgress >= 40) {
                 cachedPF = 40;
-                yield return _onProgress(cachedPF);
+                _onProgress(cachedPF); yield return null;
                 continue;
             }
 
@@ -309,7 +309,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr> {
             yield return null;
         }
 
-        yield return _onProgress(cachedPF);
+        _onProgress(cachedPF); yield return null;
     }
     #endregion
     /// <summary>

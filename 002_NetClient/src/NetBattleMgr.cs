@@ -206,6 +206,36 @@ public partial class NetBattleMgr: Singleton<NetBattleMgr>
 
     RefNetBattleSeting r_cfg = null;
     public RefNetBattleSeting GetRefNetBattleSeting() { return r_cfg; }
+    /// <summary>
+    /// My player's loading progress (0 to 100) as the fight knows it; 0 before the fight server
+    /// has listed the players.
+    /// </summary>
+    public byte GetCurKnightProgress()
+    {
+        foreach (NetPlayerInfo info in d_allNetPlayerInfos.Values)
+        {
+            if (info != null && info.MainPlayer)
+            {
+                return info.LoadingProgress;
+            }
+        }
+        return 0;
+    }
+    /// <summary>
+    /// The actor ids of the heroes alive on the field.
+    /// </summary>
+    public List<int> GetAliveHeroActorIds()
+    {
+        List<int> ids = new List<int>();
+        foreach (NetHero hero in d_allAliveHerosOnField.Values)
+        {
+            if (hero != null && hero.ActorInfo != null)
+            {
+                ids.Add(hero.ActorInfo.Refdata.Id);
+            }
+        }
+        return ids;
+    }
 
     private bool b_inDungeonStage;
     private bool b_bossAppear;
