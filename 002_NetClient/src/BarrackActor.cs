@@ -7,6 +7,10 @@ using System.Collections;
 /// </summary>
 public class BarrackActor : Actor
 {
+    /// <summary>
+    /// The prefab's defence parts whose effects play when the building is hit; set on the prefab.
+    /// </summary>
+    public ParticleSystem[] needPlayHitEffects;
 
 
     protected sealed override void OnInit()

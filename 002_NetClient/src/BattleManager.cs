@@ -572,4 +572,64 @@ public class UGCMapInfoManager : Singleton<UGCMapInfoManager>
         //-----------
         return __building_mapInfo_dict[_map_id][1];
     }
+
+    /// <summary>
+    /// Centre of a map cell on the castle terrain: the row gives x and the column gives z, as a
+    /// building's map position is placed in battle. With a tile size of 6, row 2 and column 3 give
+    /// (15, 0, 21).
+    /// </summary>
+    public Vector3 GetLocalPosition(int _row, int _column)
+    {
+        return new Vector3(_row * UGCModuleDungeon.TILE_SIZE + UGCModuleDungeon.TILE_SIZE * 0.5f, 0, _column * UGCModuleDungeon.TILE_SIZE + UGCModuleDungeon.TILE_SIZE * 0.5f);
+    }
+
+    /// <summary>
+    /// The trap and turret slots of a map that are open at the island level, each with its grid
+    /// index and cell centre.
+    /// </summary>
+    public List<NewUGCBuildPosInfo> GetBuildingPosInfoList(int _map_id, int _map_level)
+    {
+        UGCBuildingMapInfo info = Load(_map_id);
+        List<NewUGCBuildPosInfo> list = new List<NewUGCBuildPosInfo>();
+        foreach (UGCBuildingMapInfo.UGCBuildingBase building in info.GetAllBuildingDict().Values)
+        {
+            if ((building.type != UGC_BUILDING_TYPE.TYPE_TRAP && building.type != UGC_BUILDING_TYPE.TYPE_TURRENT) || building.activeLevel > _map_level)
+            {
+                continue;
+            }
+            NewUGCBuildPosInfo posInfo = new NewUGCBuildPosInfo();
+            posInfo.index = building.index;
+            posInfo.buildingType = building.type;
+            posInfo.localPosition = GetLocalPosition(building.index / info.mapColumns, building.index % info.mapColumns);
+            list.Add(posInfo);
+        }
+        return list;
+    }
+
+    /// <summary>
+    /// The cell under a terrain point and the slot it holds. A point off the map gives grid index
+    /// -1; a cell with no slot, or one not yet open at the island level, reads as TYPE_NONE.
+    /// </summary>
+    public NewUGCBuildingData GetBuildingTileInfo(int _map_id, int _map_level, Vector3 _point)
+    {
+        UGCBuildingMapInfo info = __building_mapInfo_dict.ContainsKey(_map_id) && __building_mapInfo_dict[_map_id].ContainsKey(1) ? __building_mapInfo_dict[_map_id][1] : Load(_map_id);
+        NewUGCBuildingData data = new NewUGCBuildingData();
+        data.row = Mathf.FloorToInt(_point.x / UGCModuleDungeon.TILE_SIZE);
+        data.column = Mathf.FloorToInt(_point.z / UGCModuleDungeon.TILE_SIZE);
+        data.localPosition = GetLocalPosition(data.row, data.column);
+        data.buildingType = UGC_BUILDING_TYPE.TYPE_NONE;
+        if (data.row < 0 || data.row >= info.mapRows || data.column < 0 || data.column >= info.mapColumns)
+        {
+            data.gridIndex = -1;
+            return data;
+        }
+        data.gridIndex = data.row * info.mapColumns + data.column;
+        UGCBuildingMapInfo.UGCBuildingBase building;
+        if (info.GetAllBuildingDict().TryGetValue(data.gridIndex, out building) && building.activeLevel <= _map_level)
+        {
+            data.buildingType = building.type;
+            data.trapId = building.id;
+        }
+        return data;
+    }
 }

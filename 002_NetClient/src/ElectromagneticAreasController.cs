@@ -93,7 +93,7 @@ public class ElectromagneticAreasController
                         dis = UnityEngine.Vector2.SqrMagnitude(new Vector2(turrets[i].Position.x, turrets[i].Position.z) - new Vector2(__attack_pos.x, __attack_pos.z));
                         if (dis <= rad)
                         {
-                            turrets[i].AddUnderController(__ref_data.Id);
+                            turrets[i].AddUnderController(__ref_data);
                         }
                     }
 

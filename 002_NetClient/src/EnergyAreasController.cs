@@ -88,7 +88,7 @@ public class EnergyAreasController
                     }
                     for(int j=0; j<__ref_data.BuffList.Count; ++j)
                     {
-                        actor.ActorData.BuffMgr.AddBuff(__ref_data.BuffList[j], null);
+                        actor.ActorData.BuffMgr.AddBuff(__ref_data.BuffList[j], -1, null);
                         
                     }
                     __already_effect_list.Add(actor.InstId);

@@ -544,7 +544,7 @@ public class FloatIslandUpgradeWin : UIBaseWindow
 
 
         //升级信息面板01
-        infoPanelArray01[0].SetValue(biz.FloatIsLandRankInfoNow.cardCostLimit, biz.FloatIsLandRankInfoNext.cardCostLimit);
+        infoPanelArray01[0].SetValue(biz.FloatIsLandRankInfoNow.cardCostLimit[0], biz.FloatIsLandRankInfoNext.cardCostLimit[0]);
         infoPanelArray01[1].SetValue(biz.FloatIsLandRankInfoNow.trapCostLimit, biz.FloatIsLandRankInfoNext.trapCostLimit);
         infoPanelArray01[2].SetValue(biz.FloatIsLandRankInfoNow.TrapTileCount, biz.FloatIsLandRankInfoNext.TrapTileCount);
         infoPanelArray01[3].SetValue(biz.FloatIsLandRankInfoNow.TrapLevelLimit, biz.FloatIsLandRankInfoNext.TrapLevelLimit);

@@ -76,7 +76,7 @@ public class FrostAreasController  {
 				for (int i = 0; i < traps.Count; i++) {
 					distance = CalculatePointToTrapDistance (traps [i], __attack_pos);
 					if (distance <= __ref_data.Radius) {
-						traps [i].AddUnderController (__ref_data.Id);
+						traps [i].AddUnderController (__ref_data);
 					}
 				}
 				// Enemies in range are frozen for EffectTime seconds, which is converted to

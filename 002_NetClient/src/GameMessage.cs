@@ -618,4 +618,14 @@ public static class GameMessage
         Singleton<UIWindowController>.Instance.OpenWindow("GeneralRuleDescriptionWin");
         
     }
+
+    /// <summary>
+    /// RefRule row ids of the rule windows opened by name. The code names no number for the UGC
+    /// passive-skill rules and no RefRule data ships, so it takes the id after the highest the
+    /// code uses (101 to 118).
+    /// </summary>
+    public static class GeneralRule
+    {
+        public const int UGCPassivity = 119;
+    }
 }

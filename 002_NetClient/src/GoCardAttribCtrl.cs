@@ -20,8 +20,8 @@ public class GoCardAttribCtrl : MonoBehaviour
 
 	public void InitCtrl(UGCCardAttribData data)
 	{
-		RefIcon.SetSprite(mImageIcon,data.AttribIcon);
-		mTxtAttribVal.text = data.AttribVal;
-		mTxtAttribName.text = data.AttribName;
+		RefIcon.SetSprite(mImageIcon,data.icon);
+		mTxtAttribVal.text = data.value;
+		mTxtAttribName.text = data.name;
 	}
 }

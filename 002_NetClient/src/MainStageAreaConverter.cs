@@ -213,6 +213,24 @@ public class MainStageAreaConverter
     }
 
     /// <summary>
+    /// Zooms the world camera into a chapter island; the island builds its actors and opens its
+    /// windows when the zoom ends.
+    /// </summary>
+    public void ConvertWorldToChapter( WorldMapChapter _chapter )
+    {
+        SingletonMonoBehaviour<WorldMapEnviroMgr>.Instance.ZoomIn( null, null, _chapter );
+    }
+
+    /// <summary>
+    /// Zooms back out of the chapter island to the whole world map; the callback runs when the zoom
+    /// ends.
+    /// </summary>
+    public void ConvertChapterToWorld( Action _endCallBack )
+    {
+        SingletonMonoBehaviour<WorldMapEnviroMgr>.Instance.ZoomOut( null, _endCallBack, null );
+    }
+
+    /// <summary>
     /// Unlike the animated switch, this resets the home camera and reactivates its GameObject, for
     /// cases where it may have been deactivated.
     /// </summary>

@@ -5,7 +5,7 @@ using UnityEngine;
 /// The attacker's headquarters marker: a ground matrix object plus a looping effect and an optional
 /// protection effect.
 /// </summary>
-public class NewUGCAttackHq  {
+public class NewUGCAttackHq : NewUGCHq {
     private EffectCtrl m_Effect;
     private EffectCtrl m_ProtectedEffect;
 
@@ -13,7 +13,7 @@ public class NewUGCAttackHq  {
     string m_StrProtectedEffect;
     private Vector3 m_Position;
 
-    public NewUGCAttackHq(UGCBuildingMapInfo.UGCBuildingBase _baseBuildingInfo, int _group)
+    public NewUGCAttackHq(UGCBuildingMapInfo.UGCBuildingBase _baseBuildingInfo, int _group) : base(_baseBuildingInfo, _group)
     {
         UGCModuleDungeon stage = Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage() as UGCModuleDungeon;
         m_GoMatrix = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Map("UGC_Ground_Matrix")) as GameObject;

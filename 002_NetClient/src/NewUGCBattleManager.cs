@@ -179,6 +179,14 @@ public class NewUGCBattleManager : BaseBattleManager
     }
 
     public static float m_UGCScoreTeamLevelFactor = 0.0f;
+
+    /// <summary>
+    /// World size of one map cell, which lane waypoints are counted in: the UGC tile size.
+    /// </summary>
+    public static float m_NodeSize3d
+    {
+        get { return UGCModuleDungeon.TILE_SIZE; }
+    }
 	//倒计时开始
 	public void BeganFight()
     {
@@ -882,7 +890,7 @@ public class NewUGCBattleManager : BaseBattleManager
 				dropGoods.Add(item);
 			}
 			
-			m_UgcCardReceiveBiz = new UGCCardReceiveBiz(dropUgcCards);
+			m_UgcCardReceiveBiz = new UGCCardReceiveBiz(dropUgcCards.FindAll(c => c._type == 1).ConvertAll(c => (int)c._id), null);
 			// When both item and card rewards exist, the item window opens first and the card
 			// window follows when it closes; with cards only, the card window opens at once.
 			if (dropGoods.Count > 0)
@@ -1323,7 +1331,7 @@ public class NewUGCBattleManager : BaseBattleManager
 
     public NewUGCBuilding InstantiateTrapBuilding(UGC_BUILDING_TYPE _type, int _Id)
     {
-        NewUGCBuilding tempBuilding = new NewUGCBuilding(_type, _Id);
+        NewUGCBuilding tempBuilding = new NewUGCBuilding(new UGCBuildingMapInfo.UGCBuildingBase { type = _type, id = _Id }, (int)EFighterType.Defencer);
         return tempBuilding;
     }
 

@@ -64,7 +64,7 @@ public class NewUGCBuffMonster
     /// <summary>
     /// Any incoming hit wakes the monster, even one that does not kill it.
     /// </summary>
-    private void BeforeHurt(AttackInfo _attack_info)
+    private void BeforeHurt(ActorInfo _actor_info, AttackInfo _attack_info)
     {
         __phase = 1;
     }
@@ -82,7 +82,7 @@ public class NewUGCBuffMonster
         {
             for (int i = 0; i < _buff_info.buffIds.Length; i ++)
             {
-                _main_player.ActorData.BuffMgr.AddBuff(_buff_info.buffIds[i]);
+                _main_player.ActorData.BuffMgr.AddBuff(_buff_info.buffIds[i], -1);
             }
 
             MsgSender.SendMsg(SendType.UGCBuffGained, _buff_info.iconId, _buff_info.descript);

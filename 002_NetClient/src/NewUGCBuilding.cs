@@ -22,6 +22,11 @@ public class NewUGCBuilding
     public UGCBuildingMapInfo.UGCBuildingBase   baseBuildingInfo = null;
     public NewUGCBuilding parent = null;   //挂载在base上
 
+    /// <summary>
+    /// The castle editor's component on this building's model, while the building is shown there.
+    /// </summary>
+    public UGCBuilding editBuilding = null;
+
     public NewUGCBuilding(UGCBuildingMapInfo.UGCBuildingBase _baseBuildingInfo , int _group)
     {
         __stage = DungeonMgr.Instance.GetCurrentDungeonStage() as UGCModuleDungeon;

@@ -28,4 +28,17 @@ public class NewUGCConfigs : ScriptableObject
 
     //保护buff
     public string protectEffectName;
+
+    // Seconds per card round in each battle stage: 1 while every stronghold stands, 2 after one
+    // falls, 3 when only the headquarters is left.
+    public float roundPerSecond_1;
+    public float roundPerSecond_2;
+    public float roundPerSecond_3;
+
+    // Rounds an activated card waits before it may be activated again.
+    public int refreshArmsRound;
+
+    // Seconds the hero takes to return home, and the cooldown before it may do so again.
+    public float returnHomeTime;
+    public float returnHomeCD;
 }

@@ -196,7 +196,7 @@ public class NewUGCDefendHq : NewUGCHq
         if (m_Door == null)
         {
             EffectCtrl door = Singleton<SFXPlay>.Instance.PlayInPos(new Vector3(33, 0, 66), "Prefab_Common_Door");
-            m_Door = UGUITool.AddMissingComponent<BoxCollider>(door);
+            m_Door = UGUITool.AddMissingComponent<BoxCollider>(door.gameObject);
             m_Door.center = new Vector3(0, 1, 3);
             m_Door.size = new Vector3(8, 9, 6);
             m_Door.gameObject.layer = Layer.WallLayer;

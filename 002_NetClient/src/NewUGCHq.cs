@@ -8,6 +8,11 @@ public class NewUGCHq : NewUGCBuilding
     }
 
     /// <summary>
+    /// The flags this headquarters holds, the latest taken on top; a fallen flag pops itself.
+    /// </summary>
+    public System.Collections.Generic.Stack<NewUGCFlag> FlagStack { get; } = new System.Collections.Generic.Stack<NewUGCFlag>();
+
+    /// <summary>
     /// The dead check has no effect here. Subclasses add their own checks.
     /// </summary>
     public override void Update()

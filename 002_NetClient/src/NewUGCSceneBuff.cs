@@ -102,11 +102,11 @@ public class NewUGCSceneBuff
                     
                     for (int j = 0; j < __ref_data_scene_buff.buffId.Count; j++)
                     {
-                        info.BuffMgr.AddBuff(__ref_data_scene_buff.buffId[j]);
+                        info.BuffMgr.AddBuff(__ref_data_scene_buff.buffId[j], -1);
                     }
                     for (int j = 0; j < __ref_data_scene_buff.shieldId.Count; j++)
                     {
-                        info.ShieldMgr.Add(__ref_data_scene_buff.shieldId[j]);
+                        info.ShieldMgr.Add(__ref_data_scene_buff.shieldId[j], null);
                     }
                     // healPer is also in units of 1/10000. For example, 2000 with MaxHp 5000 heals
                     // 1000.

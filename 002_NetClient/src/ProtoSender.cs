@@ -2546,5 +2546,15 @@ public class ProtoSender
         LogicSession.Instance.Send(_ps, _handler);
     }
 
+    /// <summary>
+    /// Loads the treasure box (chest) set; the reply is GuildLoadTBSetOk.
+    /// </summary>
+    public static void Send_GuildLoadTBSet(Action<ProtoSend, ProtoRecv> _handler)
+    {
+        GuildLoadTBSet _pb = new GuildLoadTBSet();
+        ProtoSend _ps = new ProtoSend(OutCodes.GuildLoadTBSet, MessageType.Request, EncType.RSA, _pb);
+        LogicSession.Instance.Send(_ps, _handler);
+    }
+
     #endregion
 }

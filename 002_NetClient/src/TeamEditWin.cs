@@ -11,6 +11,12 @@ using UnityEngine.UI;
 /// </summary>
 public class TeamEditWin : UIBaseWindow, IEscapeClickHandler
 {
+    /// <summary>
+    /// Names of the windows the team editor was opened over; a caller that closes them itself
+    /// before opening the editor clears the list.
+    /// </summary>
+    public static List<string> WindowNames = new List<string>();
+
     #region 控件绑定变量
     #region 顶部栏
     //当前战力

@@ -55,5 +55,6 @@ public class UGCBattleVictoryWinBiz : CatBizBase
     {
         BaseIsland,
         ResIsland,
+        Castle = BaseIsland,    // earlier name of the attack on a player's base island (castle)
     }
 }

@@ -178,7 +178,7 @@ public class UGCBiz : CatBizBase {
                                                                   GetBuildingData(BuildingType.FloatIsland);
             int value = buildingData.Level.Value;
             RefFloatIslandRank refData = RefFloatIslandRank.GetRefData(value);
-            int cardCostLimit = refData.cardCostLimit;
+            int cardCostLimit = refData.cardCostLimit[0];
             if (cardCostLimit - defCardTotalCost >= iNewCost - iCost) {
                 flag = true;
             } else {
@@ -202,7 +202,7 @@ public class UGCBiz : CatBizBase {
                                                                   GetBuildingData(BuildingType.FloatIsland);
             int value = buildingData.Level.Value;
             RefFloatIslandRank refData = RefFloatIslandRank.GetRefData(value);
-            int cardCostLimit = refData.cardCostLimit;
+            int cardCostLimit = refData.cardCostLimit[0];
             if (cardCostLimit - atkCardTotalCost >= iNewCost - iCost) {
                 flag = true;
             } else {

@@ -81,6 +81,36 @@ public class UGCCardListBiz : CatBizBase
         return _cardList != null && _cardList.Count > 0;
     }
 
+    /// <summary>
+    /// One card's current level and shards from the cultivate model; false when the player does
+    /// not hold it.
+    /// </summary>
+    public bool TryGetCardInfo(CardType _type, int _id, out CardInfo _cardInfo)
+    {
+        switch (_type)
+        {
+            case CardType.Monster:
+                UGCMonster monster;
+                if (cultivateModel.TryGetMonster(_id, out monster))
+                {
+                    _cardInfo = new CardInfo(CardType.Monster, monster.id, monster.level, cultivateModel.GetMonsterFrag(_id));
+                    return true;
+                }
+                break;
+
+            case CardType.Tile:
+                UGCTile tile;
+                if (cultivateModel.TryGetTile(_id, out tile))
+                {
+                    _cardInfo = new CardInfo(CardType.Tile, tile.id, tile.level, cultivateModel.GetTileFrag(_id));
+                    return true;
+                }
+                break;
+        }
+        _cardInfo = new CardInfo(_type, _id, 0, 0);
+        return false;
+    }
+
     public int GetCardTotalCount()
     {
         // Counts every tile id, including ones GetAllTrapCard and GetAllTurretCard would filter

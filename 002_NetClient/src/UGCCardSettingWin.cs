@@ -705,7 +705,7 @@ public class UGCCardSettingWin : UIBaseWindow
         cardCost = ugcBiz.GetDefCardTotalCost();
         var mainCityData = PersistentMgr.Instance.GetInterface<IMainCityData>();
         int floatIslandLevel = mainCityData.GetBuildingData(BuildingType.FloatIsland).Level.Value;
-        costLimit = RefFloatIslandRank.GetRefData(floatIslandLevel).cardCostLimit;
+        costLimit = RefFloatIslandRank.GetRefData(floatIslandLevel).cardCostLimit[0];
         txtCardCost.text = StringUtil.StringBuild(cardCost, "/", costLimit);
     }
 
@@ -716,7 +716,7 @@ public class UGCCardSettingWin : UIBaseWindow
         cardCost = ugcBiz.GetAtkCardTotalCost();
         var mainCityData = PersistentMgr.Instance.GetInterface<IMainCityData>();
         int floatIslandLevel = mainCityData.GetBuildingData(BuildingType.FloatIsland).Level.Value;
-        costLimit = RefFloatIslandRank.GetRefData(floatIslandLevel).cardCostLimit;
+        costLimit = RefFloatIslandRank.GetRefData(floatIslandLevel).cardCostLimit[0];
         txtCardCost.text = StringUtil.StringBuild(cardCost, "/", costLimit);
     }
 

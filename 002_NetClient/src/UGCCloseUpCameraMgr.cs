@@ -269,7 +269,7 @@ public class UGCCloseUpCameraMgr : SingletonMonoBehaviour<UGCCloseUpCameraMgr> {
     /// </summary>
     private void UpdateZoom() {
         //---ZOOM镜头----平滑变化--
-        if (Mathf.Abs(curZoomZ - destZoomZ) < 0.01) {
+        if (Mathf.Abs(this.curZoomZ - destZoomZ) < 0.01) {
             //执行完缩放回调事件
             if (zoomFinishCallBack != null) {
                 // Cleared after one call, so a finish callback fires once per zoom.

@@ -181,7 +181,7 @@ public class UGCCloseUpEnviroMgr : SingletonMonoBehaviour<UGCCloseUpEnviroMgr> {
     /// </summary>
     private void UpdateZoom()
     {
-        if (Mathf.Abs(curZoomZ - destZoomZ) < 0.01)
+        if (Mathf.Abs(this.curZoomZ - destZoomZ) < 0.01)
         {
             if (zoomFinishCallBack != null)
             {

@@ -42,6 +42,7 @@ public enum UGCItemCtrlState
 	DragTarget,
 	DragDuration,
 	View,
+	Normal = DragSource,	// earlier name of the slot in the source list, which can be dragged
 }
 
 public enum BuildingRewardType

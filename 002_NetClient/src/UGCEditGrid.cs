@@ -554,7 +554,7 @@ public class UGCEditGrid : MonoBehaviour, IPointerClickHandler,IPointerEnterHand
             DrawTile(_gridData.tile);
             sign.gameObject.SetActive(true);
             //成功了播放声音
-            FMODBankManager.GetInstances().PlayOneShot("event:/ui/button/B_trap");
+            FMODBankManager.GetInstances().PlayOneShot("event:/ui/button/B_trap", Vector3.zero);
             GameMessage.TipsMessage(GameMessage.GetLang("BuildSuccessful"));
         }
     }
@@ -629,7 +629,7 @@ public class UGCEditGrid : MonoBehaviour, IPointerClickHandler,IPointerEnterHand
         heroHead.SetContent(biz.stationHero.heroId, biz.stationHero.rankLevel, biz.stationHero.level, biz.stationHero.starLevel);
 
         //成功了播放声音
-        FMODBankManager.GetInstances().PlayOneShot("event:/ui/button/B_trap");
+        FMODBankManager.GetInstances().PlayOneShot("event:/ui/button/B_trap", Vector3.zero);
         GameMessage.TipsMessage(GameMessage.GetLang("StationSuccessful"));
     }
     /// <summary>

@@ -121,7 +121,7 @@ public class UGCItemTrap : UGCItem, IUGCUpgradableItem
         return true;
     }
 
-    public bool IsMaxLevel(int addLevel)
+    public bool IsMaxLevel(int addLevel = 1)
     {
         if (mLevel.Value + addLevel > RefGeneral.GetIntValue("UGCTrapMaxLevel", 0))
         {

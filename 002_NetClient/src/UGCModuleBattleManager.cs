@@ -80,6 +80,20 @@ public class UGCModuleBattleManager : BaseBattleManager
     [NonSerialized] public NewUGCAttackHq attackHq;
     [NonSerialized] public NewUGCDefendHq defendHq;
 
+    /// <summary>
+    /// The battle tuning asset the stage loaded (tile size, times, round lengths).
+    /// </summary>
+    public NewUGCConfigs UgcConfigs
+    {
+        get { return StageCache.ugcConfig; }
+    }
+
+    /// <summary>
+    /// The round-timed card drive that flags and barracks speed up when they fall. This battle
+    /// sends troops on energy instead and creates neither, so nothing sets it here.
+    /// </summary>
+    [NonSerialized] public NewUGCMonsterCardManager MonsterCardManager;
+
     UGCModuleGlobalSkillManager m_GlobalSkillManager = null;
 
     public UGCModuleGlobalSkillManager GlobalSkillManager
@@ -2413,7 +2427,7 @@ public class UGCModuleBattleManager : BaseBattleManager
                 {
                     // The first tutorial reports its end through the story window, not through the
                     // island win message.
-                    m_Stage.SwitchUGCTeamToChallengeTeam();
+                    m_Stage.SwitchUGCTeamToChallengeTeam(false);
                     DungeonStage.lastStageData.Id = -1;
                     StartCoroutine(HandleFirstFinishedGuide());
                 }

@@ -13,6 +13,11 @@ public class UGCModuleDungeon : DungeonStage
         Fight,  //战斗模式
         Test,   //测试模式
         L_1_1,  //第一/第二新手引导
+        // Earlier names of the fight against a world map island (currentAttackBaseId): the
+        // defence, station heroes and monsters take that island's levels.
+        PVE = Fight,
+        PVP = Fight,
+        World = Fight,
     }
     [System.NonSerialized] public static int CurrentGuidePhase = 0;
     private static string c_FirstHero = "111";

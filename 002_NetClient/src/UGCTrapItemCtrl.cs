@@ -252,7 +252,7 @@ public class UGCTrapItemCtrl : MonoBehaviour, IPointerClickHandler, IPointerDown
     void BtnInfo_OnClick()
     {
         UGCTrapInfoBiz biz = null;        
-        biz = new UGCTrapInfoBiz(mTrapItem.GetItemId());            
+        biz = new UGCTrapInfoBiz(new UGCTile(mTrapItem.GetItemId(), mTrapItem.GetItemLevel()));            
         Singleton<UIWindowController>.Instance.OpenWindow("UGCTrapInfoWin",biz);
     }
 }

@@ -58,7 +58,7 @@ public class UGCViewOpponentWin : UIBaseWindow {
 		// arrow buttons are shown or hidden to match.
 		SingletonMonoBehaviour<UGCCloseUpCameraMgr>.Instance.RegCameraMoveCallBack(ChangeViewPointCallBack);
 		if(!Singleton<GameGuideManager>.Instance.IsGuideStepFinished(GuideType.UGCguide106)) {
-			Singleton<GameGuideManager>.Instance.OpenGuide(GuideType.UGCguide106, true);
+			Singleton<GameGuideManager>.Instance.OpenGuide(GuideType.UGCguide106, 0, true);
 		}
 	}
 	

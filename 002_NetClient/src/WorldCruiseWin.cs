@@ -32,7 +32,7 @@ public class WorldCruiseWin : UIBaseWindow
     public void PlayEffect()
     {
         go = Singleton<SFXPlay>.Instance.PlayUIEffect(SingletonMonoBehaviour<UIRootTwoD>.Instance.systemCanvas.gameObject,
-            "E_UI_Cloud_S_01", 1f, IsLoopEffect: true, eWType: WindowType.Flag);
+            "E_UI_Cloud_S_01", 1f, _modifyParent: true, _winType: WindowType.Flag);
         
         // Keeps the effect at zero scale for one frame before showing it at full size.
         StartCoroutine("DeplayEffect");

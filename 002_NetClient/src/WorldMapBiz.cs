@@ -162,7 +162,7 @@ public class WorldMapBiz
 		}
 		mWorldMap.SetCameraRender(true);
 		MainStage mainStage =  Singleton<StageMgr>.Instance.Stage as MainStage;
-		mainStage.AreaConverter.ConvertWorldToAirShip();
+		mainStage.AreaConverter.ConvertWorldToAirShip(null);
 		mainStage.WorldMapPerformanceMgr.RemoveCameraAnim();
 		mainStage.WorldMapPerformanceMgr.SetFirstEnter(false);
 		//镜头聚焦在合适的位置

@@ -118,7 +118,7 @@ public class WorldMapChapter : MonoBehaviour
         }
 
         
-        if (mRefChapter.ChapterType == IslandType.BasePlay)
+        if (mRefChapter.ChapterType == WorldBuildType.Chapter)
         {
             if (!mChapterBiz.CheckChapterUnlock(mBindChapterId, Singleton<DungeonMgr>.Instance.ChallengeDifficulty))
             {
@@ -144,7 +144,7 @@ public class WorldMapChapter : MonoBehaviour
 
     public void CreateAcotr(bool isNewLevel = false)
     {
-        if (mRefChapter.ChapterType == IslandType.GamePlay)
+        if (mRefChapter.ChapterType == WorldBuildType.GamePlay)
         {
             BuildingGamePlay();
         }
@@ -209,7 +209,7 @@ public class WorldMapChapter : MonoBehaviour
         GameObject goIsland = goWorld.transform.Find(mRefChapter.IslandResourceName).gameObject;
         mBoxcollider = goIsland.GetComponentInChildren<SphereCollider>();
 
-        if (mRefChapter.ChapterType == IslandType.BasePlay)
+        if (mRefChapter.ChapterType == WorldBuildType.Chapter)
         {
             initState(goIsland);
         }
@@ -411,7 +411,7 @@ public class WorldMapChapter : MonoBehaviour
     private void GamePlayerRedPoint(params object[] _objs)
     {
          RefChapter refChapter = RefChapter.GetRefData(mBindChapterId);
-         if (refChapter.ChapterType != IslandType.GamePlay || stageList == null)
+         if (refChapter.ChapterType != WorldBuildType.GamePlay || stageList == null)
         {
             return;
         }
@@ -428,7 +428,7 @@ public class WorldMapChapter : MonoBehaviour
     /// </summary>
     public void ShowActor()
     {
-        if (mRefChapter.ChapterType != IslandType.BasePlay) { return; }
+        if (mRefChapter.ChapterType != WorldBuildType.Chapter) { return; }
         StartCoroutine(Co_ShowActor());
     }
 
@@ -481,7 +481,7 @@ public class WorldMapChapter : MonoBehaviour
     // 特效播完后继续做连贯事件
     public void openWinAfterAni()
     {
-        if (mRefChapter.ChapterType != IslandType.BasePlay) { return; }
+        if (mRefChapter.ChapterType != WorldBuildType.Chapter) { return; }
         // 如果介绍关刚过，弹出介绍关对话
         if (Singleton<DungeonMgr>.Instance.ChallengeDifficulty == ChapterLevelType.Normal)
         {
@@ -510,19 +510,19 @@ public class WorldMapChapter : MonoBehaviour
         mChapterBiz.mChapterView.SphereColliderOpen(false);
         if (mOutOfChallenge)
         {
-            if (mRefChapter.ChapterType == IslandType.BasePlay)
+            if (mRefChapter.ChapterType == WorldBuildType.Chapter)
             {
                 // While a function guide is queued, the guide back to the city takes over, the
                 // windows are reopened and the pass animation is skipped.
                 if (Singleton<GameGuideManager>.Instance.NextFuncGuideStep != GuideType.None)
                 {
-                    Singleton<GameGuideManager>.Instance.OpenGuide(GuideType.LevelToCity, true);
+                    Singleton<GameGuideManager>.Instance.OpenGuide(GuideType.LevelToCity, 0, true);
                     OpenWinAfterAction(true);
                     return;
                 }
                 if(GuideSweep())
                 {
-                    Singleton<GameGuideManager>.Instance.OpenGuide(GuideType.SaoDang, true);
+                    Singleton<GameGuideManager>.Instance.OpenGuide(GuideType.SaoDang, 0, true);
                 }
                 IsNoneEnd();
                 noneState.to(passState).trigger = true;

@@ -519,7 +519,7 @@ public class WorldMapEnviroMgr : SingletonMonoBehaviour<WorldMapEnviroMgr>
             if (chapter != null)
             {
                 #region
-                if (chapter.mRefChapter.ChapterType == IslandType.ChallengeDungeon)
+                if (chapter.mRefChapter.ChapterType == WorldBuildType.Dungeon)
                 {
                     RefChallenge _challenge = RefChallenge.GetRefdata(mChapterBiz.mChapterData.GetCurChallengeId().Value);
                     mChapterBiz.mChapterData.SetChapterPassChanllenge(_challenge.chapterId, (ChapterLevelType)_challenge.challengeType);
@@ -533,7 +533,7 @@ public class WorldMapEnviroMgr : SingletonMonoBehaviour<WorldMapEnviroMgr>
                     }
                     WorldMapChapter.mOutOfChallenge = true;
                 }
-                else if (chapter.mRefChapter.ChapterType == IslandType.GamePlay && Singleton<DungeonMgr>.Instance.EDungeonType == EDungeonType.BossInvade)
+                else if (chapter.mRefChapter.ChapterType == WorldBuildType.GamePlay && Singleton<DungeonMgr>.Instance.EDungeonType == EDungeonType.BossInvade)
                 {
                     if (!Singleton<UIWindowController>.Instance.IsWindowOpened("ChapterMapWin"))
                         Singleton<UIWindowController>.Instance.OpenWindow("ChapterMapWin");
