@@ -12,6 +12,9 @@ public class BuildingStationInfoCtrl : MonoBehaviour
 		UnLocked,
 		NextLevelUnLock,
 		Lock,
+		// Earlier names: a station with no hero, and one with a hero on it.
+		Empty = UnStation,
+		Occupied = UnLocked,
 	}
 	public Image[] imgStationingSet=new Image[3];
 	public Image[] imgUnLockSet=new Image[3];

@@ -237,6 +237,23 @@ public class BuildingUpgradeBiz: CatBizBase
 	}
 
 	/// <summary>
+	/// Diamonds to finish an upgrade with _secs seconds left, by the rule above: free within five
+	/// minutes, then a rate per minute, per hour and per day.
+	/// </summary>
+	public static int CalcFastUpgradeCost (int _secs)
+	{
+		float factor = RefGeneral.GetFloatValue ("BuildingUpgradeCostFactor", 1f);
+		if (_secs <= 5*60) {
+			return 0;
+		} else if (_secs <= 60 * 60) {
+			return UnityEngine.Mathf.FloorToInt ((3 + (_secs / 60f - 5) / 3.1f) * factor);
+		} else if (_secs <= 3600 * 24) {
+			return UnityEngine.Mathf.FloorToInt ((20 + (_secs / 3600f - 1) * 10) * factor);
+		}
+		return UnityEngine.Mathf.FloorToInt ((250 + (_secs / (3600f * 24) - 1) * 130) * factor);
+	}
+
+	/// <summary>
 	/// 升级回调
 	/// </summary>
 	void OnBuildingUpgradeCallBack ()

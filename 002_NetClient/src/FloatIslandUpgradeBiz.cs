@@ -147,7 +147,7 @@ public class FloatIslandUpgradeBiz : CatBizBase
             return false;
         }
 
-        iMainCityNet.RequestBuildUpgrade((ushort)bData.BuildingId, OnUpgradeCallBack);
+        iMainCityNet.RequestBuildingUpgrade((ushort)bData.BuildingId, OnUpgradeCallBack);
         return true;
     }
 

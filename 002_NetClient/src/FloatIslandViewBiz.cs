@@ -16,6 +16,7 @@ public class FloatIslandViewBiz : CatBizBase
         Upgrade,
         Card,
         Trap,
+        Auto,   // the first tab with something to upgrade, else Info
     }
 
     /// <summary>

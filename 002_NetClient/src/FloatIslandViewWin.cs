@@ -142,8 +142,8 @@ public class FloatIslandViewWin : UIBaseWindow
             // and upgrade tab are set immediately as well as on later changes.
             subscribe.Add(biz.BData.Level.Subscribe(x => OnBuildingLevelChange(x)));  // value.Value：建筑等级
         }
-        subscribe.Add(biz.Building.Upgradable.Subscribe(x => OnFloatIslandUpable(x)));
-        subscribe.Add(biz.Building.Stationable.Subscribe(x => OnStationableChange(x)));
+        subscribe.Add(biz.Building.upgradable.Subscribe(x => OnFloatIslandUpable(x)));
+        subscribe.Add(biz.Building.stationable.Subscribe(x => OnStationableChange(x)));
         subscribe.Add(biz.CardUpgradable.Subscribe(x => OnCardUpable(x)));
         subscribe.Add(biz.TrapUpgradable.Subscribe(x => OnTrapUpable(x)));
         // Called once directly so the hints are current before InitWindowInfo picks the starting
@@ -390,9 +390,9 @@ public class FloatIslandViewWin : UIBaseWindow
                 vtype = FloatIslandViewBiz.ViewType.Trap;  // 先提示哪个按钮没有升级的
             else if (biz.CardUpgradable.Value)
                 vtype = FloatIslandViewBiz.ViewType.Card;
-            else if (biz.Building.Upgradable.Value)
+            else if (biz.Building.upgradable.Value)
                 vtype = FloatIslandViewBiz.ViewType.Upgrade;
-            else if (biz.Building.Stationable.Value)
+            else if (biz.Building.stationable.Value)
                 vtype = FloatIslandViewBiz.ViewType.Station;
             else
                 vtype = FloatIslandViewBiz.ViewType.Info;

@@ -13,6 +13,27 @@ public class GeneralDefine : Singleton<GeneralDefine>
     /// </summary>
     public static ActorEnvironment actorEnvironment = ActorEnvironment.BATTLE;
 
+    /// <summary>
+    /// UGC world positions (server scene indices) of the snow, volcano and grassland regions, from
+    /// the general table under the same names; a castle takes its region's material. Read once the
+    /// table holds them, empty while it does not.
+    /// </summary>
+    public static List<int> UGCWorldJokulIndexList
+    {
+        get { return s_UGCWorldJokulIndexList ?? (s_UGCWorldJokulIndexList = RefGeneral.GetListValue<int>("UGCWorldJokulIndexList")) ?? new List<int>(); }
+    }
+    public static List<int> UGCWorldVolcanoIndexList
+    {
+        get { return s_UGCWorldVolcanoIndexList ?? (s_UGCWorldVolcanoIndexList = RefGeneral.GetListValue<int>("UGCWorldVolcanoIndexList")) ?? new List<int>(); }
+    }
+    public static List<int> UGCWorldGrassLandIndexList
+    {
+        get { return s_UGCWorldGrassLandIndexList ?? (s_UGCWorldGrassLandIndexList = RefGeneral.GetListValue<int>("UGCWorldGrassLandIndexList")) ?? new List<int>(); }
+    }
+    private static List<int> s_UGCWorldJokulIndexList;
+    private static List<int> s_UGCWorldVolcanoIndexList;
+    private static List<int> s_UGCWorldGrassLandIndexList;
+
     public bool IsFirstFight = false;
 	public int MaxUniqueLevel = 3;
     //竞技场可领取3次奖励

@@ -22,6 +22,15 @@ public class NewUGCDungeonStage : DungeonStage
 
     NewUGCBattleManager __ugc_battle_manager;
 
+    /// <summary>
+    /// Loads the level's additive parts (models, animators, effects) one by one after the stage
+    /// starts; it lives on the stage object.
+    /// </summary>
+    AsyncLoadLevelAdditiveProcessor levelAdditiveProcessor
+    {
+        get { return UGUITool.AddMissingComponent<AsyncLoadLevelAdditiveProcessor>(gameObject); }
+    }
+
     static public int CurrentGuidePhase = 0;
 
     protected override void OnInit()

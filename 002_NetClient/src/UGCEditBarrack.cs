@@ -188,7 +188,7 @@ public class UGCEditBarrack : UGCBuilding
 
             //打开界面
             Singleton<UIWindowController>.Instance.OpenWindow("NewUGCCandidateWin", candidateBiz);
-        }, null, null, "UGCEditGarrion");
+        }, null, null, "UGCEditGarrion", string.Empty, string.Empty);
     }
 
     /// <summary>
@@ -250,7 +250,7 @@ public class UGCEditBarrack : UGCBuilding
 
             //打开界面
             Singleton<UIWindowController>.Instance.OpenWindow("NewUGCCandidateWin", candidateBiz);
-        }, null, "UGCEditUnGarrion", "UGCEditChangeGarrion");
+        }, null, "UGCEditUnGarrion", "UGCEditChangeGarrion", string.Empty);
     }
 
     /// <summary>

@@ -419,7 +419,7 @@ public class WorldMapChapter : MonoBehaviour
         {
             StageBuilding stageBuilding = stageList[i];
             RefGamePlay data = RefGamePlay.GetRefData(stageBuilding.mBindChallengeId);
-            stageBuilding.nameCtrl.SetRedPoint(stageBuilding.biz.CheckRedPoingt(data.type));
+            stageBuilding.nameCtrl.SetRedPoint(stageBuilding.biz.CheckRedPoint(data.type));
         }
     }
 
@@ -617,7 +617,7 @@ public class WorldMapChapter : MonoBehaviour
 
         StageBuilding stageBuilding = UGUITool.AddMissingComponent<StageBuilding>(goTemp);
         stageBuilding.InitCtrl(refGamePlay.id, mChapterBiz, id, ctrl);
-        ctrl.SetRedPoint(stageBuilding.biz.CheckRedPoingt(refGamePlay.type));
+        ctrl.SetRedPoint(stageBuilding.biz.CheckRedPoint(refGamePlay.type));
 
         GameObject goChild = GameObject.Find("World_Static/" + mRefChapter.IslandResourceName + "/" + refGamePlay.goName);
         GamePlayChanllengeMaterialController select = goChild.transform.Find(refGamePlay.mesh).GetComponent<GamePlayChanllengeMaterialController>();
