@@ -11,6 +11,9 @@ using UnityEngine.UI;
 /// </summary>
 public class TeamEditWin : UIBaseWindow, IEscapeClickHandler
 {
+    /// <summary>The name the window controller knows this window by.</summary>
+    public const string WinName = "TeamEditWin";
+
     /// <summary>
     /// Names of the windows the team editor was opened over; a caller that closes them itself
     /// before opening the editor clears the list.
