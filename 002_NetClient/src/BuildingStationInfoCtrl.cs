@@ -12,8 +12,9 @@ public class BuildingStationInfoCtrl : MonoBehaviour
 		UnLocked,
 		NextLevelUnLock,
 		Lock,
-		// Earlier names: a station with no hero, and one with a hero on it.
+		/// <summary>An open slot with no hero: shown as UnStation.</summary>
 		Empty = UnStation,
+		/// <summary>An open slot with a hero stationed: shown as UnLocked (the stationing icon).</summary>
 		Occupied = UnLocked,
 	}
 	public Image[] imgStationingSet=new Image[3];

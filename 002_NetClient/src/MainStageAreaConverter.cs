@@ -199,7 +199,7 @@ public class MainStageAreaConverter
             _endCallBack();
     }
 
-    public void ConvertWorldToAirShip( Action _endCallBack )
+    public void ConvertWorldToAirShip( Action _endCallBack = null )
     {
         OnBeginConvert();
 
