@@ -52,7 +52,7 @@ public class ArenaShopBiz : CatBizBase
             mCurShowGoodList = mIShopData.GetArenaBonusGoodList();
             // The bonus rack is sorted by rank requirement in descending order. The comparer never
             // returns 0, so equal values have no fixed order.
-            mCurShowGoodList.Sort((good1, good2) => (good1.GoodBuyCondVal <= good2.GoodBuyCondVal) ? 1 : -1);
+            mCurShowGoodList.Sort((good1, good2) => (good1.buyConditionValue <= good2.buyConditionValue) ? 1 : -1);
         }
         mCurArenaShopRack.Value = rack;
         // Resetting to 0 makes the first line shown after a switch number 1, because NPCTalk steps
@@ -85,7 +85,7 @@ public class ArenaShopBiz : CatBizBase
 
         int costCurrencyNum = good.GetCostCurrencyNum(num);
         int currencyOwn = good.GetCurrencyOwn();
-        RefUniformItem refData = RefUniformItem.GetRefdata((int)good.mCurrencyType);
+        RefUniformItem refData = RefUniformItem.GetRefdata((int)good.currencyType);
 
         // The amount owned is checked here so the purchase call only runs when the player can pay.
         if (costCurrencyNum > currencyOwn)
@@ -103,7 +103,7 @@ public class ArenaShopBiz : CatBizBase
     {
         // A one-time good that is already bought fails with no tip. A resettable good that is used
         // up shows the times-used-up tip.
-        if(good.mGoodBuyLimit == GoodBuyLimit.OnlyOnce && good.mBuyTimes>= good.mTotalTimes)
+        if(good.buyLimit == GoodBuyLimit.OnlyOnce && good.buyTimes>= good.totalTimes)
         {
             return false;
         }
@@ -111,9 +111,9 @@ public class ArenaShopBiz : CatBizBase
         {
             return false;
         }
-        if(good.mGoodBuyLimit == GoodBuyLimit.ArenaResetable && good.mBuyTimes>=good.mTotalTimes)
+        if(good.buyLimit == GoodBuyLimit.ArenaResetable && good.buyTimes>=good.totalTimes)
         {
-            GameMessage.TipsMessage(string.Format(RefLanguage.GetLanguage("GoodBuyTimesUseUpTips").Content,good.mTotalTimes), 200f, 1f);
+            GameMessage.TipsMessage(string.Format(RefLanguage.GetLanguage("GoodBuyTimesUseUpTips").Content,good.totalTimes), 200f, 1f);
             return false;
         }
         return true;
@@ -122,11 +122,11 @@ public class ArenaShopBiz : CatBizBase
     public bool CheckRankNeed(Good good)
     {
         int maxRank = mMaxRank.Value;
-        if (good.mBuyCond == ShopCondType.RankNeed)
+        if (good.buyConditionType == ShopCondType.RankNeed)
         {
             // Lower rank numbers are better. Rank 0 (no rank recorded) always fails. For example,
             // a good needing 10 allows best ranks 1 to 10.
-            if (maxRank > good.GoodBuyCondVal || maxRank == 0)
+            if (maxRank > good.buyConditionValue || maxRank == 0)
             {
                 return false;
             }
@@ -161,7 +161,7 @@ public class ArenaShopBiz : CatBizBase
 
     public bool CheckBonusGoodHasBuy(Good good)
     {
-        if (good.mGoodBuyLimit == GoodBuyLimit.OnlyOnce && good.mBuyTimes >= good.mTotalTimes)
+        if (good.buyLimit == GoodBuyLimit.OnlyOnce && good.buyTimes >= good.totalTimes)
         {
             return true;
         }

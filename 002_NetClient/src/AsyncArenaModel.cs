@@ -1117,6 +1117,20 @@ public class AsyncArenaModel : IAsyncArenaData, IAyncArenaTeam, IAsyncBattleHero
         return this.DrawItem;
     }
 
+    public Dictionary<int, HeroEquip> GetEquiDraw()
+    {
+        Dictionary<int, HeroEquip> equips = new Dictionary<int, HeroEquip>();
+        for (int i = 0; i < this.DrawItem.Count; i++)
+        {
+            HeroEquip equip = this.DrawItem[i] as HeroEquip;
+            if (equip != null)
+            {
+                equips[equip.InstanceId] = equip;
+            }
+        }
+        return equips;
+    }
+
     public ReactiveProperty<int> GetDrawNum()
     {
         return this.DrawNum;

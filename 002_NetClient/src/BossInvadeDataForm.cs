@@ -335,6 +335,14 @@ public class BossInvadeLuckyHeroBiz : CatBizBase
         luckyHeroes = model.GetAllLuckyHero();
     }
 
+    /// <summary>
+    /// The lucky heroes a boss invade team or info page keeps (hero and attack ratio).
+    /// </summary>
+    public BossInvadeLuckyHeroBiz(List<LuckyHeroInfo> _infoList)
+    {
+        luckyHeroes = _infoList.ConvertAll(x => new BossChallengeLuckyHero { id = x.heroId, ratio = x.ratio });
+    }
+
     private BossChallengeModel model
     {
         get

@@ -27,9 +27,9 @@ public class ChapterMapWin : UIBaseWindow
     {
         base.OnPreOpen();
         var model = Singleton<PersistentMgr>.Instance.GetInterface<ChapterModel>();
-        RefChapter tempRef = RefChapter.GetRefData(model.GetCurChapterId().Value);
+        RefChapter tempRef = RefChapter.GetRefData(model.GetCurChapterId());
         // Challenge chapters get their own title and no star-reward button.
-        if (tempRef.ChapterType == IslandType.GamePlay)
+        if (tempRef.ChapterType == WorldBuildType.GamePlay)
         {
             ChapterName.text = GameMessage.GetLang("title_challenge");
             Go_Reward.SetActive(false);
@@ -39,7 +39,7 @@ public class ChapterMapWin : UIBaseWindow
             ChapterName.text = GameMessage.GetLang("$Win_ChapterMap_01");
             Go_Reward.SetActive(true);
         }
-        biz = model.biz;
+        biz = new StageStarRewardBiz();
         CheckRedPoint();
     }
     protected override void AddSubscribe()
@@ -97,7 +97,7 @@ public class ChapterMapWin : UIBaseWindow
         ChapterModel model = Singleton<PersistentMgr>.Instance.GetInterface<ChapterModel>();
         // The dot shows when the star total reaches the next reward threshold or the biz reports
         // another pending reward; runs on open and after each claim.
-        bool showRedPoint = this.biz.totalStar >= RefchallengeStarReward.GetRefData(model.GetStarRewardFlag()).nextStar|| this.biz.haveRedPoint();
+        bool showRedPoint = this.biz.totalStar >= RefchallengeStarReward.GetRefData(model.GetStarRewardFlag()).nextStar|| this.biz.HaveRedPointInWorldMap();
         Img_RedPoint.gameObject.SetActive(showRedPoint);
     }
 }

@@ -83,7 +83,7 @@ public class ClimbingTowerScrollRect : InfiniteScrollRect
         StopSelerpTo();
     }
 
-    public void SelerpToTowerLayer(int _towerIndex, System.Action _callBack)
+    public void SelerpToTowerLayer(int _towerIndex, System.Action _callBack = null)
     {
         if (towerBiz == null) { return; }
         // With no floor data there is nothing to scroll to, so the callback is not stored and

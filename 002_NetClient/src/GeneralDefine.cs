@@ -13,6 +13,11 @@ public class GeneralDefine : Singleton<GeneralDefine>
     /// </summary>
     public static ActorEnvironment actorEnvironment = ActorEnvironment.BATTLE;
 
+    /// <summary>
+    /// No hero: the team editor's captain before one is chosen (it tests for -1).
+    /// </summary>
+    public const int HeroIdInvaild = -1;
+
     public bool IsFirstFight = false;
 	public int MaxUniqueLevel = 3;
     //竞技场可领取3次奖励

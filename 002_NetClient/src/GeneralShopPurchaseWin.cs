@@ -67,7 +67,7 @@ public class GeneralShopPurchaseWin : UIBaseWindow, IEscapeClickHandler
         mTxtDesc.text = GetItemDescription(good.itemId);
 
         RefIcon.SetSprite(mImgCurrencyIcon, good.GetCurrencyIcon());
-        var cost = good.GetCostCurrencyNum();
+        var cost = good.GetCostCurrencyNum(1);
         mTxtCurrencyNum.text = cost.ToString();
         // Green when the owned amount covers the cost exactly or more, red otherwise; buying is
         // still allowed either way, the color is only a hint.

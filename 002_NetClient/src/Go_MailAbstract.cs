@@ -92,7 +92,7 @@ public class Go_MailAbstract : MonoBehaviour, IPointerClickHandler
         DisposeSubscribe();
         AddSubscribe();
 
-        if (data.mailitemType == MailBoxBiz.MailAbstractState.Mail)
+        if (data.mailitemType == MailitemType.None)
         {
             getChage = _data.IsRead.Subscribe(x => ChangeReadState());
             SetDefault();
@@ -198,7 +198,7 @@ public class Go_MailAbstract : MonoBehaviour, IPointerClickHandler
         {
             // An unread plain mail is marked read through the network; otherwise the mail is
             // opened.
-            if(!data.IsRead.Value && data.mailitemType == MailBoxBiz.MailAbstractState.Mail)
+            if(!data.IsRead.Value && data.mailitemType == MailitemType.None)
             {
                 biz.mailBoxNet.ReadMail(data.Mail_Id);
             }

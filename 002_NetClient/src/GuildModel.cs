@@ -131,6 +131,7 @@ public class GuildModel : IPersistent, IGuildData, IGuildCreat, IGuildApplyJoin,
     private Action<bool> blessAwardCallBack;
     private Action<bool> mutualHelpHeroCallBack;
     private Action<bool> requestHeroShardHelpCallBack;
+    private Action<bool> donateHeroShardCallBack;
     private Action<bool> mutualHelpChestCallBack;
     private Action<bool> requestUgcBoxHelpCallBack;
     private Action<bool> helpUgcBoxCallBack;
@@ -1384,6 +1385,34 @@ public class GuildModel : IPersistent, IGuildData, IGuildCreat, IGuildApplyJoin,
             ok = true;
         }
         Callback(ref requestHeroShardHelpCallBack, ok);
+    }
+
+    /// <summary>
+    /// Gives one shard to a member's request: the player's donations today and the request's
+    /// count go up by one.
+    /// </summary>
+    public void GuildDonateHeroShard(int _helpId, Action<bool> _callBack)
+    {
+        donateHeroShardCallBack = _callBack;
+        operateHelpId = _helpId;
+        ProtoSender.Send_GuildDonateHeroShard(_helpId, OnRecv_DonateHeroShard);
+    }
+
+    private void OnRecv_DonateHeroShard(ProtoSend _protoSend, ProtoRecv _protoRecv)
+    {
+        bool ok = _protoRecv.InCode == InCodes.OpOk;
+        if (ok)
+        {
+            todayDonateTimes++;
+            for (int i = 0; i < heroHelpList.Count; i++)
+            {
+                if (heroHelpList[i].helpID == operateHelpId)
+                {
+                    heroHelpList[i].completedonate++;
+                }
+            }
+        }
+        Callback(ref donateHeroShardCallBack, ok);
     }
 
     private void OnAddHeroShardHelpNotify(ProtoRecv _protoRecv)

@@ -20,6 +20,7 @@ public class GuildMutualHelpBiz : CatBizBase
 
     private Action<bool> guildHelpUgcBoxCallBack;
     private Action<bool> guildRequestUgcBoxHelpCallBack;
+    private Action<bool> guildDonateHeroShardCallBack;
 
     /// <summary> 英雄互助列表需要刷新 </summary>
     public event Action RefreshHeroHelpList;
@@ -118,6 +119,29 @@ public class GuildMutualHelpBiz : CatBizBase
         if (RefreshHeroHelpList != null)
         {
             RefreshHeroHelpList();
+        }
+    }
+
+    /// <summary>
+    /// Gives one shard to a member's request; on success the day's donation count redraws.
+    /// </summary>
+    public void GuildDonateHeroShard(int _helpId, Action<bool> _callBack)
+    {
+        guildDonateHeroShardCallBack = _callBack;
+        guildModel.GuildDonateHeroShard(_helpId, GuildDonateHeroShardCallBack);
+    }
+
+    private void GuildDonateHeroShardCallBack(bool _isOk)
+    {
+        if (_isOk && RefreshDonateHeroShardNum != null)
+        {
+            RefreshDonateHeroShardNum();
+        }
+        if (guildDonateHeroShardCallBack != null)
+        {
+            Action<bool> callBack = guildDonateHeroShardCallBack;
+            guildDonateHeroShardCallBack = null;
+            callBack(_isOk);
         }
     }
 

@@ -74,7 +74,7 @@ public class GuildMutualHelpChestSelectWin : UIBaseWindow
         if (box0 !=null)
         {
             // Locked chests cannot be posted; the click only shows a tip.
-            if (box0.state.Value== UGCChestControl.State.Locked)
+            if (box0.state.Value== UGCChestState.Closs)
             {
                 GameMessage.TipsMessage(GameMessage.GetLang("ChestLocked"), 200f, 1f);
                 return;
@@ -88,7 +88,7 @@ public class GuildMutualHelpChestSelectWin : UIBaseWindow
     {
         if (box1 != null)
         {
-            if (box1.state.Value == UGCChestControl.State.Locked)
+            if (box1.state.Value == UGCChestState.Closs)
             {
                 GameMessage.TipsMessage(GameMessage.GetLang("ChestLocked"), 200f, 1f);
                 return;
@@ -100,7 +100,7 @@ public class GuildMutualHelpChestSelectWin : UIBaseWindow
     {
         if (box2 != null)
         {
-            if (box2.state.Value == UGCChestControl.State.Locked)
+            if (box2.state.Value == UGCChestState.Closs)
             {
                 GameMessage.TipsMessage(GameMessage.GetLang("ChestLocked"), 200f, 1f);
                 return;

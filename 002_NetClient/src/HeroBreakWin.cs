@@ -326,12 +326,12 @@ public class HeroBreakWin : UIBaseWindow, IEscapeClickHandler
             if (currHeroLevel < nextLevelRequirement)
             {
                 txtBreakLevelTip.text                   = GameMessage.GetLang("HeroBreakUnlockLevel",nextLevelRequirement);
-                imgBreak.SetSprite("Btn_02_Gray_H");
+                RefIcon.SetSprite(imgBreak, "Btn_02_Gray_H");
             }
             else
             {
                 txtBreakLevelTip.text                   = GameMessage.GetLang("$Win_HeroBreak_06");
-                imgBreak.SetSprite("Btn_02_brown_H");
+                RefIcon.SetSprite(imgBreak, "Btn_02_brown_H");
             }
 
             // 突破道具需求
@@ -709,17 +709,17 @@ public class HeroBreakWin : UIBaseWindow, IEscapeClickHandler
             int currCount                       = Singleton<ItemManager>.Instance.GetItemNum(itemId);
             RefUniformItem refDataExt           = RefUniformItem.GetRefdata(itemId);
 
-            imgIcon.SetSprite(refDataExt.Icon);
+            RefIcon.SetSprite(imgIcon, refDataExt.Icon);
             
             // The frame is picked by quality. Other frame types leave whatever sprite the frame
             // already had.
             switch ((ItemFrameType)refDataExt.FrameType)
             {
                 case ItemFrameType.Normal:
-                    imgFrame.SetSprite(string.Format("equipQualityFrame_{0}", refDataExt.Quality));
+                    RefIcon.SetSprite(imgFrame, string.Format("equipQualityFrame_{0}", refDataExt.Quality));
                     break;
                 case ItemFrameType.Shard:
-                    imgFrame.SetSprite(string.Format("shardQualityFrame_{0}", refDataExt.Quality));
+                    RefIcon.SetSprite(imgFrame, string.Format("shardQualityFrame_{0}", refDataExt.Quality));
                     break;
             }
 

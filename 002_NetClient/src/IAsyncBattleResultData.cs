@@ -10,6 +10,10 @@ public interface IAsyncBattleResultData
     void Send_GetResult(PVPCompleteType _type,List<PlayerBattleData> _battleData,List<FightDataCheatCheck> _cheatList);
     List<ItemStack> GetItemDraw();
     /// <summary>
+    /// The equipment among the draw rewards, by instance id.
+    /// </summary>
+    Dictionary<int, HeroEquip> GetEquiDraw();
+    /// <summary>
     /// Returned as a UniRx ReactiveProperty so callers can subscribe to changes of the draw count
     /// instead of polling it.
     /// </summary>

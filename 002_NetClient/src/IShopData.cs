@@ -20,6 +20,12 @@ public interface IShopData
     /// <returns></returns>
     List<Good> GetGoodListByShopType(ShopType shopType);
 
+    /// <summary> The arena shop's normal (reputation) rack </summary>
+    List<Good> GetArenaReputationGoodList();
+
+    /// <summary> The arena shop's bonus rack </summary>
+    List<Good> GetArenaBonusGoodList();
+
     /// <summary>
     /// 主动刷新线上战斗里程/枭熊战斗里程的的商品
     /// </summary>

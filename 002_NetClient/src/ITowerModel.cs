@@ -39,7 +39,7 @@ public interface ITowerModel
     /// <summary>
     /// The tower id is a byte here, while GetFightTowerId returns an int.
     /// </summary>
-    void TowerBeginFight(byte _towerId, Action<bool> _callBack);
+    void TowerBeginFight(byte _towerId, Action<bool> _callBack = null);
 
     /// <summary>
     /// A win also sends stars, battle data and cheat-check entries, and a loss sends only battle

@@ -14,11 +14,11 @@ public interface ITrialModel
 
     /// <summary> Requests the trial query difficulty info. </summary>
     /// <param name="_requestTrialQueryDifficultyInfoCallBack">Request trial query difficulty info call back.</param>
-    void RequestTrialQueryDifficultyInfo(byte triaType, Action<bool> _requestTrialQueryDifficultyInfoCallBack);
+    void RequestTrialQueryDifficultyInfo(byte triaType, Action<bool> _requestTrialQueryDifficultyInfoCallBack = null);
 
     /// <summary> Requests the trial begin fight. </summary>
     /// <param name="_requestTrialBeginFight">Request trial begin fight.</param>
-    void RequestTrialBeginFight(Action<bool> _requestTrialBeginFight);
+    void RequestTrialBeginFight(Action<bool> _requestTrialBeginFight = null);
 
     /// <summary> 发送试炼之地副本的战斗胜利信息 </summary>
     /// <param name="_kill_mob">按测试人员要求，自由模式不加该数据，传0即可，收总获得奖励的数据正常通是本次自由模式之前的</param>

@@ -135,6 +135,25 @@ public class LuckDrawState : State
 	{
 		return true;
 	}
+
+	/// <summary>
+	/// Set by a state that is done: sets the trigger of its transitions, so the next check takes
+	/// the first of them once.
+	/// </summary>
+	public bool trigger
+	{
+		get
+		{
+			return transitionList.Exists(x => x.trigger);
+		}
+		set
+		{
+			for (int i = 0; i < transitionList.Count; i++)
+			{
+				transitionList[i].trigger = value;
+			}
+		}
+	}
 }
 
 

@@ -13,6 +13,8 @@ public class MysteryStoreViewBiz : CatBizBase
         Info,
         Upgrade,
         Mystery,
+        /// <summary> The window picks the tab: the shop, else upgrade when upgradable </summary>
+        Auto,
     }
 
     ViewType m_VType;

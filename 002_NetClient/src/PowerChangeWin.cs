@@ -126,7 +126,7 @@ public class PowerChangeWin : UIBaseWindow
         if (isShowEffect)
         {
             FMODUnity.RuntimeManager.PlayOneShot("event:/ui/vfx/E_UI_Power");
-            Singleton<SFXPlay>.Instance.PlayUIEffect(Go_Power, "E_TeamPower_1", windowType: this.winInfo.windowType);
+            Singleton<SFXPlay>.Instance.PlayUIEffect(Go_Power, "E_TeamPower_1", _winType: this.winInfo.windowType);
         }
         
         // Counts from 1 to 0 over about one second; Lerp(after, before, t) moves the text from
@@ -155,7 +155,7 @@ public class PowerChangeWin : UIBaseWindow
            
 
             tempFloat = 1f;
-            moveEffect = Singleton<SFXPlay>.Instance.PlayUIEffect(Go_Power, "E_TeamPower_2", windowType: this.winInfo.windowType);
+            moveEffect = Singleton<SFXPlay>.Instance.PlayUIEffect(Go_Power, "E_TeamPower_2", _winType: this.winInfo.windowType);
 
 
             //第三段：上升特效飞到右上角，回复1.5，知道动画结束
@@ -171,7 +171,7 @@ public class PowerChangeWin : UIBaseWindow
                 yield return null;
             }
 
-            var endEffect = Singleton<SFXPlay>.Instance.PlayUIEffect(textGameObject, "E_TeamPower_3", windowType: this.winInfo.windowType);
+            var endEffect = Singleton<SFXPlay>.Instance.PlayUIEffect(textGameObject, "E_TeamPower_3", _winType: this.winInfo.windowType);
             moveEffect.gameObject.Destroy();
 
 

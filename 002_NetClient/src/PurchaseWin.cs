@@ -78,7 +78,7 @@ public class PurchaseWin : UIBaseWindow, IEscapeClickHandler
     {
         Good good = mItemPurchaseBiz.mBindGood;
         RefUniformItem itemAckItem = RefUniformItem.GetRefdata(good.itemId);
-        mTxtBuy.text = string.Format(GameMessage.GetLang("AsyncVigorPurchase"), good.GetCostCurrencyNum(), itemAckItem.gainValue);
+        mTxtBuy.text = string.Format(GameMessage.GetLang("AsyncVigorPurchase"), good.GetCostCurrencyNum(1), itemAckItem.gainValue);
         // Shows the purchase count against its limit, for example "2/5" when buyTimes is 2 and
         // totalTimes is 5.
         mTxt_Num.text = string.Format("{0}/{1}", good.buyTimes, good.totalTimes);
@@ -101,17 +101,17 @@ public class PurchaseWin : UIBaseWindow, IEscapeClickHandler
         RefUniformItem itemGetItem = RefUniformItem.GetRefdata(itemAckItem.gainId);
         // Each cap is checked with an amount of 1, so the buy is refused only when not even one
         // more point fits.
-        if (itemGetItem.ItemType == ItemType.Vigour && !Singleton<CurrencyMgr>.Instance.Editor.VigorCanAdd(1))
+        if (itemGetItem.ItemType == ItemType.Vigour && !Singleton<CurrencyMgr>.Instance.Editor.VigorCanAdd(1, false))
         {
             GameMessage.TipsMessage(RefLanguage.GetLanguage("VigorFull").Content, 200, 1f);
             return;
         }
-        if (itemGetItem.ItemType == ItemType.Energy && !Singleton<CurrencyMgr>.Instance.Editor.EnergyCanAdd(1))
+        if (itemGetItem.ItemType == ItemType.Energy && !Singleton<CurrencyMgr>.Instance.Editor.EnergyCanAdd(1, false))
         {
             GameMessage.TipsMessage(RefLanguage.GetLanguage("EnergyFull").Content, 200, 1f);
             return;
         }
-        if (itemGetItem.ItemType == ItemType.Petroleum && !Singleton<CurrencyMgr>.Instance.Editor.PetroleumCanAdd(1))
+        if (itemGetItem.ItemType == ItemType.Petroleum && !Singleton<CurrencyMgr>.Instance.Editor.PetroleumCanAdd(1, false))
         {
             GameMessage.TipsMessage(RefLanguage.GetLanguage("PetroleumFullTip").Content, 200, 1f);
             return;

@@ -54,7 +54,7 @@ public class QuestGuidePanel : MonoBehaviour, IPointerClickHandler
         this.gameObject.SetActive(_isActive);
     }
 
-    public void SetGuideContent(GuildMode _mode, int _id = 0, QuestProgress _progress = null)
+    public void SetGuideContent(GuildMode _mode, int _id = 0, QuestProgress _progress = default(QuestProgress))
     {
         // 重新设置前先停住背景的特效
         Singleton<SFXPlay>.Instance.Stop(txtName.gameObject);

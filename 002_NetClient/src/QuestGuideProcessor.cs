@@ -302,7 +302,7 @@ public class QuestGuideProcessor
             // Sharing opens the social page and immediately reports completion to the server,
             // because the share itself gives no callback here.
             case QuestContent.DailyCommunityShare:
-                Singleton<ThirdPlatformManager>.Instance.RalvilorSDKFacebookFanPages();  //社交分享
+                Singleton<ThirdPlatformManager>.Instance.EfunSDKFacebookFanPages();  //社交分享
                 QuestModel model = Singleton<PersistentMgr>.Instance.GetInterface<QuestModel>(); //额外处理
                 model.RequestShareComplete();
                 break;

@@ -397,6 +397,19 @@ public class ShopModel : IShopData, IPersistent
         return good;
     }
     /// <summary>
+    /// A copy of the normal rack, so a caller may sort it.
+    /// </summary>
+    public List<Good> GetArenaReputationGoodList()
+    {
+        return new List<Good>(arenaReputationGoodList);
+    }
+
+    public List<Good> GetArenaBonusGoodList()
+    {
+        return new List<Good>(arenaBonusList);
+    }
+
+    /// <summary>
     /// 得到商品列表
     /// </summary>
     /// <param name="shopType">Shop type.</param>

@@ -47,7 +47,7 @@ public class StageStarRewardBiz : CatBizBase
     /// for the same chapter counts its stars twice; for example, 12 normal + 6 elite adds 18 each
     /// time.
     /// </summary>
-    void Init(RefChapter _chapterInfo)
+    public void Init(RefChapter _chapterInfo)
     {
         bool isNormalUnLock = false;
         bool isHardUnLock = false;

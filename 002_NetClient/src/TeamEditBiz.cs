@@ -107,6 +107,12 @@ public class TeamEditBiz : CatBizBase
 
     public TeamEditType mWinType { get; private set; }
 
+    /// <summary>
+    /// Where going back from the team editor leads (set by an entry that must reopen its own
+    /// screen); the window runs it once and clears it.
+    /// </summary>
+    public Action OnBackAction;
+
     int mRequirePower = 0;
 
     public int RequirePower { get { return mRequirePower; } }

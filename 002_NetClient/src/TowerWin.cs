@@ -543,7 +543,7 @@ public class TowerWin : UIBaseWindow, IEscapeClickHandler
 	void BtnTeamEdit_OnClick()
 	{
 		Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.Tower;
-		TeamEditBiz bizData = new TeamEditBiz(true, EDungeonType.Tower, EDungeonTeamType.Attacker, TeamEditType.Tower, _combatPowerLimit: requirePower);
+		TeamEditBiz bizData = new TeamEditBiz(true, EDungeonType.Tower, EDungeonTeamType.Attacker, TeamEditType.Tower, _requirePower: requirePower);
 		Singleton<UIWindowController>.Instance.OpenWindow("TeamEditWin", bizData, (w) =>
 		{
 			// After the team editor opens, the fight-tower flag is cleared and this window closes.
