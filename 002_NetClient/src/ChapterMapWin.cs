@@ -80,7 +80,7 @@ public class ChapterMapWin : UIBaseWindow
         }
         var stage = Singleton<StageMgr>.Instance.Stage as MainStage;
         if(stage != null)
-             stage.AreaConverter.ConvertChapterToWorld();
+             stage.AreaConverter.ConvertChapterToWorld(null);
 
         CharacterMgr.Instance.curAreaIndex.Value = 0;
     }

@@ -13,11 +13,6 @@ public class GeneralDefine : Singleton<GeneralDefine>
     /// </summary>
     public static ActorEnvironment actorEnvironment = ActorEnvironment.BATTLE;
 
-    /// <summary>
-    /// No hero: the team editor's captain before one is chosen (it tests for -1).
-    /// </summary>
-    public const int HeroIdInvaild = -1;
-
     public bool IsFirstFight = false;
 	public int MaxUniqueLevel = 3;
     //竞技场可领取3次奖励
@@ -38,6 +33,11 @@ public class GeneralDefine : Singleton<GeneralDefine>
     public float AlwaysShowHpPer = 0.2f;
 
     public int MaxEquStar = 15;
+
+    /// <summary>
+    /// No hero: the team editor's captain before one is chosen (it tests for -1).
+    /// </summary>
+    public const int HeroIdInvaild = -1;
     #region 符文
     //符文最大等级
     public List<int> GlyphyMaxLevel = new List<int>

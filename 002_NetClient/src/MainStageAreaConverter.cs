@@ -213,16 +213,6 @@ public class MainStageAreaConverter
     }
 
     /// <summary>
-    /// Leaves a chapter's map for the world map: the chapter's windows close and the world's
-    /// windows, bubbles and music come back.
-    /// </summary>
-    public void ConvertChapterToWorld()
-    {
-        OnBeginConvert();
-        OnEnterWorld();
-    }
-
-    /// <summary>
     /// Unlike the animated switch, this resets the home camera and reactivates its GameObject, for
     /// cases where it may have been deactivated.
     /// </summary>
