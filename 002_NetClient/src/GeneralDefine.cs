@@ -54,6 +54,11 @@ public class GeneralDefine : Singleton<GeneralDefine>
     public float AlwaysShowHpPer = 0.2f;
 
     public int MaxEquStar = 15;
+
+    /// <summary>
+    /// No hero: the team editor's captain before one is chosen (it tests for -1).
+    /// </summary>
+    public const int HeroIdInvaild = -1;
     #region 符文
     //符文最大等级
     public List<int> GlyphyMaxLevel = new List<int>
