@@ -1068,7 +1068,7 @@ public class AsyncArenaModel : IAsyncArenaData, IAyncArenaTeam, IAsyncBattleHero
                         RefUniformItem.GetRefdata(resp._reward[i]._item_id);
                     switch (item.ItemType)
                     {
-                        case ItemType.HeroExp:
+                        case ItemType.TeamExp:
                             featExp = (int)resp._reward[i]._quantity;
                             break;
                         case ItemType.Diamond:
@@ -1115,6 +1115,20 @@ public class AsyncArenaModel : IAsyncArenaData, IAyncArenaTeam, IAsyncBattleHero
     public List<ItemStack> GetItemDraw()
     {
         return this.DrawItem;
+    }
+
+    public Dictionary<int, HeroEquip> GetEquiDraw()
+    {
+        Dictionary<int, HeroEquip> equips = new Dictionary<int, HeroEquip>();
+        for (int i = 0; i < this.DrawItem.Count; i++)
+        {
+            HeroEquip equip = this.DrawItem[i] as HeroEquip;
+            if (equip != null)
+            {
+                equips[equip.InstanceId] = equip;
+            }
+        }
+        return equips;
     }
 
     public ReactiveProperty<int> GetDrawNum()

@@ -18,7 +18,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr> {
                    case InCodes.FSSetMoveIntentionOk:
                        break;
                    case InCodes.OpNg:
-                       _protoRecv.Buffer.ReadUTF8String();
+                       _protoRecv.GetProtoBodyStream().ReadUtf8StringZ();
                        break;
                }
            }
@@ -34,7 +34,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr> {
                     case InCodes.FSSetStopIntentionOk:
                         break;
                     case InCodes.OpNg:
-                        _protoRecv.Buffer.ReadUTF8String();
+                        _protoRecv.GetProtoBodyStream().ReadUtf8StringZ();
                         break;
                 }
             }
@@ -217,7 +217,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr> {
         ProtoSender.Send_FSSetLoadingProgress(_progress, delegate (ProtoSend _protoSend, ProtoRecv _protoRecv) {
             switch (_protoRecv.InCode) {
                 case InCodes.OpNg:
-                    _protoRecv.Buffer.ReadUTF8String();
+                    _protoRecv.GetProtoBodyStream().ReadUtf8StringZ();
                     break;
             }
         }
@@ -235,21 +235,21 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr> {
 
         List<string> _cloneResourceList = new List<string>();
 
-        yield return _onProgress(0);
+        _onProgress(0); yield return null;
         while (bHero == false) {
             bProgress = NetBattleMgr.Instance.GetCurKnightProgress();
             if (bProgress >= 60) {
                 bHero = true;
                 break;
             }
-            yield return _onProgress(bProgress);
+            _onProgress(bProgress); yield return null;
 
             yield return null;
         }
 
         //1、PreLoadNetHeros
 
-        yield return _onProgress(bProgress);
+        _onProgress(bProgress); yield return null;
         BattleObjPreloadingController.Instance.controll(delegate () {
             List<AssetInfo> assetInfos = new List<AssetInfo>();
 
@@ -283,12 +283,12 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr> {
 
         });
 
-        yield return _onProgress(bProgress);
+        _onProgress(bProgress); yield return null;
 
         int cachedPF = 0;
         //2、CacheResources
 
-        yield return _onProgress(cachedPF);
+        _onProgress(cachedPF); yield return null;
         while (bResource == false) {
             bProgress = NetBattleMgr.Instance.GetCurKnightProgress();
 
@@ -296,7 +296,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr> {
             // frame while progress sits between 40 and 99.
             if (cachedPF != 40 && bProgress >= 40) {
                 cachedPF = 40;
-                yield return _onProgress(cachedPF);
+                _onProgress(cachedPF); yield return null;
                 continue;
             }
 
@@ -309,7 +309,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr> {
             yield return null;
         }
 
-        yield return _onProgress(cachedPF);
+        _onProgress(cachedPF); yield return null;
     }
     #endregion
     /// <summary>
@@ -679,15 +679,15 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr> {
         if (actorInfo.Actor is CombinedActor) {
             if (_fsHero._special_state == EnumNetHeroChangeState.Noumenon) {
                 RefSkill RefSkill1 = NetBehaviorObj.GetAssistChg2NoumenonRefSkill(actorInfo);
-                netHero.SetSkill(false, (ushort)0, 0f, 0f, 0f, actorInfo.Position.x, actorInfo.Position.z, actorInfo.Actor.transform.eulerAngles.y, (uint)RefSkill1.Id,0, new List<FSSummonHero>(), new List<ushort>(), this.LocalTimeMs);
+                netHero.SetSkill(false, (ushort)0, 0f, 0f, 0f, actorInfo.Position.x, actorInfo.Position.z, actorInfo.Actor.transform.eulerAngles.y, (uint)RefSkill1.Id,0, new List<FSSummonHero>(), new List<ushort>(), this.LocalTimeMs, false);
             } else if (_fsHero._special_state == EnumNetHeroChangeState.Spirit) {
                 RefSkill RefSkill1 = NetBehaviorObj.GetNoumenonChg2assistRefSkill(actorInfo);
-                netHero.SetSkill(false, (ushort)0, 0f, 0f, 0f, actorInfo.Position.x, actorInfo.Position.z, actorInfo.Actor.transform.eulerAngles.y, (uint)RefSkill1.Id, 0, new List<FSSummonHero>(), new List<ushort>(), this.LocalTimeMs);
+                netHero.SetSkill(false, (ushort)0, 0f, 0f, 0f, actorInfo.Position.x, actorInfo.Position.z, actorInfo.Actor.transform.eulerAngles.y, (uint)RefSkill1.Id, 0, new List<FSSummonHero>(), new List<ushort>(), this.LocalTimeMs, false);
             } else {
                 CombinedActor combinedActor = actorInfo.Actor as CombinedActor;
                 combinedActor.PartActorDead();
                 RefSkill RefSkill1 = NetBehaviorObj.GetAssistChg2NoumenonRefSkill(actorInfo);
-                netHero.SetSkill(false, (ushort)0, 0f, 0f, 0f, actorInfo.Position.x, actorInfo.Position.z, actorInfo.Actor.transform.eulerAngles.y, (uint)RefSkill1.Id, 0, new List<FSSummonHero>(), new List<ushort>(), this.LocalTimeMs);
+                netHero.SetSkill(false, (ushort)0, 0f, 0f, 0f, actorInfo.Position.x, actorInfo.Position.z, actorInfo.Actor.transform.eulerAngles.y, (uint)RefSkill1.Id, 0, new List<FSSummonHero>(), new List<ushort>(), this.LocalTimeMs, false);
             }
         }
         return netHero;
@@ -758,7 +758,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr> {
         string summonDisappearEffect = actorInfo.Refdata.SummonDisappearEffect;
         // A summon's expiry is the local time plus the life time it was sent with. For summons
         // rebuilt in Load, that is the time left from FSInitSummonHero.
-        netHero.Init(actorInfo, _fsStopState, _fsMoveState, _fsMoveAlongState, false, false, _groupId, true, this.LocalTimeMs + _fsSummonHero._life_time, summonEffect, _summonEffectScale, summonDisappearEffect);
+        netHero.Init(actorInfo, _fsStopState, _fsMoveState, _fsMoveAlongState, false, false, _groupId, true, this.LocalTimeMs + _fsSummonHero._life_time, summonEffect, _summonEffectScale, summonDisappearEffect, false, 0, 0, 0, 0);
         this.d_allAliveSummonHeros.Add(nNewHeroInstId, netHero);
         return netHero;
     }
