@@ -18,9 +18,10 @@ Writes
       the text tables of data/refdata (RefDataMgr's tables and the language text), where the
       engine stand-in's Resources and AssetBundle loads read text assets.
   <out>/Data/StreamingAssets/InstallAssetBundle/android/assetversion.txt
-      the list of the bundles installed with the game that hold those text tables
-      (refdata_<region> and language, the names LocalAssetMgr loads them from), which
-      RefAssetVersionMgr reads when the installed bundles are in use.
+      the list of the bundles installed with the game: those that hold the text tables
+      (refdata_<region> and language, the names LocalAssetMgr loads them from) and those named in
+      data/installed_bundles.txt (the UI, scene and model bundles the game loads its prefabs
+      from), which RefAssetVersionMgr reads when the installed bundles are in use.
 """
 import argparse
 import glob
@@ -229,7 +230,14 @@ def write_install_list(out, region):
     folder = os.path.join(out, 'Data', 'StreamingAssets', 'InstallAssetBundle', 'android')
     os.makedirs(folder, exist_ok=True)
     rows = ['资源\t版本\t优先级\t大小\t校验', 'string\tint\tint\tint\tstring', 'Path\tVersion\tPriority\tSize\tCrc']
-    for bundle in ('refdata_%s.7z' % region, 'language.7z'):
+    bundles = ['refdata_%s.7z' % region, 'language.7z']
+    listed = os.path.join(HERE, 'installed_bundles.txt')
+    if os.path.exists(listed):
+        for line in open(listed, encoding='utf-8'):
+            line = line.strip()
+            if line and not line.startswith('#') and line not in bundles:
+                bundles.append(line)
+    for bundle in bundles:
         rows.append('%s\t1\t0\t0\t' % bundle)
     path = os.path.join(folder, 'assetversion.txt')
     with open(path, 'w', encoding='utf-8') as f:

@@ -4,8 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// The component on the Game/CatGame object that Launch creates: the game's central object, kept
-/// across scene loads. It runs the start-up (Start: the client and asset version checks, the
-/// config, the UI root, the player's managers, then the login stage) and, every frame, the
+/// across scene loads. It runs the start-up (Start: the UI root, the client and asset version
+/// checks, the config, the player's managers, then the login stage) and, every frame, the
 /// server sessions' message dispatch. It owns the game's time scale and the screen scale against
 /// the UI's design height; switching between the main city, the guild and dungeons, and going back
 /// to the login, are in CatGame.Stage.cs. A scene run on its own has no CatGame: that is a unit
@@ -72,14 +72,22 @@ public partial class CatGame : SingletonMonoBehaviour<CatGame>
 
     /// <summary>
     /// The start-up, one step after the other, each waiting for the one before: the debug config,
-    /// the platform environment, the client version check (a newer client may be required), the
-    /// asset version check and the bundles of the start priorities, the config tables and the
-    /// language, the UI root, the player's data managers, then the login stage.
+    /// the asset pools, the UI root (the version and download windows and message boxes show on it), the platform
+    /// environment, the client version check (a newer client may be required), the asset version
+    /// check, the pre-stage text, the bundles of the start priorities, the config tables and the
+    /// in-game text, the player's data managers, then the login stage.
     /// </summary>
     IEnumerator Start()
     {
         CatDebugger.Log(TimeUtil.GetNowTimeString() + " CatGame Start ......");
         CDebug.ApplyConfig();
+
+        // The roots the asset manager pools effects and UI prefabs under.
+        yield return CoDelegator.Coroutine(Singleton<LocalAssetMgr>.Instance.Init());
+
+        // UI根节点
+        Singleton<UIWindowMgr>.Instance.Init();
+        WinMsg.SendMsg(WinMsgType.CreateUIRoot);
 
         Singleton<ThirdPlatformManager>.Instance.InitPHPServerType();
         Singleton<ThirdPlatformManager>.Instance.LaunchGame();
@@ -94,9 +102,18 @@ public partial class CatGame : SingletonMonoBehaviour<CatGame>
             }
         }
 
-        // 资源版本检查, then the bundles the start needs in memory
+        // 资源版本检查
         Singleton<AssetVersionMgr>.Instance.RequestAssetVersion();
         while (!AssetVersionMgr.sIsProcessOK)
+        {
+            yield return null;
+        }
+
+        // The text shown before the config is in (download and login windows), then the bundles
+        // the start needs in memory.
+        bool prestageLanguage = false;
+        Singleton<RefDataMgr>.Instance.InitLanguage(false, true, null, () => { prestageLanguage = true; });
+        while (!prestageLanguage)
         {
             yield return null;
         }
@@ -110,35 +127,33 @@ public partial class CatGame : SingletonMonoBehaviour<CatGame>
             yield return null;
         }
         bool inGameLanguage = false;
-        bool prestageLanguage = false;
-        Singleton<RefDataMgr>.Instance.InitLanguage(true, true, () => { inGameLanguage = true; }, () => { prestageLanguage = true; });
-        while (!inGameLanguage || !prestageLanguage)
+        Singleton<RefDataMgr>.Instance.InitLanguage(true, false, () => { inGameLanguage = true; }, null);
+        while (!inGameLanguage)
         {
             yield return null;
         }
 
-        // UI根节点
-        Singleton<UIWindowMgr>.Instance.Init();
-        WinMsg.SendMsg(WinMsgType.CreateUIRoot);
-
-        // The player's data: the models and the managers that keep the server's notifies.
-        Singleton<PersistentMgr>.Instance.Init();
+        // The player's data: the managers that keep the server's notifies, then the models, which
+        // follow the managers' values.
         Singleton<CharacterMgr>.Instance.Init();
         Singleton<CurrencyMgr>.Instance.Init();
         Singleton<ItemManager>.Instance.Initialize();
+        Singleton<PersistentMgr>.Instance.Init();
 
         Singleton<StageMgr>.Instance.LoadStage(GameStage.Login);
         CatDebugger.Log(TimeUtil.GetNowTimeString() + " CatGame Start End !!!");
     }
 
     /// <summary>
-    /// The server sessions hand the messages their threads received to the game here, on the
-    /// main thread, once a frame.
+    /// Once a frame, on the main thread: the server sessions hand the messages their threads
+    /// received to the game, and the window controller opens the windows whose prefabs have
+    /// loaded.
     /// </summary>
     void Update()
     {
         LogicSession.Instance.OnFrameUpdate();
         FightSession.Instance.OnFrameUpdate();
+        Singleton<UIWindowController>.Instance.Update();
     }
 
     void OnApplicationQuit()

@@ -285,7 +285,7 @@ namespace Player
         ///   click PATH             taps the object at PATH (a window's name or a root object, then
         ///                          the children's names, e.g. LoginWin/Go_Login/Btn_Login)
         ///   type PATH TEXT         types TEXT into the input field at PATH (the rest of the line)
-        ///   expect-text TEXT       fails unless an open window shows TEXT
+        ///   expect-text TEXT       runs frames until an open window shows TEXT
         /// A tap waits (up to WaitFrames) until its object is there, shown and input is on.
         /// </summary>
         public bool PlaySteps(IEnumerable<string> _lines)
@@ -338,7 +338,7 @@ namespace Player
                         return TypeInto(path, split < 0 ? string.Empty : rest.Substring(split + 1));
                     }
                 case "expect-text":
-                    return OpenWindows().Any(w => Texts(w).Any(t => t.Value.Contains(rest))) ? null : "no open window shows it";
+                    return Engine.RunUntil(() => OpenWindows().Any(w => Texts(w).Any(t => t.Value.Contains(rest))), settings.WaitFrames) ? null : "no open window showed it";
                 default:
                     return "unknown step";
             }
@@ -350,7 +350,7 @@ namespace Player
             GameObject target = null;
             if (!Engine.RunUntil(() => (target = Find(_path)) != null && Tappable(target), settings.WaitFrames))
             {
-                return target == null ? "no object at that path" : "the object is hidden or takes no taps";
+                return target == null ? "no object at that path" : WhyNoTap(target);
             }
             PointerEventData data = new PointerEventData(EventSystem.current) { position = Vector2.zero };
             Deliver<IPointerDownHandler>(target, h => h.OnPointerDown(data));
@@ -368,7 +368,7 @@ namespace Player
             GameObject target = null;
             if (!Engine.RunUntil(() => (target = Find(_path)) != null && Tappable(target), settings.WaitFrames))
             {
-                return target == null ? "no object at that path" : "the field is hidden or takes no taps";
+                return target == null ? "no object at that path" : WhyNoTap(target);
             }
             InputField field = target.GetComponent<InputField>();
             if (field == null || !field.IsInteractable())
@@ -391,7 +391,16 @@ namespace Player
                 {
                     foreach (T h in handlers)
                     {
-                        _call(h);
+                        // As Unity's event system does, a handler's exception is logged and the
+                        // game goes on.
+                        try
+                        {
+                            _call(h);
+                        }
+                        catch (Exception e)
+                        {
+                            UnityEngine.Debug.LogException(e);
+                        }
                     }
                     return true;
                 }
@@ -417,6 +426,29 @@ namespace Player
                 }
             }
             return true;
+        }
+
+        private static string WhyNoTap(GameObject _go)
+        {
+            if (!_go.activeInHierarchy)
+            {
+                return "the object is hidden";
+            }
+            if (EventSystem.current == null || !EventSystem.current.isActiveAndEnabled)
+            {
+                return "input is off (no event system enabled)";
+            }
+            for (Transform t = _go.transform; t != null; t = t.parent)
+            {
+                foreach (CanvasGroup group in t.GetComponents<CanvasGroup>())
+                {
+                    if (group.enabled && !group.blocksRaycasts)
+                    {
+                        return "taps are blocked at " + t.name;
+                    }
+                }
+            }
+            return "the object takes no taps";
         }
 
         /// <summary>The object at a path: an open window's name or a root object's, then child names. Nothing is made.</summary>

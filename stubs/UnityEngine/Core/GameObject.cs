@@ -212,7 +212,10 @@ namespace UnityEngine
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             if (!includeInactive && !activeInHierarchy && !m_IsAsset) return null;
-            return FindInChildren(this, type, includeInactive);
+            Component found = FindInChildren(this, type, includeInactive);
+            // On a placeholder, a component found nowhere below is added blank to the object itself.
+            if (found == null && m_Placeholder) found = GetOrAddPlaceholderComponent(type);
+            return found;
         }
 
         private static Component FindInChildren(GameObject go, Type type, bool includeInactive)
