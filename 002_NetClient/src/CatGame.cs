@@ -85,8 +85,10 @@ public partial class CatGame : SingletonMonoBehaviour<CatGame>
         // The roots the asset manager pools effects and UI prefabs under.
         yield return CoDelegator.Coroutine(Singleton<LocalAssetMgr>.Instance.Init());
 
-        // UI根节点
+        // UI根节点, and the two waiting indicators (the logic session's and the one of window loads
+        // and the fight session)
         Singleton<UIWindowMgr>.Instance.Init();
+        Singleton<WaitingLink>.Instance.Init();
         WinMsg.SendMsg(WinMsgType.CreateUIRoot);
 
         Singleton<ThirdPlatformManager>.Instance.InitPHPServerType();
@@ -138,6 +140,7 @@ public partial class CatGame : SingletonMonoBehaviour<CatGame>
         Singleton<CharacterMgr>.Instance.Init();
         Singleton<CurrencyMgr>.Instance.Init();
         Singleton<ItemManager>.Instance.Initialize();
+        Singleton<GameGuideManager>.Instance.Init();
         Singleton<PersistentMgr>.Instance.Init();
 
         Singleton<StageMgr>.Instance.LoadStage(GameStage.Login);

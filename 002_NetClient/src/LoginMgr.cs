@@ -674,6 +674,46 @@ public class LoginMgr : Singleton<LoginMgr>
     }
 
     /// <summary>
+    /// LogicSession: the player's snapshot that EnterWorld is answered with (also after a
+    /// reconnection): the role, its currencies, the guide progress, the main city's buildings and
+    /// the timers of the buildings' production.
+    /// </summary>
+    public void OnPlayerInfo(MyPlayerInfo2 _info)
+    {
+        CharacterMgr character = Singleton<CharacterMgr>.Instance;
+        character.TeamName.Value = _info._name;
+        character.TeamLevel.Value = _info._level;
+        character.Exp.Value = (int)_info._exp;
+        character.VipLevel.Value = _info._vip_level;
+        character.VipExp.Value = (int)_info._vip_exp;
+        character.PlayerId.Value = (int)_info._player_id;
+        character.Sex.Value = _info._sex;
+        ThirdPlatformConfig.PlayerID = _info._player_id;
+        ThirdPlatformConfig.PlayerName = _info._name;
+        ThirdPlatformConfig.PlayerLevel = _info._level;
+
+        ICurrencyData currency = Singleton<CurrencyMgr>.Instance.Data;
+        currency.InitCurrencyValue((int)_info._gold, ItemType.Gold);
+        currency.InitCurrencyValue((int)_info._diamond, ItemType.Diamond);
+        currency.InitCurrencyValue(_info._energy, ItemType.Energy);
+        currency.InitCurrencyValue((int)_info._crystal, ItemType.Crystal);
+        currency.InitCurrencyValue(_info._vigour, ItemType.Vigour);
+        currency.InitCurrencyValue(_info._petroleum, ItemType.Petroleum);
+        currency.InitCurrencyValue((int)_info._prestige, ItemType.Reputation);
+        currency.InitCurrencyValue((int)_info._cloud_iron, ItemType.CloudIron);
+
+        Singleton<GameGuideManager>.Instance.SetGuideStep(_info._guide);
+
+        IMainCityNetWork mainCity = Singleton<PersistentMgr>.Instance.GetInterface<IMainCityNetWork>();
+        if (!string.IsNullOrEmpty(_info._bldgs_info))
+        {
+            mainCity.SetBuildingBaseData(_info._bldgs_info);
+        }
+        mainCity.SetBuildingTimerData(_info._timer_set);
+        Singleton<PersistentMgr>.Instance.GetInterface<IProduceNet>().InitProduceData(_info._timer_set);
+    }
+
+    /// <summary>
     /// LogicSession: the game server refused the login; back to the server window.
     /// </summary>
     public void OnLogicLoginFailed(InCodes _code)

@@ -623,8 +623,9 @@ namespace NetClient
         }
 
         /// <summary>
-        /// Enters the world with the account's role. The reply ends the building: the session is
-        /// built (the built events run) and, on a login the player started, the main city loads.
+        /// Enters the world with the account's role. The reply (the player's snapshot, handed to
+        /// LoginMgr.OnPlayerInfo) ends the building: the session is built (the built events run)
+        /// and, on a login the player started, the main city loads.
         /// </summary>
         public void EnterWorld()
         {
@@ -654,6 +655,14 @@ namespace NetClient
                 CatDebugger.LogError(string.Format("LogicSession.OnResp_EnterWorld 进入世界失败 {0}", _protoRecv.InCode));
                 Singleton<LoginMgr>.Instance.OnLogicLoginFailed(_protoRecv.InCode);
                 return;
+            }
+
+            // The reply is the player's snapshot; the game takes it in before the built events run.
+            if (_protoRecv.InCode == InCodes.MyPlayerInfo2)
+            {
+                MyPlayerInfo2 _info = new MyPlayerInfo2();
+                _protoRecv.UnPack(_info);
+                Singleton<LoginMgr>.Instance.OnPlayerInfo(_info);
             }
 
             bool _firstEnter = !b_flag_rebuild && b_isNewLogin;

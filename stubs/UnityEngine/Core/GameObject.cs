@@ -365,6 +365,8 @@ namespace UnityEngine
                 if (rootOnly && go.m_Transform.m_Parent != null) continue;
                 if (rest == null) return go;
                 Transform found = go.m_Transform.FindPath(rest, true);
+                // Under a placeholder root, a missing path is made blank, as Transform.Find does.
+                if (found == null && go.m_Placeholder) found = Placeholders.CreatePath(go.m_Transform, rest);
                 if (found != null && found.m_GameObject.activeInHierarchy) return found.m_GameObject;
             }
             return null;
