@@ -14,7 +14,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-namespace Player
+namespace StartPlayer
 {
     public class PlayerRun
     {

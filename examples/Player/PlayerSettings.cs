@@ -8,7 +8,7 @@ using System.IO;
 using System.Reflection;
 using System.Text.Json;
 
-namespace Player
+namespace StartPlayer
 {
     public class PlayerSettings
     {

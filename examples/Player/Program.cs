@@ -3,7 +3,7 @@
 //   dotnet run --project examples/Player [-- settings.json] [Name=value ...]
 using System;
 
-namespace Player
+namespace StartPlayer
 {
     public static class Program
     {
