@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using Tests.Config;
 using Tests.Hero;
 using UnityEngine;
@@ -23,10 +24,14 @@ namespace Tests.UGC
             // An L-shaped trap: two cells along the row, two down the column.
             HeroTableRows.Add("RefUGCTrap", ("id", CatMathUtil.UGCTrapRefDataId(TrapId, 1)), ("cardId", TrapId), ("level", 1),
                 ("tileType", "TYPE_TRAP"), ("setNum", 3), ("unit_x", 2), ("unit_z", 2));
-            Singleton<PersistentMgr>.Instance.Init();
-            // The opponent's castle being laid out is level 1, so slots open at level 0 are usable.
-            Singleton<PersistentMgr>.Instance.GetInterface<UGCMapModel>().SetUGCSceneOpponentInfoList(
-                new List<UGCSceneOpponentInfo> { new UGCSceneOpponentInfo { mMapLevel = 1 } });
+            // Only the UGC map model is registered (PersistentMgr.Init would build every model, and
+            // some read activity tables that do not ship). The castle laid out is the guide castle at
+            // position 1, level 1, so slots open at level 0 are usable.
+            UGCMapModel model = new UGCMapModel();
+            typeof(PersistentMgr).GetMethod("Register", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(Singleton<PersistentMgr>.Instance, new object[] { model });
+            model.SetUGCSceneOpponentInfoList(new List<UGCSceneOpponentInfo> { new UGCSceneOpponentInfo { mPosId = 1, mMapLevel = 1 } });
+            model.RequestUGCOpponentDetail(1, null);
         }
 
         // 3 rows x 4 columns, index = row * 4 + column:
