@@ -15,7 +15,13 @@ public class GuildHeroHelpInfiniteItem : InfiniteItem
     private Text txtSelf;
     private Text txtSendTime;
     private Text txtShard;
-    protected GuildMutualHelpScrollRect guildMutualHelpScrollRect;
+    /// <summary>
+    /// The list the row belongs to (set when the list binds its rows).
+    /// </summary>
+    protected GuildMutualHelpScrollRect guildMutualHelpScrollRect
+    {
+        get { return (GuildMutualHelpScrollRect)scrollRect; }
+    }
     private MutualHelpHero info;
 
     protected override void Awake()
@@ -28,7 +34,6 @@ public class GuildHeroHelpInfiniteItem : InfiniteItem
         txtSendTime = UGUITool.GetChildControl<Text>(this.gameObject, "Go_Group/Go_Player/Txt_SendTime");
         txtShard = UGUITool.GetChildControl<Text>(this.gameObject, "Go_Group/Go_Get/Slider_Shard/Txt_Shard");
         btnGiving.onClick.AddListener(btnGivingOn_Click);
-        guildMutualHelpScrollRect = (GuildMutualHelpScrollRect)scrollRect;
     }
 
     protected override void OnDestroy()

@@ -14,7 +14,13 @@ public class HeroInheritSelectInfiniteItem : InfiniteItem
     private GameObject goSelected;
     private GameObject goNotOwned;
     private Button btnSelect;
-    protected HeroInheritSelectScrollRect heroInheritSelectScrollRect;
+    /// <summary>
+    /// The list the row belongs to (set when the list binds its rows).
+    /// </summary>
+    protected HeroInheritSelectScrollRect heroInheritSelectScrollRect
+    {
+        get { return (HeroInheritSelectScrollRect)scrollRect; }
+    }
     private HeroInheritBiz.CandidateInfo info;
 
     protected override void Awake()
@@ -25,7 +31,6 @@ public class HeroInheritSelectInfiniteItem : InfiniteItem
         goNotOwned = transform.Find("Go_Hero/Img_NotOwned").gameObject;
         btnSelect = UGUITool.GetChildControl<Button>(this.gameObject, "Btn_Select");
         btnSelect.onClick.AddListener(BtnSelect_OnClick);
-        heroInheritSelectScrollRect = (HeroInheritSelectScrollRect)scrollRect;
     }
 
     protected override void OnDestroy()
