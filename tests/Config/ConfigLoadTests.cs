@@ -17,6 +17,11 @@ namespace Tests.Config
             savedRoot = UnityEngine.Engine.DataRoot;
             UnityEngine.Engine.DataRoot = data.Root;
             global::Config.GetConfig().releaseRegion = ShippedConfigData.Region;
+            // The game-wide object the start creates (Launch); bundle loading asks it about memory.
+            new UnityEngine.GameObject("GameBase").AddComponent<GameBase>();
+            // The asset manager names the table bundle after the region when it is built; one built
+            // by an earlier test before the region was set would look for "refdata_.unity3d".
+            typeof(Singleton<LocalAssetMgr>).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         }
 
         public void Dispose()

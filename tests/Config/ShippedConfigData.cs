@@ -4,22 +4,30 @@ using System.IO;
 
 namespace Tests.Config
 {
-    // The shipped config data, built once per test class by the project's own script
-    // (002_NetClient/data/build_config_data.py) into a fresh data folder.
+    // The shipped config data, built once per test run by the project's own script
+    // (002_NetClient/data/build_config_data.py) into a fresh data folder. Once for the run, not per
+    // class: the game's config manager is a singleton that keeps the database it opened first.
     public sealed class ShippedConfigData : IDisposable
     {
         public const string Region = "EN";
 
-        public string Root { get; }
+        private static readonly Lazy<string> s_Root = new Lazy<string>(Build);
+
+        public string Root => s_Root.Value;
 
         public ShippedConfigData()
+        {
+            _ = Root;
+        }
+
+        private static string Build()
         {
             string repo = AppContext.BaseDirectory;
             while (!File.Exists(Path.Combine(repo, "Game.sln")))
             {
                 repo = Path.GetDirectoryName(repo) ?? throw new InvalidOperationException("Game.sln not found above the tests");
             }
-            Root = Path.Combine(Path.GetTempPath(), "config-data-" + Guid.NewGuid().ToString("N"));
+            string root = Path.Combine(Path.GetTempPath(), "config-data-" + Guid.NewGuid().ToString("N"));
             ProcessStartInfo start = new ProcessStartInfo("python3")
             {
                 RedirectStandardOutput = true,
@@ -27,7 +35,7 @@ namespace Tests.Config
             };
             start.ArgumentList.Add(Path.Combine(repo, "002_NetClient", "data", "build_config_data.py"));
             start.ArgumentList.Add("--out");
-            start.ArgumentList.Add(Root);
+            start.ArgumentList.Add(root);
             start.ArgumentList.Add("--region");
             start.ArgumentList.Add(Region);
             using Process process = Process.Start(start);
@@ -37,6 +45,11 @@ namespace Tests.Config
             {
                 throw new InvalidOperationException("build_config_data.py failed: " + output);
             }
+            AppDomain.CurrentDomain.ProcessExit += (_, _) =>
+            {
+                try { Directory.Delete(root, true); } catch (IOException) { }
+            };
+            return root;
         }
 
         public string DatabaseName => "CatConfigData_" + Region + ".unity3d";
@@ -45,7 +58,6 @@ namespace Tests.Config
 
         public void Dispose()
         {
-            try { Directory.Delete(Root, true); } catch (IOException) { }
         }
     }
 }

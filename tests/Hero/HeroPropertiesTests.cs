@@ -57,14 +57,33 @@ namespace Tests.Hero
             {
                 HeroTableRows.Add("RefUgcCardGroupAttribute", ("ID", 9901 + i), ("ReachType", groups[i]), ("ReachCondition", 1));
             }
+            // The magic array (whose red point the hero model keeps) opens at a team level far off.
+            HeroTableRows.Add("RefFunctionOpen", ("Id", (int)FuncId.MagicArray), ("TeamLevelNeed", 99));
             ReloadWholeTables();
+        }
+
+        // Only the models the hero job reads are registered (after the player's data they follow):
+        // PersistentMgr.Init would build every model, and some read general values that do not ship.
+        static void RegisterHeroModels()
+        {
+            Singleton<CharacterMgr>.Instance.Init();
+            IPersistent[] models = { new HeroArrayModel(), new MainCityModel(), new UGCCultivateModel() };
+            foreach (IPersistent model in models)
+            {
+                typeof(PersistentMgr).GetMethod("Register", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(Singleton<PersistentMgr>.Instance, new object[] { model });
+            }
+            foreach (IPersistent model in models)
+            {
+                model.Init();
+            }
         }
 
         [Fact]
         public void PropertiesFollowLevelStarAndEquipment()
         {
             GeneralDefine.HeroList = new List<int> { HeroId };
-            Singleton<PersistentMgr>.Instance.Init();
+            RegisterHeroModels();
             HeroModule.BizHero.Initialize();
             Assert.False(HeroModule.BizHero.IsHeroActived(HeroId));
 
@@ -100,7 +119,7 @@ namespace Tests.Hero
             }
             ReloadWholeTables();
             GeneralDefine.HeroList = heroes;
-            Singleton<PersistentMgr>.Instance.Init();
+            RegisterHeroModels();
             HeroModule.BizHero.Initialize();
             // Seven owned heroes with powers 10..70; 9118 stays locked.
             for (int i = 0; i < 7; i++)
