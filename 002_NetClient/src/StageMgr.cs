@@ -644,6 +644,24 @@ public class StageMgr : Singleton<StageMgr>
     }
 
     /// <summary>
+    /// Moves the main scene's background from part partAIndex to part partBIndex: loads the
+    /// scene part named sceneName followed by partBIndex additively, then unloads part partAIndex.
+    /// </summary>
+    public IEnumerator LoadSceneBg(LoadSceneBgParamter arg)
+    {
+        while (isBgLoading)
+        {
+            yield return null;
+        }
+        isBgLoading = true;
+        yield return Application.LoadLevelAdditiveAsync(arg.sceneName + arg.partBIndex);
+        isBgLoading = false;
+        preScenePart = arg.partAIndex;
+        yield return UnLoadSceneBg(new LoadSceneBgParamter(arg.sceneName, arg.stageName, arg.partBIndex, arg.partAIndex));
+        preScenePart = arg.partBIndex;
+    }
+
+    /// <summary>
     /// Waits for any earlier unload to finish first. The log prints preScenePart, but the object
     /// that is destroyed is named with partBIndex.
     /// </summary>
