@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Tests.Config;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Battle
+{
+    // Mobs in a single-player dungeon: the stage's battle manager holds them by group.
+    [Collection("Engine")]
+    public class ActorCombatTests : IClassFixture<ShippedConfigData>, IDisposable
+    {
+        private readonly BaseBattleManager battle;
+        private readonly EDungeonType savedType;
+        private int nextInstId;
+
+        public ActorCombatTests(ShippedConfigData _data)
+        {
+            Tests.Core.PlayerData.OpenConfig(_data);
+            savedType = Singleton<DungeonMgr>.Instance.EDungeonType;
+            Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.LevelChallenge;
+            battle = new GameObject("battle").AddComponent<SinglePlayerBattleManager>();
+            new GameObject("dungeon").AddComponent<DungeonStage>().BattleMgr = battle;
+        }
+
+        public void Dispose()
+        {
+            Singleton<StageMgr>.Instance.UnRegistInst();
+            Singleton<DungeonMgr>.Instance.EDungeonType = savedType;
+            UnityEngine.Engine.Reset();
+        }
+
+        // A table row as the reader leaves it: lists empty, texts empty.
+        private static T Row<T>(T _row)
+        {
+            foreach (FieldInfo field in typeof(T).GetFields())
+            {
+                if (field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(List<>) && field.GetValue(_row) == null)
+                {
+                    field.SetValue(_row, Activator.CreateInstance(field.FieldType));
+                }
+                else if (field.FieldType == typeof(string) && field.GetValue(_row) == null)
+                {
+                    field.SetValue(_row, string.Empty);
+                }
+            }
+            return _row;
+        }
+
+        // A ranged mob made as ActorInfo.Create makes one on its model (a Mob with its present
+        // info and animator), with the given health, joined to a group of the battle.
+        private ActorInfo AddMob(string _name, Vector3 _position, int _hp, int _group)
+        {
+            GameObject go = new GameObject(_name, typeof(ActorPresentInfo), typeof(Animator));
+            Mob mob = go.AddComponent<Mob>();
+            mob.InstId = ++nextInstId;
+            RefActor row = Row(new RefActor { Id = 1001, ActorType = EActorType.Mob, armsType = ArmsType.LandRange });
+            mob.Exhibition(false, row);
+            ConstructorInfo ctor = typeof(ActorInfo).GetConstructor(BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(RefActor), typeof(Actor) }, null);
+            ActorInfo info = (ActorInfo)ctor.Invoke(new object[] { row, mob });
+            info.Properties.Hp.Value = _hp;
+            go.transform.position = _position;
+            battle.AddActor(info, _group, _group == 1 ? EFighterType.Attacker : EFighterType.Defencer);
+            return info;
+        }
+
+        // An AI branch "alive and an enemy in alert range 10 -> chase, else rest": with two
+        // enemies in range the condition picks the weaker as the target and the chase runs; with
+        // both dead (the one left alive out of range) and no target, the rest runs.
+        [Fact]
+        public void TheAiTargetsTheWeakerEnemyInRange()
+        {
+            ActorInfo self = AddMob("self", Vector3.zero, 100, 1);
+            ActorInfo weak = AddMob("weak", new Vector3(3, 0, 0), 20, 2);
+            ActorInfo strong = AddMob("strong", new Vector3(0, 0, 4), 80, 2);
+            AddMob("far", new Vector3(30, 0, 0), 5, 2);
+            AIAction_Idle chase = new AIAction_Idle("chase");
+            AIAction_Idle rest = new AIAction_Idle("rest");
+            AIAction_BranchNode ai = AIAction_BranchNode.Create("mob",
+                AICondition_SetNode.Create("see enemy", new AICondition_Alive(), new AICondition_CheckEnenyHpMin(10f)), chase, rest);
+
+            Assert.True(ai.ExecuteAction(self));
+            Assert.Same(chase, self.Actor.AI.CurActionNode);
+            Assert.Same(weak.Actor, self.Actor.TargetActor);
+
+            weak.Properties.Hp.Value = 0;
+            strong.Properties.Hp.Value = 0;
+            self.Actor.TargetActor = null;
+            ai.ExecuteAction(self);
+            Assert.Same(rest, self.Actor.AI.CurActionNode);
+        }
+
+        // A normal physical attack (a skill phase of 100% physical damage) takes from the target's
+        // HP its attacker's PhysAtk less half its own PhysDef, but never less than a tenth of the
+        // attack.
+        [Fact]
+        public void AnAttackTakesHpByAttackAndDefence()
+        {
+            DungeonStage.stageData = Row(new StageData());
+            ActorInfo attacker = AddMob("attacker", Vector3.zero, 100, 1);
+            ActorInfo target = AddMob("target", new Vector3(2, 0, 0), 80, 2);
+            attacker.Properties.Set(ActorPropertyType.PhysAtk, 40);
+            RefSkillPhase phase = Row(new RefSkillPhase { DamageType = DamageType.PhysDmg, PhysDmgPercent_f = 10000, AttackType = AttackType.Normal });
+
+            void Hit()
+            {
+                AttackInfo hit = AttackInfo.Spawn();
+                hit.casterActor = attacker.Actor;
+                hit.casterActorInfo = attacker;
+                hit.skillInfo = Row(new RefSkill());
+                hit.skillPhaseInfo = phase;
+                hit.hitData = new HitData { effectTargetType = HitEffectTargetType.Enemy };
+                target.DealAttacked(hit);
+            }
+
+            target.Properties.Set(ActorPropertyType.PhysDef, 20);
+            Hit();
+            Assert.Equal(50, target.Properties.Hp.Value);
+            target.Properties.Set(ActorPropertyType.PhysDef, 200);
+            Hit();
+            Assert.Equal(46, target.Properties.Hp.Value);
+        }
+    }
+}
