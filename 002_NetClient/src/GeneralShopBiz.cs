@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using UniRx;
 
 /// <summary>
 /// Holds the goods of the current shop type and hands them out in pages of six; one instance at a
@@ -14,7 +15,22 @@ public class GeneralShopBiz : CatBizBase {
 	private System.Action closeShopCallBack;
 	private System.Action<bool> dataReadyCallBack;
 	private System.Action<bool> shopRefreshCallBack;
-	private List<Good> goodList;
+	private List<Good> goodList { get { return mCurShowGoodList.Value; } set { mCurShowGoodList.Value = value; } }
+
+	/// <summary>
+	/// The goods of the current shop, as shown.
+	/// </summary>
+	public ReactiveProperty<List<Good>> mCurShowGoodList = new ReactiveProperty<List<Good>>();
+
+	/// <summary>
+	/// The shop shown (currentShopType).
+	/// </summary>
+	public ReactiveProperty<ShopType> mCurShopType = new ReactiveProperty<ShopType>();
+
+	/// <summary>
+	/// The player's diamonds, which a refresh may cost.
+	/// </summary>
+	public ReactiveProperty<int> mDiamondNum { get { return Singleton<CurrencyMgr>.Instance.DiamondCount; } }
 	private int RefreshBrandId;
 	private static GeneralShopBiz biz;
 
@@ -29,7 +45,7 @@ public class GeneralShopBiz : CatBizBase {
 	/// </summary>
 	public static ShopType shopTypeRecord { get; private set; }
 
-	public ShopType currentShopType { get; private set; }
+	public ShopType currentShopType { get { return mCurShopType.Value; } private set { mCurShopType.Value = value; } }
 
 	public int currentGroupIndex { get; private set; }
 	public int groupCount {
@@ -238,6 +254,22 @@ public class GeneralShopBiz : CatBizBase {
 
 	public ShopRefreshData GetRefreshData(ShopType type) {
 		return shopModel.GetShopRefreshData(type);
+	}
+
+	/// <summary>
+	/// The refresh data of a shop, which holds the countdown to its next refresh.
+	/// </summary>
+	public ShopRefreshData GetRefreshLeftTime(ShopType type) {
+		return shopModel.GetShopRefreshData(type);
+	}
+
+	/// <summary>
+	/// Stops following the shop's refreshes and purchases (a window that keeps this biz open no
+	/// longer wants them).
+	/// </summary>
+	public void RemoveSubscribe() {
+		MsgSender.UnregisterMsg (SendType.GeneralShopBuyReturn, OnGeneralShopBuyReturn);
+		shopModel.ShopRefreshEvent -= OnShopRefreshEvent;
 	}
 
 	public int GetRefreshCost() {

@@ -19,19 +19,25 @@ public class ShopRefreshData
         set
         {
             mLeftSecond = value;
+            mNextRefreshLeftTime.Value = (int)value;
         }
     }
 
-    private int mRefreshTimes;
+    /// <summary>
+    /// The countdown in whole seconds, for the windows that show it.
+    /// </summary>
+    public ReactiveProperty<int> mNextRefreshLeftTime = new ReactiveProperty<int>(0);
+
+    public ReactiveProperty<int> mRefreshTimes = new ReactiveProperty<int>(0);
     public int refreshTimes
     {
         get
         {
-            return mRefreshTimes;
+            return mRefreshTimes.Value;
         }
         set
         {
-            mRefreshTimes = value;
+            mRefreshTimes.Value = value;
         }
     }
 
