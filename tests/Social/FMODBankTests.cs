@@ -4,7 +4,8 @@ using Xunit;
 namespace Tests.Social
 {
     // The sound banks of a stage, through the game's bank manager and the FMOD stand-in.
-    [Collection("Sound")]
+    // Stages that run frames in the "Engine" tests load and unload banks too, so these run with them, one at a time.
+    [Collection("Engine")]
     public class FMODBankTests
     {
         public FMODBankTests()
