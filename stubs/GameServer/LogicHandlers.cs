@@ -4,16 +4,49 @@
 // creation (AllocPlayerRoleName -> AllocPlayerRoleNameOk, CreatePlayerRole -> PlayerRoleBriefInfo /
 // NameAlreadyExists / OpNg), EnterWorld -> MyPlayerInfo2 followed by the level, VIP and currency
 // notifies; GetMyPlayerInfo(2), GetServerTime, QueryCreateTime, SetGuideData; and what the main city asks for when
-// it opens (MainWin's DailyPlayChallengeQuery, the quest guide's TaskQueryMainLine). A request it
-// does not serve is answered OpNg and logged, so the client's callback runs its failure branch.
+// it opens (MainWin's DailyPlayChallengeQuery, the quest guide's TaskQueryMainLine). Each area's
+// requests are served in a file of its own (LogicHandlers.<Area>.cs): a method marked
+// [Serves(OutCodes.X)] answers X. A request it does not serve is answered OpNg and logged, so the
+// client's callback runs its failure branch.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Security.Cryptography;
 using NetClient;
 
 namespace GameServer
 {
-    public class LogicHandlers
+    /// <summary>Marks a LogicHandlers method (LogicConnection, Packet) that answers these requests.</summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public class ServesAttribute : Attribute
+    {
+        public readonly OutCodes[] Codes;
+
+        public ServesAttribute(params OutCodes[] _codes)
+        {
+            Codes = _codes;
+        }
+    }
+
+    /// <summary>
+    /// Marks a LogicHandlers method (PlayerStore.Role, MyPlayerInfo2) that puts an area's part of
+    /// the role into the EnterWorld snapshot.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public class FillsSnapshotAttribute : Attribute
+    {
+    }
+
+    /// <summary>
+    /// Marks a LogicHandlers method (LogicConnection, PlayerStore.Role) that sends an area's
+    /// notifies after the EnterWorld snapshot.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public class AfterEnterWorldAttribute : Attribute
+    {
+    }
+
+    public partial class LogicHandlers
     {
         private readonly Settings settings;
         private readonly PlayerStore store;
@@ -23,10 +56,47 @@ namespace GameServer
         /// </summary>
         private readonly Dictionary<string, string> loginStrs = new Dictionary<string, string>();
 
+        /// <summary>The area files' handlers, by the request they answer.</summary>
+        private readonly Dictionary<OutCodes, Action<LogicConnection, Packet>> served = new Dictionary<OutCodes, Action<LogicConnection, Packet>>();
+        private readonly List<Action<PlayerStore.Role, MyPlayerInfo2>> snapshotFillers = new List<Action<PlayerStore.Role, MyPlayerInfo2>>();
+        private readonly List<Action<LogicConnection, PlayerStore.Role>> enterWorldNotifiers = new List<Action<LogicConnection, PlayerStore.Role>>();
+        /// <summary>The open connections (the server's list; lock it to read it).</summary>
+        public List<LogicConnection> Connections = new List<LogicConnection>();
+
         public LogicHandlers(Settings _settings, PlayerStore _store)
         {
             settings = _settings;
             store = _store;
+            foreach (MethodInfo method in typeof(LogicHandlers).GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (method.GetCustomAttribute<FillsSnapshotAttribute>() != null)
+                {
+                    snapshotFillers.Add((Action<PlayerStore.Role, MyPlayerInfo2>)method.CreateDelegate(typeof(Action<PlayerStore.Role, MyPlayerInfo2>), this));
+                }
+                if (method.GetCustomAttribute<AfterEnterWorldAttribute>() != null)
+                {
+                    enterWorldNotifiers.Add((Action<LogicConnection, PlayerStore.Role>)method.CreateDelegate(typeof(Action<LogicConnection, PlayerStore.Role>), this));
+                }
+                ServesAttribute serves = method.GetCustomAttribute<ServesAttribute>();
+                if (serves == null)
+                {
+                    continue;
+                }
+                Action<LogicConnection, Packet> handler = (Action<LogicConnection, Packet>)method.CreateDelegate(typeof(Action<LogicConnection, Packet>), this);
+                foreach (OutCodes code in serves.Codes)
+                {
+                    served.Add(code, handler);
+                }
+            }
+        }
+
+        /// <summary>The connections of the roles in the world, for the notifies other players get.</summary>
+        private List<LogicConnection> InWorld()
+        {
+            lock (Connections)
+            {
+                return Connections.FindAll(c => c.Role != null);
+            }
         }
 
         public void Handle(LogicConnection _c, Packet _p)
@@ -90,6 +160,12 @@ namespace GameServer
                         TaskQueryMainLine(_c, _p);
                         return;
                     default:
+                        Action<LogicConnection, Packet> handler;
+                        if (served.TryGetValue(code, out handler))
+                        {
+                            handler(_c, _p);
+                            return;
+                        }
                         Log.Info(string.Format("logic: {0} is not served by the stand-in", code));
                         _c.Reply(_p, InCodes.OpNg, null);
                         return;
@@ -267,6 +343,16 @@ namespace GameServer
             vip._vip_level = (byte)role.VipLevel;
             vip._vip_exp = role.VipExp;
             _c.Notify(InCodes.UpdateVipInfoNotify, vip);
+            NotifyCurrencies(_c, role);
+            foreach (Action<LogicConnection, PlayerStore.Role> notify in enterWorldNotifiers)
+            {
+                notify(_c, role);
+            }
+        }
+
+        /// <summary>The role's currencies as the notifies the game keeps them up to date with (after each spend or gain).</summary>
+        private static void NotifyCurrencies(LogicConnection _c, PlayerStore.Role role)
+        {
             _c.Notify(InCodes.UpdateGoldNotify, new UpdateGoldNotify { _value = role.Gold });
             _c.Notify(InCodes.UpdateDiamondNotify, new UpdateDiamondNotify { _value = role.Diamond });
             _c.Notify(InCodes.UpdateCrystalNotify, new UpdateCrystalNotify { _value = role.Crystal });
@@ -303,6 +389,10 @@ namespace GameServer
                 h._star = (byte)hero.Star;
                 h._rank = (byte)hero.Rank;
                 info._hero_set.Add(h);
+            }
+            foreach (Action<PlayerStore.Role, MyPlayerInfo2> fill in snapshotFillers)
+            {
+                fill(_role, info);
             }
             return info;
         }

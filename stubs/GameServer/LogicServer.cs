@@ -18,7 +18,7 @@ namespace GameServer
     {
         private readonly TcpListener listener;
         private readonly LogicHandlers handlers;
-        private readonly List<LogicConnection> connections = new List<LogicConnection>();
+        private readonly List<LogicConnection> connections;
         private Thread acceptThread;
         private volatile bool stopping;
 
@@ -26,6 +26,7 @@ namespace GameServer
         {
             listener = new TcpListener(IPAddress.Parse(_settings.Host), _settings.LogicPort);
             handlers = new LogicHandlers(_settings, _store);
+            connections = handlers.Connections;
         }
 
         public int Port { get { return ((IPEndPoint)listener.LocalEndpoint).Port; } }

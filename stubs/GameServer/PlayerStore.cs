@@ -1,7 +1,8 @@
 // Stand-in for the game's servers: their player data (accounts as the PHP sign-in and AccLogin
 // know them, and each account's role per game server: level, currencies, heroes, guide and quest
 // progress as the logic server's replies carry them). Kept in memory and saved after each change
-// to players.json in the data folder.
+// to players.json in the data folder. Each area keeps its part of a role (or of the server's data) in
+// a file of its own (PlayerStore.<Area>.cs), as more fields of these partial classes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,9 +11,9 @@ using System.Text.Json;
 
 namespace GameServer
 {
-    public class PlayerStore
+    public partial class PlayerStore
     {
-        public class Hero
+        public partial class Hero
         {
             public int Id;
             public int Level = 1;
@@ -21,7 +22,7 @@ namespace GameServer
             public int Rank;
         }
 
-        public class Role
+        public partial class Role
         {
             public string ServerId = string.Empty;
             public uint PlayerId;
@@ -59,7 +60,7 @@ namespace GameServer
             public List<Role> Roles = new List<Role>();
         }
 
-        public class Data
+        public partial class Data
         {
             public int NextAccountId = 1;
             public uint NextPlayerId = 10001;
