@@ -18,7 +18,8 @@ namespace GameServer
             public int Id;
             public int Level = 1;
             public uint Exp;
-            public int Star = 1;
+            /// <summary>Tens are the star, units the phase (BizHero reads _star so): a new hero is star 1, phase 0.</summary>
+            public int Star = 10;
             public int Rank;
         }
 
@@ -147,6 +148,8 @@ namespace GameServer
                 Diamond = _settings.StartDiamond,
                 Energy = _settings.StartEnergy,
                 Vigour = _settings.StartVigour,
+                Level = Math.Max(1, _settings.StartLevel),
+                VipLevel = _settings.StartVipLevel,
                 CreateTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
             };
             if (_heroId > 0)

@@ -53,6 +53,10 @@ namespace GameServer
         public uint StartDiamond = 0;
         public uint StartEnergy = 0;
         public uint StartVigour = 0;
+        /// <summary>The team level of a new role (most features open at level 10 or 20: RefFunctionOpen).</summary>
+        public int StartLevel = 1;
+        /// <summary>The VIP level of a new role.</summary>
+        public int StartVipLevel = 0;
 
         public class Notice
         {
@@ -91,6 +95,12 @@ namespace GameServer
                 foreach (JsonProperty p in doc.RootElement.EnumerateObject())
                 {
                     FieldInfo field = Field(p.Name);
+                    if (p.Value.ValueKind == JsonValueKind.String && field.FieldType != typeof(string))
+                    {
+                        // A value given as text (Server.Name=value on the Player's command line) takes the setting's own type.
+                        Set(p.Name, p.Value.GetString());
+                        continue;
+                    }
                     field.SetValue(this, JsonSerializer.Deserialize(p.Value.GetRawText(), field.FieldType, JsonOptions));
                 }
             }
