@@ -1,5 +1,3 @@
-using System;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -9,22 +7,16 @@ namespace Tests.Engine
     public class GameBehaviourTests
     {
         // The game's own scripts on the engine loop: CloudAnimation (Start, then Update each frame)
-        // and HeartBeatScale (Awake, OnEnable/OnDisable, a coroutine started by name). Both compile
-        // with the engine stand-in alone; they are looked up by name because LeftOut.props keeps them
-        // out of the build until the lead regenerates it (until then this test finds them absent).
+        // and HeartBeatScale (Awake, OnEnable/OnDisable, a coroutine started by name).
         [Fact]
         public void GameScriptsRunThroughAwakeStartUpdateAndACoroutine()
         {
-            Assembly game = typeof(NetClient.AccLogin).Assembly;
-            Type cloudType = game.GetType("CloudAnimation");
-            Type heartType = game.GetType("HeartBeatScale");
-            if (cloudType == null || heartType == null) return;
             UnityEngine.Engine.Reset();
 
             // 30 units a second at 30 frames a second: one unit a frame, back to `left` past `right`.
             GameObject cloudObject = new GameObject("cloud");
-            dynamic cloud = cloudObject.AddComponent(cloudType);
-            cloud.direction = (dynamic)Enum.ToObject(game.GetType("cloudDirection"), 1);
+            CloudAnimation cloud = cloudObject.AddComponent<CloudAnimation>();
+            cloud.direction = cloudDirection.FromLeft;
             cloud.velocity = 30f;
             cloud.left = -1f;
             cloud.right = 2.5f;
@@ -36,7 +28,7 @@ namespace Tests.Engine
             // The beat swells the scale and settles back on the scale Awake saw, after 0.5 s.
             GameObject heartObject = new GameObject("heart");
             heartObject.transform.localScale = new Vector3(2f, 2f, 2f);
-            dynamic heart = heartObject.AddComponent(heartType);
+            HeartBeatScale heart = heartObject.AddComponent<HeartBeatScale>();
             heart.Trigger(1.5f, 0.5f);
             UnityEngine.Engine.Run(7);
             Assert.True(heartObject.transform.localScale.x > 2.5f);
