@@ -156,6 +156,7 @@ namespace GameServer
             {
                 role.Heroes.Add(new Hero { Id = _heroId });
             }
+            role.Items = new Dictionary<int, int>(StartItems);
             _account.Roles.Add(role);
             Save();
             return role;
