@@ -711,6 +711,36 @@ public class LoginMgr : Singleton<LoginMgr>
         }
         mainCity.SetBuildingTimerData(_info._timer_set);
         Singleton<PersistentMgr>.Instance.GetInterface<IProduceNet>().InitProduceData(_info._timer_set);
+
+        // Heroes, star souls, equipment (worn on its hero or in the bag), items and the head icon; a hero's properties are computed as it is activated and dressed.
+        StarSoulModel starSouls = Singleton<PersistentMgr>.Instance.GetInterface<StarSoulModel>();
+        starSouls.UpdateServerStarSoulSet(_info._star_souls);
+        Func<EquipInfo, int, HeroEquip> toEquip = (_e, _heroId) => new HeroEquip((int)_e._inst_id, new Item(_e._item_id), _heroId, _e._star_phase, _e._star, _e._level,
+            _e._refine_lv, _e._refine_exp, (int)_e._exp, _e._break_lv, null, _heroId != 0, _e._glyphs_info, _e._rand_attr);
+        Dictionary<int, HeroEquip> equips = new Dictionary<int, HeroEquip>();
+        HeroModule.BizHero.Initialize();
+        for (int i = 0; i < _info._hero_set.Count; i++)
+        {
+            HeroInfo4 hero = _info._hero_set[i];
+            starSouls.UpdateServerStarSoulSet(hero._star_soul_set, hero._hero_id);
+            HeroModule.BizHero.ActiveHero(hero._hero_id, (int)hero._exp, hero._level, hero._star);
+            for (int j = 0; j < hero._equips.Count; j++)
+            {
+                HeroEquip worn = toEquip(hero._equips[j]._equip, hero._hero_id);
+                equips[worn.InstanceId] = worn;
+                HeroModule.BizHero.DataHeroWearEquip(worn, hero._hero_id);
+            }
+        }
+        for (int i = 0; i < _info._equip_set.Count; i++)
+        {
+            equips[(int)_info._equip_set[i]._inst_id] = toEquip(_info._equip_set[i], 0);
+        }
+        Singleton<ItemManager>.Instance.AddEquipment(equips);
+        for (int i = 0; i < _info._other_item_set.Count; i++)
+        {
+            Singleton<ItemManager>.Instance.SetOneItem(_info._other_item_set[i]._item_id, _info._other_item_set[i]._quantity);
+        }
+        character.ChangeTeamHeadIcon(_info._icon);
     }
 
     /// <summary>
