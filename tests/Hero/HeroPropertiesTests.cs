@@ -44,9 +44,13 @@ namespace Tests.Hero
             {
                 HeroTableRows.Add("RefHeroSkillPower", ("skillIdx", i), ("powPer", 0.0), ("powAbs", 0.0));
             }
-            // Combat power weighs PhysAtk twice and MaxHp by half.
+            // Combat power weighs PhysAtk twice and MaxHp by half; MagicAtk and the defences count nothing.
             HeroTableRows.Add("RefProperties", ("Property", 16), ("valueFix", 2.0));
             HeroTableRows.Add("RefProperties", ("Property", 15), ("valueFix", 0.5));
+            for (int property = 17; property <= 19; property++)
+            {
+                HeroTableRows.Add("RefProperties", ("Property", property), ("valueFix", 0.0));
+            }
             // A quality 2 weapon adds 40 PhysAtk, half again at enchant level 2.
             HeroTableRows.Add("RefUniformItem", ("ItemID", WeaponItemId), ("ItemType", "Equip"), ("Quality", 2));
             HeroTableRows.Add("RefEquip", ("ItemID", WeaponItemId), ("Slot", 0), ("BaseAttributeType", "PhysAtk"), ("BaseAttributeValue", "40"));

@@ -44,7 +44,8 @@ namespace Tests.Start
             Assert.True(name.Success, text);
             Assert.Contains("created role " + name.Groups[1].Value, text);
             string city = Block(text, "> wait-seconds 2");
-            Assert.Contains("open windows: MainWin, ResourceWin", city);
+            // The role's hero brings its power, which the main window shows rising (PowerChangeWin).
+            Assert.Contains("open windows: MainWin, PowerChangeWin, ResourceWin", city);
             Assert.Contains("MainWin/Go_TeamInfo/Go_PlayerName/Txt_PlayerName: " + name.Groups[1].Value, city);
             Assert.Contains("MainWin/Go_TeamInfo/Go_PlayerLevel/Txt_PlayerLevel: 1", city);
             Assert.Contains("ResourceWin/Go_Resource/Go_Gold/Txt_Count: 1000", city);
