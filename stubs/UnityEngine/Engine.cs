@@ -6,8 +6,9 @@
 // (default 1/30 s) times Time.timeScale; with RealTime set, frames are also paced to the wall clock.
 // Settings: DataRoot (the folder under which Application's data paths, PlayerPrefs and
 // Resources text files live), the prefab list (PrefabListFile / AddPrefabRule) that says which
-// component a placeholder prefab carries when its name differs from the type's name, and the scene
-// list (SceneListFile) that says which objects a loaded scene holds.
+// component a placeholder prefab carries when its name differs from the type's name and which blank
+// children (the rows of a list, say) it holds, and the scene list (SceneListFile) that says which
+// objects a loaded scene holds.
 //
 // A frame: pending Starts, FixedUpdate steps, Update, Invoke timers,
 // coroutines (yield null, WaitForSeconds, WaitUntil, AsyncOperation, WWW), LateUpdate,
@@ -54,14 +55,17 @@ namespace UnityEngine
 
         // A plain-data list of lines "pattern=TypeName[,TypeName...]" ('*' wildcards, '#' comments,
         // the first matching line counts), e.g. "Win_*=*Win": a placeholder prefab named Win_Login
-        // carries LoginWin (besides a MonoBehaviour named like the prefab). Setting it reads the file.
+        // carries LoginWin (besides a MonoBehaviour named like the prefab); and child lines
+        // "pattern/path[=TypeName[,...]]" (every matching line counts), the blank children a prefab
+        // holds: a path part "Name[N]" is N children Name0..Name(N-1), the types go on the last part,
+        // e.g. "Win_Quest/List/Content/Row[5]=QuestInfiniteItem". Setting it reads the file.
         public static string PrefabListFile
         {
             get => Placeholders.ListFile;
             set => Placeholders.LoadList(value);
         }
 
-        // Adds one "pattern=TypeName[,TypeName...]" line to the prefab list (checked before the file's lines).
+        // Adds one line (either kind) to the prefab list (checked before the file's lines).
         public static void AddPrefabRule(string line) => Placeholders.AddRule(line);
 
         // A plain-data list of what each scene holds: sections "[SceneName]" ('*' wildcards) with
