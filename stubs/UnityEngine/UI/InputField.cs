@@ -1,6 +1,7 @@
 // Stand-in for Unity's UI system (UnityEngine.UI): InputField. Setting text applies the character
 // limit, invokes onValueChange and shows the text in its Text component (the placeholder only while
-// empty). No keyboard exists, so nothing ends an edit by itself.
+// empty); on a placeholder object those are its children "Text" and "Placeholder", as in Unity's
+// default input field. No keyboard exists, so nothing ends an edit by itself.
 using System;
 using UnityEngine.Events;
 
@@ -55,10 +56,30 @@ namespace UnityEngine.UI
             set { m_EndEdit = value; }
         }
 
+        public Text textComponent
+        {
+            get
+            {
+                if (m_TextComponent == null && gameObject.m_Placeholder) m_TextComponent = transform.Find("Text").GetComponent<Text>();
+                return m_TextComponent;
+            }
+            set { m_TextComponent = value; }
+        }
+
+        public Graphic placeholder
+        {
+            get
+            {
+                if (m_Placeholder == null && gameObject.m_Placeholder) m_Placeholder = transform.Find("Placeholder").GetComponent<Text>();
+                return m_Placeholder;
+            }
+            set { m_Placeholder = value; }
+        }
+
         private void UpdateLabel()
         {
-            if (m_TextComponent != null) m_TextComponent.text = m_Text;
-            if (m_Placeholder != null) m_Placeholder.enabled = string.IsNullOrEmpty(m_Text);
+            if (textComponent != null) textComponent.text = m_Text;
+            if (placeholder != null) placeholder.enabled = string.IsNullOrEmpty(m_Text);
         }
     }
 }
