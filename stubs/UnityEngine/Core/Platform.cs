@@ -95,11 +95,11 @@ namespace UnityEngine
 
     public sealed class QualitySettings
     {
-        // Unity's default quality levels.
-        public static string[] names => new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
+        // The game's quality levels (its project settings: QualityLevel Low, Med, High).
+        public static string[] names => new[] { "Low", "Med", "High" };
 
-        // The current level (Unity's default project starts on the highest); kept, nothing renders.
-        private static int s_Level = 5;
+        // The current level (a project starts on the highest); kept, nothing renders.
+        private static int s_Level = 2;
 
         public static int GetQualityLevel() => s_Level;
 
