@@ -75,7 +75,7 @@ public partial class CatGame : SingletonMonoBehaviour<CatGame>
     /// the asset pools, the UI root (the version and download windows and message boxes show on it), the platform
     /// environment, the client version check (a newer client may be required), the asset version
     /// check, the pre-stage text, the bundles of the start priorities, the config tables and the
-    /// in-game text, the player's data managers, then the login stage.
+    /// in-game text, the player's data managers, the Lua framework, then the login stage.
     /// </summary>
     IEnumerator Start()
     {
@@ -142,6 +142,11 @@ public partial class CatGame : SingletonMonoBehaviour<CatGame>
         Singleton<ItemManager>.Instance.Initialize();
         Singleton<GameGuideManager>.Instance.Init();
         Singleton<PersistentMgr>.Instance.Init();
+
+        // The Lua framework, as the template's AppFacade starts it: StartUpCommand registers the
+        // UI and net commands and adds the Lua managers.
+        LuaFramework.AppFacade.Instance.RegisterCommand("StartUp", typeof(StartUpCommand));
+        LuaFramework.AppFacade.Instance.SendMessageCommand("StartUp");
 
         Singleton<StageMgr>.Instance.LoadStage(GameStage.Login);
         CatDebugger.Log(TimeUtil.GetNowTimeString() + " CatGame Start End !!!");

@@ -286,6 +286,9 @@ namespace StartPlayer
         ///                          the children's names, e.g. LoginWin/Go_Login/Btn_Login)
         ///   type PATH TEXT         types TEXT into the input field at PATH (the rest of the line)
         ///   expect-text TEXT       runs frames until an open window shows TEXT
+        ///   slide PATH VALUE       drags the slider at PATH to VALUE
+        ///   expect-shown PATH      runs frames until the object at PATH is shown
+        /// In a path, NAME#N is the N-th child of that name (from 1).
         /// A tap waits (up to WaitFrames) until its object is there, shown and input is on.
         /// </summary>
         public bool PlaySteps(IEnumerable<string> _lines)
@@ -339,6 +342,13 @@ namespace StartPlayer
                     }
                 case "expect-text":
                     return Engine.RunUntil(() => OpenWindows().Any(w => Texts(w).Any(t => t.Value.Contains(rest))), settings.WaitFrames) ? null : "no open window showed it";
+                case "slide":
+                    {
+                        int split = rest.LastIndexOf(' ');
+                        return split < 0 ? "no value" : SlideTo(rest.Substring(0, split), float.Parse(rest.Substring(split + 1), System.Globalization.CultureInfo.InvariantCulture));
+                    }
+                case "expect-shown":
+                    return Engine.RunUntil(() => { GameObject go = Find(rest); return go != null && go.activeInHierarchy; }, settings.WaitFrames) ? null : "the object was not shown";
                 default:
                     return "unknown step";
             }
@@ -377,6 +387,24 @@ namespace StartPlayer
             }
             field.text = _text;
             field.onEndEdit.Invoke(field.text);
+            Engine.Tick();
+            return null;
+        }
+
+        /// <summary>A drag of the slider's handle: its value changes and the slider tells its listeners.</summary>
+        private string SlideTo(string _path, float _value)
+        {
+            GameObject target = null;
+            if (!Engine.RunUntil(() => (target = Find(_path)) != null && Tappable(target), settings.WaitFrames))
+            {
+                return target == null ? "no object at that path" : WhyNoTap(target);
+            }
+            Slider slider = target.GetComponent<Slider>();
+            if (slider == null || !slider.IsInteractable())
+            {
+                return "no slider there";
+            }
+            slider.value = _value;
             Engine.Tick();
             return null;
         }
@@ -464,9 +492,17 @@ namespace StartPlayer
             for (int i = 1; current != null && i < parts.Length; i++)
             {
                 Transform next = null;
+                string name = parts[i];
+                int nth = 1;
+                int hash = name.LastIndexOf('#');
+                if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int n))
+                {
+                    nth = n;
+                    name = name.Substring(0, hash);
+                }
                 for (int c = 0; c < current.childCount; c++)
                 {
-                    if (current.GetChild(c).name == parts[i])
+                    if (current.GetChild(c).name == name && --nth == 0)
                     {
                         next = current.GetChild(c);
                         break;
@@ -492,7 +528,7 @@ namespace StartPlayer
                 .Select(c => c.gameObject).Distinct().ToList();
         }
 
-        /// <summary>The texts a window shows: its active labels and input fields that are not empty, by path.</summary>
+        /// <summary>The texts a window shows: its active labels and input fields that are not empty, and its sliders' values, by path.</summary>
         public static List<KeyValuePair<string, string>> Texts(GameObject _window)
         {
             List<KeyValuePair<string, string>> texts = new List<KeyValuePair<string, string>>();
@@ -509,6 +545,10 @@ namespace StartPlayer
                 {
                     texts.Add(new KeyValuePair<string, string>(PathOf(field.transform, _window.transform) + " (input)", field.text));
                 }
+            }
+            foreach (Slider slider in _window.GetComponentsInChildren<Slider>(false))
+            {
+                texts.Add(new KeyValuePair<string, string>(PathOf(slider.transform, _window.transform) + " (slider)", slider.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)));
             }
             return texts;
         }

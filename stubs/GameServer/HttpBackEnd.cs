@@ -13,8 +13,8 @@
 //      /Guide/getUserJourney and /Guide/index telemetry (InteractiveCapture, UtilGame), kept;
 //  - the asset CDN under <CdnPath>: files of <DataFolder>/cdn (AssetVersionMgr's
 //    <cdn>/android/assetversion[_N].txt and what follows).
-// The region and version checks stay the client's: this back end answers as it answers a current,
-// allowed client (status "true"); it has no purchase to confirm.
+// The region and version checks stay the client's: this back end answers with the status of its
+// settings (VersionStatus: "true", or "100100" for a refused region); it has no purchase to confirm.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -382,14 +382,14 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Type 101: this back end's newest client version; a different one is an update, forced
-        /// when the settings say so.
+        /// Type 101: the status of the settings, this back end's newest client version; a different
+        /// one is an update, forced when the settings say so.
         /// </summary>
         private string ClientVersion(Dictionary<string, string> _form)
         {
             JsonObject o = new JsonObject
             {
-                ["status"] = "true",
+                ["status"] = settings.VersionStatus,
                 ["newestVersion"] = settings.NewestClientVersion,
                 ["forceUpdate"] = settings.ForceUpdate ? "true" : "false",
                 ["ifshowupdate"] = "false",

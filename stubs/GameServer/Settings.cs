@@ -57,6 +57,7 @@ namespace GameServer
         public int StartLevel = 1;
         /// <summary>The VIP level of a new role.</summary>
         public int StartVipLevel = 0;
+        public string VersionStatus = "true"; // the client version reply's status: "true", or "100100" when the client's region is refused
 
         public class Notice
         {

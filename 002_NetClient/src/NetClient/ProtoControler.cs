@@ -95,9 +95,6 @@ namespace NetClient
             s_socketClient.a_ReceiveEvent = ClientOnReceiveEvent;
             s_socketClient.a_ErrorEvent = OnSocketError;
 
-            // 开始网络连接
-            s_socketClient.Connect(_ip, _port, _socketOpNodelay);
-
             // 协议加密
             b_protoEncryption = _protoEncryption;
 
@@ -113,6 +110,10 @@ namespace NetClient
 
             // 连接目标
             a_connectDest = _connectDest;
+
+            // 开始网络连接: last, as the server's key can arrive (and be answered on the socket's
+            // thread) before this method returns
+            s_socketClient.Connect(_ip, _port, _socketOpNodelay);
         }
 
         // 逻辑连接状态

@@ -1,0 +1,57 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace Tests.System
+{
+    // The client version check of the start (ClientVersionMgr) against the back-end stand-in: the
+    // game's request over the engine's WWW, the reply read and its box opened by the window
+    // controller.
+    [Collection("Engine")]
+    public class ClientVersionTests : IDisposable
+    {
+        private readonly Tests.Core.CoreDataRoot root = new Tests.Core.CoreDataRoot();
+
+        public ClientVersionTests()
+        {
+            UnityEngine.Engine.Reset();
+            UnityEngine.Engine.AddPrefabRule("Win_*=*Win");
+            DebugAsset.Use_localUIAssets = true;
+            Singleton<UIWindowController>.Instance.Init();
+        }
+
+        public void Dispose()
+        {
+            GameServer.Host.Stop();
+            Singleton<UIWindowController>.Instance.ClearAll();
+            UnityEngine.Engine.Reset();
+            root.Dispose();
+        }
+
+        // A refused region gets the region box (the start waits on, nothing more is asked); a newer
+        // client version with ForceUpdate gets the download prompt and the start stops there too;
+        // the current version goes on.
+        [Theory]
+        [InlineData("100100", false, "ConfirmCancelWin", false)]
+        [InlineData("true", true, "DownloadPromptWin", false)]
+        [InlineData("true", false, null, true)]
+        public void TheBackEndsAnswerDecidesWhetherTheStartGoesOn(string _status, bool _forceUpdate, string _window, bool _goesOn)
+        {
+            GameServer.Settings settings = new GameServer.Settings { DataFolder = Path.Combine(root.Folder, "server"), VersionStatus = _status };
+            if (_forceUpdate)
+            {
+                settings.ForceUpdate = true;
+                settings.NewestClientVersion = "V0_1_8";
+            }
+            ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL = GameServer.Host.Start(settings).PhpUrl;
+
+            Singleton<ClientVersionMgr>.Instance.RequestClientNewVersion();
+            UIWindowController windows = Singleton<UIWindowController>.Instance;
+            UnityEngine.Engine.RunUntil(() => ClientVersionMgr.sIsUpdateSuccess || windows.IsWindowOpened("ConfirmCancelWin") || windows.IsWindowOpened("DownloadPromptWin"), 3000);
+
+            Assert.Equal(_goesOn, ClientVersionMgr.sIsUpdateSuccess);
+            Assert.Equal(_window == "ConfirmCancelWin", windows.IsWindowOpened("ConfirmCancelWin"));
+            Assert.Equal(_window == "DownloadPromptWin", windows.IsWindowOpened("DownloadPromptWin"));
+        }
+    }
+}
