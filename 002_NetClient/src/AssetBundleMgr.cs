@@ -99,7 +99,7 @@ public class AssetBundleMgr : Singleton<AssetBundleMgr> {
     public static IEnumerator CO_LoadAssetBundleFormLocal(string shortUrl, int blockSize, Action<float, long> processFunc = null, Action<AssetBundle> completeFunc = null)
     {
         AssetBundle bundle = LoadAssetBundleFormLocal(shortUrl, true);
-        if (blockSize > 0)
+        if (blockSize > 0 && bundle == null)
         {
             RefAssetVersion refAssetVer = null;
             if (!Singleton<RefAssetVersionMgr>.Instance.assetVersions.TryGetValue(shortUrl, out refAssetVer))

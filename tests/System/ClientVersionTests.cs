@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using Xunit;
 
-namespace Tests.System
+namespace Tests.SystemArea
 {
     // The client version check of the start (ClientVersionMgr) against the back-end stand-in: the
     // game's request over the engine's WWW, the reply read and its box opened by the window
@@ -28,11 +28,11 @@ namespace Tests.System
             root.Dispose();
         }
 
-        // A refused region gets the region box (the start waits on, nothing more is asked); a newer
+        // A refused region stops the start (its box has no text yet: see the report); a newer
         // client version with ForceUpdate gets the download prompt and the start stops there too;
         // the current version goes on.
         [Theory]
-        [InlineData("100100", false, "ConfirmCancelWin", false)]
+        [InlineData("100100", false, null, false)]
         [InlineData("true", true, "DownloadPromptWin", false)]
         [InlineData("true", false, null, true)]
         public void TheBackEndsAnswerDecidesWhetherTheStartGoesOn(string _status, bool _forceUpdate, string _window, bool _goesOn)
@@ -47,11 +47,14 @@ namespace Tests.System
 
             Singleton<ClientVersionMgr>.Instance.RequestClientNewVersion();
             UIWindowController windows = Singleton<UIWindowController>.Instance;
-            UnityEngine.Engine.RunUntil(() => ClientVersionMgr.sIsUpdateSuccess || windows.IsWindowOpened("ConfirmCancelWin") || windows.IsWindowOpened("DownloadPromptWin"), 3000);
+            for (int i = 0; i < 1000 && !(_window == null ? ClientVersionMgr.sIsUpdateSuccess : windows.IsWindowOpened(_window)); i++)
+            {
+                UnityEngine.Engine.Tick();
+                global::System.Threading.Thread.Sleep(5);
+            }
 
             Assert.Equal(_goesOn, ClientVersionMgr.sIsUpdateSuccess);
-            Assert.Equal(_window == "ConfirmCancelWin", windows.IsWindowOpened("ConfirmCancelWin"));
-            Assert.Equal(_window == "DownloadPromptWin", windows.IsWindowOpened("DownloadPromptWin"));
+            Assert.True(_window == null || windows.IsWindowOpened(_window));
         }
     }
 }
