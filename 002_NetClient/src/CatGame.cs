@@ -94,6 +94,16 @@ public partial class CatGame : SingletonMonoBehaviour<CatGame>
         Singleton<ThirdPlatformManager>.Instance.InitPHPServerType();
         Singleton<ThirdPlatformManager>.Instance.LaunchGame();
 
+        // The installed bundles and the pre-stage text from them, for the boxes of the version checks
+        // (region, update, failed request); both are read again once the asset version is known.
+        yield return CoDelegator.Coroutine(Singleton<RefAssetVersionMgr>.Instance.WaitInit());
+        bool installedLanguage = false;
+        Singleton<RefDataMgr>.Instance.InitLanguage(false, true, null, () => { installedLanguage = true; });
+        while (!installedLanguage)
+        {
+            yield return null;
+        }
+
         // 客户端版本检查
         if (!DebugNet.CloseClientVersionUpdate)
         {
