@@ -28,11 +28,11 @@ namespace Tests.SystemArea
             root.Dispose();
         }
 
-        // A refused region stops the start (its box has no text yet: see the report); a newer
+        // A refused region gets the region box and the start waits (its one button quits); a newer
         // client version with ForceUpdate gets the download prompt and the start stops there too;
         // the current version goes on.
         [Theory]
-        [InlineData("100100", false, null, false)]
+        [InlineData("100100", false, "ConfirmCancelWin", false)]
         [InlineData("true", true, "DownloadPromptWin", false)]
         [InlineData("true", false, null, true)]
         public void TheBackEndsAnswerDecidesWhetherTheStartGoesOn(string _status, bool _forceUpdate, string _window, bool _goesOn)
@@ -44,6 +44,11 @@ namespace Tests.SystemArea
                 settings.NewestClientVersion = "V0_1_8";
             }
             ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL = GameServer.Host.Start(settings).PhpUrl;
+            // The pre-stage text the start has read by then (a box shows only buttons with text).
+            foreach (string key in new[] { "ConfirmTitle", "QuitGame", "RegionmismatchTip", "AppUpdateTip" })
+            {
+                Singleton<RefDataMgr>.Instance.language[key] = key + " text";
+            }
 
             Singleton<ClientVersionMgr>.Instance.RequestClientNewVersion();
             UIWindowController windows = Singleton<UIWindowController>.Instance;
