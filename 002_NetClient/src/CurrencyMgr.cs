@@ -333,7 +333,7 @@ public class CurrencyMgr : Singleton<CurrencyMgr>
             var query = new ChargeQueryShopInfo();
             ProtoBodyStream _body = new ProtoBodyStream(query.Size);
             query.Pack(_body);
-            LuaHelper.GetNetManager().SendPotocolToServer(11051, _body);
+            LuaHelper.GetNetManager().SendPotocolToServer(11050, _body);
         }
         Dictionary<int, ProductConfigMgr.PurchaseGood> goods = Singleton<ProductConfigMgr>.Instance.GetPurchaseGoodsDic();
         // Only the first good whose GameGoodID matches is reported. If none match, no payment

@@ -151,6 +151,7 @@ public class LoginMgr : Singleton<LoginMgr>
             case LoginStep.ServerList:
                 e_step = LoginStep.Announcement;
                 CoDelegator.Coroutine(Co_RequestAnnouncement());
+                Singleton<ProductConfigMgr>.Instance.RequestProductConfig();
                 break;
             case LoginStep.Announcement:
                 e_step = LoginStep.SignIn;
@@ -711,6 +712,11 @@ public class LoginMgr : Singleton<LoginMgr>
         }
         mainCity.SetBuildingTimerData(_info._timer_set);
         Singleton<PersistentMgr>.Instance.GetInterface<IProduceNet>().InitProduceData(_info._timer_set);
+
+        // The luck draw: draw counts and the free draws' timers.
+        ILuckDrawNetwork luckDraw = Singleton<PersistentMgr>.Instance.GetInterface<ILuckDrawNetwork>();
+        luckDraw.AddLuckDrawBaseData(_info._draw_info);
+        luckDraw.AddLuckDrawTimerData(_info._timer_set);
     }
 
     /// <summary>

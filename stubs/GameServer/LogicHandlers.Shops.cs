@@ -1,0 +1,469 @@
+// Stand-in for the game's logic server: the shops, the luck draw and VIP. It serves DrawHero,
+// DrawMaterial, QueryShopInfo, ShopBuy, ShopRefresh, VipBuyGift and the charge queries from the
+// role's data (PlayerStore.Shops.cs) and from its own stock below: what a shop sells, what a draw
+// gives and what it costs are this stand-in's data, not a rule of the game's. Each spend and gain
+// is followed by the currency and item notifies. No purchase with money is ever confirmed: the
+// charge queries answer empty lists and ChargeOkNotify is never sent.
+using System;
+using System.Collections.Generic;
+using NetClient;
+
+namespace GameServer
+{
+    public partial class LogicHandlers
+    {
+        // Item ids of the stand-in's data (the shipped RefUniformItem rows).
+        private const int DiamondItem = 1;
+        private const int GoldItem = 2;
+        private const int EnergyItem = 3;
+        private const int CrystalItem = 19;
+        private const int VigourItem = 20;
+        private const int RefreshToken = 44;
+        private const int SummonScroll = 3001;
+        private const int DiamondTicket = 3002;
+
+        /// <summary>Hero card items: the hero a card gives, and the shards it gives when the hero is owned.</summary>
+        private static readonly Dictionary<int, int[]> Cards = new Dictionary<int, int[]>
+        {
+            { 10111, new[] { 111, 20111, 10 } },
+            { 10120, new[] { 120, 20120, 10 } },
+            { 10129, new[] { 129, 20129, 10 } },
+        };
+
+        /// <summary>What the draws give, in turn (item id, count), by draw kind (1 gold, 2 diamond, 4 and 5 material draws).</summary>
+        private static readonly Dictionary<int, int[][]> DrawStock = new Dictionary<int, int[][]>
+        {
+            { 1, new[] { new[] { 10111, 1 }, new[] { 3003, 2 }, new[] { 3004, 1 }, new[] { 10120, 1 }, new[] { 3003, 1 } } },
+            { 2, new[] { new[] { 10129, 1 }, new[] { 10120, 1 }, new[] { 3004, 2 }, new[] { 10111, 1 }, new[] { 3003, 3 } } },
+            { 4, new[] { new[] { 3005, 2 }, new[] { 3006, 1 } } },
+            { 5, new[] { new[] { 3007, 2 }, new[] { 3006, 1 } } },
+        };
+
+        /// <summary>The price of a paid draw (currency item, single, ten) by draw kind, as the shipped RefLuckDraw rows.</summary>
+        private static readonly Dictionary<int, int[]> DrawPrice = new Dictionary<int, int[]>
+        {
+            { 2, new[] { DiamondItem, 100, 900 } },
+            { 4, new[] { DiamondItem, 50, 450 } },
+            { 5, new[] { DiamondItem, 50, 450 } },
+        };
+
+        private const int FreeGoldADay = 5;
+        private const int FreeGoldEvery = 5 * 60;
+        private const int FreeDiamondEvery = 24 * 3600;
+        /// <summary>A shop restocks this long after its last stock.</summary>
+        private const int RestockEvery = 3 * 3600;
+        /// <summary>The diamonds the refreshes of a day cost, in turn (the last repeats).</summary>
+        private static readonly uint[] RefreshPrices = { 10, 20, 50 };
+
+        /// <summary>A shop's goods (good id = shop * 100 + n): item, count, currency, limit, total, prices.</summary>
+        private static List<PlayerStore.ShopGood> Stock(int _shop)
+        {
+            List<PlayerStore.ShopGood> goods = new List<PlayerStore.ShopGood>();
+            goods.Add(new PlayerStore.ShopGood { Id = _shop * 100 + 1, ItemId = SummonScroll, Quantity = 1, Currency = GoldItem, Limit = 2, TotalTimes = 5, Prices = new List<uint> { 100, 200, 400 } });
+            goods.Add(new PlayerStore.ShopGood { Id = _shop * 100 + 2, ItemId = DiamondTicket, Quantity = 1, Currency = DiamondItem, Limit = 0, Prices = new List<uint> { 80 } });
+            goods.Add(new PlayerStore.ShopGood { Id = _shop * 100 + 3, ItemId = 3003, Quantity = 5, Currency = GoldItem, Limit = 1, TotalTimes = 1, Prices = new List<uint> { 0 } });
+            goods.Add(new PlayerStore.ShopGood { Id = _shop * 100 + 4, ItemId = RefreshToken, Quantity = 1, Currency = DiamondItem, Limit = 0, Prices = new List<uint> { 5000 } });
+            return goods;
+        }
+
+        private static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
+
+        private static long Today { get { return DateTime.Now.Date.Ticks / TimeSpan.TicksPerDay; } }
+
+        /// <summary>The luck draw counts and the free draws' timers in the EnterWorld snapshot.</summary>
+        [FillsSnapshot]
+        private void FillLuckDraw(PlayerStore.Role _role, MyPlayerInfo2 _info)
+        {
+            ResetFreeGold(_role);
+            // LuckDrawModel.AddLuckDrawBaseData skips field 0.
+            _info._draw_info = string.Join(",", 0, _role.GoldTenDraws, _role.GoldOnceDraws, _role.DiamondTenDraws, _role.DiamondOnceDraws, _role.TodayFreeGold, 0);
+            _info._timer_set.Add(new MsgRemainTime { _id = 0, _etype = (byte)PlayerTimerType.GoldDrawFree, _remain_tm = (uint)Math.Max(0, _role.GoldFreeAt - Now) });
+            _info._timer_set.Add(new MsgRemainTime { _id = 0, _etype = (byte)PlayerTimerType.DiaDrawFree, _remain_tm = (uint)Math.Max(0, _role.DiamondFreeAt - Now) });
+        }
+
+        private static void ResetFreeGold(PlayerStore.Role _role)
+        {
+            if (_role.FreeGoldDay != Today)
+            {
+                _role.FreeGoldDay = Today;
+                _role.TodayFreeGold = 0;
+            }
+        }
+
+        private static uint Held(PlayerStore.Role _role, int _item)
+        {
+            switch (_item)
+            {
+                case DiamondItem: return _role.Diamond;
+                case GoldItem: return _role.Gold;
+                case EnergyItem: return _role.Energy;
+                case CrystalItem: return _role.Crystal;
+                case VigourItem: return _role.Vigour;
+            }
+            uint n;
+            return _role.ShopItems.TryGetValue(_item, out n) ? n : 0;
+        }
+
+        /// <summary>Takes (negative) or gives an amount; an item that changed goes into _changed for its notify.</summary>
+        private static void Change(PlayerStore.Role _role, int _item, long _delta, List<int> _changed)
+        {
+            uint value = (uint)Math.Max(0, Held(_role, _item) + _delta);
+            switch (_item)
+            {
+                case DiamondItem: _role.Diamond = value; return;
+                case GoldItem: _role.Gold = value; return;
+                case EnergyItem: _role.Energy = value; return;
+                case CrystalItem: _role.Crystal = value; return;
+                case VigourItem: _role.Vigour = value; return;
+            }
+            _role.ShopItems[_item] = value;
+            if (!_changed.Contains(_item))
+            {
+                _changed.Add(_item);
+            }
+        }
+
+        /// <summary>Gives an item: a hero card gives its hero (its shards when the hero is owned), the rest count up.</summary>
+        private static void Give(PlayerStore.Role _role, int _item, uint _count, GainItemBatch _batch, List<int> _changed)
+        {
+            int[] card;
+            if (Cards.TryGetValue(_item, out card))
+            {
+                if (_role.Heroes.Find(h => h.Id == card[0]) == null)
+                {
+                    PlayerStore.Hero hero = new PlayerStore.Hero { Id = card[0] };
+                    _role.Heroes.Add(hero);
+                    _batch._hero_set.Add(new HeroInfo1 { _hero_id = (ushort)hero.Id, _level = (byte)hero.Level, _exp = hero.Exp, _star = (byte)hero.Star });
+                    return;
+                }
+                _item = card[1];
+                _count = (uint)card[2] * _count;
+            }
+            Change(_role, _item, _count, _changed);
+            _batch._item_set.Add(new OtherItem2 { _item_id = (ushort)_item, _quantity = _count });
+        }
+
+        /// <summary>The currencies and the changed items as the notifies the client keeps them by.</summary>
+        private void NotifyGains(LogicConnection _c, PlayerStore.Role _role, List<int> _changed)
+        {
+            NotifyCurrencies(_c, _role);
+            if (_changed.Count > 0)
+            {
+                UpdateOtherItemNotify items = new UpdateOtherItemNotify();
+                foreach (int id in _changed)
+                {
+                    items._item_set.Add(new OtherItem2 { _item_id = (ushort)id, _quantity = Held(_role, id) });
+                }
+                _c.Notify(InCodes.UpdateOtherItemNotify, items);
+            }
+            store.Save();
+        }
+
+        /// <summary>The next rewards of a draw kind, taken in turn from the stock.</summary>
+        private static List<int[]> Draws(int _kind, int _times, int _done)
+        {
+            int[][] stock = DrawStock[_kind];
+            List<int[]> list = new List<int[]>();
+            for (int i = 0; i < _times; i++)
+            {
+                list.Add(stock[(_done + i) % stock.Length]);
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// A hero draw: gold (1) or diamond (2), once or ten times. A free draw needs its timer run
+        /// out (gold: five a day); a paid gold draw takes a summon scroll a draw, a diamond draw its
+        /// tickets first, then diamonds.
+        /// </summary>
+        [Serves(OutCodes.DrawHero)]
+        private void DrawHero(LogicConnection _c, Packet _p)
+        {
+            DrawHero body = LogicConnection.Unpack<DrawHero>(_p);
+            PlayerStore.Role role = _c.Role;
+            if (body == null || role == null || (body._etype != 1 && body._etype != 2) || (body._times != 1 && body._times != 10) || (body._free && body._times != 1))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            ResetFreeGold(role);
+            List<int> changed = new List<int>();
+            bool gold = body._etype == 1;
+            if (body._free)
+            {
+                if (gold ? (role.TodayFreeGold >= FreeGoldADay || Now < role.GoldFreeAt) : Now < role.DiamondFreeAt)
+                {
+                    _c.Reply(_p, InCodes.OpNg, null);
+                    return;
+                }
+            }
+            else if (gold)
+            {
+                if (Held(role, SummonScroll) < body._times)
+                {
+                    _c.Reply(_p, InCodes.OpNg, null);
+                    return;
+                }
+            }
+            else
+            {
+                uint tickets = Math.Min(Held(role, DiamondTicket), body._times);
+                int[] price = DrawPrice[2];
+                uint diamonds = tickets > 0 ? (uint)price[1] * (body._times - tickets) : (uint)(body._times == 1 ? price[1] : price[2]);
+                if (Held(role, price[0]) < diamonds)
+                {
+                    _c.Reply(_p, InCodes.OpNg, null);
+                    return;
+                }
+                Change(role, DiamondTicket, -tickets, changed);
+                Change(role, price[0], -diamonds, changed);
+            }
+            if (!body._free && gold)
+            {
+                Change(role, SummonScroll, -body._times, changed);
+            }
+
+            int done = gold ? role.GoldOnceDraws + role.GoldTenDraws * 10 : role.DiamondOnceDraws + role.DiamondTenDraws * 10;
+            DrawHeroOk ok = new DrawHeroOk();
+            foreach (int[] reward in Draws(body._etype, body._times, done))
+            {
+                ok._original_rewards.Add(new OtherItem2 { _item_id = (ushort)reward[0], _quantity = (uint)reward[1] });
+                Give(role, reward[0], (uint)reward[1], ok._final_rewards, changed);
+            }
+            if (gold)
+            {
+                if (body._times == 10) role.GoldTenDraws++; else role.GoldOnceDraws++;
+                if (body._free)
+                {
+                    role.TodayFreeGold++;
+                    role.GoldFreeAt = Now + FreeGoldEvery;
+                }
+            }
+            else
+            {
+                if (body._times == 10) role.DiamondTenDraws++; else role.DiamondOnceDraws++;
+                if (body._free)
+                {
+                    role.DiamondFreeAt = Now + FreeDiamondEvery;
+                }
+            }
+            NotifyGains(_c, role, changed);
+            _c.Reply(_p, InCodes.DrawHeroOk, ok);
+        }
+
+        /// <summary>A material draw of the VIP shop (4 weapon material, 5 UGC fragments), paid in diamonds.</summary>
+        [Serves(OutCodes.DrawMaterial)]
+        private void DrawMaterial(LogicConnection _c, Packet _p)
+        {
+            DrawMaterial body = LogicConnection.Unpack<DrawMaterial>(_p);
+            PlayerStore.Role role = _c.Role;
+            int[] price;
+            if (body == null || role == null || !DrawPrice.TryGetValue(body._etype, out price) || body._etype == 2 || (body._times != 1 && body._times != 10))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            uint cost = (uint)(body._times == 1 ? price[1] : price[2]);
+            if (Held(role, price[0]) < cost)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            List<int> changed = new List<int>();
+            Change(role, price[0], -cost, changed);
+            DrawMaterialOk ok = new DrawMaterialOk();
+            foreach (int[] reward in Draws(body._etype, body._times, 0))
+            {
+                GainItemBatch batch = new GainItemBatch();
+                Give(role, reward[0], (uint)reward[1], batch, changed);
+                ok._rewards.Add(batch);
+            }
+            NotifyGains(_c, role, changed);
+            _c.Reply(_p, InCodes.DrawMaterialOk, ok);
+        }
+
+        /// <summary>The role's shop, stocked anew when its time has come.</summary>
+        private static PlayerStore.ShopState Shop(PlayerStore.Role _role, int _shop)
+        {
+            PlayerStore.ShopState state;
+            if (!_role.Shops.TryGetValue(_shop, out state))
+            {
+                state = new PlayerStore.ShopState();
+                _role.Shops[_shop] = state;
+            }
+            if (state.RestockAt <= Now)
+            {
+                if (state.RestockAt == 0 || DateTimeOffset.FromUnixTimeSeconds(state.RestockAt).LocalDateTime.Date != DateTime.Now.Date)
+                {
+                    state.Refreshes = 0;
+                }
+                state.Goods = Stock(_shop);
+                state.RestockAt = Now + RestockEvery;
+            }
+            return state;
+        }
+
+        private static Rack Rack(byte _idx, IEnumerable<PlayerStore.ShopGood> _goods)
+        {
+            Rack rack = new Rack { _idx = _idx };
+            foreach (PlayerStore.ShopGood g in _goods)
+            {
+                Goods goods = new Goods { _id = (ushort)g.Id, _item_id = (ushort)g.ItemId, _quantity = g.Quantity, _currency_type = (byte)g.Currency, _limit = (byte)g.Limit, _total_times = g.TotalTimes, _buy_times = g.BuyTimes, _cond_type = 1 };
+                goods._price_list.AddRange(g.Prices);
+                rack._goods.Add(goods);
+            }
+            return rack;
+        }
+
+        /// <summary>The racks of a shop: one, or for the arena's reputation shop (3) its normal (0) and bonus (1) racks.</summary>
+        private static List<Rack> Racks(int _shop, PlayerStore.ShopState _state)
+        {
+            List<Rack> racks = new List<Rack>();
+            if (_shop == 3)
+            {
+                racks.Add(Rack(0, _state.Goods.FindAll(g => g.Limit != 1)));
+                racks.Add(Rack(1, _state.Goods.FindAll(g => g.Limit == 1)));
+            }
+            else
+            {
+                racks.Add(Rack(0, _state.Goods));
+            }
+            return racks;
+        }
+
+        private static bool KnownShop(int _shop)
+        {
+            return _shop >= 3 && _shop <= 15 && _shop != 7;
+        }
+
+        [Serves(OutCodes.QueryShopInfo)]
+        private void QueryShopInfo(LogicConnection _c, Packet _p)
+        {
+            QueryShopInfo body = LogicConnection.Unpack<QueryShopInfo>(_p);
+            if (body == null || _c.Role == null || !KnownShop(body._shop_id))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            PlayerStore.ShopState state = Shop(_c.Role, body._shop_id);
+            store.Save();
+            QueryShopInfoOk ok = new QueryShopInfoOk { _upgrade_tm = (uint)Math.Max(0, state.RestockAt - Now), _upgrade_tms = (byte)state.Refreshes };
+            ok._racks.AddRange(Racks(body._shop_id, state));
+            _c.Reply(_p, InCodes.QueryShopInfoOk, ok);
+        }
+
+        /// <summary>
+        /// Buys a good: within its limit, for the prices of the next purchases (the last price
+        /// repeats), paid in its currency.
+        /// </summary>
+        [Serves(OutCodes.ShopBuy)]
+        private void ShopBuy(LogicConnection _c, Packet _p)
+        {
+            ShopBuy body = LogicConnection.Unpack<ShopBuy>(_p);
+            PlayerStore.Role role = _c.Role;
+            PlayerStore.ShopGood good = null;
+            if (body != null && role != null && KnownShop(body._goods_id / 100) && body._times > 0)
+            {
+                good = Shop(role, body._goods_id / 100).Goods.Find(g => g.Id == body._goods_id);
+            }
+            if (good == null || (good.Limit != 0 && good.BuyTimes + body._times > good.TotalTimes))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            long cost = 0;
+            for (int i = 0; i < body._times; i++)
+            {
+                cost += good.Prices[(int)Math.Min(good.BuyTimes + i, good.Prices.Count - 1)];
+            }
+            if (Held(role, good.Currency) < cost)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            List<int> changed = new List<int>();
+            Change(role, good.Currency, -cost, changed);
+            good.BuyTimes += body._times;
+            ShopBuyOk ok = new ShopBuyOk();
+            Give(role, good.ItemId, good.Quantity * body._times, ok._result, changed);
+            NotifyGains(_c, role, changed);
+            _c.Reply(_p, InCodes.ShopBuyOk, ok);
+        }
+
+        /// <summary>Restocks a shop at once for a refresh token, or else diamonds (the day's n-th price).</summary>
+        [Serves(OutCodes.ShopRefresh)]
+        private void ShopRefresh(LogicConnection _c, Packet _p)
+        {
+            ShopRefresh body = LogicConnection.Unpack<ShopRefresh>(_p);
+            PlayerStore.Role role = _c.Role;
+            if (body == null || role == null || !KnownShop(body._shop_id))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            PlayerStore.ShopState state = Shop(role, body._shop_id);
+            List<int> changed = new List<int>();
+            if (Held(role, RefreshToken) > 0)
+            {
+                Change(role, RefreshToken, -1, changed);
+            }
+            else
+            {
+                uint cost = RefreshPrices[Math.Min(state.Refreshes, RefreshPrices.Length - 1)];
+                if (role.Diamond < cost)
+                {
+                    _c.Reply(_p, InCodes.OpNg, null);
+                    return;
+                }
+                Change(role, DiamondItem, -cost, changed);
+            }
+            state.Refreshes++;
+            state.Goods = Stock(body._shop_id);
+            NotifyGains(_c, role, changed);
+            ShopRefreshOk ok = new ShopRefreshOk { _upgrade_tm = (uint)Math.Max(0, state.RestockAt - Now), _upgrade_tms = (byte)state.Refreshes };
+            ok._racks.AddRange(Racks(body._shop_id, state));
+            _c.Reply(_p, InCodes.ShopRefreshOk, ok);
+        }
+
+        /// <summary>The gift of a VIP level the role has reached, once, for its price in diamonds.</summary>
+        [Serves(OutCodes.VipBuyGift)]
+        private void VipBuyGift(LogicConnection _c, Packet _p)
+        {
+            VipBuyGift body = LogicConnection.Unpack<VipBuyGift>(_p);
+            PlayerStore.Role role = _c.Role;
+            if (body == null || role == null || body._vip_level > role.VipLevel || role.VipGifts.Contains(body._vip_level))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            // The stand-in's gift: a diamond ticket and a summon scroll a level, for 50 diamonds a level.
+            uint price = 50u * body._vip_level;
+            if (role.Diamond < price)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            List<int> changed = new List<int>();
+            Change(role, DiamondItem, -price, changed);
+            role.VipGifts.Add(body._vip_level);
+            GainItemBatch gift = new GainItemBatch();
+            Give(role, DiamondTicket, Math.Max(1u, body._vip_level), gift, changed);
+            Give(role, SummonScroll, Math.Max(1u, body._vip_level), gift, changed);
+            NotifyGains(_c, role, changed);
+            _c.Reply(_p, InCodes.GainItemBatch, gift);
+        }
+
+        /// <summary>The charge shop: nothing can be paid for here, so no goods are flagged and none has a state.</summary>
+        [Serves(OutCodes.ChargeQueryShopInfo)]
+        private void ChargeQueryShopInfo(LogicConnection _c, Packet _p)
+        {
+            _c.Reply(_p, _c.Role == null ? InCodes.OpNg : InCodes.ChargeQueryShopInfoOk, _c.Role == null ? null : new ChargeQueryShopInfoOk());
+        }
+
+        [Serves(OutCodes.ChargeQueryGoodsInfo)]
+        private void ChargeQueryGoodsInfo(LogicConnection _c, Packet _p)
+        {
+            _c.Reply(_p, _c.Role == null ? InCodes.OpNg : InCodes.ChargeQueryGoodsInfoOk, _c.Role == null ? null : new ChargeQueryGoodsInfoOk());
+        }
+    }
+}
