@@ -25,16 +25,16 @@ namespace GameServer
         /// <summary>Hero card items: the hero a card gives, and the shards it gives when the hero is owned.</summary>
         private static readonly Dictionary<int, int[]> Cards = new Dictionary<int, int[]>
         {
-            { 10111, new[] { 111, 20111, 10 } },
-            { 10120, new[] { 120, 20120, 10 } },
-            { 10129, new[] { 129, 20129, 10 } },
+            { 10111, new[] { 111, 1111, 10 } },
+            { 10120, new[] { 120, 1120, 10 } },
+            { 10129, new[] { 129, 1129, 10 } },
         };
 
         /// <summary>What the draws give, in turn (item id, count), by draw kind (1 gold, 2 diamond, 4 and 5 material draws).</summary>
         private static readonly Dictionary<int, int[][]> DrawStock = new Dictionary<int, int[][]>
         {
-            { 1, new[] { new[] { 10111, 1 }, new[] { 3003, 2 }, new[] { 3004, 1 }, new[] { 10120, 1 }, new[] { 3003, 1 } } },
-            { 2, new[] { new[] { 10129, 1 }, new[] { 10120, 1 }, new[] { 3004, 2 }, new[] { 10111, 1 }, new[] { 3003, 3 } } },
+            { 1, new[] { new[] { 10120, 1 }, new[] { 3003, 2 }, new[] { 3004, 1 }, new[] { 10111, 1 }, new[] { 3003, 1 } } },
+            { 2, new[] { new[] { 10129, 1 }, new[] { 3004, 2 }, new[] { 10120, 1 }, new[] { 10111, 1 }, new[] { 3003, 3 } } },
             { 4, new[] { new[] { 3005, 2 }, new[] { 3006, 1 } } },
             { 5, new[] { new[] { 3007, 2 }, new[] { 3006, 1 } } },
         };
@@ -55,14 +55,14 @@ namespace GameServer
         /// <summary>The diamonds the refreshes of a day cost, in turn (the last repeats).</summary>
         private static readonly uint[] RefreshPrices = { 10, 20, 50 };
 
-        /// <summary>A shop's goods (good id = shop * 100 + n): item, count, currency, limit, total, prices.</summary>
+        /// <summary>A shop's goods (good id = shop * 100 + n): item, count, currency, limit, how many can be bought, prices.</summary>
         private static List<PlayerStore.ShopGood> Stock(int _shop)
         {
             List<PlayerStore.ShopGood> goods = new List<PlayerStore.ShopGood>();
             goods.Add(new PlayerStore.ShopGood { Id = _shop * 100 + 1, ItemId = SummonScroll, Quantity = 1, Currency = GoldItem, Limit = 2, TotalTimes = 5, Prices = new List<uint> { 100, 200, 400 } });
-            goods.Add(new PlayerStore.ShopGood { Id = _shop * 100 + 2, ItemId = DiamondTicket, Quantity = 1, Currency = DiamondItem, Limit = 0, Prices = new List<uint> { 80 } });
+            goods.Add(new PlayerStore.ShopGood { Id = _shop * 100 + 2, ItemId = DiamondTicket, Quantity = 1, Currency = DiamondItem, Limit = 0, TotalTimes = 99, Prices = new List<uint> { 80 } });
             goods.Add(new PlayerStore.ShopGood { Id = _shop * 100 + 3, ItemId = 3003, Quantity = 5, Currency = GoldItem, Limit = 1, TotalTimes = 1, Prices = new List<uint> { 0 } });
-            goods.Add(new PlayerStore.ShopGood { Id = _shop * 100 + 4, ItemId = RefreshToken, Quantity = 1, Currency = DiamondItem, Limit = 0, Prices = new List<uint> { 5000 } });
+            goods.Add(new PlayerStore.ShopGood { Id = _shop * 100 + 4, ItemId = RefreshToken, Quantity = 1, Currency = DiamondItem, Limit = 0, TotalTimes = 99, Prices = new List<uint> { 5000 } });
             return goods;
         }
 
@@ -366,7 +366,7 @@ namespace GameServer
             {
                 good = Shop(role, body._goods_id / 100).Goods.Find(g => g.Id == body._goods_id);
             }
-            if (good == null || (good.Limit != 0 && good.BuyTimes + body._times > good.TotalTimes))
+            if (good == null || good.BuyTimes + body._times > good.TotalTimes)
             {
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
