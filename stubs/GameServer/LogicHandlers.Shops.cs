@@ -21,6 +21,10 @@ namespace GameServer
         private const int RefreshToken = 44;
         private const int SummonScroll = 3001;
         private const int DiamondTicket = 3002;
+        /// <summary>VIP experience: gained, it adds to the role's VIP experience (points an item).</summary>
+        private const int VipExpItem = 3008;
+        /// <summary>The VIP experience each level needs, as the shipped RefVip rows (vipExp).</summary>
+        private static readonly uint[] VipLevels = { 0, 100, 300, 1000 };
 
         /// <summary>Hero card items: the hero a card gives, and the shards it gives when the hero is owned.</summary>
         private static readonly Dictionary<int, int[]> Cards = new Dictionary<int, int[]>
@@ -63,6 +67,7 @@ namespace GameServer
             goods.Add(new PlayerStore.ShopGood { Id = _shop * 100 + 2, ItemId = DiamondTicket, Quantity = 1, Currency = DiamondItem, Limit = 0, TotalTimes = 99, Prices = new List<uint> { 80 } });
             goods.Add(new PlayerStore.ShopGood { Id = _shop * 100 + 3, ItemId = 3003, Quantity = 5, Currency = GoldItem, Limit = 1, TotalTimes = 1, Prices = new List<uint> { 0 } });
             goods.Add(new PlayerStore.ShopGood { Id = _shop * 100 + 4, ItemId = RefreshToken, Quantity = 1, Currency = DiamondItem, Limit = 0, TotalTimes = 99, Prices = new List<uint> { 5000 } });
+            goods.Add(new PlayerStore.ShopGood { Id = _shop * 100 + 5, ItemId = VipExpItem, Quantity = 100, Currency = DiamondItem, Limit = 0, TotalTimes = 99, Prices = new List<uint> { 100 } });
             return goods;
         }
 
@@ -139,14 +144,25 @@ namespace GameServer
                 _item = card[1];
                 _count = (uint)card[2] * _count;
             }
+            if (_item == VipExpItem)
+            {
+                _role.VipExp += _count;
+                while (_role.VipLevel + 1 < VipLevels.Length && _role.VipExp >= VipLevels[_role.VipLevel + 1])
+                {
+                    _role.VipLevel++;
+                }
+                _batch._item_set.Add(new OtherItem2 { _item_id = (ushort)_item, _quantity = _count });
+                return;
+            }
             Change(_role, _item, _count, _changed);
             _batch._item_set.Add(new OtherItem2 { _item_id = (ushort)_item, _quantity = _count });
         }
 
-        /// <summary>The currencies and the changed items as the notifies the client keeps them by.</summary>
+        /// <summary>The currencies, VIP and the changed items as the notifies the client keeps them by.</summary>
         private void NotifyGains(LogicConnection _c, PlayerStore.Role _role, List<int> _changed)
         {
             NotifyCurrencies(_c, _role);
+            _c.Notify(InCodes.UpdateVipInfoNotify, new UpdateVipInfoNotify { _vip_level = (byte)_role.VipLevel, _vip_exp = _role.VipExp });
             if (_changed.Count > 0)
             {
                 UpdateOtherItemNotify items = new UpdateOtherItemNotify();
@@ -431,7 +447,7 @@ namespace GameServer
         {
             VipBuyGift body = LogicConnection.Unpack<VipBuyGift>(_p);
             PlayerStore.Role role = _c.Role;
-            if (body == null || role == null || body._vip_level > role.VipLevel || role.VipGifts.Contains(body._vip_level))
+            if (body == null || role == null || body._vip_level == 0 || body._vip_level > role.VipLevel || role.VipGifts.Contains(body._vip_level))
             {
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
@@ -447,8 +463,8 @@ namespace GameServer
             Change(role, DiamondItem, -price, changed);
             role.VipGifts.Add(body._vip_level);
             GainItemBatch gift = new GainItemBatch();
-            Give(role, DiamondTicket, Math.Max(1u, body._vip_level), gift, changed);
-            Give(role, SummonScroll, Math.Max(1u, body._vip_level), gift, changed);
+            Give(role, DiamondTicket, body._vip_level, gift, changed);
+            Give(role, SummonScroll, body._vip_level, gift, changed);
             NotifyGains(_c, role, changed);
             _c.Reply(_p, InCodes.GainItemBatch, gift);
         }
