@@ -151,6 +151,7 @@ public class LoginMgr : Singleton<LoginMgr>
             case LoginStep.ServerList:
                 e_step = LoginStep.Announcement;
                 CoDelegator.Coroutine(Co_RequestAnnouncement());
+                Singleton<ProductConfigMgr>.Instance.RequestProductConfig();
                 break;
             case LoginStep.Announcement:
                 e_step = LoginStep.SignIn;
@@ -741,6 +742,11 @@ public class LoginMgr : Singleton<LoginMgr>
             Singleton<ItemManager>.Instance.SetOneItem(_info._other_item_set[i]._item_id, _info._other_item_set[i]._quantity);
         }
         character.ChangeTeamHeadIcon(_info._icon);
+
+        // The luck draw: draw counts and the free draws' timers.
+        ILuckDrawNetwork luckDraw = Singleton<PersistentMgr>.Instance.GetInterface<ILuckDrawNetwork>();
+        luckDraw.AddLuckDrawBaseData(_info._draw_info);
+        luckDraw.AddLuckDrawTimerData(_info._timer_set);
     }
 
     /// <summary>
