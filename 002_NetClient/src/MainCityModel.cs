@@ -165,7 +165,7 @@ public partial class MainCityModel : IMainCityData, IMainCityNetWork,IPersistent
                 data.upGradeRemainTime.Value = data.upGradeTotalTime;
                 CatDebugger.Log(string.Format("{0}升级成功！", (BuildingType)bldgUpgrade._bldg_id));
 
-                MsgSender.SendMsg(SendType.OnBuildingUpgrade, data.buildingId);
+                MsgSender.SendMsg(SendType.BuildingStartUpgrade, data.buildingId);
                 if (buildingUpgradeCallBack != null)
                 {
                     // Unlike unlock, the callback is kept after use and is never called on OpNg.

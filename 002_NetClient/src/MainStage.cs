@@ -136,6 +136,8 @@ public class MainStage : Stage
         MainCityPresent.Init();
 
         MainCityBiz.CreateAllBuilding();
+        // The buildings' upgrade and station countdowns (and the free draws'), once a second.
+        Singleton<BuildingTimer>.Instance.Init();
 
         MainCityBiz.AddTeamLevelSubscirbe();//解锁
         MainCityPresent.ResortBuildingClickProcessor();

@@ -148,6 +148,7 @@ namespace GameServer
                 Diamond = _settings.StartDiamond,
                 Energy = _settings.StartEnergy,
                 Vigour = _settings.StartVigour,
+                Crystal = _settings.StartCrystal,
                 Level = Math.Max(1, _settings.StartLevel),
                 VipLevel = _settings.StartVipLevel,
                 CreateTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds(),

@@ -57,6 +57,9 @@ namespace GameServer
         public int StartLevel = 1;
         /// <summary>The VIP level of a new role.</summary>
         public int StartVipLevel = 0;
+        public uint StartCrystal = 0;
+        /// <summary>The main-city buildings a new role has built, "id,level;id,level" (the Hero Hall of the first free draw).</summary>
+        public string StartBuildings = "2,1";
 
         public class Notice
         {

@@ -1,0 +1,369 @@
+// Stand-in for the game's logic server: the main city's buildings and the UGC castle, from the
+// role's data (PlayerStore.Ugc.cs). Buildings: the EnterWorld snapshot's building string and
+// their upgrade and station timers; BldgActivate, BldgUpgrade, BldgUpgradeQuicken, BldgGarrison,
+// BldgGarrisonReward, BldgGarrisonWithdraw. Costs, upgrade times and station times are the game's
+// own config data (002_NetClient/data), read as the client reads them.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using NetClient;
+
+namespace GameServer
+{
+    public partial class LogicHandlers
+    {
+        private static long UgcNow { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
+
+        /// <summary>The role's buildings; a role that has none yet gets the start buildings.</summary>
+        private List<PlayerStore.Building> Buildings(PlayerStore.Role _role)
+        {
+            if (_role.Buildings == null)
+            {
+                _role.Buildings = new List<PlayerStore.Building>();
+                foreach (string pair in (settings.StartBuildings ?? string.Empty).Split(';', StringSplitOptions.RemoveEmptyEntries))
+                {
+                    string[] cells = pair.Split(',');
+                    _role.Buildings.Add(new PlayerStore.Building { Id = int.Parse(cells[0]), Level = cells.Length > 1 ? int.Parse(cells[1]) : 1 });
+                }
+                store.Save();
+            }
+            return _role.Buildings;
+        }
+
+        private PlayerStore.Building Building(PlayerStore.Role _role, int _id)
+        {
+            List<PlayerStore.Building> buildings = Buildings(_role);
+            PlayerStore.Building b = buildings.Find(x => x.Id == _id);
+            if (b == null)
+            {
+                b = new PlayerStore.Building { Id = _id };
+                buildings.Add(b);
+            }
+            return b;
+        }
+
+        /// <summary>An upgrade whose time is over raises the level.</summary>
+        private static void FinishUpgrade(PlayerStore.Building _b, long _now)
+        {
+            if (_b.UpgradeEnd > 0 && _b.UpgradeEnd <= _now)
+            {
+                _b.Level++;
+                _b.UpgradeEnd = 0;
+            }
+        }
+
+        /// <summary>
+        /// The buildings as MainCityModel.SetBuildingBaseData reads them
+        /// ("0.id,level,stationType,point,pointLevel,h1,h2,h3,h4;..."), and the timers of running
+        /// upgrades and stations.
+        /// </summary>
+        [FillsSnapshot]
+        private void UgcBuildingsSnapshot(PlayerStore.Role _role, MyPlayerInfo2 _info)
+        {
+            long now = UgcNow;
+            List<string> entries = new List<string>();
+            foreach (PlayerStore.Building b in Buildings(_role))
+            {
+                FinishUpgrade(b, now);
+                entries.Add(string.Join(",", b.Id, b.Level, b.StationType, b.Point, b.PointLevel, b.Heroes[0], b.Heroes[1], b.Heroes[2], b.Heroes[3]));
+                if (b.UpgradeEnd > now)
+                {
+                    _info._timer_set.Add(new MsgRemainTime { _id = (ushort)b.Id, _etype = (byte)PlayerTimerType.Upgrade, _remain_tm = (uint)(b.UpgradeEnd - now) });
+                }
+                if (b.StationEnd > 0)
+                {
+                    _info._timer_set.Add(new MsgRemainTime { _id = (ushort)b.Id, _etype = (byte)PlayerTimerType.Station, _remain_tm = (uint)Math.Max(0, b.StationEnd - now) });
+                }
+            }
+            _info._bldgs_info = "0." + string.Join(";", entries);
+        }
+
+        /// <summary>Takes gold, diamonds and crystal when the role has them all; false (nothing taken) otherwise.</summary>
+        private static bool Spend(PlayerStore.Role _role, int _gold, int _diamond, int _crystal)
+        {
+            if (_role.Gold < _gold || _role.Diamond < _diamond || _role.Crystal < _crystal)
+            {
+                return false;
+            }
+            _role.Gold -= (uint)_gold;
+            _role.Diamond -= (uint)_diamond;
+            _role.Crystal -= (uint)_crystal;
+            return true;
+        }
+
+        /// <summary>A level-0 building is built: level 1 for the cost of its level-0 row.</summary>
+        [Serves(OutCodes.BldgActivate)]
+        private void BldgActivate(LogicConnection _c, Packet _p)
+        {
+            BldgActivate body = LogicConnection.Unpack<BldgActivate>(_p);
+            if (body == null || _c.Role == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            PlayerStore.Building b = Building(_c.Role, (int)body._bldg_id);
+            Dictionary<string, string> rank = UgcData.Row("RefNormalBuildingRank", (b.Id * 1000).ToString());
+            if (b.Level > 0 || rank == null || _c.Role.Level < UgcData.Int(rank, "TeamLevelNeed")
+                || !Spend(_c.Role, UgcData.Int(rank, "GoldCost"), UgcData.Int(rank, "DiamondCost"), UgcData.Int(rank, "CrystalCost")))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            b.Level = 1;
+            store.Save();
+            _c.Reply(_p, InCodes.OpOk, null);
+            NotifyCurrencies(_c, _c.Role);
+        }
+
+        /// <summary>An upgrade starts: the cost of the current level's row, ending after its TimeCost.</summary>
+        [Serves(OutCodes.BldgUpgrade)]
+        private void BldgUpgrade(LogicConnection _c, Packet _p)
+        {
+            BldgUpgrade body = LogicConnection.Unpack<BldgUpgrade>(_p);
+            if (body == null || _c.Role == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            long now = UgcNow;
+            PlayerStore.Building b = Building(_c.Role, body._bldg_id);
+            FinishUpgrade(b, now);
+            Dictionary<string, string> rank = UgcData.Row("RefNormalBuildingRank", (b.Id * 1000 + b.Level).ToString());
+            Dictionary<string, string> info = UgcData.Row("RefBuildingInfo", b.Id.ToString());
+            if (b.Level < 1 || b.UpgradeEnd > 0 || rank == null || info == null || b.Level >= UgcData.Int(info, "MaxLevel")
+                || _c.Role.Level < UgcData.Int(rank, "TeamLevelNeed")
+                || !Spend(_c.Role, UgcData.Int(rank, "GoldCost"), UgcData.Int(rank, "DiamondCost"), UgcData.Int(rank, "CrystalCost")))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            int time = UgcData.Int(rank, "TimeCost");
+            b.UpgradeEnd = now + time;
+            FinishUpgrade(b, now);
+            store.Save();
+            _c.Reply(_p, InCodes.BldgUpgradeOk, new BldgUpgradeOk { _remain_time = (uint)time });
+            NotifyCurrencies(_c, _c.Role);
+        }
+
+        /// <summary>
+        /// The running upgrade ends now for diamonds, by the client's rule (BuildingUpgradeBiz):
+        /// free within five minutes, then by minutes, hours and days, times BuildingUpgradeCostFactor.
+        /// </summary>
+        [Serves(OutCodes.BldgUpgradeQuicken)]
+        private void BldgUpgradeQuicken(LogicConnection _c, Packet _p)
+        {
+            BldgUpgradeQuicken body = LogicConnection.Unpack<BldgUpgradeQuicken>(_p);
+            if (body == null || _c.Role == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            long now = UgcNow;
+            PlayerStore.Building b = Building(_c.Role, body._bldg_id);
+            long secs = b.UpgradeEnd - now;
+            if (b.UpgradeEnd == 0)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            double factor = UgcData.GeneralFloat("BuildingUpgradeCostFactor", 1);
+            int cost = secs <= 5 * 60 ? 0
+                : secs <= 60 * 60 ? (int)Math.Floor((3 + (secs / 60f - 5) / 3.1f) * factor)
+                : secs <= 3600 * 24 ? (int)Math.Floor((20 + (secs / 3600f - 1) * 10) * factor)
+                : (int)Math.Floor((250 + (secs / (3600f * 24) - 1) * 130) * factor);
+            if (!Spend(_c.Role, 0, cost, 0))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            b.UpgradeEnd = 0;
+            b.Level++;
+            store.Save();
+            _c.Reply(_p, InCodes.BldgUpgradeQuickenOk, new BldgUpgradeQuickenOk { _level = (byte)b.Level });
+            NotifyCurrencies(_c, _c.Role);
+        }
+
+        /// <summary>
+        /// Heroes go into a building's station for the chosen mode; it ends after that mode's hours
+        /// (RefGeneral BuildingStationModeTimeCost, less the VIP level's buildingStationTimeFix).
+        /// </summary>
+        [Serves(OutCodes.BldgGarrison)]
+        private void BldgGarrison(LogicConnection _c, Packet _p)
+        {
+            BldgGarrison body = LogicConnection.Unpack<BldgGarrison>(_p);
+            string[] ids = body != null ? (body._hero_ids ?? string.Empty).Split(',') : new string[0];
+            int[] heroes = new int[4];
+            for (int i = 0; i < ids.Length && i < 4; i++)
+            {
+                int.TryParse(ids[i], out heroes[i]);
+            }
+            if (body == null || _c.Role == null || ids.Length < 4)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            PlayerStore.Building b = Building(_c.Role, body._bldg_id);
+            List<string> hours = UgcData.GeneralList("BuildingStationModeTimeCost");
+            double hour;
+            if (b.Level < 1 || b.StationEnd > 0 || body._mode >= hours.Count || !double.TryParse(hours[body._mode], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out hour))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            Dictionary<string, string> vip = UgcData.Row("RefVip", _c.Role.VipLevel.ToString());
+            int time = (int)(hour * 3600 * (1 - (vip != null ? UgcData.Int(vip, "buildingStationTimeFix") : 0) * 0.0001f));
+            // A hero stands in one station at a time.
+            foreach (PlayerStore.Building other in Buildings(_c.Role))
+            {
+                for (int i = 0; i < 4; i++)
+                {
+                    if (other != b && Array.IndexOf(heroes, other.Heroes[i]) >= 0)
+                    {
+                        other.Heroes[i] = 0;
+                    }
+                }
+            }
+            b.Heroes = heroes;
+            b.StationType = body._mode;
+            b.StationEnd = UgcNow + time;
+            store.Save();
+            _c.Reply(_p, InCodes.BldgGarrisonOk, new BldgGarrisonOk { _remain_time = (uint)time, _interior_point = (uint)b.Point, _interior_level = (ushort)b.PointLevel });
+        }
+
+        /// <summary>The station's reward, once its time is over; the station ends. This stand-in gives no items.</summary>
+        [Serves(OutCodes.BldgGarrisonReward)]
+        private void BldgGarrisonReward(LogicConnection _c, Packet _p)
+        {
+            BldgGarrisonReward body = LogicConnection.Unpack<BldgGarrisonReward>(_p);
+            PlayerStore.Building b = body != null && _c.Role != null ? Building(_c.Role, body._bldg_id) : null;
+            if (b == null || b.StationEnd == 0 || b.StationEnd > UgcNow)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            b.StationEnd = 0;
+            store.Save();
+            _c.Reply(_p, InCodes.BldgGarrisonRewardOk, new BldgGarrisonRewardOk());
+        }
+
+        /// <summary>A hero leaves its station slot.</summary>
+        [Serves(OutCodes.BldgGarrisonWithdraw)]
+        private void BldgGarrisonWithdraw(LogicConnection _c, Packet _p)
+        {
+            BldgGarrisonWithdraw body = LogicConnection.Unpack<BldgGarrisonWithdraw>(_p);
+            PlayerStore.Building b = body != null && _c.Role != null ? Building(_c.Role, body._bldg_id) : null;
+            if (b == null || body._slot_idx >= 4 || b.Heroes[body._slot_idx] != body._hero_id)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            b.Heroes[body._slot_idx] = 0;
+            store.Save();
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        /// <summary>
+        /// The game's config data as text (002_NetClient/data: config/*.tsv and refdata/general.txt),
+        /// found up from the stand-in's folder, read once.
+        /// </summary>
+        private static class UgcData
+        {
+            private static readonly Dictionary<string, Dictionary<string, Dictionary<string, string>>> tables = new Dictionary<string, Dictionary<string, Dictionary<string, string>>>();
+            private static string folder;
+
+            private static string Folder
+            {
+                get
+                {
+                    if (folder == null)
+                    {
+                        for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+                        {
+                            string candidate = Path.Combine(d.FullName, "002_NetClient", "data");
+                            if (Directory.Exists(candidate))
+                            {
+                                folder = candidate;
+                                break;
+                            }
+                        }
+                        folder = folder ?? string.Empty;
+                    }
+                    return folder;
+                }
+            }
+
+            /// <summary>A table's rows by their first cell; the first line not a comment names the columns.</summary>
+            private static Dictionary<string, Dictionary<string, string>> Table(string _name, string _file, int _headerLine)
+            {
+                Dictionary<string, Dictionary<string, string>> rows;
+                lock (tables)
+                {
+                    if (tables.TryGetValue(_name, out rows))
+                    {
+                        return rows;
+                    }
+                    rows = new Dictionary<string, Dictionary<string, string>>();
+                    string path = Path.Combine(Folder, _file);
+                    if (File.Exists(path))
+                    {
+                        string[] header = null;
+                        int line = 0;
+                        foreach (string text in File.ReadAllLines(path))
+                        {
+                            if (text.Trim().Length == 0 || text.StartsWith("#"))
+                            {
+                                continue;
+                            }
+                            string[] cells = text.Split('\t');
+                            if (line++ < _headerLine)
+                            {
+                                header = cells;
+                                continue;
+                            }
+                            Dictionary<string, string> row = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                            for (int i = 0; i < header.Length && i < cells.Length; i++)
+                            {
+                                row[header[i]] = cells[i];
+                            }
+                            rows[cells[0]] = row;
+                        }
+                    }
+                    tables[_name] = rows;
+                    return rows;
+                }
+            }
+
+            public static Dictionary<string, string> Row(string _table, string _key)
+            {
+                Dictionary<string, string> row;
+                return Table(_table, Path.Combine("config", _table + ".tsv"), 1).TryGetValue(_key, out row) ? row : null;
+            }
+
+            public static int Int(Dictionary<string, string> _row, string _column)
+            {
+                string text;
+                int value;
+                return _row.TryGetValue(_column, out text) && int.TryParse(text, out value) ? value : 0;
+            }
+
+            public static string General(string _key)
+            {
+                Dictionary<string, string> row;
+                return Table("general", Path.Combine("refdata", "general.txt"), 3).TryGetValue(_key, out row) ? row["Value"] : null;
+            }
+
+            public static double GeneralFloat(string _key, double _default)
+            {
+                double value;
+                return double.TryParse(General(_key), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value) ? value : _default;
+            }
+
+            /// <summary>A list value as RefGeneral.GetListValue reads it (cells split at ';').</summary>
+            public static List<string> GeneralList(string _key)
+            {
+                string text = General(_key);
+                return string.IsNullOrEmpty(text) ? new List<string>() : new List<string>(text.Split(';'));
+            }
+        }
+    }
+}
