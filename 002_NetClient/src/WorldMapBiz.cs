@@ -200,6 +200,8 @@ public class WorldMapBiz
 		mModel.BossInvadeEndEvent += OnBossInvadeEndEvent;
 		////////UGC/////////
 		OnPrefabStepNotifyEvent();
+		// The castle's cards and defence and attack forms, which its windows and raids read.
+		Singleton<PersistentMgr>.Instance.GetInterface<UGCCultivateModel>().RequestQueryCultivateAndFormInfo(null);
 		mWorldMapData.RequestUgcResIslandInfo(CreateUgcRes);
 		//有清至成功的章节时，去除雾
 		if(Singleton<DungeonMgr>.Instance.isDungeonOut == true)

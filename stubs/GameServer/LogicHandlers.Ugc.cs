@@ -262,6 +262,340 @@ namespace GameServer
             _c.Reply(_p, InCodes.OpOk, null);
         }
 
+        // ---- The UGC castle ----
+
+        /// <summary>The role's UGC cards; a role that has none yet gets the start cards.</summary>
+        private Dictionary<int, int> UgcCards(PlayerStore.Role _role)
+        {
+            if (_role.UgcCards == null)
+            {
+                _role.UgcCards = new Dictionary<int, int>();
+                foreach (string pair in (settings.StartUgcCards ?? string.Empty).Split(';', StringSplitOptions.RemoveEmptyEntries))
+                {
+                    string[] cells = pair.Split(',');
+                    _role.UgcCards[int.Parse(cells[0])] = cells.Length > 1 ? int.Parse(cells[1]) : 1;
+                }
+                store.Save();
+            }
+            return _role.UgcCards;
+        }
+
+        /// <summary>A stored form (packed, Base64) as the game's message class; a new one when none is stored.</summary>
+        private static T UgcForm<T>(string _stored) where T : IProtoBody, new()
+        {
+            T form = new T();
+            if (!string.IsNullOrEmpty(_stored))
+            {
+                byte[] bytes = Convert.FromBase64String(_stored);
+                form.Unpack(new ProtoBodyStream(ref bytes));
+            }
+            return form;
+        }
+
+        private static string UgcStore(IProtoBody _form)
+        {
+            return Convert.ToBase64String(LogicConnection.Pack(_form));
+        }
+
+        /// <summary>At EnterWorld: the castle's level and experience, and the islands' prefab steps.</summary>
+        [AfterEnterWorld]
+        private void UgcCastleNotifies(LogicConnection _c, PlayerStore.Role _role)
+        {
+            _c.Notify(InCodes.UpdateCastleNotify, new UpdateCastleNotify { _castle_lv = (byte)_role.CastleLevel, _castle_exp = _role.CastleExp });
+            _c.Notify(InCodes.UgcUpdatePrefabStepNotify, new UgcUpdatePrefabStepNotify { _base_island_step = (byte)_role.BaseIslandStep, _res_island_step = (byte)_role.ResIslandStep });
+        }
+
+        /// <summary>The castle, its cards and the stored defence and attack forms.</summary>
+        [Serves(OutCodes.UgcQueryCultivateAndFormInfo)]
+        private void UgcQueryCultivateAndFormInfo(LogicConnection _c, Packet _p)
+        {
+            if (_c.Role == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            UgcQueryCultivateAndFormInfoOk ok = new UgcQueryCultivateAndFormInfoOk();
+            ok._attack_form = UgcForm<UgcAttackForm>(_c.Role.UgcAttackForm);
+            ok._defend_form = UgcForm<UgcDefendForm>(_c.Role.UgcDefendForm);
+            foreach (KeyValuePair<int, int> card in UgcCards(_c.Role))
+            {
+                ok._card_set.Add(new UgcCard2 { _card_id = (byte)card.Key, _level = (byte)card.Value });
+            }
+            ok._castle_level = (byte)_c.Role.CastleLevel;
+            ok._castle_exp = _c.Role.CastleExp;
+            _c.Reply(_p, InCodes.UgcQueryCultivateAndFormInfoOk, ok);
+        }
+
+        /// <summary>The defence form's hero, traps and path, kept as given (its monsters stay).</summary>
+        [Serves(OutCodes.UgcSetDefendTrapForm)]
+        private void UgcSetDefendTrapForm(LogicConnection _c, Packet _p)
+        {
+            UgcSetDefendTrapForm body = LogicConnection.Unpack<UgcSetDefendTrapForm>(_p);
+            if (body == null || _c.Role == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            UgcDefendForm form = UgcForm<UgcDefendForm>(_c.Role.UgcDefendForm);
+            form._hero_id = body._hero_id;
+            form._hero_x = body._hero_x;
+            form._hero_z = body._hero_z;
+            form._trap_set = body._trap_set;
+            form._terrain_tile_set = body._terrain_tile_set;
+            _c.Role.UgcDefendForm = UgcStore(form);
+            store.Save();
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        /// <summary>The defence form's monster cards and waves, kept as given (its traps stay).</summary>
+        [Serves(OutCodes.UgcSetDefendMonsterForm)]
+        private void UgcSetDefendMonsterForm(LogicConnection _c, Packet _p)
+        {
+            UgcSetDefendMonsterForm body = LogicConnection.Unpack<UgcSetDefendMonsterForm>(_p);
+            if (body == null || _c.Role == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            UgcDefendForm form = UgcForm<UgcDefendForm>(_c.Role.UgcDefendForm);
+            form._card_ids = body._card_ids;
+            form._beast_tides = body._beast_tides;
+            _c.Role.UgcDefendForm = UgcStore(form);
+            store.Save();
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        [Serves(OutCodes.UgcSetAttackerForm2)]
+        private void UgcSetAttackerForm2(LogicConnection _c, Packet _p)
+        {
+            UgcSetAttackerForm2 body = LogicConnection.Unpack<UgcSetAttackerForm2>(_p);
+            if (body == null || _c.Role == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            _c.Role.UgcAttackForm = UgcStore(body._form);
+            store.Save();
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        /// <summary>
+        /// The world map's islands: the castles of the other roles of this server, each in a base
+        /// island slot of RefUGCBaseIds (slot 0 is the role's own castle) that it keeps until it is
+        /// removed. This stand-in has no resource islands.
+        /// </summary>
+        [Serves(OutCodes.UgcQueryScene2)]
+        private void UgcQueryScene2(LogicConnection _c, Packet _p)
+        {
+            if (_c.Role == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            List<PlayerStore.Role> others = store.UgcAllRoles().FindAll(r => r.ServerId == _c.Role.ServerId && r.PlayerId != _c.Role.PlayerId);
+            List<uint> slots = _c.Role.UgcIslands;
+            foreach (PlayerStore.Role other in others)
+            {
+                if (slots.Contains(other.PlayerId))
+                {
+                    continue;
+                }
+                int free = slots.IndexOf(0);
+                if (free >= 0)
+                {
+                    slots[free] = other.PlayerId;
+                }
+                else if (UgcData.Row("RefUGCBaseIds", (slots.Count + 1).ToString()) != null)
+                {
+                    slots.Add(other.PlayerId);
+                }
+            }
+            store.Save();
+            UgcQueryScene2Ok ok = new UgcQueryScene2Ok();
+            for (int i = 0; i < slots.Count; i++)
+            {
+                PlayerStore.Role other = others.Find(r => r.PlayerId == slots[i]);
+                if (other == null)
+                {
+                    continue;
+                }
+                UgcBaseIsland island = new UgcBaseIsland();
+                island._base_id = (byte)(i + 1);
+                island._server_id = (int)ServerNumber;
+                island._name = other.Name;
+                island._level = (byte)other.Level;
+                island._castle_level = (byte)other.CastleLevel;
+                ok._base_islands.Add(island);
+            }
+            _c.Reply(_p, InCodes.UgcQueryScene2Ok, ok);
+        }
+
+        /// <summary>The role whose castle is in a base island slot of this role's map.</summary>
+        private PlayerStore.Role UgcIslandOwner(PlayerStore.Role _role, int _baseId)
+        {
+            if (_baseId < 1 || _baseId > _role.UgcIslands.Count || _role.UgcIslands[_baseId - 1] == 0)
+            {
+                return null;
+            }
+            uint id = _role.UgcIslands[_baseId - 1];
+            return store.UgcAllRoles().Find(r => r.PlayerId == id);
+        }
+
+        /// <summary>Another castle's defence: its stored form, with its hero and the levels of the cards it uses.</summary>
+        private UgcOpponentDefendForm UgcOpponentForm(PlayerStore.Role _owner)
+        {
+            UgcDefendForm form = UgcForm<UgcDefendForm>(_owner.UgcDefendForm);
+            UgcOpponentDefendForm oppo = new UgcOpponentDefendForm();
+            oppo._hero_id = form._hero_id;
+            oppo._hero_x = form._hero_x;
+            oppo._hero_z = form._hero_z;
+            PlayerStore.Hero hero = _owner.Heroes.Find(h => h.Id == form._hero_id);
+            if (hero != null)
+            {
+                oppo._hero_level = (byte)hero.Level;
+                oppo._hero_star = (byte)hero.Star;
+            }
+            oppo._beast_tide_set = form._beast_tides;
+            oppo._trap_set = form._trap_set;
+            oppo._terrain_tile_set = form._terrain_tile_set;
+            foreach (KeyValuePair<int, int> card in UgcCards(_owner))
+            {
+                oppo._card_set.Add(new UgcCard2 { _card_id = (byte)card.Key, _level = (byte)card.Value });
+            }
+            return oppo;
+        }
+
+        [Serves(OutCodes.UgcQueryBaseIslandDetail)]
+        private void UgcQueryBaseIslandDetail(LogicConnection _c, Packet _p)
+        {
+            UgcQueryBaseIslandDetail body = LogicConnection.Unpack<UgcQueryBaseIslandDetail>(_p);
+            PlayerStore.Role owner = body != null && _c.Role != null ? UgcIslandOwner(_c.Role, body._base_id) : null;
+            if (owner == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            _c.Reply(_p, InCodes.UgcQueryBaseIslandDetailOk, new UgcQueryBaseIslandDetailOk { _oppo_defender_form = UgcOpponentForm(owner) });
+        }
+
+        /// <summary>A raid on another castle begins; the battle runs in the client.</summary>
+        [Serves(OutCodes.UgcAttackBaseIsland)]
+        private void UgcAttackBaseIsland(LogicConnection _c, Packet _p)
+        {
+            UgcAttackBaseIsland body = LogicConnection.Unpack<UgcAttackBaseIsland>(_p);
+            PlayerStore.Role owner = body != null && _c.Role != null ? UgcIslandOwner(_c.Role, body._base_id) : null;
+            _c.Reply(_p, owner != null ? InCodes.OpOk : InCodes.OpNg, null);
+        }
+
+        /// <summary>A raid's end: the raided castle's owner gets its record (a lost castle or a defence won).</summary>
+        private void UgcRaidEnd(LogicConnection _c, int _baseId, bool _won)
+        {
+            PlayerStore.Role owner = UgcIslandOwner(_c.Role, _baseId);
+            if (owner == null)
+            {
+                return;
+            }
+            owner.UgcRecords.Add(new PlayerStore.UgcRecord
+            {
+                Sn = owner.NextUgcRecordSn++,
+                Time = UgcNow,
+                AttackerWon = _won,
+                AttackerServer = _c.Role.ServerId,
+                AttackerName = _c.Role.Name,
+                AttackerLevel = _c.Role.Level,
+            });
+            store.Save();
+            foreach (LogicConnection other in InWorld())
+            {
+                if (other.Role == owner)
+                {
+                    other.Notify(InCodes.UgcAddNewRecordNotify, new UgcAddNewRecordNotify());
+                }
+            }
+        }
+
+        [Serves(OutCodes.UgcAttackBaseIslandWin)]
+        private void UgcAttackBaseIslandWin(LogicConnection _c, Packet _p)
+        {
+            UgcAttackBaseIslandWin body = LogicConnection.Unpack<UgcAttackBaseIslandWin>(_p);
+            if (body == null || _c.Role == null || UgcIslandOwner(_c.Role, body._base_id) == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            UgcRaidEnd(_c, body._base_id, true);
+            _c.Reply(_p, InCodes.UgcAttackBaseIslandWinOk, new UgcAttackBaseIslandWinOk());
+        }
+
+        [Serves(OutCodes.UgcAttackBaseIslandLose)]
+        private void UgcAttackBaseIslandLose(LogicConnection _c, Packet _p)
+        {
+            UgcAttackBaseIslandLose body = LogicConnection.Unpack<UgcAttackBaseIslandLose>(_p);
+            if (body == null || _c.Role == null || UgcIslandOwner(_c.Role, body._base_id) == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            UgcRaidEnd(_c, body._base_id, false);
+            _c.Reply(_p, InCodes.UgcAttackBaseIslandLoseOk, new UgcAttackBaseIslandLoseOk());
+        }
+
+        /// <summary>A castle leaves the role's map; its slot is free for another.</summary>
+        [Serves(OutCodes.UgcRemoveBaseIsland)]
+        private void UgcRemoveBaseIsland(LogicConnection _c, Packet _p)
+        {
+            UgcRemoveBaseIsland body = LogicConnection.Unpack<UgcRemoveBaseIsland>(_p);
+            if (body == null || _c.Role == null || UgcIslandOwner(_c.Role, body._base_id) == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            _c.Role.UgcIslands[body._base_id - 1] = 0;
+            store.Save();
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        /// <summary>The raids on the role's castle.</summary>
+        [Serves(OutCodes.UgcQueryRecord)]
+        private void UgcQueryRecord(LogicConnection _c, Packet _p)
+        {
+            if (_c.Role == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            UgcQueryRecordOk ok = new UgcQueryRecordOk();
+            foreach (PlayerStore.UgcRecord r in _c.Role.UgcRecords)
+            {
+                uint server;
+                uint.TryParse(r.AttackerServer, out server);
+                if (r.AttackerWon)
+                {
+                    ok._base_island_record_set.Add(new UgcCastleLoseRecord { _sn = r.Sn, _ts = (uint)r.Time, _atk_sg_id = server, _atk_name = r.AttackerName, _atk_level = (ushort)r.AttackerLevel, _read = r.Read });
+                }
+                else
+                {
+                    ok._castle_defense_win_record_set.Add(new UgcCastleDefenseWinRecord { _sn = r.Sn, _ts = (uint)r.Time, _atk_sg_id = server, _atk_name = r.AttackerName, _atk_level = (ushort)r.AttackerLevel, _read = r.Read });
+                }
+            }
+            _c.Reply(_p, InCodes.UgcQueryRecordOk, ok);
+        }
+
+        [Serves(OutCodes.UgcReadRecord)]
+        private void UgcReadRecord(LogicConnection _c, Packet _p)
+        {
+            UgcReadRecord body = LogicConnection.Unpack<UgcReadRecord>(_p);
+            PlayerStore.UgcRecord record = body != null && _c.Role != null ? _c.Role.UgcRecords.Find(r => r.Sn == body._sn) : null;
+            if (record == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            record.Read = true;
+            store.Save();
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
         /// <summary>
         /// The game's config data as text (002_NetClient/data: config/*.tsv and refdata/general.txt),
         /// found up from the stand-in's folder, read once.

@@ -24,10 +24,50 @@ namespace GameServer
             public long StationEnd;
         }
 
+        /// <summary>Every role of every account (the castles other players see on their world map).</summary>
+        public List<Role> UgcAllRoles()
+        {
+            List<Role> roles = new List<Role>();
+            foreach (Account a in data.Accounts)
+            {
+                roles.AddRange(a.Roles);
+            }
+            return roles;
+        }
+
+        /// <summary>A fight record of a raid on the role's castle, kept for its record list.</summary>
+        public class UgcRecord
+        {
+            public uint Sn;
+            /// <summary>Unix seconds.</summary>
+            public long Time;
+            /// <summary>Whether the attacker won (a lost castle) or lost (a defence won).</summary>
+            public bool AttackerWon;
+            public string AttackerServer = string.Empty;
+            public string AttackerName = string.Empty;
+            public int AttackerLevel;
+            public bool Read;
+        }
+
         public partial class Role
         {
             /// <summary>The main city's buildings; null until the role first enters the world (then the start buildings).</summary>
             public List<Building> Buildings;
+
+            /// <summary>The UGC castle: level, experience, and the prefab steps of the base and resource islands.</summary>
+            public int CastleLevel = 1;
+            public uint CastleExp;
+            public int BaseIslandStep;
+            public int ResIslandStep;
+            /// <summary>The UGC cards (card id to level); null until the role first enters the world (then the start cards).</summary>
+            public Dictionary<int, int> UgcCards;
+            /// <summary>The defence and attack forms as the client last set them (the game's UgcDefendForm / UgcAttackForm, packed, Base64).</summary>
+            public string UgcDefendForm = string.Empty;
+            public string UgcAttackForm = string.Empty;
+            /// <summary>The other players' castles on this role's world map: the player id in each base island slot (slot = index + 1; 0: free).</summary>
+            public List<uint> UgcIslands = new List<uint>();
+            public List<UgcRecord> UgcRecords = new List<UgcRecord>();
+            public uint NextUgcRecordSn = 1;
         }
     }
 }

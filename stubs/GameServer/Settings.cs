@@ -60,6 +60,8 @@ namespace GameServer
         public uint StartCrystal = 0;
         /// <summary>The main-city buildings a new role has built, "id,level;id,level" (the Hero Hall of the first free draw).</summary>
         public string StartBuildings = "2,1";
+        /// <summary>The UGC cards a new role has, "card id,level;..." (traps, barriers and turrets of RefUGCTrap, monsters of RefMosterCard).</summary>
+        public string StartUgcCards = "1,1;2,1;3,1;11,1;12,1";
 
         public class Notice
         {
