@@ -149,6 +149,7 @@ namespace GameServer
                 Energy = _settings.StartEnergy,
                 Vigour = _settings.StartVigour,
                 Crystal = _settings.StartCrystal,
+                Petroleum = _settings.StartPetroleum,
                 Level = Math.Max(1, _settings.StartLevel),
                 VipLevel = _settings.StartVipLevel,
                 CreateTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds(),

@@ -58,6 +58,8 @@ namespace GameServer
         /// <summary>The VIP level of a new role.</summary>
         public int StartVipLevel = 0;
         public uint StartCrystal = 0;
+        /// <summary>The petroleum of a new role (the UGC raids' cost).</summary>
+        public uint StartPetroleum = 0;
         /// <summary>The main-city buildings a new role has built, "id,level;id,level" (the Hero Hall of the first free draw).</summary>
         public string StartBuildings = "2,1";
         /// <summary>The UGC cards a new role has, "card id,level;..." (traps, barriers and turrets of RefUGCTrap, monsters of RefMosterCard).</summary>
