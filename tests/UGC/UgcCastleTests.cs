@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using NetClient;
+using Tests.Config;
+using Xunit;
+
+namespace Tests.UGC
+{
+    // The UGC castle and the world map's islands through the game's models (WorldMapModel,
+    // UGCCultivateModel, UGCWarModel) and the castle editor's UGCTileEditBiz, the requests reaching
+    // the logic server stand-in, which keeps each role's castle and lists the other roles' castles.
+    [Collection("Engine")]
+    public class UgcCastleTests : IClassFixture<ShippedConfigData>, IDisposable
+    {
+        private readonly UgcCity city;
+
+        public UgcCastleTests(ShippedConfigData _data)
+        {
+            city = new UgcCity(_data);
+        }
+
+        public void Dispose()
+        {
+            city.Dispose();
+        }
+
+        private void QueryCastle()
+        {
+            bool? ok = null;
+            city.Model<UGCCultivateModel>().RequestQueryCultivateAndFormInfo(_ok => ok = _ok);
+            UgcCity.Pump(() => ok != null);
+            Assert.True(ok);
+        }
+
+        private void QueryIslands()
+        {
+            bool answered = false;
+            WorldMapModel map = city.Model<WorldMapModel>();
+            map.RequestUgcResIslandInfo((_send, _recv) =>
+            {
+                map.UgcResIslandInfoResponse(_send, _recv);
+                answered = true;
+            });
+            UgcCity.Pump(() => answered);
+        }
+
+        // Entering the world, the castle's level and the islands' step come as the stand-in
+        // keeps them (UpdateCastleNotify, UgcUpdatePrefabStepNotify); the world map lists the
+        // other role's castle in the first island slot under its name.
+        [Fact]
+        public void TheWorldMapListsTheOtherCastlesAndTheCastleComesAtEnterWorld()
+        {
+            city.CreateRole("keeper", "Sami");
+            city.CreateRole("raider", "Toriel");
+            city.ChangeStored("raider", _role =>
+            {
+                _role.CastleLevel = 2;
+                _role.BaseIslandStep = 3;
+            });
+            city.Enter("raider");
+            Assert.Equal(2, city.Model<UGCCultivateModel>().castleData.level);
+            Assert.Equal(3, city.Model<WorldMapModel>().Baseislandstep);
+
+            QueryIslands();
+            WorldMapModel.UGCIsland island;
+            Assert.True(city.Model<WorldMapModel>().TryGetUGCIslandInfo(1, out island));
+            WorldMapModel.UgcBaseIslandInfo castle = (WorldMapModel.UgcBaseIslandInfo)island;
+            Assert.Equal("Sami", castle.playerName);
+            Assert.Equal(WorldMapModel.IslandBelongType.Enemy, castle.belongType);
+            Assert.Single(city.Model<WorldMapModel>().GetUGCIslandList());
+        }
+
+        // The castle's cards reach the card model, so the editor's pool holds the trap, barrier
+        // and turret; a trap on the drawn path and a turret beside it are saved
+        // (UgcSetDefendTrapForm) and come back from the stand-in in the next query.
+        [Fact]
+        public void TheEditedDefenceIsSavedAndReadBack()
+        {
+            city.CreateRole("keeper", "Sami");
+            city.Enter("keeper");
+            QueryCastle();
+
+            UGCTileEditBiz biz = new UGCTileEditBiz();
+            List<UGCTile> pool;
+            Assert.True(biz.TryGetTileGroup(0, out pool));
+            Assert.Equal(new List<int> { 1, 3, 2 }, pool.ConvertAll(t => t.id));
+            int error;
+            Assert.True(biz.TryAddPathNode(16, out error));
+            Assert.True(biz.TryAddPathNode(27, out error));
+            // Not on the path: refused by the client's rule.
+            Assert.False(biz.TryTileTrapOrBarrier(pool[0], 4, out error));
+            Assert.Equal(2, error);
+            Assert.True(biz.TryTileTrapOrBarrier(pool[0], 16, out error));
+            Assert.True(biz.TryTileTurret(pool[1], 4, out error));
+            bool? saved = null;
+            biz.RequestSaveDefendForm(_ok => saved = _ok);
+            UgcCity.Pump(() => saved != null);
+            Assert.True(saved);
+
+            city.Enter("keeper");
+            QueryCastle();
+            UGCTileEditBiz reopened = new UGCTileEditBiz();
+            Assert.Equal(3, reopened.nodeCount);
+            Assert.Equal(27, reopened.startingPointPathNode);
+            UGCTileGridData grid;
+            Assert.True(reopened.TryGetTiledGrid(16, out grid));
+            Assert.Equal(1, grid.tile.id);
+            Assert.True(reopened.TryGetTiledGrid(4, out grid));
+            Assert.Equal(3, grid.tile.id);
+            Assert.Equal(1, reopened.CountTrap());
+            Assert.Equal(1, reopened.CountTurret());
+        }
+
+        // A raid on the other castle: its defence comes from the stand-in
+        // (UgcQueryBaseIslandDetail), the attack is let in (UgcAttackBaseIsland); at the raid's
+        // end (UgcAttackBaseIslandWin, as the UGC battle sends it) the raided castle's owner finds
+        // the lost castle in its record list.
+        [Fact]
+        public void ARaidEndsInTheRaidedCastlesRecordList()
+        {
+            city.CreateRole("keeper", "Sami");
+            city.CreateRole("raider", "Toriel");
+            city.Enter("raider");
+            QueryIslands();
+            UGCWarModel war = city.Model<UGCWarModel>();
+            bool? queried = null;
+            war.RequestQueryOpponentDefendForm(1, _ok => queried = _ok);
+            UgcCity.Pump(() => queried != null);
+            Assert.True(queried);
+            bool? attacked = null;
+            war.RequestAttackBaseIsland(1, _ok => attacked = _ok);
+            UgcCity.Pump(() => attacked != null);
+            Assert.True(attacked);
+            Assert.Equal(InCodes.UgcAttackBaseIslandWinOk, UgcCity.Ask(OutCodes.UgcAttackBaseIslandWin, new UgcAttackBaseIslandWin { _base_id = 1, _record = string.Empty }).InCode);
+
+            city.Enter("keeper");
+            bool? records = null;
+            war.RequestQueryFightRecords(_ok => records = _ok);
+            UgcCity.Pump(() => records != null);
+            Assert.True(records);
+            List<int> list = war.GetRecordList();
+            Assert.Single(list);
+            UGCRecord record;
+            Assert.True(war.TryGetRecord(list[0], out record));
+            Assert.IsType<UGCBaseIslandLoseRecord>(record);
+        }
+    }
+}
