@@ -58,6 +58,13 @@ namespace GameServer
         /// <summary>The VIP level of a new role.</summary>
         public int StartVipLevel = 0;
         public string VersionStatus = "true"; // the client version reply's status: "true", or "100100" when the client's region is refused
+        public uint StartCrystal = 0;
+        /// <summary>The petroleum of a new role (the UGC raids' cost).</summary>
+        public uint StartPetroleum = 0;
+        /// <summary>The main-city buildings a new role has built, "id,level;id,level" (the Hero Hall of the first free draw).</summary>
+        public string StartBuildings = "2,1";
+        /// <summary>The UGC cards a new role has, "card id,level;..." (traps, barriers and turrets of RefUGCTrap, monsters of RefMosterCard).</summary>
+        public string StartUgcCards = "1,1;2,1;3,1;11,1;12,1";
 
         public class Notice
         {
