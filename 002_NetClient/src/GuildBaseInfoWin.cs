@@ -298,7 +298,7 @@ public class GuildBaseInfoWin : UIBaseWindow, IEscapeClickHandler
     private void RefreshGuildAnno()
     {
         // An empty notice is replaced by a localized default text.
-        txtAnnouncement.text = (biz.guildNotice == null || biz.guildNotice.Length != 0) ? biz.guildNotice : GameMessage.GetLang("$Win_GuildBaseInfo_17");
+        txtAnnouncement.text = (biz.guildNotice != null && biz.guildNotice.Length != 0) ? biz.guildNotice : GameMessage.GetLang("$Win_GuildBaseInfo_17");
     }
 
     /// <summary>

@@ -57,6 +57,8 @@ namespace GameServer
         public int StartLevel = 1;
         /// <summary>The VIP level of a new role.</summary>
         public int StartVipLevel = 0;
+        /// <summary>Seconds a role that left a guild waits before it may join or create one.</summary>
+        public int GuildRejoinDelay = 0;
 
         public class Notice
         {
