@@ -26,6 +26,12 @@ namespace GameServer
             return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         }
 
+        /// <summary>A time as the game's messages carry it: seconds since 2014-01-01 0:00 of this machine's time (TimeUtil.dt_2014).</summary>
+        private static uint GameTime(long _unixSeconds)
+        {
+            return (uint)Math.Max(0, (DateTimeOffset.FromUnixTimeSeconds(_unixSeconds).LocalDateTime - new DateTime(2014, 1, 1)).TotalSeconds);
+        }
+
         #region Helpers
         private PlayerStore.Guild GuildOf(LogicConnection _c)
         {
@@ -90,7 +96,7 @@ namespace GameServer
             {
                 _guild.Logs.RemoveAt(0);
             }
-            NotifyMembers(_guild, InCodes.GuildAddLogNotify, new GuildAddLogNotify { _log_type = (byte)_type, _name = _name, _ts = (uint)line.Time });
+            NotifyMembers(_guild, InCodes.GuildAddLogNotify, new GuildAddLogNotify { _log_type = (byte)_type, _name = _name, _ts = GameTime(line.Time) });
         }
 
         /// <summary>The day's counts start again on a new day (the role's and the guild's).</summary>
@@ -238,7 +244,7 @@ namespace GameServer
                 info._job = (byte)m.Job;
                 info._leader_hero_id = (ushort)role.RoleHeroId;
                 // 0 while the member is in the world, else when it last asked anything of its guild.
-                info._logout_ts = online.Exists(c => c.Role.PlayerId == m.PlayerId) ? 0u : (uint)Math.Max(role.GuildLastSeen, m.JoinTime);
+                info._logout_ts = online.Exists(c => c.Role.PlayerId == m.PlayerId) ? 0u : GameTime(Math.Max(role.GuildLastSeen, m.JoinTime));
                 info._daily_contrib = m.DailyContrib;
                 info._weekly_contrib = m.WeeklyContrib;
                 ok._members.Add(info);
@@ -355,7 +361,7 @@ namespace GameServer
                 ok._request_list.Add(new GuildJoinRequest
                 {
                     _guild_id = g.Id, _icon = info._icon, _name = g.Name, _num_members = info._num_members, _max_members = info._max_members, _level = info._level,
-                    _level_require = info._level_require, _power_require = info._power_require, _declaration = g.Declaration, _rank = info._rank, _req_ts = (uint)request.Time,
+                    _level_require = info._level_require, _power_require = info._power_require, _declaration = g.Declaration, _rank = info._rank, _req_ts = GameTime(request.Time),
                 });
             }
             _c.Reply(_p, InCodes.GuildQueryMyJoinRequestListOk, ok);
@@ -431,7 +437,7 @@ namespace GameServer
                 {
                     ok._req_list.Add(new GuildJoinRequestInfo
                     {
-                        _player_id = role.PlayerId, _name = role.Name, _icon = (byte)(role.Icon != 0 ? role.Icon : role.RoleHeroId), _level = (byte)role.Level, _req_ts = (uint)r.Time,
+                        _player_id = role.PlayerId, _name = role.Name, _icon = (byte)(role.Icon != 0 ? role.Icon : role.RoleHeroId), _level = (byte)role.Level, _req_ts = GameTime(r.Time),
                     });
                 }
             }
@@ -688,7 +694,7 @@ namespace GameServer
             GuildQueryLogListOk ok = new GuildQueryLogListOk();
             foreach (PlayerStore.GuildLogLine line in guild.Logs)
             {
-                ok._logs.Add(new GuildLog { _log_type = (byte)line.Type, _name = line.Name, _ts = (uint)line.Time });
+                ok._logs.Add(new GuildLog { _log_type = (byte)line.Type, _name = line.Name, _ts = GameTime(line.Time) });
             }
             _c.Reply(_p, InCodes.GuildQueryLogListOk, ok);
         }
@@ -709,7 +715,7 @@ namespace GameServer
                 ok._chats.Add(new GuildChat
                 {
                     _player_id = line.PlayerId, _name = role != null ? role.Name : string.Empty, _level = (byte)(role != null ? role.Level : 0),
-                    _icon = (byte)(role == null ? 0 : role.Icon != 0 ? role.Icon : role.RoleHeroId), _content = line.Content, _ts = (uint)line.Time,
+                    _icon = (byte)(role == null ? 0 : role.Icon != 0 ? role.Icon : role.RoleHeroId), _content = line.Content, _ts = GameTime(line.Time),
                 });
             }
             _c.Reply(_p, InCodes.GuildQueryChatListOk, ok);
@@ -736,7 +742,7 @@ namespace GameServer
             NotifyMembers(guild, InCodes.GuildAddChatNotify, new GuildAddChatNotify
             {
                 _player_id = line.PlayerId, _name = _c.Role.Name, _level = (byte)_c.Role.Level, _icon = (byte)(_c.Role.Icon != 0 ? _c.Role.Icon : _c.Role.RoleHeroId),
-                _content = line.Content, _ts = (uint)line.Time,
+                _content = line.Content, _ts = GameTime(line.Time),
             });
         }
         #endregion
@@ -867,7 +873,7 @@ namespace GameServer
             return new GuildHeroShardHelp
             {
                 _help_id = _help.Id, _player_id = _help.PlayerId, _name = _owner != null ? _owner.Name : string.Empty, _hero_id = (ushort)_help.HeroId,
-                _donate_times = (byte)_help.Donors.Count, _my_donate_times = (byte)_help.Donors.Count(d => d == _me), _help_ts = (uint)_help.Time,
+                _donate_times = (byte)_help.Donors.Count, _my_donate_times = (byte)_help.Donors.Count(d => d == _me), _help_ts = GameTime(_help.Time),
             };
         }
 
