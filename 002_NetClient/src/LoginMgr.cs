@@ -741,6 +741,9 @@ public class LoginMgr : Singleton<LoginMgr>
             Singleton<ItemManager>.Instance.SetOneItem(_info._other_item_set[i]._item_id, _info._other_item_set[i]._quantity);
         }
         character.ChangeTeamHeadIcon(_info._icon);
+
+        // The guild skills the role has learned (GuildCultivateModel keeps them; a hero's properties count them).
+        Singleton<PersistentMgr>.Instance.GetInterface<GuildCultivateModel>().InitGuildSkill(_info._guild_skill);
     }
 
     /// <summary>
