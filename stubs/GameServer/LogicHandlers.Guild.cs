@@ -2,7 +2,7 @@
 // (PlayerStore.Guild.cs). A role creates a guild (paying its diamonds) or asks to join one; the
 // leader and vice leaders accept or refuse; members are appointed, kicked, leave (the last one
 // disbands the guild); the leader edits the name, badge, job names, notice, declaration and join
-// condition. The log, the chat, the goddess prayer and its chests, the hero shard help, the guild
+// condition. The log, the chat, the goddess prayer and its chests, the gift chest, the hero shard help, the guild
 // and member skills, and the guild war's sign-up are kept and returned as they are. What a member
 // does that the others see goes to the members in the world as the game's notifies (a join or a
 // refusal to the one who asked, a kick to the one kicked). The guild skills a role learned go into
@@ -864,6 +864,30 @@ namespace GameServer
             _c.Role.BlessAwardProgress++;
             store.Save();
             _c.Reply(_p, InCodes.GuildGetBlessAwardOk, new GuildGetBlessAwardOk { _new_progress = (uint)_c.Role.BlessAwardProgress });
+        }
+        #endregion
+
+        #region Gifts
+        /// <summary>The guild's gift chest and its gifts (none come to a guild of this server yet: no deed of the stand-in gives one).</summary>
+        [Serves(OutCodes.GuildQueryGifts)]
+        private void GuildQueryGifts(LogicConnection _c, Packet _p)
+        {
+            PlayerStore.Guild guild = GuildOf(_c);
+            if (guild == null)
+            {
+                Ng(_c, _p);
+                return;
+            }
+            GuildQueryGiftsOk ok = new GuildQueryGiftsOk();
+            ok._chest_level = (byte)guild.ChestLevel;
+            ok._chest_exp = guild.ChestExp;
+            ok._curr_chest_id = (ushort)guild.ChestId;
+            ok._chest_shard = guild.ChestShard;
+            foreach (PlayerStore.GuildGiftEntry gift in guild.Gifts)
+            {
+                ok._gift_set.Add(new NetClient.GuildGift { _from_type = (ushort)gift.FromType, _from_value = gift.FromValue, _player_name = gift.PlayerName });
+            }
+            _c.Reply(_p, InCodes.GuildQueryGiftsOk, ok);
         }
         #endregion
 

@@ -1,7 +1,7 @@
 // Stand-in for the game's servers: the guild area's data. Guilds are server-wide (Data.Guilds):
 // their name, badge, level and exp, notice, declaration, join condition, job names, fund and skill
 // medals, members (by player id, with their job and contribution), the join requests waiting, the
-// log, the chat, the goddess prayer and the hero shard help requests. A role keeps what is its own:
+// log, the chat, the goddess prayer, the gift chest and the hero shard help requests. A role keeps what is its own:
 // when it may join a guild again, its guild skill levels and the day's prayer and donation counts.
 // The few numbers the server's rules need (costs, what a prayer gives, level thresholds) are the
 // server's copy of the config rows the client shows them from (RefGeneral, RefGuildLevel,
@@ -73,6 +73,12 @@ namespace GameServer
             public int BlessTimes;
             public int BlessDay;
             public long CreateTime;
+            /// <summary>The guild's gift chest (RefGuildChestLevel) and the chest it is opening (RefGuildChest), and the gifts its members' deeds gave it.</summary>
+            public int ChestLevel = 1;
+            public uint ChestExp;
+            public int ChestId = 1;
+            public uint ChestShard;
+            public List<GuildGiftEntry> Gifts = new List<GuildGiftEntry>();
             /// <summary>The week the guild signed up for the guild war (the Unix second of its Monday).</summary>
             public long WarWeek;
         }
@@ -85,6 +91,14 @@ namespace GameServer
             public uint DailyContrib;
             public uint WeeklyContrib;
             public long JoinTime;
+        }
+
+        /// <summary>A gift the guild got: its source (RefGuildGiftEvent), the source's value and the member it came from.</summary>
+        public class GuildGiftEntry
+        {
+            public int FromType;
+            public uint FromValue;
+            public string PlayerName = string.Empty;
         }
 
         public class GuildRequest
