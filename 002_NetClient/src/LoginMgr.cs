@@ -747,6 +747,8 @@ public class LoginMgr : Singleton<LoginMgr>
         ILuckDrawNetwork luckDraw = Singleton<PersistentMgr>.Instance.GetInterface<ILuckDrawNetwork>();
         luckDraw.AddLuckDrawBaseData(_info._draw_info);
         luckDraw.AddLuckDrawTimerData(_info._timer_set);
+        // The guild skills the role has learned (GuildCultivateModel keeps them; a hero's properties count them).
+        Singleton<PersistentMgr>.Instance.GetInterface<GuildCultivateModel>().InitGuildSkill(_info._guild_skill);
     }
 
     /// <summary>

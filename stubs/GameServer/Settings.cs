@@ -58,6 +58,7 @@ namespace GameServer
         /// <summary>The VIP level of a new role.</summary>
         public int StartVipLevel = 0;
         public string VersionStatus = "true"; // the client version reply's status: "true", or "100100" when the client's region is refused
+        /// <summary>The crystal of a new role.</summary>
         public uint StartCrystal = 0;
         /// <summary>The petroleum of a new role (the UGC raids' cost).</summary>
         public uint StartPetroleum = 0;
@@ -65,6 +66,8 @@ namespace GameServer
         public string StartBuildings = "2,1";
         /// <summary>The UGC cards a new role has, "card id,level;..." (traps, barriers and turrets of RefUGCTrap, monsters of RefMosterCard).</summary>
         public string StartUgcCards = "1,1;2,1;3,1;11,1;12,1";
+        /// <summary>Seconds a role that left a guild waits before it may join or create one.</summary>
+        public int GuildRejoinDelay = 0;
 
         public class Notice
         {
