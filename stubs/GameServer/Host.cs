@@ -1,6 +1,6 @@
 // Stand-in for the game's servers: the one entry that starts and stops them together (the HTTP back
-// end with the jump URL and CDN, and the logic server), in-process for the Player and the tests or
-// alone through Program.
+// end with the jump URL and CDN, the logic server and the fight server), in-process for the Player
+// and the tests or alone through Program.
 using System;
 using System.IO;
 
@@ -13,6 +13,7 @@ namespace GameServer
         {
             public int Http;
             public int Logic;
+            public int Fight;
             /// <summary>Config.formalJumperURL: the server-list jump URL.</summary>
             public string JumpUrl;
             /// <summary>ThirdPlatformConfig's version URL (and the PHP URL the jump reply names).</summary>
@@ -25,9 +26,13 @@ namespace GameServer
         private static readonly object gate = new object();
         private static HttpBackEnd http;
         private static LogicServer logic;
+        private static FightServer fight;
 
         /// <summary>The running HTTP back end (its telemetry), or null.</summary>
         public static HttpBackEnd Http { get { return http; } }
+
+        /// <summary>The running fight server (the logic server sends players to it), or null.</summary>
+        public static FightServer Fight { get { return fight; } }
 
         /// <summary>Starts both servers (stopping running ones first) and returns where they listen.</summary>
         public static Ports Start(Settings _settings)
@@ -39,6 +44,8 @@ namespace GameServer
                     ? Path.Combine(Path.GetTempPath(), "GameServer")
                     : Path.GetFullPath(_settings.DataFolder);
                 PlayerStore store = new PlayerStore(folder);
+                fight = new FightServer(_settings);
+                fight.Start();
                 logic = new LogicServer(_settings, store);
                 logic.Start();
                 LogicServer started = logic;
@@ -49,6 +56,7 @@ namespace GameServer
                 {
                     Http = http.Port,
                     Logic = logic.Port,
+                    Fight = fight.Port,
                     JumpUrl = baseUrl + _settings.JumpPath,
                     PhpUrl = baseUrl + _settings.PhpPath,
                     CdnUrl = baseUrl + _settings.CdnPath,
@@ -76,6 +84,11 @@ namespace GameServer
             {
                 logic.Stop();
                 logic = null;
+            }
+            if (fight != null)
+            {
+                fight.Stop();
+                fight = null;
             }
         }
     }

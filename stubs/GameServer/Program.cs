@@ -15,6 +15,7 @@ namespace GameServer
             Console.WriteLine("PHP URL    " + ports.PhpUrl);
             Console.WriteLine("CDN URL    " + ports.CdnUrl);
             Console.WriteLine("logic      " + settings.ReplyHost + ":" + ports.Logic);
+            Console.WriteLine("fight      " + settings.ReplyHost + ":" + ports.Fight);
             Console.WriteLine("data       " + ports.DataFolder);
             if (Console.ReadLine() == null)
             {

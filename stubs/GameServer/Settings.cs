@@ -57,6 +57,14 @@ namespace GameServer
         public int StartLevel = 1;
         /// <summary>The VIP level of a new role.</summary>
         public int StartVipLevel = 0;
+        /// <summary>Fight server (TCP, the real-time battles); 0: a free port.</summary>
+        public int FightPort = 0;
+        /// <summary>How long a real-time fight lasts, in seconds, once its countdown is over.</summary>
+        public int FightSeconds = 60;
+        /// <summary>The world boss the fight server places (a RefActor id, the one in RefNetBattleSeting 16's dungeonHeroIds).</summary>
+        public int WorldBossHeroId = 9001;
+        /// <summary>The world boss fights a role has a day.</summary>
+        public int WorldBossAttackTimes = 3;
 
         public class Notice
         {
