@@ -48,21 +48,17 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr> {
         this.b_fsPlayerId = _playerId;
         this.a_onFightResEvent = _onFightResCallBack;
 
-        this.e_dungeonStage = EDungeonStage.EnterBattleField;
-
         // The built-session callback is registered before Build, so it is in place when the
-        // session comes up. Fight responses start only after the server time offset is known.
+        // session comes up. Once bound, the battle field is entered (NetBattleMgr.7.cs: the
+        // preload, the clock, then the stage); fight responses start only after the server time
+        // offset is known.
         FightSession.Instance.RegSessionBuiltEvent(
             delegate () {
-                this.GetServerTime(
-                    delegate () {
-                        FightSession.Instance.StartOnFightRes();
-                    }
-                );
+                this.EnterBattleField(delegate (int _progress) { this.SyncMyLoadingProgress((byte)_progress); }, _onFightPrepareOkBeforeLoading);
             }
         );
         FightSession.Instance.Build(_playerId, _serverIp, _serverPort.ToString(), _fightId, _token, _onMaxRebuild, delegate () {ClearCacheResources();}, _onFightSessionBindClientNg
-            , _onFightPrepareOkBeforeLoading
+            , _onFightSessionBindClientNg
             , OnBindClientFSFightFinished
             , OnBindClinetOK
             , OnGvGBindClient3OK
@@ -175,6 +171,10 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr> {
     private void OnRecv_FSLoadingProgressNotify(ProtoRecv _protoRecv) {
         FSLoadingProgressNotify fsLoadingProgressNotify = new FSLoadingProgressNotify();
         _protoRecv.UnPack(fsLoadingProgressNotify);
+        NetPlayerInfo netPlayerInfo = null;
+        if (this.d_allNetPlayerInfos.TryGetValue(fsLoadingProgressNotify._player_id, out netPlayerInfo)) {
+            netPlayerInfo.LoadingProgress = fsLoadingProgressNotify._progress;
+        }
     }
 
     #region ---------- SetReady ----------

@@ -264,17 +264,10 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
         // 同时对时
         Action _onReqGetServerTimeOk = () =>
         {
-            // The previous fight session is destroyed only after the time sync finishes, and the
-            // fight result request is sent only after that.
-            NetClient.FightSession.Instance.Destroy();
-
-            ProtoSender.Send_GetFightResult((_protoSend, _protoRecv) =>
-            {
-                if (a_onFightResEvent != null)
-                {
-                    a_onFightResEvent(_protoRecv);
-                }
-            });
+            // Once the clock is synchronised the fight server's notices are handed on, and the
+            // fight is prepared (the stage is entered).
+            NetClient.FightSession.Instance.StartOnFightRes();
+            _onFightPrepareOkBeforeLoading();
         };
 
         GetServerTime(_onReqGetServerTimeOk);
