@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.ScriptableObject, TextAsset): data objects. CreateInstance
-// calls Awake and OnEnable like Unity. A TextAsset holds text and bytes.
+// gives the serialized arrays and lists empty (not null) and calls Awake and OnEnable like Unity. A
+// TextAsset holds text and bytes.
 using System;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -34,9 +35,25 @@ namespace UnityEngine
                 so = (ScriptableObject)RuntimeHelpers.GetUninitializedObject(type);
                 so.EnsureInstanceId();
             }
+            EmptySerializedCollections(so);
             so.Send("Awake");
             so.Send("OnEnable");
             return so;
+        }
+
+        // As Unity's serializer leaves them, a new instance's serialized arrays and lists are
+        // empty, never null (an asset's data with nothing in it).
+        private static void EmptySerializedCollections(ScriptableObject so)
+        {
+            foreach (FieldInfo f in Cloner.SerializedFields(so.GetType()))
+            {
+                if (f.GetValue(so) != null) continue;
+                Type t = f.FieldType;
+                if (t.IsArray && t.GetArrayRank() == 1)
+                    f.SetValue(so, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
+                    f.SetValue(so, Activator.CreateInstance(t));
+            }
         }
 
         public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
