@@ -286,7 +286,10 @@ namespace StartPlayer
         ///                          the children's names, e.g. LoginWin/Go_Login/Btn_Login)
         ///   type PATH TEXT         types TEXT into the input field at PATH (the rest of the line)
         ///   expect-text TEXT       runs frames until an open window shows TEXT
-        /// A tap waits (up to WaitFrames) until its object is there, shown and input is on.
+        ///   joystick X Y S         a finger on the on-screen joystick with the stick at X,Y (each
+        ///                          -1..1; Y up), held for S seconds of game time, then lifted
+        /// A tap waits (up to WaitFrames) until its object is there, shown and input is on; the
+        /// joystick waits until a joystick control is shown and switched on.
         /// </summary>
         public bool PlaySteps(IEnumerable<string> _lines)
         {
@@ -339,6 +342,8 @@ namespace StartPlayer
                     }
                 case "expect-text":
                     return Engine.RunUntil(() => OpenWindows().Any(w => Texts(w).Any(t => t.Value.Contains(rest))), settings.WaitFrames) ? null : "no open window showed it";
+                case "joystick":
+                    return Joystick(rest);
                 default:
                     return "unknown step";
             }
@@ -359,6 +364,38 @@ namespace StartPlayer
             {
                 return "nothing there takes a tap";
             }
+            Engine.Tick();
+            return null;
+        }
+
+        /// <summary>
+        /// Drags the on-screen joystick as a finger does (the control's Touch, held while frames run,
+        /// then Lift): waits until a joystick control is shown and switched on.
+        /// </summary>
+        private string Joystick(string _args)
+        {
+            string[] parts = _args.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
+            float x, y, seconds;
+            if (parts.Length != 3 || !float.TryParse(parts[0], System.Globalization.NumberStyles.Float, inv, out x)
+                || !float.TryParse(parts[1], System.Globalization.NumberStyles.Float, inv, out y)
+                || !float.TryParse(parts[2], System.Globalization.NumberStyles.Float, inv, out seconds))
+            {
+                return "expected: joystick X Y SECONDS";
+            }
+            Type control = Type.GetType("CNAbstractController, Plugins");
+            Behaviour stick = null;
+            if (control == null || !Engine.RunUntil(() => (stick = UnityEngine.Object.FindObjectsOfType(control).Cast<Behaviour>()
+                .FirstOrDefault(b => b != null && b.isActiveAndEnabled)) != null, settings.WaitFrames))
+            {
+                return "no joystick is shown and on";
+            }
+            if (!(bool)control.GetMethod("Touch").Invoke(stick, new object[] { new Vector3(x, y, 0f) }))
+            {
+                return "the joystick takes no touch";
+            }
+            Engine.RunSeconds(seconds);
+            control.GetMethod("Lift").Invoke(stick, null);
             Engine.Tick();
             return null;
         }
