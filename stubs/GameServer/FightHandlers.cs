@@ -200,6 +200,30 @@ namespace GameServer
                 ok._stop_states.Add(new FSStopState { _hero_inst_id = h._hero_inst_id, _timestamp = now, _x = 0f, _z = 0f, _rot = 180f });
             }
             _c.Reply(_p, InCodes.FSSetReady4Ok, ok);
+            if (fight.Mode == EDungeonType.MeleeBattle)
+            {
+                // Free PvP: the players' standing (no kills or score in a fight the stand-in does not judge).
+                _c.Notify(InCodes.FSFreePvPGameInfoNotify, FreePvPInfo(fight));
+            }
+        }
+
+        private FSFreePvPGameInfoNotify FreePvPInfo(Fight _fight)
+        {
+            FSFreePvPGameInfoNotify info = new FSFreePvPGameInfoNotify();
+            foreach (FightPlayer p in _fight.Players)
+            {
+                info._player_infos.Add(new FSFreePvPPlayerInfo { _sg_id = ServerNumber, _player_id = p.PlayerId, _name = p.Name });
+            }
+            return info;
+        }
+
+        private uint ServerNumber
+        {
+            get
+            {
+                uint id;
+                return uint.TryParse(settings.ServerId, out id) ? id : 0;
+            }
         }
         #endregion
 
@@ -222,9 +246,14 @@ namespace GameServer
 
         private static void Tell(FightConnection _c, InCodes _code, IProtoBody _body)
         {
-            foreach (FightConnection other in _c.Fight.Others(_c))
+            List<FightConnection> others = _c.Fight.Others(_c);
+            foreach (FightConnection other in others)
             {
                 other.Notify(_code, _body);
+            }
+            if (others.Count > 0)
+            {
+                Log.Info(string.Format("fight: {0}'s action -> {1} to {2}", _c.Who, _code, string.Join(", ", others.ConvertAll(o => o.Who))));
             }
         }
 
@@ -427,6 +456,24 @@ namespace GameServer
                                 finish._hero_stats.Add(new FSWorldBossPlayerHeroStat { _hero_id = h._hero_id, _level = h._level, _star = h._star, _rank = h._rank, _breach_level = h._breach_level, _hurt = 0 });
                             }
                             p.Connection.Notify(InCodes.FSWorldBossFinishFightNotify, finish);
+                        }
+                        break;
+                    case EDungeonType.MeleeBattle:
+                        {
+                            FSFreePvPFinishFightNotify finish = new FSFreePvPFinishFightNotify();
+                            foreach (FightPlayer q in _fight.Players)
+                            {
+                                finish._player_stats.Add(new FSFreePvPPlayerStat
+                                {
+                                    _sg_id = ServerNumber,
+                                    _player_id = q.Role != null ? q.Role.PlayerId : 0,
+                                    _player_id_in_fight = q.PlayerId,
+                                    _hero_id = q.Heroes.Count > 0 ? q.Heroes[0]._hero_id : (ushort)0,
+                                    _name = q.Name,
+                                    _activity = true,
+                                });
+                            }
+                            p.Connection.Notify(InCodes.FSFreePvPFinishFightNotify, finish);
                         }
                         break;
                     default:
