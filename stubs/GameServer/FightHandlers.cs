@@ -4,7 +4,8 @@
 // clock), a client's loading progress when it sends one (relayed as FSLoadingProgressNotify; all
 // clients at 100 -> FSEnableSetReadyNotify), FSSetReady4
 // (-> FSSetReady4Ok: the player's heroes, the other players' and the server-placed ones, where they
-// stand, the countdown and the fight's time). Each in-fight request (move, stop, cast, hit, ...) is
+// stand, the countdown and the fight's time). A guild war fight binds with FSGvGBindClient3Ok (the
+// red side is camp 1's guild, the blue side camp 2's) and lists its players after the ready. Each in-fight request (move, stop, cast, hit, ...) is
 // answered and handed to the fight's other clients as its notify; the stand-in runs no fight rule
 // of its own (a hit hurts no one: the clients report no damage), so a fight ends on its timer, or
 // when its clients have gone, with the mode's finish notify.
@@ -94,6 +95,11 @@ namespace GameServer
             _c.Player = player;
             Log.Info(string.Format("fight: {0} binds to fight {1} as player {2}", player.Name, fight.Id, player.PlayerId));
 
+            if (fight.Mode == EDungeonType.GuildWar5V5)
+            {
+                _c.Reply(_p, InCodes.FSGvGBindClient3Ok, GvGBind(fight));
+                return;
+            }
             FSBindClient3Ok ok = new FSBindClient3Ok();
             ok._map_id = fight.MapId;
             ok._ms_left = fight.Started ? (fight.EndMs > fight.Now ? fight.EndMs - fight.Now : 0) : (uint)fight.Seconds * 1000;
@@ -103,7 +109,15 @@ namespace GameServer
             ok._loading_sync = false;
             ok._enable_reconnect = false;
             ok._take_turns = false;
-            foreach (FightPlayer p in fight.Players)
+            ok._player_infos = Loading(fight);
+            _c.Reply(_p, InCodes.FSBindClient3Ok, ok);
+        }
+
+        /// <summary>The fight's players as the bind reply lists them: loaded, with their heroes.</summary>
+        private static List<FSPlayerInfoForLoading2> Loading(Fight _fight)
+        {
+            List<FSPlayerInfoForLoading2> infos = new List<FSPlayerInfoForLoading2>();
+            foreach (FightPlayer p in _fight.Players)
             {
                 FSPlayerInfoForLoading2 info = new FSPlayerInfoForLoading2();
                 info._player_id = p.PlayerId;
@@ -115,9 +129,36 @@ namespace GameServer
                 {
                     info._hero_infos.Add(new FSPlayerHeroInfoForLoading { _hero_id = h._hero_id, _level = h._level, _star = h._star, _rank = h._rank, _breach_level = h._breach_level, _power = h._power });
                 }
-                ok._player_infos.Add(info);
+                infos.Add(info);
             }
-            _c.Reply(_p, InCodes.FSBindClient3Ok, ok);
+            return infos;
+        }
+
+        /// <summary>Guild war's bind reply: the red side is camp 1's guild, the blue side camp 2's.</summary>
+        private static FSGvGBindClient3Ok GvGBind(Fight _fight)
+        {
+            FightPlayer red = _fight.Players.Find(p => p.Camp == 1);
+            FightPlayer blue = _fight.Players.Find(p => p.Camp == 2);
+            FSGvGBindClient3Ok ok = new FSGvGBindClient3Ok();
+            ok._map_id = _fight.MapId;
+            ok._ms_left = _fight.Started ? (_fight.EndMs > _fight.Now ? _fight.EndMs - _fight.Now : 0) : (uint)_fight.Seconds * 1000;
+            ok._loading_sync = false;
+            ok._enable_reconnect = false;
+            ok._take_turns = false;
+            if (red != null)
+            {
+                ok._red_sg_id = red.GuildId;
+                ok._red_guild_name = red.GuildName;
+                ok._red_guild_icon = red.GuildIcon;
+            }
+            if (blue != null)
+            {
+                ok._blue_sg_id = blue.GuildId;
+                ok._blue_guild_name = blue.GuildName;
+                ok._blue_guild_icon = blue.GuildIcon;
+            }
+            ok._player_infos = Loading(_fight);
+            return ok;
         }
 
         private void GetServerTime(FightConnection _c, Packet _p)
@@ -200,6 +241,27 @@ namespace GameServer
                 ok._stop_states.Add(new FSStopState { _hero_inst_id = h._hero_inst_id, _timestamp = now, _x = 0f, _z = 0f, _rot = 180f });
             }
             _c.Reply(_p, InCodes.FSSetReady4Ok, ok);
+            if (fight.Mode == EDungeonType.GuildWar5V5)
+            {
+                // Guild war: the players on the field, and the score (none: the stand-in does not judge).
+                FSGvGUpdateAllPlayerNotify all = new FSGvGUpdateAllPlayerNotify();
+                foreach (FightPlayer p in fight.Players)
+                {
+                    FSHero3 leader = p.Heroes.Find(h => h._is_leader);
+                    all._player_infos.Add(new FSGvGPlayerInfo
+                    {
+                        _player_id = p.PlayerId,
+                        _level = p.Level,
+                        _name = p.Name,
+                        _hero_inst_id = leader != null ? leader._hero_inst_id : (ushort)0,
+                        _hero_id = leader != null ? leader._hero_id : (ushort)0,
+                        _online = p.Connection != null && p.Connection.Open,
+                        _camp = p.Camp,
+                    });
+                }
+                _c.Notify(InCodes.FSGvGUpdateAllPlayerNotify, all);
+                _c.Notify(InCodes.FSGvGUpdateInfoNotify, new FSGvGUpdateInfoNotify());
+            }
             if (fight.Mode == EDungeonType.MeleeBattle)
             {
                 // Free PvP: the players' standing (no kills or score in a fight the stand-in does not judge).
@@ -456,6 +518,26 @@ namespace GameServer
                                 finish._hero_stats.Add(new FSWorldBossPlayerHeroStat { _hero_id = h._hero_id, _level = h._level, _star = h._star, _rank = h._rank, _breach_level = h._breach_level, _hurt = 0 });
                             }
                             p.Connection.Notify(InCodes.FSWorldBossFinishFightNotify, finish);
+                        }
+                        break;
+                    case EDungeonType.GuildWar5V5:
+                        {
+                            FSGvGBindClient3Ok sides = GvGBind(_fight);
+                            FSGvGFinishFightNotify finish = new FSGvGFinishFightNotify
+                            {
+                                _win = false,
+                                _red_sg_id = sides._red_sg_id,
+                                _blue_sg_id = sides._blue_sg_id,
+                                _red_guild_name = sides._red_guild_name,
+                                _blue_guild_name = sides._blue_guild_name,
+                                _red_guild_icon = sides._red_guild_icon,
+                                _blue_guild_icon = sides._blue_guild_icon,
+                            };
+                            foreach (FightPlayer q in _fight.Players)
+                            {
+                                finish._player_stats.Add(new FSGvGPlayerStat { _player_name = q.Name, _red_team = q.Camp == 1 });
+                            }
+                            p.Connection.Notify(InCodes.FSGvGFinishFightNotify, finish);
                         }
                         break;
                     case EDungeonType.MeleeBattle:

@@ -260,6 +260,10 @@ namespace GameServer
         /// <summary>Whether a client plays this player; a placed one never binds.</summary>
         public bool Client = true;
         public byte Camp;
+        /// <summary>Guild war: the player's guild (its id, name and badge).</summary>
+        public uint GuildId;
+        public string GuildName = string.Empty;
+        public byte GuildIcon;
         public string Name = string.Empty;
         public byte Level;
         public List<FSHero3> Heroes = new List<FSHero3>();
