@@ -2,13 +2,13 @@
 // message classes. The bind (FSBindClient3 with the body FSBindClient2 -> FSBindClient3Ok listing
 // the fight's players and heroes, loaded, without loading sync), FSGetServerTime (the fight's
 // clock), a client's loading progress when it sends one (relayed as FSLoadingProgressNotify; all
-// clients at 100 -> FSEnableSetReadyNotify), FSSetReady4
-// (-> FSSetReady4Ok: the player's heroes, the other players' and the server-placed ones, where they
-// stand, the countdown and the fight's time). A guild war fight binds with FSGvGBindClient3Ok (the
-// red side is camp 1's guild, the blue side camp 2's) and lists its players after the ready. Each in-fight request (move, stop, cast, hit, ...) is
-// answered and handed to the fight's other clients as its notify; the stand-in runs no fight rule
-// of its own (a hit hurts no one: the clients report no damage), so a fight ends on its timer, or
-// when its clients have gone, with the mode's finish notify.
+// clients at 100 -> FSEnableSetReadyNotify), FSSetReady4 (-> FSSetReady4Ok: the player's heroes,
+// the other players' and the server-placed ones, where they stand, the countdown and the fight's
+// time). A guild war fight binds with FSGvGBindClient3Ok (the red side is camp 1's guild, the blue
+// side camp 2's) and lists its players after the ready. Each in-fight request (move, stop, cast,
+// hit, ...) is answered and handed to the fight's other clients as its notify; the stand-in runs no
+// fight rule of its own (a hit hurts no one: the clients report no damage), so a fight ends on its
+// timer, or when its clients have gone, with the mode's finish notify.
 using System;
 using System.Collections.Generic;
 using NetClient;
