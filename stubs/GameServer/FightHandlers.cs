@@ -57,6 +57,7 @@ namespace GameServer
         public void Handle(FightConnection _c, Packet _p)
         {
             OutCodes code = (OutCodes)_p.Code;
+            Log.Info(string.Format("fight: {0} asks {1}", _c.Who, code));
             lock (server.Gate)
             {
                 if (code != OutCodes.FSBindClient3 && _c.Fight == null)

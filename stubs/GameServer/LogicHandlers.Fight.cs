@@ -16,7 +16,7 @@ namespace GameServer
     public partial class LogicHandlers
     {
         /// <summary>How long a queued player waits for others to join before the fight opens.</summary>
-        public const int MatchWaitMs = 5000;
+        public const int MatchWaitMs = 10000;
 
         /// <summary>The roles waiting for a fight, by mode, in the order they asked.</summary>
         private readonly Dictionary<EDungeonType, List<PlayerStore.Role>> fightQueues = new Dictionary<EDungeonType, List<PlayerStore.Role>>();
@@ -399,7 +399,7 @@ namespace GameServer
                     }
                     foreach (FightPlayer side in _fight.Players)
                     {
-                        PlayerStore.FightSide s = new PlayerStore.FightSide { PlayerId = side.Role.PlayerId, Name = side.Name };
+                        PlayerStore.FightSide s = new PlayerStore.FightSide { PlayerId = side.Role.PlayerId, Name = side.Name, Icon = side.Role.RoleHeroId };
                         side.Heroes.ForEach(h => s.HeroIds.Add(h._hero_id));
                         record.Sides.Add(s);
                     }
@@ -427,7 +427,7 @@ namespace GameServer
             result._score = (ushort)record.Score;
             foreach (PlayerStore.FightSide side in record.Sides)
             {
-                DuelistPlayerStat stat = new DuelistPlayerStat { _gid = ServerNumber, _player_id = side.PlayerId, _name = side.Name };
+                DuelistPlayerStat stat = new DuelistPlayerStat { _gid = ServerNumber, _player_id = side.PlayerId, _name = side.Name, _icon = (byte)side.Icon };
                 side.HeroIds.ForEach(id => stat._hero_stats.Add(new DuelistPlayerHeroStat { _hero_id = (ushort)id, _hurt = 0 }));
                 result._player_stats.Add(stat);
             }

@@ -54,6 +54,8 @@ namespace GameServer
         {
             public uint PlayerId;
             public string Name = string.Empty;
+            /// <summary>The head icon (the role's own hero).</summary>
+            public int Icon;
             public List<int> HeroIds = new List<int>();
         }
     }
