@@ -103,6 +103,9 @@ namespace StartPlayer
 
             // What the Config asset holds: the platform build, the region, the language and the
             // server-list address; the version URLs of the platform config point at the same back end.
+            // The game's classes are found by name once its assembly is loaded (without the
+            // servers nothing has loaded it yet).
+            GameType("Config");
             UnityEngine.Object config = Resources.Load("Config/Config");
             SetField(config, "thirdPlatform", settings.ThirdPlatform);
             SetField(config, "releaseRegion", settings.Region);
@@ -288,8 +291,11 @@ namespace StartPlayer
         ///   expect-text TEXT       runs frames until an open window shows TEXT
         ///   slide PATH VALUE       drags the slider at PATH to VALUE
         ///   expect-shown PATH      runs frames until the object at PATH is shown
+        ///   joystick X Y S         a finger on the on-screen joystick with the stick at X,Y (each
+        ///                          -1..1; Y up), held for S seconds of game time, then lifted
         /// In a path, NAME#N is the N-th child of that name (from 1).
-        /// A tap waits (up to WaitFrames) until its object is there, shown and input is on.
+        /// A tap waits (up to WaitFrames) until its object is there, shown and input is on; the
+        /// joystick waits until a joystick control is shown and switched on.
         /// </summary>
         public bool PlaySteps(IEnumerable<string> _lines)
         {
@@ -349,6 +355,8 @@ namespace StartPlayer
                     }
                 case "expect-shown":
                     return Engine.RunUntil(() => { GameObject go = Find(rest); return go != null && go.activeInHierarchy; }, settings.WaitFrames) ? null : "the object was not shown";
+                case "joystick":
+                    return Joystick(rest);
                 default:
                     return "unknown step";
             }
@@ -369,6 +377,38 @@ namespace StartPlayer
             {
                 return "nothing there takes a tap";
             }
+            Engine.Tick();
+            return null;
+        }
+
+        /// <summary>
+        /// Drags the on-screen joystick as a finger does (the control's Touch, held while frames run,
+        /// then Lift): waits until a joystick control is shown and switched on.
+        /// </summary>
+        private string Joystick(string _args)
+        {
+            string[] parts = _args.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
+            float x, y, seconds;
+            if (parts.Length != 3 || !float.TryParse(parts[0], System.Globalization.NumberStyles.Float, inv, out x)
+                || !float.TryParse(parts[1], System.Globalization.NumberStyles.Float, inv, out y)
+                || !float.TryParse(parts[2], System.Globalization.NumberStyles.Float, inv, out seconds))
+            {
+                return "expected: joystick X Y SECONDS";
+            }
+            Type control = Type.GetType("CNAbstractController, Plugins");
+            Behaviour stick = null;
+            if (control == null || !Engine.RunUntil(() => (stick = UnityEngine.Object.FindObjectsOfType(control).Cast<Behaviour>()
+                .FirstOrDefault(b => b != null && b.isActiveAndEnabled)) != null, settings.WaitFrames))
+            {
+                return "no joystick is shown and on";
+            }
+            if (!(bool)control.GetMethod("Touch").Invoke(stick, new object[] { new Vector3(x, y, 0f) }))
+            {
+                return "the joystick takes no touch";
+            }
+            Engine.RunSeconds(seconds);
+            control.GetMethod("Lift").Invoke(stick, null);
             Engine.Tick();
             return null;
         }

@@ -68,6 +68,14 @@ namespace GameServer
         public string StartUgcCards = "1,1;2,1;3,1;11,1;12,1";
         /// <summary>Seconds a role that left a guild waits before it may join or create one.</summary>
         public int GuildRejoinDelay = 0;
+        /// <summary>Fight server (TCP, the real-time battles); 0: a free port.</summary>
+        public int FightPort = 0;
+        /// <summary>How long a real-time fight lasts, in seconds, once its countdown is over.</summary>
+        public int FightSeconds = 60;
+        /// <summary>The world boss the fight server places (a RefActor id, the one in RefNetBattleSeting 16's dungeonHeroIds).</summary>
+        public int WorldBossHeroId = 9001;
+        /// <summary>The world boss fights a role has a day.</summary>
+        public int WorldBossAttackTimes = 3;
 
         public class Notice
         {
