@@ -151,11 +151,6 @@ namespace GameServer
                     case OutCodes.SetGuideData:
                         SetGuideData(_c, _p);
                         return;
-                    case OutCodes.DailyPlayChallengeQuery:
-                        // The daily challenges' time windows are this server's schedule; it runs none.
-                        if (_c.Role == null) { _c.Reply(_p, InCodes.OpNg2, null); return; }
-                        _c.Reply(_p, InCodes.DailyPlayChallengeQueryOk, new DailyPlayChallengeQueryOk());
-                        return;
                     case OutCodes.TaskQueryMainLine:
                         TaskQueryMainLine(_c, _p);
                         return;

@@ -57,6 +57,15 @@ namespace GameServer
         public int StartLevel = 1;
         /// <summary>The VIP level of a new role.</summary>
         public int StartVipLevel = 0;
+        /// <summary>The arena fights, boss challenge fights, tower resets and trial runs a role has a day.</summary>
+        public int ArenaDailyFights = 5;
+        public int BossDailyFights = 3;
+        public int TowerDailyResets = 1;
+        public int TrialDailyRuns = 3;
+        /// <summary>The hours the timed challenges are open: "start,end|start,end;double reward hours", minutes of the day.</summary>
+        public string DuelistHours = "0,1440;";
+        public string WorldBossHours = "0,1440;";
+        public string FreePvpHours = "0,1440;";
         public string VersionStatus = "true"; // the client version reply's status: "true", or "100100" when the client's region is refused
 
         public class Notice

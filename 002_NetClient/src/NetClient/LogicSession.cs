@@ -644,6 +644,8 @@ namespace NetClient
             _body._adfrom2 = ThirdPlatformConfig.ThirdPlatform_Adfrom2;
             _body._platform = ThirdPlatformConfig.ThirdPlatform_Channel;
             ProtoSend _protoSend = new ProtoSend(OutCodes.EnterWorld, MessageType.Request, EncType.RSA, _body, false);
+            // The game's clock (TimeUtil.GetCurrentTimeByClient) is set from the server's time, asked while the session builds.
+            TimeUtil.RequestServerTime(null);
             InteralSend(_protoSend, OnResp_EnterWorld);
         }
 
