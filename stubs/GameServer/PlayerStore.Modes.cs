@@ -18,6 +18,26 @@ namespace GameServer
             public int BossFightsToday;
             /// <summary>Trial runs today by trial type.</summary>
             public Dictionary<int, int> TrialRunsToday = new Dictionary<int, int>();
+            /// <summary>The arena rank (1 is the best; 0: none yet), the fight begun last and its opponent.</summary>
+            public uint ArenaRank;
+            public uint ArenaFightId;
+            public uint ArenaTarget;
+            public List<ArenaRecord> ArenaRecords = new List<ArenaRecord>();
+        }
+
+        /// <summary>An arena fight as both sides' records keep it.</summary>
+        public class ArenaRecord
+        {
+            public string AttackerName = string.Empty;
+            public string DefenderName = string.Empty;
+            public int AttackerIcon;
+            public int DefenderIcon;
+            public int AttackerLevel;
+            public int DefenderLevel;
+            /// <summary>Unix seconds.</summary>
+            public long Time;
+            public int RankUp;
+            public bool Win;
         }
 
         /// <summary>Every role of a game server.</summary>
