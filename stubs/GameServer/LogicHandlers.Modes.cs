@@ -335,5 +335,913 @@ namespace GameServer
             _c.Reply(_p, InCodes.ArenaRankListOk2, ok);
         }
         #endregion
+    
+        #region Tower
+        private static int TowerStarTotal(PlayerStore.Role _role)
+        {
+            int stars = 0;
+            foreach (int n in _role.TowerStars.Values)
+            {
+                stars += n;
+            }
+            return stars;
+        }
+
+        /// <summary>
+        /// The floors ever passed, with their stars since the last reset (0: not passed again yet)
+        /// and their best; the resets left today.
+        /// </summary>
+        [Serves(OutCodes.TowerQueryProgress2)]
+        private void TowerQueryProgress2(LogicConnection _c, Packet _p)
+        {
+            PlayerStore.Role role = _c.Role;
+            if (role == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            ModesNewDay(role);
+            TowerQueryProgress2Ok ok = new TowerQueryProgress2Ok();
+            ok._reset_count = (byte)Math.Max(0, settings.TowerDailyResets - role.TowerResetsToday);
+            List<int> floors = new List<int>(role.TowerBestStars.Keys);
+            floors.Sort();
+            int best = 0;
+            foreach (int floor in floors)
+            {
+                int stars;
+                role.TowerStars.TryGetValue(floor, out stars);
+                ok._tower_set.Add(new TowerClient2 { _tower_id = (byte)floor, _star = (byte)stars, _history_star = (byte)role.TowerBestStars[floor] });
+                best += role.TowerBestStars[floor];
+            }
+            ok._history_max_star = (uint)best;
+            _c.Reply(_p, InCodes.TowerQueryProgress2Ok, ok);
+        }
+
+        /// <summary>A floor's fight begins: the next floor after those passed since the reset (the client runs the fight).</summary>
+        [Serves(OutCodes.TowerBeginFight)]
+        private void TowerBeginFight(LogicConnection _c, Packet _p)
+        {
+            TowerBeginFight body = LogicConnection.Unpack<TowerBeginFight>(_p);
+            PlayerStore.Role role = _c.Role;
+            if (role == null || body == null || body._tower_id == 0 || role.TowerStars.ContainsKey(body._tower_id)
+                || (body._tower_id > 1 && !role.TowerStars.ContainsKey(body._tower_id - 1)))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            role.TowerFight = body._tower_id;
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        /// <summary>The floor is passed with the stars the client computed; the best stars of the floor are kept.</summary>
+        [Serves(OutCodes.TowerFightWin3)]
+        private void TowerFightWin3(LogicConnection _c, Packet _p)
+        {
+            TowerFightWin3 body = LogicConnection.Unpack<TowerFightWin3>(_p);
+            PlayerStore.Role role = _c.Role;
+            if (role == null || body == null || role.TowerFight == 0 || body._stars < 1 || body._stars > 3)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            int floor = role.TowerFight;
+            role.TowerFight = 0;
+            role.TowerStars[floor] = body._stars;
+            int best;
+            role.TowerBestStars.TryGetValue(floor, out best);
+            role.TowerBestStars[floor] = Math.Max(best, body._stars);
+            store.Save();
+            _c.Reply(_p, InCodes.TowerFightWinOk2, new TowerFightWinOk2 { _stars = body._stars });
+        }
+
+        [Serves(OutCodes.TowerFightLose2)]
+        private void TowerFightLose2(LogicConnection _c, Packet _p)
+        {
+            if (_c.Role == null || _c.Role.TowerFight == 0)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            _c.Role.TowerFight = 0;
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        /// <summary>The floors passed before but not since the reset are passed again at once, with their best stars, in order.</summary>
+        [Serves(OutCodes.TowerRequireSweep)]
+        private void TowerRequireSweep(LogicConnection _c, Packet _p)
+        {
+            PlayerStore.Role role = _c.Role;
+            if (role == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            TowerRequireSweepOk ok = new TowerRequireSweepOk();
+            for (int floor = 1; role.TowerBestStars.ContainsKey(floor); floor++)
+            {
+                if (!role.TowerStars.ContainsKey(floor))
+                {
+                    role.TowerStars[floor] = role.TowerBestStars[floor];
+                    ok._res.Add(new TowerSweepClient { _tower_id = (byte)floor });
+                }
+            }
+            if (ok._res.Count == 0)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            store.Save();
+            _c.Reply(_p, InCodes.TowerRequireSweepOk, ok);
+        }
+
+        /// <summary>One of the day's resets: the tower is climbed again from floor 1.</summary>
+        [Serves(OutCodes.TowerRequireReset)]
+        private void TowerRequireReset(LogicConnection _c, Packet _p)
+        {
+            PlayerStore.Role role = _c.Role;
+            if (role != null)
+            {
+                ModesNewDay(role);
+            }
+            if (role == null || role.TowerResetsToday >= settings.TowerDailyResets || role.TowerStars.Count == 0)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            role.TowerResetsToday++;
+            role.TowerStars.Clear();
+            store.Save();
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        [Serves(OutCodes.TowerQueryStarRewards)]
+        private void TowerQueryStarRewards(LogicConnection _c, Packet _p)
+        {
+            if (_c.Role == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            TowerQueryStarRewardsOk ok = new TowerQueryStarRewardsOk();
+            ok._list = _c.Role.TowerStarRewards.ConvertAll(s => (ushort)s);
+            _c.Reply(_p, InCodes.TowerQueryStarRewardsOk, ok);
+        }
+
+        /// <summary>A star reward is taken once, when the stars since the reset reach its count.</summary>
+        [Serves(OutCodes.TowerQueryGainStarReward)]
+        private void TowerQueryGainStarReward(LogicConnection _c, Packet _p)
+        {
+            TowerQueryGainStarReward body = LogicConnection.Unpack<TowerQueryGainStarReward>(_p);
+            PlayerStore.Role role = _c.Role;
+            if (role == null || body == null || body._stars == 0 || role.TowerStarRewards.Contains(body._stars) || TowerStarTotal(role) < body._stars)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            role.TowerStarRewards.Add(body._stars);
+            store.Save();
+            _c.Reply(_p, InCodes.TowerQueryGainStarRewardOk, new TowerQueryGainStarRewardOk());
+        }
+        #endregion
+    
+        #region Trial
+        /// <summary>The trial types (ETrialType 1-6): the stand-in opens every one every day.</summary>
+        private const int TrialTypes = 6;
+
+        /// <summary>A trial id is its type times 100 plus its difficulty.</summary>
+        private static int TrialType(int _trialId)
+        {
+            return _trialId / 100;
+        }
+
+        private int TrialRunsLeft(PlayerStore.Role _role, int _type)
+        {
+            int used;
+            _role.TrialRunsToday.TryGetValue(_type, out used);
+            return Math.Max(0, settings.TrialDailyRuns - used);
+        }
+
+        [Serves(OutCodes.TrialQueryDailyActivity)]
+        private void TrialQueryDailyActivity(LogicConnection _c, Packet _p)
+        {
+            PlayerStore.Role role = _c.Role;
+            if (role == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            ModesNewDay(role);
+            TrialQueryDailyActivityOk ok = new TrialQueryDailyActivityOk();
+            for (int type = 1; type <= TrialTypes; type++)
+            {
+                ok._trials.Add(new TrialClient { _type = (byte)type, _times = (byte)TrialRunsLeft(role, type) });
+            }
+            _c.Reply(_p, InCodes.TrialQueryDailyActivityOk, ok);
+        }
+
+        /// <summary>The best kills of each trial of a type (the kill trials, types 1 and 2).</summary>
+        [Serves(OutCodes.TrialQueryGradeKillsProgress)]
+        private void TrialQueryGradeKillsProgress(LogicConnection _c, Packet _p)
+        {
+            TrialQueryGradeKillsProgress body = LogicConnection.Unpack<TrialQueryGradeKillsProgress>(_p);
+            if (_c.Role == null || body == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            TrialQueryGradeKillsProgressOk ok = new TrialQueryGradeKillsProgressOk();
+            foreach (KeyValuePair<int, int> best in _c.Role.TrialBest)
+            {
+                if (TrialType(best.Key) == body._type)
+                {
+                    ok._grades.Add(new TrialGradeKillsClient { _trial_id = (ushort)best.Key, _kills = (byte)best.Value });
+                }
+            }
+            _c.Reply(_p, InCodes.TrialQueryGradeKillsProgressOk, ok);
+        }
+
+        /// <summary>The best stars of each trial of a type (the star trials, types 3 to 6).</summary>
+        [Serves(OutCodes.TrialQueryGradeStarProgress)]
+        private void TrialQueryGradeStarProgress(LogicConnection _c, Packet _p)
+        {
+            TrialQueryGradeStarProgress body = LogicConnection.Unpack<TrialQueryGradeStarProgress>(_p);
+            if (_c.Role == null || body == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            TrialQueryGradeStarProgressOk ok = new TrialQueryGradeStarProgressOk();
+            foreach (KeyValuePair<int, int> best in _c.Role.TrialBest)
+            {
+                if (TrialType(best.Key) == body._type)
+                {
+                    ok._grades.Add(new TrialGradeStarClient { _trial_id = (ushort)best.Key, _star = (byte)best.Value });
+                }
+            }
+            _c.Reply(_p, InCodes.TrialQueryGradeStarProgressOk, ok);
+        }
+
+        /// <summary>A trial's fight begins when its type has runs left today (the client runs the fight).</summary>
+        [Serves(OutCodes.TrialBeginFight)]
+        private void TrialBeginFight(LogicConnection _c, Packet _p)
+        {
+            TrialBeginFight body = LogicConnection.Unpack<TrialBeginFight>(_p);
+            PlayerStore.Role role = _c.Role;
+            if (role != null)
+            {
+                ModesNewDay(role);
+            }
+            if (role == null || body == null || TrialType(body._trial_id) < 1 || TrialType(body._trial_id) > TrialTypes || TrialRunsLeft(role, TrialType(body._trial_id)) == 0)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            role.TrialFight = body._trial_id;
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        private void TrialRun(PlayerStore.Role _role, int _type, int _runs)
+        {
+            int used;
+            _role.TrialRunsToday.TryGetValue(_type, out used);
+            _role.TrialRunsToday[_type] = used + _runs;
+        }
+
+        /// <summary>
+        /// The client's result of the trial it ran: the kills (types 1 mob, 2 elite, 3 boss) or
+        /// the stars (type 11) count one run and the trial's best is kept.
+        /// </summary>
+        [Serves(OutCodes.TrialFightWin3)]
+        private void TrialFightWin3(LogicConnection _c, Packet _p)
+        {
+            TrialFightWin3 body = LogicConnection.Unpack<TrialFightWin3>(_p);
+            PlayerStore.Role role = _c.Role;
+            if (role == null || body == null || role.TrialFight == 0)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            int trial = role.TrialFight;
+            role.TrialFight = 0;
+            int result = 0;
+            foreach (TriaResult r in body._res)
+            {
+                result += r._num;
+            }
+            int best;
+            role.TrialBest.TryGetValue(trial, out best);
+            role.TrialBest[trial] = Math.Max(best, result);
+            TrialRun(role, TrialType(trial), 1);
+            store.Save();
+            _c.Reply(_p, InCodes.TrialFightWin2Ok, new TrialFightWin2Ok { _left_time = (byte)TrialRunsLeft(role, TrialType(trial)) });
+        }
+
+        [Serves(OutCodes.TrialFightLose2)]
+        private void TrialFightLose2(LogicConnection _c, Packet _p)
+        {
+            if (_c.Role == null || _c.Role.TrialFight == 0)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            _c.Role.TrialFight = 0;
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        /// <summary>A trial passed before (kills, or three stars) is swept: the runs are counted at once.</summary>
+        [Serves(OutCodes.TrialQuerySweep2)]
+        private void TrialQuerySweep2(LogicConnection _c, Packet _p)
+        {
+            TrialQuerySweep2 body = LogicConnection.Unpack<TrialQuerySweep2>(_p);
+            PlayerStore.Role role = _c.Role;
+            int best = 0;
+            if (role != null && body != null)
+            {
+                ModesNewDay(role);
+                role.TrialBest.TryGetValue(body._trial_id, out best);
+            }
+            int type = body == null ? 0 : TrialType(body._trial_id);
+            if (role == null || body == null || body._times == 0 || best == 0 || (type > 2 && best < 3) || TrialRunsLeft(role, type) < body._times)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            TrialRun(role, type, body._times);
+            store.Save();
+            _c.Reply(_p, InCodes.TrialQuerySweepOk, new TrialQuerySweepOk { _times = body._times });
+        }
+        #endregion
+
+        #region Shard raid
+        /// <summary>
+        /// The treasures whose shards are raided (RefRobFragmentData: the treasure item and its
+        /// shards). A role starts with one shard of the base treasure, which one by its player id,
+        /// so the others are held by other roles.
+        /// </summary>
+        private static readonly Dictionary<int, int[]> RobTreasures = new Dictionary<int, int[]>
+        {
+            { 2501, new[] { 2511, 2512, 2513 } },
+        };
+        private const int RobBaseTreasure = 2501;
+        /// <summary>The vigour a raid costs (RefGeneral RobCostEnery).</summary>
+        private const uint RobVigourCost = 2;
+
+        private static int ModesItem(PlayerStore.Role _role, int _item)
+        {
+            int n;
+            return _role.Items.TryGetValue(_item, out n) ? n : 0;
+        }
+
+        private static void ModesStartShard(PlayerStore.Role _role)
+        {
+            if (_role.StartShardGiven)
+            {
+                return;
+            }
+            _role.StartShardGiven = true;
+            int[] shards = RobTreasures[RobBaseTreasure];
+            int shard = shards[_role.PlayerId % shards.Length];
+            _role.Items[shard] = ModesItem(_role, shard) + 1;
+        }
+
+        private static bool IsShard(int _item)
+        {
+            foreach (int[] shards in RobTreasures.Values)
+            {
+                if (Array.IndexOf(shards, _item) >= 0)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>The new counts of items as the client keeps them (UpdateOtherItemNotify).</summary>
+        private static void ModesNotifyItems(LogicConnection _c, PlayerStore.Role _role, params int[] _items)
+        {
+            UpdateOtherItemNotify n = new UpdateOtherItemNotify();
+            foreach (int item in _items)
+            {
+                n._item_set.Add(new OtherItem2 { _item_id = (ushort)item, _quantity = (uint)ModesItem(_role, item) });
+            }
+            _c.Notify(InCodes.UpdateOtherItemNotify, n);
+        }
+
+        /// <summary>The shards the role holds.</summary>
+        [Serves(OutCodes.ShardOwnerList)]
+        private void ShardOwnerList(LogicConnection _c, Packet _p)
+        {
+            PlayerStore.Role role = _c.Role;
+            if (role == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            ModesStartShard(role);
+            store.Save();
+            ShardOwnerListOk ok = new ShardOwnerListOk();
+            foreach (KeyValuePair<int, int> item in role.Items)
+            {
+                if (IsShard(item.Key) && item.Value > 0)
+                {
+                    ok._shard.Add(new OtherItem { _item_id = (ushort)item.Key, _quantity = (ushort)item.Value });
+                }
+            }
+            _c.Reply(_p, InCodes.ShardOwnerListOk, ok);
+        }
+
+        /// <summary>
+        /// Who holds a shard: one other role at a time (the raid window has one row), the next one
+        /// after the one shown last, so "change" goes through them; none: OpNg2 code 1.
+        /// </summary>
+        [Serves(OutCodes.ShardOpponentList)]
+        private void ShardOpponentList(LogicConnection _c, Packet _p)
+        {
+            ShardOpponentList body = LogicConnection.Unpack<ShardOpponentList>(_p);
+            PlayerStore.Role role = _c.Role;
+            if (role == null || body == null || !IsShard(body._shard_id))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            List<PlayerStore.Role> owners = new List<PlayerStore.Role>();
+            foreach (PlayerStore.Role r in store.ModesRolesOn(settings.ServerId))
+            {
+                ModesStartShard(r);
+                if (r != role && r.Heroes.Count > 0 && ModesItem(r, body._shard_id) > 0)
+                {
+                    owners.Add(r);
+                }
+            }
+            owners.Sort((a, b) => a.PlayerId.CompareTo(b.PlayerId));
+            store.Save();
+            if (owners.Count == 0)
+            {
+                _c.Reply(_p, InCodes.OpNg2, new OpNg2 { _err_code = 1 });
+                return;
+            }
+            PlayerStore.Role owner = owners.Find(r => r.PlayerId > role.ShardOwnerShown) ?? owners[0];
+            role.ShardOwnerShown = owner.PlayerId;
+            ShardOpponentListOk ok = new ShardOpponentListOk();
+            ArenaMatch2 m = ArenaMatch(owner);
+            ok._opponents.Add(new ShardOpponent { _id = owner.PlayerId, _name = owner.Name, _level = (ushort)owner.Level, _icon = m._icon, _heros = m._heros });
+            _c.Reply(_p, InCodes.ShardOpponentListOk, ok);
+        }
+
+        /// <summary>A team's strength here: its heroes' levels and stars.</summary>
+        private static int ModesStrength(PlayerStore.Role _role)
+        {
+            int strength = 0;
+            foreach (PlayerStore.Hero h in _role.Heroes)
+            {
+                strength += h.Level * h.Star;
+            }
+            return strength;
+        }
+
+        /// <summary>
+        /// A raid on a holder of the shard: it costs vigour; the raider's team wins when it is at
+        /// least as strong (heroes' levels and stars), and a won raid takes one shard from the
+        /// holder (who keeps the record and is told when online).
+        /// </summary>
+        [Serves(OutCodes.ShardRobQuick)]
+        private void ShardRobQuick(LogicConnection _c, Packet _p)
+        {
+            ShardRobQuick body = LogicConnection.Unpack<ShardRobQuick>(_p);
+            PlayerStore.Role role = _c.Role;
+            PlayerStore.Role owner = role == null || body == null || !IsShard(body._shard_id) ? null : store.ModesRolesOn(settings.ServerId).Find(r => r.PlayerId == body._id && r != role);
+            if (owner == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            if (role.Vigour < RobVigourCost)
+            {
+                _c.Reply(_p, InCodes.OpNg2, new OpNg2 { _err_code = 2 });
+                return;
+            }
+            role.Vigour -= RobVigourCost;
+            ShardRobQuickOk ok = new ShardRobQuickOk();
+            ok._fight_win = ModesStrength(role) >= ModesStrength(owner);
+            ok._rob_success = ok._fight_win && ModesItem(owner, body._shard_id) > 0;
+            if (ok._rob_success)
+            {
+                owner.Items[body._shard_id] = ModesItem(owner, body._shard_id) - 1;
+                role.Items[body._shard_id] = ModesItem(role, body._shard_id) + 1;
+                ok._reward._item_set.Add(new OtherItem2 { _item_id = body._shard_id, _quantity = 1 });
+                owner.RobbedRecords.Add(new PlayerStore.RobbedRecord { Name = role.Name, Time = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), ShardId = body._shard_id });
+                LogicConnection held = InWorld().Find(c => c.Role == owner);
+                if (held != null)
+                {
+                    held.Notify(InCodes.ShardRobbedNotify, new ShardRobbedNotify { _shard_id = body._shard_id, _value = (ushort)ModesItem(owner, body._shard_id) });
+                    ModesNotifyItems(held, owner, body._shard_id);
+                }
+            }
+            store.Save();
+            NotifyCurrencies(_c, role);
+            ModesNotifyItems(_c, role, body._shard_id);
+            _c.Reply(_p, InCodes.ShardRobQuickOk, ok);
+        }
+
+        /// <summary>A complete set of a treasure's shards becomes the treasure.</summary>
+        [Serves(OutCodes.ShardCompose)]
+        private void ShardCompose(LogicConnection _c, Packet _p)
+        {
+            ShardCompose body = LogicConnection.Unpack<ShardCompose>(_p);
+            PlayerStore.Role role = _c.Role;
+            int[] shards;
+            if (role == null || body == null || !RobTreasures.TryGetValue(body._item_id, out shards))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            if (Array.Exists(shards, s => ModesItem(role, s) < 1))
+            {
+                _c.Reply(_p, InCodes.OpNg2, new OpNg2 { _err_code = 2 });
+                return;
+            }
+            ShardComposeOk ok = new ShardComposeOk();
+            foreach (int s in shards)
+            {
+                role.Items[s] = ModesItem(role, s) - 1;
+                ok._cost.Add(new OtherItem { _item_id = (ushort)s, _quantity = 1 });
+            }
+            role.Items[body._item_id] = ModesItem(role, body._item_id) + 1;
+            ok._gain._item_set.Add(new OtherItem2 { _item_id = body._item_id, _quantity = 1 });
+            store.Save();
+            List<int> changed = new List<int>(shards);
+            changed.Add(body._item_id);
+            ModesNotifyItems(_c, role, changed.ToArray());
+            _c.Reply(_p, InCodes.ShardComposeOk, ok);
+        }
+
+        [Serves(OutCodes.ShardQueryRobbedRecord)]
+        private void ShardQueryRobbedRecord(LogicConnection _c, Packet _p)
+        {
+            if (_c.Role == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            ShardQueryRobbedRecordOk ok = new ShardQueryRobbedRecordOk();
+            foreach (PlayerStore.RobbedRecord r in _c.Role.RobbedRecords)
+            {
+                ok._record.Add(new RobbedRecord { _name = r.Name, _ts = (uint)r.Time, _shard_id = (ushort)r.ShardId });
+            }
+            _c.Reply(_p, InCodes.ShardQueryRobbedRecordOk, ok);
+        }
+        #endregion
+
+        #region Boss challenge
+        /// <summary>The first boss of the challenge (RefGeneral BossRaidId), open at level 1 to every role.</summary>
+        private const int FirstBoss = 1;
+        /// <summary>A boss challenge room holds three (the room window's slots).</summary>
+        private const int BossRoomSize = 3;
+
+        /// <summary>A room of the boss challenge (kept in memory only); its id is its leader's player id.</summary>
+        private class BossRoom
+        {
+            public uint Leader;
+            public int Range;
+            public int BossId;
+            public int BossLevel;
+            public int RewardId;
+            public uint PowerRequire;
+            /// <summary>The members by slot (index 0: the leader); 0: a free slot.</summary>
+            public uint[] Slots = new uint[BossRoomSize];
+            public HashSet<uint> Ready = new HashSet<uint>();
+            public HashSet<uint> Assist = new HashSet<uint>();
+        }
+
+        private readonly List<BossRoom> bossRooms = new List<BossRoom>();
+
+        private BossRoom BossRoomOf(PlayerStore.Role _role)
+        {
+            return _role == null ? null : bossRooms.Find(r => Array.IndexOf(r.Slots, _role.PlayerId) >= 0);
+        }
+
+        private PlayerStore.Role ModesRole(uint _playerId)
+        {
+            return store.ModesRolesOn(settings.ServerId).Find(r => r.PlayerId == _playerId);
+        }
+
+        private static List<Boss2HeroInfo> BossHeroes(PlayerStore.Role _role)
+        {
+            List<Boss2HeroInfo> heroes = new List<Boss2HeroInfo>();
+            for (int i = 0; i < _role.Heroes.Count && i < 3; i++)
+            {
+                PlayerStore.Hero h = _role.Heroes[i];
+                heroes.Add(new Boss2HeroInfo { _hero_id = (ushort)h.Id, _level = (byte)h.Level, _star = (byte)h.Star, _rank = (byte)h.Rank });
+            }
+            return heroes;
+        }
+
+        private Boss2TeammateInfo BossMate(BossRoom _room, int _slot)
+        {
+            PlayerStore.Role r = ModesRole(_room.Slots[_slot]);
+            return new Boss2TeammateInfo
+            {
+                _slot_idx = (byte)_slot, _ready = _room.Ready.Contains(r.PlayerId), _assist = _room.Assist.Contains(r.PlayerId),
+                _player_id = r.PlayerId, _level = (byte)r.Level, _name = r.Name, _hero_infos = BossHeroes(r),
+            };
+        }
+
+        /// <summary>Tells the room's other members.</summary>
+        private void BossTell(BossRoom _room, PlayerStore.Role _except, InCodes _code, IProtoBody _body)
+        {
+            foreach (LogicConnection c in InWorld())
+            {
+                if (c.Role != _except && Array.IndexOf(_room.Slots, c.Role.PlayerId) >= 0)
+                {
+                    c.Notify(_code, _body);
+                }
+            }
+        }
+
+        /// <summary>The fights left today, the buys, and the bosses open to the role at their levels.</summary>
+        [Serves(OutCodes.Boss2QueryGameInfo)]
+        private void Boss2QueryGameInfo(LogicConnection _c, Packet _p)
+        {
+            PlayerStore.Role role = _c.Role;
+            if (role == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            ModesNewDay(role);
+            if (role.BossLevels.Count == 0)
+            {
+                role.BossLevels[FirstBoss] = 1;
+                store.Save();
+            }
+            Boss2QueryGameInfoOk ok = new Boss2QueryGameInfoOk();
+            ok._times = (byte)Math.Max(0, settings.BossDailyFights - role.BossFightsToday);
+            foreach (KeyValuePair<int, int> boss in role.BossLevels)
+            {
+                ok._boss_progresses.Add(new Boss2Progress { _boss_id = (byte)boss.Key, _boss_level = (byte)boss.Value });
+            }
+            _c.Reply(_p, InCodes.Boss2QueryGameInfoOk, ok);
+        }
+
+        /// <summary>The rooms open for a boss and level range.</summary>
+        [Serves(OutCodes.Boss2QueryTeamList)]
+        private void Boss2QueryTeamList(LogicConnection _c, Packet _p)
+        {
+            Boss2QueryTeamList body = LogicConnection.Unpack<Boss2QueryTeamList>(_p);
+            if (_c.Role == null || body == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            Boss2QueryTeamListOk ok = new Boss2QueryTeamListOk();
+            foreach (BossRoom room in bossRooms.FindAll(r => r.BossId == body._boss_id && r.Range == body._range_id))
+            {
+                Boss2TeamInfo team = new Boss2TeamInfo { _player_id = room.Leader, _boss_id = (byte)room.BossId, _boss_level = (byte)room.BossLevel, _reward_id = (byte)room.RewardId, _power_require = room.PowerRequire };
+                foreach (uint id in room.Slots)
+                {
+                    PlayerStore.Role r = id == 0 ? null : ModesRole(id);
+                    if (r != null)
+                    {
+                        team._teammate_infos.Add(new Boss2TeammateInfoBrief { _level = (byte)r.Level, _icon = (byte)ModesIcon(r) });
+                    }
+                }
+                ok._teams.Add(team);
+            }
+            _c.Reply(_p, InCodes.Boss2QueryTeamListOk, ok);
+        }
+
+        /// <summary>A room for an open boss at a level open to the role (OpNg2 4: the level is not open); the role leads it.</summary>
+        [Serves(OutCodes.Boss2CreateTeam)]
+        private void Boss2CreateTeam(LogicConnection _c, Packet _p)
+        {
+            Boss2CreateTeam body = LogicConnection.Unpack<Boss2CreateTeam>(_p);
+            PlayerStore.Role role = _c.Role;
+            if (role == null || body == null || BossRoomOf(role) != null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            int level;
+            if (!role.BossLevels.TryGetValue(body._boss_id, out level) || body._boss_level < 1 || body._boss_level > level)
+            {
+                _c.Reply(_p, InCodes.OpNg2, new OpNg2 { _err_code = 4 });
+                return;
+            }
+            BossRoom room = new BossRoom { Leader = role.PlayerId, Range = body._range_id, BossId = body._boss_id, BossLevel = body._boss_level, RewardId = body._reward_id, PowerRequire = body._power_require };
+            room.Slots[0] = role.PlayerId;
+            bossRooms.Add(room);
+            Boss2TeammateInfo me = BossMate(room, 0);
+            _c.Reply(_p, InCodes.Boss2CreateTeamOk, new Boss2CreateTeamOk { _slot_idx = 0, _player_id = me._player_id, _level = me._level, _name = me._name, _hero_infos = me._hero_infos });
+        }
+
+        /// <summary>Joins the room a leader leads (OpNg2 2: no such room, 5: full); the members are told.</summary>
+        [Serves(OutCodes.Boss2JoinTeam)]
+        private void Boss2JoinTeam(LogicConnection _c, Packet _p)
+        {
+            Boss2JoinTeam body = LogicConnection.Unpack<Boss2JoinTeam>(_p);
+            PlayerStore.Role role = _c.Role;
+            if (role == null || body == null || BossRoomOf(role) != null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            BossRoom room = bossRooms.Find(r => r.Leader == body._leader_id);
+            int slot = room == null ? -1 : Array.IndexOf(room.Slots, 0u);
+            if (room == null || slot < 0)
+            {
+                _c.Reply(_p, InCodes.OpNg2, new OpNg2 { _err_code = (uint)(room == null ? 2 : 5) });
+                return;
+            }
+            room.Slots[slot] = role.PlayerId;
+            Boss2JoinTeamOk ok = new Boss2JoinTeamOk { _boss_id = (byte)room.BossId, _boss_level = (byte)room.BossLevel, _reward_id = (byte)room.RewardId };
+            for (int i = 0; i < BossRoomSize; i++)
+            {
+                if (room.Slots[i] != 0)
+                {
+                    ok._player_infos.Add(BossMate(room, i));
+                }
+            }
+            Boss2TeammateInfo me = BossMate(room, slot);
+            BossTell(room, role, InCodes.Boss2AddTeammateNotify, new Boss2AddTeammateNotify { _slot_idx = (byte)slot, _player_id = me._player_id, _level = me._level, _name = me._name, _hero_infos = me._hero_infos });
+            _c.Reply(_p, InCodes.Boss2JoinTeamOk, ok);
+        }
+
+        /// <summary>Leaves the room; a leader leaving closes it (the members are told).</summary>
+        [Serves(OutCodes.Boss2LeaveTeam)]
+        private void Boss2LeaveTeam(LogicConnection _c, Packet _p)
+        {
+            BossRoom room = BossRoomOf(_c.Role);
+            if (room == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            if (room.Leader == _c.Role.PlayerId)
+            {
+                BossTell(room, _c.Role, InCodes.Boss2DestroyTeamNotify, new Boss2DestroyTeamNotify());
+                bossRooms.Remove(room);
+            }
+            else
+            {
+                room.Slots[Array.IndexOf(room.Slots, _c.Role.PlayerId)] = 0;
+                room.Ready.Remove(_c.Role.PlayerId);
+                BossTell(room, _c.Role, InCodes.Boss2LeaveTeamNotify, new Boss2LeaveTeamNotify { _player_id = _c.Role.PlayerId });
+            }
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        [Serves(OutCodes.Boss2KickTeammate)]
+        private void Boss2KickTeammate(LogicConnection _c, Packet _p)
+        {
+            Boss2KickTeammate body = LogicConnection.Unpack<Boss2KickTeammate>(_p);
+            BossRoom room = BossRoomOf(_c.Role);
+            int slot = room == null || body == null ? -1 : Array.IndexOf(room.Slots, body._player_id);
+            if (slot <= 0 || room.Leader != _c.Role.PlayerId)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            BossTell(room, _c.Role, InCodes.Boss2KickTeammateNotify, new Boss2KickTeammateNotify { _player_id = body._player_id });
+            room.Slots[slot] = 0;
+            room.Ready.Remove(body._player_id);
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        /// <summary>A member is ready (or not); the others are told.</summary>
+        [Serves(OutCodes.Boss2SetReadyState)]
+        private void Boss2SetReadyState(LogicConnection _c, Packet _p)
+        {
+            Boss2SetReadyState body = LogicConnection.Unpack<Boss2SetReadyState>(_p);
+            BossRoom room = BossRoomOf(_c.Role);
+            if (room == null || body == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            if (body._ready)
+            {
+                room.Ready.Add(_c.Role.PlayerId);
+            }
+            else
+            {
+                room.Ready.Remove(_c.Role.PlayerId);
+            }
+            BossTell(room, _c.Role, InCodes.Boss2UpdateReadyStateNotify, new Boss2UpdateReadyStateNotify { _player_id = _c.Role.PlayerId, _ready = body._ready });
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        [Serves(OutCodes.Boss2SetRewardId)]
+        private void Boss2SetRewardId(LogicConnection _c, Packet _p)
+        {
+            Boss2SetRewardId body = LogicConnection.Unpack<Boss2SetRewardId>(_p);
+            BossRoom room = BossRoomOf(_c.Role);
+            if (room == null || body == null || room.Leader != _c.Role.PlayerId)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            room.RewardId = body._reward_id;
+            BossTell(room, _c.Role, InCodes.Boss2UpdateRewardIdNotify, new Boss2UpdateRewardIdNotify { _reward_id = body._reward_id });
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        [Serves(OutCodes.Boss2SetAssist)]
+        private void Boss2SetAssist(LogicConnection _c, Packet _p)
+        {
+            Boss2SetAssist body = LogicConnection.Unpack<Boss2SetAssist>(_p);
+            BossRoom room = BossRoomOf(_c.Role);
+            if (room == null || body == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            if (body._assist)
+            {
+                room.Assist.Add(_c.Role.PlayerId);
+            }
+            else
+            {
+                room.Assist.Remove(_c.Role.PlayerId);
+            }
+            BossTell(room, _c.Role, InCodes.Boss2UpdateAssistNotify, new Boss2UpdateAssistNotify { _player_id = _c.Role.PlayerId, _assist = body._assist });
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        [Serves(OutCodes.Boss2SetPowerRequirement)]
+        private void Boss2SetPowerRequirement(LogicConnection _c, Packet _p)
+        {
+            Boss2SetPowerRequirement body = LogicConnection.Unpack<Boss2SetPowerRequirement>(_p);
+            BossRoom room = BossRoomOf(_c.Role);
+            if (room == null || body == null || room.Leader != _c.Role.PlayerId)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            room.PowerRequire = body._power;
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        /// <summary>The other roles in the world who are in no room, to invite.</summary>
+        [Serves(OutCodes.Boss2QueryInvitationList)]
+        private void Boss2QueryInvitationList(LogicConnection _c, Packet _p)
+        {
+            if (_c.Role == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            Boss2QueryInvitationListOk ok = new Boss2QueryInvitationListOk();
+            foreach (LogicConnection c in InWorld())
+            {
+                if (c.Role != _c.Role && BossRoomOf(c.Role) == null)
+                {
+                    ok._invitees.Add(new Boss2Invitee { _player_id = c.Role.PlayerId, _level = (byte)c.Role.Level, _name = c.Role.Name, _icon = (byte)ModesIcon(c.Role) });
+                }
+            }
+            _c.Reply(_p, InCodes.Boss2QueryInvitationListOk, ok);
+        }
+
+        private Boss2InviteJoinNotify BossInvitation(BossRoom _room, PlayerStore.Role _inviter)
+        {
+            return new Boss2InviteJoinNotify { _team_id = _room.Leader, _inviter_player_id = _inviter.PlayerId, _inviter_name = _inviter.Name, _inviter_icon = (byte)ModesIcon(_inviter), _inviter_level = (byte)_inviter.Level, _boss_id = (byte)_room.BossId, _boss_level = (byte)_room.BossLevel };
+        }
+
+        /// <summary>Invites a role in the world to the room.</summary>
+        [Serves(OutCodes.Boss2InviteJoin)]
+        private void Boss2InviteJoin(LogicConnection _c, Packet _p)
+        {
+            Boss2InviteJoin body = LogicConnection.Unpack<Boss2InviteJoin>(_p);
+            BossRoom room = BossRoomOf(_c.Role);
+            LogicConnection invitee = room == null || body == null ? null : InWorld().Find(c => c.Role.PlayerId == body._player_id);
+            if (invitee == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            invitee.Notify(InCodes.Boss2InviteJoinNotify, BossInvitation(room, _c.Role));
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        /// <summary>Invites every role in the world that is in no room.</summary>
+        [Serves(OutCodes.Boss2WorldInviteJoin)]
+        private void Boss2WorldInviteJoin(LogicConnection _c, Packet _p)
+        {
+            BossRoom room = BossRoomOf(_c.Role);
+            if (room == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            Boss2InviteJoinNotify i = BossInvitation(room, _c.Role);
+            foreach (LogicConnection c in InWorld())
+            {
+                if (c.Role != _c.Role && BossRoomOf(c.Role) == null)
+                {
+                    c.Notify(InCodes.Boss2WorldInviteJoinNotify, new Boss2WorldInviteJoinNotify { _team_id = i._team_id, _inviter_player_id = i._inviter_player_id, _inviter_name = i._inviter_name, _inviter_icon = i._inviter_icon, _inviter_level = i._inviter_level, _boss_id = i._boss_id, _boss_level = i._boss_level });
+                }
+            }
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+        #endregion
     }
 }

@@ -23,6 +23,30 @@ namespace GameServer
             public uint ArenaFightId;
             public uint ArenaTarget;
             public List<ArenaRecord> ArenaRecords = new List<ArenaRecord>();
+            /// <summary>The tower floors passed since the last reset (floor -> stars) and the best stars of each floor ever.</summary>
+            public Dictionary<int, int> TowerStars = new Dictionary<int, int>();
+            public Dictionary<int, int> TowerBestStars = new Dictionary<int, int>();
+            /// <summary>The star rewards of the tower taken (by the star count they are for), and the floor of the fight begun last.</summary>
+            public List<int> TowerStarRewards = new List<int>();
+            public int TowerFight;
+            /// <summary>The best result of each trial (kills, or stars), and the trial of the fight begun last.</summary>
+            public Dictionary<int, int> TrialBest = new Dictionary<int, int>();
+            public int TrialFight;
+            /// <summary>Whether the role was given its start shard; the shard owner the raid list showed last.</summary>
+            public bool StartShardGiven;
+            public uint ShardOwnerShown;
+            public List<RobbedRecord> RobbedRecords = new List<RobbedRecord>();
+            /// <summary>The boss challenge: each boss's level open to the role (boss id -> level).</summary>
+            public Dictionary<int, int> BossLevels = new Dictionary<int, int>();
+        }
+
+        /// <summary>A shard another role took from this one.</summary>
+        public class RobbedRecord
+        {
+            public string Name = string.Empty;
+            /// <summary>Unix seconds.</summary>
+            public long Time;
+            public int ShardId;
         }
 
         /// <summary>An arena fight as both sides' records keep it.</summary>
