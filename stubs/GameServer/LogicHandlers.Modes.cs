@@ -70,7 +70,7 @@ namespace GameServer
             add(1, role.ArenaFightsToday + "," + (settings.ArenaDailyFights + role.ArenaBoughtToday));
             add(2, role.BossFightsToday + "," + settings.BossDailyFights);
             add(3, role.TowerResetsToday + "," + settings.TowerDailyResets);
-            add(4, TrialRunsTotal(role) + "," + settings.TrialDailyRuns);
+            add(4, TrialRunsTotal(role) + "," + settings.TrialDailyRuns * TrialTypes);
             add(5, settings.DuelistHours);
             add(6, settings.WorldBossHours);
             add(7, settings.FreePvpHours);
@@ -820,27 +820,77 @@ namespace GameServer
                 _c.Reply(_p, InCodes.OpNg2, new OpNg2 { _err_code = 2 });
                 return;
             }
-            role.Vigour -= RobVigourCost;
             ShardRobQuickOk ok = new ShardRobQuickOk();
-            ok._fight_win = ModesStrength(role) >= ModesStrength(owner);
-            ok._rob_success = ok._fight_win && ModesItem(owner, body._shard_id) > 0;
+            ok._rob_success = ModesRaid(role, owner, body._shard_id, out ok._fight_win);
             if (ok._rob_success)
             {
-                owner.Items[body._shard_id] = ModesItem(owner, body._shard_id) - 1;
-                role.Items[body._shard_id] = ModesItem(role, body._shard_id) + 1;
                 ok._reward._item_set.Add(new OtherItem2 { _item_id = body._shard_id, _quantity = 1 });
-                owner.RobbedRecords.Add(new PlayerStore.RobbedRecord { Name = role.Name, Time = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), ShardId = body._shard_id });
-                LogicConnection held = InWorld().Find(c => c.Role == owner);
-                if (held != null)
-                {
-                    held.Notify(InCodes.ShardRobbedNotify, new ShardRobbedNotify { _shard_id = body._shard_id, _value = (ushort)ModesItem(owner, body._shard_id) });
-                    ModesNotifyItems(held, owner, body._shard_id);
-                }
             }
             store.Save();
             NotifyCurrencies(_c, role);
             ModesNotifyItems(_c, role, body._shard_id);
             _c.Reply(_p, InCodes.ShardRobQuickOk, ok);
+        }
+
+        /// <summary>One raid: vigour taken; a won raid on a holder of the shard takes one.</summary>
+        private bool ModesRaid(PlayerStore.Role _role, PlayerStore.Role _owner, int _shard, out bool _won)
+        {
+            _role.Vigour -= RobVigourCost;
+            _won = ModesStrength(_role) >= ModesStrength(_owner);
+            if (!_won || ModesItem(_owner, _shard) < 1)
+            {
+                return false;
+            }
+            _owner.Items[_shard] = ModesItem(_owner, _shard) - 1;
+            _role.Items[_shard] = ModesItem(_role, _shard) + 1;
+            _owner.RobbedRecords.Add(new PlayerStore.RobbedRecord { Name = _role.Name, Time = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), ShardId = _shard });
+            LogicConnection held = InWorld().Find(c => c.Role == _owner);
+            if (held != null)
+            {
+                held.Notify(InCodes.ShardRobbedNotify, new ShardRobbedNotify { _shard_id = (ushort)_shard, _value = (ushort)ModesItem(_owner, _shard) });
+                ModesNotifyItems(held, _owner, _shard);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Raids one holder again and again (up to the times asked) until the shard is taken
+        /// (stop code 1), the vigour runs out (2) or the raids are done (3).
+        /// </summary>
+        [Serves(OutCodes.ShardRobRepeat)]
+        private void ShardRobRepeat(LogicConnection _c, Packet _p)
+        {
+            ShardRobRepeat body = LogicConnection.Unpack<ShardRobRepeat>(_p);
+            PlayerStore.Role role = _c.Role;
+            PlayerStore.Role owner = role == null || body == null || !IsShard(body._shard_id) ? null : store.ModesRolesOn(settings.ServerId).Find(r => r.PlayerId == body._id && r != role);
+            if (owner == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            ShardRobRepeatOk ok = new ShardRobRepeatOk { _stop_code = 3 };
+            for (int i = 0; i < body._times; i++)
+            {
+                if (role.Vigour < RobVigourCost)
+                {
+                    ok._stop_code = 2;
+                    break;
+                }
+                bool won;
+                RobRepeatResult r = new RobRepeatResult { _rob_success = ModesRaid(role, owner, body._shard_id, out won) };
+                ok._result.Add(r);
+                if (r._rob_success)
+                {
+                    r._reward._item_set.Add(new OtherItem2 { _item_id = body._shard_id, _quantity = 1 });
+                    ok._stop_code = 1;
+                    break;
+                }
+            }
+            ok._cur_vigour = role.Vigour;
+            store.Save();
+            NotifyCurrencies(_c, role);
+            ModesNotifyItems(_c, role, body._shard_id);
+            _c.Reply(_p, InCodes.ShardRobRepeatOk, ok);
         }
 
         /// <summary>A complete set of a treasure's shards becomes the treasure.</summary>

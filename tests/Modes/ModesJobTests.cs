@@ -1,0 +1,194 @@
+using System.Collections.Generic;
+using NetClient;
+using Tests.Config;
+using Xunit;
+
+namespace Tests.Modes
+{
+    // The challenge modes through the game's own models, logged in to the logic server stand-in:
+    // each request goes out as the game sends it and the reply reaches the model (and the window it
+    // opens), over the shipped config data.
+    [Collection("Engine")]
+    public class ModesJobTests : IClassFixture<ShippedConfigData>
+    {
+        readonly ShippedConfigData data;
+
+        public ModesJobTests(ShippedConfigData _data)
+        {
+            data = _data;
+        }
+
+        static T Model<T>() where T : class
+        {
+            return Singleton<PersistentMgr>.Instance.GetInterface<T>();
+        }
+
+        // Three other roles hold the arena's ranks 1-3, the player takes rank 4: its list is the
+        // three above it. A fight against rank 3 takes one of the day's fights; the reported win
+        // swaps the two ranks, on the server and in the model; the record is kept on both sides.
+        [Fact]
+        public void ArenaFightWonOverABetterRankSwapsTheRanks()
+        {
+            using (ModesSession session = new ModesSession(data, "Ashe", "Bron", "Cato"))
+            {
+                AsyncArenaModel arena = (AsyncArenaModel)Model<IAsyncArenaData>();
+                bool listed = false;
+                arena.RequestOpponentList(ok => listed = ok);
+                ModesSession.Pump(() => listed);
+                Assert.Equal(4, arena.GetMyRank());
+                List<OpponentInfo> opponents = arena.GetOpponentList();
+                Assert.Equal(new[] { "Cato", "Bron", "Ashe" }, opponents.ConvertAll(o => o.name).ToArray());
+                Assert.Equal(new[] { 3, 2, 1 }, opponents.ConvertAll(o => o.rank).ToArray());
+
+                CharacterMgr.Instance.PvpRefreshNum.Value = 5;
+                arena.SetChallengerRank(opponents[0]);
+                arena.RequestChallengerInformation();
+                ModesSession.Pump(() => arena.GetChallengerTeaminfo().OpponentName == "Cato");
+                Assert.Equal(111, arena.GetChallengerTeaminfo().HeroList[0]);
+                Assert.Equal(4, CharacterMgr.Instance.PvpRefreshNum.Value);
+
+                arena.Send_GetResult(PVPCompleteType.AttackerWin, new List<PlayerBattleData>(), new List<FightDataCheatCheck>());
+                ModesSession.Pump(() => arena.GetMyRank() == 3);
+                Assert.Equal(4, arena.GetOldRank());
+                Assert.Equal(3u, session.Stored("Challenger").ArenaRank);
+                Assert.Equal(4u, session.Stored("Cato").ArenaRank);
+                Assert.Single(session.Stored("Cato").ArenaRecords);
+                Assert.Equal(1, session.Stored("Challenger").ArenaFightsToday);
+            }
+        }
+
+        // The tower opens at floor 1; its fight begins (the stage is loaded) and the client's two
+        // stars are kept: asked again, floor 1 holds 2 stars and floor 2 is the next to fight.
+        [Fact]
+        public void TowerFloorWonKeepsTheStarsTheClientComputed()
+        {
+            using (ModesSession session = new ModesSession(data))
+            {
+                TowerModel tower = (TowerModel)Model<ITowerModel>();
+                bool done = false;
+                tower.RequestTowerInfo(ok => done = ok);
+                ModesSession.Pump(() => done);
+                Assert.Equal(1, tower.GetFightTowerId());
+                Assert.Equal(1, tower.GetResetCount());
+
+                done = false;
+                tower.TowerBeginFight(1, ok => done = ok);
+                ModesSession.Pump(() => done);
+                done = false;
+                tower.TowerFightWin(2, ok => done = ok, new List<PlayerBattleData>(), new List<FightDataCheatCheck>());
+                ModesSession.Pump(() => done);
+
+                done = false;
+                tower.RequestTowerInfo(ok => done = ok);
+                ModesSession.Pump(() => done);
+                Assert.Equal(2, tower.TotalStars);
+                Assert.Equal(2, tower.GetTowerTierInfos()[1].star);
+                Assert.Equal(2, tower.GetFightTowerId());
+                Assert.Equal(2, session.Stored("Challenger").TowerBestStars[1]);
+            }
+        }
+
+        // The day's trials list every type with its runs; a trial won before (its best kills kept
+        // by the server) is swept once: the type's runs left go down in the model and on the server.
+        [Fact]
+        public void TrialSweptCountsTheRunOfItsType()
+        {
+            using (ModesSession session = new ModesSession(data, _role => _role.TrialBest[101] = 12))
+            {
+                TrialModel trial = (TrialModel)Model<ITrialModel>();
+                bool done = false;
+                trial.RequestTrialDailyActivity(ok => done = ok);
+                ModesSession.Pump(() => done);
+                List<TrialClient> trials = trial.GetTrialClientList();
+                Assert.Equal(6, trials.Count);
+                Assert.All(trials, t => Assert.Equal(3, t._times));
+
+                done = false;
+                trial.RequestTrialQueryDifficultyInfo((byte)ETrialType.physOnly, ok => done = ok);
+                ModesSession.Pump(() => done);
+                Assert.Equal(12, trial.GetCurTrialdataList().Find(d => d.refData.id == 101).killNum);
+                done = false;
+                trial.SendTrialQuerySweep(101, 1, ok => done = ok);
+                ModesSession.Pump(() => done);
+                Assert.Equal(2, trial.GetTrialClientList().Find(t => t._type == 1)._times);
+                Assert.Equal(1, session.Stored("Challenger").TrialRunsToday[1]);
+            }
+        }
+    
+        // The raid window's way in asks for the player's shards first (a role starts with one of
+        // the base treasure's: Dara, player 10001, holds shard 2513; the player, 10002, shard
+        // 2511, and has 2512). Shard 2513's holder is Dara; the raids on her stop at the first won
+        // one, which takes the shard; the set is then complete and composes into the treasure.
+        [Fact]
+        public void ShardRaidTakesTheShardFromItsHolderAndTheSetComposes()
+        {
+            using (ModesSession session = new ModesSession(data, _role => _role.Items[2512] = 1, "Dara"))
+            {
+                Assert.True(QuicklySkipProcessor.GotoRob());
+                ModesSession.Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("RobWin"));
+                RobModel rob = Model<RobModel>();
+                RobComposeItemModel compass = rob.GetRobFragmentModelWithItemId(2501);
+                Assert.Equal(1, compass.GetFragmenRewardWithFragmentId(2511).Count);
+                Assert.Equal(0, compass.GetFragmenRewardWithFragmentId(2513).Count);
+
+                RobBiz biz = new RobBiz();
+                biz.selCurrentFragmentID = 2513;
+                bool listed = false;
+                biz.GetOpponentListReq(2501, 2, 2513, false, ok => listed = ok);
+                ModesSession.Pump(() => listed);
+                Assert.Equal("Dara", biz.playerFragmentList[0].GetName);
+
+                biz.RepeatRobReq(biz.playerFragmentList[0].GetHeroID, 2501, 2, 2513);
+                ModesSession.Pump(() => biz.robingRecordModel != null);
+                Assert.True(biz.robingRecordModel.GetRobSuccess);
+                Assert.Equal(1, biz.robingRecordModel.GetStopCode);
+                ModesSession.Pump(() => compass.IsComplete);
+                Assert.Equal(1, Singleton<ItemManager>.Instance.GetItemNum(2513));
+                Assert.Equal(0, session.Stored("Dara").Items[2513]);
+                Assert.Single(session.Stored("Dara").RobbedRecords);
+
+                ShardComposeOk composed = null;
+                rob.ShardComposeReq(2501, ok => composed = ok);
+                ModesSession.Pump(() => composed != null);
+                Assert.Equal(2501, composed._gain._item_set[0]._item_id);
+                Assert.Equal(1, Singleton<ItemManager>.Instance.GetItemNum(2501));
+                Assert.Equal(0, Singleton<ItemManager>.Instance.GetItemNum(2511));
+            }
+        }
+
+        // The boss challenge's first boss is open at level 1 (BossRaidId); a room made for it is
+        // led by the player, shows in the room list of its boss and level range with its one
+        // member, and the member's ready state is taken.
+        [Fact]
+        public void BossChallengeRoomIsMadeAndListed()
+        {
+            using (ModesSession session = new ModesSession(data))
+            {
+                BossChallengeModel boss = Model<BossChallengeModel>();
+                bool done = false;
+                boss.RequestQueryBossChallengeInfo(ok => done = ok);
+                ModesSession.Pump(() => done);
+                BossChallenge first;
+                Assert.True(boss.TryGetBossChallenge(1, out first));
+                Assert.True(first.active);
+                Assert.Equal(1, first.level);
+
+                done = false;
+                boss.RequestCreateRoom(1, 1, 1, ok => done = ok);
+                ModesSession.Pump(() => done);
+                Assert.Equal(BossChallengeModel.Role.Leader, boss.role);
+                BossChallengeTeammate me;
+                Assert.True(boss.TryGetTeammate(1, out me));
+                Assert.Equal("Challenger", me.name);
+
+                done = false;
+                boss.RequestQueryBossChallengeRooms(1, 1, ok => done = ok);
+                ModesSession.Pump(() => done);
+                BossChallengeRoom room = Assert.Single(boss.GetAllRoom());
+                Assert.Equal(10001, room.createrId);
+                Assert.Single(room.players);
+                Assert.Equal(20, room.players[0].level);
+            }
+        }
+    }
+}
