@@ -112,6 +112,8 @@ namespace Tests.Modes
         public void Dispose()
         {
             LogicSession.Instance.Destroy();
+            // The arena's best rank a won fight set (CharacterMgr keeps it across logins).
+            Singleton<CharacterMgr>.Instance.historyhighest.Value = 0;
             DebugAsset.Use_localUIAssets = false;
             Singleton<UIWindowController>.Instance.ClearAll();
             UnityEngine.Engine.PrefabListFile = null;
