@@ -4,7 +4,7 @@
 // creation (AllocPlayerRoleName -> AllocPlayerRoleNameOk, CreatePlayerRole -> PlayerRoleBriefInfo /
 // NameAlreadyExists / OpNg), EnterWorld -> MyPlayerInfo2 followed by the level, VIP and currency
 // notifies; GetMyPlayerInfo(2), GetServerTime, QueryCreateTime, SetGuideData; and what the main city asks for when
-// it opens (MainWin's DailyPlayChallengeQuery, the quest guide's TaskQueryMainLine). Each area's
+// it opens (the quest guide's TaskQueryMainLine; MainWin's DailyPlayChallengeQuery is the modes' file's). Each area's
 // requests are served in a file of its own (LogicHandlers.<Area>.cs): a method marked
 // [Serves(OutCodes.X)] answers X. A request it does not serve is answered OpNg and logged, so the
 // client's callback runs its failure branch.
