@@ -24,6 +24,9 @@ namespace GameServer
             _role.TowerResetsToday = 0;
             _role.BossFightsToday = 0;
             _role.TrialRunsToday.Clear();
+            // The client's reset frees the gold draw (LuckDrawData.ResetFree): so does the server's.
+            _role.TodayFreeGold = 0;
+            _role.GoldFreeAt = 0;
             return true;
         }
 

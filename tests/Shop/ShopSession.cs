@@ -24,6 +24,8 @@ namespace Tests.Shop
             GameServer.PlayerStore store = new GameServer.PlayerStore(folder);
             GameServer.PlayerStore.Account account = store.CreateAccount("shopper", "pw");
             GameServer.PlayerStore.Role role = store.CreateRole(account, settings.ServerId, "Shopper", 11, 1, 111, settings);
+            // The day's reset has been: the role's state is as the test sets it.
+            role.ModesDay = DateTime.Now.Date.Ticks / TimeSpan.TicksPerDay;
             _role(role);
             store.Save();
             Ports = GameServer.Host.Start(settings);
