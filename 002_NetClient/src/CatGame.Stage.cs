@@ -72,13 +72,15 @@ public partial class CatGame
 
     /// <summary>
     /// Back to the login: both server connections are closed, the time scale is restored and the
-    /// login stage loads.
+    /// login stage loads. The next main city is again the first of a login (MainStage's first
+    /// creation: the guide's start, the city show that opens MainWin and ResourceWin).
     /// </summary>
     public void ReLogin()
     {
         FightSession.Instance.Destroy();
         LogicSession.Instance.Destroy();
         CurrentTimeScale = CachedTimeScale;
+        MainStage.isFirstCreat = true;
         BeforeSwitchStage();
         Singleton<StageMgr>.Instance.LoadStage(GameStage.Login);
     }

@@ -48,7 +48,7 @@ namespace Tests.SystemArea
                 "click LanguageSelectedWin/Go_LanguageSelected/Go_ScrollRect/Go_Layout/Go_LanguageSelectedListItem(Clone)#2",
                 "wait-window AnnouncementWin",
                 "click AnnouncementWin/Go_Announcement/Btn_Confirm", "wait-window ServerShowWin", "click ServerShowWin/Btn_StartGame",
-                "wait-seconds 3"));
+                "wait-window MainWin", "wait-window ResourceWin", "wait-seconds 3"));
             string settings = Path.Combine(folder, "settings.json");
             File.WriteAllText(settings, "{ \"Prefs\": { \"CloseClientVersionUpdate\": true, \"CompressAsset_7z\": true, \"copyAssetFinished\": true } }");
 
@@ -84,6 +84,10 @@ namespace Tests.SystemArea
             // Language: back at the login with the second language's text (the role's hero's line).
             string login = text.Substring(text.IndexOf("Go_LanguageSelectedListItem(Clone)#2", StringComparison.Ordinal));
             Assert.Matches("AnnouncementWin/Go_Bubble/Txt_Content: (Die Welt wartet auf dich, Kommandant|Bereit, wenn du es bist|Lass uns beginnen)[.]", Block(login, "> wait-window AnnouncementWin"));
+            // The second login reaches the main city's windows again, in the second language.
+            string city = Block(login, "> wait-window ResourceWin");
+            Assert.Contains("MainWin/Go_MainQuestIntro/Go_QuestName/Txt_Name: Erste Schritte", city);
+            Assert.Contains("ResourceWin/Go_Resource/Go_Gold/Txt_Count: 1000", city);
             // Guide: the first EnterWorld saved the guide state; the second got it back and had
             // nothing to save again.
             Assert.Equal(2, Regex.Matches(text, "enters the world as").Count);
