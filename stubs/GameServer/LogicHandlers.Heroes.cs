@@ -1,14 +1,28 @@
-// Stand-in for the game's logic server: the heroes area's part of the EnterWorld snapshot (the heroes
-// themselves are put in by LogicHandlers.MyPlayerInfo2): the role's items, its equipment (in the bag,
-// or in its hero's slots), its star souls (in the bag, or on their hero) and its head icon, from the
-// role's data (PlayerStore.Heroes.cs).
+// Stand-in for the game's logic server: the heroes area. Its part of the EnterWorld snapshot (the
+// heroes themselves are put in by LogicHandlers.MyPlayerInfo2): the role's items, its equipment (in
+// the bag, or in its hero's slots), its star souls (in the bag, or on their hero), each hero's growth
+// beyond level and star, and the head icon, from the role's data (PlayerStore.Heroes.cs). The
+// requests of the hero, equipment, backpack and character windows, served plainly from that data:
+// each stores what is asked and answers as the client's handler reads it; what a step costs or gives
+// is read from the game's own config data (002_NetClient/data: the exp a book gives, the exp a level
+// needs, the shards a summon or star takes, an item's price and what using it gives, the gold a
+// strengthening level takes, the diamonds a rename takes). Each spend or gain sends the item counts
+// as UpdateOtherItemNotify and the currencies as their notifies ahead of the reply, since the
+// client's reply handlers read the new counts (ItemUseBiz, ExpBookLongPress). The client computes
+// the rest (properties, power, the next star and phase, rune slots).
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using NetClient;
 
 namespace GameServer
 {
     public partial class LogicHandlers
     {
+        /// <summary>The item ids of the currencies (diamond, gold, energy, crystal, vigour: RefUniformItem rows whose type is the currency).</summary>
+        private static readonly HashSet<int> HeroCurrencies = new HashSet<int> { 1, 2, 3, 19, 20 };
+
         [FillsSnapshot]
         private void HeroesSnapshot(PlayerStore.Role _role, MyPlayerInfo2 _info)
         {
@@ -24,6 +38,8 @@ namespace GameServer
                 e._level = (byte)equip.Level;
                 e._star = (byte)equip.Star;
                 e._star_phase = (byte)equip.StarPhase;
+                e._refine_lv = (byte)equip.RefineLv;
+                e._refine_exp = (ushort)equip.RefineExp;
                 HeroInfo4 hero = _info._hero_set.Find(h => h._hero_id == equip.HeroId);
                 if (hero == null)
                 {
@@ -44,7 +60,741 @@ namespace GameServer
                 HeroInfo4 hero = _info._hero_set.Find(h => h._hero_id == soul.HeroId);
                 (hero == null ? _info._star_souls : hero._star_soul_set).Add(s);
             }
+            foreach (HeroInfo4 h in _info._hero_set)
+            {
+                PlayerStore.Hero hero = _role.Heroes.Find(x => x.Id == h._hero_id);
+                h._runes = hero.Runes;
+                h._skills_level = hero.Skills;
+                h._breach_lv = (byte)hero.Breach;
+                h._train_save_attr = hero.TrainSave;
+                h._train_temp_attr = hero.TrainTemp;
+                h._weapon_level = (ushort)hero.WeaponLevel;
+            }
             _info._icon = (byte)(_role.Icon != 0 ? _role.Icon : _role.RoleHeroId);
+        }
+
+        // ---- The hero window (HeroModule's requests) ----
+
+        /// <summary>Summons the hero whose shard item this is, when the role holds the shards RefHeroStar asks.</summary>
+        [Serves(OutCodes.HeroCompose)]
+        private void HeroCompose(LogicConnection _c, Packet _p)
+        {
+            HeroCompose body = LogicConnection.Unpack<HeroCompose>(_p);
+            Dictionary<string, string> shard = body == null ? null : HeroConfig.Row("RefCardShard", "ItemID", body._item_id);
+            int heroId = shard == null ? 0 : HeroConfig.Int(shard, "ActorID");
+            Dictionary<string, string> star = HeroConfig.Row("RefHeroStar", "actorID", heroId);
+            PlayerStore.Role role = _c.Role;
+            if (role == null || star == null || role.Heroes.Exists(h => h.Id == heroId) || !HeroSpend(role, body._item_id, HeroConfig.Int(star, "needShard")))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            PlayerStore.Hero hero = new PlayerStore.Hero { Id = heroId, Star = HeroConfig.Int(star, "starLv") };
+            role.Heroes.Add(hero);
+            store.Save();
+            GainItemBatch gain = new GainItemBatch();
+            gain._hero_set.Add(new HeroInfo1 { _hero_id = (ushort)hero.Id, _level = (byte)hero.Level, _exp = hero.Exp, _star = (byte)hero.Star });
+            HeroNotifyItems(_c, role, body._item_id);
+            _c.Reply(_p, InCodes.GainItemBatch, gain);
+        }
+
+        /// <summary>Feeds exp books to a hero: the books' exp (RefExpBook) raises its level (RefExp) up to the team level's cap (RefPlayerExp heroLv).</summary>
+        [Serves(OutCodes.HeroUpgrade)]
+        private void HeroUpgrade(LogicConnection _c, Packet _p)
+        {
+            HeroUpgrade body = LogicConnection.Unpack<HeroUpgrade>(_p);
+            PlayerStore.Hero hero = HeroOf(_c, body == null ? 0 : body._hero_id);
+            Dictionary<string, string> book = body == null ? null : HeroConfig.Row("RefExpBook", "ItemID", body._item_id);
+            if (hero == null || book == null || body._quantity == 0 || !HeroSpend(_c.Role, body._item_id, body._quantity))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            int cap = HeroConfig.Int(HeroConfig.Row("RefPlayerExp", "Level", _c.Role.Level), "heroLv");
+            long exp = hero.Exp + (long)HeroConfig.Int(book, "Exp") * body._quantity;
+            while (hero.Level < cap)
+            {
+                int need = HeroConfig.Int(HeroConfig.Row("RefExp", "Level", hero.Level), "ActorExp");
+                if (need <= 0 || exp < need)
+                {
+                    break;
+                }
+                exp -= need;
+                hero.Level++;
+            }
+            hero.Exp = (uint)exp;
+            store.Save();
+            HeroNotifyItems(_c, _c.Role, body._item_id);
+            _c.Reply(_p, InCodes.HeroUpgradeOk, new HeroUpgradeOk { _level = (byte)hero.Level, _exp = hero.Exp, _cost_quantity = body._quantity });
+        }
+
+        /// <summary>
+        /// The next phase of the hero's star, or phase 0 of the next star after the star's last phase (the
+        /// game's own rule, RefStarLevel.GetHeroMaxPhaseLevel: star n has phases to n + 1, star 6 none),
+        /// for the shards RefStarLevel gives that step: the hero's own first, then the soul box's shards of
+        /// its quality (items 121-124).
+        /// </summary>
+        [Serves(OutCodes.HeroAddStar)]
+        private void HeroAddStar(LogicConnection _c, Packet _p)
+        {
+            HeroAddStar body = LogicConnection.Unpack<HeroAddStar>(_p);
+            PlayerStore.Hero hero = HeroOf(_c, body == null ? 0 : body._hero_id);
+            int maxStar = HeroConfig.GeneralInt("MaxHeroStarLevel");
+            if (hero == null || hero.Star / 10 >= maxStar)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            int star = hero.Star / 10;
+            int phase = hero.Star % 10;
+            int maxPhase = star >= 6 ? 0 : star + 1;
+            int next = phase + 1 <= maxPhase ? star * 10 + phase + 1 : (star + 1) * 10;
+            Dictionary<string, string> step = HeroConfig.Row("RefStarLevel", "id", hero.Id * 100 + next);
+            Dictionary<string, string> heroStar = HeroConfig.Row("RefHeroStar", "actorID", hero.Id);
+            int cost = step == null ? -1 : HeroConfig.Int(step, "CostShard");
+            int ownShard = HeroConfig.Int(HeroConfig.Rows("RefCardShard").Find(r => HeroConfig.Int(r, "ActorID") == hero.Id), "ItemID");
+            int boxShard = 120 + (heroStar == null ? 0 : HeroConfig.Int(heroStar, "quality"));
+            int own = Math.Min(cost, HeroHeld(_c.Role, ownShard));
+            if (cost < 0 || own + HeroHeld(_c.Role, boxShard) < cost)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            HeroSpend(_c.Role, ownShard, own);
+            HeroSpend(_c.Role, boxShard, cost - own);
+            hero.Star = next;
+            store.Save();
+            HeroNotifyItems(_c, _c.Role, ownShard, boxShard);
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        /// <summary>The next rank, once the rank's six rune slots are filled; the slots start empty again.</summary>
+        [Serves(OutCodes.HeroAddRank)]
+        private void HeroAddRank(LogicConnection _c, Packet _p)
+        {
+            HeroAddRank body = LogicConnection.Unpack<HeroAddRank>(_p);
+            PlayerStore.Hero hero = HeroOf(_c, body == null ? 0 : body._hero_id);
+            if (hero == null || hero.Rank >= HeroConfig.GeneralInt("MaxHeroRankLevel") || hero.Runes.Split(',').Any(r => r == "0" || r == string.Empty))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            hero.Rank++;
+            hero.Runes = "0,0,0,0,0,0";
+            store.Save();
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        /// <summary>Sets a rune the role holds into a slot of the hero's rank.</summary>
+        [Serves(OutCodes.HeroAddRune)]
+        private void HeroAddRune(LogicConnection _c, Packet _p)
+        {
+            HeroAddRune body = LogicConnection.Unpack<HeroAddRune>(_p);
+            PlayerStore.Hero hero = HeroOf(_c, body == null ? 0 : body._hero_id);
+            string[] runes = hero == null ? null : hero.Runes.Split(',');
+            if (runes == null || body._slot >= runes.Length || runes[body._slot] != "0" || !HeroSpend(_c.Role, body._item_id, 1))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            runes[body._slot] = body._item_id.ToString();
+            hero.Runes = string.Join(",", runes);
+            store.Save();
+            HeroNotifyItems(_c, _c.Role, body._item_id);
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        /// <summary>Fills each empty slot of the hero's rank with the rune RefRankInfo asks there, when the role holds it.</summary>
+        [Serves(OutCodes.HeroAddRuneOnekey)]
+        private void HeroAddRuneOnekey(LogicConnection _c, Packet _p)
+        {
+            HeroAddRuneOnekey body = LogicConnection.Unpack<HeroAddRuneOnekey>(_p);
+            PlayerStore.Hero hero = HeroOf(_c, body == null ? 0 : body._hero_id);
+            Dictionary<string, string> rank = hero == null ? null : HeroConfig.Row("RefRankInfo", "Id", hero.Id * 100 + hero.Rank);
+            if (rank == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            string[] asked = HeroConfig.Text(rank, "RuneID").Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] runes = hero.Runes.Split(',');
+            List<int> spent = new List<int>();
+            for (int i = 0; i < runes.Length && i < asked.Length; i++)
+            {
+                int rune;
+                if (runes[i] == "0" && int.TryParse(asked[i], out rune) && HeroSpend(_c.Role, rune, 1))
+                {
+                    runes[i] = asked[i];
+                    spent.Add(rune);
+                }
+            }
+            hero.Runes = string.Join(",", runes);
+            store.Save();
+            HeroNotifyItems(_c, _c.Role, spent.ToArray());
+            _c.Reply(_p, InCodes.HeroAddRuneOnekeyOk, new HeroAddRuneOnekeyOk { _rank = (ushort)hero.Rank, _runes = hero.Runes });
+        }
+
+        /// <summary>Raises one of the hero's six skill levels (the rage skills share one level) for the gold its RefSkillLevel row asks.</summary>
+        [Serves(OutCodes.HeroSkillLevelUp)]
+        private void HeroSkillLevelUp(LogicConnection _c, Packet _p)
+        {
+            HeroSkillLevelUp body = LogicConnection.Unpack<HeroSkillLevelUp>(_p);
+            PlayerStore.Hero hero = HeroOf(_c, body == null ? 0 : body._hero_id);
+            if (hero == null || body.skill_idx > 5)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            int[] levels = hero.Skills.Split(',').Select(int.Parse).ToArray();
+            bool rage = body.skill_idx >= 2 && body.skill_idx <= 4;
+            if (levels[body.skill_idx] >= hero.Level)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            for (int i = 0; i < levels.Length; i++)
+            {
+                if (i == body.skill_idx || (rage && i >= 2 && i <= 4))
+                {
+                    levels[i]++;
+                }
+            }
+            hero.Skills = string.Join(",", levels);
+            store.Save();
+            _c.Reply(_p, InCodes.HeroSkillLevelUpOk, new HeroSkillLevelUpOk { _skills_level = hero.Skills });
+        }
+
+        /// <summary>The next break level, for the items RefHeroBreachSet asks for it.</summary>
+        [Serves(OutCodes.HeroBreach)]
+        private void HeroBreach(LogicConnection _c, Packet _p)
+        {
+            HeroBreach body = LogicConnection.Unpack<HeroBreach>(_p);
+            PlayerStore.Hero hero = HeroOf(_c, body == null ? 0 : body._hero_id);
+            Dictionary<string, string> step = hero == null ? null : HeroConfig.Rows("RefHeroBreachSet").Find(r => HeroConfig.Int(r, "heroId") == hero.Id && HeroConfig.Int(r, "level") == hero.Breach + 1);
+            if (step == null || hero.Level < HeroConfig.Int(step, "needLv") || !HeroSpendAll(_c.Role, HeroConfig.IntList(step, "itemId"), HeroConfig.IntList(step, "itemNum")))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            hero.Breach++;
+            store.Save();
+            HeroNotifyItems(_c, _c.Role, HeroConfig.IntList(step, "itemId").ToArray());
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        /// <summary>Raises the hero's unique weapon from the level the client holds to the next, for the gold and items its RefUniqueWeaponConf row (hero * 100 + level) asks.</summary>
+        [Serves(OutCodes.HeroWeaponUp)]
+        private void HeroWeaponUp(LogicConnection _c, Packet _p)
+        {
+            HeroWeaponUp body = LogicConnection.Unpack<HeroWeaponUp>(_p);
+            PlayerStore.Hero hero = HeroOf(_c, body == null ? 0 : body._hero_id);
+            Dictionary<string, string> next = hero == null ? null : HeroConfig.Row("RefUniqueWeaponConf", "id", hero.Id * 100 + hero.WeaponLevel + 1);
+            if (next == null || body._level != hero.WeaponLevel || hero.Level < HeroConfig.Int(next, "levelReq"))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            List<int> items = HeroConfig.IntList(next, "costItemList");
+            List<int> counts = HeroConfig.IntList(next, "costItemNum");
+            items.Add(2);
+            counts.Add(HeroConfig.Int(next, "costGold"));
+            if (!HeroSpendAll(_c.Role, items, counts))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            hero.WeaponLevel++;
+            store.Save();
+            HeroWeaponUpOk ok = new HeroWeaponUpOk { _new_level = (ushort)hero.WeaponLevel, _update_items = new List<OtherItem2>() };
+            foreach (int id in items.Where(i => !HeroCurrencies.Contains(i)))
+            {
+                ok._update_items.Add(new OtherItem2 { _item_id = (ushort)id, _quantity = (uint)HeroHeld(_c.Role, id) });
+            }
+            HeroNotifyItems(_c, _c.Role, items.ToArray());
+            _c.Reply(_p, InCodes.HeroWeaponUpOk, ok);
+        }
+
+        // ---- Equipment (ItemManager's requests) ----
+
+        /// <summary>Puts a bag equipment on a hero, in its RefEquip slot; what the hero wore there goes to the bag.</summary>
+        [Serves(OutCodes.EquipWearFree)]
+        private void EquipWearFree(LogicConnection _c, Packet _p)
+        {
+            EquipWearFree body = LogicConnection.Unpack<EquipWearFree>(_p);
+            PlayerStore.Equip equip = _c.Role == null || body == null ? null : _c.Role.Equips.Find(e => e.InstId == body._inst_id && e.HeroId == 0);
+            Dictionary<string, string> row = equip == null ? null : HeroConfig.Row("RefEquip", "ItemID", equip.ItemId);
+            if (row == null || HeroOf(_c, body._hero_id) == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            int slot = HeroConfig.Int(row, "Slot");
+            PlayerStore.Equip worn = _c.Role.Equips.Find(e => e.HeroId == body._hero_id && e.Slot == slot);
+            if (worn != null)
+            {
+                worn.HeroId = 0;
+            }
+            equip.HeroId = body._hero_id;
+            equip.Slot = slot;
+            store.Save();
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        /// <summary>Moves what another hero wears in a slot to this hero.</summary>
+        [Serves(OutCodes.EquipWearOccupied)]
+        private void EquipWearOccupied(LogicConnection _c, Packet _p)
+        {
+            EquipWearOccupied body = LogicConnection.Unpack<EquipWearOccupied>(_p);
+            PlayerStore.Equip equip = _c.Role == null || body == null ? null : _c.Role.Equips.Find(e => e.HeroId == body._old_hero_id && e.Slot == body._slot);
+            if (equip == null || HeroOf(_c, body._new_hero_id) == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            PlayerStore.Equip worn = _c.Role.Equips.Find(e => e.HeroId == body._new_hero_id && e.Slot == body._slot);
+            if (worn != null)
+            {
+                worn.HeroId = 0;
+            }
+            equip.HeroId = body._new_hero_id;
+            store.Save();
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        /// <summary>Takes off what the hero wears in a slot, into the bag.</summary>
+        [Serves(OutCodes.EquipUnfix)]
+        private void EquipUnfix(LogicConnection _c, Packet _p)
+        {
+            EquipUnfix body = LogicConnection.Unpack<EquipUnfix>(_p);
+            PlayerStore.Equip equip = _c.Role == null || body == null ? null : _c.Role.Equips.Find(e => e.HeroId == body._hero_id && e.Slot == body._slot);
+            if (equip == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            equip.HeroId = 0;
+            store.Save();
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        /// <summary>Strengthens an equipment by the asked levels (up to the team level), each for the gold RefEquUp asks for its quality and the level reached.</summary>
+        [Serves(OutCodes.EquipUpgrade)]
+        private void EquipUpgrade(LogicConnection _c, Packet _p)
+        {
+            EquipUpgrade body = LogicConnection.Unpack<EquipUpgrade>(_p);
+            PlayerStore.Equip equip = _c.Role == null || body == null ? null : _c.Role.Equips.Find(e => e.InstId == body._inst_id);
+            Dictionary<string, string> item = equip == null ? null : HeroConfig.Row("RefUniformItem", "ItemID", equip.ItemId);
+            if (item == null || body._times == 0)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            int quality = HeroConfig.Int(item, "Quality");
+            uint cost = 0;
+            int level = equip.Level;
+            for (int i = 0; i < body._times && level < _c.Role.Level; i++)
+            {
+                // The level's row names what reaching it costs (HeroEquip.GetUpgradeNextLevelCost).
+                Dictionary<string, string> step = HeroConfig.Rows("RefEquUp").Find(r => HeroConfig.Int(r, "Quality") == quality && HeroConfig.Int(r, "UpgradeLevel") == level + 1);
+                if (step == null || cost + (uint)HeroConfig.Int(step, "UpgradeCostGold") > _c.Role.Gold)
+                {
+                    break;
+                }
+                cost += (uint)HeroConfig.Int(step, "UpgradeCostGold");
+                level++;
+            }
+            if (level == equip.Level)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            equip.Level = level;
+            _c.Role.Gold -= cost;
+            store.Save();
+            NotifyCurrencies(_c, _c.Role);
+            _c.Reply(_p, InCodes.EquipUpgradeOk, new EquipUpgradeOk { _new_level = (byte)equip.Level, _cost_item = new OtherItem2 { _item_id = 2, _quantity = cost } });
+        }
+
+        /// <summary>
+        /// Refines an equipment: the stones its RefEqurefine row (quality, slot, refine level) asks give
+        /// that row's refine exp; the row's refineExp reached, the refine level rises.
+        /// </summary>
+        [Serves(OutCodes.EquipRefine)]
+        private void EquipRefine(LogicConnection _c, Packet _p)
+        {
+            EquipRefine body = LogicConnection.Unpack<EquipRefine>(_p);
+            PlayerStore.Equip equip = _c.Role == null || body == null ? null : _c.Role.Equips.Find(e => e.InstId == body._inst_id);
+            Dictionary<string, string> equipRow = equip == null ? null : HeroConfig.Row("RefEquip", "ItemID", equip.ItemId);
+            int quality = equip == null ? 0 : HeroConfig.Int(HeroConfig.Row("RefUniformItem", "ItemID", equip.ItemId), "Quality");
+            Dictionary<string, string> step = equipRow == null ? null : HeroConfig.Row("RefEqurefine", "id", quality * 1000 + HeroConfig.Int(equipRow, "Slot") * 100 + equip.RefineLv);
+            List<int> stones = HeroConfig.IntList(step, "costId");
+            List<int> counts = HeroConfig.IntList(step, "costNum");
+            if (step == null || stones.Count == 0 || HeroConfig.Row("RefEqurefine", "id", HeroConfig.Int(step, "id") + 1) == null || !HeroSpendAll(_c.Role, stones, counts))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            equip.RefineExp += HeroConfig.Int(step, "getRefineExp");
+            if (equip.RefineExp >= HeroConfig.Int(step, "refineExp"))
+            {
+                equip.RefineExp -= HeroConfig.Int(step, "refineExp");
+                equip.RefineLv++;
+            }
+            store.Save();
+            HeroNotifyItems(_c, _c.Role, stones.ToArray());
+            _c.Reply(_p, InCodes.EquipRefineOk, new EquipRefineOk { _refine_level = (byte)equip.RefineLv, _refine_exp = (ushort)equip.RefineExp, _stone_cost = (ushort)(counts.Count > 0 ? counts[0] : 0) });
+        }
+
+        /// <summary>Melts bag equipment: each gives back the gold its strengthening took (RefEquUp returnGold).</summary>
+        [Serves(OutCodes.EquipSmelt)]
+        private void EquipSmelt(LogicConnection _c, Packet _p)
+        {
+            EquipSmelt body = LogicConnection.Unpack<EquipSmelt>(_p);
+            List<PlayerStore.Equip> melted = _c.Role == null || body == null ? new List<PlayerStore.Equip>() : _c.Role.Equips.FindAll(e => e.HeroId == 0 && body._equips.Contains(e.InstId));
+            if (melted.Count == 0 || melted.Count != body._equips.Count)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            uint gold = 0;
+            foreach (PlayerStore.Equip equip in melted)
+            {
+                int quality = HeroConfig.Int(HeroConfig.Row("RefUniformItem", "ItemID", equip.ItemId), "Quality");
+                Dictionary<string, string> step = HeroConfig.Rows("RefEquUp").Find(r => HeroConfig.Int(r, "Quality") == quality && HeroConfig.Int(r, "UpgradeLevel") == equip.Level);
+                gold += step == null ? 0 : (uint)HeroConfig.Int(step, "returnGold");
+                _c.Role.Equips.Remove(equip);
+            }
+            _c.Role.Gold += gold;
+            store.Save();
+            EquipSmeltOk ok = new EquipSmeltOk();
+            if (gold > 0)
+            {
+                ok._result._item_set.Add(new OtherItem2 { _item_id = 2, _quantity = gold });
+            }
+            NotifyCurrencies(_c, _c.Role);
+            _c.Reply(_p, InCodes.EquipSmeltOk, ok);
+        }
+
+        // ---- The backpack ----
+
+        /// <summary>Uses items: each gives what its RefUniformItem row names (gainId, gainValue), a currency or an item.</summary>
+        [Serves(OutCodes.UseItem)]
+        private void UseItem(LogicConnection _c, Packet _p)
+        {
+            UseItem body = LogicConnection.Unpack<UseItem>(_p);
+            Dictionary<string, string> row = body == null ? null : HeroConfig.Row("RefUniformItem", "ItemID", body._item_id);
+            if (_c.Role == null || row == null || HeroConfig.Int(row, "Useable") != 1 || body._quantity == 0 || !HeroSpend(_c.Role, body._item_id, body._quantity))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            GainItemBatch gain = new GainItemBatch();
+            int gainId = HeroConfig.Int(row, "gainId");
+            uint gainCount = (uint)(HeroConfig.Int(row, "gainValue") * body._quantity);
+            if (gainId != 0 && gainCount > 0)
+            {
+                HeroGive(_c.Role, gainId, gainCount);
+                gain._item_set.Add(new OtherItem2 { _item_id = (ushort)gainId, _quantity = gainCount });
+            }
+            store.Save();
+            HeroNotifyItems(_c, _c.Role, body._item_id, gainId);
+            _c.Reply(_p, InCodes.GainItemBatch, gain);
+        }
+
+        /// <summary>Sells items (type 1) or a bag equipment by instance (type 2) for their RefUniformItem Price in gold; the reply is what remains.</summary>
+        [Serves(OutCodes.SellItem)]
+        private void SellItem(LogicConnection _c, Packet _p)
+        {
+            SellItem body = LogicConnection.Unpack<SellItem>(_p);
+            if (_c.Role == null || body == null || body._quantity == 0)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            int itemId = body._item_id;
+            uint remaining = 0;
+            if (body._type == 2)
+            {
+                PlayerStore.Equip equip = _c.Role.Equips.Find(e => e.InstId == body._item_id && e.HeroId == 0);
+                if (equip == null)
+                {
+                    _c.Reply(_p, InCodes.OpNg, null);
+                    return;
+                }
+                itemId = equip.ItemId;
+                _c.Role.Equips.Remove(equip);
+            }
+            else if (!HeroSpend(_c.Role, itemId, body._quantity))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            else
+            {
+                remaining = (uint)HeroHeld(_c.Role, itemId);
+            }
+            _c.Role.Gold += (uint)(HeroConfig.Int(HeroConfig.Row("RefUniformItem", "ItemID", itemId), "Price") * body._quantity);
+            store.Save();
+            if (body._type != 2)
+            {
+                HeroNotifyItems(_c, _c.Role, itemId);
+            }
+            NotifyCurrencies(_c, _c.Role);
+            _c.Reply(_p, InCodes.OtherItem2, new OtherItem2 { _item_id = body._item_id, _quantity = remaining });
+        }
+
+        // ---- The character window ----
+
+        /// <summary>
+        /// Renames the role: a name another role of the server has is AleadyExist; the first rename is
+        /// free, later ones take the diamonds RefGeneral TeamReName asks.
+        /// </summary>
+        [Serves(OutCodes.AlterName)]
+        private void AlterName(LogicConnection _c, Packet _p)
+        {
+            AlterName body = LogicConnection.Unpack<AlterName>(_p);
+            string name = body == null ? string.Empty : (body._name ?? string.Empty).Trim();
+            uint cost = _c.Role != null && _c.Role.Renamed ? (uint)HeroConfig.GeneralInt("TeamReName") : 0;
+            if (_c.Role == null || name.Length == 0 || _c.Role.Diamond < cost)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            if (store.NameTaken(settings.ServerId, name))
+            {
+                _c.Reply(_p, InCodes.AleadyExist, null);
+                return;
+            }
+            _c.Role.Name = name;
+            _c.Role.Diamond -= cost;
+            _c.Role.Renamed = true;
+            store.Save();
+            if (cost > 0)
+            {
+                NotifyCurrencies(_c, _c.Role);
+            }
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        /// <summary>Keeps the head icon (a hero id), which the snapshot returns.</summary>
+        [Serves(OutCodes.AlterIcon)]
+        private void AlterIcon(LogicConnection _c, Packet _p)
+        {
+            AlterIcon body = LogicConnection.Unpack<AlterIcon>(_p);
+            if (_c.Role == null || body == null || body._icon == 0)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            _c.Role.Icon = body._icon;
+            store.Save();
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        // ---- The role's items ----
+
+        private static PlayerStore.Hero HeroOf(LogicConnection _c, int _heroId)
+        {
+            return _c.Role == null ? null : _c.Role.Heroes.Find(h => h.Id == _heroId);
+        }
+
+        private static int HeroHeld(PlayerStore.Role _role, int _itemId)
+        {
+            int count;
+            return _role.Items.TryGetValue(_itemId, out count) ? count : 0;
+        }
+
+        /// <summary>Takes _count of an item (a currency or a held item); false, taking nothing, when the role has fewer.</summary>
+        private static bool HeroSpend(PlayerStore.Role _role, int _itemId, int _count)
+        {
+            if (_count <= 0)
+            {
+                return _count == 0;
+            }
+            if (_itemId == 1 || _itemId == 2)
+            {
+                if ((_itemId == 1 ? _role.Diamond : _role.Gold) < _count)
+                {
+                    return false;
+                }
+                if (_itemId == 1) { _role.Diamond -= (uint)_count; } else { _role.Gold -= (uint)_count; }
+                return true;
+            }
+            int held = HeroHeld(_role, _itemId);
+            if (held < _count)
+            {
+                return false;
+            }
+            if (held == _count)
+            {
+                _role.Items.Remove(_itemId);
+            }
+            else
+            {
+                _role.Items[_itemId] = held - _count;
+            }
+            return true;
+        }
+
+        private static bool HeroSpendAll(PlayerStore.Role _role, List<int> _items, List<int> _counts)
+        {
+            for (int i = 0; i < _items.Count; i++)
+            {
+                int have = _items[i] == 1 ? (int)_role.Diamond : _items[i] == 2 ? (int)_role.Gold : HeroHeld(_role, _items[i]);
+                if (have < (i < _counts.Count ? _counts[i] : 0))
+                {
+                    return false;
+                }
+            }
+            for (int i = 0; i < _items.Count; i++)
+            {
+                HeroSpend(_role, _items[i], i < _counts.Count ? _counts[i] : 0);
+            }
+            return true;
+        }
+
+        /// <summary>Gives _count of an item: a currency to the role's currencies, another item to its bag.</summary>
+        private static void HeroGive(PlayerStore.Role _role, int _itemId, uint _count)
+        {
+            switch (_itemId)
+            {
+                case 1: _role.Diamond += _count; break;
+                case 2: _role.Gold += _count; break;
+                case 3: _role.Energy += _count; break;
+                case 19: _role.Crystal += _count; break;
+                case 20: _role.Vigour += _count; break;
+                default: _role.Items[_itemId] = HeroHeld(_role, _itemId) + (int)_count; break;
+            }
+        }
+
+        /// <summary>The held counts of these items (0 for one used up), as the client keeps its bag up to date; currencies are left to NotifyCurrencies.</summary>
+        private static void HeroNotifyItems(LogicConnection _c, PlayerStore.Role _role, params int[] _itemIds)
+        {
+            UpdateOtherItemNotify notify = new UpdateOtherItemNotify();
+            foreach (int id in _itemIds.Distinct())
+            {
+                if (id != 0 && !HeroCurrencies.Contains(id))
+                {
+                    notify._item_set.Add(new OtherItem2 { _item_id = (ushort)id, _quantity = (uint)HeroHeld(_role, id) });
+                }
+            }
+            if (notify._item_set.Count > 0)
+            {
+                _c.Notify(InCodes.UpdateOtherItemNotify, notify);
+            }
+            if (_itemIds.Any(HeroCurrencies.Contains))
+            {
+                NotifyCurrencies(_c, _role);
+            }
+        }
+
+        /// <summary>
+        /// The game's config data as text (002_NetClient/data/config/&lt;Table&gt;.tsv and
+        /// refdata/general.txt), found above the program's folder, read once.
+        /// </summary>
+        private static class HeroConfig
+        {
+            private static readonly Dictionary<string, List<Dictionary<string, string>>> tables = new Dictionary<string, List<Dictionary<string, string>>>();
+
+            private static string DataFolder()
+            {
+                for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+                {
+                    string data = Path.Combine(dir.FullName, "002_NetClient", "data");
+                    if (Directory.Exists(data))
+                    {
+                        return data;
+                    }
+                }
+                return null;
+            }
+
+            /// <summary>The rows of a table by column name (lines from the one after _header on; # lines are comments).</summary>
+            private static List<Dictionary<string, string>> Read(string _file, string _header)
+            {
+                List<Dictionary<string, string>> rows = new List<Dictionary<string, string>>();
+                string folder = DataFolder();
+                string path = folder == null ? null : Path.Combine(folder, _file);
+                if (path == null || !File.Exists(path))
+                {
+                    return rows;
+                }
+                string[] header = null;
+                foreach (string line in File.ReadAllLines(path))
+                {
+                    if (line.Trim().Length == 0 || line.StartsWith("#"))
+                    {
+                        continue;
+                    }
+                    string[] cells = line.Split('\t');
+                    if (header == null)
+                    {
+                        if (_header == null || cells[0] == _header)
+                        {
+                            header = cells;
+                        }
+                        continue;
+                    }
+                    Dictionary<string, string> row = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                    for (int i = 0; i < header.Length; i++)
+                    {
+                        row[header[i]] = i < cells.Length ? cells[i] : string.Empty;
+                    }
+                    rows.Add(row);
+                }
+                return rows;
+            }
+
+            public static List<Dictionary<string, string>> Rows(string _table)
+            {
+                lock (tables)
+                {
+                    List<Dictionary<string, string>> rows;
+                    if (!tables.TryGetValue(_table, out rows))
+                    {
+                        rows = _table == "general" ? Read(Path.Combine("refdata", "general.txt"), "Key") : Read(Path.Combine("config", _table + ".tsv"), null);
+                        tables[_table] = rows;
+                    }
+                    return rows;
+                }
+            }
+
+            public static Dictionary<string, string> Row(string _table, string _keyColumn, int _key)
+            {
+                return Rows(_table).Find(r => Int(r, _keyColumn) == _key);
+            }
+
+            public static string Text(Dictionary<string, string> _row, string _column)
+            {
+                string text;
+                return _row != null && _row.TryGetValue(_column, out text) ? text : string.Empty;
+            }
+
+            public static int Int(Dictionary<string, string> _row, string _column)
+            {
+                int value;
+                return int.TryParse(Text(_row, _column), out value) ? value : 0;
+            }
+
+            public static List<int> IntList(Dictionary<string, string> _row, string _column)
+            {
+                List<int> list = new List<int>();
+                foreach (string part in Text(_row, _column).Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    int value;
+                    if (int.TryParse(part, out value))
+                    {
+                        list.Add(value);
+                    }
+                }
+                return list;
+            }
+
+            public static int GeneralInt(string _key)
+            {
+                Dictionary<string, string> row = Rows("general").Find(r => Text(r, "Key") == _key);
+                return Int(row, "Value");
+            }
         }
     }
 }

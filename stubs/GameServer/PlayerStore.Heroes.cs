@@ -1,14 +1,22 @@
 // Stand-in for the game's servers: the heroes area's part of a role (beside its heroes in
 // PlayerStore.cs): the items by id and count, the equipment (in the bag or worn by a hero), the star
-// souls and the head icon, as the EnterWorld snapshot returns them; and what a new role is given.
+// souls and the head icon, as the EnterWorld snapshot returns them; a hero's growth beyond its level
+// and star (runes, skills, break, training, unique weapon); whether the role has renamed; and what a
+// new role is given.
 using System.Collections.Generic;
 
 namespace GameServer
 {
     public partial class PlayerStore
     {
-        /// <summary>The items a new role starts with, by item id: exp books.</summary>
-        public static readonly Dictionary<int, int> StartItems = new Dictionary<int, int> { { 101, 5 }, { 102, 2 } };
+        /// <summary>
+        /// The items a new role starts with, by item id: exp books, the shards that summon hero 120
+        /// and star up hero 111, a gold pouch to use, a trinket to sell and refining stones.
+        /// </summary>
+        public static readonly Dictionary<int, int> StartItems = new Dictionary<int, int> { { 101, 5 }, { 102, 2 }, { 1111, 40 }, { 1120, 30 }, { 150, 3 }, { 151, 5 }, { 160, 10 } };
+
+        /// <summary>The equipment a new role starts with in its bag, by item id: a weapon for each hero class.</summary>
+        public static readonly int[] StartEquips = { 6101, 6102, 6103 };
 
         public class Equip
         {
@@ -18,6 +26,8 @@ namespace GameServer
             public int Level = 1;
             public int Star;
             public int StarPhase;
+            public int RefineLv;
+            public int RefineExp;
             /// <summary>The hero that wears it (0: in the bag) and in which slot.</summary>
             public int HeroId;
             public int Slot;
@@ -33,8 +43,25 @@ namespace GameServer
             public int HeroId;
         }
 
+        public partial class Hero
+        {
+            /// <summary>The rune ids in the rank's six slots, comma-separated (0: empty).</summary>
+            public string Runes = "0,0,0,0,0,0";
+            /// <summary>The six skill levels, comma-separated (moba 1-2, rage 1-3, special).</summary>
+            public string Skills = "1,1,1,1,1,1";
+            public int Breach;
+            /// <summary>The saved training gains and the last unsaved roll (MaxHp, PhysAtk, MagicAtk, PhysDef, MagicDef).</summary>
+            public string TrainSave = "0,0,0,0,0";
+            public string TrainTemp = string.Empty;
+            public int WeaponLevel;
+        }
+
         public partial class Role
         {
+            /// <summary>Whether the role has renamed once (the first rename is free).</summary>
+            public bool Renamed;
+            /// <summary>The instance id the next equipment gets.</summary>
+            public uint NextEquipId = 1;
             /// <summary>Item id to count (items other than currencies, equipment and star souls).</summary>
             public Dictionary<int, int> Items = new Dictionary<int, int>();
             public List<Equip> Equips = new List<Equip>();

@@ -157,6 +157,7 @@ namespace GameServer
                 role.Heroes.Add(new Hero { Id = _heroId });
             }
             role.Items = new Dictionary<int, int>(StartItems);
+            Array.ForEach(StartEquips, item => role.Equips.Add(new Equip { InstId = role.NextEquipId++, ItemId = item }));
             _account.Roles.Add(role);
             Save();
             return role;
