@@ -6,8 +6,9 @@ using UnityEngine;
 /// <summary>
 /// One row of the backpack grid: up to four item cells (the ItemSlotCtrl children, in order) for
 /// one ItemStackGroup. A cell follows its stack's count and selects its stack when clicked; the
-/// row that holds the selected stack carries the list's selection mark. A null group leaves the
-/// row empty.
+/// row that holds the selected stack carries the list's selection mark and shows the stack in the
+/// backpack's item panel (equipment in BackpackEquipToolTipWin, other items in
+/// CommonItemToolTipWin, whose use and sell buttons act on it). A null group leaves the row empty.
 /// </summary>
 public class BackpackInfiniteItem : InfiniteItem
 {
@@ -125,6 +126,28 @@ public class BackpackInfiniteItem : InfiniteItem
         {
             UGUITool.SwitchParent(cells[index].transform, list.SelectedTip);
             list.SelectedTip.gameObject.SetActive(true);
+            ShowItemPanel(_stack);
+        }
+    }
+
+    /// <summary>
+    /// The panel beside the grid shows the selected stack: the equipment panel reads
+    /// ItemManager.CurShowEquip, the item panel ItemManager.CurCommonItem.
+    /// </summary>
+    private static void ShowItemPanel(ItemStack _stack)
+    {
+        HeroEquip equip = _stack as HeroEquip;
+        if (equip != null)
+        {
+            Singleton<UIWindowController>.Instance.CloseWindow("CommonItemToolTipWin", false);
+            Singleton<ItemManager>.Instance.CurShowEquip.Value = equip;
+            Singleton<UIWindowController>.Instance.OpenWindow("BackpackEquipToolTipWin");
+        }
+        else
+        {
+            Singleton<UIWindowController>.Instance.CloseWindow("BackpackEquipToolTipWin", false);
+            Singleton<ItemManager>.Instance.DoShowAnConmmonItem(_stack);
+            Singleton<UIWindowController>.Instance.OpenWindow("CommonItemToolTipWin");
         }
     }
 }
