@@ -234,34 +234,117 @@ namespace GameServer
             _c.Reply(_p, InCodes.HeroAddRuneOnekeyOk, new HeroAddRuneOnekeyOk { _rank = (ushort)hero.Rank, _runes = hero.Runes });
         }
 
-        /// <summary>Raises one of the hero's six skill levels (the rage skills share one level) for the gold its RefSkillLevel row asks.</summary>
+        /// <summary>Raises one of the hero's skills by a level (the skill's SkillCategory, 1-6; the three rage skills share one level).</summary>
         [Serves(OutCodes.HeroSkillLevelUp)]
         private void HeroSkillLevelUp(LogicConnection _c, Packet _p)
         {
             HeroSkillLevelUp body = LogicConnection.Unpack<HeroSkillLevelUp>(_p);
             PlayerStore.Hero hero = HeroOf(_c, body == null ? 0 : body._hero_id);
-            if (hero == null || body.skill_idx > 5)
+            int level = hero == null || body.skill_idx < 1 || body.skill_idx > 6 ? 0 : int.Parse(hero.Skills.Split(',')[body.skill_idx - 1]);
+            if (level == 0 || !HeroRaiseSkill(hero, body.skill_idx, level + 1))
             {
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
             }
-            int[] levels = hero.Skills.Split(',').Select(int.Parse).ToArray();
-            bool rage = body.skill_idx >= 2 && body.skill_idx <= 4;
-            if (levels[body.skill_idx] >= hero.Level)
-            {
-                _c.Reply(_p, InCodes.OpNg, null);
-                return;
-            }
-            for (int i = 0; i < levels.Length; i++)
-            {
-                if (i == body.skill_idx || (rage && i >= 2 && i <= 4))
-                {
-                    levels[i]++;
-                }
-            }
-            hero.Skills = string.Join(",", levels);
             store.Save();
             _c.Reply(_p, InCodes.HeroSkillLevelUpOk, new HeroSkillLevelUpOk { _skills_level = hero.Skills });
+        }
+
+        /// <summary>Raises one of the hero's skills to the level the skill window asks (not past the hero's level).</summary>
+        [Serves(OutCodes.HeroSkillLevelUpOnekey)]
+        private void HeroSkillLevelUpOnekey(LogicConnection _c, Packet _p)
+        {
+            HeroSkillLevelUpOnekey body = LogicConnection.Unpack<HeroSkillLevelUpOnekey>(_p);
+            PlayerStore.Hero hero = HeroOf(_c, body == null ? 0 : body._hero_id);
+            if (hero == null || body._skill_idx < 1 || body._skill_idx > 6 || !HeroRaiseSkill(hero, body._skill_idx, body._expect_level))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            store.Save();
+            _c.Reply(_p, InCodes.HeroSkillLevelUpOnekeyOk, new HeroSkillLevelUpOnekeyOk { _skills_level = hero.Skills });
+        }
+
+        /// <summary>
+        /// Sets a skill (SkillCategory 1-6: moba 1-2, rage 1-3, special; the rage skills together) to
+        /// _level, when that is above its level and not above the hero's. The skill levels' costs are
+        /// the shipped RefSkillLevel rows', which ask none.
+        /// </summary>
+        private static bool HeroRaiseSkill(PlayerStore.Hero _hero, int _category, int _level)
+        {
+            int[] levels = _hero.Skills.Split(',').Select(int.Parse).ToArray();
+            if (_level <= levels[_category - 1] || _level > _hero.Level)
+            {
+                return false;
+            }
+            bool rage = _category >= 3 && _category <= 5;
+            for (int i = 0; i < levels.Length; i++)
+            {
+                if (i == _category - 1 || (rage && i >= 2 && i <= 4))
+                {
+                    levels[i] = _level;
+                }
+            }
+            _hero.Skills = string.Join(",", levels);
+            return true;
+        }
+
+        /// <summary>
+        /// A training roll for the hero: the mode's training items (RefHeroTrain Normal/Senior/Prime
+        /// RageId and RageCost, times the asked times) buy a gain or loss of each stat (MaxHp, PhysAtk,
+        /// MagicAtk, PhysDef, MagicDef), kept within 0 and the row's limit once added to what is saved.
+        /// The roll is kept until HeroTrainSave adds it.
+        /// </summary>
+        [Serves(OutCodes.HeroTrainRefresh)]
+        private void HeroTrainRefresh(LogicConnection _c, Packet _p)
+        {
+            HeroTrainRefresh body = LogicConnection.Unpack<HeroTrainRefresh>(_p);
+            PlayerStore.Hero hero = HeroOf(_c, body == null ? 0 : body._hero_id);
+            Dictionary<string, string> row = hero == null ? null : HeroConfig.Rows("RefHeroTrain").FindLast(r => HeroConfig.Int(r, "GradeNeed") <= hero.Level);
+            string[] prefix = { "Normal", "Senior", "Prime" };
+            if (row == null || body._mode > 2 || body._times == 0)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            List<int> items = HeroConfig.IntList(row, prefix[body._mode] + (body._mode == 2 ? "Rageid" : "RageId"));
+            List<int> counts = HeroConfig.IntList(row, prefix[body._mode] + "RageCost").Select(n => n * body._times).ToList();
+            if (items.Count == 0 || !HeroSpendAll(_c.Role, items, counts))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            int[] saved = hero.TrainSave.Split(',').Select(int.Parse).ToArray();
+            string[] limits = { "HpLimit", "PhyAtLimit", "MagAtLimit", "PhyDfLimit", "MagDfLimit" };
+            int[] roll = new int[5];
+            for (int i = 0; i < 5; i++)
+            {
+                int limit = HeroConfig.Int(row, limits[i]);
+                int step = Math.Max(1, limit / 20) * body._times;
+                roll[i] = Math.Max(-saved[i], Math.Min(limit - saved[i], System.Security.Cryptography.RandomNumberGenerator.GetInt32(-step / 2, step + 1)));
+            }
+            hero.TrainTemp = string.Join(",", roll);
+            store.Save();
+            HeroNotifyItems(_c, _c.Role, items.ToArray());
+            _c.Reply(_p, InCodes.HeroTrainRefreshOk, new HeroTrainRefreshOk { _temp_attr = hero.TrainTemp });
+        }
+
+        /// <summary>Adds the hero's last training roll to its saved training.</summary>
+        [Serves(OutCodes.HeroTrainSave)]
+        private void HeroTrainSave(LogicConnection _c, Packet _p)
+        {
+            HeroTrainSave body = LogicConnection.Unpack<HeroTrainSave>(_p);
+            PlayerStore.Hero hero = HeroOf(_c, body == null ? 0 : body._hero_id);
+            if (hero == null || string.IsNullOrEmpty(hero.TrainTemp))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            int[] roll = hero.TrainTemp.Split(',').Select(int.Parse).ToArray();
+            hero.TrainSave = string.Join(",", hero.TrainSave.Split(',').Select(int.Parse).Select((v, i) => v + roll[i]));
+            hero.TrainTemp = string.Empty;
+            store.Save();
+            _c.Reply(_p, InCodes.OpOk, null);
         }
 
         /// <summary>The next break level, for the items RefHeroBreachSet asks for it.</summary>
@@ -282,14 +365,18 @@ namespace GameServer
             _c.Reply(_p, InCodes.OpOk, null);
         }
 
-        /// <summary>Raises the hero's unique weapon from the level the client holds to the next, for the gold and items its RefUniqueWeaponConf row (hero * 100 + level) asks.</summary>
+        /// <summary>
+        /// Raises the hero's unique weapon from the level the client holds to the next (a row of it in
+        /// RefUniqueWeaponConf, id hero * 100 + level), for the gold and items the current level's row
+        /// asks (UniqueEquipTrainWin checks that row's levelReq and costGold).
+        /// </summary>
         [Serves(OutCodes.HeroWeaponUp)]
         private void HeroWeaponUp(LogicConnection _c, Packet _p)
         {
             HeroWeaponUp body = LogicConnection.Unpack<HeroWeaponUp>(_p);
             PlayerStore.Hero hero = HeroOf(_c, body == null ? 0 : body._hero_id);
-            Dictionary<string, string> next = hero == null ? null : HeroConfig.Row("RefUniqueWeaponConf", "id", hero.Id * 100 + hero.WeaponLevel + 1);
-            if (next == null || body._level != hero.WeaponLevel || hero.Level < HeroConfig.Int(next, "levelReq"))
+            Dictionary<string, string> next = hero == null ? null : HeroConfig.Row("RefUniqueWeaponConf", "id", hero.Id * 100 + hero.WeaponLevel);
+            if (next == null || HeroConfig.Row("RefUniqueWeaponConf", "id", hero.Id * 100 + hero.WeaponLevel + 1) == null || body._level != hero.WeaponLevel || hero.Level < HeroConfig.Int(next, "levelReq"))
             {
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;

@@ -86,8 +86,8 @@ namespace Tests.Hero
             Assert.Equal(5, items.GetItemNum(101));
             Assert.Equal(2, items.GetItemNum(102));
             // The starting items (two exp books, two heroes' shards, gold pouches, trinkets, refining
-            // stones), the three starting pieces of equipment and the weapon in the bag.
-            Assert.Equal(11, items.GetItemStackCount());
+            // and training stones), the three starting pieces of equipment and the weapon in the bag.
+            Assert.Equal(12, items.GetItemStackCount());
             Assert.Equal(200, Singleton<GeneralDefine>.Instance.ItemStackLimit);
             Assert.Equal(111, Singleton<CharacterMgr>.Instance.TeamHeadIconId.Value);
         }

@@ -78,6 +78,30 @@ namespace Tests.Hero
             Assert.True(HeroModule.BizHero.GetFightPower(111) > leveled);
         }
 
+        // Job 2, skills: the skill window's hold on a rage skill asks (one-key) for level 3 once
+        // the hero is level 6; the three rage skills share the level, the others stay at 1. A level
+        // above the hero's is refused.
+        [Fact]
+        public void SkillsRiseToTheAskedLevelUpToTheHeros()
+        {
+            session.EnterWithNewRole("skiller", "Skiller");
+            HeroModule.BizHero.HeroUpgradeLevel(111, 102, 2);
+            HeroSession.Pump(() => HeroModule.BizHero.GetBoHeroData(111).level == 6);
+
+            bool? ok = null;
+            HeroModule.BizHero.HeroSkillLevelUpOneKey(111, SkillCategory.RageSkill02, 3, (done, data) => ok = done);
+            HeroSession.Pump(() => ok.HasValue);
+            Assert.True(ok);
+            SkillTrainData skills = HeroModule.BizHero.GetHeroSkillTrainData(111);
+            Assert.Equal(new[] { 1, 1, 3, 3, 3, 1 }, new[] { skills.mobaLevel01, skills.mobaLevel02, skills.rageLevel01, skills.rageLevel02, skills.rageLevel03, skills.specialLevel });
+
+            ok = null;
+            HeroModule.BizHero.HeroSkillLevelUpOneKey(111, SkillCategory.MobaSkill01, 7, (done, data) => ok = done);
+            HeroSession.Pump(() => ok.HasValue);
+            Assert.False(ok);
+            Assert.Equal(1, HeroModule.BizHero.GetHeroSkillTrainData(111).mobaLevel01);
+        }
+
         // Job 3: the candidate window's sword goes on hero 111 (EquipWearFree), then the strengthen
         // window raises it to level 2 for the 200 gold RefEquUp asks (quality 2, level 2).
         [Fact]
