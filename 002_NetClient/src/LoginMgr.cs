@@ -712,7 +712,7 @@ public class LoginMgr : Singleton<LoginMgr>
         mainCity.SetBuildingTimerData(_info._timer_set);
         Singleton<PersistentMgr>.Instance.GetInterface<IProduceNet>().InitProduceData(_info._timer_set);
 
-        // Heroes, star souls, equipment (worn on its hero or in the bag), items and the head icon; a hero's properties are computed as it is activated and dressed.
+        // Heroes (with their skill levels and training), star souls, equipment (worn on its hero or in the bag), items and the head icon; a hero's properties are computed as it is activated and dressed.
         StarSoulModel starSouls = Singleton<PersistentMgr>.Instance.GetInterface<StarSoulModel>();
         starSouls.UpdateServerStarSoulSet(_info._star_souls);
         Func<EquipInfo, int, HeroEquip> toEquip = (_e, _heroId) => new HeroEquip((int)_e._inst_id, new Item(_e._item_id), _heroId, _e._star_phase, _e._star, _e._level,
@@ -724,6 +724,17 @@ public class LoginMgr : Singleton<LoginMgr>
             HeroInfo4 hero = _info._hero_set[i];
             starSouls.UpdateServerStarSoulSet(hero._star_soul_set, hero._hero_id);
             HeroModule.BizHero.ActiveHero(hero._hero_id, (int)hero._exp, hero._level, hero._star);
+            if (!string.IsNullOrEmpty(hero._skills_level))
+            {
+                // Moba 1-2, rage 1-3, special, as the skill replies give them.
+                int[] skills = Array.ConvertAll(hero._skills_level.Split(','), int.Parse);
+                HeroModule.BizHero.SetSkillTrainData(hero._hero_id, new SkillTrainData { mobaLevel01 = skills[0], mobaLevel02 = skills[1], rageLevel01 = skills[2], rageLevel02 = skills[3], rageLevel03 = skills[4], specialLevel = skills[5] });
+            }
+            if (!string.IsNullOrEmpty(hero._train_save_attr))
+            {
+                HeroModule.BizHero.AddHeroTrainData(hero._hero_id, new HeroTrainResultData(hero._train_save_attr));
+            }
+            HeroModule.BizHero.SetHeroTrainTempString(hero._hero_id, hero._train_temp_attr ?? string.Empty);
             for (int j = 0; j < hero._equips.Count; j++)
             {
                 HeroEquip worn = toEquip(hero._equips[j]._equip, hero._hero_id);

@@ -80,7 +80,7 @@ namespace Tests.Hero
 
         // Job 2, skills: the skill window's hold on a rage skill asks (one-key) for level 3 once
         // the hero is level 6; the three rage skills share the level, the others stay at 1. A level
-        // above the hero's is refused.
+        // above the hero's is refused. The levels come back with the next login.
         [Fact]
         public void SkillsRiseToTheAskedLevelUpToTheHeros()
         {
@@ -100,6 +100,11 @@ namespace Tests.Hero
             HeroSession.Pump(() => ok.HasValue);
             Assert.False(ok);
             Assert.Equal(1, HeroModule.BizHero.GetHeroSkillTrainData(111).mobaLevel01);
+
+            // The next login's snapshot brings the levels back.
+            session.Login("skiller", false, null);
+            HeroSession.Pump(() => LogicSession.Instance.IsInWorld);
+            Assert.Equal(3, HeroModule.BizHero.GetHeroSkillTrainData(111).rageLevel03);
         }
 
         // Job 3: the candidate window's sword goes on hero 111 (EquipWearFree), then the strengthen
