@@ -168,13 +168,19 @@ namespace GameServer
             _c.Reply(_p, InCodes.OpOk, null);
         }
 
-        /// <summary>The next rank, once the rank's six rune slots are filled; the slots start empty again.</summary>
+        /// <summary>
+        /// The next rank (a RefRankInfo row of it, id hero * 100 + rank), once the rune slots the
+        /// rank's row asks for (RuneID) are filled; the slots start empty again.
+        /// </summary>
         [Serves(OutCodes.HeroAddRank)]
         private void HeroAddRank(LogicConnection _c, Packet _p)
         {
             HeroAddRank body = LogicConnection.Unpack<HeroAddRank>(_p);
             PlayerStore.Hero hero = HeroOf(_c, body == null ? 0 : body._hero_id);
-            if (hero == null || hero.Rank >= HeroConfig.GeneralInt("MaxHeroRankLevel") || hero.Runes.Split(',').Any(r => r == "0" || r == string.Empty))
+            Dictionary<string, string> rank = hero == null ? null : HeroConfig.Row("RefRankInfo", "Id", hero.Id * 100 + hero.Rank);
+            int asked = HeroConfig.IntList(rank, "RuneID").Count;
+            if (rank == null || HeroConfig.Row("RefRankInfo", "Id", hero.Id * 100 + hero.Rank + 1) == null || hero.Rank >= HeroConfig.GeneralInt("MaxHeroRankLevel")
+                || hero.Runes.Split(',').Take(asked).Any(r => r == "0" || r == string.Empty))
             {
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
