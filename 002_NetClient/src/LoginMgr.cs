@@ -711,6 +711,21 @@ public class LoginMgr : Singleton<LoginMgr>
         }
         mainCity.SetBuildingTimerData(_info._timer_set);
         Singleton<PersistentMgr>.Instance.GetInterface<IProduceNet>().InitProduceData(_info._timer_set);
+
+        // Social: the quests' server counts, the unread mails, the online rewards' state (global count 1: seconds online before this session, 2: the rewards taken).
+        Singleton<PersistentMgr>.Instance.GetInterface<QuestModel>().SetQuestData(_info._dynamic_global_count_set);
+        character.newMail = _info._num_new_mails;
+        foreach (GlobalCount count in _info._global_count_set)
+        {
+            if (count._type == 1)
+            {
+                character.OnlineActivitySeconds = (int)count._count;
+            }
+            else if (count._type == 2)
+            {
+                character.OnlineActivityRewardsState = (int)count._count;
+            }
+        }
     }
 
     /// <summary>

@@ -47,8 +47,8 @@ public class MailModel : IMailBoxData, IMailBoxEditor, IMailBoxGet, IPersistent
                 NetClient.QueryMailBoxOk _MyDatasOk = new NetClient.QueryMailBoxOk();
                 _protoRecv.UnPack(_MyDatasOk);
                 CatDebugger.Log("邮箱列表有邮件" + _MyDatasOk._mails.Count);
-                // Only the list is refilled from the reply; mailDataDict is not filled here, so
-                // GetMailBoxData finds only mail added through AddMailBoxData.
+                // The list and mailDataDict (by id, for GetMailBoxData) are refilled from the
+                // reply.
                 mailDataList.Clear();
                 // Batch-claim ids are rebuilt on every load, so GetAllAward sends only mail that
                 // came in the latest list.
@@ -83,6 +83,7 @@ public class MailModel : IMailBoxData, IMailBoxEditor, IMailBoxGet, IPersistent
                     }
 
                     mailDataList.Add(mailData);
+                    mailDataDict[mailData.Mail_Id] = mailData;
 
                     // Mail without items counts as already claimed, so it never shows a claim
                     // button.
