@@ -152,7 +152,7 @@ public class WorldChatWin : UIBaseWindow, IEscapeClickHandler
 
     /// <summary>
     /// Switches to a channel: its list is loaded where it comes from the server, then shown, and
-    /// its red dot goes out.
+    /// its red dot goes out. A whole list goes to the view by RefreshPanelContent (RefreshChannel adds a new line).
     /// </summary>
     private void ShowChannel(ChatType _type)
     {
@@ -163,27 +163,27 @@ public class WorldChatWin : UIBaseWindow, IEscapeClickHandler
         {
             case ChatType.WorldChat:
                 chatModel.SetWorldRedpoint(false);
-                biz.RefreshChannel(biz.GetWorldChannel() ?? new List<ChatData>());
+                biz.RefreshPanelContent(0, biz.GetWorldChannel() ?? new List<ChatData>());
                 break;
             case ChatType.PrivateChat:
                 chatModel.SetPrivateRedpoint(false);
                 biz.QueryFriendList(_ok =>
                 {
                     biz.SetCurPrivateID(biz.GetSelectedPrivateID());
-                    biz.RefreshChannel(biz.GetCurDataList());
+                    biz.RefreshPanelContent(biz.GetSelectedPrivateID(), biz.GetCurDataList());
                 });
                 break;
             case ChatType.GuildChat:
                 chatModel.SetGuildRedpoint(false);
-                biz.ChatReadGuildChannel(_ok => biz.RefreshChannel(biz.GetGuildChannel()));
+                biz.ChatReadGuildChannel(_ok => biz.RefreshPanelContent(0, biz.GetGuildChannel()));
                 break;
             case ChatType.RoomChat:
                 chatModel.SetRoomRedpoint(false);
-                biz.ChatReadRoomChannel(_ok => biz.RefreshChannel(biz.GetRoomChannel()));
+                biz.ChatReadRoomChannel(_ok => biz.RefreshPanelContent(0, biz.GetRoomChannel()));
                 break;
             case ChatType.TeamChat:
                 chatModel.SetTeamRedpoint(false);
-                biz.RefreshChannel(biz.GetTeamChannel());
+                biz.RefreshPanelContent(0, biz.GetTeamChannel());
                 break;
         }
     }

@@ -776,7 +776,7 @@ namespace GameServer
             FriendOp(_c, _p, 0);
         }
 
-        /// <summary>Puts a player on the blacklist; a friendship or a request between the two ends.</summary>
+        /// <summary>Puts a player on the blacklist (the client hides its lines; requests and friendship need it off).</summary>
         [Serves(OutCodes.FriendAddForbid)]
         private void FriendAddForbid(LogicConnection _c, Packet _p)
         {
@@ -792,9 +792,6 @@ namespace GameServer
             {
                 role.Blacklist.Add(other.PlayerId);
             }
-            role.Friends.Remove(other.PlayerId);
-            other.Friends.Remove(role.PlayerId);
-            role.FriendRequests.Remove(other.PlayerId);
             store.Save();
             _c.Reply(_p, InCodes.OpOk, null);
         }
