@@ -103,6 +103,9 @@ namespace StartPlayer
 
             // What the Config asset holds: the platform build, the region, the language and the
             // server-list address; the version URLs of the platform config point at the same back end.
+            // The game's classes are found by name once its assembly is loaded (without the
+            // servers nothing has loaded it yet).
+            GameType("Config");
             UnityEngine.Object config = Resources.Load("Config/Config");
             SetField(config, "thirdPlatform", settings.ThirdPlatform);
             SetField(config, "releaseRegion", settings.Region);
