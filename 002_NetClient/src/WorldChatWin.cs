@@ -167,6 +167,8 @@ public class WorldChatWin : UIBaseWindow, IEscapeClickHandler
                 break;
             case ChatType.PrivateChat:
                 chatModel.SetPrivateRedpoint(false);
+                // The private lines kept on the server come first (their answer precedes the contacts').
+                chatModel.ChatReadPrivateChannel();
                 biz.QueryFriendList(_ok =>
                 {
                     biz.SetCurPrivateID(biz.GetSelectedPrivateID());

@@ -635,6 +635,9 @@ namespace NetClient
                 return;
             }
             b_enterWorldSent = true;
+            // The server's clock (TimeUtil.GetCurrentTimeByClient) is asked while the session is
+            // still building, so its answer comes before EnterWorld's, under the login's handlers.
+            TimeUtil.RequestServerTime(null);
 
             EnterWorld _body = new EnterWorld();
             _body._class = b_roleClass;
