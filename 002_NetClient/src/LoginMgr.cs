@@ -760,6 +760,20 @@ public class LoginMgr : Singleton<LoginMgr>
         luckDraw.AddLuckDrawTimerData(_info._timer_set);
         // The guild skills the role has learned (GuildCultivateModel keeps them; a hero's properties count them).
         Singleton<PersistentMgr>.Instance.GetInterface<GuildCultivateModel>().InitGuildSkill(_info._guild_skill);
+        // Social: the quests' server counts, the unread mails, the online rewards' state (global count 1: seconds online before this session, 2: the rewards taken).
+        Singleton<PersistentMgr>.Instance.GetInterface<QuestModel>().SetQuestData(_info._dynamic_global_count_set);
+        character.newMail = _info._num_new_mails;
+        foreach (GlobalCount count in _info._global_count_set)
+        {
+            if (count._type == 1)
+            {
+                character.OnlineActivitySeconds = (int)count._count;
+            }
+            else if (count._type == 2)
+            {
+                character.OnlineActivityRewardsState = (int)count._count;
+            }
+        }
     }
 
     /// <summary>

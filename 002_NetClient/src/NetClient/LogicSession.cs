@@ -635,6 +635,9 @@ namespace NetClient
                 return;
             }
             b_enterWorldSent = true;
+            // The server's clock (TimeUtil.GetCurrentTimeByClient) is asked while the session is
+            // still building, so its answer comes before EnterWorld's, under the login's handlers.
+            TimeUtil.RequestServerTime(null);
 
             EnterWorld _body = new EnterWorld();
             _body._class = b_roleClass;
@@ -644,8 +647,6 @@ namespace NetClient
             _body._adfrom2 = ThirdPlatformConfig.ThirdPlatform_Adfrom2;
             _body._platform = ThirdPlatformConfig.ThirdPlatform_Channel;
             ProtoSend _protoSend = new ProtoSend(OutCodes.EnterWorld, MessageType.Request, EncType.RSA, _body, false);
-            // The game's clock (TimeUtil.GetCurrentTimeByClient) is set from the server's time, asked while the session builds.
-            TimeUtil.RequestServerTime(null);
             InteralSend(_protoSend, OnResp_EnterWorld);
         }
 
