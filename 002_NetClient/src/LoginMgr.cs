@@ -711,6 +711,26 @@ public class LoginMgr : Singleton<LoginMgr>
         }
         mainCity.SetBuildingTimerData(_info._timer_set);
         Singleton<PersistentMgr>.Instance.GetInterface<IProduceNet>().InitProduceData(_info._timer_set);
+
+        // Chapter and stage progress, star rewards, and the dungeon teams.
+        ChapterModel chapter = Singleton<PersistentMgr>.Instance.GetInterface<ChapterModel>();
+        int newestChapterId;
+        int.TryParse(_info._newest_chapter_id, out newestChapterId);
+        chapter.SetServerChapterId(newestChapterId);
+        chapter.InitChapterStarDict(_info._custom_pass_set._star_set);
+        chapter.InitChallengeDailyTimes(_info._custom_pass_set._today_times_set);
+        chapter.InitChallengeDailyBuyTimes(_info._custom_pass_set._today_buy_set);
+        chapter.SetChapterRewardInfoList(_info._chapter_set);
+        chapter.SetStarRewardFlag((int)_info._star_reward_receive);
+        foreach (DungeonTeam team in _info._dungeon_team_set)
+        {
+            BattleTeamBiz teamBiz = Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(team._dungeon_type);
+            for (int i = 0; i < team._hero_id_set.Count; i++)
+            {
+                teamBiz.InitAddHero(team._hero_id_set[i], i);
+            }
+            teamBiz.SetCaptainId();
+        }
     }
 
     /// <summary>

@@ -1,0 +1,278 @@
+// Stand-in for the game's logic server: the PvE campaign. It keeps what the client reports (a
+// stage fight begun and its result with the stars the client computed, sweeps, bought runs, star
+// rewards claimed, dungeon teams) in the role's data (PlayerStore.Pve.cs) and returns it in the
+// EnterWorld snapshot. Drops and reward batches stay empty. What only the game's config tells (the
+// stages of each chapter, a stage's energy cost) it reads from the config data the client's
+// database is built from (002_NetClient/data/config, above the program).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using NetClient;
+
+namespace GameServer
+{
+    public partial class LogicHandlers
+    {
+        /// <summary>Rows of a config table (002_NetClient/data/config/&lt;table&gt;.tsv) by column name; none when not found.</summary>
+        private static List<Dictionary<string, string>> ConfigRows(string _table)
+        {
+            List<Dictionary<string, string>> rows = new List<Dictionary<string, string>>();
+            for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+            {
+                string path = Path.Combine(dir.FullName, "002_NetClient", "data", "config", _table + ".tsv");
+                if (!File.Exists(path))
+                {
+                    continue;
+                }
+                string[] header = null;
+                foreach (string line in File.ReadAllLines(path))
+                {
+                    if (line.Trim().Length == 0 || line.StartsWith("#"))
+                    {
+                        continue;
+                    }
+                    string[] cells = line.Split('\t');
+                    if (header == null)
+                    {
+                        header = cells;
+                        continue;
+                    }
+                    Dictionary<string, string> row = new Dictionary<string, string>();
+                    for (int i = 0; i < header.Length; i++)
+                    {
+                        row[header[i]] = i < cells.Length ? cells[i] : string.Empty;
+                    }
+                    rows.Add(row);
+                }
+                break;
+            }
+            return rows;
+        }
+
+        private static int Cell(Dictionary<string, string> _row, string _column)
+        {
+            string text;
+            int value;
+            return _row.TryGetValue(_column, out text) && int.TryParse(text, out value) ? value : 0;
+        }
+
+        /// <summary>The stages (normal and elite) of each chapter, as RefChapter lists them.</summary>
+        private static SortedDictionary<int, List<int>> ChapterStages()
+        {
+            SortedDictionary<int, List<int>> chapters = new SortedDictionary<int, List<int>>();
+            foreach (Dictionary<string, string> row in ConfigRows("RefChapter"))
+            {
+                List<int> stages = new List<int>();
+                foreach (string column in new[] { "ChallengeIds", "EliteID" })
+                {
+                    foreach (string id in (row.ContainsKey(column) ? row[column] : string.Empty).Split(';', StringSplitOptions.RemoveEmptyEntries))
+                    {
+                        stages.Add(int.Parse(id));
+                    }
+                }
+                chapters[Cell(row, "ChapterId")] = stages;
+            }
+            return chapters;
+        }
+
+        /// <summary>The energy a run of the stage takes (RefChallenge costActivity).</summary>
+        private static uint StageCost(int _stage)
+        {
+            Dictionary<string, string> row = ConfigRows("RefChallenge").Find(r => Cell(r, "id") == _stage);
+            return row == null ? 0 : (uint)Cell(row, "costActivity");
+        }
+
+        /// <summary>Takes the energy of _times runs and tells the client its new energy.</summary>
+        private void SpendStageEnergy(LogicConnection _c, int _stage, int _times)
+        {
+            uint cost = StageCost(_stage) * (uint)_times;
+            _c.Role.Energy = _c.Role.Energy > cost ? _c.Role.Energy - cost : 0;
+            _c.Notify(InCodes.UpdateEnergyNotify, new UpdateEnergyNotify { _value = _c.Role.Energy });
+        }
+
+        /// <summary>
+        /// The campaign's part of the snapshot: the newest chapter with stars won, the stars of
+        /// every stage of the chapters up to it (the client takes a stage left out there as all
+        /// stars won), today's runs and bought resets, the rewards claimed, the dungeon teams.
+        /// </summary>
+        [FillsSnapshot]
+        private void FillPve(PlayerStore.Role _role, MyPlayerInfo2 _info)
+        {
+            _role.StageDayCheck();
+            int newest = 0;
+            List<int> reached = new List<int>();
+            foreach (KeyValuePair<int, List<int>> chapter in ChapterStages())
+            {
+                reached.AddRange(chapter.Value);
+                if (chapter.Value.Exists(s => _role.StageStars.ContainsKey(s) && _role.StageStars[s] != 0))
+                {
+                    newest = chapter.Key;
+                    foreach (int stage in reached)
+                    {
+                        int star;
+                        _role.StageStars.TryGetValue(stage, out star);
+                        _info._custom_pass_set._star_set.Add(new CustomPassPart1 { _custom_pass_id = (ushort)stage, _star = (byte)star });
+                    }
+                    reached.Clear();
+                }
+            }
+            _info._newest_chapter_id = newest.ToString();
+            foreach (KeyValuePair<int, int> times in _role.StageTimes)
+            {
+                _info._custom_pass_set._today_times_set.Add(new CustomPassPart2 { _custom_pass_id = (ushort)times.Key, _today_times = (ushort)times.Value });
+            }
+            foreach (KeyValuePair<int, int> times in _role.StageBuyTimes)
+            {
+                _info._custom_pass_set._today_buy_set.Add(new CustomPassPart3 { _custom_pass_id = (ushort)times.Key, _buy_times = (ushort)times.Value });
+            }
+            foreach (KeyValuePair<int, int> reward in _role.ChapterRewards)
+            {
+                _info._chapter_set.Add(new CMsg_Chapter { _chapter_id = (ushort)reward.Key, _reward = (ushort)reward.Value });
+            }
+            _info._star_reward_receive = _role.StarReward;
+            foreach (KeyValuePair<int, List<int>> team in _role.DungeonTeams)
+            {
+                DungeonTeam t = new DungeonTeam { _dungeon_type = (byte)team.Key };
+                team.Value.ForEach(h => t._hero_id_set.Add((ushort)h));
+                _info._dungeon_team_set.Add(t);
+            }
+        }
+
+        /// <summary>Keeps a team (its id and heroes) as the client saves it.</summary>
+        [Serves(OutCodes.SetDungeonTeam)]
+        private void SetDungeonTeam(LogicConnection _c, Packet _p)
+        {
+            SetDungeonTeam body = LogicConnection.Unpack<SetDungeonTeam>(_p);
+            if (body == null || _c.Role == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            _c.Role.DungeonTeams[body._dungeon_team._dungeon_type] = body._dungeon_team._hero_id_set.ConvertAll(h => (int)h);
+            store.Save();
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        /// <summary>A stage fight begins: the stand-in notes the stage; no drops are set.</summary>
+        [Serves(OutCodes.CustomPassFight)]
+        private void CustomPassFight(LogicConnection _c, Packet _p)
+        {
+            CustomPassFight body = LogicConnection.Unpack<CustomPassFight>(_p);
+            if (body == null || _c.Role == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            _c.Role.FightStage = body._custom_pass_id;
+            _c.Reply(_p, InCodes.CustomPassFightOk, new CustomPassFightOk());
+        }
+
+        /// <summary>
+        /// The fight's result: a win adds the stars the client computed to the stage's, counts a
+        /// run and takes its energy, and is answered with those stars (CustomPassResult2Ok, which
+        /// the client reads); a loss is taken as it is (OpOk: the client shows its failure window itself).
+        /// </summary>
+        [Serves(OutCodes.CustomPassResult4)]
+        private void CustomPassResult4(LogicConnection _c, Packet _p)
+        {
+            CustomPassResult4 body = LogicConnection.Unpack<CustomPassResult4>(_p);
+            if (body == null || _c.Role == null || _c.Role.FightStage == 0)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            int stage = _c.Role.FightStage;
+            _c.Role.FightStage = 0;
+            if (!body._win)
+            {
+                _c.Reply(_p, InCodes.OpOk, null);
+                return;
+            }
+            int stars;
+            _c.Role.StageStars.TryGetValue(stage, out stars);
+            _c.Role.StageStars[stage] = stars | body._star;
+            _c.Role.StageDayCheck();
+            int times;
+            _c.Role.StageTimes.TryGetValue(stage, out times);
+            _c.Role.StageTimes[stage] = times + 1;
+            SpendStageEnergy(_c, stage, 1);
+            store.Save();
+            _c.Reply(_p, InCodes.CustomPassResult2Ok, new CustomPassResult2Ok { _star = body._star });
+        }
+
+        /// <summary>A sweep: one empty reward batch a run; the runs count for today and take their energy.</summary>
+        [Serves(OutCodes.CustomPassSweep)]
+        private void CustomPassSweep(LogicConnection _c, Packet _p)
+        {
+            CustomPassSweep body = LogicConnection.Unpack<CustomPassSweep>(_p);
+            if (body == null || _c.Role == null || body._times == 0)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            _c.Role.StageDayCheck();
+            int times;
+            _c.Role.StageTimes.TryGetValue(body._custom_pass_id, out times);
+            _c.Role.StageTimes[body._custom_pass_id] = times + body._times;
+            SpendStageEnergy(_c, body._custom_pass_id, body._times);
+            store.Save();
+            CustomPassSweepOk ok = new CustomPassSweepOk();
+            for (int i = 0; i < body._times; i++)
+            {
+                ok._rewards.Add(new GainItemBatch());
+            }
+            _c.Reply(_p, InCodes.CustomPassSweepOk, ok);
+        }
+
+        /// <summary>Bought runs: today's runs of the stage start again; the purchase is counted.</summary>
+        [Serves(OutCodes.CustomPassBuyTimes)]
+        private void CustomPassBuyTimes(LogicConnection _c, Packet _p)
+        {
+            CustomPassBuyTimes body = LogicConnection.Unpack<CustomPassBuyTimes>(_p);
+            if (body == null || _c.Role == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            _c.Role.StageDayCheck();
+            int bought;
+            _c.Role.StageBuyTimes.TryGetValue(body._custom_pass_id, out bought);
+            _c.Role.StageBuyTimes[body._custom_pass_id] = bought + 1;
+            _c.Role.StageTimes.Remove(body._custom_pass_id);
+            store.Save();
+            _c.Reply(_p, InCodes.CustomPassBuyTimesOk, new CustomPassBuyTimesOk());
+        }
+
+        /// <summary>The star reward of a star total: remembered as the last claimed; an empty batch.</summary>
+        [Serves(OutCodes.CustomPassStarReward)]
+        private void CustomPassStarReward(LogicConnection _c, Packet _p)
+        {
+            CustomPassStarReward body = LogicConnection.Unpack<CustomPassStarReward>(_p);
+            if (body == null || _c.Role == null || body._star <= _c.Role.StarReward)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            _c.Role.StarReward = body._star;
+            store.Save();
+            _c.Reply(_p, InCodes.CustomPassStarRewardOk, new CustomPassStarRewardOk());
+        }
+
+        /// <summary>A chapter's star reward (normal or elite): remembered as claimed; an empty batch.</summary>
+        [Serves(OutCodes.ChapterStarReward)]
+        private void ChapterStarReward(LogicConnection _c, Packet _p)
+        {
+            ChapterStarReward body = LogicConnection.Unpack<ChapterStarReward>(_p);
+            int bit = body == null || body._type == 0 ? 0 : 1 << (body._type - 1);
+            int claimed = 0;
+            if (body == null || _c.Role == null || (_c.Role.ChapterRewards.TryGetValue(body._chapter_id, out claimed) && (claimed & bit) != 0))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            _c.Role.ChapterRewards[body._chapter_id] = claimed | bit;
+            store.Save();
+            _c.Reply(_p, InCodes.ChapterStarRewardOk, new ChapterStarRewardOk());
+        }
+    }
+}
