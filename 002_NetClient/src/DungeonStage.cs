@@ -2587,6 +2587,20 @@ public class DungeonStage : Stage
             case NetClient.InCodes.CustomPassResult2Ok:
                 NetClient.CustomPassResult2Ok _recvData = new NetClient.CustomPassResult2Ok();
                 _protoRecv.UnPack(_recvData);
+                // The stars won join the stage's, and a first clear opens the next stage, at once
+                // (the next login's snapshot says the same).
+                ChapterModel chapterModel = Singleton<PersistentMgr>.Instance.GetInterface<ChapterModel>();
+                List<bool> wonStars = chapterModel.GetChallengeStarFinish(challenge.id);
+                int starBits = _recvData._star;
+                for (int i = 0; i < wonStars.Count; i++)
+                {
+                    starBits |= wonStars[i] ? 1 << i : 0;
+                }
+                if (!wonStars.Contains(true))
+                {
+                    chapterModel.SetPassChallengeId(challenge.posChallenge != 0 ? challenge.posChallenge : challenge.id);
+                }
+                chapterModel.SetChallengeStarData(challenge.id, starBits);
                 BattleSettlementWinbiz biz = new BattleSettlementWinbiz(_recvData);
                 Singleton<UIWindowController>.Instance.OpenWindow("BattleSettlementWin", biz);
                 break;

@@ -180,9 +180,7 @@ public class StageInfoWin : UIBaseWindow
 
             //云息花费
             txtVanquishCost.text = data.costActivity.ToString();
-            // This uses the clamped count, but OnRushTimesChange later overwrites the same text
-            // with costActivity times the unclamped counter, so which value ends up shown depends
-            // on which of the two ran last.
+            // This uses the clamped count, as OnRushTimesChange does when the counter changes.
             txtVanquishCostTen.text = (data.costActivity * remainTimes).ToString();
 
             ///// 三星结算
@@ -422,12 +420,11 @@ public class StageInfoWin : UIBaseWindow
             OnTeamLevelChange();
             btnStarText.text = GameMessage.GetLang("$Win_StageInfo_07");//选择英雄出折
         }
-        // Unlike RefreshWindowInfo, this multiplies by the raw counter, which is neither clamped
-        // to 10 nor floored at 0.
-        txtVanquishCostTen.text = (StageInfoMgr.Instance.chanllengeData.Value.costActivity *
-            StageInfoMgr.Instance.vanquishTimes.Value).ToString();
         // This clamps only the upper end; a negative counter reaches the label unchanged.
         int vanquishTimes = StageInfoMgr.Instance.vanquishTimes.Value <= 10 ? StageInfoMgr.Instance.vanquishTimes.Value : 10;
+        // The ten sweep costs the runs it makes, at most 10, as RefreshWindowInfo shows it.
+        txtVanquishCostTen.text = (StageInfoMgr.Instance.chanllengeData.Value.costActivity *
+            vanquishTimes).ToString();
         rushTimeText.text = string.Format(GameMessage.GetLang("$Win_StageInfo_05"), vanquishTimes);
         RefChallenge _data = StageInfoMgr.Instance.chanllengeData.Value;
         // A zero enterTimes marks an uncapped stage, so the "remaining/total" text is hidden.
