@@ -17,6 +17,9 @@ Writes
   <out>/Resources/<name>.txt
       the text tables of data/refdata (RefDataMgr's tables and the language text), where the
       engine stand-in's Resources and AssetBundle loads read text assets.
+  <out>/Assets/<Type>/<name>.json
+      the data of the assets a job needs (a dungeon's navigation mesh, a skill's hits, an animator
+      controller's states): a copy of data/assets, which the engine stand-in's asset loads read.
   <out>/Data/StreamingAssets/InstallAssetBundle/android/assetversion.txt
       the list of the bundles installed with the game: those that hold the text tables
       (refdata_<region> and language, the names LocalAssetMgr loads them from) and those named in
@@ -258,6 +261,9 @@ def main():
     schemas = build_database(db_path, tables, enums)
     texts = copy_text_tables(args.out)
     write_install_list(args.out, args.region)
+    assets = os.path.join(HERE, 'assets')
+    if os.path.isdir(assets):
+        shutil.copytree(assets, os.path.join(args.out, 'Assets'), dirs_exist_ok=True)
     print('%s: %d tables; %s: %d text tables' % (db_path, len(schemas), os.path.join(args.out, 'Resources'), len(texts)))
 
 

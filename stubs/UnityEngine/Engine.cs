@@ -95,11 +95,13 @@ namespace UnityEngine
                         if (mb.m_Live && mb.m_Started) Lifecycle.Call(mb, ScriptMethods.Of(mb.GetType()).FixedUpdate);
                     Time.EndFixedStep();
                 }
+                Physics.StepTriggers(); // the trigger messages (Physics.cs)
                 RunStarts();
                 foreach (MonoBehaviour mb in LiveSnapshot())
                     if (mb.m_Live && mb.m_Started) Lifecycle.Call(mb, ScriptMethods.Of(mb.GetType()).Update);
                 Invoker.Run();
                 Coroutines.Resume(Coroutines.Wait.NextFrame);
+                Animator.StepAll(); // the animation step (Animator.cs)
                 RunStarts();
                 foreach (MonoBehaviour mb in LiveSnapshot())
                     if (mb.m_Live && mb.m_Started) Lifecycle.Call(mb, ScriptMethods.Of(mb.GetType()).LateUpdate);

@@ -2,7 +2,8 @@
 // MISSING ASSETS: no asset exists, so loads return the blank placeholders that Placeholders.cs
 // describes (a prefab carrying the component it would hold, or a blank instance of the asked type),
 // cached so that the same path gives the same asset. A TextAsset whose file exists under
-// <Engine.DataRoot>/Resources/<path>(.txt|.bytes|.json|.xml|.csv|.html|.yaml) carries that file.
+// <Engine.DataRoot>/Resources/<path>(.txt|.bytes|.json|.xml|.csv|.html|.yaml) carries that file; an
+// asset with a data file (AssetData.cs) takes its data from it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -62,7 +63,7 @@ namespace UnityEngine
                 string file = TextFile(path);
                 if (file != null) return new TextAsset(File.ReadAllBytes(file)) { m_Name = Placeholders.AssetName(path) };
             }
-            return Placeholders.CreateAsset(path, type);
+            return AssetData.Fill(Placeholders.CreateAsset(path, type));
         }
 
         public static Object Load(string path) => Load(path, typeof(Object));
@@ -91,7 +92,7 @@ namespace UnityEngine
             if (assetPath == null) return null;
             if ((type == typeof(TextAsset) || type == typeof(Object)) && File.Exists(assetPath))
                 return new TextAsset(File.ReadAllBytes(assetPath)) { m_Name = Placeholders.AssetName(assetPath) };
-            return LoadCached("path:" + assetPath, assetPath, type ?? typeof(Object), Placeholders.CreateAsset);
+            return LoadCached("path:" + assetPath, assetPath, type ?? typeof(Object), (p, t) => AssetData.Fill(Placeholders.CreateAsset(p, t)));
         }
 
         public static T LoadAssetAtPath<T>(string assetPath) where T : Object => LoadAssetAtPath(assetPath, typeof(T)) as T;
@@ -149,7 +150,7 @@ namespace UnityEngine
             Object asset;
             string file = (type == typeof(TextAsset) || type == typeof(Object)) ? Resources.TextFile(name) : null;
             if (file != null) asset = new TextAsset(File.ReadAllBytes(file)) { m_Name = Placeholders.AssetName(name) };
-            else asset = Placeholders.CreateAsset(name, type);
+            else asset = AssetData.Fill(Placeholders.CreateAsset(name, type));
             if (asset != null) m_Loaded[key] = asset;
             return asset;
         }

@@ -3,9 +3,14 @@
 // per layer, the state last played (Play/CrossFade; transitions are instant); that state's time
 // runs on with Time.time (Time.unscaledTime in UnscaledTime mode) times speed while the animator is
 // active and enabled. A state's length is that of the controller clip with the state's name, else 1 second
-// (the length Unity gives a state without a clip). State tags live in the controller asset, which
-// the stand-in does not have, so every state's tag is "" (hash 0).
+// (the length Unity gives a state without a clip). State tags live in the controller asset, so a
+// state's tag is "" (hash 0) unless the controller's data file (AnimationClip.cs) gives one. With a
+// controller that has a state machine, once a frame (after Update and the coroutines, as Unity's
+// animation step) the animator starts in the default state, sends the clip events whose time the
+// state has passed to the MonoBehaviours of its object, takes the first transition whose conditions
+// hold (triggers are used up) and calls OnAnimatorMove on its object's MonoBehaviours.
 using System.Collections.Generic;
+using System.Reflection;
 using System.Text;
 
 namespace UnityEngine
@@ -69,7 +74,14 @@ namespace UnityEngine
             // Seconds into the state up to markTime; time after it is added at speed when read.
             public float time;
             public float markTime;
+            public int tagHash;
+            public string name;
+            public bool loop;
+            // The state time up to which the clip's events have been sent.
+            public float eventTime;
         }
+
+        private static readonly List<Animator> s_Running = new List<Animator>();
 
         private readonly Dictionary<int, LayerState> m_Layers = new Dictionary<int, LayerState>();
         private readonly Dictionary<int, object> m_Parameters = new Dictionary<int, object>();
@@ -103,6 +115,7 @@ namespace UnityEngine
                 m_Controller = value;
                 m_Layers.Clear();
                 m_Parameters.Clear();
+                if (value != null && value.Machine != null && value.Machine.m_States.Count > 0 && !s_Running.Contains(this)) s_Running.Add(this);
             }
         }
 
@@ -196,7 +209,8 @@ namespace UnityEngine
             bool same = current != null && current.nameHash == shortHash;
             if (same && float.IsNegativeInfinity(normalizedTime)) return;
 
-            float length = ClipLength(stateName);
+            RuntimeAnimatorController.State data = m_Controller == null ? null : m_Controller.FindState(stateName);
+            float length = data != null ? data.length : ClipLength(stateName);
             LayerState s = new LayerState
             {
                 nameHash = shortHash,
@@ -204,7 +218,12 @@ namespace UnityEngine
                 length = length,
                 time = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime * length,
                 markTime = now,
+                tagHash = data != null ? StringToHash(data.tag) : 0,
+                name = stateName,
+                loop = data != null && data.loop,
             };
+            // Events at the state's start time are sent too.
+            s.eventTime = s.time - 1e-4f;
             m_Layers[layer] = s;
         }
 
@@ -224,6 +243,7 @@ namespace UnityEngine
             float time = s.time;
             info.m_FullPath = s.fullPathHash;
             info.m_Name = s.nameHash;
+            info.m_Tag = s.tagHash;
             info.m_Length = s.length;
             info.m_NormalizedTime = s.length > 0f ? time / s.length : 0f;
             return info;
@@ -235,6 +255,137 @@ namespace UnityEngine
         public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex) => default(AnimatorTransitionInfo);
 
         public void SetLayerWeight(int layerIndex, float weight) => m_LayerWeights[layerIndex] = weight;
+
+        // The animation step of a frame, for the animators whose controller has a state machine.
+        internal static void StepAll()
+        {
+            foreach (Animator a in s_Running.ToArray())
+            {
+                if (a.m_Destroyed) { s_Running.Remove(a); continue; }
+                if (a.isActiveAndEnabled && a.m_Controller != null) a.Step();
+            }
+        }
+
+        private void Step()
+        {
+            RuntimeAnimatorController machine = m_Controller.Machine;
+            if (machine == null) return;
+            if (!m_Layers.ContainsKey(0) && machine.m_DefaultState != null) Play(machine.m_DefaultState, 0, 0f);
+            if (!m_Layers.TryGetValue(0, out LayerState s)) return;
+            FoldTime();
+            SendEvents(s);
+            if (ReferenceEquals(m_Layers[0], s)) TakeTransition(machine, s);
+            SendDeclared(gameObject, "OnAnimatorMove");
+        }
+
+        // The events of the state's clip between the time they were sent up to and now (every lap of a loop).
+        private void SendEvents(LayerState s)
+        {
+            RuntimeAnimatorController.State data = m_Controller.FindState(s.name);
+            if (data == null || data.events.Count == 0 || s.length <= 0f) { s.eventTime = s.time; return; }
+            float from = s.eventTime, to = s.time;
+            s.eventTime = to;
+            if (to <= from) return;
+            int firstLap = s.loop ? Mathf.FloorToInt(Mathf.Max(0f, from) / s.length) : 0;
+            int lastLap = s.loop ? Mathf.FloorToInt(to / s.length) : 0;
+            for (int lap = firstLap; lap <= lastLap; lap++)
+            {
+                foreach (AnimationEvent e in data.events)
+                {
+                    float at = lap * s.length + e.time;
+                    if (at > from && at <= to && ReferenceEquals(m_Layers[0], s) && isActiveAndEnabled) SendEvent(gameObject, e);
+                }
+            }
+        }
+
+        private void TakeTransition(RuntimeAnimatorController machine, LayerState s)
+        {
+            float normalized = s.length > 0f ? s.time / s.length : 0f;
+            foreach (RuntimeAnimatorController.Transition t in machine.m_Transitions)
+            {
+                bool any = t.from == "Any";
+                if (any ? t.to == s.name : t.from != s.name) continue;
+                if (t.exitTime >= 0f && normalized < t.exitTime) continue;
+                if (!t.conditions.TrueForAll(Holds)) continue;
+                foreach (RuntimeAnimatorController.Condition c in t.conditions)
+                {
+                    if (c.mode == "If" && m_Parameters.TryGetValue(StringToHash(c.parameter), out object v) && v is bool) m_Parameters[StringToHash(c.parameter)] = false;
+                }
+                Play(t.to, 0, 0f);
+                return;
+            }
+        }
+
+        // Calls the parameterless method of that name on each MonoBehaviour of the object that has one.
+        private static void SendDeclared(GameObject go, string methodName)
+        {
+            foreach (Component c in go.m_Components.ToArray())
+            {
+                if (!(c is MonoBehaviour) || c.m_Destroyed) continue;
+                MethodInfo m = FindMethod(c.GetType(), methodName, _ps => _ps.Length == 0);
+                if (m != null) Invoke(c, m, null);
+            }
+        }
+
+        // An animation event as Unity sends it: to each MonoBehaviour of the object with a method of
+        // its name, with the parameter of the method's type (float, int, string or the event).
+        private static void SendEvent(GameObject go, AnimationEvent e)
+        {
+            if (!go.activeInHierarchy) return;
+            foreach (Component c in go.m_Components.ToArray())
+            {
+                if (!(c is MonoBehaviour) || c.m_Destroyed) continue;
+                MethodInfo m = FindMethod(c.GetType(), e.functionName, _ps => _ps.Length <= 1);
+                if (m == null) continue;
+                ParameterInfo[] ps = m.GetParameters();
+                object arg = ps.Length == 0 ? null
+                    : ps[0].ParameterType == typeof(float) ? (object)e.floatParameter
+                    : ps[0].ParameterType == typeof(int) ? (object)e.intParameter
+                    : ps[0].ParameterType == typeof(string) ? (object)e.stringParameter
+                    : e;
+                Invoke(c, m, ps.Length == 0 ? null : new[] { arg });
+            }
+        }
+
+        private static MethodInfo FindMethod(System.Type type, string name, System.Func<ParameterInfo[], bool> fits)
+        {
+            for (System.Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (m.Name == name && fits(m.GetParameters())) return m;
+                }
+            }
+            return null;
+        }
+
+        private static void Invoke(Component c, MethodInfo m, object[] args)
+        {
+            try
+            {
+                m.Invoke(c, args);
+            }
+            catch (TargetInvocationException ex)
+            {
+                Debug.LogException(ex.InnerException ?? ex, c);
+            }
+        }
+
+        private bool Holds(RuntimeAnimatorController.Condition c)
+        {
+            m_Parameters.TryGetValue(StringToHash(c.parameter), out object v);
+            float value = v is int i ? i : v is float f ? f : v is bool b && b ? 1f : 0f;
+            switch (c.mode)
+            {
+                case "If": return value != 0f;
+                case "IfNot": return value == 0f;
+                case "Greater": return value > c.threshold;
+                case "Less": return value < c.threshold;
+                case "Equals": return value == c.threshold;
+                case "NotEqual": return value != c.threshold;
+                default: return false;
+            }
+        }
 
         public void SetTrigger(string name) => m_Parameters[StringToHash(name)] = true;
         public void SetTrigger(int id) => m_Parameters[id] = true;

@@ -3,7 +3,10 @@
 // colliders of active objects whose layer is in the mask (triggers included, as Unity's default):
 // spheres and capsules by their shape (radius scaled by the largest axis of the object's scale),
 // boxes as oriented boxes, anything else (meshes) by the box around it. Nothing moves by itself;
-// a CharacterController's Move moves its transform by the motion (nothing blocks it).
+// a CharacterController's Move moves its transform by the motion (nothing blocks it). Once a frame
+// (after FixedUpdate, as Unity's physics step), a trigger collider whose box meets the box of a
+// character controller's sends OnTriggerEnter(Collider other) to both objects, and
+// OnTriggerExit when they part (or either is gone or switched off).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -63,6 +66,51 @@ namespace UnityEngine
                 if ((c.ClosestPoint(position) - position).sqrMagnitude <= radius * radius) found.Add(c);
             }
             return found.ToArray();
+        }
+
+        private static readonly HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
+
+        // The trigger messages of this frame: pairs of an enabled trigger and an enabled character
+        // controller (the only moving bodies here) on active objects, by their boxes.
+        internal static void StepTriggers()
+        {
+            List<Collider> triggers = new List<Collider>();
+            List<Collider> movers = new List<Collider>();
+            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+            {
+                if (!c.enabled || c.m_Destroyed || !c.gameObject.activeInHierarchy) continue;
+                if (c.isTrigger) triggers.Add(c);
+                else if (c is CharacterController) movers.Add(c);
+            }
+            HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+            foreach (Collider t in triggers)
+            {
+                foreach (Collider m in movers)
+                {
+                    if (t.gameObject != m.gameObject && Meet(t.bounds, m.bounds)) now.Add((t, m));
+                }
+            }
+            foreach ((Collider, Collider) pair in new List<(Collider, Collider)>(s_Touching))
+            {
+                if (now.Contains(pair)) continue;
+                s_Touching.Remove(pair);
+                if (pair.Item1 != null && pair.Item2 != null) Pair(pair, "OnTriggerExit");
+            }
+            foreach ((Collider, Collider) pair in now)
+            {
+                if (s_Touching.Add(pair)) Pair(pair, "OnTriggerEnter");
+            }
+        }
+
+        private static bool Meet(Bounds a, Bounds b)
+        {
+            return a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y && a.min.z <= b.max.z && b.min.z <= a.max.z;
+        }
+
+        private static void Pair((Collider, Collider) pair, string message)
+        {
+            pair.Item1.gameObject.SendMessage(message, pair.Item2, SendMessageOptions.DontRequireReceiver);
+            if (pair.Item2 != null && pair.Item1 != null) pair.Item2.gameObject.SendMessage(message, pair.Item1, SendMessageOptions.DontRequireReceiver);
         }
 
         private static IEnumerable<Collider> Candidates(int layerMask)
