@@ -4,7 +4,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The end window of a won dungeon, tower floor or trial (BattleSettlementWinbiz): a star for each
-/// star goal the fight met (bit i of the star value is goal i + 1) beside the stage's goals, the
+/// star goal the fight met (bit i of the star value is goal i + 1) beside the stage's goals and
+/// their count, the
 /// items of the reward batches, and in the trial the attempts left. Leaving goes back through the
 /// stage's quit.
 /// </summary>
@@ -12,6 +13,7 @@ public class BattleSettlementWin : UIBaseWindow
 {
     private Button btnQuit;
     private GameObject[] goStarSet = new GameObject[3];
+    private Text txtStarNum;
     private Text[] txtConditionSet = new Text[3];
     private ItemSlotCtrl[] itemSlotSet = new ItemSlotCtrl[5];
     private GameObject goLeftTime;
@@ -35,6 +37,7 @@ public class BattleSettlementWin : UIBaseWindow
         {
             itemSlotSet[i] = UGUITool.GetChildControl<ItemSlotCtrl>(gameObject, string.Format("Go_Reward/Go_Item{0}/Go_Icon", i));
         }
+        txtStarNum = UGUITool.GetChildControl<Text>(gameObject, "Go_Star/Txt_StarNum");
         goLeftTime = transform.Find("Go_LeftTime").gameObject;
         txtLeftTime = UGUITool.GetChildControl<Text>(goLeftTime, "Txt_Num");
     }
@@ -50,11 +53,14 @@ public class BattleSettlementWin : UIBaseWindow
 
         // The goals are the challenge's in a campaign stage; other modes show the stars alone.
         RefChallenge challenge = Singleton<DungeonMgr>.Instance.EDungeonType == EDungeonType.LevelChallenge ? DungeonStage.challenge : null;
+        int starCount = 0;
         for (int i = 0; i < goStarSet.Length; i++)
         {
             goStarSet[i].SetActive(((biz.star >> i) & 1) > 0);
+            starCount += ((biz.star >> i) & 1);
             txtConditionSet[i].text = string.Empty;
         }
+        txtStarNum.text = starCount + "/" + goStarSet.Length;
         if (challenge != null)
         {
             txtConditionSet[0].text = GameMessage.GetConditionString(challenge.Star_1_Type, challenge.Star_1_Condition);

@@ -1,10 +1,12 @@
 using System.Collections.Generic;
+using UniRx;
 using UnityEngine;
 
 /// <summary>
 /// The battle window of the player's own dungeons: the controlled hero's skill buttons
 /// (Go_HeroSkill, its two moba skills showing their cooldown), the team's portraits (Go_HeroInfo)
-/// and the team skill (Go_TeamSkill). The controls are hidden while a team combo plays.
+/// and the team skill (Go_TeamSkill), and the auto-fight switch (Btn_AutoFight, lit while the
+/// heroes fight on their own: BattleWinMgr.IsAutoBattle). The controls are hidden while a team combo plays.
 /// </summary>
 public class BattleWin : UIBaseWindow
 {
@@ -17,6 +19,8 @@ public class BattleWin : UIBaseWindow
     /// Btn_Skill_01 and Btn_Skill_02, in the order of RefActor.mobaSkillIds.
     /// </summary>
     private CooldownButton[] m_MobaSkillButtons = new CooldownButton[2];
+    private UnityEngine.UI.Button m_BtnAutoFight;
+    private GameObject m_GoAutoFightOn;
 
     protected override void OnInitGUI()
     {
@@ -28,6 +32,8 @@ public class BattleWin : UIBaseWindow
         m_TeamControl = m_GoHeroInfo.GetComponent<BattleTeamControl>();
         m_MobaSkillButtons[0] = UGUITool.GetChildControl<CooldownButton>(m_GoHeroSkill, "Btn_Skill_01");
         m_MobaSkillButtons[1] = UGUITool.GetChildControl<CooldownButton>(m_GoHeroSkill, "Btn_Skill_02");
+        m_BtnAutoFight = UGUITool.GetChildControl<UnityEngine.UI.Button>(gameObject, "Btn_AutoFight");
+        m_GoAutoFightOn = transform.Find("Btn_AutoFight/Img_On").gameObject;
     }
 
     protected override void OnAfterOpen()
@@ -42,12 +48,15 @@ public class BattleWin : UIBaseWindow
             m_TeamControl.Init();
         }
         MsgSender.RegisterMsg(SendType.SetBattleWinSkillButtonActive, OnSetSkillButtonActive);
+        m_BtnAutoFight.onClick.AddListener(Singleton<BattleWinMgr>.Instance.DoSwitchAutoBattle);
+        subscribe.Add(Singleton<BattleWinMgr>.Instance.IsAutoBattle.Subscribe(x => m_GoAutoFightOn.SetActive(x)));
     }
 
     protected override void OnPreClose()
     {
         base.OnPreClose();
         MsgSender.UnregisterMsg(SendType.SetBattleWinSkillButtonActive, OnSetSkillButtonActive);
+        m_BtnAutoFight.onClick.RemoveAllListeners();
         if (m_SkillControl)
         {
             m_SkillControl.Dispose();

@@ -12,6 +12,8 @@ public class MapTrigger : MonoBehaviour
     public Vector3 targetPosition;
     public int dungeonProgressId;
     public TriggerData triggerData;
+    /// <summary>Set by the stage that places the trigger; not part of the prefab.</summary>
+    [System.NonSerialized]
     public DungeonStage currentStage;
 
     private bool triggered = false;

@@ -197,6 +197,7 @@ namespace GameServer
             _c.Role.StageTimes[stage] = times + 1;
             SpendStageEnergy(_c, stage, 1);
             store.Save();
+            Log.Info(string.Format("logic: {0} won stage {1} with star bits {2} (now {3}); energy {4}", _c.Who, stage, body._star, _c.Role.StageStars[stage], _c.Role.Energy));
             _c.Reply(_p, InCodes.CustomPassResult2Ok, new CustomPassResult2Ok { _star = body._star });
         }
 
