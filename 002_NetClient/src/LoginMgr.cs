@@ -712,7 +712,9 @@ public class LoginMgr : Singleton<LoginMgr>
         mainCity.SetBuildingTimerData(_info._timer_set);
         Singleton<PersistentMgr>.Instance.GetInterface<IProduceNet>().InitProduceData(_info._timer_set);
 
-        // Chapter and stage progress, star rewards, and the dungeon teams.
+        // Chapter and stage progress, star rewards (the first one shows the role's hero's shards),
+        // and the dungeon teams.
+        character.RoleHeroId = _info._role_hero_id;
         ChapterModel chapter = Singleton<PersistentMgr>.Instance.GetInterface<ChapterModel>();
         int newestChapterId;
         int.TryParse(_info._newest_chapter_id, out newestChapterId);

@@ -1,9 +1,10 @@
 // Stand-in for the game's logic server: the PvE campaign. It keeps what the client reports (a
 // stage fight begun and its result with the stars the client computed, sweeps, bought runs, star
 // rewards claimed, dungeon teams) in the role's data (PlayerStore.Pve.cs) and returns it in the
-// EnterWorld snapshot. Drops and reward batches stay empty. What only the game's config tells (the
-// stages of each chapter, a stage's energy cost) it reads from the config data the client's
-// database is built from (002_NetClient/data/config, above the program).
+// EnterWorld snapshot. Fight and sweep batches stay empty; a star reward gives the currencies its
+// config row names. What only the game's config tells (the stages of each chapter, a stage's energy
+// cost, the star rewards) it reads from the config data the client's database is built from
+// (002_NetClient/data/config, above the program).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -80,6 +81,48 @@ namespace GameServer
         {
             Dictionary<string, string> row = ConfigRows("RefChallenge").Find(r => Cell(r, "id") == _stage);
             return row == null ? 0 : (uint)Cell(row, "costActivity");
+        }
+
+        /// <summary>Numbers of a config cell ("2;1"), none when empty.</summary>
+        private static List<int> CellList(Dictionary<string, string> _row, string _column)
+        {
+            List<int> values = new List<int>();
+            string text;
+            if (_row != null && _row.TryGetValue(_column, out text))
+            {
+                foreach (string part in text.Split(';', StringSplitOptions.RemoveEmptyEntries))
+                {
+                    values.Add(int.Parse(part));
+                }
+            }
+            return values;
+        }
+
+        /// <summary>
+        /// A reward of the config (item ids and counts) given to the role: the currencies it keeps
+        /// (1 diamonds, 2 gold) are added and notified; the batch tells the client what was given.
+        /// </summary>
+        private GainItemBatch GiveReward(LogicConnection _c, List<int> _items, List<int> _counts)
+        {
+            GainItemBatch batch = new GainItemBatch();
+            for (int i = 0; i < _items.Count && i < _counts.Count; i++)
+            {
+                if (_items[i] == (int)ItemType.Diamond)
+                {
+                    _c.Role.Diamond += (uint)_counts[i];
+                }
+                else if (_items[i] == (int)ItemType.Gold)
+                {
+                    _c.Role.Gold += (uint)_counts[i];
+                }
+                else
+                {
+                    continue;
+                }
+                batch._item_set.Add(new OtherItem2 { _item_id = (ushort)_items[i], _quantity = (uint)_counts[i] });
+            }
+            NotifyCurrencies(_c, _c.Role);
+            return batch;
         }
 
         /// <summary>Takes the energy of _times runs and tells the client its new energy.</summary>
@@ -244,7 +287,7 @@ namespace GameServer
             _c.Reply(_p, InCodes.CustomPassBuyTimesOk, new CustomPassBuyTimesOk());
         }
 
-        /// <summary>The star reward of a star total: remembered as the last claimed; an empty batch.</summary>
+        /// <summary>The star reward of a star total (RefchallengeStarReward): given and remembered as the last claimed.</summary>
         [Serves(OutCodes.CustomPassStarReward)]
         private void CustomPassStarReward(LogicConnection _c, Packet _p)
         {
@@ -255,11 +298,13 @@ namespace GameServer
                 return;
             }
             _c.Role.StarReward = body._star;
+            Dictionary<string, string> row = ConfigRows("RefchallengeStarReward").Find(r => Cell(r, "stars") == (int)body._star);
+            CustomPassStarRewardOk ok = new CustomPassStarRewardOk { _reward = GiveReward(_c, CellList(row, "reward"), CellList(row, "quanlity")) };
             store.Save();
-            _c.Reply(_p, InCodes.CustomPassStarRewardOk, new CustomPassStarRewardOk());
+            _c.Reply(_p, InCodes.CustomPassStarRewardOk, ok);
         }
 
-        /// <summary>A chapter's star reward (normal or elite): remembered as claimed; an empty batch.</summary>
+        /// <summary>A chapter's star reward, normal or elite (RefchallengeChapterStarReward): given and remembered as claimed.</summary>
         [Serves(OutCodes.ChapterStarReward)]
         private void ChapterStarReward(LogicConnection _c, Packet _p)
         {
@@ -272,8 +317,11 @@ namespace GameServer
                 return;
             }
             _c.Role.ChapterRewards[body._chapter_id] = claimed | bit;
+            Dictionary<string, string> row = ConfigRows("RefchallengeChapterStarReward").Find(r => Cell(r, "chapter") == body._chapter_id);
+            string kind = body._type == (byte)ChapterLevelType.Elite ? "Elite" : "normal";
+            ChapterStarRewardOk ok = new ChapterStarRewardOk { _reward = GiveReward(_c, CellList(row, kind + "Reward"), CellList(row, kind + "RewardNum")) };
             store.Save();
-            _c.Reply(_p, InCodes.ChapterStarRewardOk, new ChapterStarRewardOk());
+            _c.Reply(_p, InCodes.ChapterStarRewardOk, ok);
         }
     }
 }
