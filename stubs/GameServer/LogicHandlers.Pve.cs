@@ -138,6 +138,23 @@ namespace GameServer
         /// every stage of the chapters up to it (the client takes a stage left out there as all
         /// stars won), today's runs and bought resets, the rewards claimed, the dungeon teams.
         /// </summary>
+        /// <summary>
+        /// Chapter 1's area of the world map (fog 0) opens at each EnterWorld: the snapshot has no
+        /// fog state, and the client puts a fog's buildings (the chapter) on the map only as it
+        /// clears it, then reports it cleared (WorldFogUnlock).
+        /// </summary>
+        [AfterEnterWorld]
+        private void PveAfterEnterWorld(LogicConnection _c, PlayerStore.Role _role)
+        {
+            _c.Notify(InCodes.UpdateWorldFogUnlockNotify, new UpdateWorldFogUnlockNotify { _fog_id = 0 });
+        }
+
+        [Serves(OutCodes.WorldFogUnlock)]
+        private void WorldFogUnlock(LogicConnection _c, Packet _p)
+        {
+            _c.Reply(_p, _c.Role == null ? InCodes.OpNg : InCodes.WorldFogUnlockOk, null);
+        }
+
         [FillsSnapshot]
         private void FillPve(PlayerStore.Role _role, MyPlayerInfo2 _info)
         {
