@@ -1,0 +1,179 @@
+using System.Collections.Generic;
+using System.Reflection;
+using NetClient;
+using Tests.Config;
+using Xunit;
+
+namespace Tests.Pve
+{
+    // The campaign's jobs through the game's own models, senders and windows, logged in to the
+    // logic server stand-in (PveSession): chapter 1's normal stages 1001-1003 and its elite 1101
+    // (cost 6 energy, 99 runs a day), as the shipped data has them.
+    [Collection("Engine")]
+    public class PveJobTests : IClassFixture<ShippedConfigData>
+    {
+        private readonly ShippedConfigData data;
+
+        public PveJobTests(ShippedConfigData _data)
+        {
+            data = _data;
+        }
+
+        private static ChapterModel Chapters { get { return Singleton<PersistentMgr>.Instance.GetInterface<ChapterModel>(); } }
+
+        private static int Energy { get { return Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Energy); } }
+
+        // Job 1: the snapshot's stars and today's runs reach ChapterModel: stage 1001 three-starred
+        // opens 1002 only, the elite stage stays shut; the stage window shows the stage's runs
+        // left and the ten-sweep's cost for the ten runs it makes (60, not 6 x 97).
+        [Fact]
+        public void TheSnapshotsProgressOpensTheNextStageAndTheStageWindowShowsIt()
+        {
+            using (new PveSession(data, r => { r.StageStars[1001] = 7; r.StageTimes[1001] = 2; }))
+            {
+                Assert.Equal(3, Chapters.GetChallengeStarData(1001));
+                Assert.True(Chapters.CheckChallengeUnlockForChallengeId(1002));
+                Assert.False(Chapters.CheckChallengeUnlockForChallengeId(1003));
+                Assert.False(Chapters.CheckChallengeUnlockForChallengeId(1101));
+                Assert.Equal(2, Chapters.GetDailyChallengeTimes(1001));
+
+                StageInfoMgr.Instance.Init(1001);
+                Singleton<UIWindowController>.Instance.OpenWindow("StageInfoWin");
+                PveSession.Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("StageInfoWin"));
+                PveSession.Settle();
+                Assert.Equal("97/99", PveSession.Text("StageInfoWin", "Go_StageInfo/Go_StageInfo/Go_Reward/Go_Times/Txt_Num"));
+                Assert.Equal("6", PveSession.Text("StageInfoWin", "Go_StageInfo/Go_StageInfo/Go_Operate/Btn_Vanquish/Go_Cost/Txt_Num"));
+                Assert.Equal("60", PveSession.Text("StageInfoWin", "Go_StageInfo/Go_StageInfo/Go_Operate/Btn_VanquishTen/Go_Cost/Txt_Num"));
+            }
+        }
+
+        // Job 2: the team picked for the campaign is saved (SetDungeonTeam), kept by the server and
+        // handed back by the next login's snapshot, its first hero leading.
+        [Fact]
+        public void TheSavedCampaignTeamComesBackWithTheNextLogin()
+        {
+            using (PveSession session = new PveSession(data, r => { }))
+            {
+                int teamId = DungeonTeamIds.Get(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker);
+                BattleTeamBiz team = Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(teamId);
+                team.InitAddHero(111, 0);
+                bool? saved = null;
+                Singleton<BattleTeamMgr>.Instance.SetDungeonTeam(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker, ok => saved = ok);
+                PveSession.Pump(() => saved != null);
+                Assert.True(saved);
+                Assert.Equal(new List<int> { 111 }, session.StoredRole().DungeonTeams[teamId]);
+
+                team.HeroList.Clear();
+                session.Login();
+                team = Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(teamId);
+                Assert.Equal(new List<int> { 111 }, team.HeroList);
+                Assert.Equal(111, team.CaptainId);
+            }
+        }
+
+        // Job 3: the fight's end as DungeonStage reports it (CustomPassResult4 after CustomPassFight,
+        // three stars won): the server's CustomPassResult2Ok opens BattleSettlementWin with 3/3,
+        // the stars and the next stage count at once, the energy is spent and the server keeps
+        // the stars. A lost fight keeps nothing.
+        [Fact]
+        public void AWonFightsStarsOpenTheNextStageAndSpendTheEnergy()
+        {
+            using (PveSession session = new PveSession(data, r => { }))
+            {
+                Assert.Equal(60, Energy);
+                DungeonStage stage = new UnityEngine.GameObject("dungeon").AddComponent<DungeonStage>();
+                DungeonStage.challenge = RefChallenge.GetRefdata(1001);
+                Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.LevelChallenge;
+                MethodInfo onResult = typeof(DungeonStage).GetMethod("OnResp_CustomPassResult", BindingFlags.Instance | BindingFlags.NonPublic);
+                InCodes? answer = null;
+                System.Action<ProtoSend, ProtoRecv> handler = (s, r) =>
+                {
+                    answer = r.InCode;
+                    onResult.Invoke(stage, new object[] { s, r });
+                };
+
+                Stage_ProtoSender.Send_CustomPassFight(true, (s, r) => answer = r.InCode, 1001, null);
+                PveSession.Pump(() => answer == InCodes.CustomPassFightOk);
+                answer = null;
+                Stage_ProtoSender.Send_CustomPassResult(true, handler, false, 0, new List<PlayerBattleData>(), new List<FightDataCheatCheck>());
+                PveSession.Pump(() => answer != null);
+                Assert.Equal(0, Chapters.GetChallengeStarData(1001));
+
+                answer = null;
+                Stage_ProtoSender.Send_CustomPassFight(true, (s, r) => answer = r.InCode, 1001, null);
+                PveSession.Pump(() => answer == InCodes.CustomPassFightOk);
+                answer = null;
+                Stage_ProtoSender.Send_CustomPassResult(true, handler, true, 7, new List<PlayerBattleData>(), new List<FightDataCheatCheck>());
+                PveSession.Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("BattleSettlementWin") && Energy == 54);
+                Assert.Equal(InCodes.CustomPassResult2Ok, answer);
+                Assert.Equal("3/3", PveSession.Text("BattleSettlementWin", "Go_Star/Txt_StarNum"));
+                Assert.Equal(3, Chapters.GetChallengeStarData(1001));
+                Assert.True(Chapters.CheckChallengeUnlockForChallengeId(1002));
+                Assert.Equal(7, session.StoredRole().StageStars[1001]);
+            }
+        }
+
+        // Job 4: with all three normal stages three-starred the first star-total reward (3 stars:
+        // 500 gold) and the chapter's normal chest (20 diamonds) are claimed once each.
+        [Fact]
+        public void TheStarRewardsAreClaimedOnce()
+        {
+            using (new PveSession(data, r => { r.StageStars[1001] = 7; r.StageStars[1002] = 7; r.StageStars[1003] = 7; }))
+            {
+                StageStarRewardBiz biz = new StageStarRewardBiz();
+                bool? got = null;
+                biz.SendGetStarReward(ok => got = ok);
+                PveSession.Pump(() => got != null && Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Gold) == 1500);
+                Assert.True(got);
+                Assert.Equal(3, Chapters.GetStarRewardFlag());
+
+                got = null;
+                biz.SendGetChapterStarReward(1, ChapterLevelType.Normal, ok => got = ok);
+                PveSession.Pump(() => got != null && Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Diamond) == 120);
+                Assert.True(got);
+                Assert.True(Chapters.IsGetChapterReward(1, ChapterLevelType.Normal));
+
+                got = null;
+                biz.SendGetChapterStarReward(1, ChapterLevelType.Normal, ok => got = ok);
+                PveSession.Pump(() => got != null);
+                Assert.False(got);
+            }
+        }
+
+        // Job 5: a three-star stage swept ten times from its stage window: ten results in
+        // StageRushResultWin, 60 energy spent, ten of today's runs counted.
+        [Fact]
+        public void ATenSweepSpendsTenRunsAndTheirEnergy()
+        {
+            using (new PveSession(data, r => { r.StageStars[1001] = 7; r.Energy = 80; }))
+            {
+                // The window's ten result rows with their reward panels: children of its prefab the
+                // placeholder does not make, added before the window takes them (OnInitGUI) and
+                // awake as a prefab's rows are.
+                BindingFlags hidden = BindingFlags.Instance | BindingFlags.NonPublic;
+                MethodInfo make = typeof(UIWindowController).GetMethod("InstantiateWin", hidden);
+                UIBaseWindow win = (UIBaseWindow)make.Invoke(Singleton<UIWindowController>.Instance, new object[] { "StageRushResultWin", false, false });
+                for (int i = 0; i < 10; i++)
+                {
+                    UnityEngine.GameObject row = win.transform.Find("Go_StageRushResult/Go_RushResult/Go_ScrollList/Go_RushResultList/Item" + i).gameObject;
+                    if (row.GetComponent<VanquishReward>() == null)
+                    {
+                        row.AddComponent<VanquishReward>();
+                    }
+                }
+                typeof(StageRushResultWin).GetMethod("OnInitGUI", hidden).Invoke(win, null);
+                win.gameObject.SetActive(true);
+                win.gameObject.SetActive(false);
+
+                StageInfoMgr.Instance.Init(1001);
+                Singleton<UIWindowController>.Instance.OpenWindow("StageInfoWin");
+                PveSession.Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("StageInfoWin"));
+                PveSession.Click("StageInfoWin", "Go_StageInfo/Go_Operate/Btn_VanquishTen");
+                PveSession.Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("StageRushResultWin") && Energy == 20);
+                Assert.Equal(10, Chapters.GetDailyChallengeTimes(1001));
+                Assert.Equal(10, StageInfoMgr.Instance.GetVanquishReward().Count);
+                Assert.Equal(89, StageInfoMgr.Instance.vanquishTimes.Value);
+            }
+        }
+    }
+}
