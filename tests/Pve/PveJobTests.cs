@@ -23,25 +23,24 @@ namespace Tests.Pve
 
         private static int Energy { get { return Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Energy); } }
 
-        // Job 1: the snapshot's stars and today's runs reach ChapterModel: stage 1001 three-starred
-        // opens 1002 only, the elite stage stays shut; the stage window shows the stage's runs
-        // left and the ten-sweep's cost for the ten runs it makes (60, not 6 x 97).
+        // Job 1: the snapshot's stars reach ChapterModel: stage 1001 three-starred opens 1002 only,
+        // the elite stage stays shut; the stage window shows the stage's runs left and the
+        // ten-sweep's cost for the ten runs it makes (60, not 6 x 99).
         [Fact]
         public void TheSnapshotsProgressOpensTheNextStageAndTheStageWindowShowsIt()
         {
-            using (new PveSession(data, r => { r.StageStars[1001] = 7; r.StageTimes[1001] = 2; }))
+            using (new PveSession(data, r => { r.StageStars[1001] = 7; }))
             {
                 Assert.Equal(3, Chapters.GetChallengeStarData(1001));
                 Assert.True(Chapters.CheckChallengeUnlockForChallengeId(1002));
                 Assert.False(Chapters.CheckChallengeUnlockForChallengeId(1003));
                 Assert.False(Chapters.CheckChallengeUnlockForChallengeId(1101));
-                Assert.Equal(2, Chapters.GetDailyChallengeTimes(1001));
 
                 StageInfoMgr.Instance.Init(1001);
                 Singleton<UIWindowController>.Instance.OpenWindow("StageInfoWin");
                 PveSession.Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("StageInfoWin"));
                 PveSession.Settle();
-                Assert.Equal("97/99", PveSession.Text("StageInfoWin", "Go_StageInfo/Go_StageInfo/Go_Reward/Go_Times/Txt_Num"));
+                Assert.Equal("99/99", PveSession.Text("StageInfoWin", "Go_StageInfo/Go_StageInfo/Go_Reward/Go_Times/Txt_Num"));
                 Assert.Equal("6", PveSession.Text("StageInfoWin", "Go_StageInfo/Go_StageInfo/Go_Operate/Btn_Vanquish/Go_Cost/Txt_Num"));
                 Assert.Equal("60", PveSession.Text("StageInfoWin", "Go_StageInfo/Go_StageInfo/Go_Operate/Btn_VanquishTen/Go_Cost/Txt_Num"));
             }
@@ -141,11 +140,12 @@ namespace Tests.Pve
         }
 
         // Job 5: a three-star stage swept ten times from its stage window: ten results in
-        // StageRushResultWin, 60 energy spent, ten of today's runs counted.
+        // StageRushResultWin, 60 energy spent, ten of today's runs counted (and kept by the server
+        // for the next login's snapshot).
         [Fact]
         public void ATenSweepSpendsTenRunsAndTheirEnergy()
         {
-            using (new PveSession(data, r => { r.StageStars[1001] = 7; r.Energy = 80; }))
+            using (PveSession session = new PveSession(data, r => { r.StageStars[1001] = 7; r.Energy = 80; }))
             {
                 // The window's ten result rows with their reward panels: children of its prefab the
                 // placeholder does not make, added before the window takes them (OnInitGUI) and
@@ -173,6 +173,10 @@ namespace Tests.Pve
                 Assert.Equal(10, Chapters.GetDailyChallengeTimes(1001));
                 Assert.Equal(10, StageInfoMgr.Instance.GetVanquishReward().Count);
                 Assert.Equal(89, StageInfoMgr.Instance.vanquishTimes.Value);
+
+                Chapters.SetDailyChallengeTimes(1001, 0);
+                session.Login();
+                Assert.Equal(10, Chapters.GetDailyChallengeTimes(1001));
             }
         }
     }

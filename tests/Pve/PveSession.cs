@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using NetClient;
@@ -32,8 +33,18 @@ namespace Tests.Pve
             ports = GameServer.Host.Start(settings);
 
             PlayerData.OpenConfig(_data);
-            Singleton<RefDataMgr>.Instance.general["BossRewardFixEventTime"] = new RefGeneral { Key = "BossRewardFixEventTime", Value = "[54,60]" };
-            Singleton<RefDataMgr>.Instance.general["TipsmessageCapacity"] = new RefGeneral { Key = "TipsmessageCapacity", Value = "5" };
+            // The shipped general table (sweep levels, the backpack's size...), as the start loads
+            // it, and the items the hero arrays' red point checks at each item change (if it lacks
+            // them).
+            Dictionary<string, RefGeneral> general = Singleton<RefDataMgr>.Instance.general;
+            foreach (Dictionary<string, string> row in D2TableMgr.LoadTableByText("general", _data.TextTable("general"), 2, 3).Values)
+            {
+                general[row["Key"]] = new RefGeneral { Key = row["Key"], Value = row["Value"] };
+            }
+            if (!general.ContainsKey("ArrayCheckItem"))
+            {
+                general["ArrayCheckItem"] = new RefGeneral { Key = "ArrayCheckItem", Value = "0" };
+            }
             Singleton<GeneralDefine>.Instance.Init();
             UnityEngine.GameObject game = new UnityEngine.GameObject("CatGame");
             game.AddComponent<CatGame>().enabled = false;
