@@ -50,6 +50,8 @@ public class BattleWin : UIBaseWindow
         MsgSender.RegisterMsg(SendType.SetBattleWinSkillButtonActive, OnSetSkillButtonActive);
         m_BtnAutoFight.onClick.AddListener(Singleton<BattleWinMgr>.Instance.DoSwitchAutoBattle);
         subscribe.Add(Singleton<BattleWinMgr>.Instance.IsAutoBattle.Subscribe(x => m_GoAutoFightOn.SetActive(x)));
+        // The fight's clock (the stage's time limit, the time star) runs while the window is up.
+        Singleton<BattleWinMgr>.Instance.StartTiming = true;
     }
 
     protected override void OnPreClose()
@@ -57,6 +59,7 @@ public class BattleWin : UIBaseWindow
         base.OnPreClose();
         MsgSender.UnregisterMsg(SendType.SetBattleWinSkillButtonActive, OnSetSkillButtonActive);
         m_BtnAutoFight.onClick.RemoveAllListeners();
+        Singleton<BattleWinMgr>.Instance.StartTiming = false;
         if (m_SkillControl)
         {
             m_SkillControl.Dispose();
