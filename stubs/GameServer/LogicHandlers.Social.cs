@@ -39,13 +39,13 @@ namespace GameServer
 
         #region Config data and common parts
 
-        private static readonly Dictionary<string, List<Dictionary<string, string>>> socialTables = new Dictionary<string, List<Dictionary<string, string>>>();
+        private static readonly Dictionary<string, List<Dictionary<string, string>>> configTables = new Dictionary<string, List<Dictionary<string, string>>>();
 
         /// <summary>The rows of a config table (data/config/&lt;table&gt;.tsv) by column name, read once.</summary>
-        private static List<Dictionary<string, string>> SocialTable(string _table)
+        private static List<Dictionary<string, string>> ConfigRows(string _table)
         {
             List<Dictionary<string, string>> rows;
-            if (socialTables.TryGetValue(_table, out rows))
+            if (configTables.TryGetValue(_table, out rows))
             {
                 return rows;
             }
@@ -79,13 +79,13 @@ namespace GameServer
                 }
                 break;
             }
-            socialTables[_table] = rows;
+            configTables[_table] = rows;
             return rows;
         }
 
         private static Dictionary<string, string> SocialRow(string _table, string _key, int _value)
         {
-            return SocialTable(_table).Find(r => Cell(r, _key) == _value);
+            return ConfigRows(_table).Find(r => Cell(r, _key) == _value);
         }
 
         private static int Cell(Dictionary<string, string> _row, string _column)
@@ -322,7 +322,7 @@ namespace GameServer
         private static int NextAchievementChest(int _taken)
         {
             int next = 0;
-            foreach (Dictionary<string, string> row in SocialTable("RefAchievementPointReward"))
+            foreach (Dictionary<string, string> row in ConfigRows("RefAchievementPointReward"))
             {
                 int point = Cell(row, "achievementPoint");
                 if (point > _taken && (next == 0 || point < next))
@@ -417,7 +417,7 @@ namespace GameServer
             if (role != null)
             {
                 SocialDayCheck(role);
-                foreach (Dictionary<string, string> row in SocialTable("RefDailyPointReward"))
+                foreach (Dictionary<string, string> row in ConfigRows("RefDailyPointReward"))
                 {
                     int point = Cell(row, "dailyPoint");
                     if (point > role.DailyChest && (next == null || point < Cell(next, "dailyPoint")))

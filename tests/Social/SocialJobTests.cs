@@ -32,7 +32,7 @@ namespace Tests.Social
         [Fact]
         public void GuideQuestCompletedByTheServersCountIsClaimedAndTheIntroMovesOn()
         {
-            using (SocialSession s = new SocialSession(data, (anna, bob) => anna.QuestCounts[(int)QuestServerCountType.MLNormalStage] = 1))
+            using (SocialSession s = new SocialSession(data, (anna, bob) => anna.QuestCounts[(int)QuestServerCountType.MLNormalStage] = 1001))
             {
                 QuestMsgProcessor quests = new QuestMsgProcessor();
                 bool? loaded = null;
