@@ -962,7 +962,7 @@ namespace GameServer
             NotifyMembers(guild, InCodes.GuildUpdateHeroShardHelpNotify, new GuildUpdateHeroShardHelpNotify { _help_id = help.Id, _quantity = (byte)help.Donors.Count });
         }
 
-        /// <summary>The shard item of a hero (RefCardShard: hero 111's is 1111).</summary>
+        /// <summary>The shard item of a hero (RefCardShard: hero 111's is 1911).</summary>
         private static int ShardItemOf(int _heroId)
         {
             return 1000 + _heroId;

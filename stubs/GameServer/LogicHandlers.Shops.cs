@@ -29,9 +29,9 @@ namespace GameServer
         /// <summary>Hero card items: the hero a card gives, and the shards it gives when the hero is owned.</summary>
         private static readonly Dictionary<int, int[]> Cards = new Dictionary<int, int[]>
         {
-            { 10111, new[] { 111, 1111, 10 } },
-            { 10120, new[] { 120, 1120, 10 } },
-            { 10129, new[] { 129, 1129, 10 } },
+            { 10111, new[] { 111, 1911, 10 } },
+            { 10120, new[] { 120, 1920, 10 } },
+            { 10129, new[] { 129, 1929, 10 } },
         };
 
         /// <summary>What the draws give, in turn (item id, count), by draw kind (1 gold, 2 diamond, 4 and 5 material draws).</summary>

@@ -13,7 +13,7 @@ namespace GameServer
         /// The items a new role starts with, by item id: exp books, the shards that summon hero 120
         /// and star up hero 111, a gold pouch to use, a trinket to sell, refining stones and training stones.
         /// </summary>
-        public static readonly Dictionary<int, int> StartItems = new Dictionary<int, int> { { 101, 5 }, { 102, 2 }, { 1111, 40 }, { 1120, 30 }, { 150, 3 }, { 151, 5 }, { 160, 10 }, { 141, 5 } };
+        public static readonly Dictionary<int, int> StartItems = new Dictionary<int, int> { { 101, 5 }, { 102, 2 }, { 1911, 40 }, { 1920, 30 }, { 150, 3 }, { 151, 5 }, { 160, 10 }, { 141, 5 } };
 
         /// <summary>The equipment a new role starts with in its bag, by item id: a weapon for each hero class.</summary>
         public static readonly int[] StartEquips = { 6101, 6102, 6103 };

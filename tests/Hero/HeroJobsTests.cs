@@ -40,13 +40,13 @@ namespace Tests.Hero
         {
             session.EnterWithNewRole("summoner", "Summoner");
             Assert.False(HeroModule.BizHero.IsHeroActived(120));
-            Assert.Equal(30, Items.GetItemNum(1120));
+            Assert.Equal(30, Items.GetItemNum(1920));
 
             HeroModule.BizHero.SetCurrentHero(120);
             HeroModule.BizHero.HeroActive();
             HeroSession.Pump(() => HeroModule.BizHero.IsHeroActived(120));
 
-            Assert.Equal(0, Items.GetItemNum(1120));
+            Assert.Equal(0, Items.GetItemNum(1920));
             Assert.Equal(1, HeroModule.BizHero.GetBoHeroData(120).starLevel);
             Assert.True(HeroModule.BizHero.GetFightPower(120) > 0);
             Assert.False(HeroModule.BizHero.IsHeroActived(129));
@@ -74,7 +74,7 @@ namespace Tests.Hero
             HeroSession.Pump(() => HeroModule.BizHero.GetBoHeroData(111).phase == 1);
             HeroSession.Settle();
             Assert.Equal(1, HeroModule.BizHero.GetBoHeroData(111).starLevel);
-            Assert.Equal(30, Items.GetItemNum(1111));
+            Assert.Equal(30, Items.GetItemNum(1911));
             Assert.True(HeroModule.BizHero.GetFightPower(111) > leveled);
         }
 
