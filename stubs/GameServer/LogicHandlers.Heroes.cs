@@ -52,11 +52,7 @@ namespace GameServer
             }
             foreach (PlayerStore.StarSoul soul in _role.StarSouls)
             {
-                StarSoul2 s = new StarSoul2();
-                s._inst_id = soul.InstId;
-                s._item_id = (ushort)soul.ItemId;
-                s._level = (byte)soul.Level;
-                s._exp = soul.Exp;
+                StarSoul2 s = HeroSoulInfo(soul);
                 HeroInfo4 hero = _info._hero_set.Find(h => h._hero_id == soul.HeroId);
                 (hero == null ? _info._star_souls : hero._star_soul_set).Add(s);
             }
@@ -240,6 +236,28 @@ namespace GameServer
             _c.Reply(_p, InCodes.HeroAddRuneOnekeyOk, new HeroAddRuneOnekeyOk { _rank = (ushort)hero.Rank, _runes = hero.Runes });
         }
 
+        /// <summary>Composes one rune from the gold and materials its RefRune row asks (CostGold, CostMaterialList, CostCountList).</summary>
+        [Serves(OutCodes.HeroRuneCompose)]
+        private void HeroRuneCompose(LogicConnection _c, Packet _p)
+        {
+            HeroRuneCompose body = LogicConnection.Unpack<HeroRuneCompose>(_p);
+            Dictionary<string, string> rune = body == null ? null : HeroConfig.Row("RefRune", "ItemID", body._item_id);
+            List<int> items = HeroConfig.IntList(rune, "CostMaterialList");
+            List<int> counts = HeroConfig.IntList(rune, "CostCountList");
+            items.Add(2);
+            counts.Add(HeroConfig.Int(rune, "CostGold"));
+            if (_c.Role == null || rune == null || items.Count == 1 || !HeroSpendAll(_c.Role, items, counts))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            HeroGive(_c.Role, body._item_id, 1);
+            store.Save();
+            items.Add(body._item_id);
+            HeroNotifyItems(_c, _c.Role, items.ToArray());
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
         /// <summary>Raises one of the hero's skills by a level (the skill's SkillCategory, 1-6; the three rage skills share one level).</summary>
         [Serves(OutCodes.HeroSkillLevelUp)]
         private void HeroSkillLevelUp(LogicConnection _c, Packet _p)
@@ -368,7 +386,7 @@ namespace GameServer
             hero.Breach++;
             store.Save();
             HeroNotifyItems(_c, _c.Role, HeroConfig.IntList(step, "itemId").ToArray());
-            _c.Reply(_p, InCodes.OpOk, null);
+            _c.Reply(_p, InCodes.HeroBreachOk, new HeroBreachOk { _breach_level = (byte)hero.Breach });
         }
 
         /// <summary>
@@ -538,34 +556,238 @@ namespace GameServer
             _c.Reply(_p, InCodes.EquipRefineOk, new EquipRefineOk { _refine_level = (byte)equip.RefineLv, _refine_exp = (ushort)equip.RefineExp, _stone_cost = (ushort)(counts.Count > 0 ? counts[0] : 0) });
         }
 
-        /// <summary>Melts bag equipment: each gives back the gold its strengthening took (RefEquUp returnGold).</summary>
+        /// <summary>
+        /// The smithy's combine (CombineWin): five bag pieces of one quality make a piece of the next
+        /// quality for the gold RefEquipSmeltSet asks for that quality: the first RefEquip row of that
+        /// quality for the slot of the first piece.
+        /// </summary>
         [Serves(OutCodes.EquipSmelt)]
         private void EquipSmelt(LogicConnection _c, Packet _p)
         {
             EquipSmelt body = LogicConnection.Unpack<EquipSmelt>(_p);
-            List<PlayerStore.Equip> melted = _c.Role == null || body == null ? new List<PlayerStore.Equip>() : _c.Role.Equips.FindAll(e => e.HeroId == 0 && body._equips.Contains(e.InstId));
-            if (melted.Count == 0 || melted.Count != body._equips.Count)
+            List<PlayerStore.Equip> pieces = _c.Role == null || body == null ? new List<PlayerStore.Equip>() : _c.Role.Equips.FindAll(e => e.HeroId == 0 && body._equips.Contains(e.InstId));
+            List<int> qualities = pieces.Select(e => HeroConfig.Int(HeroConfig.Row("RefUniformItem", "ItemID", e.ItemId), "Quality")).Distinct().ToList();
+            Dictionary<string, string> set = qualities.Count == 1 ? HeroConfig.Row("RefEquipSmeltSet", "qualityId", qualities[0]) : null;
+            int slot = pieces.Count == 0 ? 0 : HeroConfig.Int(HeroConfig.Row("RefEquip", "ItemID", pieces[0].ItemId), "Slot");
+            Dictionary<string, string> made = set == null ? null : HeroConfig.Rows("RefEquip").Find(r => HeroConfig.Int(r, "Slot") == slot
+                && HeroConfig.Int(HeroConfig.Row("RefUniformItem", "ItemID", HeroConfig.Int(r, "ItemID")), "Quality") == qualities[0] + 1);
+            if (pieces.Count != 5 || pieces.Count != body._equips.Count || made == null || !HeroSpend(_c.Role, 2, HeroConfig.Int(set, "cost")))
             {
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
             }
-            uint gold = 0;
-            foreach (PlayerStore.Equip equip in melted)
-            {
-                int quality = HeroConfig.Int(HeroConfig.Row("RefUniformItem", "ItemID", equip.ItemId), "Quality");
-                Dictionary<string, string> step = HeroConfig.Rows("RefEquUp").Find(r => HeroConfig.Int(r, "Quality") == quality && HeroConfig.Int(r, "UpgradeLevel") == equip.Level);
-                gold += step == null ? 0 : (uint)HeroConfig.Int(step, "returnGold");
-                _c.Role.Equips.Remove(equip);
-            }
-            _c.Role.Gold += gold;
+            pieces.ForEach(e => _c.Role.Equips.Remove(e));
+            PlayerStore.Equip equip = new PlayerStore.Equip { InstId = _c.Role.NextEquipId++, ItemId = HeroConfig.Int(made, "ItemID") };
+            _c.Role.Equips.Add(equip);
             store.Save();
             EquipSmeltOk ok = new EquipSmeltOk();
-            if (gold > 0)
-            {
-                ok._result._item_set.Add(new OtherItem2 { _item_id = 2, _quantity = gold });
-            }
+            ok._result._equip_set.Add(new EquipInfo1 { _inst_id = equip.InstId, _item_id = (ushort)equip.ItemId });
             NotifyCurrencies(_c, _c.Role);
             _c.Reply(_p, InCodes.EquipSmeltOk, ok);
+        }
+
+        /// <summary>
+        /// The smithy's material melting: every five materials (RefMaterialsSynthesis rows that are
+        /// enabled) make one of the enabled material of the same Type one quality higher (the one of
+        /// most Weight), or one of the highest of the Type when there is none higher.
+        /// </summary>
+        [Serves(OutCodes.EquipMaterialSmelt)]
+        private void EquipMaterialSmelt(LogicConnection _c, Packet _p)
+        {
+            EquipMaterialSmelt body = LogicConnection.Unpack<EquipMaterialSmelt>(_p);
+            List<Dictionary<string, string>> rows = body == null ? new List<Dictionary<string, string>>() : body._material_set.Select(m => HeroConfig.Row("RefMaterialsSynthesis", "ItemID", m._item_id)).ToList();
+            int total = body == null ? 0 : body._material_set.Sum(m => m._quantity);
+            if (_c.Role == null || total < 5 || rows.Any(r => r == null || HeroConfig.Int(r, "Enable") != 1)
+                || body._material_set.Any(m => HeroHeld(_c.Role, m._item_id) < m._quantity) || body._material_set.Select(m => m._item_id).Distinct().Count() != body._material_set.Count)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            // The made materials by item id; the five of each are taken in the order asked.
+            Dictionary<int, int> made = new Dictionary<int, int>();
+            int taken = 0;
+            foreach (OtherItem m in body._material_set)
+            {
+                int use = Math.Min(m._quantity, (total / 5) * 5 - taken);
+                HeroSpend(_c.Role, m._item_id, use);
+                taken += use;
+            }
+            Dictionary<string, string> first = rows[0];
+            int type = HeroConfig.Int(first, "Type");
+            int quality = HeroConfig.Int(HeroConfig.Row("RefUniformItem", "ItemID", HeroConfig.Int(first, "ItemID")), "Quality");
+            List<Dictionary<string, string>> kin = HeroConfig.Rows("RefMaterialsSynthesis").FindAll(r => HeroConfig.Int(r, "Enable") == 1 && HeroConfig.Int(r, "Type") == type);
+            Func<Dictionary<string, string>, int> qualityOf = r => HeroConfig.Int(HeroConfig.Row("RefUniformItem", "ItemID", HeroConfig.Int(r, "ItemID")), "Quality");
+            Dictionary<string, string> next = kin.Where(r => qualityOf(r) == quality + 1).OrderByDescending(r => HeroConfig.Int(r, "Weight")).FirstOrDefault()
+                ?? kin.OrderByDescending(qualityOf).ThenByDescending(r => HeroConfig.Int(r, "Weight")).First();
+            int madeId = HeroConfig.Int(next, "ItemID");
+            HeroGive(_c.Role, madeId, (uint)(taken / 5));
+            store.Save();
+            HeroNotifyItems(_c, _c.Role, body._material_set.Select(m => (int)m._item_id).Concat(new[] { madeId }).ToArray());
+            EquipMaterialSmeltOk ok = new EquipMaterialSmeltOk();
+            ok._result.Add(new OtherItem { _item_id = (ushort)madeId, _quantity = (ushort)(taken / 5) });
+            _c.Reply(_p, InCodes.EquipMaterialSmeltOk, ok);
+        }
+
+        // ---- Star souls (StarSoulModel's requests) ----
+
+        /// <summary>A star soul as the client reads it: its RefStarSoul row's base and extra stats, each at the soul's level and the plain roll (1).</summary>
+        private static StarSoul2 HeroSoulInfo(PlayerStore.StarSoul _soul)
+        {
+            StarSoul2 s = new StarSoul2 { _inst_id = _soul.InstId, _item_id = (ushort)_soul.ItemId, _level = (byte)_soul.Level, _exp = _soul.Exp };
+            Dictionary<string, string> row = HeroConfig.Row("RefStarSoul", "Id", _soul.ItemId);
+            foreach (string type in HeroConfig.Text(row, "BaseAttributeType").Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                s._main_attr.Add(new StarSoulAttr { _attr_id = (byte)(int)Enum.Parse(typeof(ActorPropertyType), type, true), _random_quality = 1, _level = (byte)_soul.Level });
+            }
+            foreach (string type in HeroConfig.Text(row, "RandomExtraAttributeType").Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                s._extra_attr.Add(new StarSoulAttr { _attr_id = (byte)(int)Enum.Parse(typeof(ActorPropertyType), type, true), _random_quality = 1, _level = (byte)_soul.Level });
+            }
+            return s;
+        }
+
+        /// <summary>Sets a star soul on the hero, in its RefStarSoul Situation (a slot the hero's star has opened); the one there goes to the bag.</summary>
+        [Serves(OutCodes.StarSoulWear)]
+        private void StarSoulWear(LogicConnection _c, Packet _p)
+        {
+            StarSoulWear body = LogicConnection.Unpack<StarSoulWear>(_p);
+            PlayerStore.Hero hero = HeroOf(_c, body == null ? 0 : body._hero_id);
+            PlayerStore.StarSoul soul = hero == null ? null : _c.Role.StarSouls.Find(s => s.InstId == body._inst_id);
+            int situation = soul == null ? 0 : HeroConfig.Int(HeroConfig.Row("RefStarSoul", "Id", soul.ItemId), "Situation");
+            if (soul == null || situation < 1 || situation > hero.Star / 10)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            foreach (PlayerStore.StarSoul worn in _c.Role.StarSouls.FindAll(s => s.HeroId == hero.Id && HeroConfig.Int(HeroConfig.Row("RefStarSoul", "Id", s.ItemId), "Situation") == situation))
+            {
+                worn.HeroId = 0;
+            }
+            soul.HeroId = hero.Id;
+            store.Save();
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        /// <summary>Takes a star soul off its hero, into the bag.</summary>
+        [Serves(OutCodes.StarSoulUnfix)]
+        private void StarSoulUnfix(LogicConnection _c, Packet _p)
+        {
+            StarSoulUnfix body = LogicConnection.Unpack<StarSoulUnfix>(_p);
+            PlayerStore.StarSoul soul = _c.Role == null || body == null ? null : _c.Role.StarSouls.Find(s => s.InstId == body._inst_id && s.HeroId == body._hero_id && s.HeroId != 0);
+            if (soul == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            soul.HeroId = 0;
+            store.Save();
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        /// <summary>
+        /// Feeds bag star souls to one: each gives the exp and takes the gold of its own
+        /// RefStarSoulStrengthen row (star * 100 + level: StarSoulTurnExp, UpgradeCostGold); the exp
+        /// raises the soul's level by the rows' StrengthenNeedExp, up to level 15.
+        /// </summary>
+        [Serves(OutCodes.StarSoulUpgrade)]
+        private void StarSoulUpgrade(LogicConnection _c, Packet _p)
+        {
+            StarSoulUpgrade body = LogicConnection.Unpack<StarSoulUpgrade>(_p);
+            PlayerStore.StarSoul soul = _c.Role == null || body == null ? null : _c.Role.StarSouls.Find(s => s.InstId == body._upgrade_inst_id);
+            List<PlayerStore.StarSoul> fed = soul == null ? new List<PlayerStore.StarSoul>() : _c.Role.StarSouls.FindAll(s => s.HeroId == 0 && s != soul && body._cost_inst_ids.Contains(s.InstId));
+            Func<PlayerStore.StarSoul, Dictionary<string, string>> strengthen = s => HeroConfig.Row("RefStarSoulStrengthen", "id", HeroConfig.Int(HeroConfig.Row("RefStarSoul", "Id", s.ItemId), "StarLevel") * 100 + s.Level);
+            int gold = fed.Sum(s => HeroConfig.Int(strengthen(s), "UpgradeCostGold"));
+            if (soul == null || fed.Count == 0 || fed.Count != body._cost_inst_ids.Count || soul.Level >= 15 || !HeroSpend(_c.Role, 2, gold))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            long exp = soul.Exp + fed.Sum(s => HeroConfig.Int(strengthen(s), "StarSoulTurnExp"));
+            for (Dictionary<string, string> row = strengthen(soul); row != null && soul.Level < 15 && exp >= HeroConfig.Int(row, "StrengthenNeedExp"); row = strengthen(soul))
+            {
+                exp -= HeroConfig.Int(row, "StrengthenNeedExp");
+                soul.Level++;
+            }
+            soul.Exp = (uint)exp;
+            fed.ForEach(s => _c.Role.StarSouls.Remove(s));
+            store.Save();
+            NotifyCurrencies(_c, _c.Role);
+            StarSoul2 info = HeroSoulInfo(soul);
+            _c.Reply(_p, InCodes.StarSoulUpgradeOk, new StarSoulUpgradeOk { _level = info._level, _exp = info._exp, _main_attr = info._main_attr, _extra_attr = info._extra_attr });
+        }
+
+        // ---- Inherit (the smithy's HeroInheritWin) ----
+
+        /// <summary>
+        /// One hero's growth goes to another: the accepter takes the sender's level and exp (the
+        /// share RefGeneral InheritPerfect (diamonds) or InheritNormal (gold) gives of the sender's
+        /// exp counted from level 1, as levels by RefExp), rank, break, skills, training and unique
+        /// weapon; the sender goes back to level 1 with none of them, its inlaid runes back in the
+        /// bag. The cost is the RefHeroInherit row of the sender's star and rank.
+        /// </summary>
+        [Serves(OutCodes.HeroInherit2)]
+        private void HeroInherit2(LogicConnection _c, Packet _p)
+        {
+            HeroInherit2 body = LogicConnection.Unpack<HeroInherit2>(_p);
+            PlayerStore.Hero from = HeroOf(_c, body == null ? 0 : body._herit_from_id);
+            PlayerStore.Hero to = HeroOf(_c, body == null ? 0 : body._herit_to_id);
+            Dictionary<string, string> cost = from == null ? null : HeroConfig.Row("RefHeroInherit", "id", from.Star / 10 * 100 + from.Rank);
+            bool diamond = body != null && body._type_id == 1;
+            if (to == null || from == to || cost == null || !HeroSpend(_c.Role, diamond ? 1 : 2, HeroConfig.Int(cost, diamond ? "costDiamond" : "costGold")))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            long exp = from.Exp;
+            for (int level = 1; level < from.Level; level++)
+            {
+                exp += HeroConfig.Int(HeroConfig.Row("RefExp", "Level", level), "ActorExp");
+            }
+            exp = exp * HeroConfig.GeneralInt(diamond ? "InheritPerfect" : "InheritNormal") / 100;
+            int cap = HeroConfig.Int(HeroConfig.Row("RefPlayerExp", "Level", _c.Role.Level), "heroLv");
+            to.Level = 1;
+            while (to.Level < cap && exp >= HeroConfig.Int(HeroConfig.Row("RefExp", "Level", to.Level), "ActorExp") && HeroConfig.Int(HeroConfig.Row("RefExp", "Level", to.Level), "ActorExp") > 0)
+            {
+                exp -= HeroConfig.Int(HeroConfig.Row("RefExp", "Level", to.Level), "ActorExp");
+                to.Level++;
+            }
+            to.Exp = (uint)exp;
+            to.Rank = from.Rank;
+            to.Breach = from.Breach;
+            to.Skills = from.Skills;
+            to.TrainSave = from.TrainSave;
+            to.TrainTemp = string.Empty;
+            to.WeaponLevel = from.WeaponLevel;
+            to.Runes = "0,0,0,0,0,0";
+            HeroInheritOk ok = new HeroInheritOk();
+            foreach (IGrouping<string, string> rune in from.Runes.Split(',').Where(r => r != "0" && r.Length > 0).GroupBy(r => r))
+            {
+                HeroGive(_c.Role, int.Parse(rune.Key), (uint)rune.Count());
+                ok._gain._item_set.Add(new OtherItem2 { _item_id = ushort.Parse(rune.Key), _quantity = (uint)rune.Count() });
+            }
+            from.Level = 1;
+            from.Exp = 0;
+            from.Rank = 0;
+            from.Breach = 0;
+            from.Skills = "1,1,1,1,1,1";
+            from.TrainSave = "0,0,0,0,0";
+            from.TrainTemp = string.Empty;
+            from.WeaponLevel = 0;
+            from.Runes = "0,0,0,0,0,0";
+            store.Save();
+            HeroNotifyItems(_c, _c.Role, ok._gain._item_set.Select(i => (int)i._item_id).Concat(new[] { diamond ? 1 : 2 }).ToArray());
+            ok._herit_from_hero = HeroInheritInfoOf(from);
+            ok._herit_to_hero = HeroInheritInfoOf(to);
+            _c.Reply(_p, InCodes.HeroInheritOk, ok);
+        }
+
+        private static HeroInheritInfo HeroInheritInfoOf(PlayerStore.Hero _hero)
+        {
+            return new HeroInheritInfo
+            {
+                _hero_id = (ushort)_hero.Id, _level = (byte)_hero.Level, _star = (byte)_hero.Star, _rank = (byte)_hero.Rank, _exp = _hero.Exp, _runes = _hero.Runes,
+                _breach_lv = (byte)_hero.Breach, _train_save_attr = _hero.TrainSave, _train_temp_attr = _hero.TrainTemp, _skills_level = _hero.Skills, _weapon_level = (ushort)_hero.WeaponLevel,
+            };
         }
 
         // ---- The backpack ----

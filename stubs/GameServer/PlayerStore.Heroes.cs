@@ -10,13 +10,22 @@ namespace GameServer
     public partial class PlayerStore
     {
         /// <summary>
-        /// The items a new role starts with, by item id: exp books, the shards that summon hero 120
-        /// and star up hero 111, a gold pouch to use, a trinket to sell, refining stones and training stones.
+        /// The items a new role starts with, by item id: exp books (the 10000 one takes a hero to level
+        /// 20, where it may break), the shards that summon hero 120 and star up hero 111, a gold pouch
+        /// to use, a trinket to sell, refining stones (five more than a refine takes, to melt) and
+        /// training stones, and the runes of the first rank's slots (two Ember Runes to compose the third).
         /// </summary>
-        public static readonly Dictionary<int, int> StartItems = new Dictionary<int, int> { { 101, 5 }, { 102, 2 }, { 1911, 40 }, { 1920, 30 }, { 150, 3 }, { 151, 5 }, { 160, 10 }, { 141, 5 } };
+        public static readonly Dictionary<int, int> StartItems = new Dictionary<int, int> { { 101, 5 }, { 102, 2 }, { 1911, 40 }, { 1920, 30 }, { 150, 3 }, { 151, 5 }, { 160, 10 }, { 141, 5 }, { 104, 1 }, { 7001, 1 }, { 7002, 1 }, { 7004, 2 } };
 
-        /// <summary>The equipment a new role starts with in its bag, by item id: a weapon for each hero class.</summary>
-        public static readonly int[] StartEquips = { 6101, 6102, 6103 };
+        /// <summary>
+        /// The equipment a new role starts with in its bag, by item id: a weapon for each hero class, a
+        /// helmet, an armour and a necklace (with the sword a full set for the master window), and five
+        /// old daggers for the smithy to combine.
+        /// </summary>
+        public static readonly int[] StartEquips = { 6101, 6102, 6103, 6104, 6105, 6106, 6106, 6106, 6106, 6106 };
+
+        /// <summary>The star souls a new role starts with in its bag, by item id: one for the first slot and two to feed it.</summary>
+        public static readonly int[] StartStarSouls = { 8001, 8002, 8002 };
 
         public class Equip
         {

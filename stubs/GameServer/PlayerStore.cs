@@ -160,6 +160,7 @@ namespace GameServer
             }
             role.Items = new Dictionary<int, int>(StartItems);
             Array.ForEach(StartEquips, item => role.Equips.Add(new Equip { InstId = role.NextEquipId++, ItemId = item }));
+            Array.ForEach(StartStarSouls, item => role.StarSouls.Add(new StarSoul { InstId = role.NextEquipId++, ItemId = item }));
             _account.Roles.Add(role);
             Save();
             return role;
