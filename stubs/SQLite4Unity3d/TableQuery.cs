@@ -1,5 +1,5 @@
 // Stand-in for SQLite4Unity3d's TableQuery<T> (the SQLite4Unity3d plugin is not in the project): all
-// rows of a class's table, counted with SQL or read one by one as the enumeration goes.
+// rows of a class's table, counted with SQL or read into a list for the enumeration.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -22,9 +22,13 @@ namespace SQLite4Unity3d
             return Connection.ExecuteScalar<int>("select count(*) from \"" + Table.TableName + "\"");
         }
 
+        /// <summary>
+        /// The rows read at once into a list, as sqlite-net's query that is not deferred does: its
+        /// enumerator can be rewound with Reset (RefequipForgeMaster keeps one and rewinds it).
+        /// </summary>
         public IEnumerator<T> GetEnumerator()
         {
-            return Connection.DeferredQuery<T>(Table, "select * from \"" + Table.TableName + "\"").GetEnumerator();
+            return new List<T>(Connection.DeferredQuery<T>(Table, "select * from \"" + Table.TableName + "\"")).GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()
