@@ -357,13 +357,27 @@ namespace StartPlayer
                     return Engine.RunUntil(() => { GameObject go = Find(rest); return go != null && go.activeInHierarchy; }, settings.WaitFrames) ? null : "the object was not shown";
                 case "joystick":
                     return Joystick(rest);
+                case "hold":
+                    {
+                        int split = rest.LastIndexOf(' ');
+                        float seconds;
+                        if (split < 0 || !float.TryParse(rest.Substring(split + 1), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds))
+                        {
+                            return "expected: hold PATH SECONDS";
+                        }
+                        return Click(rest.Substring(0, split), seconds);
+                    }
                 default:
                     return "unknown step";
             }
         }
 
-        /// <summary>Waits until the object at the path is shown and takes taps, then taps it as Unity's input module does (down, up, click).</summary>
-        private string Click(string _path)
+        /// <summary>
+        /// Waits until the object at the path is shown and takes taps, then taps it as Unity's input
+        /// module does (down, up, click); a hold keeps the finger down while _holdSeconds of frames
+        /// run, and the release over the object still clicks it.
+        /// </summary>
+        private string Click(string _path, float _holdSeconds = 0f)
         {
             GameObject target = null;
             if (!Engine.RunUntil(() => (target = Find(_path)) != null && Tappable(target), settings.WaitFrames))
@@ -371,9 +385,13 @@ namespace StartPlayer
                 return target == null ? "no object at that path" : WhyNoTap(target);
             }
             PointerEventData data = new PointerEventData(EventSystem.current) { position = Vector2.zero };
-            Deliver<IPointerDownHandler>(target, h => h.OnPointerDown(data));
-            Deliver<IPointerUpHandler>(target, h => h.OnPointerUp(data));
-            if (!Deliver<IPointerClickHandler>(target, h => h.OnPointerClick(data)))
+            bool down = Deliver<IPointerDownHandler>(target, h => h.OnPointerDown(data));
+            if (_holdSeconds > 0f)
+            {
+                Engine.RunSeconds(_holdSeconds);
+            }
+            bool up = Deliver<IPointerUpHandler>(target, h => h.OnPointerUp(data));
+            if (!Deliver<IPointerClickHandler>(target, h => h.OnPointerClick(data)) && (_holdSeconds <= 0f || !(down || up)))
             {
                 return "nothing there takes a tap";
             }
