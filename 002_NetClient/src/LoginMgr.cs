@@ -760,6 +760,13 @@ public class LoginMgr : Singleton<LoginMgr>
         luckDraw.AddLuckDrawTimerData(_info._timer_set);
         // The guild skills the role has learned (GuildCultivateModel keeps them; a hero's properties count them).
         Singleton<PersistentMgr>.Instance.GetInterface<GuildCultivateModel>().InitGuildSkill(_info._guild_skill);
+        // A hero's rank, break and unique weapon level (with its skills and training once more) through the one loader of those fields, BizHero.ReInstallWithInheritResult, which the hero's snapshot record matches field for field; that loader leaves the rune slots empty.
+        for (int i = 0; i < _info._hero_set.Count; i++)
+        {
+            HeroInfo4 hero = _info._hero_set[i];
+            HeroModule.BizHero.ReInstallWithInheritResult(new HeroInheritInfo { _hero_id = hero._hero_id, _level = hero._level, _star = hero._star, _rank = hero._rank, _exp = hero._exp, _runes = hero._runes ?? string.Empty,
+                _breach_lv = hero._breach_lv, _train_save_attr = hero._train_save_attr, _train_temp_attr = hero._train_temp_attr, _skills_level = hero._skills_level, _weapon_level = hero._weapon_level });
+        }
     }
 
     /// <summary>
