@@ -62,8 +62,8 @@ namespace Tests.Hero
 
             GameServer.PlayerStore store = new GameServer.PlayerStore(session.Folder);
             GameServer.PlayerStore.Role role = store.FindAccount("hero-owner").Roles[0];
-            role.Equips.Add(new GameServer.PlayerStore.Equip { InstId = 7, ItemId = WeaponItemId, Level = 2, HeroId = 111 });
-            role.Equips.Add(new GameServer.PlayerStore.Equip { InstId = 8, ItemId = WeaponItemId });
+            role.Equips.Add(new GameServer.PlayerStore.Equip { InstId = 20, ItemId = WeaponItemId, Level = 2, HeroId = 111 });
+            role.Equips.Add(new GameServer.PlayerStore.Equip { InstId = 21, ItemId = WeaponItemId });
             store.Save();
             session.StartServer();
 
@@ -81,13 +81,14 @@ namespace Tests.Hero
             Assert.Equal(180 + 40 + 40 + 25 + 300, HeroModule.BizHero.GetFightPower(111));
 
             ItemManager items = Singleton<ItemManager>.Instance;
-            Assert.Equal(111, items.HeroEquipDict[7].ActorID);
-            Assert.False(items.EquipBackpackDict[8].IsEquiped);
+            Assert.Equal(111, items.HeroEquipDict[20].ActorID);
+            Assert.False(items.EquipBackpackDict[21].IsEquiped);
             Assert.Equal(5, items.GetItemNum(101));
             Assert.Equal(2, items.GetItemNum(102));
-            // The starting items (two exp books, two heroes' shards, gold pouches, trinkets, refining
-            // and training stones), the three starting pieces of equipment and the weapon in the bag.
-            Assert.Equal(12, items.GetItemStackCount());
+            // The starting items (three exp books, two heroes' shards, gold pouches, trinkets, refining
+            // and training stones, three runes), the ten starting pieces of equipment and the weapon in
+            // the bag.
+            Assert.Equal(23, items.GetItemStackCount());
             Assert.Equal(200, Singleton<GeneralDefine>.Instance.ItemStackLimit);
             Assert.Equal(111, Singleton<CharacterMgr>.Instance.TeamHeadIconId.Value);
         }
