@@ -158,6 +158,13 @@ namespace GameServer
             {
                 role.Heroes.Add(new Hero { Id = _heroId });
             }
+            foreach (string id in _settings.StartHeroes.Split(',', StringSplitOptions.RemoveEmptyEntries))
+            {
+                if (int.Parse(id) != _heroId)
+                {
+                    role.Heroes.Add(new Hero { Id = int.Parse(id) });
+                }
+            }
             role.Items = new Dictionary<int, int>(StartItems);
             Array.ForEach(StartEquips, item => role.Equips.Add(new Equip { InstId = role.NextEquipId++, ItemId = item }));
             _account.Roles.Add(role);

@@ -85,6 +85,8 @@ namespace GameServer
         public int WorldBossHeroId = 9001;
         /// <summary>The world boss fights a role has a day.</summary>
         public int WorldBossAttackTimes = 3;
+        /// <summary>The heroes a new role has besides the one chosen at role creation, "hero id,hero id" (RefActor ids).</summary>
+        public string StartHeroes = string.Empty;
 
         public class Notice
         {
