@@ -109,7 +109,7 @@ namespace GameServer
             // player's progress to reach 100).
             ok._loading_sync = false;
             ok._enable_reconnect = false;
-            ok._take_turns = false;
+            ok._take_turns = fight.TakeTurns;
             ok._player_infos = Loading(fight);
             _c.Reply(_p, InCodes.FSBindClient3Ok, ok);
         }
@@ -221,7 +221,10 @@ namespace GameServer
             foreach (FightPlayer p in fight.Players)
             {
                 FSPlayerInfo3 info = new FSPlayerInfo3 { _player_id = p.PlayerId, _name = p.Name };
-                info._heros.AddRange(p.Heroes);
+                // Taking turns, a client is told all its own heroes (the first leads on the
+                // field) and only the hero another player has on the field.
+                List<FSHero3> onField = fight.TakeTurns ? p.Heroes.FindAll(h => h._is_leader) : p.Heroes;
+                info._heros.AddRange(p == _c.Player ? p.Heroes : onField);
                 if (p == _c.Player)
                 {
                     ok._my_infos = info;
@@ -230,10 +233,10 @@ namespace GameServer
                 {
                     ok._other_player_infos.Add(info);
                 }
-                for (int i = 0; i < p.Heroes.Count; i++)
+                for (int i = 0; i < onField.Count; i++)
                 {
                     // A player's heroes stand side by side at the player's place.
-                    ok._stop_states.Add(new FSStopState { _hero_inst_id = p.Heroes[i]._hero_inst_id, _timestamp = now, _x = p.X + 1.5f * i, _z = p.Z, _rot = p.Rot });
+                    ok._stop_states.Add(new FSStopState { _hero_inst_id = onField[i]._hero_inst_id, _timestamp = now, _x = p.X + 1.5f * i, _z = p.Z, _rot = p.Rot });
                 }
             }
             foreach (FSHero h in fight.Npcs)

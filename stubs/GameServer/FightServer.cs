@@ -202,6 +202,8 @@ namespace GameServer
         /// <summary>The heroes the server places (a world boss), not a player's.</summary>
         public List<FSHero> Npcs = new List<FSHero>();
         public int Seconds;
+        /// <summary>Whether the players' heroes take turns (free PvP): one hero of each player is on the field, the others wait off it.</summary>
+        public bool TakeTurns { get { return Mode == EDungeonType.MeleeBattle; } }
         public Action<Fight> OnEnd;
         public bool Finished;
         /// <summary>Set when the first client is ready: the countdown and the fight's time run from then.</summary>
