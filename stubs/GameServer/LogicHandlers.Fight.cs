@@ -4,8 +4,10 @@
 // WorldBossBeginFight, FreePvPBeginFight) puts the role in the mode's queue, and the players
 // queued together (or, for a duelist who waits alone, a stored role the server places as the
 // opponent) go into one fight on the fight server: each connected player gets
-// EnterBattleFieldNotify with the fight server's address and its place and token. When the fight
-// is over its result is kept for the role until the client asks for it (GetFightResult).
+// EnterBattleFieldNotify with the fight server's address and its place and token. A boss challenge
+// room's leader begins its fight (Boss2BeginFight): the room's members against the room's boss on
+// the boss's map. When the fight is over its result is kept for the role until the client asks for
+// it (GetFightResult).
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -318,11 +320,17 @@ namespace GameServer
             }
             store.Save();
 
+            Fight fight = Host.Fight.Open(_mode, (ushort)_mode, players, npcs, FightOver);
+            SendEnterBattleField(fight, online);
+        }
+
+        /// <summary>Each client player of the fight that is online is sent to the fight server with its place and token.</summary>
+        private static void SendEnterBattleField(Fight _fight, List<LogicConnection> _online)
+        {
             FightServer server = Host.Fight;
-            Fight fight = server.Open(_mode, (ushort)_mode, players, npcs, FightOver);
-            foreach (FightPlayer player in players)
+            foreach (FightPlayer player in _fight.Players)
             {
-                LogicConnection c = player.Client ? online.Find(x => x.Role == player.Role) : null;
+                LogicConnection c = player.Client ? _online.Find(x => x.Role == player.Role) : null;
                 if (c == null)
                 {
                     continue;
@@ -330,11 +338,60 @@ namespace GameServer
                 EnterBattleFieldNotify enter = new EnterBattleFieldNotify();
                 enter._fight_server_addr = server.Address;
                 enter._fight_server_port = (ushort)server.Port;
-                enter._fight_id = fight.Id;
+                enter._fight_id = _fight.Id;
                 enter._token = player.Token;
                 enter._player_id = player.PlayerId;
                 c.Notify(InCodes.EnterBattleFieldNotify, enter);
             }
+        }
+
+        /// <summary>
+        /// The boss challenge room's leader begins the fight once the others are ready: the
+        /// members are told, and the room's members (those online) go into a fight against the
+        /// room's boss on its map (RefbossRaid of the boss and level: actorId, mapId). Each
+        /// member's fight of the day is counted.
+        /// </summary>
+        [Serves(OutCodes.Boss2BeginFight)]
+        private void Boss2BeginFight(LogicConnection _c, Packet _p)
+        {
+            BossRoom room = BossRoomOf(_c.Role);
+            Dictionary<string, string> raid = room == null ? null : HeroConfig.Row("RefbossRaid", "id", room.BossId * 100 + room.BossLevel);
+            if (room == null || room.Leader != _c.Role.PlayerId || Host.Fight == null || raid == null
+                || Array.Exists(room.Slots, id => id != 0 && id != room.Leader && !room.Ready.Contains(id)))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            ModesNewDay(_c.Role);
+            if (_c.Role.BossFightsToday >= settings.BossDailyFights)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            _c.Reply(_p, InCodes.OpOk, null);
+            BossTell(room, _c.Role, InCodes.Boss2BeginFightNotify, new Boss2BeginFightNotify());
+
+            List<LogicConnection> online = InWorld();
+            List<FightPlayer> players = new List<FightPlayer>();
+            foreach (uint id in room.Slots)
+            {
+                LogicConnection c = id == 0 ? null : online.Find(x => x.Role.PlayerId == id);
+                if (c == null || c.Role.Heroes.Count == 0)
+                {
+                    continue;
+                }
+                FightPlayer player = FightPlayerOf(c.Role, 1, true);
+                player.X = 4f * players.Count - 4f;
+                player.Z = -8f;
+                players.Add(player);
+                ModesNewDay(c.Role);
+                c.Role.BossFightsToday++;
+                c.Role.LastBoss = room.BossId * 100 + room.BossLevel;
+            }
+            store.Save();
+            List<FSHero> boss = new List<FSHero> { new FSHero { _hero_id = (ushort)HeroConfig.Int(raid, "actorId"), _level = (byte)room.BossLevel, _hp = FightHandlers.HeroHp * 100, _hp_max = FightHandlers.HeroHp * 100, _camp = 2 } };
+            Fight fight = Host.Fight.Open(EDungeonType.BossInvade, (ushort)HeroConfig.Int(raid, "mapId"), players, boss, FightOver);
+            SendEnterBattleField(fight, online);
         }
 
         /// <summary>A role as a fight's player: its heroes (the first leads), on a side.</summary>
@@ -396,6 +453,9 @@ namespace GameServer
                         case EDungeonType.MeleeBattle:
                             record.Score = (int)player.Role.FreePvPScore;
                             break;
+                        case EDungeonType.BossInvade:
+                            record.Boss = player.Role.LastBoss;
+                            break;
                     }
                     foreach (FightPlayer side in _fight.Players)
                     {
@@ -414,13 +474,26 @@ namespace GameServer
         private void GetFightResult(LogicConnection _c, Packet _p)
         {
             PlayerStore.FightRecord record = _c.Role != null ? _c.Role.LastFight : null;
-            if (record == null || record.Mode != (int)EDungeonType.Duelist)
+            if (record == null || (record.Mode != (int)EDungeonType.Duelist && record.Mode != (int)EDungeonType.BossInvade))
             {
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
             }
             _c.Role.LastFight = null;
             store.Save();
+            if (record.Mode == (int)EDungeonType.BossInvade)
+            {
+                // The boss stands (no one is hurt in the stand-in's fights): its level stays.
+                BossFightResult boss = new BossFightResult { _boss_id = (ushort)(record.Boss / 100), _boss_level = (byte)(record.Boss % 100), _new_boss_level = (byte)(record.Boss % 100), _win = record.Win };
+                foreach (PlayerStore.FightSide side in record.Sides)
+                {
+                    BossPlayerStat stat = new BossPlayerStat { _gid = ServerNumber, _player_id = side.PlayerId, _name = side.Name };
+                    side.HeroIds.ForEach(id => stat._hero_stats.Add(new BossPlayerHeroStat { _hero_id = (ushort)id, _hurt = 0 }));
+                    boss._player_stats.Add(stat);
+                }
+                _c.Reply(_p, InCodes.BossFightResult, boss);
+                return;
+            }
             DuelistFightResult result = new DuelistFightResult();
             result._win = record.Win;
             result._add_score = (short)record.AddScore;

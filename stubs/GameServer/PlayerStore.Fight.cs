@@ -1,6 +1,6 @@
 // Stand-in for the game's servers: a role's part in the real-time modes (duelist, world boss, free
-// PvP): the scores and counts their scene queries show, and the result of the role's last fight
-// until the client asks for it (GetFightResult).
+// PvP, boss challenge): the scores and counts their scene queries show, and the result of the
+// role's last fight until the client asks for it (GetFightResult).
 using System;
 using System.Collections.Generic;
 
@@ -36,6 +36,8 @@ namespace GameServer
             public uint FreePvPKilled;
             /// <summary>The result of the role's last real-time fight, until GetFightResult hands it out; null when there is none.</summary>
             public FightRecord LastFight;
+            /// <summary>Boss challenge: the boss and level (boss id * 100 + level, RefbossRaid's id) of the role's last fight.</summary>
+            public int LastBoss;
         }
 
         /// <summary>How a real-time fight ended for one role.</summary>
@@ -46,6 +48,8 @@ namespace GameServer
             public bool Win;
             public int AddScore;
             public int Score;
+            /// <summary>Boss challenge: the boss and level fought (boss id * 100 + level).</summary>
+            public int Boss;
             /// <summary>Each side of the fight: the player's name, role id and heroes (hero id, hurt).</summary>
             public List<FightSide> Sides = new List<FightSide>();
         }
