@@ -248,6 +248,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr> {
         }
 
         //1、PreLoadNetHeros
+        yield return CoDelegator.Coroutine(this.T_DoPreLoad(_onProgress));
 
         _onProgress(bProgress); yield return null;
         BattleObjPreloadingController.Instance.controll(delegate () {

@@ -214,9 +214,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
 
         I_GS = (uint)EDungeonStage.EnterBattleField;
 
-        // Preloading runs as a coroutine alongside session creation, and neither waits for the
-        // other.
-        CatGame.Instance.StartCoroutine(T_DoPreLoad(_onProgress));
+        // The heroes are preloaded in the fight's stage (PreLoad): their actors belong to its scene.
 
         // 预置军团配置
         LegionManager.Instance.DungeonEnteringData();
