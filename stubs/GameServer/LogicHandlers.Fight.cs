@@ -17,9 +17,6 @@ namespace GameServer
 {
     public partial class LogicHandlers
     {
-        /// <summary>How long a queued player waits for others to join before the fight opens.</summary>
-        public const int MatchWaitMs = 10000;
-
         /// <summary>The roles waiting for a fight, by mode, in the order they asked.</summary>
         private readonly Dictionary<EDungeonType, List<PlayerStore.Role>> fightQueues = new Dictionary<EDungeonType, List<PlayerStore.Role>>();
 
@@ -211,7 +208,7 @@ namespace GameServer
             if (queue.Count == 1)
             {
                 FightServer server = Host.Fight;
-                Task.Delay(MatchWaitMs).ContinueWith(_ =>
+                Task.Delay(settings.FightMatchSeconds * 1000).ContinueWith(_ =>
                 {
                     lock (store.Lock)
                     {

@@ -87,6 +87,8 @@ namespace GameServer
         public int WorldBossAttackTimes = 3;
         /// <summary>The heroes a new role has besides the one chosen at role creation, "hero id,hero id" (RefActor ids).</summary>
         public string StartHeroes = string.Empty;
+        /// <summary>How long, in seconds, a queued real-time fight waits for more players before it opens.</summary>
+        public int FightMatchSeconds = 10;
 
         public class Notice
         {

@@ -1,0 +1,187 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Threading;
+using NetClient;
+using Tests.Config;
+using Tests.Core;
+using Tests.Modes;
+using Xunit;
+
+namespace Tests.Fight
+{
+    // The real-time modes' begin requests through the game's own models, logged in to the logic
+    // server stand-in (ModesSession): the request goes out as the game sends it, the logic server
+    // opens the fight on the fight server and sends EnterBattleFieldNotify, and the mode's model
+    // hands it to NetBattleMgr, whose fight session binds and loads the fight's map.
+    [Collection("Engine")]
+    public class FightJobTests : IClassFixture<ShippedConfigData>
+    {
+        readonly ShippedConfigData data;
+
+        public FightJobTests(ShippedConfigData _data)
+        {
+            data = _data;
+        }
+
+        static T Model<T>() where T : class
+        {
+            return Singleton<PersistentMgr>.Instance.GetInterface<T>();
+        }
+
+        // The game's frames for both sessions (CatGame's Update, which stays off here), until _done.
+        static void Pump(Func<bool> _done)
+        {
+            DateTime end = DateTime.Now.AddSeconds(15);
+            while (!_done() && DateTime.Now < end)
+            {
+                LogicSession.Instance.OnFrameUpdate();
+                FightSession.Instance.OnFrameUpdate();
+                UnityEngine.Engine.Tick();
+                Thread.Sleep(2);
+            }
+            Assert.True(_done(), "timed out");
+        }
+
+        // NetBattleMgr's clearing also clears the fight's player data (PlayerMgr). The fighters'
+        // models and the fight's level come from the project's asset folders (blank placeholders),
+        // as the Player's debug config asset sets it.
+        static void StartFight()
+        {
+            Singleton<PlayerMgr>.Instance.Init();
+            DebugAsset.Use_localMobAssets = true;
+            DebugAsset.Use_localEffectAssets = true;
+            DebugAsset.Use_localLevelAssets = true;
+            DebugAsset.Use_localDungeonStaticAssets = true;
+        }
+
+        // After the session: the fight and the stage it was loading are dropped (the next test
+        // loads its own: a load left running would keep StageMgr loading).
+        static void EndFight()
+        {
+            Singleton<NetBattleMgr>.Instance.Clear();
+            FightSession.Instance.Destroy();
+            UnityEngine.Engine.Reset();
+            typeof(Singleton<StageMgr>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            DebugAsset.Use_localMobAssets = false;
+            DebugAsset.Use_localEffectAssets = false;
+            DebugAsset.Use_localLevelAssets = false;
+            DebugAsset.Use_localDungeonStaticAssets = false;
+        }
+
+        // The boss challenge room's leader begins its fight: the fight of the room's boss and
+        // level is on the boss's map (RefbossRaid 101: map 3), entered as the boss challenge's
+        // dungeon, and the day's fight is counted.
+        [Fact]
+        public void BossChallengeLeaderBeginsTheFightOnTheBossMap()
+        {
+            try
+            {
+                using (ModesSession session = new ModesSession(data))
+                {
+                    StartFight();
+                    BossChallengeModel boss = Model<BossChallengeModel>();
+                    bool done = false;
+                    boss.RequestQueryBossChallengeInfo(ok => done = ok);
+                    Pump(() => done);
+                    done = false;
+                    boss.RequestCreateRoom(1, 1, 1, ok => done = ok);
+                    Pump(() => done);
+
+                    DungeonStage.stageData = null;
+                    bool? begun = null;
+                    boss.RequestFight(ok => begun = ok);
+                    Pump(() => DungeonStage.stageData != null);
+                    Assert.True(begun);
+                    Assert.Equal(3, DungeonStage.stageData.Id);
+                    Assert.Equal(EDungeonType.BossInvade, Singleton<DungeonMgr>.Instance.EDungeonType);
+                    NetPlayerInfo mine;
+                    Assert.True(Singleton<NetBattleMgr>.Instance.MyNetPlayers(out mine));
+                    Assert.Equal("Challenger", mine.Name);
+                    Assert.Equal(1, session.Stored("Challenger").BossFightsToday);
+                }
+            }
+            finally
+            {
+                EndFight();
+            }
+        }
+
+        // The fight's heroes are preloaded once its stage is there: the world boss (its map's
+        // hero, RefNetBattleSeting 16) stands preloaded in the loaded fight stage, not made in the
+        // scene the player left (where no dungeon stage is, and which the stage load clears). The
+        // fight's one player brings no heroes of its own.
+        [Fact]
+        public void TheFightsHeroesArePreloadedInTheFightsStage()
+        {
+            try
+            {
+                using (ModesSession session = new ModesSession(data))
+                {
+                    StartFight();
+                    List<GameServer.FightPlayer> players = new List<GameServer.FightPlayer> { new GameServer.FightPlayer { Name = "Challenger", Camp = 1, Level = 20 } };
+                    List<FSHero> boss = new List<FSHero> { new FSHero { _hero_id = 9001, _hp = 1000000, _hp_max = 1000000, _camp = 2 } };
+                    GameServer.Fight fight = GameServer.Host.Fight.Open(EDungeonType.WorldBoss, (ushort)EDungeonType.WorldBoss, players, boss, null);
+                    Model<WorldBossModel>().JoinFightQueue();
+                    PlayerData.Push(InCodes.EnterBattleFieldNotify, new EnterBattleFieldNotify
+                    {
+                        _fight_server_addr = "127.0.0.1",
+                        _fight_server_port = (ushort)session.Ports.Fight,
+                        _fight_id = fight.Id,
+                        _token = players[0].Token,
+                        _player_id = players[0].PlayerId,
+                    });
+
+                    // NetBattleMgr's preloaded actors by hero id, until the fight's Load takes them.
+                    var preloaded = (Dictionary<ushort, List<ActorInfo>>)typeof(NetBattleMgr).GetField("d_actorInfosPreLoad", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Singleton<NetBattleMgr>.Instance);
+                    List<ActorInfo> bosses = null;
+                    Pump(() => Singleton<StageMgr>.Instance.Stage is MultiDungeonStage && preloaded.TryGetValue(9001, out bosses) && bosses.Exists(a => a.Actor != null));
+                }
+            }
+            finally
+            {
+                EndFight();
+            }
+        }
+
+        // Free PvP (melee) with a full team: the scene's grade and the open hours come from the
+        // config data, so the model lets the player challenge; the begin request queues the role
+        // and, the wait over, the melee's map is entered.
+        [Fact]
+        public void MeleeIsOpenAndItsBeginEntersTheMeleeMap()
+        {
+            try
+            {
+                using (ModesSession session = new ModesSession(data, role =>
+                {
+                    role.Heroes.Add(new GameServer.PlayerStore.Hero { Id = 120 });
+                    role.Heroes.Add(new GameServer.PlayerStore.Hero { Id = 129 });
+                }))
+                {
+                    StartFight();
+                    session.Settings.FightMatchSeconds = 1;
+                    TangledWarfareModel melee = Model<TangledWarfareModel>();
+                    bool done = false;
+                    melee.Send_FreePvPQueryScene(ok => done = ok);
+                    Pump(() => done);
+                    melee.InitConfig();
+                    Assert.Equal(1, melee.Ranking);
+                    Assert.Equal("MeleeGrade_1", melee.RankTitle);
+                    Assert.Equal(TangledWarfareModel.E_ChallengeStatu.Ok, melee.GetChallengeStatu());
+
+                    DungeonStage.stageData = null;
+                    InCodes? queued = null;
+                    Model<MeleeBattleModel>().JoinFightQueue((s, r) => queued = r.InCode);
+                    Pump(() => DungeonStage.stageData != null);
+                    Assert.Equal(InCodes.OpOk, queued);
+                    Assert.Equal(17, DungeonStage.stageData.Id);
+                    Assert.Equal(EDungeonType.MeleeBattle, Singleton<DungeonMgr>.Instance.EDungeonType);
+                }
+            }
+            finally
+            {
+                EndFight();
+            }
+        }
+    }
+}
