@@ -10,7 +10,8 @@ namespace Tests.Hero
     [Collection("Engine")]
     public class HeroPropertiesTests : IClassFixture<ShippedConfigData>
     {
-        const int HeroId = 9101;
+        // An actor id no shipped row has (9101 is the boss challenge's boss, which a fight test may have read first)
+        const int HeroId = 9191;
         const int WeaponItemId = 9501;
 
         public HeroPropertiesTests(ShippedConfigData data)
