@@ -7,7 +7,10 @@
 // EnterBattleFieldNotify with the fight server's address and its place and token. A boss challenge
 // room's leader begins its fight (Boss2BeginFight): the room's members against the room's boss on
 // the boss's map. When the fight is over its result is kept for the role until the client asks for
-// it (GetFightResult).
+// it (GetFightResult). Guild war 5v5 (the war's fight stage, setting GuildWarStage 3): a member
+// takes a slot of a squad (GuildFightPrepareJoin), and the two paired guilds' members in that squad
+// go into one fight on the fight server's guild war path; its end is told to both guilds'
+// members as the squad's result (GuildFightOverNotify).
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -170,6 +173,228 @@ namespace GameServer
         private void FreePvPCancelFight(LogicConnection _c, Packet _p)
         {
             LeaveQueue(_c, _p, EDungeonType.MeleeBattle);
+        }
+        #endregion
+
+        #region Guild war 5v5
+        /// <summary>A guild's squads in the war's fight stage (the prepare window's three entrances), five slots each.</summary>
+        public const int WarSquads = 3;
+        public const int WarSquadSlots = 5;
+
+        /// <summary>The members placed in the guilds' squads, by guild id and squad (1-3): the player id in each slot (0: free).</summary>
+        private readonly Dictionary<uint, uint[][]> warSquads = new Dictionary<uint, uint[][]>();
+
+        private uint[][] WarSquadsOf(PlayerStore.Guild _guild)
+        {
+            uint[][] squads;
+            if (!warSquads.TryGetValue(_guild.Id, out squads))
+            {
+                squads = new uint[WarSquads][];
+                for (int i = 0; i < WarSquads; i++)
+                {
+                    squads[i] = new uint[WarSquadSlots];
+                }
+                warSquads[_guild.Id] = squads;
+            }
+            return squads;
+        }
+
+        /// <summary>The guild the role's guild fights this week: the guilds signed up are paired in their order (first with second, third with fourth); null without one.</summary>
+        private PlayerStore.Guild WarOpponent(PlayerStore.Guild _guild)
+        {
+            List<PlayerStore.Guild> enrolled = WarEnrolled();
+            int i = enrolled.IndexOf(_guild);
+            int other = i ^ 1;
+            return i < 0 || other >= enrolled.Count ? null : enrolled[other];
+        }
+
+        /// <summary>
+        /// The war's fight stage (type 3, with the setting GuildWarStage 3): the role's guild first,
+        /// then its opponent (id 0: none), each with the members placed in its squads.
+        /// </summary>
+        private void GuildWarFightStage(LogicConnection _c, Packet _p, PlayerStore.Guild _guild)
+        {
+            PlayerStore.Guild opponent = WarOpponent(_guild);
+            string json = string.Format("{{\"type\":3,\"stage\":1,\"cd\":{0},\"data\":[{1},{2}]}}", SecondsToWeekEnd(), WarSide(_guild), opponent == null ? "{\"id\":0}" : WarSide(opponent));
+            _c.Reply(_p, InCodes.GuildFightInfoQueryOk, new GuildFightInfoQueryOk { _data_json = json });
+        }
+
+        private string WarSide(PlayerStore.Guild _guild)
+        {
+            List<string> counts = new List<string>();
+            foreach (uint[] squad in WarSquadsOf(_guild))
+            {
+                counts.Add(Array.FindAll(squad, id => id != 0).Length.ToString());
+            }
+            return string.Format("{{\"id\":{0},\"level\":{1},\"icon\":{2},\"name\":{3},\"count\":[{4}]}}", _guild.Id, _guild.Level, _guild.Icon, System.Text.Json.JsonSerializer.Serialize(_guild.Name), string.Join(",", counts));
+        }
+
+        private static List<GuildFightHeroInfo> WarHeroes(PlayerStore.Role _role)
+        {
+            List<GuildFightHeroInfo> heroes = new List<GuildFightHeroInfo>();
+            for (int i = 0; i < _role.Heroes.Count && i < 3; i++)
+            {
+                heroes.Add(new GuildFightHeroInfo { _hero_id = (ushort)_role.Heroes[i].Id, _level = (ushort)_role.Heroes[i].Level, _star = (byte)_role.Heroes[i].Star, _rank = (byte)_role.Heroes[i].Rank });
+            }
+            return heroes;
+        }
+
+        /// <summary>The members the role's guild has placed in a squad.</summary>
+        [Serves(OutCodes.GuildFightTeamList)]
+        private void GuildFightTeamList(LogicConnection _c, Packet _p)
+        {
+            GuildFightTeamList body = LogicConnection.Unpack<GuildFightTeamList>(_p);
+            PlayerStore.Guild guild = GuildOf(_c);
+            if (guild == null || body == null || body._squad_id < 1 || body._squad_id > WarSquads)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            uint[] squad = WarSquadsOf(guild)[body._squad_id - 1];
+            GuildFightTeamListOk ok = new GuildFightTeamListOk();
+            for (int i = 0; i < squad.Length; i++)
+            {
+                PlayerStore.Role r = squad[i] == 0 ? null : ModesRole(squad[i]);
+                if (r != null)
+                {
+                    ok._list.Add(new GuildFightTeamInfo { _player_id = r.PlayerId, _name = r.Name, _slot = (byte)(i + 1), _heros = WarHeroes(r) });
+                }
+            }
+            _c.Reply(_p, InCodes.GuildFightTeamListOk, ok);
+        }
+
+        /// <summary>
+        /// A member takes a free slot of a squad in the war's fight stage (its guild has an
+        /// opponent; one slot a member): the guild's other members are told, and the squad's
+        /// fight against the opponent's same squad opens FightMatchSeconds after its first member
+        /// came (each side's members then in the squad, on the fight server's guild war path).
+        /// </summary>
+        [Serves(OutCodes.GuildFightPrepareJoin)]
+        private void GuildFightPrepareJoin(LogicConnection _c, Packet _p)
+        {
+            GuildFightPrepareJoin body = LogicConnection.Unpack<GuildFightPrepareJoin>(_p);
+            PlayerStore.Guild guild = GuildOf(_c);
+            PlayerStore.Guild opponent = guild == null ? null : WarOpponent(guild);
+            if (body == null || opponent == null || settings.GuildWarStage != 3 || Host.Fight == null || _c.Role.Heroes.Count == 0
+                || body._squad_id < 1 || body._squad_id > WarSquads || body._slot < 1 || body._slot > WarSquadSlots)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            uint[][] squads = WarSquadsOf(guild);
+            uint[] squad = squads[body._squad_id - 1];
+            if (squad[body._slot - 1] != 0 || Array.Exists(squads, s => Array.IndexOf(s, _c.Role.PlayerId) >= 0))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            bool first = !Array.Exists(squad, id => id != 0) && !Array.Exists(WarSquadsOf(opponent)[body._squad_id - 1], id => id != 0);
+            squad[body._slot - 1] = _c.Role.PlayerId;
+            Log.Info(string.Format("logic: {0} takes slot {1} of {2}'s squad {3}", _c.Role.Name, body._slot, guild.Name, body._squad_id));
+            _c.Reply(_p, InCodes.OpOk, null);
+            GuildFightPrepareJoinNotify joined = new GuildFightPrepareJoinNotify { _player_id = _c.Role.PlayerId, _name = _c.Role.Name, _squad_id = body._squad_id, _slot = body._slot, _heros = WarHeroes(_c.Role) };
+            foreach (LogicConnection c in InWorld())
+            {
+                if (c != _c && guild.Members.Exists(m => m.PlayerId == c.Role.PlayerId))
+                {
+                    c.Notify(InCodes.GuildFightPrepareJoinNotify, joined);
+                }
+            }
+            if (first)
+            {
+                FightServer server = Host.Fight;
+                int squadId = body._squad_id;
+                Task.Delay(settings.FightMatchSeconds * 1000).ContinueWith(_ =>
+                {
+                    lock (store.Lock)
+                    {
+                        if (Host.Fight == server)
+                        {
+                            OpenGuildWarFight(guild, opponent, squadId);
+                        }
+                    }
+                });
+            }
+        }
+
+        /// <summary>A member leaves its squad's slot.</summary>
+        [Serves(OutCodes.GuildFightPrepareExit)]
+        private void GuildFightPrepareExit(LogicConnection _c, Packet _p)
+        {
+            PlayerStore.Guild guild = GuildOf(_c);
+            bool left = false;
+            if (guild != null)
+            {
+                foreach (uint[] squad in WarSquadsOf(guild))
+                {
+                    int i = Array.IndexOf(squad, _c.Role.PlayerId);
+                    if (i >= 0)
+                    {
+                        squad[i] = 0;
+                        left = true;
+                    }
+                }
+            }
+            _c.Reply(_p, left ? InCodes.OpOk : InCodes.OpNg, null);
+        }
+
+        /// <summary>
+        /// The squad's fight: the online members of the two guilds' squads (the red side the guild
+        /// whose member came first, camp 1; the blue side camp 2) on the guild war's map; the
+        /// squads are then empty for the next fight. Callers hold store.Lock.
+        /// </summary>
+        private void OpenGuildWarFight(PlayerStore.Guild _red, PlayerStore.Guild _blue, int _squad)
+        {
+            List<LogicConnection> online = InWorld();
+            List<FightPlayer> players = new List<FightPlayer>();
+            PlayerStore.Guild[] sides = { _red, _blue };
+            for (int side = 0; side < sides.Length; side++)
+            {
+                uint[] squad = WarSquadsOf(sides[side])[_squad - 1];
+                for (int i = 0; i < squad.Length; i++)
+                {
+                    LogicConnection c = squad[i] == 0 ? null : online.Find(x => x.Role.PlayerId == squad[i]);
+                    squad[i] = 0;
+                    if (c == null || c.Role.Heroes.Count == 0)
+                    {
+                        continue;
+                    }
+                    FightPlayer player = FightPlayerOf(c.Role, (byte)(side + 1), true);
+                    player.GuildId = sides[side].Id;
+                    player.GuildName = sides[side].Name;
+                    player.GuildIcon = (byte)sides[side].Icon;
+                    player.X = 3f * i - 6f;
+                    player.Z = side == 0 ? -8f : 8f;
+                    player.Rot = side == 0 ? 0f : 180f;
+                    players.Add(player);
+                }
+            }
+            if (players.Count == 0)
+            {
+                return;
+            }
+            Fight fight = Host.Fight.Open(EDungeonType.GuildWar5V5, (ushort)EDungeonType.GuildWar5V5, players, null, f => GuildWarFightOver(_red, _blue, _squad));
+            SendEnterBattleField(fight, online);
+        }
+
+        /// <summary>
+        /// A squad's fight is over (the fight server's thread): the two guilds' members online are
+        /// told the squad's result (GuildFightOverNotify); no side wins a fight the stand-in does
+        /// not judge.
+        /// </summary>
+        private void GuildWarFightOver(PlayerStore.Guild _red, PlayerStore.Guild _blue, int _squad)
+        {
+            lock (store.Lock)
+            {
+                GuildFightOverNotify over = new GuildFightOverNotify { _squad_id = (byte)_squad, _win = false };
+                foreach (LogicConnection c in InWorld())
+                {
+                    if (_red.Members.Exists(m => m.PlayerId == c.Role.PlayerId) || _blue.Members.Exists(m => m.PlayerId == c.Role.PlayerId))
+                    {
+                        c.Notify(InCodes.GuildFightOverNotify, over);
+                    }
+                }
+            }
         }
         #endregion
 

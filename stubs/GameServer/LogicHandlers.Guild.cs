@@ -1057,9 +1057,9 @@ namespace GameServer
 
         #region Guild war: the sign-up
         /// <summary>
-        /// The guild war as this server runs it: always in its sign-up stage (type 1), the guilds
+        /// The guild war as this server runs it: in its sign-up stage (type 1), the guilds
         /// signed up this week ranked by their members' weekly contribution, the stage's seconds left
-        /// to the week's end.
+        /// to the week's end; with the setting GuildWarStage 3, in its fight stage instead.
         /// </summary>
         [Serves(OutCodes.GuildFightInfoQuery)]
         private void GuildFightInfoQuery(LogicConnection _c, Packet _p)
@@ -1067,6 +1067,12 @@ namespace GameServer
             if (GuildOf(_c) == null)
             {
                 Ng2(_c, _p, 0);
+                return;
+            }
+            if (settings.GuildWarStage == 3)
+            {
+                // The war's fight stage, with the 5v5 squads (LogicHandlers.Fight.cs).
+                GuildWarFightStage(_c, _p, GuildOf(_c));
                 return;
             }
             List<PlayerStore.Guild> enrolled = WarEnrolled();

@@ -89,6 +89,8 @@ namespace GameServer
         public string StartHeroes = string.Empty;
         /// <summary>How long, in seconds, a queued real-time fight waits for more players before it opens.</summary>
         public int FightMatchSeconds = 10;
+        /// <summary>The guild war's stage (GuildFightInfoQuery's type): 1 the sign-up; 3 its fight stage, the guilds signed up paired, their 5v5 squads.</summary>
+        public int GuildWarStage = 1;
 
         public class Notice
         {

@@ -183,5 +183,75 @@ namespace Tests.Fight
                 EndFight();
             }
         }
+            // Guild war 5v5 in its fight stage (GuildWarStage 3), the player's guild and another
+        // signed up this week: in the guild scene, the player takes the first slot of the first
+        // squad; the squad's fight opens on the fight server's guild war path (its bind names the
+        // guilds), the 5v5 map is entered, and at the fight's end the squad's result reaches the
+        // guild war's model (2: not won).
+        [Fact]
+        public void GuildWarSquadSlotOpensTheFiveVersusFiveFightAndItsResultComes()
+        {
+            try
+            {
+                using (ModesSession session = new ModesSession(data, (store, role) =>
+                {
+                    DateTime monday = DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7));
+                    long week = new DateTimeOffset(monday).ToUnixTimeSeconds();
+                    GameServer.PlayerStore.Guild hawks = store.NewGuild("Hawks", 1);
+                    hawks.Members.Add(new GameServer.PlayerStore.GuildMember { PlayerId = role.PlayerId, Job = 1 });
+                    hawks.WarWeek = week;
+                    GameServer.PlayerStore.Guild ravens = store.NewGuild("Ravens", 2);
+                    ravens.Members.Add(new GameServer.PlayerStore.GuildMember { PlayerId = store.FindAccount("rival").Roles[0].PlayerId, Job = 1 });
+                    ravens.WarWeek = week;
+                }, "Rival"))
+                {
+                    StartFight();
+                    session.Settings.GuildWarStage = 3;
+                    session.Settings.FightMatchSeconds = 1;
+                    session.Settings.FightSeconds = 1;
+                    DungeonStage.stageData = null;
+                    SingletonMonoBehaviour<CatGame>.Instance.EnterGuildStage();
+                    Pump(() => DungeonStage.stageData != null && Singleton<StageMgr>.Instance.Stage is DungeonStage);
+                    Assert.Equal(EDungeonType.Guild, Singleton<DungeonMgr>.Instance.EDungeonType);
+
+                    GuildCompetitionModel war = Model<GuildCompetitionModel>();
+                    bool? ok = null;
+                    war.QueryGuildFightInfo(x => ok = x);
+                    Pump(() => ok.HasValue);
+                    Assert.Equal(GuildStageType.FightInfo, war.StageType);
+                    ok = null;
+                    war.QueryGuildFightTeamList(1, x => ok = x);
+                    Pump(() => ok.HasValue);
+                    Assert.True(ok);
+                    DungeonStage.stageData = null;
+                    ok = null;
+                    war.QueryGuildFightPrepareJoin(1, x => ok = x);
+                    Pump(() => DungeonStage.stageData != null);
+                    Assert.True(ok);
+                    Assert.Equal(10, DungeonStage.stageData.Id);
+                    Assert.Equal(EDungeonType.GuildWar5V5, Singleton<DungeonMgr>.Instance.EDungeonType);
+                    NetPlayerInfo mine;
+                    Assert.True(Singleton<NetBattleMgr>.Instance.MyNetPlayers(out mine));
+                    Assert.Equal("Hawks", mine.GuildName);
+
+                    // The fight's end: once the player is ready the fight runs its second and the
+                    // logic server tells the squad's result. (The fight session is no longer
+                    // dispatched: the heroes' actors the ready reply makes need the battle's skill
+                    // and model data, which this branch has not got.)
+                    DateTime end = DateTime.Now.AddSeconds(15);
+                    while (!(war.GuildResultList.Count > 0 && war.GuildResultList[0] == 2) && DateTime.Now < end)
+                    {
+                        LogicSession.Instance.OnFrameUpdate();
+                        UnityEngine.Engine.Tick();
+                        Thread.Sleep(2);
+                    }
+                    Assert.Equal(2, war.GuildResultList[0]);
+                }
+            }
+            finally
+            {
+                EndFight();
+            }
+        }
     }
 }

@@ -20,12 +20,18 @@ namespace Tests.Modes
         public readonly GameServer.Host.Ports Ports;
         public readonly GameServer.Settings Settings;
 
-        public ModesSession(ShippedConfigData _data, params string[] _others) : this(_data, null, _others)
+        public ModesSession(ShippedConfigData _data, params string[] _others) : this(_data, (Action<GameServer.PlayerStore.Role>)null, _others)
         {
         }
 
         // _player: what the player's role holds before the login.
         public ModesSession(ShippedConfigData _data, Action<GameServer.PlayerStore.Role> _player, params string[] _others)
+            : this(_data, (_store, _role) => _player?.Invoke(_role), _others)
+        {
+        }
+
+        // _world: what the server's player data holds before the login (the player's role given).
+        public ModesSession(ShippedConfigData _data, Action<GameServer.PlayerStore, GameServer.PlayerStore.Role> _world, params string[] _others)
         {
             Directory.CreateDirectory(folder);
             Settings = new GameServer.Settings { DataFolder = folder, StartLevel = 20, StartVigour = 30, StartEnergy = 60 };
@@ -35,9 +41,9 @@ namespace Tests.Modes
                 store.CreateRole(store.CreateAccount(other.ToLowerInvariant(), "pw"), Settings.ServerId, other, 11, 1, 111, Settings);
             }
             GameServer.PlayerStore.Role role = store.CreateRole(store.CreateAccount("challenger", "pw"), Settings.ServerId, "Challenger", 11, 1, 111, Settings);
-            if (_player != null)
+            if (_world != null)
             {
-                _player(role);
+                _world(store, role);
             }
             store.Save();
             Ports = GameServer.Host.Start(Settings);
