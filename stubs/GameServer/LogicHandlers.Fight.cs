@@ -4,8 +4,13 @@
 // WorldBossBeginFight, FreePvPBeginFight) puts the role in the mode's queue, and the players
 // queued together (or, for a duelist who waits alone, a stored role the server places as the
 // opponent) go into one fight on the fight server: each connected player gets
-// EnterBattleFieldNotify with the fight server's address and its place and token. When the fight
-// is over its result is kept for the role until the client asks for it (GetFightResult).
+// EnterBattleFieldNotify with the fight server's address and its place and token. A boss challenge
+// room's leader begins its fight (Boss2BeginFight): the room's members against the room's boss on
+// the boss's map. When the fight is over its result is kept for the role until the client asks for
+// it (GetFightResult). Guild war 5v5 (the war's fight stage, setting GuildWarStage 3): a member
+// takes a slot of a squad (GuildFightPrepareJoin), and the two paired guilds' members in that squad
+// go into one fight on the fight server's guild war path; its end is told to both guilds'
+// members as the squad's result (GuildFightOverNotify).
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -15,9 +20,6 @@ namespace GameServer
 {
     public partial class LogicHandlers
     {
-        /// <summary>How long a queued player waits for others to join before the fight opens.</summary>
-        public const int MatchWaitMs = 10000;
-
         /// <summary>The roles waiting for a fight, by mode, in the order they asked.</summary>
         private readonly Dictionary<EDungeonType, List<PlayerStore.Role>> fightQueues = new Dictionary<EDungeonType, List<PlayerStore.Role>>();
 
@@ -174,6 +176,228 @@ namespace GameServer
         }
         #endregion
 
+        #region Guild war 5v5
+        /// <summary>A guild's squads in the war's fight stage (the prepare window's three entrances), five slots each.</summary>
+        public const int WarSquads = 3;
+        public const int WarSquadSlots = 5;
+
+        /// <summary>The members placed in the guilds' squads, by guild id and squad (1-3): the player id in each slot (0: free).</summary>
+        private readonly Dictionary<uint, uint[][]> warSquads = new Dictionary<uint, uint[][]>();
+
+        private uint[][] WarSquadsOf(PlayerStore.Guild _guild)
+        {
+            uint[][] squads;
+            if (!warSquads.TryGetValue(_guild.Id, out squads))
+            {
+                squads = new uint[WarSquads][];
+                for (int i = 0; i < WarSquads; i++)
+                {
+                    squads[i] = new uint[WarSquadSlots];
+                }
+                warSquads[_guild.Id] = squads;
+            }
+            return squads;
+        }
+
+        /// <summary>The guild the role's guild fights this week: the guilds signed up are paired in their order (first with second, third with fourth); null without one.</summary>
+        private PlayerStore.Guild WarOpponent(PlayerStore.Guild _guild)
+        {
+            List<PlayerStore.Guild> enrolled = WarEnrolled();
+            int i = enrolled.IndexOf(_guild);
+            int other = i ^ 1;
+            return i < 0 || other >= enrolled.Count ? null : enrolled[other];
+        }
+
+        /// <summary>
+        /// The war's fight stage (type 3, with the setting GuildWarStage 3): the role's guild first,
+        /// then its opponent (id 0: none), each with the members placed in its squads.
+        /// </summary>
+        private void GuildWarFightStage(LogicConnection _c, Packet _p, PlayerStore.Guild _guild)
+        {
+            PlayerStore.Guild opponent = WarOpponent(_guild);
+            string json = string.Format("{{\"type\":3,\"stage\":1,\"cd\":{0},\"data\":[{1},{2}]}}", SecondsToWeekEnd(), WarSide(_guild), opponent == null ? "{\"id\":0}" : WarSide(opponent));
+            _c.Reply(_p, InCodes.GuildFightInfoQueryOk, new GuildFightInfoQueryOk { _data_json = json });
+        }
+
+        private string WarSide(PlayerStore.Guild _guild)
+        {
+            List<string> counts = new List<string>();
+            foreach (uint[] squad in WarSquadsOf(_guild))
+            {
+                counts.Add(Array.FindAll(squad, id => id != 0).Length.ToString());
+            }
+            return string.Format("{{\"id\":{0},\"level\":{1},\"icon\":{2},\"name\":{3},\"count\":[{4}]}}", _guild.Id, _guild.Level, _guild.Icon, System.Text.Json.JsonSerializer.Serialize(_guild.Name), string.Join(",", counts));
+        }
+
+        private static List<GuildFightHeroInfo> WarHeroes(PlayerStore.Role _role)
+        {
+            List<GuildFightHeroInfo> heroes = new List<GuildFightHeroInfo>();
+            for (int i = 0; i < _role.Heroes.Count && i < 3; i++)
+            {
+                heroes.Add(new GuildFightHeroInfo { _hero_id = (ushort)_role.Heroes[i].Id, _level = (ushort)_role.Heroes[i].Level, _star = (byte)_role.Heroes[i].Star, _rank = (byte)_role.Heroes[i].Rank });
+            }
+            return heroes;
+        }
+
+        /// <summary>The members the role's guild has placed in a squad.</summary>
+        [Serves(OutCodes.GuildFightTeamList)]
+        private void GuildFightTeamList(LogicConnection _c, Packet _p)
+        {
+            GuildFightTeamList body = LogicConnection.Unpack<GuildFightTeamList>(_p);
+            PlayerStore.Guild guild = GuildOf(_c);
+            if (guild == null || body == null || body._squad_id < 1 || body._squad_id > WarSquads)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            uint[] squad = WarSquadsOf(guild)[body._squad_id - 1];
+            GuildFightTeamListOk ok = new GuildFightTeamListOk();
+            for (int i = 0; i < squad.Length; i++)
+            {
+                PlayerStore.Role r = squad[i] == 0 ? null : ModesRole(squad[i]);
+                if (r != null)
+                {
+                    ok._list.Add(new GuildFightTeamInfo { _player_id = r.PlayerId, _name = r.Name, _slot = (byte)(i + 1), _heros = WarHeroes(r) });
+                }
+            }
+            _c.Reply(_p, InCodes.GuildFightTeamListOk, ok);
+        }
+
+        /// <summary>
+        /// A member takes a free slot of a squad in the war's fight stage (its guild has an
+        /// opponent; one slot a member): the guild's other members are told, and the squad's
+        /// fight against the opponent's same squad opens FightMatchSeconds after its first member
+        /// came (each side's members then in the squad, on the fight server's guild war path).
+        /// </summary>
+        [Serves(OutCodes.GuildFightPrepareJoin)]
+        private void GuildFightPrepareJoin(LogicConnection _c, Packet _p)
+        {
+            GuildFightPrepareJoin body = LogicConnection.Unpack<GuildFightPrepareJoin>(_p);
+            PlayerStore.Guild guild = GuildOf(_c);
+            PlayerStore.Guild opponent = guild == null ? null : WarOpponent(guild);
+            if (body == null || opponent == null || settings.GuildWarStage != 3 || Host.Fight == null || _c.Role.Heroes.Count == 0
+                || body._squad_id < 1 || body._squad_id > WarSquads || body._slot < 1 || body._slot > WarSquadSlots)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            uint[][] squads = WarSquadsOf(guild);
+            uint[] squad = squads[body._squad_id - 1];
+            if (squad[body._slot - 1] != 0 || Array.Exists(squads, s => Array.IndexOf(s, _c.Role.PlayerId) >= 0))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            bool first = !Array.Exists(squad, id => id != 0) && !Array.Exists(WarSquadsOf(opponent)[body._squad_id - 1], id => id != 0);
+            squad[body._slot - 1] = _c.Role.PlayerId;
+            Log.Info(string.Format("logic: {0} takes slot {1} of {2}'s squad {3}", _c.Role.Name, body._slot, guild.Name, body._squad_id));
+            _c.Reply(_p, InCodes.OpOk, null);
+            GuildFightPrepareJoinNotify joined = new GuildFightPrepareJoinNotify { _player_id = _c.Role.PlayerId, _name = _c.Role.Name, _squad_id = body._squad_id, _slot = body._slot, _heros = WarHeroes(_c.Role) };
+            foreach (LogicConnection c in InWorld())
+            {
+                if (c != _c && guild.Members.Exists(m => m.PlayerId == c.Role.PlayerId))
+                {
+                    c.Notify(InCodes.GuildFightPrepareJoinNotify, joined);
+                }
+            }
+            if (first)
+            {
+                FightServer server = Host.Fight;
+                int squadId = body._squad_id;
+                Task.Delay(settings.FightMatchSeconds * 1000).ContinueWith(_ =>
+                {
+                    lock (store.Lock)
+                    {
+                        if (Host.Fight == server)
+                        {
+                            OpenGuildWarFight(guild, opponent, squadId);
+                        }
+                    }
+                });
+            }
+        }
+
+        /// <summary>A member leaves its squad's slot.</summary>
+        [Serves(OutCodes.GuildFightPrepareExit)]
+        private void GuildFightPrepareExit(LogicConnection _c, Packet _p)
+        {
+            PlayerStore.Guild guild = GuildOf(_c);
+            bool left = false;
+            if (guild != null)
+            {
+                foreach (uint[] squad in WarSquadsOf(guild))
+                {
+                    int i = Array.IndexOf(squad, _c.Role.PlayerId);
+                    if (i >= 0)
+                    {
+                        squad[i] = 0;
+                        left = true;
+                    }
+                }
+            }
+            _c.Reply(_p, left ? InCodes.OpOk : InCodes.OpNg, null);
+        }
+
+        /// <summary>
+        /// The squad's fight: the online members of the two guilds' squads (the red side the guild
+        /// whose member came first, camp 1; the blue side camp 2) on the guild war's map; the
+        /// squads are then empty for the next fight. Callers hold store.Lock.
+        /// </summary>
+        private void OpenGuildWarFight(PlayerStore.Guild _red, PlayerStore.Guild _blue, int _squad)
+        {
+            List<LogicConnection> online = InWorld();
+            List<FightPlayer> players = new List<FightPlayer>();
+            PlayerStore.Guild[] sides = { _red, _blue };
+            for (int side = 0; side < sides.Length; side++)
+            {
+                uint[] squad = WarSquadsOf(sides[side])[_squad - 1];
+                for (int i = 0; i < squad.Length; i++)
+                {
+                    LogicConnection c = squad[i] == 0 ? null : online.Find(x => x.Role.PlayerId == squad[i]);
+                    squad[i] = 0;
+                    if (c == null || c.Role.Heroes.Count == 0)
+                    {
+                        continue;
+                    }
+                    FightPlayer player = FightPlayerOf(c.Role, (byte)(side + 1), true);
+                    player.GuildId = sides[side].Id;
+                    player.GuildName = sides[side].Name;
+                    player.GuildIcon = (byte)sides[side].Icon;
+                    player.X = 3f * i - 6f;
+                    player.Z = side == 0 ? -8f : 8f;
+                    player.Rot = side == 0 ? 0f : 180f;
+                    players.Add(player);
+                }
+            }
+            if (players.Count == 0)
+            {
+                return;
+            }
+            Fight fight = Host.Fight.Open(EDungeonType.GuildWar5V5, (ushort)EDungeonType.GuildWar5V5, players, null, f => GuildWarFightOver(_red, _blue, _squad));
+            SendEnterBattleField(fight, online);
+        }
+
+        /// <summary>
+        /// A squad's fight is over (the fight server's thread): the two guilds' members online are
+        /// told the squad's result (GuildFightOverNotify); no side wins a fight the stand-in does
+        /// not judge.
+        /// </summary>
+        private void GuildWarFightOver(PlayerStore.Guild _red, PlayerStore.Guild _blue, int _squad)
+        {
+            lock (store.Lock)
+            {
+                GuildFightOverNotify over = new GuildFightOverNotify { _squad_id = (byte)_squad, _win = false };
+                foreach (LogicConnection c in InWorld())
+                {
+                    if (_red.Members.Exists(m => m.PlayerId == c.Role.PlayerId) || _blue.Members.Exists(m => m.PlayerId == c.Role.PlayerId))
+                    {
+                        c.Notify(InCodes.GuildFightOverNotify, over);
+                    }
+                }
+            }
+        }
+        #endregion
+
         #region The queues and the fights
         /// <summary>
         /// The role waits for its fight: the first to queue opens a wait, those who queue within
@@ -209,7 +433,7 @@ namespace GameServer
             if (queue.Count == 1)
             {
                 FightServer server = Host.Fight;
-                Task.Delay(MatchWaitMs).ContinueWith(_ =>
+                Task.Delay(settings.FightMatchSeconds * 1000).ContinueWith(_ =>
                 {
                     lock (store.Lock)
                     {
@@ -318,11 +542,17 @@ namespace GameServer
             }
             store.Save();
 
+            Fight fight = Host.Fight.Open(_mode, (ushort)_mode, players, npcs, FightOver);
+            SendEnterBattleField(fight, online);
+        }
+
+        /// <summary>Each client player of the fight that is online is sent to the fight server with its place and token.</summary>
+        private static void SendEnterBattleField(Fight _fight, List<LogicConnection> _online)
+        {
             FightServer server = Host.Fight;
-            Fight fight = server.Open(_mode, (ushort)_mode, players, npcs, FightOver);
-            foreach (FightPlayer player in players)
+            foreach (FightPlayer player in _fight.Players)
             {
-                LogicConnection c = player.Client ? online.Find(x => x.Role == player.Role) : null;
+                LogicConnection c = player.Client ? _online.Find(x => x.Role == player.Role) : null;
                 if (c == null)
                 {
                     continue;
@@ -330,11 +560,60 @@ namespace GameServer
                 EnterBattleFieldNotify enter = new EnterBattleFieldNotify();
                 enter._fight_server_addr = server.Address;
                 enter._fight_server_port = (ushort)server.Port;
-                enter._fight_id = fight.Id;
+                enter._fight_id = _fight.Id;
                 enter._token = player.Token;
                 enter._player_id = player.PlayerId;
                 c.Notify(InCodes.EnterBattleFieldNotify, enter);
             }
+        }
+
+        /// <summary>
+        /// The boss challenge room's leader begins the fight once the others are ready: the
+        /// members are told, and the room's members (those online) go into a fight against the
+        /// room's boss on its map (RefbossRaid of the boss and level: actorId, mapId). Each
+        /// member's fight of the day is counted.
+        /// </summary>
+        [Serves(OutCodes.Boss2BeginFight)]
+        private void Boss2BeginFight(LogicConnection _c, Packet _p)
+        {
+            BossRoom room = BossRoomOf(_c.Role);
+            Dictionary<string, string> raid = room == null ? null : HeroConfig.Row("RefbossRaid", "id", room.BossId * 100 + room.BossLevel);
+            if (room == null || room.Leader != _c.Role.PlayerId || Host.Fight == null || raid == null
+                || Array.Exists(room.Slots, id => id != 0 && id != room.Leader && !room.Ready.Contains(id)))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            ModesNewDay(_c.Role);
+            if (_c.Role.BossFightsToday >= settings.BossDailyFights)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            _c.Reply(_p, InCodes.OpOk, null);
+            BossTell(room, _c.Role, InCodes.Boss2BeginFightNotify, new Boss2BeginFightNotify());
+
+            List<LogicConnection> online = InWorld();
+            List<FightPlayer> players = new List<FightPlayer>();
+            foreach (uint id in room.Slots)
+            {
+                LogicConnection c = id == 0 ? null : online.Find(x => x.Role.PlayerId == id);
+                if (c == null || c.Role.Heroes.Count == 0)
+                {
+                    continue;
+                }
+                FightPlayer player = FightPlayerOf(c.Role, 1, true);
+                player.X = 4f * players.Count - 4f;
+                player.Z = -8f;
+                players.Add(player);
+                ModesNewDay(c.Role);
+                c.Role.BossFightsToday++;
+                c.Role.LastBoss = room.BossId * 100 + room.BossLevel;
+            }
+            store.Save();
+            List<FSHero> boss = new List<FSHero> { new FSHero { _hero_id = (ushort)HeroConfig.Int(raid, "actorId"), _level = (byte)room.BossLevel, _hp = FightHandlers.HeroHp * 100, _hp_max = FightHandlers.HeroHp * 100, _camp = 2 } };
+            Fight fight = Host.Fight.Open(EDungeonType.BossInvade, (ushort)HeroConfig.Int(raid, "mapId"), players, boss, FightOver);
+            SendEnterBattleField(fight, online);
         }
 
         /// <summary>A role as a fight's player: its heroes (the first leads), on a side.</summary>
@@ -396,6 +675,9 @@ namespace GameServer
                         case EDungeonType.MeleeBattle:
                             record.Score = (int)player.Role.FreePvPScore;
                             break;
+                        case EDungeonType.BossInvade:
+                            record.Boss = player.Role.LastBoss;
+                            break;
                     }
                     foreach (FightPlayer side in _fight.Players)
                     {
@@ -414,13 +696,26 @@ namespace GameServer
         private void GetFightResult(LogicConnection _c, Packet _p)
         {
             PlayerStore.FightRecord record = _c.Role != null ? _c.Role.LastFight : null;
-            if (record == null || record.Mode != (int)EDungeonType.Duelist)
+            if (record == null || (record.Mode != (int)EDungeonType.Duelist && record.Mode != (int)EDungeonType.BossInvade))
             {
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
             }
             _c.Role.LastFight = null;
             store.Save();
+            if (record.Mode == (int)EDungeonType.BossInvade)
+            {
+                // The boss stands (no one is hurt in the stand-in's fights): its level stays.
+                BossFightResult boss = new BossFightResult { _boss_id = (ushort)(record.Boss / 100), _boss_level = (byte)(record.Boss % 100), _new_boss_level = (byte)(record.Boss % 100), _win = record.Win };
+                foreach (PlayerStore.FightSide side in record.Sides)
+                {
+                    BossPlayerStat stat = new BossPlayerStat { _gid = ServerNumber, _player_id = side.PlayerId, _name = side.Name };
+                    side.HeroIds.ForEach(id => stat._hero_stats.Add(new BossPlayerHeroStat { _hero_id = (ushort)id, _hurt = 0 }));
+                    boss._player_stats.Add(stat);
+                }
+                _c.Reply(_p, InCodes.BossFightResult, boss);
+                return;
+            }
             DuelistFightResult result = new DuelistFightResult();
             result._win = record.Win;
             result._add_score = (short)record.AddScore;

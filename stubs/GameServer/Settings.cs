@@ -85,6 +85,12 @@ namespace GameServer
         public int WorldBossHeroId = 9001;
         /// <summary>The world boss fights a role has a day.</summary>
         public int WorldBossAttackTimes = 3;
+        /// <summary>The heroes a new role has besides the one chosen at role creation, "hero id,hero id" (RefActor ids).</summary>
+        public string StartHeroes = string.Empty;
+        /// <summary>How long, in seconds, a queued real-time fight waits for more players before it opens.</summary>
+        public int FightMatchSeconds = 10;
+        /// <summary>The guild war's stage (GuildFightInfoQuery's type): 1 the sign-up; 3 its fight stage, the guilds signed up paired, their 5v5 squads.</summary>
+        public int GuildWarStage = 1;
 
         public class Notice
         {
