@@ -1061,6 +1061,8 @@ public class ChapterModel : IPersistent
             if (preChapterPass && IsLevelEnough())
             {
                 itemModel.isEliteUnLock = true;
+                // The elite part's pass marker (its first unstarred stage), as the login's star data sets it.
+                CheckEliteChapterPass(chapterId);
                 return true;
             }
         }

@@ -109,6 +109,21 @@ namespace Tests.Pve
                 Assert.Equal(3, Chapters.GetChallengeStarData(1001));
                 Assert.True(Chapters.CheckChallengeUnlockForChallengeId(1002));
                 Assert.Equal(7, session.StoredRole().StageStars[1001]);
+
+                // The last normal stage won opens the elite stage in the same session (its pass
+                // marker was left at 0, so the stage list's unlock check threw KeyNotFound).
+                foreach (int id in new[] { 1002, 1003 })
+                {
+                    DungeonStage.challenge = RefChallenge.GetRefdata(id);
+                    answer = null;
+                    Stage_ProtoSender.Send_CustomPassFight(true, (s, r) => answer = r.InCode, id, null);
+                    PveSession.Pump(() => answer == InCodes.CustomPassFightOk);
+                    answer = null;
+                    Stage_ProtoSender.Send_CustomPassResult(true, handler, true, 7, new List<PlayerBattleData>(), new List<FightDataCheatCheck>());
+                    PveSession.Pump(() => answer != null);
+                }
+                Assert.True(Chapters.CheckChapterIsUnlock(1, ChapterLevelType.Elite));
+                Assert.True(Chapters.CheckChallengeUnlockForChallengeId(1101));
             }
         }
 
