@@ -4,8 +4,9 @@
 // Unity, takes effect at the end of the current frame.
 // What a scene holds comes from a plain-data list (Engine.SceneListFile): sections "[SceneName]"
 // ('*' wildcards; every matching section counts) with lines "path=TypeName[,TypeName...]" or just
-// "path" ('#' comments). Loading the scene creates those objects (a path "A/B" makes B a child of
-// A) as placeholders, so Find and GetComponent within them fill in blanks as in a prefab, and adds
+// "path" ('#' comments); a type "TypeName(field=value;...)" also sets its serialized fields, as in
+// the prefab list (Placeholders.SetValues). Loading the scene creates those objects (a path "A/B"
+// makes B a child of A) as placeholders, so Find and GetComponent within them fill in blanks as in a prefab, and adds
 // the components, which wake as the scene's objects do.
 using System;
 using System.Collections.Generic;
@@ -116,8 +117,12 @@ namespace UnityEngine
             {
                 if (!entry.Scene.IsMatch(scene)) continue;
                 GameObject go = SceneObject(entry.Path);
-                foreach (string typeName in entry.Types)
+                foreach (string spec in entry.Types)
                 {
+                    // "TypeName(field=value;...)": the values the scene's component holds (Placeholders.SetValues).
+                    string typeName = spec;
+                    string values = typeName.EndsWith(")") && typeName.IndexOf('(') > 0 ? typeName.Substring(typeName.IndexOf('(') + 1).TrimEnd(')') : null;
+                    if (values != null) typeName = typeName.Substring(0, typeName.IndexOf('('));
                     if (typeName.Length == 0) continue;
                     Type t = Placeholders.FindType(typeName);
                     if (t == null || !typeof(Component).IsAssignableFrom(t))
@@ -125,7 +130,8 @@ namespace UnityEngine
                         Debug.LogWarning("Scene list: no component type " + typeName + " for " + entry.Path + " in " + scene);
                         continue;
                     }
-                    if (!go.m_Components.Exists(c => t.IsInstanceOfType(c))) go.AddComponentInternal(t, 0);
+                    Component added = go.m_Components.Find(c => t.IsInstanceOfType(c)) ?? go.AddComponentInternal(t, 0);
+                    if (values != null) Placeholders.SetValues(added, values, "Scene list");
                 }
             }
         }

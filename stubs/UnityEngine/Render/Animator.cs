@@ -225,6 +225,8 @@ namespace UnityEngine
             // Events at the state's start time are sent too.
             s.eventTime = s.time - 1e-4f;
             m_Layers[layer] = s;
+            // A copy (Instantiate) of an animator with a state machine steps once it plays.
+            if (m_Controller != null && m_Controller.Machine != null && m_Controller.Machine.m_States.Count > 0 && !s_Running.Contains(this)) s_Running.Add(this);
         }
 
         private float ClipLength(string stateName)
