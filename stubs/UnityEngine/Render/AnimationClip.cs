@@ -11,7 +11,10 @@
 // Each state plays a clip of its name (length in seconds, looping or not, with its events);
 // transitions go from a state (or "Any" other state) when every condition holds (modes If, IfNot,
 // Greater, Less, Equals, NotEqual on a parameter) and, with an exitTime >= 0, once the state's
-// normalized time has reached it. An override controller has its base's states with its clips.
+// normalized time has reached it. An override controller has its base's states with its clips: a
+// state plays the clip of its "clip" name (else its own name) as the override controllers put it in,
+// with that clip's length, loop and events when the clip asset has data (AssetData.cs:
+// Assets/AnimationClip/<name>.json, e.g. {"length": 1, "events": [...]}).
 using System.Collections.Generic;
 using System.Text.Json;
 
@@ -51,6 +54,8 @@ namespace UnityEngine
         internal sealed class State
         {
             public string name;
+            // The clip the state plays (an override controller's key), when not named like the state.
+            public string clip;
             public string tag = string.Empty;
             public float length = 1f;
             public bool loop;
@@ -147,6 +152,18 @@ namespace UnityEngine
                 }
                 return clips;
             }
+        }
+
+        /// <summary>
+        /// The clip put in, through this controller and the override controllers under it, for the
+        /// base clip of that name (each override keyed by the clip the one under it plays); null
+        /// when none is put in or it has no data (length 0).
+        /// </summary>
+        internal AnimationClip Resolve(string name)
+        {
+            AnimationClip inner = runtimeAnimatorController is AnimatorOverrideController o ? o.Resolve(name) : null;
+            if (m_Overrides.TryGetValue(inner != null ? inner.name : name, out AnimationClip clip) && clip != null && clip.length > 0f) return clip;
+            return inner;
         }
 
         private AnimationClip BaseClip(string name)

@@ -77,6 +77,8 @@ namespace UnityEngine
             public int tagHash;
             public string name;
             public bool loop;
+            // The clip an override controller puts in for the state's clip (its length, loop and events), or null.
+            public AnimationClip clip;
             // The state time up to which the clip's events have been sent.
             public float eventTime;
         }
@@ -210,7 +212,9 @@ namespace UnityEngine
             if (same && float.IsNegativeInfinity(normalizedTime)) return;
 
             RuntimeAnimatorController.State data = m_Controller == null ? null : m_Controller.FindState(stateName);
-            float length = data != null ? data.length : ClipLength(stateName);
+            AnimatorOverrideController over = m_Controller as AnimatorOverrideController;
+            AnimationClip clip = over == null || stateName == null ? null : over.Resolve(data != null && !string.IsNullOrEmpty(data.clip) ? data.clip : stateName);
+            float length = clip != null ? clip.length : data != null ? data.length : ClipLength(stateName);
             LayerState s = new LayerState
             {
                 nameHash = shortHash,
@@ -220,7 +224,8 @@ namespace UnityEngine
                 markTime = now,
                 tagHash = data != null ? StringToHash(data.tag) : 0,
                 name = stateName,
-                loop = data != null && data.loop,
+                loop = clip != null ? clip.isLooping : data != null && data.loop,
+                clip = clip,
             };
             // Events at the state's start time are sent too.
             s.eventTime = s.time - 1e-4f;
@@ -282,7 +287,8 @@ namespace UnityEngine
         private void SendEvents(LayerState s)
         {
             RuntimeAnimatorController.State data = m_Controller.FindState(s.name);
-            if (data == null || data.events.Count == 0 || s.length <= 0f) { s.eventTime = s.time; return; }
+            IList<AnimationEvent> events = s.clip != null ? s.clip.events : data != null ? data.events : null;
+            if (events == null || events.Count == 0 || s.length <= 0f) { s.eventTime = s.time; return; }
             float from = s.eventTime, to = s.time;
             s.eventTime = to;
             if (to <= from) return;
@@ -290,7 +296,7 @@ namespace UnityEngine
             int lastLap = s.loop ? Mathf.FloorToInt(to / s.length) : 0;
             for (int lap = firstLap; lap <= lastLap; lap++)
             {
-                foreach (AnimationEvent e in data.events)
+                foreach (AnimationEvent e in events)
                 {
                     float at = lap * s.length + e.time;
                     if (at > from && at <= to && ReferenceEquals(m_Layers[0], s) && isActiveAndEnabled) SendEvent(gameObject, e);
