@@ -197,7 +197,11 @@ namespace GameServer
             for (int i = 0; i < target.Heroes.Count && i < ArenaOpponents; i++)
             {
                 PlayerStore.Hero h = target.Heroes[i];
-                ok._heros.Add(new ArenaHeroData { _hero_id = (ushort)h.Id, _level = (byte)h.Level, _star = (byte)h.Star, _rank = (byte)h.Rank, _slot_pos = (byte)(i + 1), _weapon_level = 1 });
+                // The hero's fighting stats, as its RefActor row gives them (the client fights it with these).
+                Dictionary<string, string> actor = HeroConfig.Row("RefActor", "Id", h.Id);
+                ok._heros.Add(new ArenaHeroData { _hero_id = (ushort)h.Id, _level = (byte)h.Level, _star = (byte)h.Star, _rank = (byte)h.Rank, _slot_pos = (byte)(i + 1), _weapon_level = 1,
+                    _hp_max = (uint)HeroConfig.Int(actor, "MaxHP"), _phy_atk = (uint)HeroConfig.Int(actor, "PhysAtk"), _mag_atk = (uint)HeroConfig.Int(actor, "MagicAtk"),
+                    _phy_def = (uint)HeroConfig.Int(actor, "PhysDef"), _mag_def = (uint)HeroConfig.Int(actor, "MagicDef") });
             }
             _c.Reply(_p, InCodes.ArenaFightMatchOk, ok);
         }

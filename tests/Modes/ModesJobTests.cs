@@ -24,7 +24,8 @@ namespace Tests.Modes
         }
 
         // Three other roles hold the arena's ranks 1-3, the player takes rank 4: its list is the
-        // three above it. A fight against rank 3 takes one of the day's fights; the reported win
+        // three above it. A fight against rank 3 takes one of the day's fights (the opponent's team
+        // with its heroes' stats); the reported win
         // swaps the two ranks, on the server and in the model; the record is kept on both sides.
         [Fact]
         public void ArenaFightWonOverABetterRankSwapsTheRanks()
@@ -45,6 +46,8 @@ namespace Tests.Modes
                 arena.RequestChallengerInformation();
                 ModesSession.Pump(() => arena.GetChallengerTeaminfo().OpponentName == "Cato");
                 Assert.Equal(111, arena.GetChallengerTeaminfo().HeroList[0]);
+                // The opponent's hero comes with the stats the client fights it with (its RefActor row).
+                Assert.Equal(1500, arena.GetPVPFightDataList()[0]._hp_max);
                 Assert.Equal(4, CharacterMgr.Instance.PvpRefreshNum.Value);
 
                 arena.Send_GetResult(PVPCompleteType.AttackerWin, new List<PlayerBattleData>(), new List<FightDataCheatCheck>());
