@@ -427,6 +427,7 @@ public class MainStageAreaConverter
                 break;
             // Tower opens no windows here.
             case EDungeonType.Tower:
+                TowerBiz.OpenTowerWin();
                 break;
             
             case EDungeonType.Trial:
