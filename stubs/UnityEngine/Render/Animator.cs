@@ -190,6 +190,8 @@ namespace UnityEngine
         /// </summary>
         private void PlayState(string name, int hash, int layer, float normalizedTime)
         {
+            // A copy of a prefab's animator (Instantiate) holds its controller without having set it.
+            if (m_Controller != null && m_Controller.Machine != null && m_Controller.Machine.m_States.Count > 0 && !s_Running.Contains(this)) s_Running.Add(this);
             if (layer < 0) layer = 0;
             string layerName = layer == 0 ? "Base Layer" : "Layer " + layer;
             string stateName = name;
