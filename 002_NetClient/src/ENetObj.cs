@@ -8,9 +8,11 @@ public enum ENetObj
     /// </summary>
     Master = 0,
     /// <summary>
-    /// Client-predicted: moved by this client and corrected by the server.
+    /// Client-predicted: moved by this client and corrected by the server. The same hero as
+    /// Master: NetHero names its own leader Master, NetBehaviorObj reports that hero's moves,
+    /// stops and skill moves as Cpc.
     /// </summary>
-    Cpc = 1,
+    Cpc = Master,
     /// <summary>
     /// Other player: moved only by the server's commands.
     /// </summary>
