@@ -87,7 +87,7 @@ namespace Tests.Fight
 
         // The second player of the fight: a client of the fight server as FightSession connects
         // (its dest, no encryption), bound to the fight with its place and token.
-        private sealed class OtherClient : IDisposable
+        internal sealed class OtherClient : IDisposable
         {
             private readonly ProtoControler pc = new ProtoControler(4096, 100);
             private readonly List<ProtoRecv> received = new List<ProtoRecv>();
@@ -119,6 +119,13 @@ namespace Tests.Fight
                 ProtoRecv reply = null;
                 Pump(() => (reply = received.Find(r => r.IsRespMsg && r.Sid == send.Sid)) != null);
                 return reply.InCode;
+            }
+
+            // Whether a message of that code has come (the ones waiting are taken first).
+            public bool Got(InCodes _code)
+            {
+                pc.DispatchMsg();
+                return received.Exists(r => r.InCode == _code);
             }
 
             public void Dispose() { pc.Disconnect(); }

@@ -53,6 +53,10 @@ namespace Tests.Fight
             DebugAsset.Use_localEffectAssets = true;
             DebugAsset.Use_localLevelAssets = true;
             DebugAsset.Use_localDungeonStaticAssets = true;
+            // The effects' pool root, as CatGame's start makes it (the ready reply's heroes play
+            // their entry effect).
+            CoDelegator.Coroutine(Singleton<LocalAssetMgr>.Instance.Init());
+            Assert.True(UnityEngine.Engine.RunUntil(() => Singleton<LocalAssetMgr>.Instance.Inited, 100));
         }
 
         // After the session: the fight and the stage it was loading are dropped (the next test
@@ -136,6 +140,60 @@ namespace Tests.Fight
                     var preloaded = (Dictionary<ushort, List<ActorInfo>>)typeof(NetBattleMgr).GetField("d_actorInfosPreLoad", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Singleton<NetBattleMgr>.Instance);
                     List<ActorInfo> bosses = null;
                     Pump(() => Singleton<StageMgr>.Instance.Stage is MultiDungeonStage && preloaded.TryGetValue(9001, out bosses) && bosses.Exists(a => a.Actor != null));
+                }
+            }
+            finally
+            {
+                EndFight();
+            }
+        }
+
+        // The player's hero runs on the fight's joystick: the leader is the hero this client plays
+        // (NetHero's Master, NetBehaviorObj's Cpc), so its run and stop are reported to the fight
+        // server (FSMove, FSStop) and reach the fight's other player as FSMoveNotify and
+        // FSStopNotify.
+        [Fact]
+        public void TheJoysticksRunReachesTheOtherPlayerAsNotifies()
+        {
+            try
+            {
+                using (ModesSession session = new ModesSession(data))
+                {
+                    StartFight();
+                    List<GameServer.FightPlayer> players = new List<GameServer.FightPlayer>();
+                    foreach (string name in new[] { "Challenger", "Other" })
+                    {
+                        GameServer.FightPlayer player = new GameServer.FightPlayer { Name = name, Camp = 1, Level = 20 };
+                        player.Heroes.Add(new FSHero3 { _hero_id = 111, _level = 1, _star = 10, _hp = 10000, _hp_max = 10000, _is_leader = true });
+                        players.Add(player);
+                    }
+                    players[1].X = 4f;
+                    List<FSHero> boss = new List<FSHero> { new FSHero { _hero_id = 9001, _hp = 1000000, _hp_max = 1000000, _camp = 2 } };
+                    GameServer.Fight fight = GameServer.Host.Fight.Open(EDungeonType.WorldBoss, (ushort)EDungeonType.WorldBoss, players, boss, null);
+                    using (FightEntryTests.OtherClient other = new FightEntryTests.OtherClient(session.Ports.Fight, players[1], fight.Id))
+                    {
+                        Model<WorldBossModel>().JoinFightQueue();
+                        PlayerData.Push(InCodes.EnterBattleFieldNotify, new EnterBattleFieldNotify
+                        {
+                            _fight_server_addr = "127.0.0.1",
+                            _fight_server_port = (ushort)session.Ports.Fight,
+                            _fight_id = fight.Id,
+                            _token = players[0].Token,
+                            _player_id = players[0].PlayerId,
+                        });
+                        DungeonStage stage = null;
+                        Pump(() => (stage = Singleton<StageMgr>.Instance.Stage as MultiDungeonStage) != null && stage.InputCtr != null && stage.InputCtr.MainPlayer != null);
+                        UnityEngine.Vector3 start = stage.InputCtr.MainPlayer.Position;
+                        // The joystick is switched on once the fight begins (after its count down).
+                        Pump(() => stage._JoyStick.isActiveAndEnabled);
+
+                        Assert.True(stage._JoyStick.Touch(new UnityEngine.Vector3(1f, 0f, 0f)));
+                        DateTime held = DateTime.Now.AddSeconds(1);
+                        Pump(() => DateTime.Now > held);
+                        stage._JoyStick.Lift();
+                        Pump(() => other.Got(InCodes.FSMoveNotify) && other.Got(InCodes.FSStopNotify));
+                        Assert.True(stage.InputCtr.MainPlayer.Position.x > start.x);
+                    }
                 }
             }
             finally
@@ -234,17 +292,25 @@ namespace Tests.Fight
                     Assert.True(Singleton<NetBattleMgr>.Instance.MyNetPlayers(out mine));
                     Assert.Equal("Hawks", mine.GuildName);
 
-                    // The fight's end: once the player is ready the fight runs its second and the
-                    // logic server tells the squad's result. (The fight session is no longer
-                    // dispatched: the heroes' actors the ready reply makes need the battle's skill
-                    // and model data, which this branch has not got.)
-                    DateTime end = DateTime.Now.AddSeconds(15);
-                    while (!(war.GuildResultList.Count > 0 && war.GuildResultList[0] == 2) && DateTime.Now < end)
+                    // The fight's end: the player is ready and its hero is made on the 5v5 map;
+                    // the fight runs its second, the fight server's finish notify starts the guild
+                    // war's result show on the fight's stage, and the logic server tells the
+                    // squad's result to the guild war's model. (The squad's other side has no one
+                    // online here, so the show's best player, picked from that side, is not
+                    // there: GuildWarOverProcess.CalculateMVP.)
+                    bool heroMade = false;
+                    DateTime end = DateTime.Now.AddSeconds(20);
+                    while (!(war.GuildResultList.Count > 0 && war.GuildResultList[0] == 2 && Singleton<StageMgr>.Instance.Stage.GetComponent<GuildWarOverProcess>() != null) && DateTime.Now < end)
                     {
+                        DungeonStage stage = Singleton<StageMgr>.Instance.Stage as DungeonStage;
+                        heroMade |= stage != null && stage.InputCtr != null && stage.InputCtr.MainPlayer != null;
                         LogicSession.Instance.OnFrameUpdate();
+                        FightSession.Instance.OnFrameUpdate();
                         UnityEngine.Engine.Tick();
                         Thread.Sleep(2);
                     }
+                    Assert.True(heroMade);
+                    Assert.NotNull(Singleton<StageMgr>.Instance.Stage.GetComponent<GuildWarOverProcess>());
                     Assert.Equal(2, war.GuildResultList[0]);
                 }
             }
