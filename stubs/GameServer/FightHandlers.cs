@@ -541,6 +541,11 @@ namespace GameServer
                             {
                                 finish._player_stats.Add(new FSGvGPlayerStat { _player_name = q.Name, _red_team = q.Camp == 1 });
                             }
+                            // The best player the client shows is the first of the winning side (no
+                            // one has scored); not won, that is the other side: its leader's hero.
+                            FightPlayer best = _fight.Players.Find(q => q.Camp != p.Camp);
+                            FSHero3 bestHero = best != null ? best.Heroes.Find(h => h._is_leader) : null;
+                            finish._mvp_hero_id = bestHero != null ? bestHero._hero_id : (ushort)0;
                             p.Connection.Notify(InCodes.FSGvGFinishFightNotify, finish);
                         }
                         break;

@@ -265,7 +265,7 @@ namespace Tests.Fight
                 {
                     StartFight();
                     session.Settings.GuildWarStage = 3;
-                    session.Settings.FightMatchSeconds = 1;
+                    session.Settings.FightMatchSeconds = 2;
                     session.Settings.FightSeconds = 1;
                     DungeonStage.stageData = null;
                     SingletonMonoBehaviour<CatGame>.Instance.EnterGuildStage();
@@ -281,37 +281,42 @@ namespace Tests.Fight
                     war.QueryGuildFightTeamList(1, x => ok = x);
                     Pump(() => ok.HasValue);
                     Assert.True(ok);
-                    DungeonStage.stageData = null;
-                    ok = null;
-                    war.QueryGuildFightPrepareJoin(1, x => ok = x);
-                    Pump(() => DungeonStage.stageData != null);
-                    Assert.True(ok);
-                    Assert.Equal(10, DungeonStage.stageData.Id);
-                    Assert.Equal(EDungeonType.GuildWar5V5, Singleton<DungeonMgr>.Instance.EDungeonType);
-                    NetPlayerInfo mine;
-                    Assert.True(Singleton<NetBattleMgr>.Instance.MyNetPlayers(out mine));
-                    Assert.Equal("Hawks", mine.GuildName);
-
-                    // The fight's end: the player is ready and its hero is made on the 5v5 map;
-                    // the fight runs its second, the fight server's finish notify starts the guild
-                    // war's result show on the fight's stage, and the logic server tells the
-                    // squad's result to the guild war's model. (The squad's other side has no one
-                    // online here, so the show's best player, picked from that side, is not
-                    // there: GuildWarOverProcess.CalculateMVP.)
-                    bool heroMade = false;
-                    DateTime end = DateTime.Now.AddSeconds(20);
-                    while (!(war.GuildResultList.Count > 0 && war.GuildResultList[0] == 2 && Singleton<StageMgr>.Instance.Stage.GetComponent<GuildWarOverProcess>() != null) && DateTime.Now < end)
+                    // The other guild's member, on a client of its own, takes the first slot of
+                    // its first squad: the squad's fight has a side each.
+                    using (Tests.Social.SocialSession.OtherPlayer rival = new Tests.Social.SocialSession.OtherPlayer(session.Ports.Logic, "rival"))
                     {
-                        DungeonStage stage = Singleton<StageMgr>.Instance.Stage as DungeonStage;
-                        heroMade |= stage != null && stage.InputCtr != null && stage.InputCtr.MainPlayer != null;
-                        LogicSession.Instance.OnFrameUpdate();
-                        FightSession.Instance.OnFrameUpdate();
-                        UnityEngine.Engine.Tick();
-                        Thread.Sleep(2);
+                        Assert.Equal((uint)InCodes.OpOk, rival.Request(OutCodes.GuildFightPrepareJoin, new GuildFightPrepareJoin { _squad_id = 1, _slot = 1 }).Code);
+                        DungeonStage.stageData = null;
+                        ok = null;
+                        war.QueryGuildFightPrepareJoin(1, x => ok = x);
+                        Pump(() => DungeonStage.stageData != null);
+                        Assert.True(ok);
+                        Assert.Equal(10, DungeonStage.stageData.Id);
+                        Assert.Equal(EDungeonType.GuildWar5V5, Singleton<DungeonMgr>.Instance.EDungeonType);
+                        NetPlayerInfo mine;
+                        Assert.True(Singleton<NetBattleMgr>.Instance.MyNetPlayers(out mine));
+                        Assert.Equal("Hawks", mine.GuildName);
+
+                        // The fight's end: the player is ready and its hero is made on the 5v5 map;
+                        // the fight runs its second, the fight server's finish notify starts the guild
+                        // war's result show on the fight's stage (the other side's best player), which
+                        // ends in the squad's failure window, and the logic server tells the squad's
+                        // result to the guild war's model.
+                        bool heroMade = false;
+                        DateTime end = DateTime.Now.AddSeconds(20);
+                        while (!(war.GuildResultList.Count > 0 && war.GuildResultList[0] == 2 && Singleton<UIWindowController>.Instance.IsWindowOpened("GuildWar5V5FailureWin")) && DateTime.Now < end)
+                        {
+                            DungeonStage stage = Singleton<StageMgr>.Instance.Stage as DungeonStage;
+                            heroMade |= stage != null && stage.InputCtr != null && stage.InputCtr.MainPlayer != null;
+                            LogicSession.Instance.OnFrameUpdate();
+                            FightSession.Instance.OnFrameUpdate();
+                            UnityEngine.Engine.Tick();
+                            Thread.Sleep(2);
+                        }
+                        Assert.True(heroMade);
+                        Assert.True(Singleton<UIWindowController>.Instance.IsWindowOpened("GuildWar5V5FailureWin"));
+                        Assert.Equal(2, war.GuildResultList[0]);
                     }
-                    Assert.True(heroMade);
-                    Assert.NotNull(Singleton<StageMgr>.Instance.Stage.GetComponent<GuildWarOverProcess>());
-                    Assert.Equal(2, war.GuildResultList[0]);
                 }
             }
             finally
