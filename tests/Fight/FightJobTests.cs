@@ -302,18 +302,30 @@ namespace Tests.Fight
                         // war's result show on the fight's stage (the other side's best player), which
                         // ends in the squad's failure window, and the logic server tells the squad's
                         // result to the guild war's model.
+                        // While it runs, the fight's window shows the player's name and its hero's
+                        // skill buttons.
                         bool heroMade = false;
+                        string shownName = null;
+                        bool skillsShown = false;
                         DateTime end = DateTime.Now.AddSeconds(20);
                         while (!(war.GuildResultList.Count > 0 && war.GuildResultList[0] == 2 && Singleton<UIWindowController>.Instance.IsWindowOpened("GuildWar5V5FailureWin")) && DateTime.Now < end)
                         {
                             DungeonStage stage = Singleton<StageMgr>.Instance.Stage as DungeonStage;
                             heroMade |= stage != null && stage.InputCtr != null && stage.InputCtr.MainPlayer != null;
+                            if (shownName == null && Singleton<UIWindowController>.Instance.IsWindowOpened("GuildWar5V5BattleWin"))
+                            {
+                                UnityEngine.GameObject win = Singleton<UIWindowController>.Instance.GetWindowGameObject("GuildWar5V5BattleWin");
+                                shownName = win.transform.Find("Go_MyInfo/Txt_Name").GetComponent<UnityEngine.UI.Text>().text;
+                                skillsShown = win.transform.Find("Go_HeroSkill").gameObject.activeInHierarchy;
+                            }
                             LogicSession.Instance.OnFrameUpdate();
                             FightSession.Instance.OnFrameUpdate();
                             UnityEngine.Engine.Tick();
                             Thread.Sleep(2);
                         }
                         Assert.True(heroMade);
+                        Assert.Equal(mine.Name, shownName);
+                        Assert.True(skillsShown);
                         Assert.True(Singleton<UIWindowController>.Instance.IsWindowOpened("GuildWar5V5FailureWin"));
                         Assert.Equal(2, war.GuildResultList[0]);
                     }
