@@ -163,7 +163,8 @@ public class UGCModuleGlobalSkillManager
         }
         m_BattleManager.currentEnegry -= m_RefSkill.cardCost;
         m_Cd = m_RefSkill.skillCd;
-        _caster.Actor.PushAct(ActionCmd.Attack(_caster.Actor.TargetActor, _caster.Refdata.Id * 100 + 81));
+        // With no target in reach the skill goes off ahead of the caster, as Actor.DoRageSkill does.
+        _caster.Actor.PushAct(_caster.Actor.TargetActor != null ? ActionCmd.Attack(_caster.Actor.TargetActor, _caster.Refdata.Id * 100 + 81) : ActionCmd.Attack(_caster.Actor.Position + _caster.Actor.Direction, _caster.Refdata.Id * 100 + 81));
     }
 
     /// <summary>

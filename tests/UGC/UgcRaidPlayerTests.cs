@@ -10,7 +10,8 @@ namespace Tests.UGC
     /// castle stands on the next role's world map; the next role taps it, takes its monster card
     /// into the attack, starts the raid, and in the UGC battle sends the card's monster, which
     /// walks to the defending castle and brings it down: the battle reports the win
-    /// (UgcAttackBaseIslandWin) and the victory window opens.
+    /// (UgcAttackBaseIslandWin) and the victory window opens. Before the card, the hero's global
+    /// skill button is tapped: the skill is cast and its cooldown shows.
     /// </summary>
     [Collection("Engine")]
     public class UgcRaidPlayerTests
@@ -57,6 +58,7 @@ namespace Tests.UGC
                 "click UGCAttackDeployWin/Go_UGCAttack/Go_BtnList/Btn_Rob", "wait-window TeamEditWin",
                 "click TeamEditWin/Go_List/Go_ScrollList/Go_HeroList/Go_TeamChangeHeroInfo_0",
                 "click TeamEditWin/Btn_Start", "wait-window UGCBattleWin", "wait-seconds 2",
+                "click UGCBattleWin/Go_GlobalSkill/Btn_GlobalSkill_0", "wait-seconds 1",
                 "click UGCBattleWin/Go_PlayerCard/Go_UGCBattleCard_0",
                 "wait-window UGCBattleVictoryWin");
             try { Directory.Delete(folder, true); } catch (IOException) { }
@@ -65,6 +67,10 @@ namespace Tests.UGC
             Assert.Contains("asks UgcAttackBaseIslandWin", text);
             Assert.DoesNotContain("asks UgcAttackBaseIslandLose", text);
             Assert.Contains("open windows: BattleWin, UGCBattleWin, UGCBattleVictoryWin", text);
+            // The hero's global skill (its 3 energy of the 5 the raid starts with) is cast and waits
+            // its 10 s: the button shows the seconds left.
+            Assert.Contains("Go_GlobalSkill/Btn_GlobalSkill_0/Txt_CountDown: 9", text);
+            Assert.DoesNotContain("at UGCModuleGlobalSkillManager.CastUGCGlobalSkill", text);
         }
     }
 }
