@@ -39,48 +39,10 @@ namespace GameServer
 
         #region Config data and common parts
 
-        private static readonly Dictionary<string, List<Dictionary<string, string>>> configTables = new Dictionary<string, List<Dictionary<string, string>>>();
-
         /// <summary>The rows of a config table (data/config/&lt;table&gt;.tsv) by column name, read once.</summary>
         private static List<Dictionary<string, string>> ConfigRows(string _table)
         {
-            List<Dictionary<string, string>> rows;
-            if (configTables.TryGetValue(_table, out rows))
-            {
-                return rows;
-            }
-            rows = new List<Dictionary<string, string>>();
-            for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-            {
-                string path = Path.Combine(dir.FullName, "002_NetClient", "data", "config", _table + ".tsv");
-                if (!File.Exists(path))
-                {
-                    continue;
-                }
-                string[] header = null;
-                foreach (string line in File.ReadAllLines(path))
-                {
-                    if (line.Trim().Length == 0 || line.StartsWith("#"))
-                    {
-                        continue;
-                    }
-                    string[] cells = line.Split('\t');
-                    if (header == null)
-                    {
-                        header = cells;
-                        continue;
-                    }
-                    Dictionary<string, string> row = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-                    for (int i = 0; i < header.Length; i++)
-                    {
-                        row[header[i]] = i < cells.Length ? cells[i] : string.Empty;
-                    }
-                    rows.Add(row);
-                }
-                break;
-            }
-            configTables[_table] = rows;
-            return rows;
+            return HeroConfig.Rows(_table);
         }
 
         private static Dictionary<string, string> SocialRow(string _table, string _key, int _value)
@@ -90,9 +52,7 @@ namespace GameServer
 
         private static int Cell(Dictionary<string, string> _row, string _column)
         {
-            string text;
-            int value;
-            return _row != null && _row.TryGetValue(_column, out text) && int.TryParse(text, out value) ? value : 0;
+            return HeroConfig.Int(_row, _column);
         }
 
         /// <summary>A ';' list of numbers (the reward columns).</summary>
@@ -882,36 +842,11 @@ namespace GameServer
             NotifyGiven(_c, _c.Role, new List<int>());
         }
 
-        private static readonly Dictionary<string, int> socialGeneral = new Dictionary<string, int>();
-
         /// <summary>A number of the general config (data/refdata/general.txt), the friend limits.</summary>
         private static int SocialGeneral(string _key, int _default)
         {
-            int value;
-            if (socialGeneral.TryGetValue(_key, out value))
-            {
-                return value;
-            }
-            value = _default;
-            for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-            {
-                string path = Path.Combine(dir.FullName, "002_NetClient", "data", "refdata", "general.txt");
-                if (!File.Exists(path))
-                {
-                    continue;
-                }
-                foreach (string line in File.ReadAllLines(path))
-                {
-                    string[] cells = line.Split('\t');
-                    if (cells.Length > 1 && cells[0] == _key)
-                    {
-                        int.TryParse(cells[1], NumberStyles.Integer, CultureInfo.InvariantCulture, out value);
-                    }
-                }
-                break;
-            }
-            socialGeneral[_key] = value;
-            return value;
+            Dictionary<string, string> row = HeroConfig.Rows("general").Find(r => HeroConfig.Text(r, "Key") == _key);
+            return row == null ? _default : HeroConfig.Int(row, "Value");
         }
 
         #endregion

@@ -598,92 +598,24 @@ namespace GameServer
 
         /// <summary>
         /// The game's config data as text (002_NetClient/data: config/*.tsv and refdata/general.txt),
-        /// found up from the stand-in's folder, read once.
+        /// read once by HeroConfig.
         /// </summary>
         private static class UgcData
         {
-            private static readonly Dictionary<string, Dictionary<string, Dictionary<string, string>>> tables = new Dictionary<string, Dictionary<string, Dictionary<string, string>>>();
-            private static string folder;
-
-            private static string Folder
-            {
-                get
-                {
-                    if (folder == null)
-                    {
-                        for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
-                        {
-                            string candidate = Path.Combine(d.FullName, "002_NetClient", "data");
-                            if (Directory.Exists(candidate))
-                            {
-                                folder = candidate;
-                                break;
-                            }
-                        }
-                        folder = folder ?? string.Empty;
-                    }
-                    return folder;
-                }
-            }
-
-            /// <summary>A table's rows by their first cell; the first line not a comment names the columns.</summary>
-            private static Dictionary<string, Dictionary<string, string>> Table(string _name, string _file, int _headerLine)
-            {
-                Dictionary<string, Dictionary<string, string>> rows;
-                lock (tables)
-                {
-                    if (tables.TryGetValue(_name, out rows))
-                    {
-                        return rows;
-                    }
-                    rows = new Dictionary<string, Dictionary<string, string>>();
-                    string path = Path.Combine(Folder, _file);
-                    if (File.Exists(path))
-                    {
-                        string[] header = null;
-                        int line = 0;
-                        foreach (string text in File.ReadAllLines(path))
-                        {
-                            if (text.Trim().Length == 0 || text.StartsWith("#"))
-                            {
-                                continue;
-                            }
-                            string[] cells = text.Split('\t');
-                            if (line++ < _headerLine)
-                            {
-                                header = cells;
-                                continue;
-                            }
-                            Dictionary<string, string> row = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-                            for (int i = 0; i < header.Length && i < cells.Length; i++)
-                            {
-                                row[header[i]] = cells[i];
-                            }
-                            rows[cells[0]] = row;
-                        }
-                    }
-                    tables[_name] = rows;
-                    return rows;
-                }
-            }
-
             public static Dictionary<string, string> Row(string _table, string _key)
             {
-                Dictionary<string, string> row;
-                return Table(_table, Path.Combine("config", _table + ".tsv"), 1).TryGetValue(_key, out row) ? row : null;
+                return HeroConfig.Rows(_table).Find(r => r.Count > 0 && System.Linq.Enumerable.First(r.Values) == _key);
             }
 
             public static int Int(Dictionary<string, string> _row, string _column)
             {
-                string text;
-                int value;
-                return _row.TryGetValue(_column, out text) && int.TryParse(text, out value) ? value : 0;
+                return HeroConfig.Int(_row, _column);
             }
 
             public static string General(string _key)
             {
-                Dictionary<string, string> row;
-                return Table("general", Path.Combine("refdata", "general.txt"), 3).TryGetValue(_key, out row) ? row["Value"] : null;
+                Dictionary<string, string> row = HeroConfig.Rows("general").Find(r => HeroConfig.Text(r, "Key") == _key);
+                return row == null ? null : HeroConfig.Text(row, "Value");
             }
 
             public static double GeneralFloat(string _key, double _default)
