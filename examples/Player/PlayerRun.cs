@@ -293,6 +293,10 @@ namespace StartPlayer
         ///   expect-shown PATH      runs frames until the object at PATH is shown
         ///   joystick X Y S         a finger on the on-screen joystick with the stick at X,Y (each
         ///                          -1..1; Y up), held for S seconds of game time, then lifted
+        ///   touch X Y S            a finger pressed on the screen at X,Y (shares of its width and
+        ///                          height from the lower left), held for S seconds, then lifted
+        ///   drag PATH PATH ...     a finger pressed on the first object, moved over the others in
+        ///                          order, then lifted, with the pointer events of Unity's input module
         /// In a path, NAME#N is the N-th child of that name (from 1).
         /// A tap waits (up to WaitFrames) until its object is there, shown and input is on; the
         /// joystick waits until a joystick control is shown and switched on.
@@ -357,6 +361,10 @@ namespace StartPlayer
                     return Engine.RunUntil(() => { GameObject go = Find(rest); return go != null && go.activeInHierarchy; }, settings.WaitFrames) ? null : "the object was not shown";
                 case "joystick":
                     return Joystick(rest);
+                case "touch":
+                    return TouchScreen(rest);
+                case "drag":
+                    return Drag(rest.Split(' ', StringSplitOptions.RemoveEmptyEntries));
                 case "hold":
                     {
                         int split = rest.LastIndexOf(' ');
@@ -431,6 +439,163 @@ namespace StartPlayer
             return null;
         }
 
+        /// <summary>
+        /// A finger on the screen at a point given as shares of its size, held while frames run, then
+        /// lifted: the game reads it through Input (nothing raycasts, so no object takes it).
+        /// </summary>
+        private string TouchScreen(string _args)
+        {
+            string[] parts = _args.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
+            float x, y, seconds;
+            if (parts.Length != 3 || !float.TryParse(parts[0], System.Globalization.NumberStyles.Float, inv, out x)
+                || !float.TryParse(parts[1], System.Globalization.NumberStyles.Float, inv, out y)
+                || !float.TryParse(parts[2], System.Globalization.NumberStyles.Float, inv, out seconds))
+            {
+                return "expected: touch X Y SECONDS";
+            }
+            Engine.PressFinger(new Vector2(x * Screen.width, y * Screen.height));
+            Engine.RunSeconds(seconds);
+            Engine.LiftFinger();
+            Engine.Tick();
+            return null;
+        }
+
+        /// <summary>
+        /// A finger pressed on the first object, moved over the others one frame each, then lifted,
+        /// with the events Unity's input module sends for a touch: on the press, enter from the object
+        /// up its parents and down to the nearest handler; on each move, exit and enter up to the
+        /// parent the two objects share, and drag events to the nearest drag handler of the pressed
+        /// object once the finger is 10 pixels away (which ends the press with up and no click); on
+        /// the lift, up to the pressed handler, click when the finger is over its click handler, end
+        /// of drag, and exit to the nearest handler of the object under the finger. Each object must
+        /// be shown and take taps; the finger stays down while the step waits for the next one.
+        /// </summary>
+        private string Drag(string[] _paths)
+        {
+            if (_paths.Length < 2)
+            {
+                return "expected: drag PATH PATH ...";
+            }
+            GameObject over = null;
+            if (!Engine.RunUntil(() => (over = Find(_paths[0])) != null && Tappable(over), settings.WaitFrames))
+            {
+                return (over == null ? "no object at " : WhyNoTap(over) + ": ") + _paths[0];
+            }
+            Camera camera;
+            Vector2 at = ScreenPoint(over, out camera);
+            PointerEventData data = new PointerEventData(EventSystem.current) { position = at, pressPosition = at, pressEventCamera = camera };
+            Engine.PressFinger(at);
+            GameObject entered = null;
+            ExitAndEnter(data, ref entered, over);
+            GameObject pressed = Deliver<IPointerDownHandler>(over, h => h.OnPointerDown(data)) ? HandlerOf<IPointerDownHandler>(over) : HandlerOf<IPointerClickHandler>(over);
+            GameObject dragged = HandlerOf<IDragHandler>(over);
+            bool dragging = false;
+            Engine.Tick();
+            for (int i = 1; i < _paths.Length; i++)
+            {
+                string path = _paths[i];
+                if (!Engine.RunUntil(() => (over = Find(path)) != null && Tappable(over), settings.WaitFrames))
+                {
+                    Engine.LiftFinger();
+                    Engine.Tick();
+                    return (over == null ? "no object at " : WhyNoTap(over) + ": ") + path;
+                }
+                Vector2 to = ScreenPoint(over, out camera);
+                data.delta = to - data.position;
+                data.position = to;
+                Engine.MoveFinger(to);
+                ExitAndEnter(data, ref entered, over);
+                if (dragged != null && data.delta.sqrMagnitude > 0f)
+                {
+                    if (!dragging && (data.pressPosition - to).sqrMagnitude >= 10f * 10f)
+                    {
+                        Execute<IBeginDragHandler>(dragged, h => h.OnBeginDrag(data));
+                        dragging = true;
+                    }
+                    if (dragging && pressed != dragged)
+                    {
+                        Execute<IPointerUpHandler>(pressed, h => h.OnPointerUp(data));
+                        pressed = null;
+                    }
+                    if (dragging)
+                    {
+                        Execute<IDragHandler>(dragged, h => h.OnDrag(data));
+                    }
+                }
+                Engine.Tick();
+            }
+            Engine.LiftFinger();
+            Execute<IPointerUpHandler>(pressed, h => h.OnPointerUp(data));
+            if (pressed != null && pressed == HandlerOf<IPointerClickHandler>(over))
+            {
+                Execute<IPointerClickHandler>(pressed, h => h.OnPointerClick(data));
+            }
+            if (dragging)
+            {
+                Execute<IEndDragHandler>(dragged, h => h.OnEndDrag(data));
+            }
+            if (entered != null)
+            {
+                Deliver<IPointerExitHandler>(entered, h => h.OnPointerExit(data));
+            }
+            Engine.Tick();
+            return null;
+        }
+
+        /// <summary>
+        /// Unity's pointer exit and enter when the finger comes over another object: exit to the old
+        /// object and its parents, enter to the new one and its parents, each up to the parent both share.
+        /// </summary>
+        private static void ExitAndEnter(PointerEventData _data, ref GameObject _entered, GameObject _target)
+        {
+            if (_entered == _target)
+            {
+                return;
+            }
+            Transform common = null;
+            for (Transform t = _target.transform; t != null && common == null; t = t.parent)
+            {
+                for (Transform o = _entered != null ? _entered.transform : null; o != null; o = o.parent)
+                {
+                    if (o == t)
+                    {
+                        common = t;
+                        break;
+                    }
+                }
+            }
+            for (Transform t = _entered != null ? _entered.transform : null; t != null && t != common; t = t.parent)
+            {
+                Execute<IPointerExitHandler>(t.gameObject, h => h.OnPointerExit(_data));
+            }
+            _entered = _target;
+            _data.pointerEnter = _target;
+            for (Transform t = _target.transform; t != null && t != common; t = t.parent)
+            {
+                Execute<IPointerEnterHandler>(t.gameObject, h => h.OnPointerEnter(_data));
+            }
+        }
+
+        /// <summary>
+        /// Where an object is on the screen: through the camera of the nearest canvas above it that has
+        /// one, else its world position as pixels (an overlay canvas).
+        /// </summary>
+        private static Vector2 ScreenPoint(GameObject _go, out Camera _camera)
+        {
+            _camera = null;
+            for (Transform t = _go.transform; t != null && _camera == null; t = t.parent)
+            {
+                Canvas canvas = t.GetComponent<Canvas>();
+                if (canvas != null && canvas.worldCamera != null)
+                {
+                    _camera = canvas.worldCamera;
+                }
+            }
+            Vector3 position = _go.transform.position;
+            return _camera != null ? (Vector2)_camera.WorldToScreenPoint(position) : new Vector2(position.x, position.y);
+        }
+
         private string TypeInto(string _path, string _text)
         {
             GameObject target = null;
@@ -470,28 +635,44 @@ namespace StartPlayer
         /// <summary>Unity hands a pointer event to the nearest object up the hierarchy that handles it.</summary>
         private static bool Deliver<T>(GameObject _target, Action<T> _call) where T : class
         {
-            for (Transform t = _target.transform; t != null; t = t.parent)
+            GameObject handler = HandlerOf<T>(_target);
+            Execute(handler, _call);
+            return handler != null;
+        }
+
+        /// <summary>The nearest object up the hierarchy with a handler of the event, or null.</summary>
+        private static GameObject HandlerOf<T>(GameObject _target) where T : class
+        {
+            for (Transform t = _target != null ? _target.transform : null; t != null; t = t.parent)
             {
-                T[] handlers = t.GetComponents<Component>().OfType<T>().ToArray();
-                if (handlers.Length > 0)
+                if (t.GetComponents<Component>().OfType<T>().Any())
                 {
-                    foreach (T h in handlers)
-                    {
-                        // As Unity's event system does, a handler's exception is logged and the
-                        // game goes on.
-                        try
-                        {
-                            _call(h);
-                        }
-                        catch (Exception e)
-                        {
-                            UnityEngine.Debug.LogException(e);
-                        }
-                    }
-                    return true;
+                    return t.gameObject;
                 }
             }
-            return false;
+            return null;
+        }
+
+        /// <summary>Calls the event's handlers on the object itself (none when it is null).</summary>
+        private static void Execute<T>(GameObject _target, Action<T> _call) where T : class
+        {
+            if (_target == null)
+            {
+                return;
+            }
+            foreach (T h in _target.GetComponents<Component>().OfType<T>().ToArray())
+            {
+                // As Unity's event system does, a handler's exception is logged and the
+                // game goes on.
+                try
+                {
+                    _call(h);
+                }
+                catch (Exception e)
+                {
+                    UnityEngine.Debug.LogException(e);
+                }
+            }
         }
 
         /// <summary>Shown, input on (the event system enabled), and no canvas group above lets taps through.</summary>

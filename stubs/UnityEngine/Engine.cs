@@ -2,7 +2,8 @@
 //
 // UnityEngine.Engine is NOT a Unity type. It is the loop that Unity's player would run, for the
 // start program and the tests: Tick() runs one frame, Run(frames), RunUntil(condition) and
-// RunSeconds(seconds) run several. Time is simulated: each frame advances by FrameStep seconds
+// RunSeconds(seconds) run several; PressFinger, MoveFinger and LiftFinger put one finger on the
+// screen, moved and lifted (Input reports it). Time is simulated: each frame advances by FrameStep seconds
 // (default 1/30 s) times Time.timeScale; with RealTime set, frames are also paced to the wall clock.
 // Settings: DataRoot (the folder under which Application's data paths, PlayerPrefs and
 // Resources text files live), the prefab list (PrefabListFile / AddPrefabRule) that says which
@@ -154,7 +155,15 @@ namespace UnityEngine
             while (Time.realtimeSinceStartup + s_FrameStep * 0.5f < end && !QuitRequested) Tick();
         }
 
-        // Destroys every object (persistent ones too) and resets time, timers, coroutines and
+        // A finger pressed on the screen at a point (in pixels, from the lower left), moved to another
+        // and lifted; Input reports it from the next frame on.
+        public static void PressFinger(Vector2 position) => Input.Press(position);
+
+        public static void MoveFinger(Vector2 position) => Input.Move(position);
+
+        public static void LiftFinger() => Input.Lift();
+
+        // Destroys every object (persistent ones too) and resets time, timers, coroutines, the finger and
         // caches, so that a test starts from an empty world.
         public static void Reset()
         {
@@ -170,6 +179,7 @@ namespace UnityEngine
             SceneLoader.Reset();
             Resources.ClearCache();
             Time.Reset();
+            Input.Reset();
             QuitRequested = false;
             s_Clock.Reset();
         }

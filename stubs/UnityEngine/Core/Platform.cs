@@ -1,6 +1,8 @@
-// Stand-in for the Unity engine: the device side (Screen, SleepTimeout, ScreenOrientation, Input
-// with no input, Touch/TouchPhase/KeyCode, QualitySettings, Caching, Handheld, Network,
-// ThreadPriority, SystemInfo: this machine's id). Screen size is a settable default; there is no keyboard, mouse or touch.
+// Stand-in for the Unity engine: the device side (Screen, SleepTimeout, ScreenOrientation, Input,
+// Touch/TouchPhase/KeyCode, QualitySettings, Caching, Handheld, Network, ThreadPriority,
+// SystemInfo: this machine's id). Screen size is a settable default; there is no keyboard or mouse,
+// and the one touch is a finger the start puts on the screen (Engine.PressFinger, MoveFinger,
+// LiftFinger), which Input reports as Unity does for one finger on a touch screen.
 using System;
 using System.Net;
 using System.Net.Sockets;
@@ -76,21 +78,71 @@ namespace UnityEngine
         F1 = 282, F2 = 283, F3 = 284, F4 = 285, F5 = 286, F12 = 293,
     }
 
-    // No input device: nothing is pressed or touched.
+    // One finger on a touch screen, put there by the start (Engine.PressFinger/MoveFinger/LiftFinger);
+    // no keyboard. A change shows from the next frame on (and to pointer events sent before it): the
+    // press frame reports TouchPhase.Began and the mouse button down, a frame after a move Moved,
+    // others Stationary; the frame after the lift reports the touch Ended and the mouse button up,
+    // and then no touch. The mouse position is the finger's (its last place once lifted), and
+    // anyKey and the mouse button hold while the finger is down.
     public static class Input
     {
-        public static Vector3 mousePosition => Vector3.zero;
-        public static int touchCount => 0;
-        public static Touch[] touches => new Touch[0];
-        public static bool anyKey => false;
+        private static bool s_Down;
+        private static Vector2 s_Position;
+        private static int s_PressFrame = -1;
+        private static int s_MoveFrame = -1;
+        private static int s_LiftFrame = -1;
 
-        public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
+        public static Vector3 mousePosition => s_Position;
+        public static int touchCount => s_Down || Time.frameCount <= s_LiftFrame ? 1 : 0;
+        public static Touch[] touches => touchCount == 0 ? new Touch[0] : new[] { GetTouch(0) };
+        public static bool anyKey => s_Down;
+
+        public static Touch GetTouch(int index)
+        {
+            if (index != 0 || touchCount == 0) throw new ArgumentException("Index out of bounds.");
+            TouchPhase phase = !s_Down ? TouchPhase.Ended
+                : Time.frameCount <= s_PressFrame ? TouchPhase.Began
+                : Time.frameCount <= s_MoveFrame ? TouchPhase.Moved
+                : TouchPhase.Stationary;
+            return new Touch { fingerId = 0, position = s_Position, phase = phase };
+        }
+
         public static bool GetKey(KeyCode key) => false;
         public static bool GetKeyDown(KeyCode key) => false;
-        public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
+        public static bool GetMouseButton(int button) => button == 0 && s_Down;
+        public static bool GetMouseButtonDown(int button) => button == 0 && s_Down && Time.frameCount <= s_PressFrame;
+        public static bool GetMouseButtonUp(int button) => button == 0 && !s_Down && Time.frameCount <= s_LiftFrame;
         public static float GetAxis(string axisName) => 0f;
+
+        internal static void Press(Vector2 position)
+        {
+            s_Down = true;
+            s_Position = position;
+            s_PressFrame = Time.frameCount + 1;
+            s_LiftFrame = -1;
+        }
+
+        internal static void Move(Vector2 position)
+        {
+            if (!s_Down) throw new InvalidOperationException("No finger is on the screen.");
+            if (position == s_Position) return;
+            s_Position = position;
+            s_MoveFrame = Time.frameCount + 1;
+        }
+
+        internal static void Lift()
+        {
+            if (!s_Down) return;
+            s_Down = false;
+            s_LiftFrame = Time.frameCount + 1;
+        }
+
+        internal static void Reset()
+        {
+            s_Down = false;
+            s_Position = Vector2.zero;
+            s_PressFrame = s_MoveFrame = s_LiftFrame = -1;
+        }
     }
 
     public sealed class QualitySettings
