@@ -22,6 +22,8 @@ namespace Tests.Guild
 
         public GuildWorld(ShippedConfigData _data)
         {
+            // The day's prayers and the week's war sign-up are counted by the wall clock.
+            DayCounts.StartClearOfMidnight();
             savedRoot = UnityEngine.Engine.DataRoot;
             PlayerData.OpenConfig(_data);
             new UnityEngine.GameObject("GameBase").AddComponent<GameBase>();

@@ -37,10 +37,16 @@ namespace Tests.Modes
                 "click TrialsSelectionWin/Go_TrialsSelection/Go_Mask/Go_TrialsList/Go_Trials0",
                 "expect-text No runs of this trial are left today."));
 
-            // The duel is open from a minute ago for half an hour (minutes of the day), so a clock
-            // left at the day's start (no server time) is outside it.
-            int now = DateTime.Now.Hour * 60 + DateTime.Now.Minute;
-            string hours = Math.Max(now - 1, 10) + "," + Math.Min(now + 30, 1439) + ";";
+            // The duel is open from a minute ago for half an hour (minutes of the day; over a
+            // midnight, in two parts), so a clock left at the day's start (no server time), which
+            // reads the minutes the game has run, is outside it but when the hours begin in the
+            // day's first minutes or span midnight.
+            int now = (int)DateTime.Now.TimeOfDay.TotalMinutes;
+            int from = now - 1;
+            int to = now + 30;
+            string hours = from < 0 ? (from + 1440) + ",1440|0," + to + ";"
+                : to > 1440 ? from + ",1440|0," + (to - 1440) + ";"
+                : from + "," + to + ";";
             ProcessStartInfo start = new ProcessStartInfo("dotnet") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
             start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
             start.ArgumentList.Add("DataFolder=" + Path.Combine(folder, "data"));

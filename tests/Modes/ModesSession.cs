@@ -33,6 +33,8 @@ namespace Tests.Modes
         // _world: what the server's player data holds before the login (the player's role given).
         public ModesSession(ShippedConfigData _data, Action<GameServer.PlayerStore, GameServer.PlayerStore.Role> _world, params string[] _others)
         {
+            // The day's fights and the week's guild war sign-up are counted by the wall clock.
+            DayCounts.StartClearOfMidnight();
             Directory.CreateDirectory(folder);
             Settings = new GameServer.Settings { DataFolder = folder, StartLevel = 20, StartVigour = 30, StartEnergy = 60 };
             GameServer.PlayerStore store = new GameServer.PlayerStore(folder);

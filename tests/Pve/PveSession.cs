@@ -23,6 +23,8 @@ namespace Tests.Pve
 
         public PveSession(ShippedConfigData _data, Action<GameServer.PlayerStore.Role> _role)
         {
+            // The stages' runs of the day are counted by the wall clock.
+            DayCounts.StartClearOfMidnight();
             Directory.CreateDirectory(Folder);
             settings = new GameServer.Settings { DataFolder = Folder, StartGold = 1000, StartDiamond = 100, StartEnergy = 60 };
             GameServer.PlayerStore store = new GameServer.PlayerStore(Folder);

@@ -19,6 +19,8 @@ namespace Tests.Shop
 
         public ShopSession(ShippedConfigData _data, Action<GameServer.PlayerStore.Role> _role)
         {
+            // The day's reset set below (by the wall clock's day) holds for the whole test.
+            DayCounts.StartClearOfMidnight();
             Directory.CreateDirectory(folder);
             GameServer.Settings settings = new GameServer.Settings { DataFolder = folder, StartGold = 1000, StartDiamond = 1000 };
             GameServer.PlayerStore store = new GameServer.PlayerStore(folder);

@@ -178,6 +178,8 @@ namespace Tests.Social
         [Fact]
         public void WelcomeMailsItemIsTakenIntoTheBackpack()
         {
+            // The mail is given at the role's first entry, its time in whole seconds.
+            DateTime entered = DateTime.Now.AddSeconds(-1);
             using (SocialSession s = new SocialSession(data))
             {
                 MailModel mail = Singleton<PersistentMgr>.Instance.GetInterface<MailModel>();
@@ -185,7 +187,7 @@ namespace Tests.Social
                 SocialSession.Pump(() => mail.GetAllMailBoxData().Count == 1);
                 MailData welcome = mail.GetAllMailBoxData()[0];
                 Assert.Equal("0,MailWelcomeTitle", welcome.Headline);
-                Assert.Equal(DateTime.Now.Date, welcome.SendTime.Date);
+                Assert.InRange(welcome.SendTime, entered, DateTime.Now);
                 Assert.Same(welcome, mail.GetMailBoxData(welcome.Mail_Id));
                 Assert.True(Singleton<UIWindowController>.Instance.IsWindowOpened("MailBoxWin") || Singleton<UIWindowController>.Instance.GetWindow<MailBoxWin>("MailBoxWin") != null);
 

@@ -9,7 +9,7 @@ namespace Tests.SystemArea
     /// <summary>
     /// The settings, language, guide, Lua and debug-switch paths through the Player (a process of
     /// its own, as on a device): a new role in the main city opens the character window and its
-    /// VIP entry (a Lua panel), the settings (quality, volumes, a push switch, support link, a
+    /// VIP entry (a Lua panel), the settings (quality, volumes, push switches, support link, a
     /// setting that cannot change), reopens them, switches to the second language, comes back to
     /// the login in that language and enters the world again. The debug switch that closes the
     /// client version check is set, and the back end asks for a forced update: the start goes on.
@@ -18,6 +18,9 @@ namespace Tests.SystemArea
     public class SystemPlayerTests
     {
         private const string Layout = "SystemSettingWin/Go_TeamIconChange/Go_ScrollRect/Go_Layout";
+        // The push switches of the energy-full reminder (Refnotification 2) and the arena reward's (8).
+        private const string EnergyFull = Layout + "/Go_Notify/Go_NotifyList/Go_Notify1/Go_Setting";
+        private const string ArenaReward = Layout + "/Go_Notify/Go_NotifyList/Go_Notify7/Go_Setting";
 
         [Fact]
         public void SettingsLanguageGuideLuaAndDebugSwitchesGoThroughThePlayer()
@@ -38,12 +41,12 @@ namespace Tests.SystemArea
                 "click " + Layout + "/Go_Quality/Go_ToggleGroup/Tog_Quality0",
                 "slide " + Layout + "/Go_Music/Pgb_Volime 0.3", "slide " + Layout + "/Go_Sound/Pgb_Volime 0.6",
                 "click " + Layout + "/Go_Effect/Go_Setting/Btn_OFF", "expect-text This setting cannot be changed.",
-                "click " + Layout + "/Go_Notify/Go_NotifyList/Go_Notify7/Go_Setting/Btn_OFF",
-                "click " + Layout + "/Go_Notify/Go_NotifyList/Go_Notify7/Go_Setting/Btn_ON",
+                "click " + EnergyFull + "/Btn_OFF", "click " + EnergyFull + "/Btn_ON", "click " + ArenaReward + "/Btn_OFF",
                 "click " + Layout + "/Go_Language/Btn_Support",
                 "click SystemSettingWin/Go_TeamIconChange/Btn_Close", "wait-closed SystemSettingWin",
                 "click CharacterInfoWin/Btn_Setting", "wait-window SystemSettingWin",
                 "expect-shown " + Layout + "/Go_Quality/Go_ToggleGroup/Tog_Quality0/Checkmark",
+                "expect-shown " + ArenaReward + "/Btn_OFF/Img_CheckMark",
                 "click " + Layout + "/Go_Language/Btn_Language", "wait-window LanguageSelectedWin",
                 "click LanguageSelectedWin/Go_LanguageSelected/Go_ScrollRect/Go_Layout/Go_LanguageSelectedListItem(Clone)#2",
                 "wait-window AnnouncementWin",
@@ -59,6 +62,9 @@ namespace Tests.SystemArea
             start.ArgumentList.Add("Steps=" + steps);
             start.ArgumentList.Add("Server.ForceUpdate=true");
             start.ArgumentList.Add("Server.NewestClientVersion=V0_1_8");
+            // Energy below its cap: the energy-full reminder is due when the refills have filled it,
+            // a time that follows the clock (the arena reward's is a time of day, gone after 21:00).
+            start.ArgumentList.Add("Server.StartEnergy=10");
             string text;
             using (Process player = Process.Start(start))
             {
@@ -73,10 +79,12 @@ namespace Tests.SystemArea
             Assert.DoesNotContain("DownloadPromptWin", text);
             // Lua: the VIP entry's panel handed to Lua by UICommand.
             Assert.Contains("Lua: Game.OpenPanel(PrivilegeController) not called", text);
-            // Settings: the tip, the push switch's notice, the support link; reopened, the saved
-            // quality is checked and the sliders read the volumes back from the sound buses.
+            // Settings: the tip, the support link; a push switch turned off schedules nothing, turned
+            // on it schedules its reminder (the game's notice); reopened, the saved quality and the
+            // switch left off are checked and the sliders read the volumes back from the sound buses.
             Assert.Contains("TipsMessageWin/AnimationLayout/TipControl(Clone): This setting cannot be changed.", text);
-            Assert.Contains("推送id:8", text);
+            Assert.DoesNotContain("推送id:2", Block(text, "> click " + EnergyFull + "/Btn_OFF"));
+            Assert.Contains("推送id:2", Block(text, "> click " + EnergyFull + "/Btn_ON"));
             Assert.Contains("Application.OpenURL: http://127.0.0.1/support", text);
             string reopened = Block(text, "> expect-shown " + Layout + "/Go_Quality/Go_ToggleGroup/Tog_Quality0/Checkmark");
             Assert.Contains(Layout + "/Go_Music/Pgb_Volime (slider): 0.3", reopened);
