@@ -170,7 +170,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
         }
     }
 
-    private IEnumerator CO_DoDestory(ActorInfo _actorInfo)
+    private IEnumerator CO_DoDestoryPreLoad(ActorInfo _actorInfo)
     {
         // 销毁预加载1.2秒之后未被使用的资源
         float _time = Time.time;

@@ -212,6 +212,15 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
         return _actorInfo;
     }
 
+	IEnumerator CO_DoDestory(ActorInfo _actorInfo)
+	{
+		// The destroy is pushed past the current frame by a short wait, so it does not happen
+		// while the death callback is still running.
+		yield return new WaitForSeconds(0.001f);  // 防止出现array index 错误问题
+		_actorInfo.Destroy();
+		_actorInfo = null;
+	}
+
 
     /// <summary>
     /// Moves a dead hero out of the alive tables into the dead records: l_myDeadHerosOnField for my
