@@ -71,10 +71,9 @@ public class PlayModeSelectionBiz : CatBizBase{
 
             case PlayModeType.rob:
                 {
-                    RobBiz robBiz = new RobBiz();
-                    Singleton<UIWindowController>.Instance.OpenWindow("RobWin", robBiz,(_win)=> {
-                        Singleton<UIWindowController>.Instance.CloseAllOtherWindow("RobWin");
-                    });
+                    // The shards the player holds come first: RobBiz reads the treasure list.
+                    RobModel robModel = Singleton<PersistentMgr>.Instance.GetInterface<RobModel>();
+                    robModel.GetShardOwnerListReq(GetShardOwnerListCallBack);
                     break;
                 }
             case PlayModeType.tower:
@@ -221,6 +220,13 @@ public class PlayModeSelectionBiz : CatBizBase{
             // On failure nothing opens; the player stays on the selection screen.
             CatDebugger.Log("请求boss挑战信息失败");
         }
+    }
+    void GetShardOwnerListCallBack(bool _ok)
+    {
+        RobBiz robBiz = new RobBiz();
+        Singleton<UIWindowController>.Instance.OpenWindow("RobWin", robBiz,(_win)=> {
+            Singleton<UIWindowController>.Instance.CloseAllOtherWindow("RobWin");
+        });
     }
     void RequestTrialDailyCallBack(bool _ok)
     {

@@ -424,13 +424,13 @@ public static class QuicklySkipProcessor
         // The shards the player holds come first: RobBiz reads the treasure list.
         Singleton<PersistentMgr>.Instance.GetInterface<RobModel>().GetShardOwnerListReq(delegate(bool _ok)
         {
-        RobBiz biz = new RobBiz();
-        Singleton<UIWindowController>.Instance.CloseAllWindow();
-        Singleton<UIWindowController>.Instance.OpenWindow("RobWin", biz,
-        delegate(UIBaseWindow win)
-        {
-            Singleton<RollBackKeyMgr>.Instance.TryAddQuicklySkipEscapeHandler();
-        });
+            RobBiz biz = new RobBiz();
+            Singleton<UIWindowController>.Instance.CloseAllWindow();
+            Singleton<UIWindowController>.Instance.OpenWindow("RobWin", biz,
+            delegate(UIBaseWindow win)
+            {
+                Singleton<RollBackKeyMgr>.Instance.TryAddQuicklySkipEscapeHandler();
+            });
         });
         return true;
     }
