@@ -102,9 +102,9 @@ public class ActionCallBack<T1, T2>
         get { return actionList.Count; }
     }
 
-    public bool Add(Action<T1, T2> _action, bool _checkRepeat = true)
+    public bool Add(Action<T1, T2> _action)
     {
-        if (_action == null || (_checkRepeat && actionList.Contains(_action)))
+        if (_action == null || actionList.Contains(_action))
         {
             return false;
         }
@@ -141,16 +141,6 @@ public class ActionCallBack<T1, T2, T3>
     public int Count
     {
         get { return actionList.Count; }
-    }
-
-    public bool Add(Action<T1, T2, T3> _action, bool _checkRepeat = true)
-    {
-        if (_action == null || (_checkRepeat && actionList.Contains(_action)))
-        {
-            return false;
-        }
-        actionList.Add(_action);
-        return true;
     }
 
     public void Call(T1 _arg1, T2 _arg2, T3 _arg3)

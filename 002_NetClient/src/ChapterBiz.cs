@@ -17,13 +17,6 @@ public class ChapterBiz : CatBizBase
 
     private ChapterModel model;
 
-    public ChapterBiz(ChapterView _chapterView)
-    {
-        mChapterView = _chapterView;
-        mChapterData = new ChapterData();
-        model = Singleton<PersistentMgr>.Instance.GetInterface<ChapterModel>();
-    }
-
     public bool CheckChapterUnlock(int _chapterId, ChapterLevelType _type)
     {
         return model.CheckChapterIsUnlock(_chapterId, _type);

@@ -5,13 +5,11 @@ using UnityEngine;
 /// The private chat contact list. It keeps the chat biz's contacts in three windows: those scrolled
 /// past above (pre), those on the recycled Go_ChatFriend rows (current) and those still below
 /// (rear). Past either end an empty contact (PlayerId 0) is handed out, and the row hides itself.
-/// The chat window gives it its biz (InitInfo) and fills it (RefreshList).
 /// </summary>
 public class ChatFriendScrollView : InfiniteScrollRect
 {
     private ChatWinBiz biz;
 
-    private List<ChatFriendData> friendList = new List<ChatFriendData>();
     private List<ChatFriendData> preFriendList = new List<ChatFriendData>();
     private List<ChatFriendData> currentFriendList = new List<ChatFriendData>();
     private List<ChatFriendData> rearFriendList = new List<ChatFriendData>();
@@ -19,56 +17,6 @@ public class ChatFriendScrollView : InfiniteScrollRect
     public ChatWinBiz GetBiz()
     {
         return biz;
-    }
-
-    public void InitInfo(ChatWinBiz _biz)
-    {
-        biz = _biz;
-    }
-
-    /// <summary>
-    /// Shows the biz's contacts from the top.
-    /// </summary>
-    public void RefreshList()
-    {
-        content.gameObject.SetActive(true);
-        ArrangePositionFromTop();
-        friendList.Clear();
-        preFriendList.Clear();
-        currentFriendList.Clear();
-        rearFriendList.Clear();
-        List<ChatFriendData> contacts = biz.GetFriendList();
-        if (contacts != null)
-        {
-            friendList.AddRange(contacts);
-        }
-
-        int shown = Mathf.Min(infiniteItemList.Count, friendList.Count);
-        currentFriendList.AddRange(friendList.GetRange(0, shown));
-        if (friendList.Count > infiniteItemList.Count)
-        {
-            rearFriendList.AddRange(friendList.GetRange(infiniteItemList.Count, friendList.Count - infiniteItemList.Count));
-        }
-        upable = rearFriendList.Count > 0;
-        downable = preFriendList.Count > 0;
-
-        float rowHeight = infiniteItemList.Count > 0 ? infiniteItemList[0].mRect.rect.height : 0f;
-        contentMinY = content.localPosition.y;
-        contentMaxY = contentMinY + Mathf.Clamp(rowHeight * friendList.Count - mRectTransform.rect.height, 0f, float.MaxValue);
-
-        for (int i = 0; i < infiniteItemList.Count; i++)
-        {
-            Go_ChatFriend row = infiniteItemList[i] as Go_ChatFriend;
-            if (i < friendList.Count)
-            {
-                row.gameObject.SetActive(true);
-                row.InitInfo(friendList[i]);
-            }
-            else
-            {
-                row.gameObject.SetActive(false);
-            }
-        }
     }
 
     /// <summary>

@@ -4,8 +4,8 @@ using UnityEngine.UI;
 /// <summary>
 /// 巅峰对决战斗界面
 /// The screen of a duel: the time left, both players' names and scores, and the battle controls
-/// (the skill buttons of the leading hero, shown as the stage allows them). The DuelistBattleBiz it
-/// is opened with follows both sides' heroes through the battle's events.
+/// (the skill buttons of the leading hero, shown as the stage allows them), from the
+/// DuelistBattleBiz it is opened with.
 /// </summary>
 public class DuelistBattleWin : UIBaseWindow
 {

@@ -58,9 +58,6 @@ public class GuildModel : IPersistent, IGuildData, IGuildCreat, IGuildApplyJoin,
 
     // 宝箱互助
     private List<MutualHelpChests> chestHelpList = new List<MutualHelpChests>();
-    private int todayChestHelpTimes;
-    private float chestHelpCD;
-    private float chestHelpCDTime;
 
     private GuildCompetitionModel m_CompetitionModel;
     private GuildCultivateModel m_CultivateModel;
@@ -1106,8 +1103,6 @@ public class GuildModel : IPersistent, IGuildData, IGuildCreat, IGuildApplyJoin,
         _protoRecv.UnPack(_notify);
         heroHelpCD = _notify._hero_shard_req_help_seconds_left;
         heroHelpCDTime = Time.realtimeSinceStartup;
-        chestHelpCD = _notify._ugc_box_req_help_seconds_left;
-        chestHelpCDTime = Time.realtimeSinceStartup;
         joinRequest.Value = _notify._exists_join_request;
         heroShardHelp.Value = _notify._exists_new_hero_shard_help || _notify._exists_new_ugc_box_help;
         prayExistsBless.Value = _notify._exists_bless;
@@ -1456,15 +1451,6 @@ public class GuildModel : IPersistent, IGuildData, IGuildCreat, IGuildApplyJoin,
     /// <summary> The chest help requests of the guild </summary>
     public List<MutualHelpChests> ChestHelpList { get { return chestHelpList; } }
 
-    /// <summary> Seconds before the player may ask for chest help again </summary>
-    public float ChestHelpCD
-    {
-        get { return Mathf.Max(0f, chestHelpCD - (Time.realtimeSinceStartup - chestHelpCDTime)); }
-    }
-
-    /// <summary> How many chests the player helped today </summary>
-    public int TodayChestHelpTimes { get { return todayChestHelpTimes; } }
-
     public void QueryMutualHelpChests(Action<bool> _callBack)
     {
         mutualHelpChestCallBack = _callBack;
@@ -1478,9 +1464,6 @@ public class GuildModel : IPersistent, IGuildData, IGuildCreat, IGuildApplyJoin,
         {
             GuildQueryUgcBoxHelpListOk _protoBody = new GuildQueryUgcBoxHelpListOk();
             _protoRecv.UnPack(_protoBody);
-            todayChestHelpTimes = _protoBody._today_help_times;
-            chestHelpCD = _protoBody._request_help_seconds_left;
-            chestHelpCDTime = Time.realtimeSinceStartup;
             chestHelpList.Clear();
             for (int i = 0; i < _protoBody._help_list.Count; i++)
             {
@@ -1508,8 +1491,6 @@ public class GuildModel : IPersistent, IGuildData, IGuildCreat, IGuildApplyJoin,
         {
             GuildRequestUgcBoxHelpOk _protoBody = new GuildRequestUgcBoxHelpOk();
             _protoRecv.UnPack(_protoBody);
-            chestHelpCD = _protoBody._request_help_seconds_left;
-            chestHelpCDTime = Time.realtimeSinceStartup;
             chestHelpList.Insert(0, new MutualHelpChests(operateHelpId));
             ok = true;
         }
@@ -1531,7 +1512,6 @@ public class GuildModel : IPersistent, IGuildData, IGuildCreat, IGuildApplyJoin,
         bool ok = _protoRecv.InCode == InCodes.OpOk;
         if (ok)
         {
-            todayChestHelpTimes++;
             for (int i = 0; i < chestHelpList.Count; i++)
             {
                 if (chestHelpList[i].helpID == operateHelpId)
@@ -1589,7 +1569,6 @@ public class GuildModel : IPersistent, IGuildData, IGuildCreat, IGuildApplyJoin,
     private void OnResetNotify(ProtoRecv _protoRecv)
     {
         todayDonateTimes = 0;
-        todayChestHelpTimes = 0;
         guildBless.MyBlessTimes = 0;
         guildBless.BlessTimes = 0;
         guildBless.BlessAwardProgress = 0;

@@ -11,13 +11,6 @@ public class KeyInput
     private Action<float> axisAction;
     private Action<Vector2> touchAction;
 
-    public KeyInput(string _axisName, Action<float> _axisAction, Action<Vector2> _touchAction)
-    {
-        axisName = _axisName;
-        axisAction = _axisAction;
-        touchAction = _touchAction;
-    }
-
     /// <summary>
     /// The axis is bound and not at rest this frame.
     /// </summary>

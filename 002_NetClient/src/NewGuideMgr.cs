@@ -21,14 +21,6 @@ public class NewGuideMgr : Singleton<NewGuideMgr>
         get { return ugcTrapID; }
     }
 
-    /// <summary>
-    /// Whether new guide triggers are answered.
-    /// </summary>
-    public bool IsRespond
-    {
-        get { return respond; }
-    }
-
     public void RespondSwitch(bool _respond)
     {
         respond = _respond;

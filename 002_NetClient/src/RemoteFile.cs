@@ -47,7 +47,6 @@ public class RemoteFile
 
     private volatile bool b_done;
     private volatile bool b_haveError;
-    private string s_error = string.Empty;
 
     public bool Done
     {
@@ -59,16 +58,10 @@ public class RemoteFile
         get { return b_haveError; }
     }
 
-    public string Error
-    {
-        get { return s_error; }
-    }
-
     public void Reset()
     {
         b_done = false;
         b_haveError = false;
-        s_error = string.Empty;
     }
 
     /// <summary>
@@ -123,7 +116,6 @@ public class RemoteFile
         }
         catch (Exception e)
         {
-            s_error = e.Message;
             b_haveError = true;
             CatDebugger.LogWarning(string.Format("RemoteFile 下载失败 {0} : {1}", _url, e.Message));
             if (File.Exists(tempPath))

@@ -241,5 +241,4 @@ public enum SendType
     UGCModeFail,                //UGC模式失败
     UGCActorCreated,                //自建地图角色创建（类型，ActorInfo）
     GetStageStarRewardSuccess,      //领取关卡星级奖励成功
-    OnBuildingUpgrade,              //主城建筑升级成功（建筑ID）
 }   

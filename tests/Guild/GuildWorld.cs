@@ -104,12 +104,17 @@ namespace Tests.Guild
             }, _account);
             Pump(() => created);
             Login(false, null, _account);
-            Pump(() => LogicSession.Instance.IsInWorld);
+            Pump(() => inWorld);
         }
+
+        private bool inWorld;
 
         void Login(bool _isNewLogin, Action<List<PlayerRoleBriefInfo>> _onRoles, string _account)
         {
             LogicSession.Instance.Destroy();
+            // EnterWorld answered: the session's built event, which the game's bizes listen to.
+            inWorld = false;
+            LogicSession.Instance.RegSessionBuiltEvent(() => inWorld = true);
             LogicSession.Instance.Build("127.0.0.1", ports.Logic.ToString(), () =>
             {
                 LogicSession.Instance.AccLogin(_isNewLogin, 1, _account, "pw", string.Empty, LoginType.Tourist, _onRoles);

@@ -68,7 +68,7 @@ namespace Tests.Hero
             session.StartServer();
 
             session.Login("hero-owner", false, null);
-            HeroSession.Pump(() => LogicSession.Instance.IsInWorld);
+            session.PumpInWorld();
 
             Assert.True(HeroModule.BizHero.IsHeroActived(111));
             Assert.False(HeroModule.BizHero.IsHeroActived(120));

@@ -84,7 +84,7 @@ namespace Tests.Hero
             Assert.True(HeroModule.BizHero.GetFightPower(111) > power);
 
             session.Login("runer", false, null);
-            HeroSession.Pump(() => LogicSession.Instance.IsInWorld);
+            session.PumpInWorld();
             Assert.Equal(2, Hero111.rankLevel);
         }
 
@@ -114,7 +114,7 @@ namespace Tests.Hero
             Assert.True(HeroModule.BizHero.GetFightPower(111) > power);
 
             session.Login("breaker", false, null);
-            HeroSession.Pump(() => LogicSession.Instance.IsInWorld);
+            session.PumpInWorld();
             Assert.Equal(1, Hero111.breakLevel);
         }
 

@@ -103,7 +103,7 @@ namespace Tests.Hero
 
             // The next login's snapshot brings the levels back.
             session.Login("skiller", false, null);
-            HeroSession.Pump(() => LogicSession.Instance.IsInWorld);
+            session.PumpInWorld();
             Assert.Equal(3, HeroModule.BizHero.GetHeroSkillTrainData(111).rageLevel03);
         }
 
@@ -180,7 +180,7 @@ namespace Tests.Hero
             HeroSession.Pump(() => character.TeamHeadIconId.Value == 120);
             character.ChangeTeamHeadIcon(111);
             session.Login("namer", false, null);
-            HeroSession.Pump(() => LogicSession.Instance.IsInWorld);
+            session.PumpInWorld();
             Assert.Equal(120, character.TeamHeadIconId.Value);
             Assert.Equal("Warden", character.TeamName.Value);
         }

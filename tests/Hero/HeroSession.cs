@@ -67,6 +67,14 @@ namespace Tests.Hero
         }
 
         // Runs the session's message dispatch (CatGame.Update does it each frame) until _done.
+        private bool inWorld;
+
+        // Runs the dispatch until the last login has entered the world.
+        public void PumpInWorld()
+        {
+            Pump(() => inWorld);
+        }
+
         public static void Pump(Func<bool> _done)
         {
             DateTime start = DateTime.Now;
@@ -94,6 +102,9 @@ namespace Tests.Hero
         public void Login(string _account, bool _isNewLogin, Action<List<PlayerRoleBriefInfo>> _onRoles)
         {
             LogicSession.Instance.Destroy();
+            // EnterWorld answered: the session's built event, which the game's bizes listen to.
+            inWorld = false;
+            LogicSession.Instance.RegSessionBuiltEvent(() => inWorld = true);
             LogicSession.Instance.Build("127.0.0.1", Ports.Logic.ToString(), () =>
             {
                 LogicSession.Instance.AccLogin(_isNewLogin, 1, _account, "pw", string.Empty, LoginType.Tourist, _onRoles);
@@ -111,7 +122,7 @@ namespace Tests.Hero
             });
             Pump(() => created);
             Login(_account, false, null);
-            Pump(() => LogicSession.Instance.IsInWorld);
+            Pump(() => inWorld);
             Settle();
         }
     }

@@ -82,11 +82,14 @@ namespace Tests.Modes
             Singleton<CharacterMgr>.Instance.TeamName.Value = string.Empty;
             LogicSession session = LogicSession.Instance;
             session.Destroy();
+            // EnterWorld answered: the session's built event, which the game's bizes listen to.
+            bool inWorld = false;
+            session.RegSessionBuiltEvent(() => inWorld = true);
             session.Build("127.0.0.1", Ports.Logic.ToString(), () =>
             {
                 session.AccLogin(false, 1, "challenger", "pw", string.Empty, LoginType.None, null);
             });
-            Pump(() => Singleton<CharacterMgr>.Instance.TeamName.Value == "Challenger" && session.IsInWorld);
+            Pump(() => Singleton<CharacterMgr>.Instance.TeamName.Value == "Challenger" && inWorld);
         }
 
         static System.Collections.IEnumerator ReadVersions(Action _done)

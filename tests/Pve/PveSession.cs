@@ -64,11 +64,14 @@ namespace Tests.Pve
         {
             LogicSession session = LogicSession.Instance;
             session.Destroy();
+            // EnterWorld answered: the session's built event, which the game's bizes listen to.
+            bool inWorld = false;
+            session.RegSessionBuiltEvent(() => inWorld = true);
             session.Build("127.0.0.1", ports.Logic.ToString(), () =>
             {
                 session.AccLogin(false, 1, Account, "pw", string.Empty, LoginType.None, null);
             });
-            Pump(() => session.IsInWorld);
+            Pump(() => inWorld);
             Settle();
         }
 

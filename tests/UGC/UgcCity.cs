@@ -81,9 +81,14 @@ namespace Tests.UGC
             Assert.True(_done());
         }
 
+        private bool inWorld;
+
         private void Login(string _account, bool _isNewLogin, Action<List<PlayerRoleBriefInfo>> _onRoles)
         {
             LogicSession.Instance.Destroy();
+            // EnterWorld answered: the session's built event, which the game's bizes listen to.
+            inWorld = false;
+            LogicSession.Instance.RegSessionBuiltEvent(() => inWorld = true);
             if (ports == null)
             {
                 ports = GameServer.Host.Start(Settings);
@@ -111,7 +116,7 @@ namespace Tests.UGC
         public void Enter(string _account)
         {
             Login(_account, false, null);
-            Pump(() => LogicSession.Instance.IsInWorld);
+            Pump(() => inWorld);
             // The notifies that follow the snapshot.
             DateTime until = DateTime.Now.AddMilliseconds(300);
             Pump(() => DateTime.Now > until);

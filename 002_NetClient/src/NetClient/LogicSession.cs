@@ -67,14 +67,6 @@ namespace NetClient
                 return _instance;
             }
         }
-
-        /// <summary>
-        /// True once EnterWorld has been answered and the session is built.
-        /// </summary>
-        public bool IsInWorld
-        {
-            get { return b_flag_isBuilt && !b_flag_building; }
-        }
         #endregion
 
         #region Session Functions
