@@ -22,13 +22,11 @@ public partial class HeroModule
         }
 
         /// <summary>
-        /// True when the bag holds _count of the rune, or the missing ones can be composed from the
-        /// bag's materials (each material used once).
+        /// True when the bag holds _count of the rune.
         /// </summary>
         public static bool HasRune(int _runeId, int _count = 1)
         {
-            int _gold = 0;
-            return TakeRune(_runeId, _count, new Dictionary<int, int>(), ref _gold, 0);
+            return GetRuneCountById(_runeId) >= _count;
         }
 
         /// <summary>
