@@ -381,7 +381,8 @@ public class ActorInfo
         if (Singleton<DungeonMgr>.Instance.EDungeonType == EDungeonType.UGCMode)
             return;
         int temp = __rage.Value + value;
-        // Rage gains are recorded in battle stats through the cure counter, before any clamping.
+        // With _isStatistics, rage gains are recorded in battle stats through the cure counter,
+        // before any clamping.
         if (_isStatistics)
             Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage().BattleMgr.AddCure(this, value);        //增加战力统计怒气值
         bool activateAllRageSkill = Singleton<DungeonMgr>.Instance.EDungeonType == EDungeonType.NewHero || CatGame.IsUnitTest();

@@ -92,8 +92,8 @@ public class AssetBundleMgr : Singleton<AssetBundleMgr> {
     }
 
     /// <summary>
-    /// With blockSize &gt; 0 the bundle is loaded again from the version entry, looked up by
-    /// shortUrl unchanged, and progress is reported once as 1 with the full size. completeFunc
+    /// With blockSize &gt; 0 a bundle not found locally is loaded from the version entry, looked up
+    /// by shortUrl unchanged, and progress is reported once as 1 with the full size. completeFunc
     /// receives null when the entry is missing.
     /// </summary>
     public static IEnumerator CO_LoadAssetBundleFormLocal(string shortUrl, int blockSize, Action<float, long> processFunc = null, Action<AssetBundle> completeFunc = null)

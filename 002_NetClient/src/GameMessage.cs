@@ -620,9 +620,8 @@ public static class GameMessage
     }
 
     /// <summary>
-    /// RefRule row ids of the rule windows opened by name. The code names no number for the UGC
-    /// passive-skill rules and no RefRule data ships, so it takes the id after the highest the
-    /// code uses (101 to 118).
+    /// RefRule row ids of the rule windows opened by name: UGCPassivity, the UGC passive-skill
+    /// rules.
     /// </summary>
     public static class GeneralRule
     {

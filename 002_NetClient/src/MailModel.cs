@@ -50,6 +50,7 @@ public class MailModel : IMailBoxData, IMailBoxEditor, IMailBoxGet, IPersistent
                 // The list and mailDataDict (by id, for GetMailBoxData) are refilled from the
                 // reply.
                 mailDataList.Clear();
+                mailDataDict.Clear();
                 // Batch-claim ids are rebuilt on every load, so GetAllAward sends only mail that
                 // came in the latest list.
                 allGetAward.Clear();

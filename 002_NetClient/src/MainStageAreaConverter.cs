@@ -425,7 +425,7 @@ public class MainStageAreaConverter
                     Singleton<UIWindowController>.Instance.OpenWindow("ResourceWin");
                 }
                 break;
-            // Tower opens no windows here.
+            // Tower goes back to the tower window.
             case EDungeonType.Tower:
                 TowerBiz.OpenTowerWin();
                 break;

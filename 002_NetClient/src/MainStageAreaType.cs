@@ -3,17 +3,13 @@
 /// </summary>
 public enum MainStageAreaType
 {
-    /// <summary>
-    /// Only two areas are defined.
-    /// </summary>
     AirShip = 0,
     
     WorldMap = 1,
 
     /// <summary>
-    /// Named by WorldMapBiz (no area yet), WorldCameraController (in battle) and
-    /// CrossFadeExample (chapter map, UGC overlook); no area switch sets them, so tests against
-    /// them stay false.
+    /// No area yet, in battle, the chapter map and the UGC overlook: the current area is compared
+    /// with them, and no area switch sets them.
     /// </summary>
     None = -1,
     Battle = 2,

@@ -214,8 +214,6 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
 
         I_GS = (uint)EDungeonStage.EnterBattleField;
 
-        // The heroes are preloaded in the fight's stage (PreLoad): their actors belong to its scene.
-
         // 预置军团配置
         LegionManager.Instance.DungeonEnteringData();
 

@@ -174,9 +174,9 @@ public class PHPDataCommMgr : Singleton<PHPDataCommMgr>
                 CatDebugger.LogException(ex);
                 ret = ex.Message;
                 CatDebugger.LogWarning("http PHP数据通信 Post请求数据失败：" + ret + "已经尝试" + curRetryTimes.ToString() + "次");
-                // Only a failed response waits 0.1 s before the next attempt, so three failed
-                // attempts add about 0.3 s in all.
             }
+            // Only a failed response waits 0.1 s before the next attempt, so three failed
+            // attempts add about 0.3 s in all.
             if (!succeed)
                 yield return new WaitForSeconds(0.1f);
 

@@ -603,12 +603,11 @@ namespace NetClient
 		FSFreePvPKillNotify = 99221,
 		FSFreePvPAddHeroesNotify = 99222,
 		/// <summary>
-		/// 99223 is the highest value. All values fit the default int underlying type.
+		/// All values fit the default int underlying type.
 		/// </summary>
 		FSFreePvPRemovePlayerNotify = 99223,
 		/// <summary>
-		/// Replies to FSSetMoveIntention/FSSetStopIntention (out 99063/99064). No table gives their
-		/// numbers, so they take the first free ones after 99223.
+		/// Replies to FSSetMoveIntention/FSSetStopIntention (out 99063/99064).
 		/// </summary>
 		FSSetMoveIntentionOk = 99224,
 		FSSetStopIntentionOk = 99225,

@@ -19,8 +19,8 @@ namespace NetClient
         private static LogicSession _instance;
 
         /// <summary>
-        /// Set by CreateRoleStage once the create-role scene is loaded: from then on the role
-        /// creation replies are expected. Cleared when the session is destroyed.
+        /// Set by CreateRoleStage once the create-role scene is loaded; cleared when the session is
+        /// destroyed.
         /// </summary>
         public static bool isNeedGuildDungeonStage = false;
 
