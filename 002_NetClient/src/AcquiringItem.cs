@@ -2,7 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// 获取途径: one row of the ways to get an item (a RefItemIndex entry): its icon, name and text,
+/// 获取途径
+/// One row of the ways to get an item (a RefItemIndex entry): its icon, name and text,
 /// whether the way is open yet, and a button that goes there.
 /// </summary>
 public class AcquiringItem : MonoBehaviour

@@ -1,5 +1,6 @@
 /// <summary>
-/// 属性表 (RefProperties) ids of the attack properties.
+/// 属性表
+/// RefProperties ids of the attack properties.
 /// </summary>
 public enum AttributeID
 {

@@ -1,5 +1,6 @@
 /// <summary>
-/// 技能描述参数类型: the codes of RefSkillDescription's showParam ("1:4" lists two of them), which
+/// 技能描述参数类型
+/// The codes of RefSkillDescription's showParam ("1:4" lists two of them), which
 /// HeroSkillTrainBiz turns into numbers. The codes count from 1 in the order of its switch; 0 is
 /// no parameter.
 /// </summary>

@@ -5,7 +5,8 @@ using System.Globalization;
 using UnityEngine;
 
 /// <summary>
-/// 文本配置表管理基类. Loads the text tables (D2TableMgr form: notes, types, column names, rows)
+/// 文本配置表管理基类
+/// Loads the text tables (D2TableMgr form: notes, types, column names, rows)
 /// through LocalAssetMgr. A table class RefXxx is read from the asset "xxx" (the class name less
 /// "Ref", in lower case: RefGeneral -> "general", RefAI -> "ai"). The language text of a language
 /// type is read from "language_&lt;type&gt;" (in game) and "prestage_language_&lt;type&gt;" (before the

@@ -400,7 +400,8 @@ public class UGCBuildingMapInfo : ScriptableObject
     }
 
     /// <summary>
-    /// 驻守点（兵营）: a stronghold in front of the headquarters with its own traps, turrets and
+    /// 驻守点（兵营）
+    /// A stronghold in front of the headquarters with its own traps, turrets and
     /// stationed hero.
     /// </summary>
     [Serializable]
@@ -444,7 +445,8 @@ public class UGCBuildingMapInfo : ScriptableObject
     }
 
     /// <summary>
-    /// 增益怪物: actor id and where it stands.
+    /// 增益怪物
+    /// Actor id and where it stands.
     /// </summary>
     [Serializable]
     public class BuffMonster
@@ -454,7 +456,8 @@ public class UGCBuildingMapInfo : ScriptableObject
     }
 
     /// <summary>
-    /// 随机增益: the buffs given together, with the icon and text of the notice.
+    /// 随机增益
+    /// The buffs given together, with the icon and text of the notice.
     /// </summary>
     [Serializable]
     public class RandomBuff

@@ -178,7 +178,8 @@ public partial class HeroModule
         }
 
         /// <summary>
-        /// 队伍战力: the combat power of the six strongest heroes together.
+        /// 队伍战力
+        /// The combat power of the six strongest heroes together.
         /// </summary>
         public static int GetTopSixHeroTotalCombatPower()
         {
@@ -303,7 +304,8 @@ public partial class HeroModule
 
         #region 属性
         /// <summary>
-        /// 计算英雄属性; an inactive hero is calculated only when forced.
+        /// 计算英雄属性
+        /// An inactive hero is calculated only when forced.
         /// </summary>
         public static void CalculateProperties(int _heroId, bool _forceCalculate = false)
         {
@@ -590,7 +592,8 @@ public partial class HeroModule
         }
 
         /// <summary>
-        /// 奇绊: the halo whose hero list holds exactly these three heroes, in any order; 0 when
+        /// 奇绊
+        /// The halo whose hero list holds exactly these three heroes, in any order; 0 when
         /// none does.
         /// </summary>
         public static int GetComboId(int _heroId1, int _heroId2, int _heroId3)
@@ -660,7 +663,8 @@ public partial class HeroModule
         }
 
         /// <summary>
-        /// 升星 of the current hero.
+        /// 升星
+        /// Raises the current hero's star level.
         /// </summary>
         public static void HeroUpgradeStar()
         {
@@ -674,7 +678,8 @@ public partial class HeroModule
         }
 
         /// <summary>
-        /// 符文升阶 of the current hero.
+        /// 符文升阶
+        /// Raises the current hero's rune rank.
         /// </summary>
         public static void HeroUpgradeRank()
         {
@@ -714,7 +719,8 @@ public partial class HeroModule
         }
 
         /// <summary>
-        /// 激活 (summons) the current hero from its shards.
+        /// 激活
+        /// Summons the current hero from its shards.
         /// </summary>
         public static void HeroActive()
         {

@@ -5,7 +5,8 @@ using UnityEngine;
 public partial class HeroModule
 {
     /// <summary>
-    /// 符文业务: the runes in the bag, what can be composed from them (RefRune lists the gold and the
+    /// 符文业务
+    /// The runes in the bag, what can be composed from them (RefRune lists the gold and the
     /// materials of one compose; a material may be a rune composed in turn), and the rune slots of
     /// a hero's current rank.
     /// </summary>
@@ -174,7 +175,8 @@ public partial class HeroModule
         }
 
         /// <summary>
-        /// 符文合成 of one rune, sent for the current hero's window.
+        /// 符文合成
+        /// Composes one rune, sent for the current hero's window.
         /// </summary>
         public static void RuneCompose(int _runeId, Action<bool> _callBack)
         {

@@ -1,5 +1,6 @@
 /// <summary>
-/// 公会祈福类型. RefGuildGoddess rows are keyed goddess level * 10 + the type, so the types are 1
+/// 公会祈福类型
+/// RefGuildGoddess rows are keyed goddess level * 10 + the type, so the types are 1
 /// to 3.
 /// </summary>
 public enum BlessType

@@ -5,7 +5,8 @@ using UniRx;
 public partial class HeroModule
 {
     /// <summary>
-    /// 英雄界面的英雄: the values the hero windows show, rune slots included. Made by
+    /// 英雄界面的英雄
+    /// The values the hero windows show, rune slots included. Made by
     /// BizHero.GetBoHero; each value follows the hero until DisposeAll.
     /// </summary>
     public class BoHero

@@ -5,7 +5,8 @@ using UniRx;
 public partial class HeroModule
 {
     /// <summary>
-    /// 英雄列表里的英雄: the values a hero list row shows. Made by BizHero.GetBoHeroInList; with
+    /// 英雄列表里的英雄
+    /// The values a hero list row shows. Made by BizHero.GetBoHeroInList; with
     /// subscriptions each value follows the hero until DisposeAll.
     /// </summary>
     public class BoHeroInList

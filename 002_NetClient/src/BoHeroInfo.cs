@@ -5,7 +5,8 @@ using UniRx;
 public partial class HeroModule
 {
     /// <summary>
-    /// 英雄完整信息: levels, main stats and combat power of one hero, made by BizHero.GetHeroInfo;
+    /// 英雄完整信息
+    /// Levels, main stats and combat power of one hero, made by BizHero.GetHeroInfo;
     /// with subscriptions each value follows the hero until DisposeAll.
     /// </summary>
     public class BoHeroInfo

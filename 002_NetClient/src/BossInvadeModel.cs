@@ -34,7 +34,10 @@ public class BossInvadeModel : IPersistent
     /// <summary> 本周已降级次数 </summary>
     public int bossDowngradeTimes;
 
-    /// <summary> 排行奖励标记, above 0 while a rank reward waits </summary>
+    /// <summary>
+    /// 排行奖励标记
+    /// Above 0 while a rank reward waits.
+    /// </summary>
     public int bossRankAwardFlag;
 
     /// <summary> 下次可以全服邀请的时间 </summary>
@@ -64,7 +67,8 @@ public class BossInvadeModel : IPersistent
     public event BITeammateOperationHandler ChangeHeroesEvent;
 
     /// <summary>
-    /// 领取积分奖励: success, the items and the boss whose rank reward was claimed.
+    /// 领取积分奖励
+    /// Success, the items and the boss whose rank reward was claimed.
     /// </summary>
     public event Action<bool, List<OtherItem2>, int> GetScoreRewardsEvent;
 
@@ -138,7 +142,10 @@ public class BossInvadeModel : IPersistent
     /// <summary> 幸运英雄(攻击加成) </summary>
     public List<BILuckyHero> LuckyHeroList { get { return luckyHeroList; } }
 
-    /// <summary> 收到的邀请, oldest first </summary>
+    /// <summary>
+    /// 收到的邀请
+    /// Oldest first.
+    /// </summary>
     public List<BIInviteJoinNotify> BossInviteJoinNotifyList { get { return inviteJoinNotifyList; } }
 
     /// <summary>

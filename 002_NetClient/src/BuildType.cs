@@ -1,5 +1,6 @@
 /// <summary>
-/// 阵营编辑里的建筑类型, named by text in RefPositionForUGC.
+/// 阵营编辑里的建筑类型
+/// Named by text in RefPositionForUGC.
 /// </summary>
 public enum BuildType
 {

@@ -1,5 +1,6 @@
 /// <summary>
-/// 主城建筑类型. Each value is the building id the server, MainCityModel and the RefBuildingInfo
+/// 主城建筑类型
+/// Each value is the building id the server, MainCityModel and the RefBuildingInfo
 /// table use (BuildingData.buildingId is cast straight to this type), so the numbers are fixed:
 /// MainCityModel registers ids 1 to 10 and 12 to 16, and the ranking windows look up Rank as
 /// RefBuildingInfo 15. None (0) is no building.

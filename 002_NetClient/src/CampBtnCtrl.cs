@@ -5,7 +5,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// 阵营编辑里一个位置的按钮: shows the building standing there (or the position's empty icon) and
+/// 阵营编辑里一个位置的按钮
+/// Shows the building standing there (or the position's empty icon) and
 /// starts the edit of that position when pressed.
 /// </summary>
 public class CampBtnCtrl : MonoBehaviour

@@ -2,7 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// 阵营编辑里已有建筑的位置: the building's name and description, buttons to change it (to the
+/// 阵营编辑里已有建筑的位置
+/// The building's name and description, buttons to change it (to the
 /// placement list) or take it off, and for a barrack a button that opens the hero candidates
 /// (UGCCandidateWin) to station one in it.
 /// </summary>

@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using UniRx;
 
 /// <summary>
-/// 阵营编辑逻辑: the defending positions of CampBattleModel's layout, the barracks and traps the
+/// 阵营编辑逻辑
+/// The defending positions of CampBattleModel's layout, the barracks and traps the
 /// player can place on them, and the edit of one position at a time. A building kind can stand on
 /// as many positions as the player has of it; saving sends the whole layout through the model.
 /// </summary>

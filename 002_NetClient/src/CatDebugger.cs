@@ -12,7 +12,8 @@ using UnityEngine;
 public static class CatDebugger
 {
     /// <summary>
-    /// 是否启用日志功能. Off: nothing is written, whatever the level switches say.
+    /// 是否启用日志功能
+    /// Off: nothing is written, whatever the level switches say.
     /// </summary>
     public static bool useLog = true;
 

@@ -85,7 +85,8 @@ public partial class CatGame : SingletonMonoBehaviour<CatGame>
         // The roots the asset manager pools effects and UI prefabs under.
         yield return CoDelegator.Coroutine(Singleton<LocalAssetMgr>.Instance.Init());
 
-        // UI根节点, and the two waiting indicators (the logic session's and the one of window loads
+        // UI根节点
+        // With it, the two waiting indicators (the logic session's and the one of window loads
         // and the fight session)
         Singleton<UIWindowMgr>.Instance.Init();
         Singleton<WaitingLink>.Instance.Init();

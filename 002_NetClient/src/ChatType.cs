@@ -22,6 +22,9 @@ public enum ChatType
     /// <summary> 系统消息(跑马灯) </summary>
     SysChat,
 
-    /// <summary> 军团系统消息, shown before the other system messages </summary>
+    /// <summary>
+    /// 军团系统消息
+    /// Shown before the other system messages.
+    /// </summary>
     GuildSysChat
 }

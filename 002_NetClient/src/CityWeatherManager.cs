@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// 主城天气: the city's look, kept as global shader values (brightness, bloom, flare, ocean
+/// 主城天气
+/// The city's look, kept as global shader values (brightness, bloom, flare, ocean
 /// reflection, tint) and the shadow strength of the city's lights. The values set in the scene are
 /// the defaults; the luck draw darkens and tints the city and eases back, and ResetShadowStrength
 /// gives the shadows their scene value again.

@@ -1,8 +1,9 @@
 using UniRx;
 
 /// <summary>
-/// 神器 as the client holds it: its RefCraftEssence row, its name and whether it is activated, and
-/// its level.
+/// 神器
+/// A spirit weapon as the client holds it: its RefCraftEssence row, its name and whether it is
+/// activated, and its level.
 /// </summary>
 public class ClientSpiritWeapons
 {
@@ -10,7 +11,8 @@ public class ClientSpiritWeapons
     public ReactiveProperty<string> Name { get; private set; }
     public ReactiveProperty<bool> IsActive { get; private set; }
     /// <summary>
-    /// 神器等级; 0 until the weapon is activated.
+    /// 神器等级
+    /// 0 until the weapon is activated.
     /// </summary>
     public int Level;
 

@@ -1,5 +1,6 @@
 /// <summary>
-/// 战力一级指引类型: the tabs of PowerUpWin, read by name from RefPowerSub.
+/// 战力一级指引类型
+/// The tabs of PowerUpWin, read by name from RefPowerSub.
 /// </summary>
 public enum CombatPowerFristGuideType
 {

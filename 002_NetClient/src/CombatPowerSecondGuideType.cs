@@ -1,5 +1,6 @@
 /// <summary>
-/// 战力二级指引类型: one way to raise combat power, read by name from RefPowerSubDic.
+/// 战力二级指引类型
+/// One way to raise combat power, read by name from RefPowerSubDic.
 /// </summary>
 public enum CombatPowerSecondGuideType
 {

@@ -5,7 +5,8 @@ using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// 配置表数据基类. A row of a config table: the SQLite tables (CatConfigDataBase) give the key and
+/// 配置表数据基类
+/// A row of a config table: the SQLite tables (CatConfigDataBase) give the key and
 /// reset, the text tables (BaseRefDataMgr) fill a row by column name through LoadByLine. Lists and
 /// vectors are kept in one text cell with ';' between the items ("1;2;3", "1.5;0;-2").
 /// </summary>

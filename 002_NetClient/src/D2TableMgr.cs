@@ -2,7 +2,8 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// 二维表: reads a text table. Cells are separated by tabs, rows by line breaks. The line at
+/// 二维表
+/// Reads a text table. Cells are separated by tabs, rows by line breaks. The line at
 /// _nameLine (counted from 0) names the columns, rows start at _dataLine; the lines above hold
 /// the table's notes (for example a description line and a type line). Each row is keyed by the
 /// text of its first cell.

@@ -3,7 +3,8 @@ using UnityEngine;
 using SQLite4Unity3d;
 
 /// <summary>
-/// 配置数据库服务: one SQLite connection to a config database file. The file is looked up by name
+/// 配置数据库服务
+/// One SQLite connection to a config database file. The file is looked up by name
 /// in the local data folder (Application.persistentDataPath, where downloaded data is kept) and
 /// then among the data installed with the game (Application.streamingAssetsPath). Each table is
 /// named after its class, with the class's fields as columns.

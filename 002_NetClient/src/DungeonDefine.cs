@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// 副本显示设置: a component the dungeon stages add to themselves. It holds how big the floating
+/// 副本显示设置
+/// A component the dungeon stages add to themselves. It holds how big the floating
 /// numbers are drawn (a scale, 1 = as designed) and where over an actor they start
 /// (BloodPositionType: 0 feet, 1 mount point, 2 half the height, 3 hit point).
 /// </summary>

@@ -1,5 +1,6 @@
 /// <summary>
-/// 星魂四件套效果: what a star soul suit does in battle, read by name from RefStarSoulSkill.
+/// 星魂四件套效果
+/// What a star soul suit does in battle, read by name from RefStarSoulSkill.
 /// </summary>
 public enum E_StarSoulEffect
 {

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// 战斗场景环境: a battle or guild stage starts from the neutral scene look. The main city's
+/// 战斗场景环境
+/// A battle or guild stage starts from the neutral scene look. The main city's
 /// weather (CityWeatherManager) leaves its brightness, bloom, flare, reflection and tint in the
 /// global shader values, so Init puts them back to neutral once the stage's environment box is
 /// in place.

@@ -1,6 +1,8 @@
 /// <summary>
-/// 装备属性 bounds among the ActorPropertyType numbers: from CriticalDamagePercentage (21) on, an
-/// equipment or suit value is a percentage in ten-thousandths (PropertyDefine.AttackPercent).
+/// 装备属性
+/// Equipment attribute bounds among the ActorPropertyType numbers: from CriticalDamagePercentage
+/// (21) on, an equipment or suit value is a percentage in ten-thousandths
+/// (PropertyDefine.AttackPercent).
 /// </summary>
 public static class EquipAttributeType
 {

@@ -1,5 +1,6 @@
 /// <summary>
-/// 装备大师类型. The value n keys the RefequipForgeMaster tiers n * 100 + tier and marks tab n - 1
+/// 装备大师类型
+/// The value n keys the RefequipForgeMaster tiers n * 100 + tier and marks tab n - 1
 /// of EquipMasterWin, so the types count from 1. The short names are the ones DataHero uses for
 /// the same masters: Upgrade to Starup over weapon, head, body and necklace, Magicup and Pyxup over
 /// the two relics.

@@ -1,5 +1,7 @@
 /// <summary>
-/// 装备位置 as DataHero names the RefEquip Slot numbers; the same numbers as EquipmentType.
+/// 装备位置
+/// The equipment slots as DataHero names the RefEquip Slot numbers; the same numbers as
+/// EquipmentType.
 /// </summary>
 public enum EquipPosType
 {

@@ -1,6 +1,7 @@
 
 /// <summary>
-/// 装备雕文槽: one glyph socket of an equipment. Regular sockets are numbered from 1, temporary
+/// 装备雕文槽
+/// One glyph socket of an equipment. Regular sockets are numbered from 1, temporary
 /// (not yet kept) ones from 100; SlotItemID 0 is an empty socket.
 /// </summary>
 public class EquipSlotGlyphs

@@ -1,5 +1,6 @@
 /// <summary>
-/// 装备部位: the RefEquip Slot number. 0 to 3 are the normal pieces, 4 and 5 the two relics
+/// 装备部位
+/// The RefEquip Slot number. 0 to 3 are the normal pieces, 4 and 5 the two relics
 /// (pyx), which the code also names Shortcut/LongCut and Jade/Pyx.
 /// </summary>
 public enum EquipmentType

@@ -35,7 +35,8 @@ public class FMODBankManager
     // 由本类创建、仍在使用的事件
     private List<EventInstance> eventList = new List<EventInstance>();
 
-    // 最后播放的音乐, for StopMusic(false)
+    // 最后播放的音乐
+    // Kept for StopMusic(false).
     private string lastMusic;
     private float lastMusicParameter = -1f;
     private bool musicClosed;

@@ -1,5 +1,6 @@
 /// <summary>
-/// 公式类型. How a skill description turns its parameter list into the shown value; the skill
+/// 公式类型
+/// How a skill description turns its parameter list into the shown value; the skill
 /// description table holds these as ints.
 /// </summary>
 public enum FormulaType

@@ -1,5 +1,6 @@
 /// <summary>
-/// 装备功能的功能开启表 id (values shared with FunctionOpenType).
+/// 装备功能的功能开启表id
+/// The function open ids of the equipment features (values shared with FunctionOpenType).
 /// </summary>
 public enum FucntionID
 {

@@ -1,5 +1,6 @@
 /// <summary>
-/// 功能开启表 id of the hero array (布阵) feature.
+/// 功能开启表id (布阵)
+/// The function open id of the hero array feature.
 /// </summary>
 public enum FuncId
 {

@@ -1,5 +1,6 @@
 /// <summary>
-/// 功能开启表 (RefFunctionOpen) 的 id, as the quick jumps check them. Values are table ids and are
+/// 功能开启表的id
+/// RefFunctionOpen ids, as the quick jumps check them. Values are table ids and are
 /// shared with the other function id enums (FunctionOpenType, FucntionID, FuncId, FunctionType).
 /// </summary>
 public enum FunctionOpenDefineEnum

@@ -1,5 +1,6 @@
 /// <summary>
-/// 功能开启表 (RefFunctionOpen) 的 id by feature. Constants, so they go to RefFunctionOpen's int
+/// 功能开启表的id
+/// RefFunctionOpen ids by feature. Constants, so they go to RefFunctionOpen's int
 /// parameters with or without a cast; values are the table ids FunctionOpenDefineEnum uses.
 /// </summary>
 public static class FunctionOpenType

@@ -1,6 +1,7 @@
 /// <summary>
-/// 功能开启表 ids of the system setting window's entries (language 50 and support 58 as the
-/// welcome window checks them).
+/// 功能开启表id
+/// The function open ids of the system setting window's entries (language 50 and support 58
+/// as the welcome window checks them).
 /// </summary>
 public enum FunctionType
 {

@@ -1,5 +1,6 @@
 /// <summary>
-/// 游戏场景. The kinds of stage StageMgr loads; the scene name defaults to the member's name
+/// 游戏场景
+/// The kinds of stage StageMgr loads; the scene name defaults to the member's name
 /// (Login, MainCity). Launch is only the state before the first load.
 /// </summary>
 public enum GameStage

@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// 草地管理: the grass patches of the scene (the children of this object). When the stage closes,
+/// 草地管理
+/// The grass patches of the scene (the children of this object). When the stage closes,
 /// Clear destroys them so no grass of this stage stays behind.
 /// </summary>
 public class GrassManager : SingletonMonoBehaviour<GrassManager>

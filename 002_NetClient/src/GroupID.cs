@@ -1,5 +1,6 @@
 /// <summary>
-/// 阵营: an actor's GroupID, 1 for the player's side and 2 for the enemies.
+/// 阵营
+/// An actor's GroupID, 1 for the player's side and 2 for the enemies.
 /// </summary>
 public enum GroupID
 {

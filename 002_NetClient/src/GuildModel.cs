@@ -398,7 +398,10 @@ public class GuildModel : IPersistent, IGuildData, IGuildCreat, IGuildApplyJoin,
 
     #region 加入军团 IGuildApplyJoin
 
-    /// <summary> 推荐列表, all pages loaded so far </summary>
+    /// <summary>
+    /// 推荐列表
+    /// All pages loaded so far.
+    /// </summary>
     public List<GuildSpecificInfo> ApplyInfoList { get { return applyInfoList; } }
 
     /// <summary> 查找结果 </summary>

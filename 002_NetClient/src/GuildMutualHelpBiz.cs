@@ -47,7 +47,8 @@ public class GuildMutualHelpBiz : CatBizBase
     }
 
     /// <summary>
-    /// 关闭的回调, run at most once
+    /// 关闭的回调
+    /// Run at most once.
     /// </summary>
     public void ActionClose()
     {

@@ -35,7 +35,8 @@ public class GuildNavigationBiz : CatBizBase
     // 关闭回调
     private Action mActionClose;
 
-    // 自己的职位, to see it change
+    // 自己的职位
+    // Kept to see when it changes.
     private GuildJob myJob;
 
     private Action<bool> requestGuildBaseInfoCallBack;
@@ -77,7 +78,8 @@ public class GuildNavigationBiz : CatBizBase
     }
 
     /// <summary>
-    /// 关闭的回调, run at most once
+    /// 关闭的回调
+    /// Run at most once.
     /// </summary>
     public void ActionClose()
     {
@@ -148,7 +150,8 @@ public class GuildNavigationBiz : CatBizBase
     }
 
     /// <summary>
-    /// 军团信息: the guild info and then its manage info (declaration, join requirement).
+    /// 军团信息
+    /// The guild info and then its manage info (declaration, join requirement).
     /// </summary>
     public void RequestGuildBaseInfo(Action<bool> _callBack)
     {
@@ -235,7 +238,8 @@ public class GuildNavigationBiz : CatBizBase
     }
 
     /// <summary>
-    /// 军团互助: true when the player's own request was completed and its shards taken.
+    /// 军团互助
+    /// True when the player's own request was completed and its shards taken.
     /// </summary>
     public void RequestGuildMutualHelp(Action<bool> _callBack)
     {

@@ -6,7 +6,10 @@ using System.Collections.Generic;
 /// </summary>
 public struct GuildResult
 {
-    /// <summary> 军团id, 0 when no opponent was assigned </summary>
+    /// <summary>
+    /// 军团id
+    /// 0 when no opponent was assigned.
+    /// </summary>
     public int id;
 
     public int level;

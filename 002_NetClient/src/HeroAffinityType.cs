@@ -1,5 +1,6 @@
 /// <summary>
-/// 情缘类型, read by name from RefHeroAffinity: a bond with other heroes (also named
+/// 情缘类型
+/// Read by name from RefHeroAffinity: a bond with other heroes (also named
 /// heroAffinity) or with relics. A blank row keeps 0 and is neither.
 /// </summary>
 public enum HeroAffinityType

@@ -1,5 +1,6 @@
 /// <summary>
-/// 英雄职业, as RefActor.Class stores it (1 dps, 2 tank, 3 heals).
+/// 英雄职业
+/// As RefActor.Class stores it (1 dps, 2 tank, 3 heals).
 /// </summary>
 public enum HeroClassType
 {

@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using NetClient;
 
 /// <summary>
-/// 英雄继承: one hero (the sender) hands its level, skills, unique weapon, break and rank, scaled
+/// 英雄继承
+/// One hero (the sender) hands its level, skills, unique weapon, break and rank, scaled
 /// by the rate of the paid currency, to another (the accepter). Holds the two choices and the
 /// currency, checks them and sends the request.
 /// </summary>
@@ -23,7 +24,8 @@ public class HeroInheritBiz : CatBizBase
     }
 
     /// <summary>
-    /// 继承方式, as the server's type byte: 1 diamond, 2 gold.
+    /// 继承方式
+    /// As the server's type byte: 1 diamond, 2 gold.
     /// </summary>
     public enum InhertType
     {
@@ -78,11 +80,13 @@ public class HeroInheritBiz : CatBizBase
     public event Action inheritTypeChangeEvent;
 
     /// <summary>
-    /// 传承英雄, 0 while none is chosen.
+    /// 传承英雄
+    /// 0 while none is chosen.
     /// </summary>
     public int heroFrom { get; private set; }
     /// <summary>
-    /// 被传承英雄, 0 while none is chosen.
+    /// 被传承英雄
+    /// 0 while none is chosen.
     /// </summary>
     public int heroTo { get; private set; }
     /// <summary>

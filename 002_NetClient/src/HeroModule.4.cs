@@ -6,7 +6,8 @@ using UnityEngine;
 public partial class HeroModule
 {
     /// <summary>
-    /// 英雄的数据: the state of one hero (levels, runes, equipment, training) and the property
+    /// 英雄的数据
+    /// The state of one hero (levels, runes, equipment, training) and the property
     /// tables CalculateProperties fills from it.
     /// </summary>
     private partial class DataHero
@@ -26,11 +27,13 @@ public partial class HeroModule
         public ReactiveProperty<int> Exp { get { return _exp; } }
         public ReactiveProperty<int> StarLevel { get { return _starLevel; } }
         /// <summary>
-        /// 星级下的阶段: a star level holds several phases before the next star.
+        /// 星级下的阶段
+        /// A star level holds several phases before the next star.
         /// </summary>
         public ReactiveProperty<int> Phase { get { return _phase; } }
         /// <summary>
-        /// 军阶 (rune rank); the ranks below it are completed and count in CalculateProperties.
+        /// 军阶
+        /// The rune rank; the ranks below it are completed and count in CalculateProperties.
         /// </summary>
         public ReactiveProperty<int> RankLevel { get { return _rankLevel; } }
         public ReactiveProperty<bool> Actived { get { return _actived; } }
@@ -50,7 +53,8 @@ public partial class HeroModule
         public ReactiveCollection<int> RuneIds { get { return _runeIds; } }
 
         /// <summary>
-        /// 培养属性: the saved training values, added flat to the five main stats.
+        /// 培养属性
+        /// The saved training values, added flat to the five main stats.
         /// </summary>
         public ReactiveProperty<int> MaxHpTrainData { get; private set; }
         public ReactiveProperty<int> PhyAttTrainData { get; private set; }
@@ -63,7 +67,8 @@ public partial class HeroModule
         public string heroTrainTempString;
 
         /// <summary>
-        /// 装备: the slots this hero wears.
+        /// 装备
+        /// The slots this hero wears.
         /// </summary>
         public List<HeroEquipSlot> HeroEquipSlotList = new List<HeroEquipSlot>();
         #endregion
@@ -123,7 +128,8 @@ public partial class HeroModule
         List<ActorPropertyType> heroArrayProertyKeys = new List<ActorPropertyType>();
 
         /// <summary>
-        /// 情缘等级: one entry for each of the hero's five affinities (0 or -1 when not active).
+        /// 情缘等级
+        /// One entry for each of the hero's five affinities (0 or -1 when not active).
         /// </summary>
         public int[] heroAffinityLevelArray = new int[5];
         #endregion

@@ -1,5 +1,6 @@
 /// <summary>
-/// 英雄红点类型: which part of a hero HeroRedPointBiz.CheckRedPoint checks again.
+/// 英雄红点类型
+/// Which part of a hero HeroRedPointBiz.CheckRedPoint checks again.
 /// </summary>
 public enum HeroRedPointType
 {

@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using NetClient;
 
 /// <summary>
-/// 英灵宝箱: the chest of hero souls (prices, VIP level, cooldown and the heroes it shows, from
+/// 英灵宝箱
+/// The chest of hero souls (prices, VIP level, cooldown and the heroes it shows, from
 /// DrawHeroSoulQuery), the chests of the last draw and the doubling of one chest at a time.
 /// </summary>
 public class HeroSoulBoxModel : IPersistent

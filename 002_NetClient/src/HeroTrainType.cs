@@ -1,5 +1,6 @@
 /// <summary>
-/// 培养类型, sent to the server as the mode byte of HeroTrainRefresh; also the index of the cost
+/// 培养类型
+/// Sent to the server as the mode byte of HeroTrainRefresh; also the index of the cost
 /// panel HeroTrainWin marks.
 /// </summary>
 public enum HeroTrainType

@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// 主城（飞艇）摄像机 (City_Camera: CameraPivot/CameraZoom/Main Camera). One finger turns the pivot
+/// 主城（飞艇）摄像机
+/// City_Camera (CameraPivot/CameraZoom/Main Camera). One finger turns the pivot
 /// round the city; when a turn ends StopFromRotateEvent fires so the buildings resort their click
 /// order. Looking at a building moves the zoom through the building's view points, and the reset
 /// brings pivot and zoom back to the default view.
@@ -148,7 +149,8 @@ public class HomeCameraMgr : SingletonMonoBehaviour<HomeCameraMgr>
     }
 
     /// <summary>
-    /// 主城开场展示: the camera starts from the default view, input waits until the show is over,
+    /// 主城开场展示
+    /// The camera starts from the default view, input waits until the show is over,
     /// then _callBack runs.
     /// </summary>
     public void MainCityShow(Action _callBack)
@@ -170,7 +172,8 @@ public class HomeCameraMgr : SingletonMonoBehaviour<HomeCameraMgr>
     }
 
     /// <summary>
-    /// 观察建筑: input stops and the zoom moves through the building's view points (position and
+    /// 观察建筑
+    /// Input stops and the zoom moves through the building's view points (position and
     /// angles in pairs, as far as both lists go), then _callBack runs.
     /// </summary>
     public void CameraObserveBuilding(List<Vector3> _posList, List<Vector3> _rotList, Action _callBack)
@@ -182,7 +185,8 @@ public class HomeCameraMgr : SingletonMonoBehaviour<HomeCameraMgr>
     }
 
     /// <summary>
-    /// 结束观察: the zoom moves back to the default view, then _callBack runs. Input stays with
+    /// 结束观察
+    /// The zoom moves back to the default view, then _callBack runs. Input stays with
     /// the caller to give back.
     /// </summary>
     public void CameraObserveBuildingReset(Action _callBack)

@@ -1,5 +1,6 @@
 /// <summary>
-/// Marks the 政府大楼 (AdministrationHall) building handle, as the other building subjects are marked.
+/// 政府大楼
+/// Marks the AdministrationHall building handle, as the other building subjects are marked.
 /// </summary>
 public interface IAdministrationHall
 {

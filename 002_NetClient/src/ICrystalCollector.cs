@@ -1,5 +1,6 @@
 /// <summary>
-/// Marks the 水晶塔 (CrystalCollector) building handle, as the other building subjects are marked.
+/// 水晶塔
+/// Marks the CrystalCollector building handle, as the other building subjects are marked.
 /// </summary>
 public interface ICrystalCollector
 {

@@ -1,5 +1,6 @@
 /// <summary>
-/// Marks the 生命炼金室 (LifeSpring) building handle, as the other building subjects are marked.
+/// 生命炼金室
+/// Marks the LifeSpring building handle, as the other building subjects are marked.
 /// </summary>
 public interface ILifeSpring
 {

@@ -1,5 +1,6 @@
 /// <summary>
-/// Marks the 战争学院 (WarCollege) building handle, as the other building subjects are marked.
+/// 战争学院
+/// Marks the WarCollege building handle, as the other building subjects are marked.
 /// </summary>
 public interface IWarCollege
 {

@@ -1,5 +1,6 @@
 /// <summary>
-/// 物品获取途径 groups among the RefItemIndex types: a stage fight is a stage way.
+/// 物品获取途径
+/// Groups among the RefItemIndex types: a stage fight is a stage way.
 /// </summary>
 public static class ItemObtainType
 {

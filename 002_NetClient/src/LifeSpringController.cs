@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// 泉水建筑的液面 (life spring, energy spring): the liquid model rises with the stock collected.
+/// 泉水建筑的液面
+/// The life and energy springs' liquid: the model rises with the stock collected.
 /// The amount is 0 (empty) to 1 (full), from the building's RefProduceBuildingBehavior stage; the
 /// liquid eases between emptyHeight and fullHeight in its parent's space.
 /// </summary>

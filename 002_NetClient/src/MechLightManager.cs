@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// 场景机关灯光: the lights under this scene object light up only near the main hero. The stage
+/// 场景机关灯光
+/// The lights under this scene object light up only near the main hero. The stage
 /// sets centerPoint to the hero; every frame a light is on when it is within lightRange of it
 /// (on the ground plane), so the lit area travels with the hero.
 /// </summary>

@@ -104,7 +104,8 @@ public class NewUGCDefendHq : NewUGCHq
     }
 
     /// <summary>
-    /// 驻守点（兵营）: the strongholds in front of the headquarters, the nearest first; a fallen
+    /// 驻守点（兵营）
+    /// The strongholds in front of the headquarters, the nearest first; a fallen
     /// barrack leaves the queue.
     /// </summary>
     public Queue<NewUGCBuilding> Barracks { get; } = new Queue<NewUGCBuilding>();

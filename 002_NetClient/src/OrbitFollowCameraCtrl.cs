@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// 战斗跟随摄像机 (prefab Camera/OrbitCameraCtrl). The root follows the traced target (or
+/// 战斗跟随摄像机
+/// Prefab Camera/OrbitCameraCtrl. The root follows the traced target (or
 /// backupTargetPos when there is none) plus offset; it is turned by destCameraRotUp (pitch) and
 /// destCameraRotSide (yaw); its child smoothFollow sits destDistance behind it and carries the
 /// camera. Position, rotation and distance ease to their destinations over moveDampingDuration,
@@ -141,7 +142,8 @@ public class OrbitFollowCameraCtrl : CameraCtrl
     }
 
     /// <summary>
-    /// 立即到位: position, angles and distance jump to their destinations.
+    /// 立即到位
+    /// Position, angles and distance jump to their destinations.
     /// </summary>
     public override void Apply()
     {
@@ -159,7 +161,8 @@ public class OrbitFollowCameraCtrl : CameraCtrl
     }
 
     /// <summary>
-    /// 胜利镜头遮挡检查: pulls the camera in front of whatever stands between it and the point it
+    /// 胜利镜头遮挡检查
+    /// Pulls the camera in front of whatever stands between it and the point it
     /// looks at.
     /// </summary>
     public void VictoryCheckOcclusion()

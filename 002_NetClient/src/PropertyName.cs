@@ -1,5 +1,6 @@
 /// <summary>
-/// 属性表 (RefProperties) ids of the five basic properties, as the UGC tooltips name them.
+/// 属性表
+/// RefProperties ids of the five basic properties, as the UGC tooltips name them.
 /// </summary>
 public enum PropertyName
 {

@@ -1,5 +1,6 @@
 /// <summary>
-/// 属性表 (RefProperties) ids of the five basic properties.
+/// 属性表
+/// RefProperties ids of the five basic properties.
 /// </summary>
 public enum PropertyTypes
 {

@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using SQLite4Unity3d;
 
 /// <summary>
-/// 任务表: main line, daily, branch and achievement quests. Quests of one content form a chain in
+/// 任务表
+/// Main line, daily, branch and achievement quests. Quests of one content form a chain in
 /// id order; the requirement ids and the reward lists are ';' lists.
 /// </summary>
 [NeedToExportSqlite]

@@ -1,7 +1,8 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// 任务基础: the quest contents of each quest type, taken from the quest table in the order their
+/// 任务基础
+/// The quest contents of each quest type, taken from the quest table in the order their
 /// first quest comes (by id). Built once.
 /// </summary>
 public static class RefQuestBase

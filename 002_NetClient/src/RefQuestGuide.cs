@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using SQLite4Unity3d;
 
 /// <summary>
-/// 任务指引: the guide steps in id order, each pointing at the main line quest it highlights. The
+/// 任务指引
+/// The guide steps in id order, each pointing at the main line quest it highlights. The
 /// last step marks the end of the guide.
 /// </summary>
 [NeedToExportSqlite]

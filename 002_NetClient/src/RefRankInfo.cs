@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using SQLite4Unity3d;
 
 /// <summary>
-/// 英雄品阶表: one row per hero and rank level, keyed heroId * 100 + rankLevel (hero 120 at rank 3
+/// 英雄品阶表
+/// One row per hero and rank level, keyed heroId * 100 + rankLevel (hero 120 at rank 3
 /// is 12003). A rank lists the runes its slots take; a rune id of 0 is an empty slot.
 /// </summary>
 [NeedToExportSqlite]

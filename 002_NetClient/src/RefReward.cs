@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using SQLite4Unity3d;
 
 /// <summary>
-/// 奖励表: the items a reward gives, each with its least count (paired by index).
+/// 奖励表
+/// The items a reward gives, each with its least count (paired by index).
 /// </summary>
 [NeedToExportSqlite]
 public class RefReward : CatConfigDataBase<RefReward>, IDirectSQLiteData

@@ -2,7 +2,8 @@ using System;
 using SQLite4Unity3d;
 
 /// <summary>
-/// 夺宝战斗表: how a hero (by actor id) fights in the rob battle: its attack clip, the distance it
+/// 夺宝战斗表
+/// How a hero (by actor id) fights in the rob battle: its attack clip, the distance it
 /// steps forward, its skill, and Range 1 for a long-range fighter.
 /// </summary>
 [NeedToExportSqlite]

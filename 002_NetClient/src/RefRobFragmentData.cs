@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using SQLite4Unity3d;
 
 /// <summary>
-/// 夺宝碎片表: an item composed from shards (requireShardId), with the chance, in ten-thousandths,
+/// 夺宝碎片表
+/// An item composed from shards (requireShardId), with the chance, in ten-thousandths,
 /// of robbing a shard from a robot (plunderNpc) or a player (plunderPlayer). Base rows are shown
 /// even when no shard is owned.
 /// </summary>

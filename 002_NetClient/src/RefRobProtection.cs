@@ -2,7 +2,8 @@ using System;
 using SQLite4Unity3d;
 
 /// <summary>
-/// 免战牌表: keyed by the protection item's id: the hours of protection it gives and its price.
+/// 免战牌表
+/// Keyed by the protection item's id: the hours of protection it gives and its price.
 /// </summary>
 [NeedToExportSqlite]
 public class RefRobProtection : CatConfigDataBase<RefRobProtection>, IDirectSQLiteData

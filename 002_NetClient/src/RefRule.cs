@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using SQLite4Unity3d;
 
 /// <summary>
-/// 规则说明表: the language keys of a rule window's lines; RuleGetKey names, line by line, the
+/// 规则说明表
+/// The language keys of a rule window's lines; RuleGetKey names, line by line, the
 /// general value formatted into each line.
 /// </summary>
 [NeedToExportSqlite]

@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using SQLite4Unity3d;
 
 /// <summary>
-/// 符文表: keyed by the rune's item id. A rune adds its attributes (types and values paired by
+/// 符文表
+/// Keyed by the rune's item id. A rune adds its attributes (types and values paired by
 /// index); a composed rune costs gold and the materials listed with their counts (paired by index).
 /// </summary>
 [NeedToExportSqlite]

@@ -1,5 +1,6 @@
 /// <summary>
-/// SDK 配置信息的键: the numbers sent to the platform SDK's getSDKConfig / getSDKConfigInfo.
+/// SDK 配置信息的键
+/// The numbers sent to the platform SDK's getSDKConfig / getSDKConfigInfo.
 /// </summary>
 public enum RefSDKConfigInfo
 {

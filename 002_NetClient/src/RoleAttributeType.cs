@@ -1,5 +1,6 @@
 /// <summary>
-/// 角色属性 as item ids of the role's currencies (the diamond is item 1).
+/// 角色属性
+/// The role's currencies as item ids (the diamond is item 1).
 /// </summary>
 public enum RoleAttributeType
 {

@@ -1,5 +1,6 @@
 /// <summary>
-/// 共享定义: values shared with the item table, the function open table and the platform SDK.
+/// 共享定义
+/// Values shared with the item table, the function open table and the platform SDK.
 /// </summary>
 public static class ShareDefine
 {
@@ -12,11 +13,11 @@ public static class ShareDefine
     }
 
     /// <summary>
-    /// 功能开启表 ids.
+    /// 功能开启表的id
     /// </summary>
     public enum FunctionOpen
     {
-        FO_FORBID = 69,     //名字禁止空格, as role creation checks it
+        FO_FORBID = 69,     //名字禁止空格
     }
 
     /// <summary>

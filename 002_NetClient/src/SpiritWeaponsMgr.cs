@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using UniRx;
 
 /// <summary>
-/// 神器管理: one ClientSpiritWeapons for each RefCraftEssence row, in table order, and the one the
+/// 神器管理
+/// One ClientSpiritWeapons for each RefCraftEssence row, in table order, and the one the
 /// spirit weapon windows show.
 /// </summary>
 public class SpiritWeaponsMgr : Singleton<SpiritWeaponsMgr>

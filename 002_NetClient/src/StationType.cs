@@ -1,5 +1,6 @@
 /// <summary>
-/// 驻防时长档位. Sent to the server as the garrison mode number and read back from it (also as
+/// 驻防时长档位
+/// Sent to the server as the garrison mode number and read back from it (also as
 /// text in the city data string), counting from 0.
 /// </summary>
 public enum StationType

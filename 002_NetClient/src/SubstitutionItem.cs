@@ -2,7 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// 替补英雄头像: one substitute slot of the battle team panel, its root, portrait image and the
+/// 替补英雄头像
+/// One substitute slot of the battle team panel, its root, portrait image and the
 /// hero it shows (0 for none).
 /// </summary>
 public class SubstitutionItem

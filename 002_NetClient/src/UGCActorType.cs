@@ -1,5 +1,6 @@
 /// <summary>
-/// 自建战斗中角色的阵营与种类, sent with SendType.UGCActorCreated to the map windows.
+/// 自建战斗中角色的阵营与种类
+/// Sent with SendType.UGCActorCreated to the map windows.
 /// </summary>
 public enum UGCActorType
 {

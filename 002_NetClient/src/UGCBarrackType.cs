@@ -1,5 +1,6 @@
 /// <summary>
-/// 自建兵营类型, named by text in RefBarrackForUGC; an actor not from a barrack has None.
+/// 自建兵营类型
+/// Named by text in RefBarrackForUGC; an actor not from a barrack has None.
 /// </summary>
 public enum UGCBarrackType
 {

@@ -1,7 +1,8 @@
 using UniRx;
 
 /// <summary>
-/// 阵营编辑里的一种建筑: its type and class (the barrack type or trap class of the UGC tables),
+/// 阵营编辑里的一种建筑
+/// Its type and class (the barrack type or trap class of the UGC tables),
 /// its level, how many the player has and how many of them stand on the map.
 /// </summary>
 public class UGCBuildingData

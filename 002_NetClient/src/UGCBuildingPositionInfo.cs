@@ -1,7 +1,8 @@
 using UniRx;
 
 /// <summary>
-/// 阵营编辑里的一个位置 and the building on it (null while empty).
+/// 阵营编辑里的一个位置
+/// A position of the camp editor and the building on it (null while empty).
 /// </summary>
 public class UGCBuildingPositionInfo
 {

@@ -1,5 +1,6 @@
 /// <summary>
-/// 自建城堡的归属: whose castle the editor and the battle show. me (我的家园) is the owner's own
+/// 自建城堡的归属
+/// Whose castle the editor and the battle show. me (我的家园) is the owner's own
 /// castle under another name.
 /// </summary>
 public enum UGCCampAttr

@@ -1,5 +1,6 @@
 /// <summary>
-/// 自建卡牌分组. Tables name it by text (RefMosterCard, RefUGCTrap, RefUgcCardGroupAttribute);
+/// 自建卡牌分组
+/// Tables name it by text (RefMosterCard, RefUGCTrap, RefUgcCardGroupAttribute);
 /// RefUgcRestrain is keyed by the number of the attacking group, with one column per defending
 /// group in the order melee, ranged, fly, siege, and a key of 0 means no row, so the groups count
 /// from 1.

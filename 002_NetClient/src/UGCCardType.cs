@@ -1,5 +1,6 @@
 /// <summary>
-/// 自建卡牌种类, named by text in RefUgcCardId.
+/// 自建卡牌种类
+/// Named by text in RefUgcCardId.
 /// </summary>
 public enum UGCCardType
 {

@@ -1,5 +1,6 @@
 /// <summary>
-/// 自建宝箱（城门）状态: closed, opening (the chest can be taken), opened.
+/// 自建宝箱（城门）状态
+/// Closed, opening (the chest can be taken), opened.
 /// </summary>
 public enum UGCChestState
 {

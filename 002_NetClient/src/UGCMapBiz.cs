@@ -1,7 +1,8 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// 自建小地图逻辑: the actors the camp battle model has collected for the map, by side and kind.
+/// 自建小地图逻辑
+/// The actors the camp battle model has collected for the map, by side and kind.
 /// </summary>
 public class UGCMapBiz : CatBizBase
 {

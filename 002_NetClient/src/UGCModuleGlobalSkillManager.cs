@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// 自建战斗（旧模块）的全局技能: the main hero's global skill (RefHeroGlobalSkill names it; its
+/// 自建战斗（旧模块）的全局技能
+/// The main hero's global skill (RefHeroGlobalSkill names it; its
 /// RefUGCGlobalSkill row is skill * 100 + 1), cast as the hero's "81" skill. A cast costs the
 /// row's cardCost of battle energy and starts its skillCd; when the skill's event fires the flare
 /// and attack effects play on the caster. Which units the skill's hits reach is the row's
@@ -11,7 +12,8 @@ using UnityEngine;
 public class UGCModuleGlobalSkillManager
 {
     /// <summary>
-    /// 全局技能命中筛选, named by text in RefUGCGlobalSkill.
+    /// 全局技能命中筛选
+    /// Named by text in RefUGCGlobalSkill.
     /// </summary>
     public enum HitFliter
     {
@@ -25,7 +27,8 @@ public class UGCModuleGlobalSkillManager
     }
 
     /// <summary>
-    /// 全局技能释放条件, named by text in RefUGCGlobalSkill; the code names none of its members.
+    /// 全局技能释放条件
+    /// Named by text in RefUGCGlobalSkill; the code names none of its members.
     /// </summary>
     public enum CastCondition
     {

@@ -1,5 +1,6 @@
 /// <summary>
-/// 自建怪物卡的攻击方式, named by text in RefMosterCard.
+/// 自建怪物卡的攻击方式
+/// Named by text in RefMosterCard.
 /// </summary>
 public enum UGCMonsterAtkType
 {

@@ -1,5 +1,6 @@
 /// <summary>
-/// 自建被动技能效果类型. RefUgcPassivitySkill names them by text in its type list; the battle code
+/// 自建被动技能效果类型
+/// RefUgcPassivitySkill names them by text in its type list; the battle code
 /// keys its lookup tables by the number, so every member has its own value. The stronghold
 /// upgrades carry their table number in the name (..._FIX11 is 11) and keep it.
 /// </summary>

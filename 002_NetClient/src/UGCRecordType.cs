@@ -1,5 +1,6 @@
 /// <summary>
-/// 自建战报类型; each UGCRecord subclass sets its own.
+/// 自建战报类型
+/// Each UGCRecord subclass sets its own.
 /// </summary>
 public enum UGCRecordType
 {

@@ -1,5 +1,6 @@
 /// <summary>
-/// 自建大地图上的一个城堡: an opponent the server lists (UgcOpponent), a guide castle or the
+/// 自建大地图上的一个城堡
+/// An opponent the server lists (UgcOpponent), a guide castle or the
 /// player's own (position 221). A value type filled field by field.
 /// </summary>
 public struct UGCSceneOpponentInfo

@@ -1,5 +1,6 @@
 /// <summary>
-/// 驻守英雄: a hero placed on a cell of the 11 x 11 castle grid, with the levels it had when it
+/// 驻守英雄
+/// A hero placed on a cell of the 11 x 11 castle grid, with the levels it had when it
 /// was placed. A value type, so copies of a form do not share it; an empty station has hero id 0
 /// (the editors use index -1 for it).
 /// </summary>

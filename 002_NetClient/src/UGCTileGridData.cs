@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// 防守阵容里放在格子上的机关/炮塔/路障: the tile and its cell (x row, z column) of the 11 x 11
+/// 防守阵容里放在格子上的机关/炮塔/路障
+/// The tile and its cell (x row, z column) of the 11 x 11
 /// castle grid. A value type, like the UGCTile it holds.
 /// </summary>
 public struct UGCTileGridData
@@ -18,7 +19,8 @@ public struct UGCTileGridData
     }
 
     /// <summary>
-    /// 格子下标, x * 11 + z, as the editors and the server forms number the cells.
+    /// 格子下标
+    /// x * 11 + z, as the editors and the server forms number the cells.
     /// </summary>
     public int index
     {

@@ -1,5 +1,6 @@
 /// <summary>
-/// 自建总积分升级类型. RefUGCRate keys its rows as type * 100 + level, so the values are fixed.
+/// 自建总积分升级类型
+/// RefUGCRate keys its rows as type * 100 + level, so the values are fixed.
 /// </summary>
 public enum UGCTotalScoreType
 {

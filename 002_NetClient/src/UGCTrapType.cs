@@ -1,5 +1,6 @@
 /// <summary>
-/// 自建机关的触发方式, named by text in RefUGCTrap and RefTrapForUGC; TrapFactory builds the
+/// 自建机关的触发方式
+/// Named by text in RefUGCTrap and RefTrapForUGC; TrapFactory builds the
 /// dungeon trap that matches it.
 /// </summary>
 public enum UGCTrapType

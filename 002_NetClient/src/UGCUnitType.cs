@@ -1,5 +1,6 @@
 /// <summary>
-/// 自建单位类型 of RefUGCUnit's footprint rows; the code names none of its members.
+/// 自建单位类型
+/// The unit types of RefUGCUnit's footprint rows; the code names none of its members.
 /// </summary>
 public enum UGCUnitType
 {

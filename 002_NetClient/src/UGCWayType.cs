@@ -1,5 +1,6 @@
 /// <summary>
-/// 自建战斗的出兵路线. The lanes are 0 to 2: NewUGCBattleManager hands them out as count % 3 and
+/// 自建战斗的出兵路线
+/// The lanes are 0 to 2: NewUGCBattleManager hands them out as count % 3 and
 /// indexes its way points with them, and walks its lane lists from MAX - 1 down to None, so None is
 /// the first lane's number, not a lane of its own.
 /// </summary>

@@ -1,5 +1,6 @@
 /// <summary>
-/// 自建建筑/格子类型. The config tables (RefUGCTrap, RefBarrack) name it by text and the castle
+/// 自建建筑/格子类型
+/// The config tables (RefUGCTrap, RefBarrack) name it by text and the castle
 /// editor and the battle code test the parsed value, older code with the TYPE_ names and newer
 /// code with the short ones, so each short name is the same value as its TYPE_ name.
 /// </summary>

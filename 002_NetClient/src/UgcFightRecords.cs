@@ -1,5 +1,6 @@
 /// <summary>
-/// 自建城堡被攻击的战报 (UGC defence record) of the server's UgcFightRecord: who attacked, when,
+/// 自建城堡被攻击的战报
+/// A UGC defence record (the server's UgcFightRecord): who attacked, when,
 /// whether the castle held, and what a lost fight cost.
 /// </summary>
 public class UgcFightRecords

@@ -1,5 +1,6 @@
 /// <summary>
-/// 世界地图玩法建筑的种类, named by text in the world build table.
+/// 世界地图玩法建筑的种类
+/// Named by text in the world build table.
 /// </summary>
 public enum WorldBuildITemType
 {

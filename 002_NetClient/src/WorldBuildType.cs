@@ -1,5 +1,6 @@
 /// <summary>
-/// 世界地图建筑类型, named by text in RefChapter and the world build tables.
+/// 世界地图建筑类型
+/// Named by text in RefChapter and the world build tables.
 /// </summary>
 public enum WorldBuildType
 {

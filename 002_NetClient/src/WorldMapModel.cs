@@ -8,7 +8,8 @@ public class WorldMapModel : IPersistent
 	#region 定义部分
 
 	/// <summary>
-	/// 岛屿归属. The server's owner byte of a resource island counts from 0 in this order.
+	/// 岛屿归属
+	/// The server's owner byte of a resource island counts from 0 in this order.
 	/// </summary>
 	public enum IslandBelongType
 	{
@@ -41,7 +42,8 @@ public class WorldMapModel : IPersistent
 	}
 
 	/// <summary>
-	/// 基地岛: another player's castle (prefabId 0) or a prefabricated one (an NPC base).
+	/// 基地岛
+	/// Another player's castle (prefabId 0) or a prefabricated one (an NPC base).
 	/// </summary>
 	public class UgcBaseIslandInfo : UGCIsland
 	{
@@ -71,7 +73,8 @@ public class WorldMapModel : IPersistent
 	}
 
 	/// <summary>
-	/// 资源岛, with the hero stationed on it and its exploit and fight timers.
+	/// 资源岛
+	/// A resource island, with the hero stationed on it and its exploit and fight timers.
 	/// </summary>
 	public class UgcResIslandInfo : UGCIsland
 	{
@@ -138,7 +141,8 @@ public class WorldMapModel : IPersistent
 	}
 
 	/// <summary>
-	/// 迷雾下的地图建筑: a RefWorldBuilds row (chapter, dungeon, game play) or, for UGC, a
+	/// 迷雾下的地图建筑
+	/// A RefWorldBuilds row (chapter, dungeon, game play) or, for UGC, a
 	/// RefUGCBaseIds row.
 	/// </summary>
 	public class BuildInfo
@@ -154,7 +158,8 @@ public class WorldMapModel : IPersistent
 	}
 
 	/// <summary>
-	/// 迷雾状态: isUnlock once the server has opened it, isAction once its clearing has been
+	/// 迷雾状态
+	/// isUnlock once the server has opened it, isAction once its clearing has been
 	/// played.
 	/// </summary>
 	public class FogUnlockInfo
@@ -188,7 +193,8 @@ public class WorldMapModel : IPersistent
 	private Action<bool> removeBaseIslandCallBack;
 
 	/// <summary>
-	/// 基地岛预制进度 (the server's base island step).
+	/// 基地岛预制进度
+	/// The server's base island step.
 	/// </summary>
 	public int Baseislandstep
 	{

@@ -2,7 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// 世界地图表现: what the main stage does to the world map's look, through its camera controller
+/// 世界地图表现
+/// What the main stage does to the world map's look, through its camera controller
 /// (position, camera animations, zoom) and the UGC castle bubbles shown over the map.
 /// </summary>
 public class WorldMapPerformanceMgr

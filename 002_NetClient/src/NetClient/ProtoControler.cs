@@ -111,7 +111,8 @@ namespace NetClient
             // 连接目标
             a_connectDest = _connectDest;
 
-            // 开始网络连接: last, as the server's key can arrive (and be answered on the socket's
+            // 开始网络连接
+            // Last, as the server's key can arrive (and be answered on the socket's
             // thread) before this method returns
             s_socketClient.Connect(_ip, _port, _socketOpNodelay);
         }
