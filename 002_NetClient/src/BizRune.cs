@@ -5,7 +5,8 @@ using UnityEngine;
 public partial class HeroModule
 {
     /// <summary>
-    /// 符文业务: the runes in the bag, what can be composed from them (RefRune lists the gold and the
+    /// 符文业务
+    /// The runes in the bag, what can be composed from them (RefRune lists the gold and the
     /// materials of one compose; a material may be a rune composed in turn), and the rune slots of
     /// a hero's current rank.
     /// </summary>
@@ -22,13 +23,11 @@ public partial class HeroModule
         }
 
         /// <summary>
-        /// True when the bag holds _count of the rune, or the missing ones can be composed from the
-        /// bag's materials (each material used once).
+        /// True when the bag holds _count of the rune.
         /// </summary>
         public static bool HasRune(int _runeId, int _count = 1)
         {
-            int _gold = 0;
-            return TakeRune(_runeId, _count, new Dictionary<int, int>(), ref _gold, 0);
+            return GetRuneCountById(_runeId) >= _count;
         }
 
         /// <summary>
@@ -176,7 +175,8 @@ public partial class HeroModule
         }
 
         /// <summary>
-        /// 符文合成 of one rune, sent for the current hero's window.
+        /// 符文合成
+        /// Composes one rune, sent for the current hero's window.
         /// </summary>
         public static void RuneCompose(int _runeId, Action<bool> _callBack)
         {

@@ -170,7 +170,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
         }
     }
 
-    private IEnumerator CO_DoDestory(ActorInfo _actorInfo)
+    private IEnumerator CO_DoDestoryPreLoad(ActorInfo _actorInfo)
     {
         // 销毁预加载1.2秒之后未被使用的资源
         float _time = Time.time;
@@ -213,8 +213,6 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
         CatDebugger.Log(string.Format("NetBattleMgr.EnterBattleField()，进入战场，副本ID：{0}", i_dungeonId));
 
         I_GS = (uint)EDungeonStage.EnterBattleField;
-
-        // The heroes are preloaded in the fight's stage (PreLoad): their actors belong to its scene.
 
         // 预置军团配置
         LegionManager.Instance.DungeonEnteringData();

@@ -19,8 +19,8 @@ namespace NetClient
         private static LogicSession _instance;
 
         /// <summary>
-        /// Set by CreateRoleStage once the create-role scene is loaded: from then on the role
-        /// creation replies are expected. Cleared when the session is destroyed.
+        /// Set by CreateRoleStage once the create-role scene is loaded; cleared when the session is
+        /// destroyed.
         /// </summary>
         public static bool isNeedGuildDungeonStage = false;
 
@@ -66,14 +66,6 @@ namespace NetClient
                     _instance = new LogicSession();
                 return _instance;
             }
-        }
-
-        /// <summary>
-        /// True once EnterWorld has been answered and the session is built.
-        /// </summary>
-        public bool IsInWorld
-        {
-            get { return b_flag_isBuilt && !b_flag_building; }
         }
         #endregion
 
