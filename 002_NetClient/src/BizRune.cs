@@ -23,11 +23,13 @@ public partial class HeroModule
         }
 
         /// <summary>
-        /// True when the bag holds _count of the rune.
+        /// True when the bag holds _count of the rune, or the missing ones can be composed from the
+        /// bag's materials (each material used once).
         /// </summary>
         public static bool HasRune(int _runeId, int _count = 1)
         {
-            return GetRuneCountById(_runeId) >= _count;
+            int _gold = 0;
+            return TakeRune(_runeId, _count, new Dictionary<int, int>(), ref _gold, 0);
         }
 
         /// <summary>

@@ -159,11 +159,12 @@ namespace Tests.Hero
             Singleton<ItemManager>.Instance.SetOneItem(9203, 4);
 
             // One 9201 needs two more 9202, which the four shards make.
+            Assert.True(HeroModule.BizRune.HasRune(9201, 1));
             Assert.Equal(100 + 2 * 10, HeroModule.BizRune.CalculateComposeMomey(9201, 1));
-            // The bag's single 9202 is not enough to compose 9201 at once, and the bag holds no 9201.
+            // The bag's single 9202 is not enough to compose 9201 at once.
             Assert.False(HeroModule.BizRune.IsRuneCanCompose(9201));
-            Assert.False(HeroModule.BizRune.HasRune(9201, 1));
-            Assert.True(HeroModule.BizRune.HasRune(9202, 1));
+            // Two 9201 would need ten shards.
+            Assert.False(HeroModule.BizRune.HasRune(9201, 2));
         }
     }
 }
