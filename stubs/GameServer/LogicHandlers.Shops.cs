@@ -1,9 +1,13 @@
 // Stand-in for the game's logic server: the shops, the luck draw and VIP. It serves DrawHero,
 // DrawMaterial, QueryShopInfo, ShopBuy, ShopRefresh, VipBuyGift and the charge queries from the
-// role's data (PlayerStore.Shops.cs) and from its own stock below: what a shop sells, what a draw
-// gives and what it costs are this stand-in's data, not a rule of the game's. Each spend and gain
-// is followed by the currency and item notifies. No purchase with money is ever confirmed: the
-// charge queries answer empty lists and ChargeOkNotify is never sent.
+// role's data (PlayerStore.Shops.cs), from the game's config rows the client shows the same from
+// (RefShop's refresh prices, RefLuckDraw's draw prices, RefVip's levels and gifts) and from its own
+// stock below: what a shop sells and what a draw gives are this stand-in's data, not a rule of the
+// game's. A shop sells in the currency its window shows (GeneralShopWin's special currency: the
+// arena's reputation, the UGC shop's cloud iron, duelist coins, tower coins, guild medals), the
+// others in gold and diamonds. Each spend and gain is followed by the currency and item notifies.
+// No purchase with money is ever confirmed: the charge queries answer empty lists and
+// ChargeOkNotify is never sent.
 using System;
 using System.Collections.Generic;
 using NetClient;
@@ -18,13 +22,16 @@ namespace GameServer
         private const int EnergyItem = 3;
         private const int CrystalItem = 19;
         private const int VigourItem = 20;
+        private const int ReputationItem = 26;
+        private const int CloudIronItem = 41;
         private const int RefreshToken = 44;
+        private const int TowerCoinItem = 47;
+        private const int DuelistCoinItem = 55;
+        private const int MagicSparItem = 58;
         private const int SummonScroll = 3001;
         private const int DiamondTicket = 3002;
         /// <summary>VIP experience: gained, it adds to the role's VIP experience (points an item).</summary>
         private const int VipExpItem = 3008;
-        /// <summary>The VIP experience each level needs, as the shipped RefVip rows (vipExp).</summary>
-        private static readonly uint[] VipLevels = { 0, 100, 300, 1000 };
 
         /// <summary>Hero card items: the hero a card gives, and the shards it gives when the hero is owned.</summary>
         private static readonly Dictionary<int, int[]> Cards = new Dictionary<int, int[]>
@@ -43,31 +50,75 @@ namespace GameServer
             { 5, new[] { new[] { 3007, 2 }, new[] { 3006, 1 } } },
         };
 
-        /// <summary>The price of a paid draw (currency item, single, ten) by draw kind, as the shipped RefLuckDraw rows.</summary>
-        private static readonly Dictionary<int, int[]> DrawPrice = new Dictionary<int, int[]>
-        {
-            { 2, new[] { DiamondItem, 100, 900 } },
-            { 4, new[] { DiamondItem, 50, 450 } },
-            { 5, new[] { DiamondItem, 50, 450 } },
-        };
-
         private const int FreeGoldADay = 5;
         private const int FreeGoldEvery = 5 * 60;
-        private const int FreeDiamondEvery = 24 * 3600;
         /// <summary>A shop restocks this long after its last stock.</summary>
         private const int RestockEvery = 3 * 3600;
-        /// <summary>The diamonds the refreshes of a day cost, in turn (the last repeats).</summary>
-        private static readonly uint[] RefreshPrices = { 10, 20, 50 };
 
-        /// <summary>A shop's goods (good id = shop * 100 + n): item, count, currency, limit, how many can be bought, prices.</summary>
+        /// <summary>The shops paid in their own coin (shop id, the coin's item id), as their window shows it.</summary>
+        private static readonly Dictionary<int, int> ShopCoins = new Dictionary<int, int>
+        {
+            { 3, ReputationItem },
+            { 6, CloudIronItem },
+            { 8, DuelistCoinItem },
+            { 9, TowerCoinItem },
+            { 10, GuildMedalItemId },
+        };
+
+        /// <summary>
+        /// The goods of the shops, in order (good id = shop * 100 + n): item, count, currency (0: the
+        /// shop's own coin), limit (GoodBuyLimit), how many can be bought, then the prices. The shops
+        /// not named here sell the first list.
+        /// </summary>
+        private static readonly Dictionary<int, int[][]> ShopStock = new Dictionary<int, int[][]>
+        {
+            { 0, new[] {
+                new[] { SummonScroll, 1, GoldItem, 2, 5, 100, 200, 400 },
+                new[] { DiamondTicket, 1, DiamondItem, 0, 99, 80 },
+                new[] { 3003, 5, GoldItem, 1, 1, 0 },
+                new[] { RefreshToken, 1, DiamondItem, 0, 99, 5000 },
+                new[] { VipExpItem, 100, DiamondItem, 0, 99, 100 } } },
+            // The arena: its bonus rack holds the goods bought once.
+            { 3, new[] {
+                new[] { SummonScroll, 1, 0, 2, 5, 50, 100 },
+                new[] { 3003, 2, 0, 0, 99, 20 },
+                new[] { 1920, 5, 0, 1, 1, 100 } } },
+            { 6, new[] {
+                new[] { 3007, 1, 0, 0, 99, 50 },
+                new[] { SummonScroll, 1, 0, 2, 5, 100 } } },
+            { 8, new[] {
+                new[] { SummonScroll, 1, 0, 2, 5, 30 },
+                new[] { 3004, 1, 0, 0, 99, 20 } } },
+            { 9, new[] {
+                new[] { SummonScroll, 1, 0, 2, 5, 20, 40 },
+                new[] { 141, 2, 0, 0, 99, 30 } } },
+            { 10, new[] {
+                new[] { 3003, 2, 0, 2, 5, 10, 20 },
+                new[] { 1911, 5, 0, 0, 99, 30 },
+                new[] { SummonScroll, 1, 0, 2, 5, 50 } } },
+        };
+
+        /// <summary>A shop's goods as its stock lists them.</summary>
         private static List<PlayerStore.ShopGood> Stock(int _shop)
         {
+            int[][] stock;
+            if (!ShopStock.TryGetValue(_shop, out stock))
+            {
+                stock = ShopStock[0];
+            }
+            int coin;
+            ShopCoins.TryGetValue(_shop, out coin);
             List<PlayerStore.ShopGood> goods = new List<PlayerStore.ShopGood>();
-            goods.Add(new PlayerStore.ShopGood { Id = _shop * 100 + 1, ItemId = SummonScroll, Quantity = 1, Currency = GoldItem, Limit = 2, TotalTimes = 5, Prices = new List<uint> { 100, 200, 400 } });
-            goods.Add(new PlayerStore.ShopGood { Id = _shop * 100 + 2, ItemId = DiamondTicket, Quantity = 1, Currency = DiamondItem, Limit = 0, TotalTimes = 99, Prices = new List<uint> { 80 } });
-            goods.Add(new PlayerStore.ShopGood { Id = _shop * 100 + 3, ItemId = 3003, Quantity = 5, Currency = GoldItem, Limit = 1, TotalTimes = 1, Prices = new List<uint> { 0 } });
-            goods.Add(new PlayerStore.ShopGood { Id = _shop * 100 + 4, ItemId = RefreshToken, Quantity = 1, Currency = DiamondItem, Limit = 0, TotalTimes = 99, Prices = new List<uint> { 5000 } });
-            goods.Add(new PlayerStore.ShopGood { Id = _shop * 100 + 5, ItemId = VipExpItem, Quantity = 100, Currency = DiamondItem, Limit = 0, TotalTimes = 99, Prices = new List<uint> { 100 } });
+            for (int i = 0; i < stock.Length; i++)
+            {
+                int[] row = stock[i];
+                PlayerStore.ShopGood good = new PlayerStore.ShopGood { Id = _shop * 100 + i + 1, ItemId = row[0], Quantity = (uint)row[1], Currency = row[2] != 0 ? row[2] : coin, Limit = row[3], TotalTimes = (uint)row[4] };
+                for (int j = 5; j < row.Length; j++)
+                {
+                    good.Prices.Add((uint)row[j]);
+                }
+                goods.Add(good);
+            }
             return goods;
         }
 
@@ -104,6 +155,8 @@ namespace GameServer
                 case EnergyItem: return _role.Energy;
                 case CrystalItem: return _role.Crystal;
                 case VigourItem: return _role.Vigour;
+                case GuildMedalItemId: return _role.GuildMedal;
+                case DuelistCoinItem: return _role.DuelistCoin;
             }
             int n;
             return _role.Items.TryGetValue(_item, out n) ? (uint)n : 0;
@@ -120,8 +173,10 @@ namespace GameServer
                 case EnergyItem: _role.Energy = value; return;
                 case CrystalItem: _role.Crystal = value; return;
                 case VigourItem: _role.Vigour = value; return;
+                case GuildMedalItemId: _role.GuildMedal = value; break;
+                case DuelistCoinItem: _role.DuelistCoin = value; break;
+                default: _role.Items[_item] = (int)value; break;
             }
-            _role.Items[_item] = (int)value;
             if (!_changed.Contains(_item))
             {
                 _changed.Add(_item);
@@ -147,7 +202,8 @@ namespace GameServer
             if (_item == VipExpItem)
             {
                 _role.VipExp += _count;
-                while (_role.VipLevel + 1 < VipLevels.Length && _role.VipExp >= VipLevels[_role.VipLevel + 1])
+                Dictionary<string, string> next;
+                while ((next = HeroConfig.Row("RefVip", "vipLv", _role.VipLevel + 1)) != null && _role.VipExp >= HeroConfig.Int(next, "vipExp"))
                 {
                     _role.VipLevel++;
                 }
@@ -163,16 +219,45 @@ namespace GameServer
         {
             NotifyCurrencies(_c, _role);
             _c.Notify(InCodes.UpdateVipInfoNotify, new UpdateVipInfoNotify { _vip_level = (byte)_role.VipLevel, _vip_exp = _role.VipExp });
-            if (_changed.Count > 0)
+            UpdateOtherItemNotify items = new UpdateOtherItemNotify();
+            foreach (int id in _changed)
             {
-                UpdateOtherItemNotify items = new UpdateOtherItemNotify();
-                foreach (int id in _changed)
+                if (!NotifyCoin(_c, _role, id))
                 {
                     items._item_set.Add(new OtherItem2 { _item_id = (ushort)id, _quantity = Held(_role, id) });
                 }
+            }
+            if (items._item_set.Count > 0)
+            {
                 _c.Notify(InCodes.UpdateOtherItemNotify, items);
             }
             store.Save();
+        }
+
+        /// <summary>A shop's own coin as the notify the client keeps it by; false for any other item.</summary>
+        private bool NotifyCoin(LogicConnection _c, PlayerStore.Role _role, int _item)
+        {
+            uint value = Held(_role, _item);
+            switch (_item)
+            {
+                case ReputationItem: _c.Notify(InCodes.UpdateReputationNotify, new UpdateReputationNotify { _value = value }); return true;
+                case CloudIronItem: _c.Notify(InCodes.UpdateCloudIronNotify, new UpdateCloudIronNotify { _value = value }); return true;
+                case TowerCoinItem: _c.Notify(InCodes.UpdateTowerCoinNotify, new UpdateTowerCoinNotify { _value = value }); return true;
+                case DuelistCoinItem: _c.Notify(InCodes.UpdateDuelistCoinNotify, new UpdateDuelistCoinNotify { _value = value }); return true;
+                case MagicSparItem: _c.Notify(InCodes.UpdateMagicSparNotify, new UpdateMagicSparNotify { _value = value }); return true;
+                case GuildMedalItemId: NotifyGuildMedal(_c, _role); return true;
+            }
+            return false;
+        }
+
+        /// <summary>The shops' own coins at EnterWorld (the guild medals follow from the guild's part).</summary>
+        [AfterEnterWorld]
+        private void ShopCoinsAfterEnterWorld(LogicConnection _c, PlayerStore.Role _role)
+        {
+            foreach (int coin in new[] { ReputationItem, CloudIronItem, TowerCoinItem, DuelistCoinItem, MagicSparItem })
+            {
+                NotifyCoin(_c, _role, coin);
+            }
         }
 
         /// <summary>The next rewards of a draw kind, taken in turn from the stock.</summary>
@@ -185,6 +270,12 @@ namespace GameServer
                 list.Add(stock[(_done + i) % stock.Length]);
             }
             return list;
+        }
+
+        /// <summary>An item column of a RefLuckDraw row (the item a draw costs, the ticket taken first).</summary>
+        private static int DrawItem(Dictionary<string, string> _draw, string _column)
+        {
+            return HeroConfig.Int(_draw, _column);
         }
 
         /// <summary>
@@ -205,6 +296,7 @@ namespace GameServer
             ResetFreeGold(role);
             List<int> changed = new List<int>();
             bool gold = body._etype == 1;
+            Dictionary<string, string> draw = HeroConfig.Row("RefLuckDraw", "id", body._etype);
             if (body._free)
             {
                 if (gold ? (role.TodayFreeGold >= FreeGoldADay || Now < role.GoldFreeAt) : Now < role.DiamondFreeAt)
@@ -215,28 +307,29 @@ namespace GameServer
             }
             else if (gold)
             {
-                if (Held(role, SummonScroll) < body._times)
+                if (Held(role, DrawItem(draw, "priorityUse")) < body._times)
                 {
                     _c.Reply(_p, InCodes.OpNg, null);
                     return;
                 }
+                Change(role, DrawItem(draw, "priorityUse"), -body._times, changed);
             }
             else
             {
-                uint tickets = Math.Min(Held(role, DiamondTicket), body._times);
-                int[] price = DrawPrice[2];
-                uint diamonds = tickets > 0 ? (uint)price[1] * (body._times - tickets) : (uint)(body._times == 1 ? price[1] : price[2]);
-                if (Held(role, price[0]) < diamonds)
+                int ticket = DrawItem(draw, "priorityUse");
+                uint tickets = ticket == 0 ? 0 : Math.Min(Held(role, ticket), body._times);
+                int single = HeroConfig.Int(draw, "itemNum");
+                uint diamonds = tickets > 0 ? (uint)single * (body._times - tickets) : (uint)(body._times == 1 ? single : HeroConfig.Int(draw, "tenCost"));
+                if (Held(role, DrawItem(draw, "costItemID")) < diamonds)
                 {
                     _c.Reply(_p, InCodes.OpNg, null);
                     return;
                 }
-                Change(role, DiamondTicket, -tickets, changed);
-                Change(role, price[0], -diamonds, changed);
-            }
-            if (!body._free && gold)
-            {
-                Change(role, SummonScroll, -body._times, changed);
+                if (tickets > 0)
+                {
+                    Change(role, ticket, -tickets, changed);
+                }
+                Change(role, DrawItem(draw, "costItemID"), -diamonds, changed);
             }
 
             int done = gold ? role.GoldOnceDraws + role.GoldTenDraws * 10 : role.DiamondOnceDraws + role.DiamondTenDraws * 10;
@@ -260,7 +353,8 @@ namespace GameServer
                 if (body._times == 10) role.DiamondTenDraws++; else role.DiamondOnceDraws++;
                 if (body._free)
                 {
-                    role.DiamondFreeAt = Now + FreeDiamondEvery;
+                    // RefGeneral SummonCd: the hours between free diamond draws.
+                    role.DiamondFreeAt = Now + HeroConfig.GeneralInt("SummonCd") * 3600;
                 }
             }
             NotifyGains(_c, role, changed);
@@ -273,22 +367,25 @@ namespace GameServer
         {
             DrawMaterial body = LogicConnection.Unpack<DrawMaterial>(_p);
             PlayerStore.Role role = _c.Role;
-            int[] price;
-            if (body == null || role == null || !DrawPrice.TryGetValue(body._etype, out price) || body._etype == 2 || (body._times != 1 && body._times != 10))
+            Dictionary<string, string> draw = body == null ? null : HeroConfig.Row("RefLuckDraw", "id", body._etype);
+            if (body == null || role == null || draw == null || !DrawStock.ContainsKey(body._etype) || body._etype <= 2 || (body._times != 1 && body._times != 10))
             {
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
             }
-            uint cost = (uint)(body._times == 1 ? price[1] : price[2]);
-            if (Held(role, price[0]) < cost)
+            uint cost = (uint)HeroConfig.Int(draw, body._times == 1 ? "itemNum" : "tenCost");
+            if (Held(role, DrawItem(draw, "costItemID")) < cost)
             {
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
             }
             List<int> changed = new List<int>();
-            Change(role, price[0], -cost, changed);
+            Change(role, DrawItem(draw, "costItemID"), -cost, changed);
+            int done;
+            role.MaterialDraws.TryGetValue(body._etype, out done);
+            role.MaterialDraws[body._etype] = done + body._times;
             DrawMaterialOk ok = new DrawMaterialOk();
-            foreach (int[] reward in Draws(body._etype, body._times, 0))
+            foreach (int[] reward in Draws(body._etype, body._times, done))
             {
                 GainItemBatch batch = new GainItemBatch();
                 Give(role, reward[0], (uint)reward[1], batch, changed);
@@ -347,9 +444,10 @@ namespace GameServer
             return racks;
         }
 
+        /// <summary>A shop of the game's RefShop rows.</summary>
         private static bool KnownShop(int _shop)
         {
-            return _shop >= 3 && _shop <= 15 && _shop != 7;
+            return HeroConfig.Row("RefShop", "shopId", _shop) != null;
         }
 
         [Serves(OutCodes.QueryShopInfo)]
@@ -406,7 +504,7 @@ namespace GameServer
             _c.Reply(_p, InCodes.ShopBuyOk, ok);
         }
 
-        /// <summary>Restocks a shop at once for a refresh token, or else diamonds (the day's n-th price).</summary>
+        /// <summary>Restocks a shop at once for a refresh token (RefGeneral RefreshBrand), or else the day's n-th price of its RefShop row.</summary>
         [Serves(OutCodes.ShopRefresh)]
         private void ShopRefresh(LogicConnection _c, Packet _p)
         {
@@ -418,20 +516,29 @@ namespace GameServer
                 return;
             }
             PlayerStore.ShopState state = Shop(role, body._shop_id);
-            List<int> changed = new List<int>();
-            if (Held(role, RefreshToken) > 0)
+            Dictionary<string, string> refShop = HeroConfig.Row("RefShop", "shopId", body._shop_id);
+            List<int> prices = HeroConfig.IntList(refShop, "price");
+            if (HeroConfig.Int(refShop, "refreshable") != 1 || prices.Count == 0)
             {
-                Change(role, RefreshToken, -1, changed);
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            List<int> changed = new List<int>();
+            int token = HeroConfig.GeneralInt("RefreshBrand");
+            if (token != 0 && Held(role, token) > 0)
+            {
+                Change(role, token, -1, changed);
             }
             else
             {
-                uint cost = RefreshPrices[Math.Min(state.Refreshes, RefreshPrices.Length - 1)];
-                if (role.Diamond < cost)
+                int currency = HeroConfig.Int(refShop, "currency");
+                uint cost = (uint)prices[Math.Min(state.Refreshes, prices.Count - 1)];
+                if (Held(role, currency) < cost)
                 {
                     _c.Reply(_p, InCodes.OpNg, null);
                     return;
                 }
-                Change(role, DiamondItem, -cost, changed);
+                Change(role, currency, -cost, changed);
             }
             state.Refreshes++;
             state.Goods = Stock(body._shop_id);
@@ -452,9 +559,10 @@ namespace GameServer
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
             }
-            // The stand-in's gift: a diamond ticket and a summon scroll a level, for 50 diamonds a level.
-            uint price = 50u * body._vip_level;
-            if (role.Diamond < price)
+            // The level's gift and its price in diamonds, as VIPUpgradeShowWin shows them.
+            Dictionary<string, string> vip = HeroConfig.Row("RefVip", "vipLv", body._vip_level);
+            uint price = (uint)HeroConfig.Int(vip, "salePrice");
+            if (vip == null || role.Diamond < price)
             {
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
@@ -463,8 +571,12 @@ namespace GameServer
             Change(role, DiamondItem, -price, changed);
             role.VipGifts.Add(body._vip_level);
             GainItemBatch gift = new GainItemBatch();
-            Give(role, DiamondTicket, body._vip_level, gift, changed);
-            Give(role, SummonScroll, body._vip_level, gift, changed);
+            List<int> items = HeroConfig.IntList(vip, "giftItem");
+            List<int> counts = HeroConfig.IntList(vip, "giftNum");
+            for (int i = 0; i < items.Count && i < counts.Count; i++)
+            {
+                Give(role, items[i], (uint)counts[i], gift, changed);
+            }
             NotifyGains(_c, role, changed);
             _c.Reply(_p, InCodes.GainItemBatch, gift);
         }

@@ -1,6 +1,7 @@
 // Stand-in for the game's servers: the shops, luck draw and VIP part of a role's data (draw counts
-// and free-draw times, the goods of each shop with their buy counts and refreshes, the items the
-// role holds from draws and purchases, the VIP gifts it bought), kept with the rest of players.json.
+// and free-draw times, the material draws, the goods of each shop with their buy counts and
+// refreshes, the items the role holds from draws and purchases, the VIP gifts it bought), kept with
+// the rest of players.json.
 using System.Collections.Generic;
 
 namespace GameServer
@@ -44,6 +45,8 @@ namespace GameServer
             /// <summary>When the next free gold / diamond draw is due (Unix seconds).</summary>
             public long GoldFreeAt;
             public long DiamondFreeAt;
+            /// <summary>The material draws made, by draw kind (RefLuckDraw id: 4 weapon material, 5 UGC fragments).</summary>
+            public Dictionary<int, int> MaterialDraws = new Dictionary<int, int>();
             /// <summary>The shops by shop id (the game's ShopType).</summary>
             public Dictionary<int, ShopState> Shops = new Dictionary<int, ShopState>();
             /// <summary>The VIP levels whose gift was bought.</summary>

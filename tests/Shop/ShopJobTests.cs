@@ -162,5 +162,31 @@ namespace Tests.Shop
                 Assert.Equal(60, good.GemCount);
             }
         }
+
+        // A shop sells in its own coin: the guild shop's goods cost guild medals, and the medals
+        // of a prayer (10) buy its first good, which reaches the backpack.
+        [Fact]
+        public void GuildShopSellsForGuildMedals()
+        {
+            using (new ShopSession(data, r => { r.GuildMedal = 10; }))
+            {
+                CurrencyMgr currency = Singleton<CurrencyMgr>.Instance;
+                ShopSession.Pump(() => currency.GuildMedal.Value == 10);
+                ShopModel shop = Singleton<PersistentMgr>.Instance.GetInterface<ShopModel>();
+                bool? got = null;
+                shop.RequestShopInfo(ShopType.GuildShop, ok => got = ok);
+                ShopSession.Pump(() => got != null);
+                List<Good> goods = shop.GetGoodListByShopType(ShopType.GuildShop);
+                Assert.All(goods, g => Assert.Equal(CurrencyType.GuildMedal, g.currencyType));
+                Good potion = goods[0];
+                Assert.Equal(10, potion.GetCostCurrencyNum(1));
+
+                bool? bought = null;
+                potion.Purchase(1, ok => bought = ok);
+                ShopSession.Pump(() => bought != null && currency.GuildMedal.Value == 0);
+                Assert.True(bought);
+                Assert.Equal(potion.quantity, Singleton<ItemManager>.Instance.GetItemNum(potion.itemId));
+            }
+        }
     }
 }
