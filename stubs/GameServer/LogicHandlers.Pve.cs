@@ -1,8 +1,9 @@
 // Stand-in for the game's logic server: the PvE campaign. It keeps what the client reports (a
 // stage fight begun and its result with the stars the client computed, sweeps, bought runs, star
 // rewards claimed, dungeon teams) in the role's data (PlayerStore.Pve.cs) and returns it in the
-// EnterWorld snapshot. Fight and sweep batches stay empty; a star reward gives the currencies its
-// config row names. What only the game's config tells (the stages of each chapter, a stage's energy
+// EnterWorld snapshot. A won stage and each sweep run give the stage's gold and team exp and its
+// reward (RefChallenge, RefReward: the first-pass reward on the first win), the team exp raising
+// the team level by RefPlayerExp; a star reward gives the currencies its config row names. What only the game's config tells (the stages of each chapter, a stage's energy
 // cost, the star rewards) it reads from the config data the client's database is built from
 // (002_NetClient/data/config, above the program).
 using System;
@@ -80,6 +81,49 @@ namespace GameServer
             }
             NotifyCurrencies(_c, _c.Role);
             return batch;
+        }
+
+        /// <summary>
+        /// A run's reward of a stage (RefChallenge): its gold and the items of its reward row
+        /// (RefReward, each its least count), the first-pass row on the first win; its team exp.
+        /// </summary>
+        private GainItemBatch StageReward(PlayerStore.Role _role, int _stage, bool _first, List<int> _changed)
+        {
+            Dictionary<string, string> row = HeroConfig.Row("RefChallenge", "id", _stage);
+            GainItemBatch batch = new GainItemBatch();
+            if (HeroConfig.Int(row, "Gold") > 0)
+            {
+                Give(_role, GoldItem, (uint)HeroConfig.Int(row, "Gold"), batch, _changed);
+            }
+            Dictionary<string, string> reward = HeroConfig.Row("RefReward", "Id", HeroConfig.Int(row, _first ? "fistPassRewardId" : "rewardId"));
+            List<int> items = HeroConfig.IntList(reward, "ItemList");
+            List<int> counts = HeroConfig.IntList(reward, "ItemCountMinList");
+            for (int i = 0; i < items.Count && i < counts.Count; i++)
+            {
+                Give(_role, items[i], (uint)counts[i], batch, _changed);
+            }
+            AddTeamExp(_role, HeroConfig.Int(row, "teamExp"));
+            return batch;
+        }
+
+        /// <summary>Team exp within the level: the team goes up while it has the level's RefPlayerExp and a next level exists.</summary>
+        private static void AddTeamExp(PlayerStore.Role _role, int _exp)
+        {
+            _role.Exp += (uint)Math.Max(0, _exp);
+            Dictionary<string, string> level = HeroConfig.Row("RefPlayerExp", "Level", _role.Level);
+            while (level != null && HeroConfig.Row("RefPlayerExp", "Level", _role.Level + 1) != null && _role.Exp >= HeroConfig.Int(level, "PlayerExp"))
+            {
+                _role.Exp -= (uint)HeroConfig.Int(level, "PlayerExp");
+                _role.Level++;
+                level = HeroConfig.Row("RefPlayerExp", "Level", _role.Level);
+            }
+        }
+
+        /// <summary>The gains of a stage's runs: currencies, items, and the team level and exp.</summary>
+        private void NotifyStageGains(LogicConnection _c, List<int> _changed)
+        {
+            NotifyGains(_c, _c.Role, _changed);
+            _c.Notify(InCodes.UpdateTeamLevelNotify, new UpdateTeamLevelNotify { _level = (ushort)_c.Role.Level, _exp = _c.Role.Exp });
         }
 
         /// <summary>Takes the energy of _times runs and tells the client its new energy.</summary>
@@ -206,7 +250,7 @@ namespace GameServer
                 return;
             }
             int stars;
-            _c.Role.StageStars.TryGetValue(stage, out stars);
+            bool first = !_c.Role.StageStars.TryGetValue(stage, out stars) || stars == 0;
             _c.Role.StageStars[stage] = stars | body._star;
             _c.Role.StageDayCheck();
             int times;
@@ -222,12 +266,22 @@ namespace GameServer
             {
                 AddQuestCount(_c.Role, line, (uint)stage - passed);
             }
-            store.Save();
-            Log.Info(string.Format("logic: {0} won stage {1} with star bits {2} (now {3}); energy {4}", _c.Who, stage, body._star, _c.Role.StageStars[stage], _c.Role.Energy));
-            _c.Reply(_p, InCodes.CustomPassResult2Ok, new CustomPassResult2Ok { _star = body._star });
+            List<int> changed = new List<int>();
+            CustomPassResult2Ok ok = new CustomPassResult2Ok { _star = body._star };
+            if (first)
+            {
+                ok._first_reward = StageReward(_c.Role, stage, true, changed);
+            }
+            else
+            {
+                ok._extra_reward = StageReward(_c.Role, stage, false, changed);
+            }
+            NotifyStageGains(_c, changed);
+            Log.Info(string.Format("logic: {0} won stage {1} with star bits {2} (now {3}); energy {4}, gold {5}, team level {6} exp {7}", _c.Who, stage, body._star, _c.Role.StageStars[stage], _c.Role.Energy, _c.Role.Gold, _c.Role.Level, _c.Role.Exp));
+            _c.Reply(_p, InCodes.CustomPassResult2Ok, ok);
         }
 
-        /// <summary>A sweep: one empty reward batch a run; the runs count for today and take their energy.</summary>
+        /// <summary>A sweep: one reward batch a run (the stage's reward, its gold and team exp); the runs count for today and take their energy.</summary>
         [Serves(OutCodes.CustomPassSweep)]
         private void CustomPassSweep(LogicConnection _c, Packet _p)
         {
@@ -242,12 +296,13 @@ namespace GameServer
             _c.Role.StageTimes.TryGetValue(body._custom_pass_id, out times);
             _c.Role.StageTimes[body._custom_pass_id] = times + body._times;
             SpendStageEnergy(_c, body._custom_pass_id, body._times);
-            store.Save();
+            List<int> changed = new List<int>();
             CustomPassSweepOk ok = new CustomPassSweepOk();
             for (int i = 0; i < body._times; i++)
             {
-                ok._rewards.Add(new GainItemBatch());
+                ok._rewards.Add(StageReward(_c.Role, body._custom_pass_id, false, changed));
             }
+            NotifyStageGains(_c, changed);
             _c.Reply(_p, InCodes.CustomPassSweepOk, ok);
         }
 

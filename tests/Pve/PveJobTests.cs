@@ -194,5 +194,28 @@ namespace Tests.Pve
                 Assert.Equal(10, Chapters.GetDailyChallengeTimes(1001));
             }
         }
+
+        // A won stage gives its gold and team exp (RefChallenge 1001: 100 and 10): at 95 of level
+        // 1's 100 (RefPlayerExp) the team reaches level 2 with 5 left over.
+        [Fact]
+        public void AWonStageGivesItsGoldAndTeamExp()
+        {
+            using (new PveSession(data, r => { r.Exp = 95; }))
+            {
+                CharacterMgr character = Singleton<CharacterMgr>.Instance;
+                int gold = Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Gold);
+                DungeonStage stage = new UnityEngine.GameObject("dungeon").AddComponent<DungeonStage>();
+                DungeonStage.challenge = RefChallenge.GetRefdata(1001);
+                Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.LevelChallenge;
+                MethodInfo onResult = typeof(DungeonStage).GetMethod("OnResp_CustomPassResult", BindingFlags.Instance | BindingFlags.NonPublic);
+                bool fought = false;
+                Stage_ProtoSender.Send_CustomPassFight(true, (s, r) => fought = true, 1001, null);
+                PveSession.Pump(() => fought);
+                Stage_ProtoSender.Send_CustomPassResult(true, (s, r) => onResult.Invoke(stage, new object[] { s, r }), true, 7, new List<PlayerBattleData>(), new List<FightDataCheatCheck>());
+                PveSession.Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("BattleSettlementWin") && character.TeamLevel.Value == 2);
+                Assert.Equal(gold + 100, Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Gold));
+                Assert.Equal(5, character.Exp.Value);
+            }
+        }
     }
 }
