@@ -65,7 +65,7 @@ public class BuildingTimer :Singleton<BuildingTimer>
 					MsgSender.SendMsg(SendType.BuildingUpgradeComplete, new object[] { (int)data.buildingId });
 				}
 			}
-			if (data.stationReduceTime > 0)
+			if (data.stationReduceTime > 0 || data.stationState == BuildingStationState.HadSettled)
 			{
 				temp = data.stationReduceTime;
 				data.stationReduceTime = UnityEngine.Mathf.RoundToInt(temp - _deltime);

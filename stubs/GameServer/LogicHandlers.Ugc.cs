@@ -1,8 +1,8 @@
 // Stand-in for the game's logic server: the main city's buildings and the UGC castle, from the
 // role's data (PlayerStore.Ugc.cs). Buildings: the EnterWorld snapshot's building string and
 // their upgrade and station timers; BldgActivate, BldgUpgrade, BldgUpgradeQuicken, BldgGarrison,
-// BldgGarrisonReward, BldgGarrisonWithdraw. Costs, upgrade times and station times are the game's
-// own config data (002_NetClient/data), read as the client reads them.
+// BldgGarrisonReward, BldgGarrisonWithdraw. Costs, upgrade times, station times and station rewards
+// are the game's own config data (002_NetClient/data), read as the client reads them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -230,7 +230,13 @@ namespace GameServer
             _c.Reply(_p, InCodes.BldgGarrisonOk, new BldgGarrisonOk { _remain_time = (uint)time, _interior_point = (uint)b.Point, _interior_level = (ushort)b.PointLevel });
         }
 
-        /// <summary>The station's reward, once its time is over; the station ends. This stand-in gives no items.</summary>
+        /// <summary>
+        /// The station's reward, once its time is over; the station ends. It is what the station
+        /// window promises (BuildingStationBiz): the building's product (RefProductBuildingRank
+        /// ItemId, production_N for N heroes) times the mode's BuildingStationModeAwardFix, and the
+        /// first hero's shards (RefCardShard), as many as RefBuildingRandomRewardConfig's range for
+        /// N heroes and the mode gives.
+        /// </summary>
         [Serves(OutCodes.BldgGarrisonReward)]
         private void BldgGarrisonReward(LogicConnection _c, Packet _p)
         {
@@ -242,8 +248,30 @@ namespace GameServer
                 return;
             }
             b.StationEnd = 0;
-            store.Save();
-            _c.Reply(_p, InCodes.BldgGarrisonRewardOk, new BldgGarrisonRewardOk());
+            List<int> heroes = new List<int>(Array.FindAll(b.Heroes, h => h != 0));
+            List<string> fixes = UgcData.GeneralList("BuildingStationModeAwardFix");
+            double fix;
+            if (b.StationType >= fixes.Count || !double.TryParse(fixes[b.StationType], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out fix))
+            {
+                fix = 0;
+            }
+            BldgGarrisonRewardOk ok = new BldgGarrisonRewardOk();
+            List<int> changed = new List<int>();
+            Dictionary<string, string> product = UgcData.Row("RefProductBuildingRank", (b.Id * 1000 + b.Level).ToString());
+            int count = heroes.Count >= 1 && heroes.Count <= 4 ? (int)Math.Round(UgcData.Int(product, "production_" + heroes.Count) * fix) : 0;
+            if (product != null && count > 0)
+            {
+                Give(_c.Role, UgcData.Int(product, "ItemId"), (uint)count, ok._reward, changed);
+            }
+            Dictionary<string, string> range = UgcData.Row("RefBuildingRandomRewardConfig", (heroes.Count * 100 + b.StationType).ToString());
+            Dictionary<string, string> shard = heroes.Count > 0 ? HeroConfig.Row("RefCardShard", "ActorID", heroes[0]) : null;
+            if (range != null && shard != null)
+            {
+                int shards = Random.Shared.Next(UgcData.Int(range, "rewardMin"), UgcData.Int(range, "rewardMax") + 1);
+                Give(_c.Role, UgcData.Int(shard, "ItemID"), (uint)shards, ok._random_reward, changed);
+            }
+            NotifyGains(_c, _c.Role, changed);
+            _c.Reply(_p, InCodes.BldgGarrisonRewardOk, ok);
         }
 
         /// <summary>A hero leaves its station slot.</summary>

@@ -161,5 +161,44 @@ namespace Tests.UGC
             Assert.True(rewarded);
             Assert.Equal(BuildingStationState.Vacant, Hall.stationState);
         }
+
+        // A station that ended before the login: BuildingTimer's countdown end takes the
+        // snapshot's settled station to its reward; the reward is what the station window
+        // promises: the hall's gold for one hero (RefProductBuildingRank 1001: 100, the short
+        // mode's fix 1) and the hero's shards, 1 to 2 for one hero in the short mode
+        // (RefBuildingRandomRewardConfig 100).
+        [Fact]
+        public void AStationEndedBeforeTheLoginGivesThePromisedReward()
+        {
+            city.CreateRole("mason", "Mason");
+            city.Enter("mason");
+            Unlock(1);
+            bool? stationed = null;
+            city.Model<MainCityModel>().RequestBuildingStation(1, 111, 0, 0, 0, StationType.Short, _ok => stationed = _ok);
+            UgcCity.Pump(() => stationed != null);
+            city.ChangeStored("mason", _role => _role.Buildings.Find(b => b.Id == 1).StationEnd = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 1);
+            city.Enter("mason");
+            Assert.Equal(BuildingStationState.HadSettled, Hall.stationState);
+            Singleton<BuildingTimer>.Instance.Init();
+            try
+            {
+                Thread.Sleep(1100);
+                UnityEngine.Engine.RunSeconds(1.1f);
+                Assert.Equal(BuildingStationState.Award, Hall.stationState);
+            }
+            finally
+            {
+                Singleton<BuildingTimer>.Instance.UnInit();
+            }
+
+            int gold = Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Gold);
+            int shards = Singleton<ItemManager>.Instance.GetItemNum(1911);
+            bool? rewarded = null;
+            city.Model<MainCityModel>().RequestGetStationReward(1, _ok => rewarded = _ok);
+            UgcCity.Pump(() => rewarded != null && Singleton<ItemManager>.Instance.GetItemNum(1911) != shards);
+            Assert.True(rewarded);
+            Assert.Equal(gold + 100, Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Gold));
+            Assert.InRange(Singleton<ItemManager>.Instance.GetItemNum(1911) - shards, 1, 2);
+        }
     }
 }
