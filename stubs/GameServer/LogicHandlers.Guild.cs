@@ -6,7 +6,8 @@
 // and member skills, and the guild war's sign-up are kept and returned as they are. What a member
 // does that the others see goes to the members in the world as the game's notifies (a join or a
 // refusal to the one who asked, a kick to the one kicked). The guild skills a role learned go into
-// its EnterWorld snapshot, its guild medals follow as a currency notify.
+// its EnterWorld snapshot, its guild medals follow as a currency notify. A prayer chest gives the
+// items of the guild level's RefGuildLevel row.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -840,7 +841,7 @@ namespace GameServer
             NotifyMembers(guild, InCodes.GuildFundChangeNotify, new GuildFundChangeNotify { _value = guild.Fund });
         }
 
-        /// <summary>Opens the member's next prayer chest once the guild's prayers of the day reach it.</summary>
+        /// <summary>Opens the member's next prayer chest once the guild's prayers of the day reach it, and gives its items.</summary>
         [Serves(OutCodes.GuildGetBlessAward)]
         private void GuildGetBlessAward(LogicConnection _c, Packet _p)
         {
@@ -857,8 +858,18 @@ namespace GameServer
                 return;
             }
             _c.Role.BlessAwardProgress++;
-            store.Save();
-            _c.Reply(_p, InCodes.GuildGetBlessAwardOk, new GuildGetBlessAwardOk { _new_progress = (uint)_c.Role.BlessAwardProgress });
+            // The chest's items as the prayer window lists them (RefGuildLevel of the guild's level).
+            Dictionary<string, string> level = HeroConfig.Row("RefGuildLevel", "level", guild.Level);
+            List<int> items = HeroConfig.IntList(level, "chest_" + _c.Role.BlessAwardProgress + "_item");
+            List<int> counts = HeroConfig.IntList(level, "chest_" + _c.Role.BlessAwardProgress + "_itemQuantity");
+            GuildGetBlessAwardOk ok = new GuildGetBlessAwardOk { _new_progress = (uint)_c.Role.BlessAwardProgress };
+            List<int> changed = new List<int>();
+            for (int i = 0; i < items.Count && i < counts.Count; i++)
+            {
+                Give(_c.Role, items[i], (uint)counts[i], ok._gain_item_batch, changed);
+            }
+            NotifyGains(_c, _c.Role, changed);
+            _c.Reply(_p, InCodes.GuildGetBlessAwardOk, ok);
         }
         #endregion
 

@@ -209,5 +209,21 @@ namespace Tests.Guild
             Assert.True(GuildWorld.Ask(war.QueryGuildFightInfo));
             Assert.Equal("Hawks", Assert.Single(war.GetCompetitionAgainstList()).guildName);
         }
+
+        // The first prayer chest gives the items the prayer window lists for it (RefGuildLevel 1:
+        // two Hero Exp Potions and a Gold Pouch): in its reply's batch and in the backpack.
+        [Fact]
+        public void APrayerChestGivesItsItems()
+        {
+            Found("chester", "Doves");
+            Assert.True(GuildWorld.Ask(Guild.RequestQueryGuildInfo));
+            Assert.True(GuildWorld.Ask(_cb => Guild.GuildToBless(1, _cb)));
+            ItemManager items = Singleton<ItemManager>.Instance;
+            int potions = items.GetItemNum(3003);
+            int pouches = items.GetItemNum(3004);
+            Assert.True(GuildWorld.Ask(Guild.QueryGuildBlessAward));
+            GuildWorld.Pump(() => items.GetItemNum(3003) == potions + 2 && items.GetItemNum(3004) == pouches + 1);
+            Assert.Equal(new[] { 3003, 3004 }, Guild.GuildBlessAwardItemBatch._item_set.Select(i => (int)i._item_id));
+        }
     }
 }
