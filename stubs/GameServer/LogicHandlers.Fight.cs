@@ -1,6 +1,7 @@
 // Stand-in for the game's logic server: the real-time modes' requests. The scene queries answer
 // from the role's stored scores and counts (DuelistQueryScene, DuelistQueryRankList,
-// WorldBossQueryInfo, FreePvPQueryScene); a mode's begin request (DuelistBeginFight,
+// WorldBossQueryInfo, FreePvPQueryScene; DuelistQueryOpen and WorldBossQueryInfo tell the duel and
+// the world boss closed outside the settings' DuelistHours and WorldBossHours); a mode's begin request (DuelistBeginFight,
 // WorldBossBeginFight, FreePvPBeginFight) puts the role in the mode's queue, and the players
 // queued together (or, for a duelist who waits alone, a stored role the server places as the
 // opponent) go into one fight on the fight server: each connected player gets
@@ -59,11 +60,59 @@ namespace GameServer
             _c.Reply(_p, InCodes.DuelistQueryRankListOk, ok);
         }
 
-        /// <summary>The duelist is open all day on this server.</summary>
+        /// <summary>
+        /// The open periods of a timed challenge's hours (the settings DuelistHours, WorldBossHours:
+        /// "start,end|start,end;double reward hours", minutes of the day), as the challenge list reads them.
+        /// </summary>
+        private static List<int[]> ChallengePeriods(string _hours)
+        {
+            List<int[]> periods = new List<int[]>();
+            foreach (string period in (_hours ?? string.Empty).Split(';')[0].Split('|', StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] ends = period.Split(',');
+                int start, end;
+                if (ends.Length == 2 && int.TryParse(ends[0], out start) && int.TryParse(ends[1], out end))
+                {
+                    periods.Add(new[] { start * 60, end * 60 });
+                }
+            }
+            return periods;
+        }
+
+        /// <summary>This machine's time of the day in seconds, as the client's challenge list takes it.</summary>
+        private static int SecondOfDay()
+        {
+            return (int)DateTime.Now.TimeOfDay.TotalSeconds;
+        }
+
+        /// <summary>Whether a timed challenge is open now: inside one of its periods, the ends left out (ShortCutItemCtrl's rule).</summary>
+        private static bool ChallengeOpen(string _hours)
+        {
+            int now = SecondOfDay();
+            return ChallengePeriods(_hours).Exists(p => now > p[0] && now < p[1]);
+        }
+
+        /// <summary>The seconds until a timed challenge opens: 0 while it is open, else to the next period's start (tomorrow's first when today's are over).</summary>
+        private static uint SecondsToOpen(string _hours)
+        {
+            if (ChallengeOpen(_hours))
+            {
+                return 0;
+            }
+            int now = SecondOfDay();
+            int next = 24 * 3600;
+            foreach (int[] p in ChallengePeriods(_hours))
+            {
+                next = Math.Min(next, p[0] > now ? p[0] - now : p[0] + 24 * 3600 - now);
+            }
+            return (uint)next;
+        }
+
+        /// <summary>The duelist is open within the setting DuelistHours; outside them the answer is OpNg (closed).</summary>
         [Serves(OutCodes.DuelistQueryOpen)]
         private void DuelistQueryOpen(LogicConnection _c, Packet _p)
         {
-            _c.Reply(_p, _c.Role == null ? InCodes.OpNg : InCodes.OpOk, null);
+            _c.Reply(_p, _c.Role != null && ChallengeOpen(settings.DuelistHours) ? InCodes.OpOk : InCodes.OpNg, null);
         }
 
         [Serves(OutCodes.DuelistBeginFight)]
@@ -113,8 +162,8 @@ namespace GameServer
             ok._my_rank = (uint)(ranking.IndexOf(_c.Role) + 1);
             ok._hurt_high32 = (uint)(_c.Role.WorldBossHurt >> 32);
             ok._hurt_low32 = (uint)_c.Role.WorldBossHurt;
-            // The world boss is open all day on this server.
-            ok._distance_open_time = 0;
+            // Open within the setting WorldBossHours; outside them, the seconds until it opens.
+            ok._distance_open_time = SecondsToOpen(settings.WorldBossHours);
             ok._world_boss_attack_times_teft = (uint)Math.Max(0, settings.WorldBossAttackTimes - WorldBossFightsToday(_c.Role));
             ok._rank_infos = WorldBossRankInfos(ranking);
             _c.Reply(_p, InCodes.WorldBossQueryInfoOk, ok);
