@@ -2,10 +2,13 @@
 // role's data (PlayerStore.Ugc.cs). Buildings: the EnterWorld snapshot's building string and
 // their upgrade and station timers; BldgActivate, BldgUpgrade, BldgUpgradeQuicken, BldgGarrison,
 // BldgGarrisonReward, BldgGarrisonWithdraw. Costs, upgrade times, station times and station rewards
-// are the game's own config data (002_NetClient/data), read as the client reads them.
+// are the game's own config data (002_NetClient/data), read as the client reads them. The world map's
+// resource islands are the RefUGCResIslands rows: a role takes one in a raid, stations a hero on it
+// and collects its produce (and the castle's) at the float island dock.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading.Tasks;
 using NetClient;
 
 namespace GameServer
@@ -410,7 +413,7 @@ namespace GameServer
         /// <summary>
         /// The world map's islands: the castles of the other roles of this server, each in a base
         /// island slot of RefUGCBaseIds (slot 0 is the role's own castle) that it keeps until it is
-        /// removed. This stand-in has no resource islands.
+        /// removed, and the resource islands (UgcResIslands).
         /// </summary>
         [Serves(OutCodes.UgcQueryScene2)]
         private void UgcQueryScene2(LogicConnection _c, Packet _p)
@@ -433,7 +436,7 @@ namespace GameServer
                 {
                     slots[free] = other.PlayerId;
                 }
-                else if (UgcData.Row("RefUGCBaseIds", (slots.Count + 1).ToString()) != null)
+                else if (UgcData.Row("RefUGCBaseIds", (slots.Count + 1).ToString()) != null && !ResIslandSlots().ContainsKey(slots.Count + 1))
                 {
                     slots.Add(other.PlayerId);
                 }
@@ -455,6 +458,7 @@ namespace GameServer
                 island._castle_level = (byte)other.CastleLevel;
                 ok._base_islands.Add(island);
             }
+            ok._res_islands.AddRange(UgcResIslands(_c.Role));
             _c.Reply(_p, InCodes.UgcQueryScene2Ok, ok);
         }
 
@@ -583,7 +587,7 @@ namespace GameServer
             _c.Reply(_p, InCodes.OpOk, null);
         }
 
-        /// <summary>The raids on the role's castle.</summary>
+        /// <summary>The raids on the role's castle and the ends of its resource islands' exploitation.</summary>
         [Serves(OutCodes.UgcQueryRecord)]
         private void UgcQueryRecord(LogicConnection _c, Packet _p)
         {
@@ -593,11 +597,16 @@ namespace GameServer
                 return;
             }
             UgcQueryRecordOk ok = new UgcQueryRecordOk();
+            ResIslandsExpire(_c.Role);
             foreach (PlayerStore.UgcRecord r in _c.Role.UgcRecords)
             {
                 uint server;
                 uint.TryParse(r.AttackerServer, out server);
-                if (r.AttackerWon)
+                if (r.ResIslandExpired)
+                {
+                    ok._res_island_expired_record_set.Add(new UgcResIslandExpiredRecord { _sn = r.Sn, _ts = (uint)r.Time, _island_level = (byte)r.ResLevel, _res_type = (byte)r.ResType, _res_val = (uint)r.ResValue, _got = r.Got, _read = r.Read });
+                }
+                else if (r.AttackerWon)
                 {
                     ok._base_island_record_set.Add(new UgcCastleLoseRecord { _sn = r.Sn, _ts = (uint)r.Time, _atk_sg_id = server, _atk_name = r.AttackerName, _atk_level = (ushort)r.AttackerLevel, _read = r.Read });
                 }
@@ -622,6 +631,360 @@ namespace GameServer
             record.Read = true;
             store.Save();
             _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        // ---- The resource islands ----
+
+        /// <summary>How long a resource island taken is exploited (this stand-in's own span: no config row of the client names it).</summary>
+        private const int ResIslandExploitSeconds = 24 * 3600;
+        /// <summary>The items the produce of each resource island type is paid in, as the client's award window shows them (UGCCultivateModel).</summary>
+        private static readonly Dictionary<UgcResIslandTypes, int> ResIslandItems = new Dictionary<UgcResIslandTypes, int>
+        {
+            { UgcResIslandTypes.Diamond, DiamondItem },
+            { UgcResIslandTypes.Gold, GoldItem },
+            { UgcResIslandTypes.TrainStone, 33 },
+            { UgcResIslandTypes.MagicSpar, 32 },
+        };
+
+        /// <summary>
+        /// The resource islands of the world map: one for each RefUGCResIslands row (in id order),
+        /// in the last base island slots of RefUGCBaseIds; the castles take the slots before them.
+        /// </summary>
+        private static Dictionary<int, Dictionary<string, string>> ResIslandSlots()
+        {
+            List<Dictionary<string, string>> islands = new List<Dictionary<string, string>>(HeroConfig.Rows("RefUGCResIslands"));
+            islands.Sort((a, b) => HeroConfig.Int(a, "id").CompareTo(HeroConfig.Int(b, "id")));
+            List<int> slots = HeroConfig.Rows("RefUGCBaseIds").ConvertAll(r => HeroConfig.Int(r, "id")).FindAll(id => id > 0);
+            slots.Sort();
+            Dictionary<int, Dictionary<string, string>> placed = new Dictionary<int, Dictionary<string, string>>();
+            int first = Math.Max(0, slots.Count - islands.Count);
+            for (int i = first; i < slots.Count; i++)
+            {
+                placed[slots[i]] = islands[i - first];
+            }
+            return placed;
+        }
+
+        /// <summary>The produce of an island up to now (or its exploitation's end): RefUGCResIslands prodSpeed an hour since it was taken.</summary>
+        private static int ResIslandProduced(PlayerStore.ResIsland _island, long _now)
+        {
+            Dictionary<string, string> row = HeroConfig.Row("RefUGCResIslands", "id", _island.RefId);
+            long until = Math.Min(_now, _island.ExploitEnd);
+            return (int)(HeroConfig.Int(row, "prodSpeed") * Math.Max(0, until - _island.TakenAt) / 3600);
+        }
+
+        /// <summary>The islands whose exploitation is over go back to the map; the produce left in one goes into its record.</summary>
+        private void ResIslandsExpire(PlayerStore.Role _role)
+        {
+            long now = UgcNow;
+            foreach (PlayerStore.ResIsland island in _role.ResIslands.FindAll(i => i.ExploitEnd <= now))
+            {
+                Dictionary<string, string> row = HeroConfig.Row("RefUGCResIslands", "id", island.RefId);
+                _role.UgcRecords.Add(new PlayerStore.UgcRecord
+                {
+                    Sn = _role.NextUgcRecordSn++,
+                    Time = island.ExploitEnd,
+                    ResIslandExpired = true,
+                    ResType = (int)ResIslandType(row),
+                    ResLevel = HeroConfig.Int(row, "level"),
+                    ResValue = ResIslandProduced(island, now) - island.Collected,
+                });
+                _role.ResIslands.Remove(island);
+                store.Save();
+            }
+        }
+
+        private static UgcResIslandTypes ResIslandType(Dictionary<string, string> _row)
+        {
+            UgcResIslandTypes type;
+            return Enum.TryParse(HeroConfig.Text(_row, "type"), true, out type) ? type : UgcResIslandTypes.None;
+        }
+
+        /// <summary>A resource island as the world map lists it: the system's (owner Npc) or, taken, the role's with its hero and time left.</summary>
+        private UgcResIsland UgcResIslandInfo(PlayerStore.Role _role, int _baseId, Dictionary<string, string> _row)
+        {
+            UgcResIsland island = new UgcResIsland { _base_id = (byte)_baseId, _res_type = (byte)ResIslandType(_row), _island_level = (byte)HeroConfig.Int(_row, "level"), _form_id = 1, _server_id = (int)ServerNumber };
+            PlayerStore.ResIsland taken = _role.ResIslands.Find(i => i.BaseId == _baseId);
+            if (taken != null)
+            {
+                island._owner_type = 1;
+                island._name = _role.Name;
+                island._seconds_left = (uint)Math.Max(0, taken.ExploitEnd - UgcNow);
+                PlayerStore.Hero hero = _role.Heroes.Find(h => h.Id == taken.HeroId);
+                if (hero != null)
+                {
+                    island._with_garrison_hero = true;
+                    island._hero_id = (ushort)hero.Id;
+                    island._hero_level = (byte)hero.Level;
+                    island._hero_star = (byte)hero.Star;
+                    island._hero_rune_level = (byte)hero.Rank;
+                    island._hero_x = (byte)taken.HeroX;
+                    island._hero_z = (byte)taken.HeroZ;
+                }
+            }
+            return island;
+        }
+
+        private List<UgcResIsland> UgcResIslands(PlayerStore.Role _role)
+        {
+            ResIslandsExpire(_role);
+            List<UgcResIsland> islands = new List<UgcResIsland>();
+            foreach (KeyValuePair<int, Dictionary<string, string>> slot in ResIslandSlots())
+            {
+                islands.Add(UgcResIslandInfo(_role, slot.Key, slot.Value));
+            }
+            return islands;
+        }
+
+        /// <summary>Whether the castle or the role's resource islands have produce to collect (UgcResourceGainableNotify).</summary>
+        private void NotifyResourceGainable(LogicConnection _c, PlayerStore.Role _role)
+        {
+            long now = UgcNow;
+            bool islands = _role.ResIslands.Exists(i => ResIslandProduced(i, now) > i.Collected);
+            _c.Notify(InCodes.UgcResourceGainableNotify, new UgcResourceGainableNotify { _res_island_resource_gainable = islands, _castle_resource_gainable = CastleProduced(_role, now) > _role.CastleCollected });
+        }
+
+        /// <summary>Tells the client when its islands' next produce is there to collect (while the role is in the world on that connection).</summary>
+        private void ScheduleResourceGainable(LogicConnection _c, PlayerStore.Role _role)
+        {
+            long next = long.MaxValue;
+            foreach (PlayerStore.ResIsland island in _role.ResIslands)
+            {
+                int speed = HeroConfig.Int(HeroConfig.Row("RefUGCResIslands", "id", island.RefId), "prodSpeed");
+                if (speed > 0)
+                {
+                    long due = island.TakenAt + ((long)(island.Collected + 1) * 3600 + speed - 1) / speed;
+                    if (due < island.ExploitEnd)
+                    {
+                        next = Math.Min(next, due);
+                    }
+                }
+            }
+            if (next == long.MaxValue)
+            {
+                return;
+            }
+            Task.Delay(TimeSpan.FromSeconds(Math.Max(0, next - UgcNow))).ContinueWith(_ =>
+            {
+                if (_c.Role == _role)
+                {
+                    NotifyResourceGainable(_c, _role);
+                }
+            });
+        }
+
+        [AfterEnterWorld]
+        private void UgcResourceAfterEnterWorld(LogicConnection _c, PlayerStore.Role _role)
+        {
+            ResIslandsExpire(_role);
+            if (_role.CastleProduceFrom == 0)
+            {
+                _role.CastleProduceFrom = UgcNow;
+                store.Save();
+            }
+            NotifyResourceGainable(_c, _role);
+            ScheduleResourceGainable(_c, _role);
+        }
+
+        /// <summary>The resource island of a base island slot, when the role does not hold it (the raid's target).</summary>
+        private static Dictionary<string, string> ResIslandToTake(PlayerStore.Role _role, int _baseId)
+        {
+            Dictionary<string, string> row;
+            return ResIslandSlots().TryGetValue(_baseId, out row) && !_role.ResIslands.Exists(i => i.BaseId == _baseId) ? row : null;
+        }
+
+        /// <summary>A raid on a resource island begins: it takes the island's attackCost in petroleum; the battle runs in the client.</summary>
+        [Serves(OutCodes.UgcAttackResIsland)]
+        private void UgcAttackResIsland(LogicConnection _c, Packet _p)
+        {
+            UgcAttackResIsland body = LogicConnection.Unpack<UgcAttackResIsland>(_p);
+            Dictionary<string, string> row = body != null && _c.Role != null ? ResIslandToTake(_c.Role, body._base_id) : null;
+            if (row == null || _c.Role.Petroleum < HeroConfig.Int(row, "attackCost") + HeroConfig.Int(row, "winCost"))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            _c.Role.Petroleum -= (uint)HeroConfig.Int(row, "attackCost");
+            store.Save();
+            _c.Reply(_p, InCodes.OpOk, null);
+            NotifyCurrencies(_c, _c.Role);
+        }
+
+        /// <summary>
+        /// A raid on a resource island won: the island is the role's for its exploitation's span; it
+        /// takes winCost in petroleum and gives what the raid window promises (defeatRewardList, and
+        /// the team exp of RefGeneral ugcTeamExp for each petroleum spent).
+        /// </summary>
+        [Serves(OutCodes.UgcAttackResIslandWin)]
+        private void UgcAttackResIslandWin(LogicConnection _c, Packet _p)
+        {
+            UgcAttackResIslandWin body = LogicConnection.Unpack<UgcAttackResIslandWin>(_p);
+            Dictionary<string, string> row = body != null && _c.Role != null ? ResIslandToTake(_c.Role, body._base_id) : null;
+            if (row == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            PlayerStore.Role role = _c.Role;
+            long now = UgcNow;
+            role.ResIslands.Add(new PlayerStore.ResIsland { BaseId = body._base_id, RefId = HeroConfig.Int(row, "id"), TakenAt = now, ExploitEnd = now + ResIslandExploitSeconds });
+            int oil = HeroConfig.Int(row, "attackCost") + HeroConfig.Int(row, "winCost");
+            role.Petroleum = (uint)Math.Max(0, role.Petroleum - HeroConfig.Int(row, "winCost"));
+            UgcAttackResIslandWinOk ok = new UgcAttackResIslandWinOk();
+            List<int> changed = new List<int>();
+            List<int> items = HeroConfig.IntList(row, "defeatRewardList");
+            List<int> counts = HeroConfig.IntList(row, "defeatRewardNum");
+            for (int i = 0; i < items.Count && i < counts.Count; i++)
+            {
+                Give(role, items[i], (uint)counts[i], ok._gain_item_batch, changed);
+            }
+            AddTeamExp(role, oil * HeroConfig.GeneralInt("ugcTeamExp"));
+            NotifyGains(_c, role, changed);
+            _c.Notify(InCodes.UpdateTeamLevelNotify, new UpdateTeamLevelNotify { _level = (ushort)role.Level, _exp = role.Exp });
+            _c.Reply(_p, InCodes.UgcAttackResIslandWinOk, ok);
+            _c.Notify(InCodes.UgcUpdateResIslandNotify, new UgcUpdateResIslandNotify { _island = UgcResIslandInfo(role, body._base_id, row) });
+            ScheduleResourceGainable(_c, role);
+        }
+
+        /// <summary>A raid on a resource island lost: the island stays the system's.</summary>
+        [Serves(OutCodes.UgcAttackResIslandLose)]
+        private void UgcAttackResIslandLose(LogicConnection _c, Packet _p)
+        {
+            UgcAttackResIslandLose body = LogicConnection.Unpack<UgcAttackResIslandLose>(_p);
+            if (body == null || _c.Role == null || ResIslandToTake(_c.Role, body._base_id) == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            _c.Reply(_p, InCodes.UgcAttackResIslandLoseOk, new UgcAttackResIslandLoseOk());
+        }
+
+        /// <summary>
+        /// A hero stations on one of the role's resource islands (hero 0: the island's hero leaves).
+        /// A hero guards one place: it leaves the role's other islands and the castle's defence, as
+        /// the client keeps it (UGCWarModel).
+        /// </summary>
+        [Serves(OutCodes.UgcUpdateResIslandGarrisonInfo)]
+        private void UgcUpdateResIslandGarrisonInfo(LogicConnection _c, Packet _p)
+        {
+            UgcUpdateResIslandGarrisonInfo body = LogicConnection.Unpack<UgcUpdateResIslandGarrisonInfo>(_p);
+            PlayerStore.ResIsland island = body != null && _c.Role != null ? _c.Role.ResIslands.Find(i => i.BaseId == body._base_id && i.ExploitEnd > UgcNow) : null;
+            if (island == null || (body._hero_id != 0 && _c.Role.Heroes.Find(h => h.Id == body._hero_id) == null))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            if (body._hero_id != 0)
+            {
+                foreach (PlayerStore.ResIsland other in _c.Role.ResIslands.FindAll(i => i.HeroId == body._hero_id))
+                {
+                    other.HeroId = 0;
+                }
+                UgcDefendForm form = UgcForm<UgcDefendForm>(_c.Role.UgcDefendForm);
+                if (form._hero_id == body._hero_id)
+                {
+                    form._hero_id = 0;
+                    _c.Role.UgcDefendForm = UgcStore(form);
+                }
+            }
+            island.HeroId = body._hero_id;
+            island.HeroX = body._hero_id != 0 ? body._x : 0;
+            island.HeroZ = body._hero_id != 0 ? body._z : 0;
+            store.Save();
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        /// <summary>The produce of the role's resource islands not yet collected, by the resource it is paid in.</summary>
+        [Serves(OutCodes.UgcGetResIslandProduce)]
+        private void UgcGetResIslandProduce(LogicConnection _c, Packet _p)
+        {
+            if (_c.Role == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            PlayerStore.Role role = _c.Role;
+            long now = UgcNow;
+            Dictionary<UgcResIslandTypes, int> produce = new Dictionary<UgcResIslandTypes, int>();
+            List<int> changed = new List<int>();
+            foreach (PlayerStore.ResIsland island in role.ResIslands)
+            {
+                Dictionary<string, string> row = HeroConfig.Row("RefUGCResIslands", "id", island.RefId);
+                int amount = ResIslandProduced(island, now) - island.Collected;
+                int item;
+                if (amount <= 0 || !ResIslandItems.TryGetValue(ResIslandType(row), out item))
+                {
+                    continue;
+                }
+                island.Collected += amount;
+                int sum;
+                produce.TryGetValue(ResIslandType(row), out sum);
+                produce[ResIslandType(row)] = sum + amount;
+                Give(role, item, (uint)amount, new GainItemBatch(), changed);
+            }
+            int value;
+            UgcGetResIslandProduceOk ok = new UgcGetResIslandProduceOk();
+            ok._gold = produce.TryGetValue(UgcResIslandTypes.Gold, out value) ? (uint)value : 0;
+            ok._diamond = produce.TryGetValue(UgcResIslandTypes.Diamond, out value) ? (uint)value : 0;
+            ok._train_stone = produce.TryGetValue(UgcResIslandTypes.TrainStone, out value) ? (uint)value : 0;
+            ok._magic_spar = produce.TryGetValue(UgcResIslandTypes.MagicSpar, out value) ? (uint)value : 0;
+            NotifyGains(_c, role, changed);
+            _c.Reply(_p, InCodes.UgcGetResIslandProduceOk, ok);
+            ScheduleResourceGainable(_c, role);
+        }
+
+        /// <summary>The castle's produce since it was first counted: RefFloatIslandRank CloudIronProduce an hour at its level.</summary>
+        private static int CastleProduced(PlayerStore.Role _role, long _now)
+        {
+            if (_role.CastleProduceFrom == 0)
+            {
+                return 0;
+            }
+            Dictionary<string, string> rank = HeroConfig.Row("RefFloatIslandRank", "Id", 12000 + _role.CastleLevel);
+            return (int)(HeroConfig.Int(rank, "CloudIronProduce") * Math.Max(0, _now - _role.CastleProduceFrom) / 3600);
+        }
+
+        /// <summary>The castle's cloud iron not yet collected.</summary>
+        [Serves(OutCodes.UgcGetCastleProduce)]
+        private void UgcGetCastleProduce(LogicConnection _c, Packet _p)
+        {
+            if (_c.Role == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            int amount = Math.Max(0, CastleProduced(_c.Role, UgcNow) - _c.Role.CastleCollected);
+            _c.Role.CastleCollected += amount;
+            List<int> changed = new List<int>();
+            if (amount > 0)
+            {
+                Give(_c.Role, CloudIronItem, (uint)amount, new GainItemBatch(), changed);
+            }
+            NotifyGains(_c, _c.Role, changed);
+            _c.Reply(_p, InCodes.UgcGetCastleProduceOk, new UgcGetCastleProduceOk { _cloud_iron = (uint)amount });
+        }
+
+        /// <summary>The produce left in a resource island whose exploitation ended, from its record, once.</summary>
+        [Serves(OutCodes.UgcGetRecordResource)]
+        private void UgcGetRecordResource(LogicConnection _c, Packet _p)
+        {
+            UgcGetRecordResource body = LogicConnection.Unpack<UgcGetRecordResource>(_p);
+            PlayerStore.UgcRecord record = body != null && _c.Role != null ? _c.Role.UgcRecords.Find(r => r.Sn == body._sn && r.ResIslandExpired && !r.Got) : null;
+            int item = 0;
+            if (record == null || !ResIslandItems.TryGetValue((UgcResIslandTypes)record.ResType, out item))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            record.Got = true;
+            UgcGetRecordResourceOk ok = new UgcGetRecordResourceOk();
+            List<int> changed = new List<int>();
+            if (record.ResValue > 0)
+            {
+                Give(_c.Role, item, (uint)record.ResValue, ok._reward, changed);
+            }
+            NotifyGains(_c, _c.Role, changed);
+            _c.Reply(_p, InCodes.UgcGetRecordResourceOk, ok);
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 // Stand-in for the game's servers: the role's main-city buildings (level, running upgrade, station)
-// and its UGC castle (level, step, cards, defence and attack forms), and the world map's islands,
-// as the logic server keeps them for LogicHandlers.Ugc.cs.
+// and its UGC castle (level, step, cards, defence and attack forms, its produce collected), and the
+// world map's islands (the castles' slots, the resource islands taken), as the logic server keeps
+// them for LogicHandlers.Ugc.cs.
 using System.Collections.Generic;
 
 namespace GameServer
@@ -35,7 +36,24 @@ namespace GameServer
             return roles;
         }
 
-        /// <summary>A fight record of a raid on the role's castle, kept for its record list.</summary>
+        /// <summary>A resource island the role has taken: its produce, its exploitation's end and the hero stationed on it.</summary>
+        public class ResIsland
+        {
+            /// <summary>Its base island slot (RefUGCBaseIds id) and its RefUGCResIslands row.</summary>
+            public int BaseId;
+            public int RefId;
+            /// <summary>When it was taken and when its exploitation ends (Unix seconds).</summary>
+            public long TakenAt;
+            public long ExploitEnd;
+            /// <summary>The produce collected so far.</summary>
+            public int Collected;
+            /// <summary>The hero stationed on it (0: none) and its place (x, z of the 11x11 grid).</summary>
+            public int HeroId;
+            public int HeroX;
+            public int HeroZ;
+        }
+
+        /// <summary>A fight record of a raid on the role's castle, or the end of a resource island's exploitation, kept for its record list.</summary>
         public class UgcRecord
         {
             public uint Sn;
@@ -47,6 +65,12 @@ namespace GameServer
             public string AttackerName = string.Empty;
             public int AttackerLevel;
             public bool Read;
+            /// <summary>A resource island's exploitation ended (not a raid): its type, level, the produce left in it and whether that was taken.</summary>
+            public bool ResIslandExpired;
+            public int ResType;
+            public int ResLevel;
+            public int ResValue;
+            public bool Got;
         }
 
         public partial class Role
@@ -68,6 +92,11 @@ namespace GameServer
             public List<uint> UgcIslands = new List<uint>();
             public List<UgcRecord> UgcRecords = new List<UgcRecord>();
             public uint NextUgcRecordSn = 1;
+            /// <summary>The resource islands the role holds.</summary>
+            public List<ResIsland> ResIslands = new List<ResIsland>();
+            /// <summary>Since when the castle produces (Unix seconds; 0: not yet counted) and how much of it was collected.</summary>
+            public long CastleProduceFrom;
+            public int CastleCollected;
         }
     }
 }

@@ -67,7 +67,7 @@ namespace Tests.UGC
             WorldMapModel.UgcBaseIslandInfo castle = (WorldMapModel.UgcBaseIslandInfo)island;
             Assert.Equal("Sami", castle.playerName);
             Assert.Equal(WorldMapModel.IslandBelongType.Enemy, castle.belongType);
-            Assert.Single(city.Model<WorldMapModel>().GetUGCIslandList());
+            Assert.Single(city.Model<WorldMapModel>().GetUGCIslandList().FindAll(i => i.islandType == WorldMapModel.IslandType.UgcBaseIsland));
         }
 
         // The castle's cards reach the card model, so the editor's pool holds the trap, barrier
