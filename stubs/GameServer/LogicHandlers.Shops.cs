@@ -272,12 +272,6 @@ namespace GameServer
             return list;
         }
 
-        /// <summary>An item column of a RefLuckDraw row (the item a draw costs, the ticket taken first).</summary>
-        private static int DrawItem(Dictionary<string, string> _draw, string _column)
-        {
-            return HeroConfig.Int(_draw, _column);
-        }
-
         /// <summary>
         /// A hero draw: gold (1) or diamond (2), once or ten times. A free draw needs its timer run
         /// out (gold: five a day); a paid gold draw takes a summon scroll a draw, a diamond draw its
@@ -307,20 +301,20 @@ namespace GameServer
             }
             else if (gold)
             {
-                if (Held(role, DrawItem(draw, "priorityUse")) < body._times)
+                if (Held(role, HeroConfig.Int(draw, "priorityUse")) < body._times)
                 {
                     _c.Reply(_p, InCodes.OpNg, null);
                     return;
                 }
-                Change(role, DrawItem(draw, "priorityUse"), -body._times, changed);
+                Change(role, HeroConfig.Int(draw, "priorityUse"), -body._times, changed);
             }
             else
             {
-                int ticket = DrawItem(draw, "priorityUse");
+                int ticket = HeroConfig.Int(draw, "priorityUse");
                 uint tickets = ticket == 0 ? 0 : Math.Min(Held(role, ticket), body._times);
                 int single = HeroConfig.Int(draw, "itemNum");
                 uint diamonds = tickets > 0 ? (uint)single * (body._times - tickets) : (uint)(body._times == 1 ? single : HeroConfig.Int(draw, "tenCost"));
-                if (Held(role, DrawItem(draw, "costItemID")) < diamonds)
+                if (Held(role, HeroConfig.Int(draw, "costItemID")) < diamonds)
                 {
                     _c.Reply(_p, InCodes.OpNg, null);
                     return;
@@ -329,7 +323,7 @@ namespace GameServer
                 {
                     Change(role, ticket, -tickets, changed);
                 }
-                Change(role, DrawItem(draw, "costItemID"), -diamonds, changed);
+                Change(role, HeroConfig.Int(draw, "costItemID"), -diamonds, changed);
             }
 
             int done = gold ? role.GoldOnceDraws + role.GoldTenDraws * 10 : role.DiamondOnceDraws + role.DiamondTenDraws * 10;
@@ -374,13 +368,13 @@ namespace GameServer
                 return;
             }
             uint cost = (uint)HeroConfig.Int(draw, body._times == 1 ? "itemNum" : "tenCost");
-            if (Held(role, DrawItem(draw, "costItemID")) < cost)
+            if (Held(role, HeroConfig.Int(draw, "costItemID")) < cost)
             {
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
             }
             List<int> changed = new List<int>();
-            Change(role, DrawItem(draw, "costItemID"), -cost, changed);
+            Change(role, HeroConfig.Int(draw, "costItemID"), -cost, changed);
             int done;
             role.MaterialDraws.TryGetValue(body._etype, out done);
             role.MaterialDraws[body._etype] = done + body._times;
