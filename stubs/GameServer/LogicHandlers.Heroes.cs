@@ -6,10 +6,11 @@
 // each stores what is asked and answers as the client's handler reads it; what a step costs or gives
 // is read from the game's own config data (002_NetClient/data: the exp a book gives, the exp a level
 // needs, the shards a summon or star takes, an item's price and what using it gives, the gold a
-// strengthening level takes, the diamonds a rename takes). Each spend or gain sends the item counts
-// as UpdateOtherItemNotify and the currencies as their notifies ahead of the reply, since the
-// client's reply handlers read the new counts (ItemUseBiz, ExpBookLongPress). The client computes
-// the rest (properties, power, the next star and phase, rune slots).
+// strengthening level takes, the diamonds a rename takes, a skill level's cost and the hero level it
+// needs). Each spend or gain sends the item counts as UpdateOtherItemNotify and the currencies as
+// their notifies ahead of the reply, since the client's reply handlers read the new counts
+// (ItemUseBiz, ExpBookLongPress). The client computes the rest (properties, power, the next star
+// and phase, rune slots).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -265,51 +266,83 @@ namespace GameServer
             HeroSkillLevelUp body = LogicConnection.Unpack<HeroSkillLevelUp>(_p);
             PlayerStore.Hero hero = HeroOf(_c, body == null ? 0 : body._hero_id);
             int level = hero == null || body.skill_idx < 1 || body.skill_idx > 6 ? 0 : int.Parse(hero.Skills.Split(',')[body.skill_idx - 1]);
-            if (level == 0 || !HeroRaiseSkill(hero, body.skill_idx, level + 1))
+            if (level == 0 || !HeroRaiseSkill(_c, hero, body.skill_idx, level + 1))
             {
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
             }
-            store.Save();
             _c.Reply(_p, InCodes.HeroSkillLevelUpOk, new HeroSkillLevelUpOk { _skills_level = hero.Skills });
         }
 
-        /// <summary>Raises one of the hero's skills to the level the skill window asks (not past the hero's level).</summary>
+        /// <summary>Raises one of the hero's skills to the level the skill window asks.</summary>
         [Serves(OutCodes.HeroSkillLevelUpOnekey)]
         private void HeroSkillLevelUpOnekey(LogicConnection _c, Packet _p)
         {
             HeroSkillLevelUpOnekey body = LogicConnection.Unpack<HeroSkillLevelUpOnekey>(_p);
             PlayerStore.Hero hero = HeroOf(_c, body == null ? 0 : body._hero_id);
-            if (hero == null || body._skill_idx < 1 || body._skill_idx > 6 || !HeroRaiseSkill(hero, body._skill_idx, body._expect_level))
+            if (hero == null || body._skill_idx < 1 || body._skill_idx > 6 || !HeroRaiseSkill(_c, hero, body._skill_idx, body._expect_level))
             {
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
             }
-            store.Save();
             _c.Reply(_p, InCodes.HeroSkillLevelUpOnekeyOk, new HeroSkillLevelUpOnekeyOk { _skills_level = hero.Skills });
         }
 
         /// <summary>
         /// Sets a skill (SkillCategory 1-6: moba 1-2, rage 1-3, special; the rage skills together) to
-        /// _level, when that is above its level and not above the hero's. The skill levels' costs are
-        /// the shipped RefSkillLevel rows', which ask none.
+        /// _level, when that is above its level and within the top level (RefGeneral MobaSkillLvMax,
+        /// RageSkillLvMax, SpecialSkillLvMax), the hero has the level each step needs (RefSkillUnlock)
+        /// and the role the items each step of each skill costs (RefSkillLvUpCost, by the skill id
+        /// in RefActor % 100 and the level reached), which it takes and notifies.
         /// </summary>
-        private static bool HeroRaiseSkill(PlayerStore.Hero _hero, int _category, int _level)
+        private bool HeroRaiseSkill(LogicConnection _c, PlayerStore.Hero _hero, int _category, int _level)
         {
             int[] levels = _hero.Skills.Split(',').Select(int.Parse).ToArray();
-            if (_level <= levels[_category - 1] || _level > _hero.Level)
+            bool rage = _category >= 3 && _category <= 5;
+            string max = rage ? "RageSkillLvMax" : _category == 6 ? "SpecialSkillLvMax" : "MobaSkillLvMax";
+            if (_level <= levels[_category - 1] || _level > HeroConfig.GeneralInt(max))
             {
                 return false;
             }
-            bool rage = _category >= 3 && _category <= 5;
+            string[] needColumns = { "MobaNeed1", "MobaNeed2", "RageNeed1", "RageNeed2", "RageNeed3", "SpecialSkillNeed" };
+            Dictionary<string, string> actor = HeroConfig.Row("RefActor", "Id", _hero.Id);
+            List<int> moba = HeroConfig.IntList(actor, "mobaSkillIds");
+            List<int> rages = HeroConfig.IntList(actor, "RageSkill_1_Ids");
+            int[] skillIds = { moba.Count > 0 ? moba[0] : 0, moba.Count > 1 ? moba[1] : 0, rages.Count > 0 ? rages[0] : 0, rages.Count > 1 ? rages[1] : 0, rages.Count > 2 ? rages[2] : 0, HeroConfig.Int(actor, "OffsettingSkillId") };
+            Dictionary<int, int> costs = new Dictionary<int, int>();
             for (int i = 0; i < levels.Length; i++)
             {
-                if (i == _category - 1 || (rage && i >= 2 && i <= 4))
+                if (i != _category - 1 && !(rage && i >= 2 && i <= 4))
                 {
-                    levels[i] = _level;
+                    continue;
                 }
+                for (int level = levels[i] + 1; level <= _level; level++)
+                {
+                    Dictionary<string, string> unlock = HeroConfig.Row("RefSkillUnlock", "Level", level);
+                    if (unlock == null || _hero.Level < HeroConfig.Int(unlock, needColumns[i]))
+                    {
+                        return false;
+                    }
+                    Dictionary<string, string> cost = HeroConfig.Row("RefSkillLvUpCost", "uid", skillIds[i] % 100 * 1000 + level);
+                    List<int> ids = HeroConfig.IntList(cost, "costId");
+                    List<int> nums = HeroConfig.IntList(cost, "costNum");
+                    for (int k = 0; k < ids.Count; k++)
+                    {
+                        int had;
+                        costs.TryGetValue(ids[k], out had);
+                        costs[ids[k]] = had + (k < nums.Count ? nums[k] : 0);
+                    }
+                }
+                levels[i] = _level;
+            }
+            List<int> items = costs.Keys.ToList();
+            if (!HeroSpendAll(_c.Role, items, items.Select(id => costs[id]).ToList()))
+            {
+                return false;
             }
             _hero.Skills = string.Join(",", levels);
+            store.Save();
+            HeroNotifyItems(_c, _c.Role, items.ToArray());
             return true;
         }
 

@@ -107,6 +107,37 @@ namespace Tests.Hero
             Assert.Equal(3, HeroModule.BizHero.GetHeroSkillTrainData(111).rageLevel03);
         }
 
+        // Job 2, the skill window: at hero level 6 the first moba skill is upable (its button is
+        // shown) for the 100 gold of its next level; a step of the held button and the request at
+        // its end raise it to 2, and the server takes the gold. A skill at the hero's level waits
+        // for the next hero level.
+        [Fact]
+        public void TheSkillWindowRaisesASkillForItsGold()
+        {
+            session.EnterWithNewRole("trainer", "Trainer");
+            HeroModule.BizHero.HeroUpgradeLevel(111, 102, 2);
+            HeroSession.Pump(() => HeroModule.BizHero.GetBoHeroData(111).level == 6);
+            HeroSkillTrainBiz biz = new HeroSkillTrainBiz();
+            HeroModule.BizHero.SetCurrentHero(111);
+            Assert.Equal(HeroSkillTrainBiz.SkillState.Upable, HeroSkillTrainBiz.QuerySkillState(111, 11101, 1));
+            Assert.Equal(2, HeroSkillTrainBiz.QueryCostId(11101, 2, 0));
+            Assert.Equal(100, HeroSkillTrainBiz.CalculateItemNeed(11101, 2, 0));
+
+            int code;
+            Assert.True(biz.CheckSkillUpgradable(11101, out code));
+            bool? ok = null;
+            biz.StartFakeSkillUp(new System.Collections.Generic.List<int> { 11101 });
+            biz.FakeHeroSkillUp(11101, (done, actor, skills) => { });
+            biz.RequestSkillUpgradeOnekey(11101, biz.QuerySkillLevel(11101), (done, actor, skills) => ok = done);
+            HeroSession.Pump(() => ok.HasValue);
+            HeroSession.Settle();
+            Assert.True(ok);
+            Assert.Equal(2, biz.QuerySkillLevel(11101));
+            Assert.Equal(900, Gold);
+            Assert.Equal(HeroSkillTrainBiz.SkillState.LevelLimit, HeroSkillTrainBiz.QuerySkillState(111, 11101, 6));
+            biz.Dispose();
+        }
+
         // Job 3: the candidate window's sword goes on hero 111 (EquipWearFree), then the strengthen
         // window raises it to level 2 for the 200 gold RefEquUp asks (quality 2, level 2).
         [Fact]
