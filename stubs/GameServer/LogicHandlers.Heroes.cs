@@ -568,25 +568,71 @@ namespace GameServer
         {
             EquipRefine body = LogicConnection.Unpack<EquipRefine>(_p);
             PlayerStore.Equip equip = _c.Role == null || body == null ? null : _c.Role.Equips.Find(e => e.InstId == body._inst_id);
-            Dictionary<string, string> equipRow = equip == null ? null : HeroConfig.Row("RefEquip", "ItemID", equip.ItemId);
-            int quality = equip == null ? 0 : HeroConfig.Int(HeroConfig.Row("RefUniformItem", "ItemID", equip.ItemId), "Quality");
-            Dictionary<string, string> step = equipRow == null ? null : HeroConfig.Row("RefEqurefine", "id", quality * 1000 + HeroConfig.Int(equipRow, "Slot") * 100 + equip.RefineLv);
-            List<int> stones = HeroConfig.IntList(step, "costId");
-            List<int> counts = HeroConfig.IntList(step, "costNum");
-            if (step == null || stones.Count == 0 || HeroConfig.Row("RefEqurefine", "id", HeroConfig.Int(step, "id") + 1) == null || !HeroSpendAll(_c.Role, stones, counts))
+            EquipRefineOk ok = new EquipRefineOk();
+            List<int> stones = new List<int>();
+            if (!HeroRefineOnce(_c.Role, equip, ok, stones))
             {
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
             }
-            equip.RefineExp += HeroConfig.Int(step, "getRefineExp");
-            if (equip.RefineExp >= HeroConfig.Int(step, "refineExp"))
+            store.Save();
+            HeroNotifyItems(_c, _c.Role, stones.ToArray());
+            _c.Reply(_p, InCodes.EquipRefineOk, ok);
+        }
+
+        /// <summary>The refine window's one-key refine: refines (as EquipRefine) until the refine level rises or the stones run out; the reply counts all the stones.</summary>
+        [Serves(OutCodes.EquipRefineOnekey)]
+        private void EquipRefineOnekey(LogicConnection _c, Packet _p)
+        {
+            EquipRefineOnekey body = LogicConnection.Unpack<EquipRefineOnekey>(_p);
+            PlayerStore.Equip equip = _c.Role == null || body == null ? null : _c.Role.Equips.Find(e => e.InstId == body._inst_id);
+            EquipRefineOk ok = new EquipRefineOk();
+            List<int> stones = new List<int>();
+            int level = equip == null ? 0 : equip.RefineLv;
+            int refines = 0;
+            while ((refines == 0 || equip.RefineLv == level) && HeroRefineOnce(_c.Role, equip, ok, stones))
             {
-                equip.RefineExp -= HeroConfig.Int(step, "refineExp");
-                equip.RefineLv++;
+                refines++;
+            }
+            if (refines == 0)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
             }
             store.Save();
             HeroNotifyItems(_c, _c.Role, stones.ToArray());
-            _c.Reply(_p, InCodes.EquipRefineOk, new EquipRefineOk { _refine_level = (byte)equip.RefineLv, _refine_exp = (ushort)equip.RefineExp, _stone_cost = (ushort)(counts.Count > 0 ? counts[0] : 0) });
+            _c.Reply(_p, InCodes.EquipRefineOk, ok);
+        }
+
+        /// <summary>
+        /// One refine of a piece: the stones its refine level's RefEqurefine row asks (id = quality *
+        /// 1000 + slot * 100 + level; none past the last row) buy that row's exp, and the level rises
+        /// when the exp reaches the row's. Adds the level, exp and stones to _ok (rate 1 a refine) and
+        /// the stone ids to _stones; false, changing nothing, when it cannot be done.
+        /// </summary>
+        private static bool HeroRefineOnce(PlayerStore.Role _role, PlayerStore.Equip _equip, EquipRefineOk _ok, List<int> _stones)
+        {
+            Dictionary<string, string> equipRow = _equip == null ? null : HeroConfig.Row("RefEquip", "ItemID", _equip.ItemId);
+            int quality = _equip == null ? 0 : HeroConfig.Int(HeroConfig.Row("RefUniformItem", "ItemID", _equip.ItemId), "Quality");
+            Dictionary<string, string> step = equipRow == null ? null : HeroConfig.Row("RefEqurefine", "id", quality * 1000 + HeroConfig.Int(equipRow, "Slot") * 100 + _equip.RefineLv);
+            List<int> stones = HeroConfig.IntList(step, "costId");
+            List<int> counts = HeroConfig.IntList(step, "costNum");
+            if (step == null || stones.Count == 0 || HeroConfig.Row("RefEqurefine", "id", HeroConfig.Int(step, "id") + 1) == null || !HeroSpendAll(_role, stones, counts))
+            {
+                return false;
+            }
+            _equip.RefineExp += HeroConfig.Int(step, "getRefineExp");
+            if (_equip.RefineExp >= HeroConfig.Int(step, "refineExp"))
+            {
+                _equip.RefineExp -= HeroConfig.Int(step, "refineExp");
+                _equip.RefineLv++;
+            }
+            _ok._refine_level = (byte)_equip.RefineLv;
+            _ok._refine_exp = (ushort)_equip.RefineExp;
+            _ok._stone_cost += (ushort)(counts.Count > 0 ? counts[0] : 0);
+            _ok._rate_list.Add(1);
+            _stones.AddRange(stones);
+            return true;
         }
 
         /// <summary>
