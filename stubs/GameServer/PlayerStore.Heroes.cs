@@ -15,7 +15,7 @@ namespace GameServer
         /// to use, a trinket to sell, refining stones (five more than a refine takes, to melt) and
         /// training stones, and the runes of the first rank's slots (two Ember Runes to compose the third).
         /// </summary>
-        public static readonly Dictionary<int, int> StartItems = new Dictionary<int, int> { { 101, 5 }, { 102, 2 }, { 1911, 40 }, { 1920, 30 }, { 150, 3 }, { 151, 5 }, { 160, 10 }, { 141, 5 }, { 104, 1 }, { 7001, 1 }, { 7002, 1 }, { 7004, 2 } };
+        public static readonly Dictionary<int, int> StartItems = new Dictionary<int, int> { { 101, 5 }, { 102, 2 }, { 1911, 40 }, { 1920, 30 }, { 150, 3 }, { 151, 5 }, { 160, 10 }, { 33, 5 }, { 104, 1 }, { 7001, 1 }, { 7002, 1 }, { 7004, 2 } };
 
         /// <summary>
         /// The equipment a new role starts with in its bag, by item id: a weapon for each hero class, a
