@@ -46,6 +46,29 @@ namespace Tests.Pve
             }
         }
 
+        // Job 1, the mistake: a start with 2 energy of the 6 the stage takes gives the game's tip and,
+        // with no energy potion (RefGeneral EnergyPotionList) held, the offer to buy energy.
+        [Fact]
+        public void AStartWithoutTheEnergyOffersToBuyIt()
+        {
+            using (new PveSession(data, r => { r.Energy = 2; }))
+            {
+                // The shipped English text, as the start loads it (the box's buttons need theirs).
+                foreach (Dictionary<string, string> row in D2TableMgr.LoadTableByText("language_EN", data.TextTable("language_EN"), 2, 3).Values)
+                {
+                    Singleton<RefDataMgr>.Instance.language[row["Key"]] = row["Content"];
+                }
+                StageInfoMgr.Instance.Init(1001);
+                Singleton<UIWindowController>.Instance.OpenWindow("StageInfoWin");
+                PveSession.Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("StageInfoWin"));
+                PveSession.Settle();
+                PveSession.Click("StageInfoWin", "Go_StageInfo/Btn_Start");
+                PveSession.Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("ConfirmCancelWin"));
+                Assert.Equal("Not enough energy. Buy more?", PveSession.Text("ConfirmCancelWin", "Go_MessageBox/Txt_Content"));
+                Assert.False(Singleton<UIWindowController>.Instance.IsWindowOpened("TeamEditWin"));
+            }
+        }
+
         // Job 2: the team picked for the campaign is saved (SetDungeonTeam), kept by the server and
         // handed back by the next login's snapshot, its first hero leading.
         [Fact]
