@@ -113,15 +113,27 @@ public static class UGUITool
     #region 射线开关
 
     /// <summary>
+    /// The seconds a control blocked in its own click waits before it takes clicks again.
+    /// </summary>
+    private const float DoubleClickGuardTime = 0.5f;
+
+    /// <summary>
     /// Stops _go and its children from taking clicks, through a CanvasGroup on _go. With a time
     /// above zero they take clicks again after that many seconds of the object being shown
-    /// (against double clicks); without one they wait for AcceptRaycast.
+    /// (against double clicks). Without one they wait for AcceptRaycast, unless _go is the control
+    /// being clicked (the event system's selected object): blocking the tapped button in its own
+    /// click guards against a double click, so it takes clicks again after DoubleClickGuardTime,
+    /// also when the click was refused and nothing else lets it go.
     /// </summary>
     public static void IgnoreRaycast(this GameObject _go, float _time = 0f)
     {
         if (_go == null)
         {
             return;
+        }
+        if (_time <= 0f && EventSystem.current != null && EventSystem.current.currentSelectedGameObject == _go)
+        {
+            _time = DoubleClickGuardTime;
         }
         AddMissingComponent<CanvasGroup>(_go).blocksRaycasts = false;
         RaycastRelease release = _go.GetComponent<RaycastRelease>();
