@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine.AsyncOperation and its request kinds): operations
 // that complete at the end of the frame they were started in (a scene load also waits for
-// allowSceneActivation), so that code yielding on them resumes the next frame like in Unity.
+// allowSceneActivation), so that code yielding on them resumes the next frame like in Unity. As in
+// Unity, a synchronous asset load first waits for the asset loads started before it: they are
+// done when it returns.
 using System;
 using System.Collections.Generic;
 
@@ -49,17 +51,35 @@ namespace UnityEngine
             foreach (AsyncOperation op in s_Pending.ToArray())
             {
                 if (Time.frameCount < op.m_ReadyFrame || !op.m_AllowSceneActivation) continue;
-                s_Pending.Remove(op);
-                try
-                {
-                    op.m_OnComplete?.Invoke();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
-                op.m_Done = true;
+                // A synchronous load in an earlier completion may have completed it already.
+                if (!s_Pending.Remove(op)) continue;
+                Complete(op);
             }
+        }
+
+        // Called by the synchronous asset loads (Resources.Load, AssetBundle.LoadAsset): the asset
+        // loads still pending complete first, in the order they were started.
+        internal static void CompleteLoads()
+        {
+            foreach (AsyncOperation op in s_Pending.ToArray())
+            {
+                if (!(op is ResourceRequest) && !(op is AssetBundleRequest)) continue;
+                if (!s_Pending.Remove(op)) continue;
+                Complete(op);
+            }
+        }
+
+        private static void Complete(AsyncOperation op)
+        {
+            try
+            {
+                op.m_OnComplete?.Invoke();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+            op.m_Done = true;
         }
 
         internal static void ResetPending() => s_Pending.Clear();

@@ -71,8 +71,11 @@ namespace UnityEngine
         public static Object Load(string path, Type systemTypeInstance)
         {
             if (path == null) throw new ArgumentNullException(nameof(path));
-            return LoadCached("res:" + path, path, systemTypeInstance ?? typeof(Object), Make);
+            AsyncOperation.CompleteLoads();
+            return LoadNow(path, systemTypeInstance);
         }
+
+        private static Object LoadNow(string path, Type type) => LoadCached("res:" + path, path, type ?? typeof(Object), Make);
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
@@ -81,7 +84,7 @@ namespace UnityEngine
         public static ResourceRequest LoadAsync(string path, Type type)
         {
             ResourceRequest request = new ResourceRequest();
-            return AsyncOperation.Begin(request, () => request.m_Asset = Load(path, type));
+            return AsyncOperation.Begin(request, () => request.m_Asset = LoadNow(path, type));
         }
 
         public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
@@ -155,11 +158,17 @@ namespace UnityEngine
             return asset;
         }
 
-        public Object Load(string name) => LoadOne(name, typeof(Object));
-        public Object Load(string name, Type type) => LoadOne(name, type);
-        public Object LoadAsset(string name) => LoadOne(name, typeof(Object));
-        public Object LoadAsset(string name, Type type) => LoadOne(name, type);
-        public T LoadAsset<T>(string name) where T : Object => LoadOne(name, typeof(T)) as T;
+        public Object Load(string name) => LoadSync(name, typeof(Object));
+        public Object Load(string name, Type type) => LoadSync(name, type);
+        public Object LoadAsset(string name) => LoadSync(name, typeof(Object));
+        public Object LoadAsset(string name, Type type) => LoadSync(name, type);
+        public T LoadAsset<T>(string name) where T : Object => LoadSync(name, typeof(T)) as T;
+
+        private Object LoadSync(string name, Type type)
+        {
+            AsyncOperation.CompleteLoads();
+            return LoadOne(name, type);
+        }
 
         public AssetBundleRequest LoadAsync(string name, Type type) => LoadAssetAsync(name, type);
         public AssetBundleRequest LoadAssetAsync(string name) => LoadAssetAsync(name, typeof(Object));
