@@ -138,10 +138,38 @@ public class RollBackKeyMgr : Singleton<RollBackKeyMgr>
         }
         for (int i = 0; i < recordWindows.Count; i++)
         {
+            if (recordWindows[i] == "ShortCutWin")
+            {
+                OpenChallengeList();
+                continue;
+            }
             Singleton<UIWindowController>.Instance.OpenWindow(recordWindows[i]);
         }
         recordWindows = new List<string>();
         return true;
+    }
+
+    /// <summary>
+    /// The challenge list (ShortCutWin) shows the server's daily counts in its biz, so it opens as
+    /// the main window's challenge button opens it: on the reply to DailyPlayChallengeQuery.
+    /// </summary>
+    private void OpenChallengeList()
+    {
+        NetClient.ProtoSend send = new NetClient.ProtoSend(
+            NetClient.OutCodes.DailyPlayChallengeQuery,
+            NetClient.MessageType.Request,
+            (byte)122,
+            new NetClient.DailyPlayChallengeQuery(),
+            true);
+        NetClient.LogicSession.Instance.Send(send, (_send, _callBack) =>
+        {
+            if (_callBack.InCode == NetClient.InCodes.DailyPlayChallengeQueryOk)
+            {
+                NetClient.DailyPlayChallengeQueryOk ok = new NetClient.DailyPlayChallengeQueryOk();
+                _callBack.UnPack<NetClient.DailyPlayChallengeQueryOk>(ok);
+                Singleton<UIWindowController>.Instance.OpenWindow("ShortCutWin", new ShortCutWinBiz(ok._challenge_info));
+            }
+        });
     }
 
     /// <summary>
