@@ -64,8 +64,8 @@ public class ClimbingTowerInfiniteItem : InfiniteItem, IPointerClickHandler, IPo
 
         var topRow = _isTop;
         var bottomRow = _isBottom;
-        // Every fifth floor, apart from floor 0, uses the special background.
-        var specialRow = _towerIndex != 0 && (_towerIndex % 5 == 0);
+        // Every fifth floor, apart from floor 0 and the roof row, uses the special background.
+        var specialRow = !topRow && _towerIndex != 0 && (_towerIndex % 5 == 0);
         var normalRow = !topRow && !bottomRow && !specialRow;
 
         var height = topRow ? climbingTowerScrollRect.towerTopHeight : (bottomRow ? climbingTowerScrollRect.towerBottomHeight : climbingTowerScrollRect.towerLayerHeight);
