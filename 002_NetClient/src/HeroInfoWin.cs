@@ -636,7 +636,7 @@ public class HeroInfoWin : UIBaseWindow, IEscapeClickHandler
     /// </summary>
     void OpenRecommendedWindow()
     {
-        if (biz.Type == HeroInfoWinBiz.FunctionType.HeroDetail)
+        if (biz.Type == HeroInfoWinBiz.FunctionType.None)
         {
             // && binds tighter than ||, so this is true when shards cover a star upgrade below the
             // max star, or on its own when an exp book can be used.
