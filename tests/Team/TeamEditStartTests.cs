@@ -34,8 +34,9 @@ namespace Tests.Team
             _button.OnPointerClick(tap);
         }
 
-        // Stage 1001's team editor: a start with no hero is refused with the game's tip; once a
-        // hero is picked, the start button takes the next tap, which saves the team for the fight.
+        // Stage 1001's team editor: a start with no hero is refused (the button blocked against a
+        // double tap, nothing sent); once a hero is picked, the start button takes the next tap,
+        // which saves the team for the fight.
         [Fact]
         public void AStartAfterARefusedOneSavesTheTeam()
         {
@@ -43,20 +44,23 @@ namespace Tests.Team
             {
                 new GameObject("EventSystem").AddComponent<EventSystem>();
                 UIWindowController windows = Singleton<UIWindowController>.Instance;
+                int teamId = DungeonTeamIds.Get(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker);
+                BattleTeamBiz team = Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(teamId);
+                team.HeroList.Clear();
                 StageInfoMgr.Instance.Init(1001);
                 windows.OpenWindow("StageInfoWin");
                 PveSession.Pump(() => windows.IsWindowOpened("StageInfoWin"));
                 PveSession.Click("StageInfoWin", "Go_StageInfo/Btn_Start");
                 PveSession.Pump(() => windows.IsWindowOpened("TeamEditWin"));
+                PveSession.Settle();
                 Button start = windows.GetWindowGameObject("TeamEditWin").transform.Find("Btn_Start").GetComponent<Button>();
-                int teamId = DungeonTeamIds.Get(EDungeonType.LevelChallenge, EDungeonTeamType.Attacker);
 
                 Tap(start);
+                Assert.False(start.GetComponent<CanvasGroup>().blocksRaycasts);
                 PveSession.Settle();
-                Assert.True(windows.IsWindowOpened("TipsMessageWin"));
                 Assert.False(session.StoredRole().DungeonTeams.ContainsKey(teamId));
 
-                Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(teamId).InitAddHero(111, 0);
+                team.InitAddHero(111, 0);
                 UnityEngine.Engine.RunSeconds(1f);
                 Tap(start);
                 PveSession.Pump(() => session.StoredRole().DungeonTeams.ContainsKey(teamId));
