@@ -26,6 +26,8 @@ namespace Tests.UI
 
         // The installed bundles' versions (where the window prefabs' bundle is), as the start reads
         // them; windows come from their bundle.
+        private readonly bool installedBundles = DebugAsset.Use_InstalAssetBundle;
+
         public ConfirmBoxTests(ShippedConfigData _data)
         {
             PlayerData.OpenConfig(_data);
@@ -50,6 +52,7 @@ namespace Tests.UI
         public void Dispose()
         {
             Singleton<UIWindowController>.Instance.ClearAll();
+            DebugAsset.Use_InstalAssetBundle = installedBundles;
             UnityEngine.Engine.Reset();
         }
 
