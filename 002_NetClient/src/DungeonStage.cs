@@ -2601,6 +2601,8 @@ public class DungeonStage : Stage
                     chapterModel.SetPassChallengeId(challenge.posChallenge != 0 ? challenge.posChallenge : challenge.id);
                 }
                 chapterModel.SetChallengeStarData(challenge.id, starBits);
+                // The won fight takes one of the stage's runs today, as a sweep's runs are taken.
+                chapterModel.SetDailyChallengeTimes(challenge.id, chapterModel.GetDailyChallengeTimes(challenge.id) + 1);
                 BattleSettlementWinbiz biz = new BattleSettlementWinbiz(_recvData);
                 Singleton<UIWindowController>.Instance.OpenWindow("BattleSettlementWin", biz);
                 break;

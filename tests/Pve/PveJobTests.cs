@@ -127,6 +127,33 @@ namespace Tests.Pve
             }
         }
 
+        // A won fight takes one of the stage's runs at once: the stage window shows 98/99 in the
+        // same session, as the server counts it for the next login.
+        [Fact]
+        public void AWonFightTakesOneOfTheStagesRunsToday()
+        {
+            using (PveSession session = new PveSession(data, r => { }))
+            {
+                DungeonStage stage = new UnityEngine.GameObject("dungeon").AddComponent<DungeonStage>();
+                DungeonStage.challenge = RefChallenge.GetRefdata(1001);
+                Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.LevelChallenge;
+                MethodInfo onResult = typeof(DungeonStage).GetMethod("OnResp_CustomPassResult", BindingFlags.Instance | BindingFlags.NonPublic);
+                bool fought = false;
+                Stage_ProtoSender.Send_CustomPassFight(true, (s, r) => fought = true, 1001, null);
+                PveSession.Pump(() => fought);
+                Stage_ProtoSender.Send_CustomPassResult(true, (s, r) => onResult.Invoke(stage, new object[] { s, r }), true, 7, new List<PlayerBattleData>(), new List<FightDataCheatCheck>());
+                PveSession.Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("BattleSettlementWin"));
+                Assert.Equal(1, Chapters.GetDailyChallengeTimes(1001));
+                Assert.Equal(1, session.StoredRole().StageTimes[1001]);
+
+                StageInfoMgr.Instance.Init(1001);
+                Singleton<UIWindowController>.Instance.OpenWindow("StageInfoWin");
+                PveSession.Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("StageInfoWin"));
+                PveSession.Settle();
+                Assert.Equal("98/99", PveSession.Text("StageInfoWin", "Go_StageInfo/Go_StageInfo/Go_Reward/Go_Times/Txt_Num"));
+            }
+        }
+
         // Job 4: with all three normal stages three-starred the first star-total reward (3 stars:
         // 500 gold) and the chapter's normal chest (20 diamonds) are claimed once each.
         [Fact]
