@@ -128,6 +128,13 @@ namespace Tests.Fight
                 return received.Exists(r => r.InCode == _code);
             }
 
+            // How many messages of that code have come.
+            public int Count(InCodes _code)
+            {
+                pc.DispatchMsg();
+                return received.FindAll(r => r.InCode == _code).Count;
+            }
+
             public void Dispose() { pc.Disconnect(); }
         }
 

@@ -202,6 +202,56 @@ namespace Tests.Fight
             }
         }
 
+        // The skill buttons' casts end: after the first skill (FSCastSkill) has played, the common
+        // attack button is taken too and its attack reaches the fight's other player as a second
+        // FSCastSkillNotify (a skill that never ended kept every later cast locked).
+        [Fact]
+        public void AfterASkillTheCommonAttackIsCastToo()
+        {
+            try
+            {
+                using (ModesSession session = new ModesSession(data))
+                {
+                    StartFight();
+                    List<GameServer.FightPlayer> players = new List<GameServer.FightPlayer>();
+                    foreach (string name in new[] { "Challenger", "Other" })
+                    {
+                        GameServer.FightPlayer player = new GameServer.FightPlayer { Name = name, Camp = 1, Level = 20 };
+                        player.Heroes.Add(new FSHero3 { _hero_id = 111, _level = 1, _star = 10, _hp = 10000, _hp_max = 10000, _is_leader = true });
+                        players.Add(player);
+                    }
+                    players[1].X = 4f;
+                    List<FSHero> boss = new List<FSHero> { new FSHero { _hero_id = 9001, _hp = 1000000, _hp_max = 1000000, _camp = 2 } };
+                    GameServer.Fight fight = GameServer.Host.Fight.Open(EDungeonType.WorldBoss, (ushort)EDungeonType.WorldBoss, players, boss, null);
+                    using (FightEntryTests.OtherClient other = new FightEntryTests.OtherClient(session.Ports.Fight, players[1], fight.Id))
+                    {
+                        Model<WorldBossModel>().JoinFightQueue();
+                        PlayerData.Push(InCodes.EnterBattleFieldNotify, new EnterBattleFieldNotify
+                        {
+                            _fight_server_addr = "127.0.0.1",
+                            _fight_server_port = (ushort)session.Ports.Fight,
+                            _fight_id = fight.Id,
+                            _token = players[0].Token,
+                            _player_id = players[0].PlayerId,
+                        });
+                        DungeonStage stage = null;
+                        Pump(() => (stage = Singleton<StageMgr>.Instance.Stage as MultiDungeonStage) != null && stage.InputCtr != null && stage.InputCtr.MainPlayer != null);
+                        Pump(() => stage._JoyStick.isActiveAndEnabled);
+
+                        Assert.True(Singleton<BattleWinMgr>.Instance.DoCastSkill(1));
+                        Pump(() => other.Count(InCodes.FSCastSkillNotify) == 1);
+                        bool attacked = false;
+                        Pump(() => attacked || (attacked = Singleton<BattleWinMgr>.Instance.DoCommonAttack()));
+                        Pump(() => other.Count(InCodes.FSCastSkillNotify) == 2);
+                    }
+                }
+            }
+            finally
+            {
+                EndFight();
+            }
+        }
+
         // Free PvP (melee) with a full team: the scene's grade and the open hours come from the
         // config data, so the model lets the player challenge; the begin request queues the role
         // and, the wait over, the melee's map is entered.
