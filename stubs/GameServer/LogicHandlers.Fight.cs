@@ -209,13 +209,14 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The war's fight stage (type 3, with the setting GuildWarStage 3): the role's guild first,
-        /// then its opponent (id 0: none), each with the members placed in its squads.
+        /// The war's fight stage (type 3, with the setting GuildWarStage 3; plan stage 2, its
+        /// RefGuildWarStage row): the role's guild first, then its opponent (id 0: none), each with
+        /// the members placed in its squads.
         /// </summary>
         private void GuildWarFightStage(LogicConnection _c, Packet _p, PlayerStore.Guild _guild)
         {
             PlayerStore.Guild opponent = WarOpponent(_guild);
-            string json = string.Format("{{\"type\":3,\"stage\":1,\"cd\":{0},\"data\":[{1},{2}]}}", SecondsToWeekEnd(), WarSide(_guild), opponent == null ? "{\"id\":0}" : WarSide(opponent));
+            string json = string.Format("{{\"type\":3,\"stage\":2,\"cd\":{0},\"data\":[{1},{2}]}}", SecondsToWeekEnd(), WarSide(_guild), opponent == null ? "{\"id\":0}" : WarSide(opponent));
             _c.Reply(_p, InCodes.GuildFightInfoQueryOk, new GuildFightInfoQueryOk { _data_json = json });
         }
 

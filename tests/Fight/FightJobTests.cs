@@ -291,6 +291,35 @@ namespace Tests.Fight
                 EndFight();
             }
         }
+
+        // The guild war's fight stage names itself: its window's stage text is the fight's (plan
+        // stage 2 of RefGuildWarStage), not the sign-up's.
+        [Fact]
+        public void TheGuildWarsFightStageShowsTheFightsText()
+        {
+            using (ModesSession session = new ModesSession(data, (store, role) =>
+            {
+                GameServer.PlayerStore.Guild hawks = store.NewGuild("Hawks", 1);
+                hawks.Members.Add(new GameServer.PlayerStore.GuildMember { PlayerId = role.PlayerId, Job = 1 });
+            }))
+            {
+                // The language text, as the start loads it.
+                bool textRead = false;
+                Singleton<RefDataMgr>.Instance.InitLanguage(true, false, () => textRead = true, null);
+                Pump(() => textRead);
+                session.Settings.GuildWarStage = 3;
+                GuildCompetitionModel war = Model<GuildCompetitionModel>();
+                bool? ok = null;
+                war.QueryGuildFightInfo(x => ok = x);
+                Pump(() => ok.HasValue);
+                Assert.Equal(GuildStageType.FightInfo, war.StageType);
+                Singleton<UIWindowController>.Instance.OpenWindow("GuildWarPrepareWin", new GuildCompetitionBattlePrepareBiz());
+                Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("GuildWarPrepareWin"));
+                UnityEngine.GameObject win = Singleton<UIWindowController>.Instance.GetWindowGameObject("GuildWarPrepareWin");
+                Assert.StartsWith("Fight:", win.transform.Find("Go_Content/Go_Info/Go_RoundInfo/Txt_Static").GetComponent<UnityEngine.UI.Text>().text);
+            }
+        }
+
             // Guild war 5v5 in its fight stage (GuildWarStage 3), the player's guild and another
         // signed up this week: in the guild scene, the player takes the first slot of the first
         // squad; the squad's fight opens on the fight server's guild war path (its bind names the
