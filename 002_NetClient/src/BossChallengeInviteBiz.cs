@@ -5,7 +5,7 @@ using System;
 /// Sends world and per-player invites and keeps the invitee list. Each kind of request holds one
 /// pending callback, so a new request replaces any earlier one of its kind.
 /// </summary>
-public class BossChallengeInviteBiz : CatBizBase
+public class BossChallengeInviteBiz : CatBizBase, IBossInviteBiz
 {
     /// <summary>
     /// Looked up on every use, not cached, so it reflects whatever instance PersistentMgr holds

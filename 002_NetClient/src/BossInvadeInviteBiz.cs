@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// bossInvade 邀请
 /// </summary>
-public class BossInvadeInviteBiz : CatBizBase
+public class BossInvadeInviteBiz : CatBizBase, IBossInviteBiz
 {
     /// <summary>
     /// Each request stores its callback in a single field, so a second request of the same kind

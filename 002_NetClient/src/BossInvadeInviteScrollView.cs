@@ -17,7 +17,7 @@ public class BossInvadeInviteScrollView: InfiniteScrollRect
     /// current (bound to visible items), rear (not yet shown below).
     /// </summary>
     List<BossChallengeInvitee> dataList;
-    BossChallengeInviteBiz biz;
+    IBossInviteBiz biz;
 
     List<BossChallengeInvitee> predataList = new List<BossChallengeInvitee>();
     List<BossChallengeInvitee> currentdataList = new List<BossChallengeInvitee>();
@@ -28,7 +28,7 @@ public class BossInvadeInviteScrollView: InfiniteScrollRect
     /// </summary>
     /// <param name="_list">data list</param>
     /// <param name="_biz">invite biz</param>
-    public void RefreshContent(List<BossChallengeInvitee> _list,BossChallengeInviteBiz _biz)
+    public void RefreshContent(List<BossChallengeInvitee> _list,IBossInviteBiz _biz)
     {
         if (null == _list) return;
 

@@ -65,7 +65,7 @@ public class BossInvadeInviteWin : UIBaseWindow, IEscapeClickHandler
             {
                 goNoPlayer.SetActive(false);
                 scrollRect.gameObject.SetActive(true);
-                scrollRect.RefreshContent(inviteeList.ConvertAll(x => new BossChallengeInvitee { playerId = x.PlayerId, level = x.Level, name = x.PlayerName, icon = x.HeadIconId, power = x.Power }), new BossChallengeInviteBiz());
+                scrollRect.RefreshContent(inviteeList.ConvertAll(x => new BossChallengeInvitee { playerId = x.PlayerId, level = x.Level, name = x.PlayerName, icon = x.HeadIconId, power = x.Power }), biz);
             }
         }
         else

@@ -18,7 +18,7 @@ public class Go_BossAttackInviteItem : BossInvadeInviteInfiniteItem {
     private Image imgFrame;
     private Button btnInvite;
 
-    private BossChallengeInviteBiz biz;
+    private IBossInviteBiz biz;
     private BossChallengeInvitee data;
 
 
@@ -41,7 +41,7 @@ public class Go_BossAttackInviteItem : BossInvadeInviteInfiniteItem {
 
     }
 
-    public void Init(BossChallengeInvitee _data, BossChallengeInviteBiz _biz)
+    public void Init(BossChallengeInvitee _data, IBossInviteBiz _biz)
     {
         biz = _biz;
         data = _data;
