@@ -5,8 +5,9 @@ using UnityEngine.UI;
 /// <summary>
 /// Boss入侵战斗界面
 /// The screen of a boss invasion battle: the time left, the player's three heroes (a dead one is
-/// marked until it is revived) and the battle controls, which are hidden while the player has no
-/// living hero on the field (NetHideControl). The BossInvadeBattleBiz it is opened with follows the
+/// marked until it is revived), the skill buttons of the leading hero (shown as the stage allows
+/// them) and the battle controls, which are hidden while the player has no living hero on the field
+/// (NetHideControl). The BossInvadeBattleBiz it is opened with follows the
 /// heroes through the battle's events.
 /// </summary>
 public class BossInvadeBattleWin : UIBaseWindow
@@ -16,6 +17,7 @@ public class BossInvadeBattleWin : UIBaseWindow
     private BossInvadeBattleBiz biz;
     private Text txtTime;
     private GameObject goControl;
+    private HeroSkillControl heroSkillControl;
     private GameObject[] heroDeadList = new GameObject[HERO_COUNT];
     private int lastSeconds = -1;
 
@@ -24,6 +26,7 @@ public class BossInvadeBattleWin : UIBaseWindow
         base.OnInitGUI();
         txtTime = UGUITool.GetChildControl<Text>(gameObject, "Go_Time/Txt_Time");
         goControl = transform.Find("Go_Control").gameObject;
+        heroSkillControl = UGUITool.GetChildControl<HeroSkillControl>(gameObject, "Go_HeroSkill");
         for (int i = 0; i < HERO_COUNT; i++)
         {
             heroDeadList[i] = transform.Find(string.Format("Go_HeroList/Go_Hero{0}/Img_Dead", i + 1)).gameObject;
@@ -37,6 +40,12 @@ public class BossInvadeBattleWin : UIBaseWindow
         biz.RegOnHeroDeadAction(OnHeroDead);
         biz.RegOnHeroDeformateAction(OnHeroChange);
         biz.RegOnHeroResuscitateAction(OnHeroChange);
+        heroSkillControl.Init();
+        MultiDungeonStage stage = Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage() as MultiDungeonStage;
+        if (stage != null)
+        {
+            heroSkillControl.SetButtonActive(stage.ActiveButtonList);
+        }
         lastSeconds = -1;
         RefreshHeroes();
     }
@@ -57,6 +66,15 @@ public class BossInvadeBattleWin : UIBaseWindow
             lastSeconds = seconds;
             txtTime.text = TimeUtil.ConvertSecondsToFormatStringMS(seconds);
         }
+    }
+
+    protected override void OnPreClose()
+    {
+        if (heroSkillControl)
+        {
+            heroSkillControl.Dispose();
+        }
+        base.OnPreClose();
     }
 
     /// <summary>

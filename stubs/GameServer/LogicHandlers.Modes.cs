@@ -1040,7 +1040,11 @@ namespace GameServer
             _c.Reply(_p, InCodes.Boss2QueryGameInfoOk, ok);
         }
 
-        /// <summary>The rooms open for a boss and level range.</summary>
+        /// <summary>
+        /// The rooms open for a boss in a level range: those made in the range and those whose boss
+        /// level lies in its levels (RefBossRaidLevelRanges; the hall's first range, levels 1-40,
+        /// holds the rooms of the narrower ranges a room is made in).
+        /// </summary>
         [Serves(OutCodes.Boss2QueryTeamList)]
         private void Boss2QueryTeamList(LogicConnection _c, Packet _p)
         {
@@ -1050,8 +1054,10 @@ namespace GameServer
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
             }
+            Dictionary<string, string> range = HeroConfig.Row("RefBossRaidLevelRanges", "rangeId", body._range_id);
             Boss2QueryTeamListOk ok = new Boss2QueryTeamListOk();
-            foreach (BossRoom room in bossRooms.FindAll(r => r.BossId == body._boss_id && r.Range == body._range_id))
+            foreach (BossRoom room in bossRooms.FindAll(r => r.BossId == body._boss_id && (r.Range == body._range_id
+                || range != null && r.BossLevel >= HeroConfig.Int(range, "minLevel") && r.BossLevel <= HeroConfig.Int(range, "maxLevel"))))
             {
                 Boss2TeamInfo team = new Boss2TeamInfo { _player_id = room.Leader, _boss_id = (byte)room.BossId, _boss_level = (byte)room.BossLevel, _reward_id = (byte)room.RewardId, _power_require = room.PowerRequire };
                 foreach (uint id in room.Slots)

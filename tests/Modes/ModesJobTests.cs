@@ -193,5 +193,38 @@ namespace Tests.Modes
                 Assert.Equal(20, room.players[0].level);
             }
         }
+
+        // A level-1 room is made in its narrow level range (2: levels 1-20), as the hall makes it;
+        // a second player lists it from the hall's first range (levels 1-40), joins and gets
+        // ready, and the leader's room window shows the member's name and ready mark in the second
+        // slot.
+        [Fact]
+        public void ASecondPlayersJoinAndReadyShowOnTheLeadersRoom()
+        {
+            using (ModesSession session = new ModesSession(data, "Mate"))
+            {
+                BossChallengeModel boss = Model<BossChallengeModel>();
+                bool done = false;
+                boss.RequestQueryBossChallengeInfo(ok => done = ok);
+                ModesSession.Pump(() => done);
+                done = false;
+                boss.RequestCreateRoom(1, 2, 1, ok => done = ok);
+                ModesSession.Pump(() => done);
+                Singleton<UIWindowController>.Instance.OpenWindow("BossChallengeRoomWin", new BossChallengeRoomBiz());
+                ModesSession.Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("BossChallengeRoomWin"));
+
+                using (Tests.Social.SocialSession.OtherPlayer mate = new Tests.Social.SocialSession.OtherPlayer(session.Ports.Logic, "mate"))
+                {
+                    mate.Request(OutCodes.Boss2QueryGameInfo, new Boss2QueryGameInfo());
+                    Boss2QueryTeamListOk rooms = GameServer.LogicConnection.Unpack<Boss2QueryTeamListOk>(mate.Request(OutCodes.Boss2QueryTeamList, new Boss2QueryTeamList { _boss_id = 1, _range_id = 1 }));
+                    Boss2TeamInfo room = Assert.Single(rooms._teams);
+                    Assert.Equal((uint)InCodes.Boss2JoinTeamOk, mate.Request(OutCodes.Boss2JoinTeam, new Boss2JoinTeam { _leader_id = room._player_id }).Code);
+                    Assert.Equal((uint)InCodes.OpOk, mate.Request(OutCodes.Boss2SetReadyState, new Boss2SetReadyState { _ready = true }).Code);
+
+                    UnityEngine.Transform slot = Singleton<UIWindowController>.Instance.GetWindowGameObject("BossChallengeRoomWin").transform.Find("Go_BossChallengeRoomInfo/Go_TeamInfo/Go_HeroInfo1");
+                    ModesSession.Pump(() => slot.Find("m_FirstHeroName").GetComponent<UnityEngine.UI.Text>().text == "Mate" && slot.Find("Go_Ready").gameObject.activeInHierarchy);
+                }
+            }
+        }
     }
 }
