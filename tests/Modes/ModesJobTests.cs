@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using NetClient;
 using Tests.Config;
 using Xunit;
@@ -88,6 +89,44 @@ namespace Tests.Modes
                 Assert.Equal(2, tower.GetTowerTierInfos()[1].star);
                 Assert.Equal(2, tower.GetFightTowerId());
                 Assert.Equal(2, session.Stored("Challenger").TowerBestStars[1]);
+            }
+        }
+
+        // Two floors won with three stars each: the tower window's star reward list fills its rows
+        // (the prefab's, with the shipped rewards: one a star, at least as many as the rows, the
+        // list's rule) and the top row's reward, six stars, is taken.
+        [Fact]
+        public void TowerStarRewardListFillsItsRowsAndItsRewardIsTaken()
+        {
+            using (ModesSession session = new ModesSession(data, _role =>
+            {
+                _role.TowerStars[1] = 3;
+                _role.TowerStars[2] = 3;
+                _role.TowerBestStars[1] = 3;
+                _role.TowerBestStars[2] = 3;
+            }))
+            {
+                TowerBiz biz = new TowerBiz();
+                bool done = false;
+                Model<ITowerModel>().RequestTowerInfo(ok => done = ok);
+                ModesSession.Pump(() => done);
+                done = false;
+                biz.TowerQueryStarRewards(ok => done = ok);
+                ModesSession.Pump(() => done);
+                Assert.Equal(6, biz.GetTotalStars());
+
+                // The window's list as its prefab holds it (TowerWin's own opening is not needed).
+                MethodInfo make = typeof(UIWindowController).GetMethod("InstantiateWin", BindingFlags.Instance | BindingFlags.NonPublic);
+                UIBaseWindow win = (UIBaseWindow)make.Invoke(Singleton<UIWindowController>.Instance, new object[] { "TowerWin", false, false });
+                UnityEngine.Transform list = win.transform.Find("Go_Bable/Front/Go_FullStarReward/Go_RewardList/Go_ScrollRect");
+                win.gameObject.SetActive(true);
+                list.gameObject.SetActive(true);
+                list.GetComponent<TowerStarRewardScrollRect>().RefreshData(biz);
+                UnityEngine.Transform rows = list.Find("content");
+                Assert.Equal("1", rows.Find("Row5/Go_StarNum/Txt_Num").GetComponent<UnityEngine.UI.Text>().text);
+                Assert.Equal("6", rows.Find("Row0/Go_StarNum/Txt_Num").GetComponent<UnityEngine.UI.Text>().text);
+                rows.Find("Row0/Btn_Receive").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                ModesSession.Pump(() => session.Stored("Challenger").TowerStarRewards.Contains(6));
             }
         }
 
