@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Reflection;
 using NetClient;
@@ -157,6 +158,51 @@ namespace Tests.Modes
             }
         }
     
+        // A trial's fight (trial 101, its stage 401): the stage has the trial's path (three legs,
+        // the last its gate) and the trial's monsters walk it, past the hero's start toward the
+        // gate, where one that gets through leaves the field uncounted.
+        [Fact]
+        public void TheTrialsMonstersWalkTheTrialsPath()
+        {
+            using (ModesSession session = new ModesSession(data))
+            {
+                Singleton<PlayerMgr>.Instance.Init();
+                DebugAsset.Use_localMobAssets = true;
+                DebugAsset.Use_localEffectAssets = true;
+                DebugAsset.Use_localLevelAssets = true;
+                DebugAsset.Use_localDungeonStaticAssets = true;
+                try
+                {
+                    // A stage load an earlier test left running would keep StageMgr loading.
+                    typeof(Singleton<StageMgr>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                    CoDelegator.Coroutine(Singleton<LocalAssetMgr>.Instance.Init());
+                    Assert.True(UnityEngine.Engine.RunUntil(() => Singleton<LocalAssetMgr>.Instance.Inited, 100));
+                    Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.Trial, EDungeonTeamType.Attacker)).InitAddHero(111, 0);
+                    TrialModel trial = (TrialModel)Model<ITrialModel>();
+                    trial.SetCurTrialId(101);
+                    bool? begun = null;
+                    trial.RequestTrialBeginFight(ok => begun = ok);
+                    TrialDungeonStage stage = null;
+                    Func<List<ActorInfo>> actors = () => stage.BattleMgr.GetAllActorList();
+                    ModesSession.Pump(() => (stage = Singleton<StageMgr>.Instance.Stage as TrialDungeonStage) != null && stage.BattleMgr != null
+                        && actors().Exists(a => a.Refdata.Id == 5003));
+                    Assert.True(begun);
+                    Assert.Equal(3, stage.MonsterNavigationPath.Count);
+                    Assert.Equal(new UnityEngine.Vector3(0, 0, -14), stage.MonsterNavigationPath[2][0]);
+                    ModesSession.Pump(() => actors().Exists(a => a.Refdata.Id == 5003 && a.Actor.AI.CurTrialIndex >= 1 && a.Position.z < 2));
+                }
+                finally
+                {
+                    UnityEngine.Engine.Reset();
+                    typeof(Singleton<StageMgr>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                    DebugAsset.Use_localMobAssets = false;
+                    DebugAsset.Use_localEffectAssets = false;
+                    DebugAsset.Use_localLevelAssets = false;
+                    DebugAsset.Use_localDungeonStaticAssets = false;
+                }
+            }
+        }
+
         // The raid window's way in asks for the player's shards first (a role starts with one of
         // the base treasure's: Dara, player 10001, holds shard 2513; the player, 10002, shard
         // 2511, and has 2512). Shard 2513's holder is Dara; the raids on her stop at the first won
