@@ -292,6 +292,30 @@ namespace Tests.Fight
             }
         }
 
+        // The duel costs the shipped vigour (VigorDuelistAttackCost 5): the duel window's cost label
+        // shows it, and with 3 vigour its attack opens no team editor; with 30 it does.
+        [Fact]
+        public void TheDuelCostsItsVigour()
+        {
+            using (ModesSession session = new ModesSession(data, role => role.Vigour = 3))
+            {
+                bool opened = false;
+                DuelistMainBiz.OpenDuelistMainWin(() => opened = true);
+                Pump(() => opened && Singleton<UIWindowController>.Instance.IsWindowOpened("DuelistMainWin"));
+                UnityEngine.Transform win = Singleton<UIWindowController>.Instance.GetWindowGameObject("DuelistMainWin").transform;
+                Assert.Equal("5", win.Find("Go_DuelistMain/Btn_Attack/Txt_VigorCost").GetComponent<UnityEngine.UI.Text>().text);
+                DuelistMainWin duel = win.GetComponent<DuelistMainWin>();
+                duel.OnBtn_Click_Challenge();
+                DateTime asked = DateTime.Now.AddSeconds(1);
+                Pump(() => DateTime.Now > asked);
+                Assert.False(Singleton<UIWindowController>.Instance.IsWindowOpened("TeamEditWin"));
+
+                Singleton<CurrencyMgr>.Instance.Vigor.Value = 30;
+                duel.OnBtn_Click_Challenge();
+                Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("TeamEditWin"));
+            }
+        }
+
         // The guild war's fight stage names itself: its window's stage text is the fight's (plan
         // stage 2 of RefGuildWarStage), not the sign-up's.
         [Fact]
