@@ -202,6 +202,56 @@ namespace Tests.Fight
             }
         }
 
+        // The skill buttons' casts end: after the first skill (FSCastSkill) has played, the common
+        // attack button is taken too and its attack reaches the fight's other player as a second
+        // FSCastSkillNotify (a skill that never ended kept every later cast locked).
+        [Fact]
+        public void AfterASkillTheCommonAttackIsCastToo()
+        {
+            try
+            {
+                using (ModesSession session = new ModesSession(data))
+                {
+                    StartFight();
+                    List<GameServer.FightPlayer> players = new List<GameServer.FightPlayer>();
+                    foreach (string name in new[] { "Challenger", "Other" })
+                    {
+                        GameServer.FightPlayer player = new GameServer.FightPlayer { Name = name, Camp = 1, Level = 20 };
+                        player.Heroes.Add(new FSHero3 { _hero_id = 111, _level = 1, _star = 10, _hp = 10000, _hp_max = 10000, _is_leader = true });
+                        players.Add(player);
+                    }
+                    players[1].X = 4f;
+                    List<FSHero> boss = new List<FSHero> { new FSHero { _hero_id = 9001, _hp = 1000000, _hp_max = 1000000, _camp = 2 } };
+                    GameServer.Fight fight = GameServer.Host.Fight.Open(EDungeonType.WorldBoss, (ushort)EDungeonType.WorldBoss, players, boss, null);
+                    using (FightEntryTests.OtherClient other = new FightEntryTests.OtherClient(session.Ports.Fight, players[1], fight.Id))
+                    {
+                        Model<WorldBossModel>().JoinFightQueue();
+                        PlayerData.Push(InCodes.EnterBattleFieldNotify, new EnterBattleFieldNotify
+                        {
+                            _fight_server_addr = "127.0.0.1",
+                            _fight_server_port = (ushort)session.Ports.Fight,
+                            _fight_id = fight.Id,
+                            _token = players[0].Token,
+                            _player_id = players[0].PlayerId,
+                        });
+                        DungeonStage stage = null;
+                        Pump(() => (stage = Singleton<StageMgr>.Instance.Stage as MultiDungeonStage) != null && stage.InputCtr != null && stage.InputCtr.MainPlayer != null);
+                        Pump(() => stage._JoyStick.isActiveAndEnabled);
+
+                        Assert.True(Singleton<BattleWinMgr>.Instance.DoCastSkill(1));
+                        Pump(() => other.Count(InCodes.FSCastSkillNotify) == 1);
+                        bool attacked = false;
+                        Pump(() => attacked || (attacked = Singleton<BattleWinMgr>.Instance.DoCommonAttack()));
+                        Pump(() => other.Count(InCodes.FSCastSkillNotify) == 2);
+                    }
+                }
+            }
+            finally
+            {
+                EndFight();
+            }
+        }
+
         // Free PvP (melee) with a full team: the scene's grade and the open hours come from the
         // config data, so the model lets the player challenge; the begin request queues the role
         // and, the wait over, the melee's map is entered.
@@ -241,6 +291,59 @@ namespace Tests.Fight
                 EndFight();
             }
         }
+
+        // The duel costs the shipped vigour (VigorDuelistAttackCost 5): the duel window's cost label
+        // shows it, and with 3 vigour its attack opens no team editor; with 30 it does.
+        [Fact]
+        public void TheDuelCostsItsVigour()
+        {
+            using (ModesSession session = new ModesSession(data, role => role.Vigour = 3))
+            {
+                bool opened = false;
+                DuelistMainBiz.OpenDuelistMainWin(() => opened = true);
+                Pump(() => opened && Singleton<UIWindowController>.Instance.IsWindowOpened("DuelistMainWin"));
+                UnityEngine.Transform win = Singleton<UIWindowController>.Instance.GetWindowGameObject("DuelistMainWin").transform;
+                Assert.Equal("5", win.Find("Go_DuelistMain/Btn_Attack/Txt_VigorCost").GetComponent<UnityEngine.UI.Text>().text);
+                DuelistMainWin duel = win.GetComponent<DuelistMainWin>();
+                duel.OnBtn_Click_Challenge();
+                DateTime asked = DateTime.Now.AddSeconds(1);
+                Pump(() => DateTime.Now > asked);
+                Assert.False(Singleton<UIWindowController>.Instance.IsWindowOpened("TeamEditWin"));
+
+                Singleton<CurrencyMgr>.Instance.Vigor.Value = 30;
+                duel.OnBtn_Click_Challenge();
+                Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("TeamEditWin"));
+            }
+        }
+
+        // The guild war's fight stage names itself: its window's stage text is the fight's (plan
+        // stage 2 of RefGuildWarStage), not the sign-up's.
+        [Fact]
+        public void TheGuildWarsFightStageShowsTheFightsText()
+        {
+            using (ModesSession session = new ModesSession(data, (store, role) =>
+            {
+                GameServer.PlayerStore.Guild hawks = store.NewGuild("Hawks", 1);
+                hawks.Members.Add(new GameServer.PlayerStore.GuildMember { PlayerId = role.PlayerId, Job = 1 });
+            }))
+            {
+                // The language text, as the start loads it.
+                bool textRead = false;
+                Singleton<RefDataMgr>.Instance.InitLanguage(true, false, () => textRead = true, null);
+                Pump(() => textRead);
+                session.Settings.GuildWarStage = 3;
+                GuildCompetitionModel war = Model<GuildCompetitionModel>();
+                bool? ok = null;
+                war.QueryGuildFightInfo(x => ok = x);
+                Pump(() => ok.HasValue);
+                Assert.Equal(GuildStageType.FightInfo, war.StageType);
+                Singleton<UIWindowController>.Instance.OpenWindow("GuildWarPrepareWin", new GuildCompetitionBattlePrepareBiz());
+                Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("GuildWarPrepareWin"));
+                UnityEngine.GameObject win = Singleton<UIWindowController>.Instance.GetWindowGameObject("GuildWarPrepareWin");
+                Assert.StartsWith("Fight:", win.transform.Find("Go_Content/Go_Info/Go_RoundInfo/Txt_Static").GetComponent<UnityEngine.UI.Text>().text);
+            }
+        }
+
             // Guild war 5v5 in its fight stage (GuildWarStage 3), the player's guild and another
         // signed up this week: in the guild scene, the player takes the first slot of the first
         // squad; the squad's fight opens on the fight server's guild war path (its bind names the

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Reflection;
 using NetClient;
 using Tests.Config;
 using Xunit;
@@ -91,6 +93,44 @@ namespace Tests.Modes
             }
         }
 
+        // Two floors won with three stars each: the tower window's star reward list fills its rows
+        // (the prefab's, with the shipped rewards: one a star, at least as many as the rows, the
+        // list's rule) and the top row's reward, six stars, is taken.
+        [Fact]
+        public void TowerStarRewardListFillsItsRowsAndItsRewardIsTaken()
+        {
+            using (ModesSession session = new ModesSession(data, _role =>
+            {
+                _role.TowerStars[1] = 3;
+                _role.TowerStars[2] = 3;
+                _role.TowerBestStars[1] = 3;
+                _role.TowerBestStars[2] = 3;
+            }))
+            {
+                TowerBiz biz = new TowerBiz();
+                bool done = false;
+                Model<ITowerModel>().RequestTowerInfo(ok => done = ok);
+                ModesSession.Pump(() => done);
+                done = false;
+                biz.TowerQueryStarRewards(ok => done = ok);
+                ModesSession.Pump(() => done);
+                Assert.Equal(6, biz.GetTotalStars());
+
+                // The window's list as its prefab holds it (TowerWin's own opening is not needed).
+                MethodInfo make = typeof(UIWindowController).GetMethod("InstantiateWin", BindingFlags.Instance | BindingFlags.NonPublic);
+                UIBaseWindow win = (UIBaseWindow)make.Invoke(Singleton<UIWindowController>.Instance, new object[] { "TowerWin", false, false });
+                UnityEngine.Transform list = win.transform.Find("Go_Bable/Front/Go_FullStarReward/Go_RewardList/Go_ScrollRect");
+                win.gameObject.SetActive(true);
+                list.gameObject.SetActive(true);
+                list.GetComponent<TowerStarRewardScrollRect>().RefreshData(biz);
+                UnityEngine.Transform rows = list.Find("content");
+                Assert.Equal("1", rows.Find("Row5/Go_StarNum/Txt_Num").GetComponent<UnityEngine.UI.Text>().text);
+                Assert.Equal("6", rows.Find("Row0/Go_StarNum/Txt_Num").GetComponent<UnityEngine.UI.Text>().text);
+                rows.Find("Row0/Btn_Receive").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                ModesSession.Pump(() => session.Stored("Challenger").TowerStarRewards.Contains(6));
+            }
+        }
+
         // The day's trials list every type with its runs; a trial won before (its best kills kept
         // by the server) is swept once: the type's runs left go down in the model and on the server.
         [Fact]
@@ -118,6 +158,51 @@ namespace Tests.Modes
             }
         }
     
+        // A trial's fight (trial 101, its stage 401): the stage has the trial's path (three legs,
+        // the last its gate) and the trial's monsters walk it, past the hero's start toward the
+        // gate, where one that gets through leaves the field uncounted.
+        [Fact]
+        public void TheTrialsMonstersWalkTheTrialsPath()
+        {
+            using (ModesSession session = new ModesSession(data))
+            {
+                Singleton<PlayerMgr>.Instance.Init();
+                DebugAsset.Use_localMobAssets = true;
+                DebugAsset.Use_localEffectAssets = true;
+                DebugAsset.Use_localLevelAssets = true;
+                DebugAsset.Use_localDungeonStaticAssets = true;
+                try
+                {
+                    // A stage load an earlier test left running would keep StageMgr loading.
+                    typeof(Singleton<StageMgr>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                    CoDelegator.Coroutine(Singleton<LocalAssetMgr>.Instance.Init());
+                    Assert.True(UnityEngine.Engine.RunUntil(() => Singleton<LocalAssetMgr>.Instance.Inited, 100));
+                    Singleton<BattleTeamMgr>.Instance.GetBattleTeamBiz(DungeonTeamIds.Get(EDungeonType.Trial, EDungeonTeamType.Attacker)).InitAddHero(111, 0);
+                    TrialModel trial = (TrialModel)Model<ITrialModel>();
+                    trial.SetCurTrialId(101);
+                    bool? begun = null;
+                    trial.RequestTrialBeginFight(ok => begun = ok);
+                    TrialDungeonStage stage = null;
+                    Func<List<ActorInfo>> actors = () => stage.BattleMgr.GetAllActorList();
+                    ModesSession.Pump(() => (stage = Singleton<StageMgr>.Instance.Stage as TrialDungeonStage) != null && stage.BattleMgr != null
+                        && actors().Exists(a => a.Refdata.Id == 5003));
+                    Assert.True(begun);
+                    Assert.Equal(3, stage.MonsterNavigationPath.Count);
+                    Assert.Equal(new UnityEngine.Vector3(0, 0, -14), stage.MonsterNavigationPath[2][0]);
+                    ModesSession.Pump(() => actors().Exists(a => a.Refdata.Id == 5003 && a.Actor.AI.CurTrialIndex >= 1 && a.Position.z < 2));
+                }
+                finally
+                {
+                    UnityEngine.Engine.Reset();
+                    typeof(Singleton<StageMgr>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                    DebugAsset.Use_localMobAssets = false;
+                    DebugAsset.Use_localEffectAssets = false;
+                    DebugAsset.Use_localLevelAssets = false;
+                    DebugAsset.Use_localDungeonStaticAssets = false;
+                }
+            }
+        }
+
         // The raid window's way in asks for the player's shards first (a role starts with one of
         // the base treasure's: Dara, player 10001, holds shard 2513; the player, 10002, shard
         // 2511, and has 2512). Shard 2513's holder is Dara; the raids on her stop at the first won
@@ -191,6 +276,39 @@ namespace Tests.Modes
                 Assert.Equal(10001, room.createrId);
                 Assert.Single(room.players);
                 Assert.Equal(20, room.players[0].level);
+            }
+        }
+
+        // A level-1 room is made in its narrow level range (2: levels 1-20), as the hall makes it;
+        // a second player lists it from the hall's first range (levels 1-40), joins and gets
+        // ready, and the leader's room window shows the member's name and ready mark in the second
+        // slot.
+        [Fact]
+        public void ASecondPlayersJoinAndReadyShowOnTheLeadersRoom()
+        {
+            using (ModesSession session = new ModesSession(data, "Mate"))
+            {
+                BossChallengeModel boss = Model<BossChallengeModel>();
+                bool done = false;
+                boss.RequestQueryBossChallengeInfo(ok => done = ok);
+                ModesSession.Pump(() => done);
+                done = false;
+                boss.RequestCreateRoom(1, 2, 1, ok => done = ok);
+                ModesSession.Pump(() => done);
+                Singleton<UIWindowController>.Instance.OpenWindow("BossChallengeRoomWin", new BossChallengeRoomBiz());
+                ModesSession.Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("BossChallengeRoomWin"));
+
+                using (Tests.Social.SocialSession.OtherPlayer mate = new Tests.Social.SocialSession.OtherPlayer(session.Ports.Logic, "mate"))
+                {
+                    mate.Request(OutCodes.Boss2QueryGameInfo, new Boss2QueryGameInfo());
+                    Boss2QueryTeamListOk rooms = GameServer.LogicConnection.Unpack<Boss2QueryTeamListOk>(mate.Request(OutCodes.Boss2QueryTeamList, new Boss2QueryTeamList { _boss_id = 1, _range_id = 1 }));
+                    Boss2TeamInfo room = Assert.Single(rooms._teams);
+                    Assert.Equal((uint)InCodes.Boss2JoinTeamOk, mate.Request(OutCodes.Boss2JoinTeam, new Boss2JoinTeam { _leader_id = room._player_id }).Code);
+                    Assert.Equal((uint)InCodes.OpOk, mate.Request(OutCodes.Boss2SetReadyState, new Boss2SetReadyState { _ready = true }).Code);
+
+                    UnityEngine.Transform slot = Singleton<UIWindowController>.Instance.GetWindowGameObject("BossChallengeRoomWin").transform.Find("Go_BossChallengeRoomInfo/Go_TeamInfo/Go_HeroInfo1");
+                    ModesSession.Pump(() => slot.Find("m_FirstHeroName").GetComponent<UnityEngine.UI.Text>().text == "Mate" && slot.Find("Go_Ready").gameObject.activeInHierarchy);
+                }
             }
         }
     }
