@@ -119,7 +119,7 @@ namespace GameServer
             }
         }
 
-        /// <summary>The gains of a stage's runs: currencies, items, and the team level and exp.</summary>
+        /// <summary>The gains of a stage's runs or a won raid: currencies, items, and the team level and exp.</summary>
         private void NotifyStageGains(LogicConnection _c, List<int> _changed)
         {
             NotifyGains(_c, _c.Role, _changed);

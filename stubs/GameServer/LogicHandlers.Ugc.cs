@@ -839,8 +839,7 @@ namespace GameServer
                 Give(role, items[i], (uint)counts[i], ok._gain_item_batch, changed);
             }
             AddTeamExp(role, oil * HeroConfig.GeneralInt("ugcTeamExp"));
-            NotifyGains(_c, role, changed);
-            _c.Notify(InCodes.UpdateTeamLevelNotify, new UpdateTeamLevelNotify { _level = (ushort)role.Level, _exp = role.Exp });
+            NotifyStageGains(_c, changed);
             _c.Reply(_p, InCodes.UgcAttackResIslandWinOk, ok);
             _c.Notify(InCodes.UgcUpdateResIslandNotify, new UgcUpdateResIslandNotify { _island = UgcResIslandInfo(role, body._base_id, row) });
             ScheduleResourceGainable(_c, role);
