@@ -1,5 +1,6 @@
 using NetClient;
 using Tests.Config;
+using Tests.Pve;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -16,12 +17,6 @@ namespace Tests.Modes
         public ChallengeListReturnTests(ShippedConfigData _data)
         {
             data = _data;
-        }
-
-        static void Click(string _window, string _path)
-        {
-            GameObject win = Singleton<UIWindowController>.Instance.GetWindowGameObject(_window);
-            win.transform.Find(_path).GetComponent<Button>().onClick.Invoke();
         }
 
         // The list opened as the main window's challenge button opens it (on the server's daily
@@ -42,11 +37,11 @@ namespace Tests.Modes
                 });
                 ModesSession.Pump(() => windows.IsWindowOpened("ShortCutWin"));
 
-                Click("ShortCutWin", "Go_QuestShortCut/Go_Mask/Go_List/Go_ShortcutItem0/Btn_GO");
+                PveSession.Click("ShortCutWin", "Go_QuestShortCut/Go_Mask/Go_List/Go_ShortcutItem0/Btn_GO");
                 ModesSession.Pump(() => windows.IsWindowOpened("AsyncArenaWin"));
                 Assert.False(windows.IsWindowOpened("ShortCutWin"));
 
-                Click("AsyncArenaWin", "Btn_Back");
+                PveSession.Click("AsyncArenaWin", "Btn_Back");
                 ModesSession.Pump(() => windows.IsWindowOpened("ShortCutWin"));
                 Assert.False(windows.IsWindowOpened("AsyncArenaWin"));
                 GameObject list = windows.GetWindowGameObject("ShortCutWin");
