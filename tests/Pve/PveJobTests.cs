@@ -96,13 +96,18 @@ namespace Tests.Pve
         // Job 3: the fight's end as DungeonStage reports it (CustomPassResult4 after CustomPassFight,
         // three stars won): the server's CustomPassResult2Ok opens BattleSettlementWin with 3/3,
         // the stars and the next stage count at once, the energy is spent and the server keeps
-        // the stars. A lost fight keeps nothing.
+        // the stars. The won stage gives its gold and team exp (RefChallenge 1001: 100 and 10): at
+        // 95 of level 1's 100 (RefPlayerExp) the team reaches level 2 with 5 left over; and it takes
+        // one of the stage's runs at once: the stage window shows 98/99 in the same session, as the
+        // server counts it for the next login. A lost fight keeps nothing.
         [Fact]
         public void AWonFightsStarsOpenTheNextStageAndSpendTheEnergy()
         {
-            using (PveSession session = new PveSession(data, r => { }))
+            using (PveSession session = new PveSession(data, r => { r.Exp = 95; }))
             {
                 Assert.Equal(60, Energy);
+                CharacterMgr character = Singleton<CharacterMgr>.Instance;
+                int gold = Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Gold);
                 DungeonStage stage = new UnityEngine.GameObject("dungeon").AddComponent<DungeonStage>();
                 DungeonStage.challenge = RefChallenge.GetRefdata(1001);
                 Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.LevelChallenge;
@@ -126,12 +131,21 @@ namespace Tests.Pve
                 PveSession.Pump(() => answer == InCodes.CustomPassFightOk);
                 answer = null;
                 Stage_ProtoSender.Send_CustomPassResult(true, handler, true, 7, new List<PlayerBattleData>(), new List<FightDataCheatCheck>());
-                PveSession.Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("BattleSettlementWin") && Energy == 54);
+                PveSession.Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("BattleSettlementWin") && Energy == 54 && character.TeamLevel.Value == 2);
                 Assert.Equal(InCodes.CustomPassResult2Ok, answer);
                 Assert.Equal("3/3", PveSession.Text("BattleSettlementWin", "Go_Star/Txt_StarNum"));
                 Assert.Equal(3, Chapters.GetChallengeStarData(1001));
                 Assert.True(Chapters.CheckChallengeUnlockForChallengeId(1002));
                 Assert.Equal(7, session.StoredRole().StageStars[1001]);
+                Assert.Equal(gold + 100, Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Gold));
+                Assert.Equal(5, character.Exp.Value);
+                Assert.Equal(1, Chapters.GetDailyChallengeTimes(1001));
+                Assert.Equal(1, session.StoredRole().StageTimes[1001]);
+                StageInfoMgr.Instance.Init(1001);
+                Singleton<UIWindowController>.Instance.OpenWindow("StageInfoWin");
+                PveSession.Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("StageInfoWin"));
+                PveSession.Settle();
+                Assert.Equal("98/99", PveSession.Text("StageInfoWin", "Go_StageInfo/Go_StageInfo/Go_Reward/Go_Times/Txt_Num"));
 
                 // The last normal stage won opens the elite stage in the same session (its pass
                 // marker was left at 0, so the stage list's unlock check threw KeyNotFound).
@@ -147,33 +161,6 @@ namespace Tests.Pve
                 }
                 Assert.True(Chapters.CheckChapterIsUnlock(1, ChapterLevelType.Elite));
                 Assert.True(Chapters.CheckChallengeUnlockForChallengeId(1101));
-            }
-        }
-
-        // A won fight takes one of the stage's runs at once: the stage window shows 98/99 in the
-        // same session, as the server counts it for the next login.
-        [Fact]
-        public void AWonFightTakesOneOfTheStagesRunsToday()
-        {
-            using (PveSession session = new PveSession(data, r => { }))
-            {
-                DungeonStage stage = new UnityEngine.GameObject("dungeon").AddComponent<DungeonStage>();
-                DungeonStage.challenge = RefChallenge.GetRefdata(1001);
-                Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.LevelChallenge;
-                MethodInfo onResult = typeof(DungeonStage).GetMethod("OnResp_CustomPassResult", BindingFlags.Instance | BindingFlags.NonPublic);
-                bool fought = false;
-                Stage_ProtoSender.Send_CustomPassFight(true, (s, r) => fought = true, 1001, null);
-                PveSession.Pump(() => fought);
-                Stage_ProtoSender.Send_CustomPassResult(true, (s, r) => onResult.Invoke(stage, new object[] { s, r }), true, 7, new List<PlayerBattleData>(), new List<FightDataCheatCheck>());
-                PveSession.Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("BattleSettlementWin"));
-                Assert.Equal(1, Chapters.GetDailyChallengeTimes(1001));
-                Assert.Equal(1, session.StoredRole().StageTimes[1001]);
-
-                StageInfoMgr.Instance.Init(1001);
-                Singleton<UIWindowController>.Instance.OpenWindow("StageInfoWin");
-                PveSession.Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("StageInfoWin"));
-                PveSession.Settle();
-                Assert.Equal("98/99", PveSession.Text("StageInfoWin", "Go_StageInfo/Go_StageInfo/Go_Reward/Go_Times/Txt_Num"));
             }
         }
 
@@ -242,29 +229,6 @@ namespace Tests.Pve
                 Chapters.SetDailyChallengeTimes(1001, 0);
                 session.Login();
                 Assert.Equal(10, Chapters.GetDailyChallengeTimes(1001));
-            }
-        }
-
-        // A won stage gives its gold and team exp (RefChallenge 1001: 100 and 10): at 95 of level
-        // 1's 100 (RefPlayerExp) the team reaches level 2 with 5 left over.
-        [Fact]
-        public void AWonStageGivesItsGoldAndTeamExp()
-        {
-            using (new PveSession(data, r => { r.Exp = 95; }))
-            {
-                CharacterMgr character = Singleton<CharacterMgr>.Instance;
-                int gold = Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Gold);
-                DungeonStage stage = new UnityEngine.GameObject("dungeon").AddComponent<DungeonStage>();
-                DungeonStage.challenge = RefChallenge.GetRefdata(1001);
-                Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.LevelChallenge;
-                MethodInfo onResult = typeof(DungeonStage).GetMethod("OnResp_CustomPassResult", BindingFlags.Instance | BindingFlags.NonPublic);
-                bool fought = false;
-                Stage_ProtoSender.Send_CustomPassFight(true, (s, r) => fought = true, 1001, null);
-                PveSession.Pump(() => fought);
-                Stage_ProtoSender.Send_CustomPassResult(true, (s, r) => onResult.Invoke(stage, new object[] { s, r }), true, 7, new List<PlayerBattleData>(), new List<FightDataCheatCheck>());
-                PveSession.Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("BattleSettlementWin") && character.TeamLevel.Value == 2);
-                Assert.Equal(gold + 100, Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Gold));
-                Assert.Equal(5, character.Exp.Value);
             }
         }
     }
