@@ -43,18 +43,25 @@ namespace Tests.Fight
                 session.Settings.DuelistHours = closed;
                 session.Settings.WorldBossHours = closed;
                 UIWindowController windows = Singleton<UIWindowController>.Instance;
+                // The language text, as the start loads it.
+                bool textRead = false;
+                Singleton<RefDataMgr>.Instance.InitLanguage(true, false, () => textRead = true, null);
+                ModesSession.Pump(() => textRead);
 
-                bool? open = null;
-                new DuelistMainBiz().QueryInChallengeDur(_open => open = _open);
-                ModesSession.Pump(() => open != null);
-                Assert.False(open);
+                bool opened = false;
+                DuelistMainBiz.OpenDuelistMainWin(() => opened = true);
+                ModesSession.Pump(() => opened && windows.IsWindowOpened("DuelistMainWin"));
+                windows.GetWindowGameObject("DuelistMainWin").transform.Find("Go_DuelistMain/Btn_Attack").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                ModesSession.Pump(() => tips.Count > 0);
+                Assert.Equal(new[] { "The duels are closed now." }, tips);
+                Assert.False(windows.IsWindowOpened("TeamEditWin"));
 
                 bool? asked = null;
                 Singleton<PersistentMgr>.Instance.GetInterface<WorldBossModel>().RequestWorldBossInfo(_ok => asked = _ok);
                 ModesSession.Pump(() => asked != null);
                 UnityEngine.GameObject boss = windows.GetWindowGameObject("WorldBossWin");
                 boss.transform.Find("Go_Main/Go_TargetInfo/Btn_Start").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-                Assert.Single(tips);
+                Assert.Equal(new[] { "The duels are closed now.", "It is not open now. Come back in its hours." }, tips);
                 Assert.False(windows.IsWindowOpened("TeamEditWin"));
             }
         }
