@@ -51,8 +51,6 @@ public class BuildingData : IBuildingData
     public ReactiveProperty<bool> isUpgrading { get; private set; }
     #endregion
 
-    #region IBuildingData
-
     public int BuildingId { get { return buildingId; } }
 
     public ReactiveProperty<int> Level { get { return level; } }
@@ -98,8 +96,6 @@ public class BuildingData : IBuildingData
             return sum;
         }
     }
-
-    #endregion
 
     public delegate void BuildingDataHandler();
 

@@ -3,13 +3,11 @@ using UnityEngine;
 /// <summary>
 /// 新指引管理
 /// The running step of a function guide: the control it points at, which is marked with a
-/// GuideMaskCtrl while the step runs (so lists and popups leave it in place), the castle grid a
-/// trap guide allows, and whether the guide responds to new triggers (off while a guide prompt is
-/// up, on again when it closes). A stage change clears it all.
+/// GuideMaskCtrl while the step runs (so lists and popups leave it in place), and the castle grid a
+/// trap guide allows. A stage change clears both.
 /// </summary>
 public class NewGuideMgr : Singleton<NewGuideMgr>
 {
-    private bool respond = true;
     private int ugcTrapID = -1;
     private GameObject targetGo;
 
@@ -21,9 +19,12 @@ public class NewGuideMgr : Singleton<NewGuideMgr>
         get { return ugcTrapID; }
     }
 
+    /// <summary>
+    /// The guide's callers switch its response to new triggers off while a guide prompt is up and on
+    /// again when it closes; nothing in the client asks for it, so nothing is kept.
+    /// </summary>
     public void RespondSwitch(bool _respond)
     {
-        respond = _respond;
     }
 
     /// <summary>
@@ -76,13 +77,12 @@ public class NewGuideMgr : Singleton<NewGuideMgr>
     }
 
     /// <summary>
-    /// The stage is left: no step runs any more and the guide responds again.
+    /// The stage is left: no step runs any more.
     /// </summary>
     public void UnInt()
     {
         ClearTarget();
         ugcTrapID = -1;
-        respond = true;
     }
 
     private void ClearTarget()

@@ -467,10 +467,10 @@ namespace StartPlayer
         /// up its parents and down to the nearest handler; on each move, exit and enter up to the
         /// parent the two objects share, and drag events to the nearest drag handler of the pressed
         /// object once the finger is 10 pixels away (a press taken by another object then ends with
-        /// up and no click); on
-        /// the lift, up to the pressed handler, click when the finger is over its click handler, end
-        /// of drag, and exit to the nearest handler of the object under the finger. Each object must
-        /// be shown and take taps; the finger stays down while the step waits for the next one.
+        /// up and no click); on the lift, up to the pressed handler, click when the finger is over
+        /// its click handler, end of drag, and exit to the nearest handler of the object under the
+        /// finger. Each object must be shown and take taps; the finger stays down while the step
+        /// waits for the next one.
         /// </summary>
         private string Drag(string[] _paths)
         {

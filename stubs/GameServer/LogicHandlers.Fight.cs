@@ -1,7 +1,8 @@
 // Stand-in for the game's logic server: the real-time modes' requests. The scene queries answer
 // from the role's stored scores and counts (DuelistQueryScene, DuelistQueryRankList,
 // WorldBossQueryInfo, FreePvPQueryScene; DuelistQueryOpen and WorldBossQueryInfo tell the duel and
-// the world boss closed outside the settings' DuelistHours and WorldBossHours); a mode's begin request (DuelistBeginFight,
+// the world boss closed outside the settings' DuelistHours and WorldBossHours); a mode's begin
+// request (DuelistBeginFight,
 // WorldBossBeginFight, FreePvPBeginFight) puts the role in the mode's queue, and the players
 // queued together (or, for a duelist who waits alone, a stored role the server places as the
 // opponent) go into one fight on the fight server: each connected player gets

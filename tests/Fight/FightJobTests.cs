@@ -204,7 +204,7 @@ namespace Tests.Fight
 
         // The skill buttons' casts end: after the first skill (FSCastSkill) has played, the common
         // attack button is taken too and its attack reaches the fight's other player as a second
-        // FSCastSkillNotify (a skill that never ended kept every later cast locked).
+        // FSCastSkillNotify (a skill being cast holds back the later casts until it ends).
         [Fact]
         public void AfterASkillTheCommonAttackIsCastToo()
         {

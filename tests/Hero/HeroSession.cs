@@ -66,7 +66,6 @@ namespace Tests.Hero
             Ports = GameServer.Host.Start(Settings);
         }
 
-        // Runs the session's message dispatch (CatGame.Update does it each frame) until _done.
         private bool inWorld;
 
         // Runs the dispatch until the last login has entered the world.
@@ -75,6 +74,7 @@ namespace Tests.Hero
             Pump(() => inWorld);
         }
 
+        // Runs the session's message dispatch (CatGame.Update does it each frame) until _done.
         public static void Pump(Func<bool> _done)
         {
             DateTime start = DateTime.Now;

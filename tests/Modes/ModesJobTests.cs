@@ -173,7 +173,7 @@ namespace Tests.Modes
                 DebugAsset.Use_localDungeonStaticAssets = true;
                 try
                 {
-                    // A stage load an earlier test left running would keep StageMgr loading.
+                    // A new StageMgr, so that no stage load still running in it holds back the trial's.
                     typeof(Singleton<StageMgr>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
                     CoDelegator.Coroutine(Singleton<LocalAssetMgr>.Instance.Init());
                     Assert.True(UnityEngine.Engine.RunUntil(() => Singleton<LocalAssetMgr>.Instance.Inited, 100));
