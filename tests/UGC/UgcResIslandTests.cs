@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using NetClient;
 using Tests.Config;
 using Xunit;
@@ -52,7 +53,39 @@ namespace Tests.UGC
             bool? attacking = null;
             city.Model<UGCWarModel>().RequestAttackResIsland(5, _ok => attacking = _ok);
             UgcCity.Pump(() => attacking != null);
-            Assert.Equal(InCodes.UgcAttackResIslandWinOk, UgcCity.Ask(OutCodes.UgcAttackResIslandWin, new UgcAttackResIslandWin { _base_id = 5 }).InCode);
+            Assert.True(attacking);
+            // The raid's end as the UGC battle reports it when the island's headquarters falls: its
+            // battle manager, on the raid's stage (the attacked island's defence map), sends the
+            // island's win and opens the victory window with the server's answer. The stage's UGC
+            // config and the window come from the project's asset folders, as the Player's debug
+            // config asset sets it.
+            UGCModuleDungeon.viewMode = UGCModuleDungeon.ViewMode.Fight;
+            UGCModuleDungeon.currentAttackBaseId = 5;
+            DebugAsset.Use_localDungeonStaticAssets = true;
+            DebugAsset.Use_localUIAssets = true;
+            UnityEngine.Engine.AddPrefabRule("Win_*=*Win");
+            UIWindowController windows = Singleton<UIWindowController>.Instance;
+            windows.Init();
+            UGCModuleDungeon raid = new UnityEngine.GameObject("Stage").AddComponent<UGCModuleDungeon>();
+            try
+            {
+                raid.mapInfo = UnityEngine.ScriptableObject.CreateInstance<UGCBuildingMapInfo>();
+                raid.mapInfo.Initialize();
+                UGCModuleBattleManager battle = raid.gameObject.AddComponent<UGCModuleBattleManager>();
+                typeof(UGCModuleBattleManager).GetMethod("UgcAttackResIslandWin", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(battle, new object[] { 5 });
+                UgcCity.Pump(() =>
+                {
+                    UnityEngine.Engine.Tick();
+                    return windows.IsWindowOpened("UGCBattleVictoryWin");
+                });
+            }
+            finally
+            {
+                windows.ClearAll();
+                UnityEngine.Object.DestroyImmediate(raid.gameObject);
+                DebugAsset.Use_localDungeonStaticAssets = false;
+                DebugAsset.Use_localUIAssets = false;
+            }
             UgcCity.Pump(() => map.TryGetUGCIslandInfo(5, out island) && island.belongType == WorldMapModel.IslandBelongType.Myself);
 
             bool? stationed = null;
