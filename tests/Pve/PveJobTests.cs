@@ -147,8 +147,7 @@ namespace Tests.Pve
                 PveSession.Settle();
                 Assert.Equal("98/99", PveSession.Text("StageInfoWin", "Go_StageInfo/Go_StageInfo/Go_Reward/Go_Times/Txt_Num"));
 
-                // The last normal stage won opens the elite stage in the same session (its pass
-                // marker was left at 0, so the stage list's unlock check threw KeyNotFound).
+                // The last normal stage won opens the elite stage in the same session.
                 foreach (int id in new[] { 1002, 1003 })
                 {
                     DungeonStage.challenge = RefChallenge.GetRefdata(id);
