@@ -53,7 +53,7 @@ public class GuildPrayBoxItem : MonoBehaviour ,IPointerClickHandler {
 		// does not also open the chest.
 		if(!isLongPress)
 		{
-			UGUITool.IgnoreRaycast(gameObject);
+			UGUITool.IgnoreRaycast(gameObject, 0.5f);
 			if (Biz != null)
 			{
 				GuildLocalBless ben = Biz.GuildBless;

@@ -118,12 +118,21 @@ public static class UGUITool
     private const float DoubleClickGuardTime = 0.5f;
 
     /// <summary>
+    /// The objects blocked without a time in the frame untimedBlockFrame (a tap's handler runs
+    /// within one frame).
+    /// </summary>
+    private static readonly List<GameObject> untimedBlocks = new List<GameObject>();
+    private static int untimedBlockFrame = -1;
+
+    /// <summary>
     /// Stops _go and its children from taking clicks, through a CanvasGroup on _go. With a time
     /// above zero they take clicks again after that many seconds of the object being shown
-    /// (against double clicks). Without one they wait for AcceptRaycast, unless _go is the control
-    /// being clicked (the event system's selected object): blocking the tapped button in its own
-    /// click guards against a double click, so it takes clicks again after DoubleClickGuardTime,
-    /// also when the click was refused and nothing else lets it go.
+    /// (against double clicks). Without one they wait for AcceptRaycast, unless the block is a
+    /// tap's guard against a double tap: a click handler that blocks the tapped control (the event
+    /// system's selected object) guards it, and the controls beside it (same parent) that it
+    /// blocks in the same frame, before or after it (a window's pair of buttons blocked together);
+    /// these take clicks again after DoubleClickGuardTime, also when the click was refused and
+    /// nothing else lets them go.
     /// </summary>
     public static void IgnoreRaycast(this GameObject _go, float _time = 0f)
     {
@@ -131,26 +140,52 @@ public static class UGUITool
         {
             return;
         }
-        if (_time <= 0f && EventSystem.current != null && EventSystem.current.currentSelectedGameObject == _go)
-        {
-            _time = DoubleClickGuardTime;
-        }
         AddMissingComponent<CanvasGroup>(_go).blocksRaycasts = false;
-        RaycastRelease release = _go.GetComponent<RaycastRelease>();
         if (_time > 0f)
         {
-            if (release == null)
-            {
-                release = _go.AddComponent<RaycastRelease>();
-            }
-            release.remaining = _time;
-            release.enabled = true;
+            ReleaseRaycastAfter(_go, _time);
+            return;
         }
-        else if (release != null)
+        RaycastRelease release = _go.GetComponent<RaycastRelease>();
+        if (release != null)
         {
             // An untimed block outlasts an earlier timed one.
             release.enabled = false;
         }
+
+        if (untimedBlockFrame != Time.frameCount)
+        {
+            untimedBlockFrame = Time.frameCount;
+            untimedBlocks.Clear();
+        }
+        untimedBlocks.Add(_go);
+        GameObject tapped = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
+        if (tapped == null || !untimedBlocks.Contains(tapped))
+        {
+            return;
+        }
+        foreach (GameObject blocked in untimedBlocks)
+        {
+            if (blocked != null && (blocked == tapped
+                || (blocked.transform.parent == tapped.transform.parent && blocked.GetComponent<Selectable>() != null)))
+            {
+                ReleaseRaycastAfter(blocked, DoubleClickGuardTime);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Lets a blocked _go take clicks again after _time seconds of it being shown.
+    /// </summary>
+    private static void ReleaseRaycastAfter(GameObject _go, float _time)
+    {
+        RaycastRelease release = _go.GetComponent<RaycastRelease>();
+        if (release == null)
+        {
+            release = _go.AddComponent<RaycastRelease>();
+        }
+        release.remaining = _time;
+        release.enabled = true;
     }
 
     /// <summary>
