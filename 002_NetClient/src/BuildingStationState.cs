@@ -1,13 +1,14 @@
 /// <summary>
 /// 主城建筑驻防状态
-/// None: the building cannot take a garrison; Vacant: no hero stationed;
-/// Stationing: heroes stationed, timer running; HadSettled: the timer ran out; Award: the
-/// garrison reward is ready to collect.
+/// None and Vacant are one state, a free station (no hero stationed, its mode can be switched):
+/// BuildingStationBiz names it None, the building data and the windows Vacant. Stationing: heroes
+/// stationed, timer running; HadSettled: the timer ran out; Award: the garrison reward is ready to
+/// collect.
 /// </summary>
 public enum BuildingStationState
 {
     None = 0,
-    Vacant,
+    Vacant = None,
     Stationing,
     HadSettled,
     Award,
