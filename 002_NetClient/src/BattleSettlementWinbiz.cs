@@ -7,6 +7,9 @@ using NetClient;
 /// </summary>
 public class BattleSettlementWinbiz : CatBizBase
 {
+    /// <summary>
+    /// The stars won, one bit a star goal (bit 0 the first), as a campaign stage's result holds them.
+    /// </summary>
     public int star;
     public List<GainItemBatch> rewards = new List<GainItemBatch>();
     /// <summary>
@@ -25,7 +28,9 @@ public class BattleSettlementWinbiz : CatBizBase
 
     public BattleSettlementWinbiz(TowerFightWinOk2 _result)
     {
-        star = _result._stars;
+        // The tower sends how many stars the floor won (0 to 3), not which goals: as many bits from
+        // the first are set.
+        star = (1 << _result._stars) - 1;
         rewards.Add(_result._rewards);
     }
 
