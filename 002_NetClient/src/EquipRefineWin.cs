@@ -171,8 +171,8 @@ public class EquipRefineWin : UIBaseWindow ,IEscapeClickHandler {
     #region ... Private Methods
     private void Btn_Refine_OnClick()
     {
-        // Raycasts on both buttons are turned off before any check. The early returns below leave
-        // them in that state.
+        // Raycasts on both buttons are turned off before any check, as the tap's guard against a
+        // double tap: they take taps again shortly after, also after the early returns below.
         UGUITool.IgnoreRaycast(Btn_Refine.gameObject);
         UGUITool.IgnoreRaycast(Btn_AutoRefine.gameObject);
         if (equip.RefineLv.Value >= MaxRefineLv)

@@ -947,8 +947,8 @@ public class TeamEditWin : UIBaseWindow, IEscapeClickHandler
 
                 if (Singleton<StageInfoMgr>.Instance.IsCanEnterStage())
                 {
-                    // When the stage cannot be entered nothing is sent, and raycasts stay blocked
-                    // on Start for this open.
+                    // When the stage cannot be entered nothing is sent; Start takes taps again
+                    // after its guard against a double tap.
                     StartAdventure(EDungeonType.LevelChallenge, SetLevelChallengeTeamCallBack);
                 }
                 break;
