@@ -89,11 +89,16 @@ namespace GameServer
         /// <summary>The diamonds a bought arena fight costs (RefGeneral ArenaPurchase).</summary>
         private const uint ArenaFightPrice = 50;
 
-        /// <summary>Every role of the server has an arena rank: the unranked ones take the next ranks, in the order they were created.</summary>
+        /// <summary>
+        /// Every role of the server has an arena rank: the unranked ones take the next ranks, in the
+        /// order they were created. While the server has fewer roles than a list and its owner
+        /// (ArenaOpponents + 1), the first ranks are left to the server's own fighters (ArenaLadder),
+        /// so a new role has three to face above it.
+        /// </summary>
         private List<PlayerStore.Role> ArenaRanked()
         {
             List<PlayerStore.Role> roles = store.ModesRolesOn(settings.ServerId);
-            uint next = 1;
+            uint next = (uint)Math.Max(1, ArenaOpponents + 2 - roles.Count);
             foreach (PlayerStore.Role r in roles)
             {
                 next = Math.Max(next, r.ArenaRank + 1);
@@ -108,6 +113,52 @@ namespace GameServer
             }
             roles.Sort((a, b) => a.ArenaRank.CompareTo(b.ArenaRank));
             return roles;
+        }
+
+        /// <summary>
+        /// The arena's places: the roles by rank, and at each rank no role holds, up to the last
+        /// role's or at least ArenaOpponents + 1, one of the server's own fighters. A fighter is
+        /// made from the shipped heroes (RefGeneral HeroList, at their start level, star and rank);
+        /// its id is its rank (role ids start far above), and it is fought like a role: a win over
+        /// it takes its rank.
+        /// </summary>
+        private List<PlayerStore.Role> ArenaLadder()
+        {
+            List<PlayerStore.Role> ladder = ArenaRanked();
+            uint last = (uint)ArenaOpponents + 1;
+            foreach (PlayerStore.Role r in ladder)
+            {
+                last = Math.Max(last, r.ArenaRank);
+            }
+            for (uint rank = 1; rank <= last; rank++)
+            {
+                if (!ladder.Exists(r => r.ArenaRank == rank))
+                {
+                    ladder.Add(ArenaFighter(rank));
+                }
+            }
+            ladder.Sort((a, b) => a.ArenaRank.CompareTo(b.ArenaRank));
+            return ladder;
+        }
+
+        /// <summary>A RefGeneral value that is a list of numbers ("a;b;c").</summary>
+        private static List<int> GeneralList(string _key)
+        {
+            return HeroConfig.IntList(HeroConfig.Rows("general").Find(r => HeroConfig.Text(r, "Key") == _key), "Value");
+        }
+
+        /// <summary>The server's own fighter at a rank (kept nowhere: its record and rank change go with it).</summary>
+        private static PlayerStore.Role ArenaFighter(uint _rank)
+        {
+            PlayerStore.Role fighter = new PlayerStore.Role { PlayerId = _rank, ArenaRank = _rank };
+            string name = NameParts[_rank % NameParts.Length] + NameParts[_rank / NameParts.Length % NameParts.Length];
+            fighter.Name = char.ToUpperInvariant(name[0]) + name.Substring(1);
+            foreach (int hero in GeneralList("HeroList"))
+            {
+                fighter.Heroes.Add(new PlayerStore.Hero { Id = hero });
+            }
+            fighter.RoleHeroId = fighter.Heroes.Count > 0 ? fighter.Heroes[0].Id : 0;
+            return fighter;
         }
 
         private static int ModesIcon(PlayerStore.Role _role)
@@ -155,7 +206,7 @@ namespace GameServer
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
             }
-            List<PlayerStore.Role> ranked = ArenaRanked();
+            List<PlayerStore.Role> ranked = ArenaLadder();
             store.Save();
             ArenaMatchListOk2 ok = new ArenaMatchListOk2();
             ok._rank = _c.Role.ArenaRank;
@@ -173,7 +224,7 @@ namespace GameServer
         {
             ArenaFightMatch2 body = LogicConnection.Unpack<ArenaFightMatch2>(_p);
             PlayerStore.Role role = _c.Role;
-            PlayerStore.Role target = role == null || body == null ? null : ArenaRanked().Find(r => r.PlayerId == body._target_id && r != role);
+            PlayerStore.Role target = role == null || body == null ? null : ArenaLadder().Find(r => r.PlayerId == body._target_id && r != role);
             if (target == null || target.ArenaRank != body._target_rank)
             {
                 _c.Reply(_p, InCodes.OpNg, null);
@@ -215,7 +266,7 @@ namespace GameServer
         {
             ArenaFightResult4 body = LogicConnection.Unpack<ArenaFightResult4>(_p);
             PlayerStore.Role role = _c.Role;
-            PlayerStore.Role target = role == null || body == null || body._fight_id != role.ArenaFightId || role.ArenaTarget == 0 ? null : ArenaRanked().Find(r => r.PlayerId == role.ArenaTarget);
+            PlayerStore.Role target = role == null || body == null || body._fight_id != role.ArenaFightId || role.ArenaTarget == 0 ? null : ArenaLadder().Find(r => r.PlayerId == role.ArenaTarget);
             if (target == null)
             {
                 _c.Reply(_p, InCodes.OpNg, null);
@@ -248,7 +299,7 @@ namespace GameServer
             win._rank_up = (uint)rankUp;
             win._max_group_idx = ArenaGroup;
             win._max_group_rank = role.ArenaRank;
-            win._new_matchs = ArenaOpponentsOf(role, ArenaRanked());
+            win._new_matchs = ArenaOpponentsOf(role, ArenaLadder());
             _c.Reply(_p, InCodes.ArenaFightResultWin4, win);
         }
 
@@ -334,7 +385,7 @@ namespace GameServer
                 return;
             }
             ArenaRankListOk2 ok = new ArenaRankListOk2();
-            List<PlayerStore.Role> ranked = ArenaRanked();
+            List<PlayerStore.Role> ranked = ArenaLadder();
             store.Save();
             ok._self_rank = _c.Role.ArenaRank;
             ok._group_idx = ArenaGroup;
@@ -400,7 +451,22 @@ namespace GameServer
             _c.Reply(_p, InCodes.OpOk, null);
         }
 
-        /// <summary>The floor is passed with the stars the client computed; the best stars of the floor are kept.</summary>
+        /// <summary>Gives the items and counts of two columns of a config row (lists of the same length).</summary>
+        private static void ModesGive(PlayerStore.Role _role, Dictionary<string, string> _row, string _items, string _counts, GainItemBatch _batch, List<int> _changed)
+        {
+            List<int> items = HeroConfig.IntList(_row, _items);
+            List<int> counts = HeroConfig.IntList(_row, _counts);
+            for (int i = 0; i < items.Count && i < counts.Count; i++)
+            {
+                Give(_role, items[i], (uint)counts[i], _batch, _changed);
+            }
+        }
+
+        /// <summary>
+        /// The floor is passed with the stars the client computed; the best stars of the floor are
+        /// kept. It gives what the tower window lists for the floor (RefTower): its first-pass
+        /// rewards when it was never passed before, and the reward of each star it was passed with.
+        /// </summary>
         [Serves(OutCodes.TowerFightWin3)]
         private void TowerFightWin3(LogicConnection _c, Packet _p)
         {
@@ -417,8 +483,20 @@ namespace GameServer
             int best;
             role.TowerBestStars.TryGetValue(floor, out best);
             role.TowerBestStars[floor] = Math.Max(best, body._stars);
+            TowerFightWinOk2 ok = new TowerFightWinOk2 { _stars = body._stars };
+            Dictionary<string, string> tower = HeroConfig.Row("RefTower", "Id", floor);
+            List<int> changed = new List<int>();
+            if (best == 0)
+            {
+                ModesGive(role, tower, "firstRewardId", "firstRewardNum", ok._rewards, changed);
+            }
+            for (int star = 1; star <= body._stars; star++)
+            {
+                ModesGive(role, tower, "star_" + star + "_RewardItemId", "star_" + star + "_RewardItemNum", ok._rewards, changed);
+            }
             store.Save();
-            _c.Reply(_p, InCodes.TowerFightWinOk2, new TowerFightWinOk2 { _stars = body._stars });
+            NotifyGains(_c, role, changed);
+            _c.Reply(_p, InCodes.TowerFightWinOk2, ok);
         }
 
         [Serves(OutCodes.TowerFightLose2)]
@@ -506,8 +584,15 @@ namespace GameServer
                 return;
             }
             role.TowerStarRewards.Add(body._stars);
+            // The reward the window's list shows for the star count (RefTowerStarReward).
+            GainItemBatch batch = new GainItemBatch();
+            List<int> changed = new List<int>();
+            ModesGive(role, HeroConfig.Row("RefTowerStarReward", "Id", body._stars), "reward", "quanlity", batch, changed);
             store.Save();
-            _c.Reply(_p, InCodes.TowerQueryGainStarRewardOk, new TowerQueryGainStarRewardOk());
+            NotifyGains(_c, role, changed);
+            TowerQueryGainStarRewardOk ok = new TowerQueryGainStarRewardOk();
+            ok._rewards.AddRange(batch._item_set);
+            _c.Reply(_p, InCodes.TowerQueryGainStarRewardOk, ok);
         }
         #endregion
     
