@@ -115,10 +115,20 @@ namespace GameServer
             _c.Reply(_p, _c.Role != null && ChallengeOpen(settings.DuelistHours) ? InCodes.OpOk : InCodes.OpNg, null);
         }
 
+        /// <summary>
+        /// A duel's begin queues the role and spends the attack's vigour (RefGeneral
+        /// VigorDuelistAttackCost, the cost the duel window shows); with less vigour it is refused.
+        /// </summary>
         [Serves(OutCodes.DuelistBeginFight)]
         private void DuelistBeginFight(LogicConnection _c, Packet _p)
         {
-            Queue(_c, _p, EDungeonType.Duelist);
+            uint cost = (uint)HeroConfig.GeneralInt("VigorDuelistAttackCost");
+            if (_c.Role != null && _c.Role.Vigour < cost)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            Queue(_c, _p, EDungeonType.Duelist, cost);
         }
 
         [Serves(OutCodes.DuelistCancelFight)]
@@ -451,9 +461,10 @@ namespace GameServer
         #region The queues and the fights
         /// <summary>
         /// The role waits for its fight: the first to queue opens a wait, those who queue within
-        /// it join the same fight, and when it is over the fight opens for all of them.
+        /// it join the same fight, and when it is over the fight opens for all of them. A role
+        /// joining the queue spends _vigour.
         /// </summary>
-        private void Queue(LogicConnection _c, Packet _p, EDungeonType _mode)
+        private void Queue(LogicConnection _c, Packet _p, EDungeonType _mode, uint _vigour = 0)
         {
             if (_c.Role == null || Host.Fight == null || _c.Role.Heroes.Count == 0)
             {
@@ -474,6 +485,12 @@ namespace GameServer
             queue.Add(_c.Role);
             Log.Info(string.Format("logic: {0} waits for a {1} fight", _c.Role.Name, _mode));
             _c.Reply(_p, InCodes.OpOk, null);
+            if (_vigour > 0)
+            {
+                _c.Role.Vigour -= _vigour;
+                store.Save();
+                _c.Notify(InCodes.UpdateVigourNotify, new UpdateVigourNotify { _value = _c.Role.Vigour });
+            }
             // A duel is two players: the second one opens it at once.
             if (_mode == EDungeonType.Duelist && queue.Count >= 2)
             {
