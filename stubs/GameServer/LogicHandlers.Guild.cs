@@ -746,13 +746,15 @@ namespace GameServer
         #region The goddess prayer
         private GuildQueryBlessOk BlessInfo(PlayerStore.Guild _guild, PlayerStore.Role _role)
         {
+            // The guild's prayers of a day that open the three chests (RefGuildLevel prayRequirement of its level).
+            List<int> chests = HeroConfig.IntList(HeroConfig.Row("RefGuildLevel", "level", _guild.Level), "prayRequirement");
             GuildQueryBlessOk ok = new GuildQueryBlessOk();
             ok._god_level = (uint)_guild.GodLevel;
             ok._god_today_exp = _guild.GodTodayExp;
             ok._god_exp = _guild.GodExp;
             ok._bless_times = (uint)_guild.BlessTimes;
             ok._bless_award_progress = (uint)_role.BlessAwardProgress;
-            ok._enable_get_bless_award = _role.BlessAwardProgress < PlayerStore.GuildPrayChests.Length && _guild.BlessTimes >= PlayerStore.GuildPrayChests[_role.BlessAwardProgress];
+            ok._enable_get_bless_award = _role.BlessAwardProgress < chests.Count && _guild.BlessTimes >= chests[_role.BlessAwardProgress];
             ok._my_bless_times = (uint)_role.MyBlessTimes;
             foreach (int type in _role.BlessTypes)
             {
@@ -775,8 +777,10 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A prayer of type 1 (gold), 2 or 3 (diamonds), up to the day's limit: the goddess, the
-        /// guild (exp, fund) and the member (contribution, guild medals) gain by its type.
+        /// A prayer of type 1, 2 or 3, up to the day's limit (RefGeneral GuildPrayLimit), costs
+        /// what the prayer window shows (GuildPrayCostQuantity, in the item of GuildPrayCostType);
+        /// the goddess, the guild (exp, fund) and the member (contribution, guild medals, items)
+        /// gain what the window's tooltip shows (RefGuildGoddess of the goddess level and type).
         /// </summary>
         [Serves(OutCodes.GuildBless)]
         private void GuildBless(LogicConnection _c, Packet _p)
@@ -791,44 +795,49 @@ namespace GameServer
             PlayerStore.Role role = _c.Role;
             NewDay(role, guild);
             int t = body._bless_type - 1;
-            uint cost = (uint)PlayerStore.GuildPrayCost[t];
-            if (role.MyBlessTimes >= PlayerStore.GuildPrayLimit || (t == 0 ? role.Gold : role.Diamond) < cost)
+            List<int> costs = GeneralList("GuildPrayCostQuantity");
+            List<int> costItems = GeneralList("GuildPrayCostType");
+            Dictionary<string, string> gains = HeroConfig.Row("RefGuildGoddess", "id", guild.GodLevel * 10 + body._bless_type);
+            if (t >= costs.Count || t >= costItems.Count || gains == null || role.MyBlessTimes >= HeroConfig.GeneralInt("GuildPrayLimit")
+                || Held(role, costItems[t]) < costs[t])
             {
                 Ng(_c, _p);
                 return;
             }
-            if (t == 0)
-            {
-                role.Gold -= cost;
-            }
-            else
-            {
-                role.Diamond -= cost;
-            }
+            List<int> changed = new List<int>();
+            Change(role, costItems[t], -costs[t], changed);
             role.MyBlessTimes++;
             if (!role.BlessTypes.Contains(body._bless_type))
             {
                 role.BlessTypes.Add(body._bless_type);
             }
             guild.BlessTimes++;
-            uint godExp = (uint)PlayerStore.GuildPrayGoddessExp[t];
+            uint godExp = (uint)HeroConfig.Int(gains, "goddessExp");
             guild.GodTodayExp += godExp;
             guild.GodExp += godExp;
-            while (guild.GodLevel < PlayerStore.GoddessLevelExp.Length && guild.GodExp >= PlayerStore.GoddessLevelExp[guild.GodLevel])
+            // The goddess exp each level needs (RefGuildGoddessExp; 0 at the last level).
+            int need;
+            while ((need = HeroConfig.Int(HeroConfig.Row("RefGuildGoddessExp", "goddessLv", guild.GodLevel), "needExp")) > 0 && guild.GodExp >= need)
             {
-                guild.GodExp -= (uint)PlayerStore.GoddessLevelExp[guild.GodLevel];
+                guild.GodExp -= (uint)need;
                 guild.GodLevel++;
             }
-            AddGuildExp(guild, PlayerStore.GuildPrayGuildExp[t]);
-            guild.Fund += (uint)PlayerStore.GuildPrayFund[t];
+            AddGuildExp(guild, HeroConfig.Int(gains, "guildExp"));
+            guild.Fund += (uint)HeroConfig.Int(gains, "guildMoney");
             PlayerStore.GuildMember member = MemberOf(guild, role.PlayerId);
-            member.DailyContrib += (uint)PlayerStore.GuildPrayContribution[t];
-            member.WeeklyContrib += (uint)PlayerStore.GuildPrayContribution[t];
-            role.GuildMedal += (uint)PlayerStore.GuildPrayContribution[t];
+            member.DailyContrib += (uint)HeroConfig.Int(gains, "guildContribution");
+            member.WeeklyContrib += (uint)HeroConfig.Int(gains, "guildContribution");
+            role.GuildMedal += (uint)HeroConfig.Int(gains, "guildMedal");
             GuildLog(guild, PlayerStore.LogPray, role.Name);
-            store.Save();
 
             GuildBlessOk ok = new GuildBlessOk();
+            List<int> items = HeroConfig.IntList(gains, "itemID");
+            List<int> counts = HeroConfig.IntList(gains, "itemQuantity");
+            for (int i = 0; i < items.Count && i < counts.Count; i++)
+            {
+                Give(role, items[i], (uint)counts[i], ok._gain_item_batch, changed);
+            }
+            store.Save();
             ok._god_today_exp = guild.GodTodayExp;
             ok._god_exp_add = godExp;
             ok._god_exp = guild.GodExp;
@@ -836,7 +845,7 @@ namespace GameServer
             ok._today_bless_times = (uint)guild.BlessTimes;
             ok._my_bless_times = (uint)role.MyBlessTimes;
             _c.Reply(_p, InCodes.GuildBlessOk, ok);
-            NotifyCurrencies(_c, role);
+            NotifyGains(_c, role, changed);
             NotifyGuildMedal(_c, role);
             NotifyMembers(guild, InCodes.GuildFundChangeNotify, new GuildFundChangeNotify { _value = guild.Fund });
         }

@@ -3,9 +3,9 @@
 // medals, members (by player id, with their job and contribution), the join requests waiting, the
 // log, the chat, the goddess prayer, the gift chest and the hero shard help requests. A role keeps what is its own:
 // when it may join a guild again, its guild skill levels and the day's prayer and donation counts.
-// The few numbers the server's rules need (costs, what a prayer gives, level thresholds) are the
-// server's copy of the config rows the client shows them from (RefGeneral, RefGuildLevel,
-// RefGuildGoddess, RefGuildSkill, RefGuildHeroesShard in 002_NetClient/data).
+// The few numbers the server's rules need (costs, level thresholds) are the server's copy of the
+// config rows the client shows them from (RefGeneral, RefGuildLevel, RefGuildSkill,
+// RefGuildHeroesShard in 002_NetClient/data); the prayer's are read from those rows themselves.
 using System;
 using System.Collections.Generic;
 
@@ -16,20 +16,8 @@ namespace GameServer
         /// <summary>RefGuildLevel: the exp a guild needs to leave each level (level 1 first) and its member cap.</summary>
         public static readonly int[] GuildLevelExp = { 1000, 3000, 6000, 10000 };
         public static readonly int[] GuildLevelMaxMembers = { 20, 25, 30, 35, 40 };
-        /// <summary>RefGeneral GuildCreateCost (diamonds) and GuildPrayLimit (prayers a day).</summary>
+        /// <summary>RefGeneral GuildCreateCost (diamonds).</summary>
         public const int GuildCreateCost = 50;
-        public const int GuildPrayLimit = 1;
-        /// <summary>RefGeneral GuildPrayCostQuantity / GuildPrayCostType: prayer 1 costs gold, 2 and 3 diamonds.</summary>
-        public static readonly int[] GuildPrayCost = { 100, 20, 50 };
-        /// <summary>RefGuildGoddess, by prayer type: goddess exp, guild exp, guild fund, member contribution.</summary>
-        public static readonly int[] GuildPrayGoddessExp = { 10, 30, 60 };
-        public static readonly int[] GuildPrayGuildExp = { 10, 30, 60 };
-        public static readonly int[] GuildPrayFund = { 10, 30, 60 };
-        public static readonly int[] GuildPrayContribution = { 10, 30, 60 };
-        /// <summary>RefGuildGoddessExp: the goddess exp each level needs (level 0 first).</summary>
-        public static readonly int[] GoddessLevelExp = { 100, 300, 600 };
-        /// <summary>RefGuildLevel prayRequirement: the guild's prayers a day that open the three chests.</summary>
-        public static readonly int[] GuildPrayChests = { 1, 3, 5 };
         /// <summary>RefGeneral GuildHeroShardGiveTimesMax and RefGuildHeroesShard's shards per request.</summary>
         public const int GuildShardGiveTimesMax = 5;
         public const int GuildShardsPerHelp = 5;
