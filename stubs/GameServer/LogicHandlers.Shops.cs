@@ -274,8 +274,8 @@ namespace GameServer
 
         /// <summary>
         /// A hero draw: gold (1) or diamond (2), once or ten times. A free draw needs its timer run
-        /// out (gold: five a day); a paid gold draw takes a summon scroll a draw, a diamond draw its
-        /// tickets first, then diamonds.
+        /// out (gold: five a day); a paid gold draw takes its RefLuckDraw cost (costItemID, itemNum
+        /// once, tenCost ten times), a diamond draw its tickets first, then diamonds.
         /// </summary>
         [Serves(OutCodes.DrawHero)]
         private void DrawHero(LogicConnection _c, Packet _p)
@@ -301,12 +301,13 @@ namespace GameServer
             }
             else if (gold)
             {
-                if (Held(role, HeroConfig.Int(draw, "priorityUse")) < body._times)
+                uint cost = (uint)HeroConfig.Int(draw, body._times == 1 ? "itemNum" : "tenCost");
+                if (Held(role, HeroConfig.Int(draw, "costItemID")) < cost)
                 {
                     _c.Reply(_p, InCodes.OpNg, null);
                     return;
                 }
-                Change(role, HeroConfig.Int(draw, "priorityUse"), -body._times, changed);
+                Change(role, HeroConfig.Int(draw, "costItemID"), -cost, changed);
             }
             else
             {
