@@ -8,6 +8,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using System.Threading.Tasks;
 using NetClient;
 
@@ -744,9 +745,21 @@ namespace GameServer
             _c.Notify(InCodes.UgcResourceGainableNotify, new UgcResourceGainableNotify { _res_island_resource_gainable = islands, _castle_resource_gainable = CastleProduced(_role, now) > _role.CastleCollected });
         }
 
-        /// <summary>Tells the client when its islands' next produce is there to collect (while the role is in the world on that connection).</summary>
+        /// <summary>Each connection's timer of its islands' next produce (one a connection: a new one stops the last).</summary>
+        private readonly Dictionary<LogicConnection, CancellationTokenSource> produceTimers = new Dictionary<LogicConnection, CancellationTokenSource>();
+
+        /// <summary>
+        /// Tells the client when its islands' next produce is there to collect (while the role is in
+        /// the world on that connection); callers hold store.Lock, and so does the timer when it
+        /// reads the role and sends.
+        /// </summary>
         private void ScheduleResourceGainable(LogicConnection _c, PlayerStore.Role _role)
         {
+            CancellationTokenSource last;
+            if (produceTimers.Remove(_c, out last))
+            {
+                last.Cancel();
+            }
             long next = long.MaxValue;
             foreach (PlayerStore.ResIsland island in _role.ResIslands)
             {
@@ -764,13 +777,24 @@ namespace GameServer
             {
                 return;
             }
-            Task.Delay(TimeSpan.FromSeconds(Math.Max(0, next - UgcNow))).ContinueWith(_ =>
+            CancellationTokenSource timer = new CancellationTokenSource();
+            produceTimers[_c] = timer;
+            Task.Delay(TimeSpan.FromSeconds(Math.Max(0, next - UgcNow)), timer.Token).ContinueWith(_ =>
             {
-                if (_c.Role == _role)
+                lock (store.Lock)
                 {
-                    NotifyResourceGainable(_c, _role);
+                    CancellationTokenSource now;
+                    if (!produceTimers.TryGetValue(_c, out now) || now != timer)
+                    {
+                        return;
+                    }
+                    produceTimers.Remove(_c);
+                    if (_c.Role == _role && InWorld().Contains(_c))
+                    {
+                        NotifyResourceGainable(_c, _role);
+                    }
                 }
-            });
+            }, TaskContinuationOptions.OnlyOnRanToCompletion);
         }
 
         [AfterEnterWorld]
