@@ -118,9 +118,9 @@ namespace GameServer
         /// <summary>
         /// The arena's places: the roles by rank, and at each rank no role holds, up to the last
         /// role's or at least ArenaOpponents + 1, one of the server's own fighters. A fighter is
-        /// made from the shipped heroes (RefGeneral HeroList, at their start level, star and rank);
-        /// its id is its rank (role ids start far above), and it is fought like a role: a win over
-        /// it takes its rank.
+        /// made like a new role: one of the heroes a role is created with (RefGeneral HeroList, by
+        /// the rank), at its start level, star and rank; its id is its rank (role ids start far
+        /// above), and it is fought like a role: a win over it takes its rank.
         /// </summary>
         private List<PlayerStore.Role> ArenaLadder()
         {
@@ -153,11 +153,12 @@ namespace GameServer
             PlayerStore.Role fighter = new PlayerStore.Role { PlayerId = _rank, ArenaRank = _rank };
             string name = NameParts[_rank % NameParts.Length] + NameParts[_rank / NameParts.Length % NameParts.Length];
             fighter.Name = char.ToUpperInvariant(name[0]) + name.Substring(1);
-            foreach (int hero in GeneralList("HeroList"))
+            List<int> heroes = GeneralList("HeroList");
+            if (heroes.Count > 0)
             {
-                fighter.Heroes.Add(new PlayerStore.Hero { Id = hero });
+                fighter.RoleHeroId = heroes[(int)(_rank % heroes.Count)];
+                fighter.Heroes.Add(new PlayerStore.Hero { Id = fighter.RoleHeroId });
             }
-            fighter.RoleHeroId = fighter.Heroes.Count > 0 ? fighter.Heroes[0].Id : 0;
             return fighter;
         }
 
