@@ -1,7 +1,8 @@
 // Stand-in for the game's logic server: the challenge modes. DailyPlayChallengeQuery answers the
 // challenge list's counts (used today, a day's allowance: Settings) and the timed modes' hours
 // (Settings). The arena, tower, trial, shard raid and boss challenge requests are served from the
-// role's data (PlayerStore.Modes.cs); opponents and shard owners are the server's other roles.
+// role's data (PlayerStore.Modes.cs); opponents and shard owners are the server's other roles (the
+// arena fills its lists with fighters of its own where the roles are too few).
 using System;
 using System.Collections.Generic;
 using NetClient;
