@@ -2,17 +2,17 @@
 // from the role's stored scores and counts (DuelistQueryScene, DuelistQueryRankList,
 // WorldBossQueryInfo, FreePvPQueryScene; DuelistQueryOpen and WorldBossQueryInfo tell the duel and
 // the world boss closed outside the settings' DuelistHours and WorldBossHours); a mode's begin
-// request (DuelistBeginFight,
-// WorldBossBeginFight, FreePvPBeginFight) puts the role in the mode's queue, and the players
-// queued together (or, for a duelist who waits alone, a stored role the server places as the
-// opponent) go into one fight on the fight server: each connected player gets
-// EnterBattleFieldNotify with the fight server's address and its place and token. A boss challenge
-// room's leader begins its fight (Boss2BeginFight): the room's members against the room's boss on
-// the boss's map. When the fight is over its result is kept for the role until the client asks for
-// it (GetFightResult). Guild war 5v5 (the war's fight stage, setting GuildWarStage 3): a member
-// takes a slot of a squad (GuildFightPrepareJoin), and the two paired guilds' members in that squad
-// go into one fight on the fight server's guild war path; its end is told to both guilds'
-// members as the squad's result (GuildFightOverNotify).
+// request (DuelistBeginFight, WorldBossBeginFight, FreePvPBeginFight) puts the role in the mode's
+// queue (the duel's spends RefGeneral VigorDuelistAttackCost vigour), and the players queued
+// together (or, for a duelist who waits alone, a stored role the server places as the opponent) go
+// into one fight on the fight server: each connected player gets EnterBattleFieldNotify with the
+// fight server's address and its place and token. A boss challenge room's leader begins its fight
+// (Boss2BeginFight): the room's members against the room's boss on the boss's map. When the fight
+// is over its result is kept for the role until the client asks for it (GetFightResult). Guild war
+// 5v5 (the war's fight stage, setting GuildWarStage 3): a member takes a slot of a squad
+// (GuildFightPrepareJoin), and the two paired guilds' members in that squad go into one fight on
+// the fight server's guild war path; its end is told to both guilds' members as the squad's result
+// (GuildFightOverNotify).
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -1,12 +1,12 @@
-// Stand-in for the game's logic server: the PvE campaign. It keeps what the client reports (a
-// stage fight begun and its result with the stars the client computed, sweeps, bought runs, star
-// rewards claimed, dungeon teams) in the role's data (PlayerStore.Pve.cs) and returns it in the
-// EnterWorld snapshot. A won stage and each sweep run give the stage's gold and team exp and its
-// reward (RefChallenge, RefReward: the first-pass reward on the first win), the team exp raising
-// the team level by RefPlayerExp; a star reward gives the currencies its config row names. What only
-// the game's config tells (the stages of each chapter, a stage's energy
-// cost, the star rewards) it reads from the config data the client's database is built from
-// (002_NetClient/data/config, above the program).
+// Stand-in for the game's logic server: the PvE campaign. It keeps what the client reports (a stage
+// fight begun and its result with the stars the client computed, sweeps, bought runs, star rewards
+// claimed, dungeon teams) in the role's data (PlayerStore.Pve.cs) and returns it in the EnterWorld
+// snapshot. A won stage and each sweep run give the stage's gold and team exp and its reward
+// (RefChallenge, RefReward: the first-pass reward on the first win), the team exp raising the team
+// level by RefPlayerExp; a star reward gives the currencies its config row names. What only the
+// game's config tells (the stages of each chapter, a stage's energy cost, the star rewards) it
+// reads from the config data the client's database is built from (002_NetClient/data/config, above
+// the program).
 using System;
 using System.Collections.Generic;
 using System.IO;
