@@ -240,11 +240,11 @@ public class CollideController : MonoBehaviour
         atked_deal.PushAttacked(attInfo);
 
         // Rage is granted only on the first hit. AngerBounus is in ten-thousandths, so AddAnger 10
-        // with a bonus of 5000 gives 15. This needs SkillPhaseId to be set, or skillPhaseInfo is
-        // unassigned.
+        // with a bonus of 5000 gives 15. PushAttacked has returned attInfo to its pool (cleared), so
+        // the phase row is read from the hit's own data.
         if (addRage)
         {
-            shooter.ActorData.AddRage((int)(attInfo.skillPhaseInfo.AddAnger * (1f + shooter.ActorData.Properties.AngerBounus / 10000f)));
+            shooter.ActorData.AddRage((int)(RefSkillPhase.GetRefData(hitData.SkillPhaseId).AddAnger * (1f + shooter.ActorData.Properties.AngerBounus / 10000f)));
             addRage = false;
         }
     }
