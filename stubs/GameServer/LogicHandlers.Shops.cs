@@ -92,11 +92,26 @@ namespace GameServer
             { 9, new[] {
                 new[] { SummonScroll, 1, 0, 2, 5, 20, 40 },
                 new[] { 33, 2, 0, 0, 99, 30 } } },
+            // The convenient shop (4): the energy, vigour and gold the game's offers sell
+            // (ItemPurchaseBiz), by the good ids they ask (ConvenientGoods).
+            { 4, new[] {
+                new[] { EnergyItem, 60, DiamondItem, 0, 5, 20, 40, 60, 80, 100 },
+                new[] { VigourItem, 30, DiamondItem, 0, 5, 20, 40, 60, 80, 100 },
+                new[] { GoldItem, 1000, DiamondItem, 0, 5, 10, 20, 30, 40, 50 } } },
             { 10, new[] {
                 new[] { 3003, 2, 0, 2, 5, 10, 20 },
                 new[] { 1911, 5, 0, 0, 99, 30 },
                 new[] { SummonScroll, 1, 0, 2, 5, 50 } } },
         };
+
+        /// <summary>The convenient shop's good ids, in its stock's order: the ids the game asks them by.</summary>
+        private static readonly int[] ConvenientGoods = { 4001, 4003, 4004 };
+
+        /// <summary>The shop a good is sold in: shop * 100 + n, or the convenient shop's own ids.</summary>
+        private static int ShopOfGood(int _good)
+        {
+            return Array.IndexOf(ConvenientGoods, _good) >= 0 ? 4 : _good / 100;
+        }
 
         /// <summary>A shop's goods as its stock lists them.</summary>
         private static List<PlayerStore.ShopGood> Stock(int _shop)
@@ -112,7 +127,7 @@ namespace GameServer
             for (int i = 0; i < stock.Length; i++)
             {
                 int[] row = stock[i];
-                PlayerStore.ShopGood good = new PlayerStore.ShopGood { Id = _shop * 100 + i + 1, ItemId = row[0], Quantity = (uint)row[1], Currency = row[2] != 0 ? row[2] : coin, Limit = row[3], TotalTimes = (uint)row[4] };
+                PlayerStore.ShopGood good = new PlayerStore.ShopGood { Id = _shop == 4 ? ConvenientGoods[i] : _shop * 100 + i + 1, ItemId = row[0], Quantity = (uint)row[1], Currency = row[2] != 0 ? row[2] : coin, Limit = row[3], TotalTimes = (uint)row[4] };
                 for (int j = 5; j < row.Length; j++)
                 {
                     good.Prices.Add((uint)row[j]);
@@ -471,9 +486,9 @@ namespace GameServer
             ShopBuy body = LogicConnection.Unpack<ShopBuy>(_p);
             PlayerStore.Role role = _c.Role;
             PlayerStore.ShopGood good = null;
-            if (body != null && role != null && KnownShop(body._goods_id / 100) && body._times > 0)
+            if (body != null && role != null && KnownShop(ShopOfGood(body._goods_id)) && body._times > 0)
             {
-                good = Shop(role, body._goods_id / 100).Goods.Find(g => g.Id == body._goods_id);
+                good = Shop(role, ShopOfGood(body._goods_id)).Goods.Find(g => g.Id == body._goods_id);
             }
             if (good == null || good.BuyTimes + body._times > good.TotalTimes)
             {
