@@ -266,6 +266,10 @@ public class BuildingUpGradeWin : UIBaseWindow
         OnUpgradeConditionChange04(biz.upGradeCondition04.Value);
         OnUpgradeConditionChange05(biz.upGradeCondition05.Value);
         UpdateUpGradeInfo();
+        // A countdown's end stops the upgrade before the level rises: the time shown is the new
+        // level's.
+        if (!biz.buildingData.isUpgrading.Value)
+            upgradeCostPanel.ShowUpgradeTimeNeed(biz.rankInfo.TimeCost);
     }
 
     private void OnUpgradeConditionChange01(bool _value)
