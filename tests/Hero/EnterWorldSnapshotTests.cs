@@ -27,6 +27,9 @@ namespace Tests.Hero
             HeroTableRows.Add("RefEquip", ("ItemID", WeaponItemId), ("Slot", 0), ("BaseAttributeType", "PhysAtk"), ("BaseAttributeValue", "40"));
             HeroTableRows.Add("RefEquUp", ("id", 2002), ("Quality", 2), ("UpgradeLevel", 2), ("UpgradeCoefficient", 5000.0));
             CatConfigDataBase<RefEquip>.GetAll();
+            // RefEquUp keeps the rows it reads by key in a static cache, which would still give a
+            // 2002 read before this row replaced it; the table is read again whole.
+            CatConfigDataBase<RefEquUp>.GetAll();
             // The combat power weights the shipped data gives (other tests change them in the
             // database this run shares).
             (int property, double weight)[] weights = { (15, 0.2), (16, 1), (17, 1), (18, 0.5), (19, 0.5) };
