@@ -219,7 +219,9 @@ namespace GameServer
 
         /// <summary>
         /// A fight against an opponent of the list begins: it takes one of the day's fights
-        /// (none left: OpNg2) and hands the opponent's team to the client, which runs the fight.
+        /// (none left: OpNg2) and the fight's vigour (RefGeneral SyncArenaChallengeCost, the cost
+        /// the opponent's slot shows; with less vigour it is refused), and hands the opponent's
+        /// team to the client, which runs the fight.
         /// </summary>
         [Serves(OutCodes.ArenaFightMatch2)]
         private void ArenaFightMatch2(LogicConnection _c, Packet _p)
@@ -238,10 +240,18 @@ namespace GameServer
                 _c.Reply(_p, InCodes.OpNg2, null);
                 return;
             }
+            uint cost = (uint)HeroConfig.GeneralInt("SyncArenaChallengeCost");
+            if (role.Vigour < cost)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            role.Vigour -= cost;
             role.ArenaFightsToday++;
             role.ArenaFightId++;
             role.ArenaTarget = target.PlayerId;
             store.Save();
+            _c.Notify(InCodes.UpdateVigourNotify, new UpdateVigourNotify { _value = role.Vigour });
             ArenaFightMatchOk ok = new ArenaFightMatchOk();
             ok._fight_id = role.ArenaFightId;
             ok._name = target.Name;
@@ -464,6 +474,15 @@ namespace GameServer
             }
         }
 
+        /// <summary>The reward of each of a floor's stars (RefTower star_N_RewardItemId, star_N_RewardItemNum), the first _stars.</summary>
+        private static void TowerStarsGive(PlayerStore.Role _role, Dictionary<string, string> _tower, int _stars, GainItemBatch _batch, List<int> _changed)
+        {
+            for (int star = 1; star <= _stars; star++)
+            {
+                ModesGive(_role, _tower, "star_" + star + "_RewardItemId", "star_" + star + "_RewardItemNum", _batch, _changed);
+            }
+        }
+
         /// <summary>
         /// The floor is passed with the stars the client computed; the best stars of the floor are
         /// kept. It gives what the tower window lists for the floor (RefTower): its first-pass
@@ -492,10 +511,7 @@ namespace GameServer
             {
                 ModesGive(role, tower, "firstRewardId", "firstRewardNum", ok._rewards, changed);
             }
-            for (int star = 1; star <= body._stars; star++)
-            {
-                ModesGive(role, tower, "star_" + star + "_RewardItemId", "star_" + star + "_RewardItemNum", ok._rewards, changed);
-            }
+            TowerStarsGive(role, tower, body._stars, ok._rewards, changed);
             store.Save();
             NotifyGains(_c, role, changed);
             _c.Reply(_p, InCodes.TowerFightWinOk2, ok);
@@ -513,7 +529,11 @@ namespace GameServer
             _c.Reply(_p, InCodes.OpOk, null);
         }
 
-        /// <summary>The floors passed before but not since the reset are passed again at once, with their best stars, in order.</summary>
+        /// <summary>
+        /// The floors passed before but not since the reset are passed again at once, with their
+        /// best stars, in order; each gives the rewards of those stars as RefTower lists them (the
+        /// first pass's reward was given when the floor was first won).
+        /// </summary>
         [Serves(OutCodes.TowerRequireSweep)]
         private void TowerRequireSweep(LogicConnection _c, Packet _p)
         {
@@ -524,12 +544,15 @@ namespace GameServer
                 return;
             }
             TowerRequireSweepOk ok = new TowerRequireSweepOk();
+            List<int> changed = new List<int>();
             for (int floor = 1; role.TowerBestStars.ContainsKey(floor); floor++)
             {
                 if (!role.TowerStars.ContainsKey(floor))
                 {
                     role.TowerStars[floor] = role.TowerBestStars[floor];
-                    ok._res.Add(new TowerSweepClient { _tower_id = (byte)floor });
+                    TowerSweepClient swept = new TowerSweepClient { _tower_id = (byte)floor };
+                    TowerStarsGive(role, HeroConfig.Row("RefTower", "Id", floor), role.TowerBestStars[floor], swept._rewards, changed);
+                    ok._res.Add(swept);
                 }
             }
             if (ok._res.Count == 0)
@@ -538,6 +561,7 @@ namespace GameServer
                 return;
             }
             store.Save();
+            NotifyGains(_c, role, changed);
             _c.Reply(_p, InCodes.TowerRequireSweepOk, ok);
         }
 
