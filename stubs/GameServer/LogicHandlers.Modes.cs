@@ -474,7 +474,10 @@ namespace GameServer
             }
         }
 
-        /// <summary>The reward of each of a floor's stars (RefTower star_N_RewardItemId, star_N_RewardItemNum), the first _stars.</summary>
+        /// <summary>
+        /// The rewards of a floor's first _stars stars (RefTower star_N_RewardItemId,
+        /// star_N_RewardItemNum): a won floor's and a swept floor's.
+        /// </summary>
         private static void TowerStarsGive(PlayerStore.Role _role, Dictionary<string, string> _tower, int _stars, GainItemBatch _batch, List<int> _changed)
         {
             for (int star = 1; star <= _stars; star++)
