@@ -144,5 +144,38 @@ namespace Tests.UGC
             Assert.True(war.TryGetRecord(list[0], out record));
             Assert.IsType<UGCBaseIslandLoseRecord>(record);
         }
+
+        // The castle cards' caps follow the tables (RefFloatIslandRank's castle levels 1-2, the cards'
+        // rows up to level 2): at castle level 2 a level-2 card is at its top (1) and a level-1
+        // card passes both caps to its shards (2); at castle level 1 a level-1 card waits for the
+        // castle (4).
+        [Fact]
+        public void TheCastleCardsStopAtTheTablesTopLevel()
+        {
+            city.CreateRole("keeper", "Sami");
+            city.ChangeStored("keeper", _role =>
+            {
+                _role.CastleLevel = 2;
+                _role.UgcCards = new Dictionary<int, int> { { 11, 2 }, { 12, 1 } };
+            });
+            city.Enter("keeper");
+            QueryCastle();
+            UGCCardListBiz cards = new UGCCardListBiz(UGCCardListBiz.Category.Monster);
+            UGCCardListBiz.CardInfo top, next;
+            Assert.True(cards.TryGetCardInfo(UGCCardListBiz.CardType.Monster, 11, out top));
+            Assert.True(cards.TryGetCardInfo(UGCCardListBiz.CardType.Monster, 12, out next));
+            int error;
+            Assert.False(UGCCardUpgradeBiz.CheckUpgradable(top, out error));
+            Assert.Equal(1, error);
+            Assert.False(UGCCardUpgradeBiz.CheckUpgradable(next, out error));
+            Assert.Equal(2, error);
+
+            city.ChangeStored("keeper", _role => _role.CastleLevel = 1);
+            city.Enter("keeper");
+            QueryCastle();
+            Assert.True(cards.TryGetCardInfo(UGCCardListBiz.CardType.Monster, 12, out next));
+            Assert.False(UGCCardUpgradeBiz.CheckUpgradable(next, out error));
+            Assert.Equal(4, error);
+        }
     }
 }
