@@ -315,7 +315,10 @@ namespace GameServer
             _c.Reply(_p, InCodes.ArenaFightResultWin4, win);
         }
 
-        /// <summary>A sweep beats a lower-ranked opponent at once: each run takes one of the day's fights; the ranks stay.</summary>
+        /// <summary>
+        /// A sweep beats a lower-ranked opponent at once: each run takes one of the day's fights and a
+        /// fight's vigour (SyncArenaChallengeCost); the ranks stay.
+        /// </summary>
         [Serves(OutCodes.ArenaSweepMatch2)]
         private void ArenaSweepMatch2(LogicConnection _c, Packet _p)
         {
@@ -332,8 +335,16 @@ namespace GameServer
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
             }
+            uint cost = (uint)HeroConfig.GeneralInt("SyncArenaChallengeCost") * body._times;
+            if (role.Vigour < cost)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            role.Vigour -= cost;
             role.ArenaFightsToday += body._times;
             store.Save();
+            _c.Notify(InCodes.UpdateVigourNotify, new UpdateVigourNotify { _value = role.Vigour });
             ArenaSweepMatchOk ok = new ArenaSweepMatchOk();
             for (int i = 0; i < body._times; i++)
             {
