@@ -290,6 +290,8 @@ namespace GameServer
         private readonly TcpClient client;
         private readonly NetworkStream stream;
         private readonly FightHandlers handlers;
+        // The client's address, kept while the socket is open: a closed one no longer tells it.
+        private readonly string remote;
         private readonly object sendLock = new object();
         private volatile bool open = true;
 
@@ -302,11 +304,12 @@ namespace GameServer
             client.NoDelay = true;
             stream = client.GetStream();
             handlers = _handlers;
+            remote = client.Client.RemoteEndPoint.ToString();
         }
 
         public bool Open { get { return open; } }
 
-        public string Who { get { return Player != null ? Player.Name : client.Client.RemoteEndPoint.ToString(); } }
+        public string Who { get { return Player != null ? Player.Name : remote; } }
 
         public void Run()
         {

@@ -93,6 +93,8 @@ namespace GameServer
         private readonly TcpClient client;
         private readonly NetworkStream stream;
         private readonly LogicHandlers handlers;
+        // The client's address, kept while the socket is open: a closed one no longer tells it.
+        private readonly string remote;
         private readonly object sendLock = new object();
         private byte[] sendKey = new byte[KeyLength];
         private byte[] recvKey = new byte[KeyLength];
@@ -109,9 +111,10 @@ namespace GameServer
             client.NoDelay = true;
             stream = client.GetStream();
             handlers = _handlers;
+            remote = client.Client.RemoteEndPoint.ToString();
         }
 
-        public string Who { get { return Account != null ? Account.Name : client.Client.RemoteEndPoint.ToString(); } }
+        public string Who { get { return Account != null ? Account.Name : remote; } }
 
         public void Run()
         {
