@@ -63,8 +63,10 @@ namespace Tests.Modes
                 done = false;
                 tower.TowerBeginFight(1, ok => done = ok);
                 ModesSession.Pump(() => done);
-                tower.TowerFightWin(2, ok => { }, new List<PlayerBattleData>(), new List<FightDataCheatCheck>());
-                ModesSession.Pump(() => Gold == 800);
+                // Each request waits for its own answer: the tower's requests share one callback.
+                done = false;
+                tower.TowerFightWin(2, ok => done = ok, new List<PlayerBattleData>(), new List<FightDataCheatCheck>());
+                ModesSession.Pump(() => done && Gold == 800);
                 done = false;
                 tower.TowerRequireReset(ok => done = ok);
                 ModesSession.Pump(() => done);
