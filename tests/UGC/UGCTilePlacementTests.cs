@@ -11,7 +11,7 @@ namespace Tests.UGC
     // (UGCBaseEditMap): a trap covers its anchor cell, unit_x cells along the row and unit_z cells
     // down the column; every cell must be a free trap slot, and only the anchor lifts it again.
     [Collection("Engine")]
-    public class UGCTilePlacementTests : IClassFixture<ShippedConfigData>
+    public class UGCTilePlacementTests : IClassFixture<ShippedConfigData>, System.IDisposable
     {
         const int TrapId = 71;
 
@@ -32,6 +32,14 @@ namespace Tests.UGC
                 .Invoke(Singleton<PersistentMgr>.Instance, new object[] { model });
             model.SetUGCSceneOpponentInfoList(new List<UGCSceneOpponentInfo> { new UGCSceneOpponentInfo { mPosId = 1, mMapLevel = 1 } });
             model.RequestUGCOpponentDetail(1, null);
+        }
+
+        // The trap's row leaves the table and its cache again: the castle's card list in the tests
+        // after this one reads every trap of the table.
+        public void Dispose()
+        {
+            Singleton<CatConfigDataMgr>.Instance.Execute("delete from \"RefUGCTrap\" where \"id\" = ?", CatMathUtil.UGCTrapRefDataId(TrapId, 1));
+            CatConfigDataBase<RefUGCTrap>.GetAll();
         }
 
         // 3 rows x 4 columns, index = row * 4 + column:
