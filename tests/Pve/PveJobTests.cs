@@ -47,11 +47,11 @@ namespace Tests.Pve
         }
 
         // Job 1, the mistake: a start with 2 energy of the 6 the stage takes gives the game's tip and,
-        // with no energy potion (RefGeneral EnergyPotionList) held, the offer to buy energy.
+        // with no energy potion (RefGeneral EnergyPotionList) held, the offer to buy energy; a buy in it.
         [Fact]
         public void AStartWithoutTheEnergyOffersToBuyIt()
         {
-            using (new PveSession(data, r => { r.Energy = 2; }))
+            using (PveSession session = new PveSession(data, r => { r.Energy = 2; }))
             {
                 // The shipped English text, as the start loads it (the box's buttons need theirs).
                 foreach (Dictionary<string, string> row in D2TableMgr.LoadTableByText("language_EN", data.TextTable("language_EN"), 2, 3).Values)
@@ -66,6 +66,19 @@ namespace Tests.Pve
                 PveSession.Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("ConfirmCancelWin"));
                 Assert.Equal("Not enough energy. Buy more?", PveSession.Text("ConfirmCancelWin", "Go_MessageBox/Txt_Content"));
                 Assert.False(Singleton<UIWindowController>.Instance.IsWindowOpened("TeamEditWin"));
+
+                // Confirmed: the purchase window (ItemPurchaseBiz over the convenient shop's good
+                // 4001) shows the good (60 energy), its price (20 diamonds) and the buys left (5 of
+                // 5); a buy raises the energy by 60 and takes the diamonds.
+                PveSession.Click("ConfirmCancelWin", "Go_MessageBox/Go_ButtonGrid/Btn_Ensure");
+                PveSession.Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("ResourcePurchaseWin"));
+                PveSession.Settle();
+                Assert.Equal("60", PveSession.Text("ResourcePurchaseWin", "Go_Purchase/Go_Purchase/Txt_Num"));
+                Assert.Equal("20", PveSession.Text("ResourcePurchaseWin", "Go_Purchase/Go_BtnLayout/Go_Purchase/Go_Item/Txt_Num"));
+                Assert.Contains(">5</color><color=#FFFFFF>/</color><color=#00FF42>5<", PveSession.Text("ResourcePurchaseWin", "Go_Purchase/Go_Limit/Txt_Num"));
+                PveSession.Click("ResourcePurchaseWin", "Go_Purchase/Go_BtnLayout/Go_Purchase/Btn_Purchase");
+                PveSession.Pump(() => Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Energy) == 62);
+                Assert.Equal(80u, session.StoredRole().Diamond);
             }
         }
 
