@@ -795,8 +795,8 @@ namespace GameServer
             PlayerStore.Role role = _c.Role;
             NewDay(role, guild);
             int t = body._bless_type - 1;
-            List<int> costs = GeneralList("GuildPrayCostQuantity");
-            List<int> costItems = GeneralList("GuildPrayCostType");
+            List<int> costs = UgcData.GeneralList("GuildPrayCostQuantity").ConvertAll(int.Parse);
+            List<int> costItems = UgcData.GeneralList("GuildPrayCostType").ConvertAll(int.Parse);
             Dictionary<string, string> gains = HeroConfig.Row("RefGuildGoddess", "id", guild.GodLevel * 10 + body._bless_type);
             if (t >= costs.Count || t >= costItems.Count || gains == null || role.MyBlessTimes >= HeroConfig.GeneralInt("GuildPrayLimit")
                 || Held(role, costItems[t]) < costs[t])
@@ -831,12 +831,7 @@ namespace GameServer
             GuildLog(guild, PlayerStore.LogPray, role.Name);
 
             GuildBlessOk ok = new GuildBlessOk();
-            List<int> items = HeroConfig.IntList(gains, "itemID");
-            List<int> counts = HeroConfig.IntList(gains, "itemQuantity");
-            for (int i = 0; i < items.Count && i < counts.Count; i++)
-            {
-                Give(role, items[i], (uint)counts[i], ok._gain_item_batch, changed);
-            }
+            GiveListed(role, gains, "itemID", "itemQuantity", ok._gain_item_batch, changed);
             store.Save();
             ok._god_today_exp = guild.GodTodayExp;
             ok._god_exp_add = godExp;
@@ -869,14 +864,9 @@ namespace GameServer
             _c.Role.BlessAwardProgress++;
             // The chest's items as the prayer window lists them (RefGuildLevel of the guild's level).
             Dictionary<string, string> level = HeroConfig.Row("RefGuildLevel", "level", guild.Level);
-            List<int> items = HeroConfig.IntList(level, "chest_" + _c.Role.BlessAwardProgress + "_item");
-            List<int> counts = HeroConfig.IntList(level, "chest_" + _c.Role.BlessAwardProgress + "_itemQuantity");
             GuildGetBlessAwardOk ok = new GuildGetBlessAwardOk { _new_progress = (uint)_c.Role.BlessAwardProgress };
             List<int> changed = new List<int>();
-            for (int i = 0; i < items.Count && i < counts.Count; i++)
-            {
-                Give(_c.Role, items[i], (uint)counts[i], ok._gain_item_batch, changed);
-            }
+            GiveListed(_c.Role, level, "chest_" + _c.Role.BlessAwardProgress + "_item", "chest_" + _c.Role.BlessAwardProgress + "_itemQuantity", ok._gain_item_batch, changed);
             NotifyGains(_c, _c.Role, changed);
             _c.Reply(_p, InCodes.GuildGetBlessAwardOk, ok);
         }

@@ -142,19 +142,13 @@ namespace GameServer
             return ladder;
         }
 
-        /// <summary>A RefGeneral value that is a list of numbers ("a;b;c").</summary>
-        private static List<int> GeneralList(string _key)
-        {
-            return HeroConfig.IntList(HeroConfig.Rows("general").Find(r => HeroConfig.Text(r, "Key") == _key), "Value");
-        }
-
         /// <summary>The server's own fighter at a rank (kept nowhere: its record and rank change go with it).</summary>
         private static PlayerStore.Role ArenaFighter(uint _rank)
         {
             PlayerStore.Role fighter = new PlayerStore.Role { PlayerId = _rank, ArenaRank = _rank };
             string name = NameParts[_rank % NameParts.Length] + NameParts[_rank / NameParts.Length % NameParts.Length];
             fighter.Name = char.ToUpperInvariant(name[0]) + name.Substring(1);
-            List<int> heroes = GeneralList("HeroList");
+            List<int> heroes = UgcData.GeneralList("HeroList").ConvertAll(int.Parse);
             if (heroes.Count > 0)
             {
                 fighter.RoleHeroId = heroes[(int)(_rank % heroes.Count)];
@@ -474,17 +468,6 @@ namespace GameServer
             _c.Reply(_p, InCodes.OpOk, null);
         }
 
-        /// <summary>Gives the items and counts of two columns of a config row (lists of the same length).</summary>
-        private static void ModesGive(PlayerStore.Role _role, Dictionary<string, string> _row, string _items, string _counts, GainItemBatch _batch, List<int> _changed)
-        {
-            List<int> items = HeroConfig.IntList(_row, _items);
-            List<int> counts = HeroConfig.IntList(_row, _counts);
-            for (int i = 0; i < items.Count && i < counts.Count; i++)
-            {
-                Give(_role, items[i], (uint)counts[i], _batch, _changed);
-            }
-        }
-
         /// <summary>
         /// The rewards of a floor's first _stars stars (RefTower star_N_RewardItemId,
         /// star_N_RewardItemNum): a won floor's and a swept floor's.
@@ -493,7 +476,7 @@ namespace GameServer
         {
             for (int star = 1; star <= _stars; star++)
             {
-                ModesGive(_role, _tower, "star_" + star + "_RewardItemId", "star_" + star + "_RewardItemNum", _batch, _changed);
+                GiveListed(_role, _tower, "star_" + star + "_RewardItemId", "star_" + star + "_RewardItemNum", _batch, _changed);
             }
         }
 
@@ -523,7 +506,7 @@ namespace GameServer
             List<int> changed = new List<int>();
             if (best == 0)
             {
-                ModesGive(role, tower, "firstRewardId", "firstRewardNum", ok._rewards, changed);
+                GiveListed(role, tower, "firstRewardId", "firstRewardNum", ok._rewards, changed);
             }
             TowerStarsGive(role, tower, body._stars, ok._rewards, changed);
             store.Save();
@@ -627,7 +610,7 @@ namespace GameServer
             // The reward the window's list shows for the star count (RefTowerStarReward).
             GainItemBatch batch = new GainItemBatch();
             List<int> changed = new List<int>();
-            ModesGive(role, HeroConfig.Row("RefTowerStarReward", "Id", body._stars), "reward", "quanlity", batch, changed);
+            GiveListed(role, HeroConfig.Row("RefTowerStarReward", "Id", body._stars), "reward", "quanlity", batch, changed);
             store.Save();
             NotifyGains(_c, role, changed);
             TowerQueryGainStarRewardOk ok = new TowerQueryGainStarRewardOk();

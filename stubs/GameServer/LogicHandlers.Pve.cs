@@ -97,12 +97,7 @@ namespace GameServer
                 Give(_role, GoldItem, (uint)HeroConfig.Int(row, "Gold"), batch, _changed);
             }
             Dictionary<string, string> reward = HeroConfig.Row("RefReward", "Id", HeroConfig.Int(row, _first ? "fistPassRewardId" : "rewardId"));
-            List<int> items = HeroConfig.IntList(reward, "ItemList");
-            List<int> counts = HeroConfig.IntList(reward, "ItemCountMinList");
-            for (int i = 0; i < items.Count && i < counts.Count; i++)
-            {
-                Give(_role, items[i], (uint)counts[i], batch, _changed);
-            }
+            GiveListed(_role, reward, "ItemList", "ItemCountMinList", batch, _changed);
             AddTeamExp(_role, HeroConfig.Int(row, "teamExp"));
             return batch;
         }

@@ -198,6 +198,17 @@ namespace GameServer
             }
         }
 
+        /// <summary>Gives the items and counts of two columns of a config row (lists of the same length).</summary>
+        private static void GiveListed(PlayerStore.Role _role, Dictionary<string, string> _row, string _items, string _counts, GainItemBatch _batch, List<int> _changed)
+        {
+            List<int> items = HeroConfig.IntList(_row, _items);
+            List<int> counts = HeroConfig.IntList(_row, _counts);
+            for (int i = 0; i < items.Count && i < counts.Count; i++)
+            {
+                Give(_role, items[i], (uint)counts[i], _batch, _changed);
+            }
+        }
+
         /// <summary>Gives an item: a hero card gives its hero (its shards when the hero is owned), the rest count up.</summary>
         private static void Give(PlayerStore.Role _role, int _item, uint _count, GainItemBatch _batch, List<int> _changed)
         {
@@ -581,12 +592,7 @@ namespace GameServer
             Change(role, DiamondItem, -price, changed);
             role.VipGifts.Add(body._vip_level);
             GainItemBatch gift = new GainItemBatch();
-            List<int> items = HeroConfig.IntList(vip, "giftItem");
-            List<int> counts = HeroConfig.IntList(vip, "giftNum");
-            for (int i = 0; i < items.Count && i < counts.Count; i++)
-            {
-                Give(role, items[i], (uint)counts[i], gift, changed);
-            }
+            GiveListed(role, vip, "giftItem", "giftNum", gift, changed);
             NotifyGains(_c, role, changed);
             _c.Reply(_p, InCodes.GainItemBatch, gift);
         }

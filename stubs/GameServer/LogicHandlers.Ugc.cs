@@ -856,12 +856,7 @@ namespace GameServer
             role.Petroleum = (uint)Math.Max(0, role.Petroleum - HeroConfig.Int(row, "winCost"));
             UgcAttackResIslandWinOk ok = new UgcAttackResIslandWinOk();
             List<int> changed = new List<int>();
-            List<int> items = HeroConfig.IntList(row, "defeatRewardList");
-            List<int> counts = HeroConfig.IntList(row, "defeatRewardNum");
-            for (int i = 0; i < items.Count && i < counts.Count; i++)
-            {
-                Give(role, items[i], (uint)counts[i], ok._gain_item_batch, changed);
-            }
+            GiveListed(role, row, "defeatRewardList", "defeatRewardNum", ok._gain_item_batch, changed);
             AddTeamExp(role, oil * HeroConfig.GeneralInt("ugcTeamExp"));
             NotifyStageGains(_c, changed);
             _c.Reply(_p, InCodes.UgcAttackResIslandWinOk, ok);
