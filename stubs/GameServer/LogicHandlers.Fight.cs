@@ -4,7 +4,8 @@
 // the world boss closed outside the settings' DuelistHours and WorldBossHours); a mode's begin
 // request (DuelistBeginFight, WorldBossBeginFight, FreePvPBeginFight) puts the role in the mode's
 // queue (the duel's spends RefGeneral VigorDuelistAttackCost vigour), and the players queued
-// together (or, for a duelist who waits alone, a stored role the server places as the opponent) go
+// together (or, for a duelist who waits alone, a stored role the server places as the opponent, or
+// with none stored one of the arena's fighters) go
 // into one fight on the fight server: each connected player gets EnterBattleFieldNotify with the
 // fight server's address and its place and token. A boss challenge room's leader begins its fight
 // (Boss2BeginFight): the room's members against the room's boss on the boss's map. When the fight
@@ -561,12 +562,9 @@ namespace GameServer
                         }
                         else
                         {
-                            // No one else came: the server places the stored role closest in score.
-                            PlayerStore.Role opponent = Opponent(roles[0]);
-                            if (opponent != null)
-                            {
-                                players.Add(FightPlayerOf(opponent, 2, false));
-                            }
+                            // No one else came: the server places the stored role closest in score,
+                            // or, with none stored, one of its own fighters as the arena does.
+                            players.Add(FightPlayerOf(Opponent(roles[0]) ?? ArenaFighter(1), 2, false));
                         }
                         // The two sides face each other.
                         players[0].Z = -5f;

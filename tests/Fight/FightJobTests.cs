@@ -316,6 +316,31 @@ namespace Tests.Fight
             }
         }
 
+        // A duel on a server where no other role is stored: the server places one of its own
+        // fighters, as the arena does, so the fight opens with an opponent.
+        [Fact]
+        public void ADuelAloneOnANewServerMeetsTheServersFighter()
+        {
+            try
+            {
+                using (ModesSession session = new ModesSession(data, role => role.Vigour = 30))
+                {
+                    StartFight();
+                    session.Settings.FightMatchSeconds = 0;
+                    Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.Duelist;
+                    Model<DuelistModel>().JoinFightQueue();
+                    Pump(() => DungeonStage.stageData != null);
+                    List<NetPlayerInfo> others;
+                    Assert.True(Singleton<NetBattleMgr>.Instance.OtherNetPlayers(out others));
+                    Assert.Single(others);
+                }
+            }
+            finally
+            {
+                EndFight();
+            }
+        }
+
         // The guild war's fight stage names itself: its window's stage text is the fight's (plan
         // stage 2 of RefGuildWarStage), not the sign-up's.
         [Fact]
