@@ -328,6 +328,7 @@ namespace Tests.Fight
                     StartFight();
                     session.Settings.FightMatchSeconds = 0;
                     Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.Duelist;
+                    DungeonStage.stageData = null;
                     Model<DuelistModel>().JoinFightQueue();
                     Pump(() => DungeonStage.stageData != null);
                     List<NetPlayerInfo> others;
