@@ -447,6 +447,7 @@ namespace GameServer
         {
             lock (store.Lock)
             {
+                GuildWarRecord(_red, _blue, false, false);
                 GuildFightOverNotify over = new GuildFightOverNotify { _squad_id = (byte)_squad, _win = false };
                 foreach (LogicConnection c in InWorld())
                 {

@@ -1,13 +1,17 @@
 // Stand-in for the game's logic server: the guild's requests, plainly from the guild data
 // (PlayerStore.Guild.cs). A role creates a guild (paying its diamonds) or asks to join one; the
 // leader and vice leaders accept or refuse; members are appointed, kicked, leave (the last one
-// disbands the guild); the leader edits the name, badge, job names, notice, declaration and join
-// condition. The log, the chat, the goddess prayer and its chests, the gift chest, the hero shard help, the guild
+// disbands the guild); a member takes the lead from a leader away RefGeneral guildLeaderOfflineTime
+// seconds; the leader edits the name, badge, job names, notice, declaration and join condition and
+// buys skill badges with the fund. The log, the chat, the goddess prayer and its chests, the gift chest, the hero shard help, the guild
 // and member skills, and the guild war's sign-up are kept and returned as they are. What a member
 // does that the others see goes to the members in the world as the game's notifies (a join or a
 // refusal to the one who asked, a kick to the one kicked). The guild skills a role learned go into
 // its EnterWorld snapshot, its guild medals follow as a currency notify. A prayer chest gives the
-// items of the guild level's RefGuildLevel row.
+// items of the guild level's RefGuildLevel row, and each member a gift (RefGuildGiftEvent 1, a guild
+// chest opened); an opened gift gives RefGuildGift's reward and puts its fragments in the guild's
+// chest, which, full, opens and gives each member a gift again. The war's fights are its records, and
+// the guilds signed up stand by the fights they won.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -112,6 +116,7 @@ namespace GameServer
                 _guild.BlessDay = today;
                 _guild.BlessTimes = 0;
                 _guild.GodTodayExp = 0;
+                _guild.MedalExchanges = 0;
                 foreach (PlayerStore.GuildMember m in _guild.Members)
                 {
                     m.DailyContrib = 0;
@@ -224,6 +229,8 @@ namespace GameServer
             ok._max_members = (ushort)MaxMembers(guild);
             ok._fund = guild.Fund;
             ok._skill_medal = guild.SkillMedal;
+            NewDay(_c.Role, guild);
+            ok._skill_medal_exchange_count = (uint)guild.MedalExchanges;
             List<LogicConnection> online = InWorld();
             foreach (PlayerStore.GuildMember m in guild.Members)
             {
@@ -589,6 +596,30 @@ namespace GameServer
             }
             Ok(_c, _p);
         }
+
+        /// <summary>
+        /// A member takes the lead from a leader out of the world for RefGeneral guildLeaderOfflineTime
+        /// seconds since it last asked anything of its guild; the leader becomes a normal member, as the
+        /// client sets them, and the members hear it by the log.
+        /// </summary>
+        [Serves(OutCodes.GuildAccuseLeader)]
+        private void GuildAccuseLeader(LogicConnection _c, Packet _p)
+        {
+            PlayerStore.Guild guild = GuildOf(_c);
+            PlayerStore.GuildMember leader = guild == null ? null : guild.Members.Find(m => m.Job == 1);
+            PlayerStore.Role leaderRole = leader == null ? null : store.FindRole(leader.PlayerId);
+            if (leaderRole == null || leader.PlayerId == _c.Role.PlayerId || InWorld(leader.PlayerId) != null
+                || Now - Math.Max(leaderRole.GuildLastSeen, leader.JoinTime) < HeroConfig.GeneralInt("guildLeaderOfflineTime"))
+            {
+                Ng(_c, _p);
+                return;
+            }
+            leader.Job = 4;
+            MemberOf(guild, _c.Role.PlayerId).Job = 1;
+            Log.Info(string.Format("logic: {0} takes the lead of guild {1} from {2}", _c.Who, guild.Name, leaderRole.Name));
+            GuildLog(guild, PlayerStore.LogLeader, _c.Role.Name);
+            Ok(_c, _p);
+        }
         #endregion
 
         #region What the leader edits
@@ -867,13 +898,17 @@ namespace GameServer
             GuildGetBlessAwardOk ok = new GuildGetBlessAwardOk { _new_progress = (uint)_c.Role.BlessAwardProgress };
             List<int> changed = new List<int>();
             GiveListed(_c.Role, level, "chest_" + _c.Role.BlessAwardProgress + "_item", "chest_" + _c.Role.BlessAwardProgress + "_itemQuantity", ok._gain_item_batch, changed);
+            GiveGuildGifts(guild, _c.Role, null);
             NotifyGains(_c, _c.Role, changed);
             _c.Reply(_p, InCodes.GuildGetBlessAwardOk, ok);
         }
         #endregion
 
         #region Gifts
-        /// <summary>The guild's gift chest and its gifts (none come to a guild of this server yet: no deed of the stand-in gives one).</summary>
+        /// <summary>RefGuildGiftEvent: the gift of a guild chest opened (GuildGiftSource.GuildChestOpen).</summary>
+        private const int GiftOfChestOpened = 1;
+
+        /// <summary>The guild's gift chest and the member's gifts.</summary>
         [Serves(OutCodes.GuildQueryGifts)]
         private void GuildQueryGifts(LogicConnection _c, Packet _p)
         {
@@ -888,11 +923,111 @@ namespace GameServer
             ok._chest_exp = guild.ChestExp;
             ok._curr_chest_id = (ushort)guild.ChestId;
             ok._chest_shard = guild.ChestShard;
-            foreach (PlayerStore.GuildGiftEntry gift in guild.Gifts)
+            foreach (PlayerStore.GuildGiftEntry gift in MemberOf(guild, _c.Role.PlayerId).Gifts)
             {
                 ok._gift_set.Add(new NetClient.GuildGift { _from_type = (ushort)gift.FromType, _from_value = gift.FromValue, _player_name = gift.PlayerName });
             }
             _c.Reply(_p, InCodes.GuildQueryGiftsOk, ok);
+        }
+
+        /// <summary>
+        /// A member opened a guild chest: each member gets a gift from it; the members in the world
+        /// hear it (GuildGainGiftNotify), but for _quiet, who is told in its own reply.
+        /// </summary>
+        private void GiveGuildGifts(PlayerStore.Guild _guild, PlayerStore.Role _opener, PlayerStore.Role _quiet)
+        {
+            foreach (PlayerStore.GuildMember m in _guild.Members)
+            {
+                m.Gifts.Add(new PlayerStore.GuildGiftEntry { FromType = GiftOfChestOpened, FromValue = _opener.PlayerId, PlayerName = _opener.Name });
+                LogicConnection c = _quiet != null && m.PlayerId == _quiet.PlayerId ? null : InWorld(m.PlayerId);
+                if (c != null)
+                {
+                    c.Notify(InCodes.GuildGainGiftNotify, new GuildGainGiftNotify { _type = 1 });
+                }
+            }
+        }
+
+        /// <summary>
+        /// Opens a gift of the member: the reward of its RefGuildGift row (RefReward's items), its
+        /// fragments in the guild's chest, which levels up by RefGuildChestLevel and, holding its
+        /// RefGuildChest row's fragments, opens: each member gets a gift (the opener's in _newGifts).
+        /// </summary>
+        private void OpenGuildGift(PlayerStore.Guild _guild, PlayerStore.Role _role, PlayerStore.GuildGiftEntry _gift, GainItemBatch _batch, List<int> _changed, List<ushort> _newGifts)
+        {
+            MemberOf(_guild, _role.PlayerId).Gifts.Remove(_gift);
+            Dictionary<string, string> gift = HeroConfig.Row("RefGuildGift", "id", HeroConfig.Int(HeroConfig.Row("RefGuildGiftEvent", "id", _gift.FromType), "giftId"));
+            GiveListed(_role, HeroConfig.Row("RefReward", "Id", HeroConfig.Int(gift, "rewardId")), "ItemList", "ItemCountMinList", _batch, _changed);
+            _guild.ChestExp += PlayerStore.GuildGiftFragments;
+            _guild.ChestShard += PlayerStore.GuildGiftFragments;
+            int need = HeroConfig.Int(HeroConfig.Row("RefGuildChestLevel", "id", _guild.ChestLevel), "fragmentRequirement");
+            if (_guild.ChestExp >= need && HeroConfig.Row("RefGuildChestLevel", "id", _guild.ChestLevel + 1) != null)
+            {
+                _guild.ChestExp -= (uint)need;
+                _guild.ChestLevel++;
+            }
+            need = HeroConfig.Int(HeroConfig.Row("RefGuildChest", "id", _guild.ChestId), "fragmentRequirement");
+            if (need > 0 && _guild.ChestShard >= need)
+            {
+                _guild.ChestShard -= (uint)need;
+                GiveGuildGifts(_guild, _role, _role);
+                _newGifts.Add(GiftOfChestOpened);
+            }
+        }
+
+        /// <summary>OpNg2 1: not in a guild; 2: no such gift.</summary>
+        [Serves(OutCodes.GuildOpenGift)]
+        private void GuildOpenGift(LogicConnection _c, Packet _p)
+        {
+            GuildOpenGift body = LogicConnection.Unpack<GuildOpenGift>(_p);
+            PlayerStore.Guild guild = GuildOf(_c);
+            if (guild == null || body == null)
+            {
+                Ng2(_c, _p, 1);
+                return;
+            }
+            PlayerStore.GuildGiftEntry gift = MemberOf(guild, _c.Role.PlayerId).Gifts.Find(g => g.FromType == body._from_type && g.FromValue == body._from_value);
+            if (gift == null)
+            {
+                Ng2(_c, _p, 2);
+                return;
+            }
+            GuildOpenGiftOk ok = new GuildOpenGiftOk();
+            List<int> changed = new List<int>();
+            OpenGuildGift(guild, _c.Role, gift, ok._gain_item_batch, changed, ok._new_gift_from_type_set);
+            ok._fragment = PlayerStore.GuildGiftFragments;
+            ok._chest_level = (byte)guild.ChestLevel;
+            ok._chest_exp = guild.ChestExp;
+            ok._curr_chest_id = (uint)guild.ChestId;
+            ok._chest_shard = guild.ChestShard;
+            NotifyGains(_c, _c.Role, changed);
+            _c.Reply(_p, InCodes.GuildOpenGiftOk, ok);
+        }
+
+        /// <summary>Opens each gift the member had when it asked; OpNg when it has none.</summary>
+        [Serves(OutCodes.GuildOpenGiftsOneKey)]
+        private void GuildOpenGiftsOneKey(LogicConnection _c, Packet _p)
+        {
+            PlayerStore.Guild guild = GuildOf(_c);
+            List<PlayerStore.GuildGiftEntry> gifts = guild == null ? null : MemberOf(guild, _c.Role.PlayerId).Gifts.ToList();
+            if (gifts == null || gifts.Count == 0)
+            {
+                Ng(_c, _p);
+                return;
+            }
+            GuildOpenGiftsOneKeyOk ok = new GuildOpenGiftsOneKeyOk();
+            List<int> changed = new List<int>();
+            foreach (PlayerStore.GuildGiftEntry gift in gifts)
+            {
+                GuildGiftsRewadList reward = new GuildGiftsRewadList { _from_type = (ushort)gift.FromType, _from_value = gift.FromValue, _fragment = PlayerStore.GuildGiftFragments };
+                OpenGuildGift(guild, _c.Role, gift, reward._gain_item_batch, changed, ok._new_gift_from_type_set);
+                ok._gain_rewards.Add(reward);
+            }
+            ok._chest_level = (byte)guild.ChestLevel;
+            ok._chest_exp = guild.ChestExp;
+            ok._curr_chest_id = (uint)guild.ChestId;
+            ok._chest_shard = guild.ChestShard;
+            NotifyGains(_c, _c.Role, changed);
+            _c.Reply(_p, InCodes.GuildOpenGiftsOneKeyOk, ok);
         }
         #endregion
 
@@ -1063,6 +1198,40 @@ namespace GameServer
             NotifyCurrencies(_c, _c.Role);
             NotifyGuildMedal(_c, _c.Role);
         }
+
+        /// <summary>
+        /// The leader turns guild fund into skill badges, RefGeneral guildMoneyExchangeRate fund a badge,
+        /// up to the day's limit (guildMoneyExchangeDailyLimitDef, or the value of the guild's skill 10's
+        /// RefGuildSkill row once studied); the members hear the fund and the badges.
+        /// </summary>
+        [Serves(OutCodes.GuildSkillMedalExchange)]
+        private void GuildSkillMedalExchange(LogicConnection _c, Packet _p)
+        {
+            GuildSkillMedalExchange body = LogicConnection.Unpack<GuildSkillMedalExchange>(_p);
+            PlayerStore.Guild guild = ManagedGuild(_c, 1);
+            if (guild == null || body == null || body._quantity == 0)
+            {
+                Ng(_c, _p);
+                return;
+            }
+            NewDay(_c.Role, guild);
+            int level;
+            guild.Skills.TryGetValue(10, out level);
+            int limit = level == 0 ? HeroConfig.GeneralInt("guildMoneyExchangeDailyLimitDef") : HeroConfig.Int(HeroConfig.Row("RefGuildSkill", "id", 10 * 100 + level), "value");
+            long cost = (long)body._quantity * HeroConfig.GeneralInt("guildMoneyExchangeRate");
+            if (guild.MedalExchanges + body._quantity > limit || guild.Fund < cost)
+            {
+                Ng(_c, _p);
+                return;
+            }
+            guild.Fund -= (uint)cost;
+            guild.SkillMedal += body._quantity;
+            guild.MedalExchanges += (int)body._quantity;
+            store.Save();
+            _c.Reply(_p, InCodes.GuildSkillMedalExchangeOk, new GuildSkillMedalExchangeOk { _final_quantity = guild.SkillMedal });
+            NotifyMembers(guild, InCodes.GuildFundChangeNotify, new GuildFundChangeNotify { _value = guild.Fund });
+            NotifyMembers(guild, InCodes.GuildSkillMedalChangeNotify, new GuildSkillMedalChangeNotify { _value = guild.SkillMedal });
+        }
         #endregion
 
         #region Guild war: the sign-up
@@ -1142,6 +1311,61 @@ namespace GameServer
         private static int SecondsToWeekEnd()
         {
             return (int)(ThisWeek() + 7 * 24 * 3600 - DateTimeOffset.Now.ToUnixTimeSeconds());
+        }
+        #endregion
+
+        #region Guild war: records and standings
+        /// <summary>A squad's fight is over: it is kept as a record of the war's fight stage (RefGuildWarStage 2). Callers hold store.Lock.</summary>
+        private void GuildWarRecord(PlayerStore.Guild _red, PlayerStore.Guild _blue, bool _redWon, bool _blueWon)
+        {
+            store.GuildWarRecords.Add(new PlayerStore.GuildWarRecord
+            {
+                Id = (uint)store.GuildWarRecords.Count + 1, Stage = 2, RedId = _red.Id, BlueId = _blue.Id, RedName = _red.Name, BlueName = _blue.Name, RedWon = _redWon, BlueWon = _blueWon,
+            });
+            store.Save();
+        }
+
+        /// <summary>The war's fights, the first first, each "red:blue" by the side that won.</summary>
+        [Serves(OutCodes.GuildFightRecordList)]
+        private void GuildFightRecordList(LogicConnection _c, Packet _p)
+        {
+            if (GuildOf(_c) == null)
+            {
+                Ng(_c, _p);
+                return;
+            }
+            GuildFightRecordListOk ok = new GuildFightRecordListOk();
+            foreach (PlayerStore.GuildWarRecord r in store.GuildWarRecords)
+            {
+                ok._list.Add(new NetClient.GuildFightRecord
+                {
+                    _event_id = r.Id, _stage = (byte)r.Stage, _red_name = r.RedName, _blue_name = r.BlueName, _result = (r.RedWon ? 1 : 0) + ":" + (r.BlueWon ? 1 : 0),
+                });
+            }
+            _c.Reply(_p, InCodes.GuildFightRecordListOk, ok);
+        }
+
+        /// <summary>The guilds signed up this week by the fights they won: rows [order, id, name, 0, 0, 0, wins].</summary>
+        [Serves(OutCodes.GuildFightRankList)]
+        private void GuildFightRankList(LogicConnection _c, Packet _p)
+        {
+            if (GuildOf(_c) == null)
+            {
+                Ng(_c, _p);
+                return;
+            }
+            List<PlayerStore.Guild> ranked = WarEnrolled().OrderByDescending(WarWins).ToList();
+            List<string> rows = new List<string>();
+            for (int i = 0; i < ranked.Count; i++)
+            {
+                rows.Add(string.Format("[{0},{1},{2},0,0,0,{3}]", i + 1, ranked[i].Id, System.Text.Json.JsonSerializer.Serialize(ranked[i].Name), WarWins(ranked[i])));
+            }
+            _c.Reply(_p, InCodes.GuildFightRankListOk, new GuildFightRankListOk { _data_json = "[" + string.Join(",", rows) + "]" });
+        }
+
+        private int WarWins(PlayerStore.Guild _guild)
+        {
+            return store.GuildWarRecords.Count(r => (r.RedId == _guild.Id && r.RedWon) || (r.BlueId == _guild.Id && r.BlueWon));
         }
         #endregion
     }

@@ -1,7 +1,8 @@
 // Stand-in for the game's servers: the guild area's data. Guilds are server-wide (Data.Guilds):
 // their name, badge, level and exp, notice, declaration, join condition, job names, fund and skill
 // medals, members (by player id, with their job and contribution), the join requests waiting, the
-// log, the chat, the goddess prayer, the gift chest and the hero shard help requests. A role keeps what is its own:
+// log, the chat, the goddess prayer, the gift chest, the day's skill badge exchanges and the hero shard help
+// requests; a member its gifts. The guild war's fights are kept as its records. A role keeps what is its own:
 // when it may join a guild again, its guild skill levels and the day's prayer and donation counts.
 // The few numbers the server's rules need (costs, level thresholds) are the server's copy of the
 // config rows the client shows them from (RefGeneral, RefGuildLevel, RefGuildSkill,
@@ -26,6 +27,8 @@ namespace GameServer
         public const int GuildSkillFundCost = 10;
         public const int GuildSkillGoldCost = 100;
         public const uint GuildSkillMedalCost = 10;
+        /// <summary>The fragments an opened gift puts in the guild's chest.</summary>
+        public const int GuildGiftFragments = 1;
         /// <summary>Guild log types (RefGuildLog rows).</summary>
         public const int LogCreate = 1, LogJoin = 2, LogLeave = 3, LogKick = 4, LogVice = 5, LogElite = 6, LogNormal = 7, LogLeader = 8, LogPray = 9;
 
@@ -61,12 +64,13 @@ namespace GameServer
             public int BlessTimes;
             public int BlessDay;
             public long CreateTime;
-            /// <summary>The guild's gift chest (RefGuildChestLevel) and the chest it is opening (RefGuildChest), and the gifts its members' deeds gave it.</summary>
+            /// <summary>The guild's gift chest (RefGuildChestLevel) and the chest it is opening (RefGuildChest).</summary>
             public int ChestLevel = 1;
             public uint ChestExp;
             public int ChestId = 1;
             public uint ChestShard;
-            public List<GuildGiftEntry> Gifts = new List<GuildGiftEntry>();
+            /// <summary>The skill badges the leader bought with the fund on the day BlessDay counts for.</summary>
+            public int MedalExchanges;
             /// <summary>The week the guild signed up for the guild war (the Unix second of its Monday).</summary>
             public long WarWeek;
         }
@@ -79,14 +83,29 @@ namespace GameServer
             public uint DailyContrib;
             public uint WeeklyContrib;
             public long JoinTime;
+            /// <summary>The gifts the member got and has not opened.</summary>
+            public List<GuildGiftEntry> Gifts = new List<GuildGiftEntry>();
         }
 
-        /// <summary>A gift the guild got: its source (RefGuildGiftEvent), the source's value and the member it came from.</summary>
+        /// <summary>A gift a member got: its source (RefGuildGiftEvent id), the source's value (the player id of the member whose deed gave it) and that member's name.</summary>
         public class GuildGiftEntry
         {
             public int FromType;
             public uint FromValue;
             public string PlayerName = string.Empty;
+        }
+
+        /// <summary>A guild war fight the server ran: its number, the war stage (RefGuildWarStage) and the two sides, and which side won.</summary>
+        public class GuildWarRecord
+        {
+            public uint Id;
+            public int Stage;
+            public uint RedId;
+            public uint BlueId;
+            public string RedName = string.Empty;
+            public string BlueName = string.Empty;
+            public bool RedWon;
+            public bool BlueWon;
         }
 
         public class GuildRequest
@@ -142,9 +161,12 @@ namespace GameServer
             public uint NextGuildId = 1;
             public uint NextGuildHelpId = 1;
             public List<Guild> Guilds = new List<Guild>();
+            public List<GuildWarRecord> GuildWarRecords = new List<GuildWarRecord>();
         }
 
         public List<Guild> Guilds { get { return data.Guilds; } }
+
+        public List<GuildWarRecord> GuildWarRecords { get { return data.GuildWarRecords; } }
 
         public Guild NewGuild(string _name, int _icon)
         {

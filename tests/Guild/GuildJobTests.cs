@@ -156,7 +156,7 @@ namespace Tests.Guild
         // Job 3: the goddess prayer costs 100 gold and counts for the day (the guild's prayers, the
         // member's own, the goddess's exp); the day's limit is one, so a second prayer is refused.
         // The guild's first prayer of the day opens the first prayer chest. A guild chat line is
-        // kept in the guild channel; the guild's gift chest is at level 1 with no gift waiting;
+        // kept in the guild channel; the guild's gift chest is at level 1 with the prayer chest's gift waiting;
         // the guild studies a skill with the prayer's guild money and the member learns it with
         // the prayer's guild medals.
         [Fact]
@@ -183,7 +183,7 @@ namespace Tests.Guild
             GuildCultivateModel skills = GuildWorld.Model<GuildCultivateModel>();
             Assert.True(GuildWorld.Ask(skills.RequestQueryChestInfo));
             Assert.Equal(1, skills.guildChest.level);
-            Assert.False(skills.guildChestRedpoint);
+            Assert.True(skills.guildChestRedpoint);
             Assert.Equal(10, Guild.GetGuildBaseData().GuildFund);
             Assert.True(GuildWorld.Ask(_cb => skills.QueryGuildSkillStudy(1, _cb)));
             Assert.True(GuildWorld.Ask(_cb => skills.QueryGuildSkillStudyByPlayer(1, _cb)));
