@@ -742,6 +742,7 @@ namespace GameServer
                             break;
                         case EDungeonType.MeleeBattle:
                             record.Score = (int)player.Role.FreePvPScore;
+                            MeleeTaskFought(player.Role);
                             break;
                         case EDungeonType.BossInvade:
                             record.Boss = player.Role.LastBoss;

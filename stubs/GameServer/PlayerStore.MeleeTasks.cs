@@ -1,0 +1,18 @@
+// Stand-in for the game's servers: a role's melee daily tasks (RefFreePvPTask): the melee fights
+// of the day, which are every task's progress, and the tasks whose reward the role took that day.
+using System;
+using System.Collections.Generic;
+
+namespace GameServer
+{
+    public partial class PlayerStore
+    {
+        public partial class Role
+        {
+            /// <summary>The day (days since year 1, this machine's date) the two counts below are of.</summary>
+            public long MeleeTaskDay;
+            public int MeleeFightsToday;
+            public List<int> MeleeTasksGot = new List<int>();
+        }
+    }
+}
