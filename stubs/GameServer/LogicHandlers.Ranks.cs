@@ -60,7 +60,7 @@ namespace GameServer
             return _role.FreePvPScore;
         }
 
-        /// <summary>A board's roles (up to its rows) by the place they take; the asker's place is its index + 1 (0: not listed).</summary>
+        /// <summary>A role's place on a board (0: not among the rows it lists).</summary>
         private static int PlaceOf(List<PlayerStore.Role> _ranking, PlayerStore.Role _role)
         {
             int i = _ranking.IndexOf(_role);
