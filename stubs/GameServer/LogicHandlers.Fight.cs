@@ -57,7 +57,7 @@ namespace GameServer
             ok._my_score = (ushort)_c.Role.DuelistScore;
             for (int i = 0; i < ranking.Count; i++)
             {
-                ok._rank_infos.Add(new DuelistRankInfo { _rank = (ushort)(i + 1), _name = ranking[i].Name, _level = (ushort)ranking[i].Level, _score = (ushort)ranking[i].DuelistScore });
+                ok._rank_infos.Add(new DuelistRankInfo { _rank = (ushort)(i + 1), _name = ranking[i].Name, _level = (ushort)ranking[i].Level, _icon = (byte)ModesIcon(ranking[i]), _score = (ushort)ranking[i].DuelistScore });
             }
             _c.Reply(_p, InCodes.DuelistQueryRankListOk, ok);
         }
