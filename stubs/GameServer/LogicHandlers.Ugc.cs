@@ -312,6 +312,13 @@ namespace GameServer
             return _role.UgcCards;
         }
 
+        /// <summary>A card's level; 0: not owned (left out of the start cards and not activated).</summary>
+        private int UgcCardLevel(PlayerStore.Role _role, int _id)
+        {
+            int level;
+            return UgcCards(_role).TryGetValue(_id, out level) ? level : 0;
+        }
+
         /// <summary>A stored form (packed, Base64) as the game's message class; a new one when none is stored.</summary>
         private static T UgcForm<T>(string _stored) where T : IProtoBody, new()
         {
@@ -329,12 +336,13 @@ namespace GameServer
             return Convert.ToBase64String(LogicConnection.Pack(_form));
         }
 
-        /// <summary>At EnterWorld: the castle's level and experience, and the islands' prefab steps.</summary>
+        /// <summary>At EnterWorld: the castle's level and experience, the islands' prefab steps and the UGC score.</summary>
         [AfterEnterWorld]
         private void UgcCastleNotifies(LogicConnection _c, PlayerStore.Role _role)
         {
             _c.Notify(InCodes.UpdateCastleNotify, new UpdateCastleNotify { _castle_lv = (byte)_role.CastleLevel, _castle_exp = _role.CastleExp });
             _c.Notify(InCodes.UgcUpdatePrefabStepNotify, new UgcUpdatePrefabStepNotify { _base_island_step = (byte)_role.BaseIslandStep, _res_island_step = (byte)_role.ResIslandStep });
+            _c.Notify(InCodes.UgcUpdateScoreNotify, new UgcUpdateScoreNotify { _value = (uint)_role.UgcScore });
         }
 
         /// <summary>The castle, its cards and the stored defence and attack forms.</summary>
@@ -412,6 +420,158 @@ namespace GameServer
         }
 
         /// <summary>
+        /// The castle goes up a level, by the client's checks (UGCHeadquartersInfoBiz): below RefGeneral
+        /// ugcCastleMaxLevel, the level's RefFloatIslandRank CastleUpgradeExp held (it is taken) and
+        /// its teamLevelLimit reached. The client takes the new level from UpdateCastleNotify only,
+        /// so that comes before the Ok.
+        /// </summary>
+        [Serves(OutCodes.UgcRequireCastleUpgrade)]
+        private void UgcRequireCastleUpgrade(LogicConnection _c, Packet _p)
+        {
+            PlayerStore.Role role = _c.Role;
+            Dictionary<string, string> rank = role != null ? HeroConfig.Row("RefFloatIslandRank", "Id", 12000 + role.CastleLevel) : null;
+            uint cost = (uint)HeroConfig.Int(rank, "CastleUpgradeExp");
+            if (rank == null || role.CastleLevel >= HeroConfig.GeneralInt("ugcCastleMaxLevel") || role.CastleExp < cost || role.Level < HeroConfig.Int(rank, "teamLevelLimit"))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            role.CastleExp -= cost;
+            role.CastleLevel++;
+            store.Save();
+            _c.Notify(InCodes.UpdateCastleNotify, new UpdateCastleNotify { _castle_lv = (byte)role.CastleLevel, _castle_exp = role.CastleExp });
+            _c.Reply(_p, InCodes.UgcRequireCastleUpgradeOk, new UgcRequireCastleUpgradeOk { _level = (byte)role.CastleLevel, _cost_exp = cost });
+        }
+
+        /// <summary>
+        /// A card's activation (level 0) or upgrade (level 1 and up), by the client's checks
+        /// (UGCCardUpgradeBiz.CheckUpgradable): below RefGeneral ugcCastleMaxLevel and the castle's
+        /// level, each times ugcCardMaxLevelFix; the level's row (RefMosterCard, or RefUGCTrap for a
+        /// trap card) gives the shards taken (RefUgcCardId cardShardId: cardCost / shardCost) and the
+        /// gold (costNum / costGold). The card's new level, or 0 when refused.
+        /// </summary>
+        private int UgcCardStep(LogicConnection _c, int _id, bool _activate)
+        {
+            PlayerStore.Role role = _c.Role;
+            Dictionary<string, string> card = role != null ? HeroConfig.Row("RefUgcCardId", "ugcCardId", _id) : null;
+            if (card == null)
+            {
+                return 0;
+            }
+            int level = UgcCardLevel(role, _id);
+            bool trap = HeroConfig.Text(card, "cardType") == "TrapCard";
+            Dictionary<string, string> row = HeroConfig.Row(trap ? "RefUGCTrap" : "RefMosterCard", "id", _id * 100 + level);
+            int fix = HeroConfig.GeneralInt("ugcCardMaxLevelFix");
+            int shard = HeroConfig.Int(card, "cardShardId");
+            int shards = HeroConfig.Int(row, trap ? "shardCost" : "cardCost");
+            int gold = HeroConfig.Int(row, trap ? "costGold" : "costNum");
+            if (row == null || _activate != (level == 0) || level >= HeroConfig.GeneralInt("ugcCastleMaxLevel") * fix || level >= role.CastleLevel * fix
+                || Held(role, shard) < shards || role.Gold < gold)
+            {
+                return 0;
+            }
+            List<int> changed = new List<int>();
+            Change(role, shard, -shards, changed);
+            Change(role, GoldItem, -gold, changed);
+            role.UgcCards[_id] = level + 1;
+            NotifyGains(_c, role, changed);
+            return level + 1;
+        }
+
+        [Serves(OutCodes.UgcRequireActiveCard)]
+        private void UgcRequireActiveCard(LogicConnection _c, Packet _p)
+        {
+            UgcRequireActiveCard body = LogicConnection.Unpack<UgcRequireActiveCard>(_p);
+            int level = body != null ? UgcCardStep(_c, body._card_id, true) : 0;
+            if (level == 0)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            _c.Reply(_p, InCodes.UgcRequireActiveCardOk, new UgcRequireActiveCardOk { _card_id = (byte)body._card_id, _level = (byte)level });
+        }
+
+        [Serves(OutCodes.UgcRequireCardUpgrade)]
+        private void UgcRequireCardUpgrade(LogicConnection _c, Packet _p)
+        {
+            UgcRequireCardUpgrade body = LogicConnection.Unpack<UgcRequireCardUpgrade>(_p);
+            int level = body != null ? UgcCardStep(_c, body._id, false) : 0;
+            if (level == 0)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            _c.Reply(_p, InCodes.UgcRequireCardUpgradeOk, new UgcRequireCardUpgradeOk { _level = (byte)level });
+        }
+
+        /// <summary>The roles of the role's server by UGC score, highest first (the UGC rank board's order).</summary>
+        private List<PlayerStore.Role> UgcRanked(PlayerStore.Role _role)
+        {
+            List<PlayerStore.Role> roles = store.UgcAllRoles().FindAll(r => r.ServerId == _role.ServerId);
+            roles.Sort((a, b) => a.UgcScore != b.UgcScore ? b.UgcScore.CompareTo(a.UgcScore) : a.PlayerId.CompareTo(b.PlayerId));
+            return roles;
+        }
+
+        /// <summary>The UGC rank board: the server's roles by their UGC score, and the role's own place.</summary>
+        [Serves(OutCodes.UgcQueryRankList)]
+        private void UgcQueryRankList(LogicConnection _c, Packet _p)
+        {
+            if (_c.Role == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            List<PlayerStore.Role> ranked = UgcRanked(_c.Role);
+            UgcQueryRankListOk ok = new UgcQueryRankListOk();
+            ok._my_rank = (ushort)(ranked.IndexOf(_c.Role) + 1);
+            ok._my_score = (ushort)_c.Role.UgcScore;
+            for (int i = 0; i < ranked.Count; i++)
+            {
+                PlayerStore.Role r = ranked[i];
+                ok._rank_infos.Add(new DuelistRankInfo { _rank = (ushort)(i + 1), _name = r.Name, _level = (ushort)r.Level, _icon = (byte)(r.Icon != 0 ? r.Icon : r.RoleHeroId), _score = (ushort)r.UgcScore });
+            }
+            _c.Reply(_p, InCodes.UgcQueryRankListOk, ok);
+        }
+
+        /// <summary>The stored defence of the role at a place of the UGC rank board: its hero (level, star and phase, rank), waves and traps.</summary>
+        [Serves(OutCodes.UgcQueryRankDefenderFormDetail)]
+        private void UgcQueryRankDefenderFormDetail(LogicConnection _c, Packet _p)
+        {
+            UgcQueryRankDefenderFormDetail body = LogicConnection.Unpack<UgcQueryRankDefenderFormDetail>(_p);
+            List<PlayerStore.Role> ranked = body != null && _c.Role != null ? UgcRanked(_c.Role) : new List<PlayerStore.Role>();
+            if (body == null || body._rank < 1 || body._rank > ranked.Count)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            PlayerStore.Role owner = ranked[body._rank - 1];
+            UgcDefendForm form = UgcForm<UgcDefendForm>(owner.UgcDefendForm);
+            UgcQueryRankDefenderFormDetailOk ok = new UgcQueryRankDefenderFormDetailOk();
+            ok._hero_id = form._hero_id;
+            ok._hero_x = form._hero_x;
+            ok._hero_z = form._hero_z;
+            PlayerStore.Hero hero = owner.Heroes.Find(h => h.Id == form._hero_id);
+            if (hero != null)
+            {
+                ok._hero_level = (byte)hero.Level;
+                ok._hero_star = (byte)hero.Star;
+                ok._hero_rune_level = (byte)hero.Rank;
+            }
+            foreach (UgcBeastTide tide in form._beast_tides)
+            {
+                UgcDefenderBeastTide wave = new UgcDefenderBeastTide { _wave = tide._wave };
+                foreach (UgcFormCardInfo monster in tide._monsters)
+                {
+                    wave._monsters.Add(new UgcCardInfo { _card_id = monster._card_id, _level = (byte)UgcCardLevel(owner, monster._card_id), _num = monster._num });
+                }
+                ok._beast_tide_set.Add(wave);
+            }
+            ok._trap_set = form._trap_set;
+            ok._terrain_tile_set = form._terrain_tile_set;
+            _c.Reply(_p, InCodes.UgcQueryRankDefenderFormDetailOk, ok);
+        }
+
+        /// <summary>
         /// The world map's islands: the castles of the other roles of this server, each in a base
         /// island slot of RefUGCBaseIds (slot 0 is the role's own castle) that it keeps until it is
         /// removed, and the resource islands (UgcResIslands).
@@ -457,6 +617,7 @@ namespace GameServer
                 island._name = other.Name;
                 island._level = (byte)other.Level;
                 island._castle_level = (byte)other.CastleLevel;
+                island._score = (ushort)other.UgcScore;
                 ok._base_islands.Add(island);
             }
             ok._res_islands.AddRange(UgcResIslands(_c.Role));
@@ -547,6 +708,13 @@ namespace GameServer
             }
         }
 
+        /// <summary>
+        /// A raid on another castle won gives what the raid window promises (UGCAttackDeployBiz):
+        /// for its petroleum (RefUGCBaseIslands startCost + winCost at the raided castle's level) the
+        /// team exp of RefGeneral ugcTeamExp and the castle exp of CastleExp for each, the cloud iron
+        /// of RefFloatIslandRank (the raider's cloudIronBasic, the raided castle's CloudIronProduce
+        /// times UgcCloudIconFix) and the cups of the two scores.
+        /// </summary>
         [Serves(OutCodes.UgcAttackBaseIslandWin)]
         private void UgcAttackBaseIslandWin(LogicConnection _c, Packet _p)
         {
@@ -556,8 +724,36 @@ namespace GameServer
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
             }
+            PlayerStore.Role role = _c.Role;
+            PlayerStore.Role owner = UgcIslandOwner(role, body._base_id);
+            Dictionary<string, string> island = UgcData.Row("RefUGCBaseIslands", owner.CastleLevel.ToString());
+            int oil = UgcData.Int(island, "startCost") + UgcData.Int(island, "winCost");
+            Dictionary<string, string> mine = HeroConfig.Row("RefFloatIslandRank", "Id", 12000 + role.CastleLevel);
+            Dictionary<string, string> theirs = HeroConfig.Row("RefFloatIslandRank", "Id", 12000 + owner.CastleLevel);
+            int cloudIron = (int)(UgcData.Int(mine, "cloudIronBasic") + UgcData.Int(theirs, "CloudIronProduce") * (float)UgcData.GeneralFloat("UgcCloudIconFix", 0));
+            UgcAttackBaseIslandWinOk ok = new UgcAttackBaseIslandWinOk();
+            ok._add_exp = (uint)(int)(oil * (float)UgcData.GeneralFloat("CastleExp", 0));
+            ok._add_score = (uint)UgcRaidScore(role.UgcScore, owner.UgcScore);
+            List<int> changed = new List<int>();
+            if (cloudIron > 0)
+            {
+                Give(role, CloudIronItem, (uint)cloudIron, ok._gain_item_batch, changed);
+            }
+            AddTeamExp(role, oil * HeroConfig.GeneralInt("ugcTeamExp"));
+            role.CastleExp += ok._add_exp;
+            role.UgcScore += (int)ok._add_score;
             UgcRaidEnd(_c, body._base_id, true);
-            _c.Reply(_p, InCodes.UgcAttackBaseIslandWinOk, new UgcAttackBaseIslandWinOk());
+            NotifyStageGains(_c, changed);
+            _c.Notify(InCodes.UpdateCastleNotify, new UpdateCastleNotify { _castle_lv = (byte)role.CastleLevel, _castle_exp = role.CastleExp });
+            _c.Notify(InCodes.UgcUpdateScoreNotify, new UgcUpdateScoreNotify { _value = (uint)role.UgcScore });
+            _c.Reply(_p, InCodes.UgcAttackBaseIslandWinOk, ok);
+        }
+
+        /// <summary>The cups a won raid brings, by the client's own rule (UGCAttackDeployBiz.CalculateUGCScore): 32 at most, fewer against a lower score.</summary>
+        private static int UgcRaidScore(int _attacker, int _defender)
+        {
+            float param = 1f / (1f + MathF.Pow(10, (_defender - _attacker) / 400f));
+            return (int)((1f - param) * 32);
         }
 
         [Serves(OutCodes.UgcAttackBaseIslandLose)]

@@ -1,5 +1,5 @@
 // Stand-in for the game's servers: the role's main-city buildings (level, running upgrade, station)
-// and its UGC castle (level, step, cards, defence and attack forms, its produce collected), and the
+// and its UGC castle (level, step, cards, defence and attack forms, its produce collected, its UGC score), and the
 // world map's islands (the castles' slots, the resource islands taken), as the logic server keeps
 // them for LogicHandlers.Ugc.cs.
 using System.Collections.Generic;
@@ -97,6 +97,8 @@ namespace GameServer
             /// <summary>Since when the castle produces (Unix seconds; 0: not yet counted) and how much of it was collected.</summary>
             public long CastleProduceFrom;
             public int CastleCollected;
+            /// <summary>The UGC score (cups) the castle raids won have brought, which the UGC rank board ranks by.</summary>
+            public int UgcScore;
         }
     }
 }
