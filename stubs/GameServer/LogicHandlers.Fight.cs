@@ -653,7 +653,7 @@ namespace GameServer
                 return;
             }
             ModesNewDay(_c.Role);
-            if (_c.Role.BossFightsToday >= settings.BossDailyFights)
+            if (_c.Role.BossFightsToday >= BossFightsAllowed(_c.Role))
             {
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;

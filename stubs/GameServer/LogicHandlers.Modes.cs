@@ -24,6 +24,7 @@ namespace GameServer
             _role.ArenaBoughtToday = 0;
             _role.TowerResetsToday = 0;
             _role.BossFightsToday = 0;
+            _role.BossBoughtToday = 0;
             _role.TrialRunsToday.Clear();
             // The client's reset frees the gold draw (LuckDrawData.ResetFree): so does the server's.
             _role.TodayFreeGold = 0;
@@ -72,7 +73,7 @@ namespace GameServer
             DailyPlayChallengeQueryOk ok = new DailyPlayChallengeQueryOk();
             Action<int, string> add = (_type, _info) => ok._challenge_info.Add(new DailyPlayChallengeInfo { _type_id = (byte)_type, _info = _info });
             add(1, role.ArenaFightsToday + "," + (settings.ArenaDailyFights + role.ArenaBoughtToday));
-            add(2, role.BossFightsToday + "," + settings.BossDailyFights);
+            add(2, role.BossFightsToday + "," + BossFightsAllowed(role));
             add(3, role.TowerResetsToday + "," + settings.TowerDailyResets);
             add(4, TrialRunsTotal(role) + "," + settings.TrialDailyRuns * TrialTypes);
             add(5, settings.DuelistHours);
@@ -883,7 +884,7 @@ namespace GameServer
             foreach (PlayerStore.Role r in store.ModesRolesOn(settings.ServerId))
             {
                 ModesStartShard(r);
-                if (r != role && r.Heroes.Count > 0 && ModesItem(r, body._shard_id) > 0)
+                if (r != role && r.Heroes.Count > 0 && ModesItem(r, body._shard_id) > 0 && !RobProtected(r))
                 {
                     owners.Add(r);
                 }
@@ -924,7 +925,7 @@ namespace GameServer
         {
             ShardRobQuick body = LogicConnection.Unpack<ShardRobQuick>(_p);
             PlayerStore.Role role = _c.Role;
-            PlayerStore.Role owner = role == null || body == null || !IsShard(body._shard_id) ? null : store.ModesRolesOn(settings.ServerId).Find(r => r.PlayerId == body._id && r != role);
+            PlayerStore.Role owner = role == null || body == null || !IsShard(body._shard_id) ? null : store.ModesRolesOn(settings.ServerId).Find(r => r.PlayerId == body._id && r != role && !RobProtected(r));
             if (owner == null)
             {
                 _c.Reply(_p, InCodes.OpNg, null);
@@ -951,6 +952,8 @@ namespace GameServer
         private bool ModesRaid(PlayerStore.Role _role, PlayerStore.Role _owner, int _shard, out bool _won)
         {
             _role.Vigour -= RobVigourCost;
+            // Raiding ends the raider's own protection (the client zeroes its protection time too).
+            _role.RobProtectedUntil = 0;
             _won = ModesStrength(_role) >= ModesStrength(_owner);
             if (!_won || ModesItem(_owner, _shard) < 1)
             {
@@ -977,7 +980,7 @@ namespace GameServer
         {
             ShardRobRepeat body = LogicConnection.Unpack<ShardRobRepeat>(_p);
             PlayerStore.Role role = _c.Role;
-            PlayerStore.Role owner = role == null || body == null || !IsShard(body._shard_id) ? null : store.ModesRolesOn(settings.ServerId).Find(r => r.PlayerId == body._id && r != role);
+            PlayerStore.Role owner = role == null || body == null || !IsShard(body._shard_id) ? null : store.ModesRolesOn(settings.ServerId).Find(r => r.PlayerId == body._id && r != role && !RobProtected(r));
             if (owner == null)
             {
                 _c.Reply(_p, InCodes.OpNg, null);
@@ -1038,6 +1041,48 @@ namespace GameServer
             changed.Add(body._item_id);
             ModesNotifyItems(_c, role, changed.ToArray());
             _c.Reply(_p, InCodes.ShardComposeOk, ok);
+        }
+
+        private static bool RobProtected(PlayerStore.Role _role)
+        {
+            return _role.RobProtectedUntil > DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        }
+
+        /// <summary>
+        /// Protection from raids (RefRobProtection: a token item, its hours, its diamond price): a
+        /// held token is used up, or without one the price is paid; the protection lasts the
+        /// token's hours more, and the seconds left are answered.
+        /// </summary>
+        [Serves(OutCodes.ShardFreeWar)]
+        private void ShardFreeWar(LogicConnection _c, Packet _p)
+        {
+            ShardFreeWar body = LogicConnection.Unpack<ShardFreeWar>(_p);
+            PlayerStore.Role role = _c.Role;
+            Dictionary<string, string> row = role == null || body == null ? null : HeroConfig.Row("RefRobProtection", "itemId", body._item_id);
+            uint price = (uint)HeroConfig.Int(row, "price");
+            if (row == null || (ModesItem(role, body._item_id) < 1 && role.Diamond < price))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            ShardFreeWarOk ok = new ShardFreeWarOk();
+            if (ModesItem(role, body._item_id) > 0)
+            {
+                role.Items[body._item_id] = ModesItem(role, body._item_id) - 1;
+                ok._cost.Add(new OtherItem { _item_id = body._item_id, _quantity = 1 });
+            }
+            else
+            {
+                role.Diamond -= price;
+                ok._cost.Add(new OtherItem { _item_id = (ushort)ItemType.Diamond, _quantity = (ushort)price });
+            }
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            role.RobProtectedUntil = Math.Max(now, role.RobProtectedUntil) + HeroConfig.Int(row, "protectTime") * 3600L;
+            ok._remain_seconds = (uint)(role.RobProtectedUntil - now);
+            store.Save();
+            NotifyCurrencies(_c, role);
+            ModesNotifyItems(_c, role, body._item_id);
+            _c.Reply(_p, InCodes.ShardFreeWarOk, ok);
         }
 
         [Serves(OutCodes.ShardQueryRobbedRecord)]
@@ -1140,12 +1185,45 @@ namespace GameServer
                 store.Save();
             }
             Boss2QueryGameInfoOk ok = new Boss2QueryGameInfoOk();
-            ok._times = (byte)Math.Max(0, settings.BossDailyFights - role.BossFightsToday);
+            ok._times = (byte)Math.Max(0, BossFightsAllowed(role) - role.BossFightsToday);
+            ok._today_buy_times = (byte)role.BossBoughtToday;
             foreach (KeyValuePair<int, int> boss in role.BossLevels)
             {
                 ok._boss_progresses.Add(new Boss2Progress { _boss_id = (byte)boss.Key, _boss_level = (byte)boss.Value });
             }
             _c.Reply(_p, InCodes.Boss2QueryGameInfoOk, ok);
+        }
+
+        /// <summary>The day's boss fights: the daily ones and those bought today.</summary>
+        private int BossFightsAllowed(PlayerStore.Role _role)
+        {
+            return settings.BossDailyFights + _role.BossBoughtToday;
+        }
+
+        /// <summary>
+        /// One more boss fight today, bought with diamonds: as many a day as the role's VIP level
+        /// allows (RefVip bossPurchaseTimes), the n-th at RefGeneral bossRewardTimesCost[n].
+        /// </summary>
+        [Serves(OutCodes.Boss2BuyAttackTimes)]
+        private void Boss2BuyAttackTimes(LogicConnection _c, Packet _p)
+        {
+            PlayerStore.Role role = _c.Role;
+            if (role != null)
+            {
+                ModesNewDay(role);
+            }
+            List<string> costs = UgcData.GeneralList("bossRewardTimesCost");
+            if (role == null || role.BossBoughtToday >= HeroConfig.Int(HeroConfig.Row("RefVip", "vipLv", role.VipLevel), "bossPurchaseTimes")
+                || role.BossBoughtToday >= costs.Count || role.Diamond < uint.Parse(costs[role.BossBoughtToday]))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            role.Diamond -= uint.Parse(costs[role.BossBoughtToday]);
+            role.BossBoughtToday++;
+            store.Save();
+            NotifyCurrencies(_c, role);
+            _c.Reply(_p, InCodes.OpOk, null);
         }
 
         /// <summary>
@@ -1350,6 +1428,21 @@ namespace GameServer
             }
             room.PowerRequire = body._power;
             _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        /// <summary>A line said in the room reaches its other members (the sender shows its own line).</summary>
+        [Serves(OutCodes.Boss2TeamSay)]
+        private void Boss2TeamSay(LogicConnection _c, Packet _p)
+        {
+            Boss2TeamSay body = LogicConnection.Unpack<Boss2TeamSay>(_p);
+            BossRoom room = BossRoomOf(_c.Role);
+            if (room == null || body == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            _c.Reply(_p, InCodes.OpOk, null);
+            BossTell(room, _c.Role, InCodes.Boss2TeamSayNotify, new Boss2TeamSayNotify { _player_id = _c.Role.PlayerId, _icon = (byte)ModesIcon(_c.Role), _content = body._content, _ts = Time2014() });
         }
 
         /// <summary>The other roles in the world who are in no room, to invite.</summary>

@@ -221,6 +221,7 @@ namespace GameServer
                 return;
             }
             _c.Role.FightStage = body._custom_pass_id;
+            _c.Role.FightExtraDropped = false;
             _c.Reply(_p, InCodes.CustomPassFightOk, new CustomPassFightOk());
         }
 
@@ -275,6 +276,30 @@ namespace GameServer
             NotifyStageGains(_c, changed);
             Log.Info(string.Format("logic: {0} won stage {1} with star bits {2} (now {3}); energy {4}, gold {5}, team level {6} exp {7}", _c.Who, stage, body._star, _c.Role.StageStars[stage], _c.Role.Energy, _c.Role.Gold, _c.Role.Level, _c.Role.Exp));
             _c.Reply(_p, InCodes.CustomPassResult2Ok, ok);
+        }
+
+        /// <summary>
+        /// A breakable box with the bonus drop broken in the stage's fight (once a fight): one of
+        /// each of the stage's random drops (RefChallenge pseudorandomId), put in the bag.
+        /// </summary>
+        [Serves(OutCodes.CustomPassExtraDrop)]
+        private void CustomPassExtraDrop(LogicConnection _c, Packet _p)
+        {
+            CustomPassExtraDrop body = LogicConnection.Unpack<CustomPassExtraDrop>(_p);
+            if (body == null || _c.Role == null || _c.Role.FightStage != body._custom_pass_id || _c.Role.FightExtraDropped)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            _c.Role.FightExtraDropped = true;
+            GainItemBatch batch = new GainItemBatch();
+            List<int> changed = new List<int>();
+            foreach (int item in HeroConfig.IntList(HeroConfig.Row("RefChallenge", "id", body._custom_pass_id), "pseudorandomId"))
+            {
+                Give(_c.Role, item, 1, batch, changed);
+            }
+            NotifyGains(_c, _c.Role, changed);
+            _c.Reply(_p, InCodes.CustomPassExtraDropOk, new CustomPassExtraDropOk { _drop = batch._item_set });
         }
 
         /// <summary>A sweep: one reward batch a run (the stage's reward, its gold and team exp); the runs count for today and take their energy.</summary>

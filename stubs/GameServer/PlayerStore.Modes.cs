@@ -16,6 +16,7 @@ namespace GameServer
             public int ArenaBoughtToday;
             public int TowerResetsToday;
             public int BossFightsToday;
+            public int BossBoughtToday;
             /// <summary>Trial runs today by trial type.</summary>
             public Dictionary<int, int> TrialRunsToday = new Dictionary<int, int>();
             /// <summary>The arena rank (1 is the best; 0: none yet), the fight begun last and its opponent.</summary>
@@ -36,6 +37,8 @@ namespace GameServer
             public bool StartShardGiven;
             public uint ShardOwnerShown;
             public List<RobbedRecord> RobbedRecords = new List<RobbedRecord>();
+            /// <summary>The end of the role's protection from raids (unix seconds; 0: none).</summary>
+            public long RobProtectedUntil;
             /// <summary>The boss challenge: each boss's level open to the role (boss id -> level).</summary>
             public Dictionary<int, int> BossLevels = new Dictionary<int, int>();
         }

@@ -18,6 +18,8 @@ namespace GameServer
             public string StageDay = string.Empty;
             /// <summary>The stage of the fight begun last (CustomPassResult4 names none).</summary>
             public int FightStage;
+            /// <summary>Whether that fight's bonus drop (a breakable box's) was given.</summary>
+            public bool FightExtraDropped;
             /// <summary>The dungeon teams: team id -> hero ids, in slot order.</summary>
             public Dictionary<int, List<int>> DungeonTeams = new Dictionary<int, List<int>>();
             /// <summary>The star total of the last star reward claimed (0: none yet).</summary>
