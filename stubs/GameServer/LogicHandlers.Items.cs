@@ -167,19 +167,17 @@ namespace GameServer
                 return;
             }
             GainItemBatch gain = new GainItemBatch();
-            if (HeroConfig.Row("RefEquip", "ItemID", _itemId) != null)
+            bool equip = HeroConfig.Row("RefEquip", "ItemID", _itemId) != null;
+            for (int i = 0; equip && i < _count; i++)
             {
-                for (int i = 0; i < _count; i++)
-                {
-                    gain._equip_set.Add(ItemsNewEquip(_c.Role, _itemId));
-                }
+                gain._equip_set.Add(ItemsNewEquip(_c.Role, _itemId));
             }
-            else
+            if (!equip)
             {
                 gain._item_set.AddRange(ItemsGive(_c.Role, new Dictionary<int, int> { { _itemId, _count } }));
             }
             store.Save();
-            HeroNotifyItems(_c, _c.Role, cost, _itemId);
+            HeroNotifyItems(_c, _c.Role, cost, equip ? 0 : _itemId);
             _c.Reply(_p, InCodes.GainItemBatch, gain);
         }
 
