@@ -459,6 +459,21 @@ namespace GameServer
             _c.Reply(_p, InCodes.OpOk, null);
         }
 
+        /// <summary>The daily share (QuestModel.RequestShareComplete's {"Msg":"TaskDailyShare"}) counts for the share quest.</summary>
+        [Serves(OutCodes.JsonQuery)]
+        private void JsonQuery(LogicConnection _c, Packet _p)
+        {
+            JsonQuery body = LogicConnection.Unpack<JsonQuery>(_p);
+            if (body == null || _c.Role == null || !(body._json ?? string.Empty).Contains("\"TaskDailyShare\""))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            AddQuestCount(_c.Role, QuestServerCountType.DailyCommunityShare, 1);
+            store.Save();
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
         #endregion
 
         #region Friends
