@@ -37,7 +37,7 @@ namespace GameServer
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
             }
-            string code = (body._code ?? string.Empty).Trim().ToUpperInvariant();
+            string code = (body._code ?? string.Empty).Trim();
             PlayerStore.Role inviter = code.Length == 0 ? null : store.ServerRoles(settings.ServerId).Find(r => r.InviteCode == code);
             ConfirmInvitationOk ok = new ConfirmInvitationOk { _name = string.Empty };
             if (code.Length == 0)
