@@ -804,6 +804,8 @@ public class LoginMgr : Singleton<LoginMgr>
             HeroModule.BizHero.ReInstallWithInheritResult(new HeroInheritInfo { _hero_id = hero._hero_id, _level = hero._level, _star = hero._star, _rank = hero._rank, _exp = hero._exp, _runes = hero._runes ?? string.Empty,
                 _breach_lv = hero._breach_lv, _train_save_attr = hero._train_save_attr, _train_temp_attr = hero._train_temp_attr, _skills_level = hero._skills_level, _weapon_level = hero._weapon_level });
         }
+        // The hero arrays (HeroArrayWin) are asked once the heroes are in.
+        Singleton<PersistentMgr>.Instance.GetInterface<HeroArrayModel>().RequestQueryHeroArray(null);
     }
 
     /// <summary>
