@@ -97,8 +97,7 @@ namespace Tests.Hero
                 // The purchase's tip ("Purchase complete.") keeps as many tips as the general table says.
                 Singleton<RefDataMgr>.Instance.general["TipsmessageCapacity"] = new RefGeneral { Key = "TipsmessageCapacity", Value = "5" };
                 Items.BuyExpBook(101, 2);
-                ShopSession.Pump(() => Items.GetItemNum(101) == 7);
-                Assert.Equal(980, Diamond);
+                ShopSession.Pump(() => Items.GetItemNum(101) == 7 && Diamond == 980);
             }
         }
 
