@@ -41,6 +41,9 @@ namespace GameServer
                 e._star_phase = (byte)equip.StarPhase;
                 e._refine_lv = (byte)equip.RefineLv;
                 e._refine_exp = (ushort)equip.RefineExp;
+                e._exp = equip.Exp;
+                e._break_lv = (byte)equip.BreakLv;
+                e._glyphs_info.AddRange(equip.Glyphs.Select(g => new GlyphsInfo { _slot = (byte)g.Slot, _unlock = g.Unlock, _glyphs_id = (ushort)g.Id, _glyphs_level = (byte)g.Level }));
                 HeroInfo4 hero = _info._hero_set.Find(h => h._hero_id == equip.HeroId);
                 if (hero == null)
                 {
@@ -705,6 +708,380 @@ namespace GameServer
             EquipMaterialSmeltOk ok = new EquipMaterialSmeltOk();
             ok._result.Add(new OtherItem { _item_id = (ushort)madeId, _quantity = (ushort)(taken / 5) });
             _c.Reply(_p, InCodes.EquipMaterialSmeltOk, ok);
+        }
+
+        // ---- Equipment's growth: star-up, one-key strengthen, hallows, glyphs ----
+
+        /// <summary>
+        /// A star-up (EquipUpgradeWin): the stones in its slots (items 16-19) are spent, and it
+        /// succeeds when a roll falls below the sum of their shares (RefEquipUpgrade SuccessRate[id -
+        /// 16]) in the row of the next step; that step (ItemManager.GetNextStarorStarPhase: stars 0-2
+        /// have one phase, 3-4 two, 5 three, 6-10 four, then five) is then the piece's star and phase.
+        /// </summary>
+        [Serves(OutCodes.EquipAddStar)]
+        private void EquipAddStar(LogicConnection _c, Packet _p)
+        {
+            EquipAddStar body = LogicConnection.Unpack<EquipAddStar>(_p);
+            PlayerStore.Equip equip = _c.Role == null || body == null ? null : _c.Role.Equips.Find(e => e.InstId == body._inst_id);
+            int phases = equip == null ? 1 : equip.Star <= 2 ? 1 : equip.Star <= 4 ? 2 : equip.Star == 5 ? 3 : equip.Star <= 10 ? 4 : 5;
+            int star = equip == null ? 0 : phases == 1 || equip.StarPhase >= phases - 1 ? equip.Star + 1 : equip.Star;
+            int phase = equip == null || star != equip.Star ? 0 : equip.StarPhase + 1;
+            Dictionary<string, string> row = equip == null || star > 15 ? null : HeroConfig.Row("RefEquipUpgrade", "ID", star * 10 + phase);
+            List<float> rates = HeroConfig.Text(row, "SuccessRate").Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries).Select(r => float.Parse(r, System.Globalization.CultureInfo.InvariantCulture)).ToList();
+            List<int> stones = body == null ? new List<int>() : body._star_stone.Select(s => (int)s).Distinct().ToList();
+            if (row == null || body._star_stone.Count == 0 || body._star_stone.Any(s => s < 16 || s - 16 >= rates.Count)
+                || !HeroSpendAll(_c.Role, stones, stones.Select(s => body._star_stone.Count(x => x == s)).ToList()))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            bool success = Random.Shared.NextDouble() < body._star_stone.Sum(s => rates[s - 16]);
+            if (success)
+            {
+                equip.Star = star;
+                equip.StarPhase = phase;
+            }
+            store.Save();
+            HeroNotifyItems(_c, _c.Role, stones.ToArray());
+            _c.Reply(_p, InCodes.EquipAddStarOk, new EquipAddStarOk { _success = success, _star = (byte)equip.Star, _star_phase = (byte)equip.StarPhase });
+        }
+
+        /// <summary>
+        /// The balanced one-key strengthen: the lowest of the pieces the hero wears in slots 0-3 gets
+        /// the next level (as EquipUpgrade: up to the team level, for RefEquUp's gold), again and
+        /// again while the gold lasts.
+        /// </summary>
+        [Serves(OutCodes.HeroEquipUpOnekey)]
+        private void HeroEquipUpOnekey(LogicConnection _c, Packet _p)
+        {
+            HeroEquipUpOnekey body = LogicConnection.Unpack<HeroEquipUpOnekey>(_p);
+            List<PlayerStore.Equip> worn = _c.Role == null || body == null ? new List<PlayerStore.Equip>() : _c.Role.Equips.FindAll(e => e.HeroId == body._hero_id && e.Slot <= 3);
+            HashSet<PlayerStore.Equip> raised = new HashSet<PlayerStore.Equip>();
+            while (worn.Count > 0)
+            {
+                PlayerStore.Equip low = worn.OrderBy(e => e.Level).ThenBy(e => e.Slot).First();
+                int quality = HeroConfig.Int(HeroConfig.Row("RefUniformItem", "ItemID", low.ItemId), "Quality");
+                Dictionary<string, string> step = HeroConfig.Rows("RefEquUp").Find(r => HeroConfig.Int(r, "Quality") == quality && HeroConfig.Int(r, "UpgradeLevel") == low.Level + 1);
+                if (low.Level >= _c.Role.Level || step == null || !HeroSpend(_c.Role, 2, HeroConfig.Int(step, "UpgradeCostGold")))
+                {
+                    break;
+                }
+                low.Level++;
+                raised.Add(low);
+            }
+            if (raised.Count == 0)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            store.Save();
+            NotifyCurrencies(_c, _c.Role);
+            HeroEquipUpOnekeyOk ok = new HeroEquipUpOnekeyOk();
+            ok._up_list.AddRange(raised.Select(e => new EquipInfo3 { _inst_id = e.InstId, _level = (ushort)e.Level }));
+            _c.Reply(_p, InCodes.HeroEquipUpOnekeyOk, ok);
+        }
+
+        /// <summary>
+        /// Feeds a hallow (SoulCraftStrengthWin): each exp stone gives its RefPyxExp Exp, each bag
+        /// hallow fed the Exp of its own RefPyxUp row (quality * 1000 + level); the exp then buys
+        /// levels at their CostExp, up to half the team level (the window's cap).
+        /// </summary>
+        [Serves(OutCodes.EquipHallowsUp)]
+        private void EquipHallowsUp(LogicConnection _c, Packet _p)
+        {
+            EquipHallowsUp body = LogicConnection.Unpack<EquipHallowsUp>(_p);
+            PlayerStore.Equip equip = _c.Role == null || body == null ? null : _c.Role.Equips.Find(e => e.InstId == body._inst_id);
+            List<PlayerStore.Equip> fed = equip == null ? new List<PlayerStore.Equip>() : _c.Role.Equips.FindAll(e => e.HeroId == 0 && e != equip && body._cost_inst_ids.Contains(e.InstId));
+            List<int> stones = body == null ? new List<int>() : body._cost_stone_ids.Select(s => (int)s).Distinct().ToList();
+            if (equip == null || fed.Count != body._cost_inst_ids.Count || fed.Count + body._cost_stone_ids.Count == 0 || stones.Any(s => HeroConfig.Row("RefPyxExp", "ItemID", s) == null)
+                || !HeroSpendAll(_c.Role, stones, stones.Select(s => body._cost_stone_ids.Count(x => x == s)).ToList()))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            Func<PlayerStore.Equip, int, Dictionary<string, string>> up = (e, level) => HeroConfig.Row("RefPyxUp", "id", HeroConfig.Int(HeroConfig.Row("RefUniformItem", "ItemID", e.ItemId), "Quality") * 1000 + level);
+            equip.Exp += (uint)(body._cost_stone_ids.Sum(s => HeroConfig.Int(HeroConfig.Row("RefPyxExp", "ItemID", (int)s), "Exp")) + fed.Sum(e => HeroConfig.Int(up(e, e.Level), "Exp")));
+            fed.ForEach(e => _c.Role.Equips.Remove(e));
+            for (Dictionary<string, string> row = up(equip, equip.Level); row != null && up(equip, equip.Level + 1) != null && equip.Level < _c.Role.Level / 2 && equip.Exp >= HeroConfig.Int(row, "CostExp"); row = up(equip, equip.Level))
+            {
+                equip.Exp -= (uint)HeroConfig.Int(row, "CostExp");
+                equip.Level++;
+            }
+            store.Save();
+            HeroNotifyItems(_c, _c.Role, stones.ToArray());
+            _c.Reply(_p, InCodes.EquipHallowsUpOk, new EquipHallowsUpOk { _level = (byte)equip.Level, _exp = equip.Exp });
+        }
+
+        /// <summary>
+        /// A hallow's break (SoulCraftBreakWin; quality 4 and up, to break level 7): its RefPyxBreak
+        /// row (quality * 100 + break level) asks the team level, costId × costNum and samePyxCost
+        /// bag copies of it never broken nor fed.
+        /// </summary>
+        [Serves(OutCodes.EquipHallowsBreak)]
+        private void EquipHallowsBreak(LogicConnection _c, Packet _p)
+        {
+            EquipHallowsBreak body = LogicConnection.Unpack<EquipHallowsBreak>(_p);
+            PlayerStore.Equip equip = _c.Role == null || body == null ? null : _c.Role.Equips.Find(e => e.InstId == body._inst_id);
+            int quality = equip == null ? 0 : HeroConfig.Int(HeroConfig.Row("RefUniformItem", "ItemID", equip.ItemId), "Quality");
+            Dictionary<string, string> row = quality < 4 || equip.BreakLv >= 7 ? null : HeroConfig.Row("RefPyxBreak", "id", quality * 100 + equip.BreakLv);
+            List<PlayerStore.Equip> same = row == null ? null : _c.Role.Equips.FindAll(e => e.HeroId == 0 && e != equip && e.ItemId == equip.ItemId && e.BreakLv == 0 && e.Level == 1 && body._cost_inst_ids.Contains(e.InstId));
+            if (row == null || HeroConfig.Int(row, "teamLvNeed") > _c.Role.Level || same.Count != body._cost_inst_ids.Count || same.Count != HeroConfig.Int(row, "samePyxCost")
+                || !HeroSpend(_c.Role, HeroConfig.Int(row, "costId"), HeroConfig.Int(row, "costNum")))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            same.ForEach(e => _c.Role.Equips.Remove(e));
+            equip.BreakLv++;
+            store.Save();
+            HeroNotifyItems(_c, _c.Role, HeroConfig.Int(row, "costId"));
+            _c.Reply(_p, InCodes.EquipHallowsBreakOk, new EquipHallowsBreakOk());
+        }
+
+        /// <summary>The glyph item: shards (35), which scrapping gives and a level costs.</summary>
+        private const int GlyphShard = 35;
+
+        /// <summary>A piece's glyph place (slots 1-8, kept aside 100-102, the roll 200), made empty when first asked.</summary>
+        private static PlayerStore.Glyph HeroGlyph(PlayerStore.Equip _equip, int _slot)
+        {
+            PlayerStore.Glyph glyph = _equip.Glyphs.Find(g => g.Slot == _slot);
+            if (glyph == null)
+            {
+                glyph = new PlayerStore.Glyph { Slot = _slot };
+                _equip.Glyphs.Add(glyph);
+            }
+            return glyph;
+        }
+
+        /// <summary>A glyph's RefGlyphsUp row at a level (quality * 100 + level).</summary>
+        private static Dictionary<string, string> HeroGlyphUp(int _glyphId, int _level)
+        {
+            return HeroConfig.Row("RefGlyphsUp", "id", HeroConfig.Int(HeroConfig.Row("RefGlyphs", "id", _glyphId), "quality") * 100 + _level);
+        }
+
+        /// <summary>The shown piece of a glyph request, when it has a glyph slot unlocked (the window's gate for rolls).</summary>
+        private static PlayerStore.Equip HeroGlyphPiece(LogicConnection _c, uint _instId)
+        {
+            PlayerStore.Equip equip = _c.Role == null ? null : _c.Role.Equips.Find(e => e.InstId == _instId);
+            return equip == null || !equip.Glyphs.Any(g => g.Unlock) ? null : equip;
+        }
+
+        /// <summary>
+        /// One glyph roll on a piece: a roll stone (43) when the role holds one, else the diamonds of
+        /// the RefGlyphsDia row whose order range holds the role's diamond rolls so far; a random
+        /// RefGlyphs row becomes the roll, and the roll before it is scrapped for its shards (its
+        /// level-1 RefGlyphsUp sellShard). False, changing nothing, when it cannot be paid.
+        /// </summary>
+        private static bool HeroGlyphRoll(PlayerStore.Role _role, PlayerStore.Equip _equip, EquipGlyphsRandomOk _ok)
+        {
+            Dictionary<string, string> dia = HeroConfig.Rows("RefGlyphsDia").Find(r => HeroConfig.Int(r, "orderMin") <= _role.GlyphDiaRolls && _role.GlyphDiaRolls <= HeroConfig.Int(r, "orderMax"));
+            List<Dictionary<string, string>> glyphs = HeroConfig.Rows("RefGlyphs");
+            if (glyphs.Count == 0)
+            {
+                return false;
+            }
+            if (HeroSpend(_role, 43, 1))
+            {
+                _ok._stone_tms++;
+            }
+            else if (dia != null && HeroSpend(_role, 1, HeroConfig.Int(dia, "costDia")))
+            {
+                _ok._dia_tms++;
+                _role.GlyphDiaRolls++;
+            }
+            else
+            {
+                return false;
+            }
+            PlayerStore.Glyph roll = HeroGlyph(_equip, 200);
+            if (roll.Id != 0)
+            {
+                int shards = HeroConfig.Int(HeroGlyphUp(roll.Id, 1), "sellShard");
+                HeroGive(_role, GlyphShard, (uint)shards);
+                _ok._shard_quantity += (ushort)shards;
+            }
+            roll.Id = HeroConfig.Int(glyphs[Random.Shared.Next(glyphs.Count)], "id");
+            roll.Level = 1;
+            _ok._slot_glyphs_id = (ushort)roll.Id;
+            return true;
+        }
+
+        /// <summary>Rolls a glyph (HeroGlyphRoll), or up to _times of them (the ten rolls), the last one kept.</summary>
+        [Serves(OutCodes.EquipGlyphsRandom, OutCodes.EquipGlyphsQuickRandom)]
+        private void EquipGlyphsRandom(LogicConnection _c, Packet _p)
+        {
+            uint instId = 0;
+            int times = 1;
+            if ((OutCodes)_p.Code == OutCodes.EquipGlyphsQuickRandom)
+            {
+                EquipGlyphsQuickRandom quick = LogicConnection.Unpack<EquipGlyphsQuickRandom>(_p);
+                instId = quick == null ? 0 : quick._inst_id;
+                times = quick == null ? 0 : quick._times;
+            }
+            else
+            {
+                EquipGlyphsRandom one = LogicConnection.Unpack<EquipGlyphsRandom>(_p);
+                instId = one == null ? 0 : one._inst_id;
+            }
+            PlayerStore.Equip equip = HeroGlyphPiece(_c, instId);
+            EquipGlyphsRandomOk ok = new EquipGlyphsRandomOk();
+            int rolls = 0;
+            while (equip != null && rolls < times && HeroGlyphRoll(_c.Role, equip, ok))
+            {
+                rolls++;
+            }
+            if (rolls == 0)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            store.Save();
+            HeroNotifyItems(_c, _c.Role, 43, GlyphShard, 1);
+            _c.Reply(_p, InCodes.EquipGlyphsRandomOk, ok);
+        }
+
+        /// <summary>Scraps the roll for its shards (its level-1 RefGlyphsUp sellShard).</summary>
+        [Serves(OutCodes.EquipGlyphsDelete)]
+        private void EquipGlyphsDelete(LogicConnection _c, Packet _p)
+        {
+            EquipGlyphsDelete body = LogicConnection.Unpack<EquipGlyphsDelete>(_p);
+            PlayerStore.Equip equip = body == null ? null : HeroGlyphPiece(_c, body._inst_id);
+            PlayerStore.Glyph roll = equip == null ? null : HeroGlyph(equip, 200);
+            if (roll == null || roll.Id == 0)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            int shards = HeroConfig.Int(HeroGlyphUp(roll.Id, 1), "sellShard");
+            HeroGive(_c.Role, GlyphShard, (uint)shards);
+            roll.Id = 0;
+            store.Save();
+            HeroNotifyItems(_c, _c.Role, GlyphShard);
+            _c.Reply(_p, InCodes.EquipGlyphsShardAdd, new EquipGlyphsShardAdd { _quantity = (uint)shards });
+        }
+
+        /// <summary>
+        /// Keeps a glyph aside in the first free place (100-102): the roll (_slot 200) or an inlaid
+        /// one, which goes there without its level and gives the shards its level's RefGlyphsUp
+        /// tempShard names.
+        /// </summary>
+        [Serves(OutCodes.EquipGlyphsTemporary)]
+        private void EquipGlyphsTemporary(LogicConnection _c, Packet _p)
+        {
+            EquipGlyphsTemporary body = LogicConnection.Unpack<EquipGlyphsTemporary>(_p);
+            PlayerStore.Equip equip = body == null ? null : _c.Role == null ? null : _c.Role.Equips.Find(e => e.InstId == body._inst_id);
+            PlayerStore.Glyph from = equip == null ? null : equip.Glyphs.Find(g => g.Slot == body._slot && g.Id != 0);
+            PlayerStore.Glyph place = from == null ? null : Enumerable.Range(100, 3).Select(s => HeroGlyph(equip, s)).FirstOrDefault(g => g.Id == 0);
+            if (place == null)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            int shards = HeroConfig.Int(HeroGlyphUp(from.Id, from.Level), "tempShard");
+            HeroGive(_c.Role, GlyphShard, (uint)shards);
+            place.Id = from.Id;
+            place.Level = 1;
+            from.Id = 0;
+            store.Save();
+            HeroNotifyItems(_c, _c.Role, GlyphShard);
+            _c.Reply(_p, InCodes.EquipGlyphsShardAdd, new EquipGlyphsShardAdd { _quantity = (uint)shards });
+        }
+
+        /// <summary>Takes a kept-aside glyph back as the roll, when there is no roll.</summary>
+        [Serves(OutCodes.EquipGlyphsTakeout)]
+        private void EquipGlyphsTakeout(LogicConnection _c, Packet _p)
+        {
+            EquipGlyphsTakeout body = LogicConnection.Unpack<EquipGlyphsTakeout>(_p);
+            PlayerStore.Equip equip = body == null || body._slot < 100 || body._slot > 102 ? null : _c.Role == null ? null : _c.Role.Equips.Find(e => e.InstId == body._inst_id);
+            PlayerStore.Glyph place = equip == null ? null : equip.Glyphs.Find(g => g.Slot == body._slot && g.Id != 0);
+            if (place == null || HeroGlyph(equip, 200).Id != 0)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            HeroGlyph(equip, 200).Id = place.Id;
+            place.Id = 0;
+            store.Save();
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        /// <summary>
+        /// Inlays the roll at level 1 in an unlocked slot (_on_slot): an empty one (EquipGlyphsInlay),
+        /// or one whose glyph is scrapped for its level-1 sellShard (EquipGlyphsReplace).
+        /// </summary>
+        [Serves(OutCodes.EquipGlyphsInlay, OutCodes.EquipGlyphsReplace)]
+        private void EquipGlyphsInlay(LogicConnection _c, Packet _p)
+        {
+            bool replace = (OutCodes)_p.Code == OutCodes.EquipGlyphsReplace;
+            EquipGlyphsInlay inlay = replace ? null : LogicConnection.Unpack<EquipGlyphsInlay>(_p);
+            EquipGlyphsReplace swap = replace ? LogicConnection.Unpack<EquipGlyphsReplace>(_p) : null;
+            uint instId = replace ? (swap == null ? 0 : swap._inst_id) : (inlay == null ? 0 : inlay._inst_id);
+            int slotId = replace ? (swap == null ? 0 : swap._on_slot) : (inlay == null ? 0 : inlay._on_slot);
+            PlayerStore.Equip equip = HeroGlyphPiece(_c, instId);
+            PlayerStore.Glyph slot = equip == null ? null : equip.Glyphs.Find(g => g.Slot == slotId && g.Slot <= 8 && g.Unlock);
+            PlayerStore.Glyph roll = slot == null ? null : HeroGlyph(equip, 200);
+            if (roll == null || roll.Id == 0 || (slot.Id != 0) != replace)
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            int shards = replace ? HeroConfig.Int(HeroGlyphUp(slot.Id, 1), "sellShard") : 0;
+            HeroGive(_c.Role, GlyphShard, (uint)shards);
+            slot.Id = roll.Id;
+            slot.Level = 1;
+            roll.Id = 0;
+            store.Save();
+            if (!replace)
+            {
+                _c.Reply(_p, InCodes.OpOk, null);
+                return;
+            }
+            HeroNotifyItems(_c, _c.Role, GlyphShard);
+            _c.Reply(_p, InCodes.EquipGlyphsShardAdd, new EquipGlyphsShardAdd { _quantity = (uint)shards });
+        }
+
+        /// <summary>
+        /// Unlocks the next glyph slot of a piece (slots open in order, 1-8) for what its
+        /// RefGlyphsUnlock row (quality * 100 + slot) asks: the team level and costid × costNum.
+        /// </summary>
+        [Serves(OutCodes.EquipGlyphsSlotUnlock)]
+        private void EquipGlyphsSlotUnlock(LogicConnection _c, Packet _p)
+        {
+            EquipGlyphsSlotUnlock body = LogicConnection.Unpack<EquipGlyphsSlotUnlock>(_p);
+            PlayerStore.Equip equip = body == null || _c.Role == null ? null : _c.Role.Equips.Find(e => e.InstId == body._inst_id);
+            int quality = equip == null ? 0 : HeroConfig.Int(HeroConfig.Row("RefUniformItem", "ItemID", equip.ItemId), "Quality");
+            Dictionary<string, string> row = equip == null || body._slot != equip.Glyphs.Count(g => g.Unlock) + 1 || body._slot > 8 ? null : HeroConfig.Row("RefGlyphsUnlock", "id", quality * 100 + body._slot);
+            List<int> costs = HeroConfig.IntList(row, "costid");
+            if (row == null || HeroConfig.Int(row, "teamLv") > _c.Role.Level || !HeroSpendAll(_c.Role, costs, HeroConfig.IntList(row, "costNum")))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            HeroGlyph(equip, body._slot).Unlock = true;
+            store.Save();
+            HeroNotifyItems(_c, _c.Role, costs.ToArray());
+            _c.Reply(_p, InCodes.OpOk, null);
+        }
+
+        /// <summary>Raises an inlaid glyph a level (to the top level of its quality: GeneralDefine.GlyphyMaxLevel) for the shards the next level's RefGlyphsUp row costs.</summary>
+        [Serves(OutCodes.EquipGlyphsUp)]
+        private void EquipGlyphsUp(LogicConnection _c, Packet _p)
+        {
+            EquipGlyphsUp body = LogicConnection.Unpack<EquipGlyphsUp>(_p);
+            PlayerStore.Equip equip = body == null || _c.Role == null ? null : _c.Role.Equips.Find(e => e.InstId == body._inst_id);
+            PlayerStore.Glyph slot = equip == null ? null : equip.Glyphs.Find(g => g.Slot == body._slot && g.Slot <= 8 && g.Id != 0 && g.Id == body._glyphs_id);
+            int[] top = { 20, 30, 50, 15 };
+            int quality = slot == null ? 0 : HeroConfig.Int(HeroConfig.Row("RefGlyphs", "id", slot.Id), "quality");
+            Dictionary<string, string> next = quality < 2 || quality > 5 || slot.Level >= top[quality - 2] ? null : HeroGlyphUp(slot.Id, slot.Level + 1);
+            if (next == null || !HeroSpend(_c.Role, GlyphShard, HeroConfig.Int(next, "cost")))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            slot.Level++;
+            store.Save();
+            HeroNotifyItems(_c, _c.Role, GlyphShard);
+            _c.Reply(_p, InCodes.EquipGlyphsUpOk, new EquipGlyphsUpOk { _level = (byte)slot.Level, _cost_quantity = (uint)HeroConfig.Int(next, "cost") });
         }
 
         // ---- Star souls (StarSoulModel's requests) ----

@@ -89,9 +89,9 @@ namespace Tests.Hero
             Assert.Equal(5, items.GetItemNum(101));
             Assert.Equal(2, items.GetItemNum(102));
             // The starting items (three exp books, two heroes' shards, gold pouches, trinkets, refining
-            // and training stones, three runes), the ten starting pieces of equipment and the weapon in
-            // the bag.
-            Assert.Equal(23, items.GetItemStackCount());
+            // and training stones, three runes, star-up, glyph and hallow stones), the twelve starting
+            // pieces of equipment and the weapon in the bag.
+            Assert.Equal(29, items.GetItemStackCount());
             Assert.Equal(200, Singleton<GeneralDefine>.Instance.ItemStackLimit);
             Assert.Equal(111, Singleton<CharacterMgr>.Instance.TeamHeadIconId.Value);
         }

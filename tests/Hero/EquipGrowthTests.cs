@@ -1,0 +1,149 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using NetClient;
+using Tests.Config;
+using Xunit;
+
+namespace Tests.Hero
+{
+    // The equipment's growth past strengthen and refine (issue 49) as the windows do it: the star-up
+    // (EquipUpgradeWin), the one-key strengthen (EquipStrengthenChoiceWin), the glyphs
+    // (EquipGlyphsWin) and the hallows (SoulCraftStrengthWin, SoulCraftBreakWin), through the
+    // game's ItemManager against the logic server stand-in. A new role starts at team level 20 with
+    // hero 129 (the third class), 5000 gold, the gold staff and hallow, ten star-up stones, five glyph
+    // roll stones, five hallow exp stones and two break stones.
+    [Collection("Engine")]
+    public class EquipGrowthTests : IClassFixture<ShippedConfigData>, IDisposable
+    {
+        readonly HeroSession session;
+
+        public EquipGrowthTests(ShippedConfigData data)
+        {
+            session = new HeroSession(data);
+            session.Settings.StartLevel = 20;
+            session.Settings.StartGold = 5000;
+            session.Settings.StartHeroes = "129";
+            session.StartServer();
+        }
+
+        public void Dispose()
+        {
+            session.Dispose();
+        }
+
+        static ItemManager Items => Singleton<ItemManager>.Instance;
+
+        static int Gold => Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Gold);
+
+        // A new role's hero 129 wears these bag pieces (the candidate window's replace).
+        HeroEquip[] Wear(string _account, params int[] _items)
+        {
+            session.EnterWithNewRole(_account, _account);
+            HeroModule.BizHero.SetCurrentHero(129);
+            return _items.Select(item =>
+            {
+                HeroEquip piece = Items.EquipBackpackDict.Values.First(e => e.Item.UniformRefdata.ItemID == item);
+                Items.CurShowEquip.Value = null;
+                Items.SelectedCandidateEquip.Value = piece;
+                Items.DoReplaceEquip();
+                HeroSession.Pump(() => Items.HeroEquipDict.ContainsKey(piece.InstanceId));
+                return Items.HeroEquipDict[piece.InstanceId];
+            }).ToArray();
+        }
+
+        // Job 1: two star-up stones (item 16, half the success each, RefEquipUpgrade) make the staff's
+        // first star certain; the stones are spent and the star is seen again after a new login.
+        [Fact]
+        public void TwoStonesGiveTheStaffItsFirstStar()
+        {
+            HeroEquip staff = Wear("starer", 6201)[0];
+            Items.CurShowEquip.Value = staff;
+            Items.EquipStarList = Enumerable.Range(0, 5).Select(i => new UnityEngine.GameObject("slot").AddComponent<Go_EquipSlot>()).ToList();
+            Items.SettingGen(16);
+            Items.SettingGen(16);
+            Items.EquipAddStar(ok => { });
+            HeroSession.Pump(() => staff.StarLv.Value == 1);
+            Assert.Equal(0, staff.StarPhase.Value);
+            HeroSession.Settle();
+            Assert.Equal(8, Items.GetItemNum(16));
+
+            session.Login("starer", false, null);
+            session.PumpInWorld();
+            Assert.Equal(1, Items.HeroEquipDict[staff.InstanceId].StarLv.Value);
+        }
+
+        // Job 2: the one-key strengthen raises the staff and the helmet the hero wears, the lower one
+        // first, while the gold lasts.
+        [Fact]
+        public void OneKeyStrengthenRaisesEveryWornPieceWithinTheGold()
+        {
+            HeroEquip[] worn = Wear("striker", 6201, 6102);
+            Items.BalancedStrengthenEquipment(worn[0]);
+            HeroSession.Pump(() => worn.All(e => e.EnchantLvl.Value > 1));
+            HeroSession.Settle();
+            Assert.True(Gold < 5000);
+            Assert.InRange(Math.Abs(worn[0].EnchantLvl.Value - worn[1].EnchantLvl.Value), 0, 1);
+        }
+
+        // Job 3: the staff's first glyph slot is unlocked (1000 gold, RefGlyphsUnlock), a glyph rolled
+        // with a roll stone and inlaid; a second roll is scrapped for shards, which level the inlaid
+        // glyph; the second slot is unlocked (2000 gold), and all of it comes back after a new login.
+        [Fact]
+        public void AGlyphIsRolledInlaidAndLevelled()
+        {
+            HeroEquip staff = Wear("glypher", 6201)[0];
+            Items.CurShowEquip.Value = staff;
+            Items.CurUnlock = 1;
+            Items.SlotUnlock(1, null);
+            HeroSession.Pump(() => staff.EquipGlyphs[0].IsUnlock);
+            Items.RandomGlyphs();
+            HeroSession.Pump(() => staff.GlyphsRandom.Value != 0);
+            int glyph = staff.GlyphsRandom.Value;
+            Items.Inlay(1);
+            HeroSession.Pump(() => staff.EquipGlyphs[0].SlotItemID == glyph);
+            Items.RandomGlyphs();
+            HeroSession.Pump(() => staff.GlyphsRandom.Value != 0);
+            Items.Recycle();
+            HeroSession.Pump(() => staff.GlyphsRandom.Value == 0);
+            HeroSession.Settle();
+            Assert.True(Items.GetItemNum(35) >= 10);
+            Items.CurGlyphs = staff.EquipGlyphs[0];
+            Items.GlyphsUp();
+            HeroSession.Pump(() => staff.EquipGlyphs[0].Level == 2);
+            Items.CurUnlock = 2;
+            Items.SlotUnlock(2, null);
+            HeroSession.Pump(() => staff.EquipGlyphs[1].IsUnlock);
+            HeroSession.Settle();
+            Assert.Equal(2000, Gold);
+            Assert.Equal(3, Items.GetItemNum(43));
+
+            session.Login("glypher", false, null);
+            session.PumpInWorld();
+            HeroEquip again = Items.HeroEquipDict[staff.InstanceId];
+            Assert.Equal(new[] { glyph, 2 }, new[] { again.EquipGlyphs[0].SlotItemID, again.EquipGlyphs[0].Level });
+            Assert.Equal(2, again.UnlockSlotLevel);
+        }
+
+        // Job 4: an exp stone (100 exp, RefPyxExp) takes the hallow to level 2 (RefPyxUp CostExp 100),
+        // a break stone breaks it through (RefPyxBreak 400), and both come back after a new login.
+        [Fact]
+        public void AHallowIsFedToItsNextLevelAndBrokenThrough()
+        {
+            HeroEquip hallow = Wear("hallower", 6301)[0];
+            Items.CurShowEquip.Value = hallow;
+            Items.DoPyxStrengthening(new List<uint> { 36 }, new List<uint>());
+            HeroSession.Pump(() => hallow.EnchantLvl.Value == 2);
+            Items.DoPyxBreak(new List<uint>());
+            HeroSession.Pump(() => hallow.PyxBreakLv.Value == 1);
+            HeroSession.Settle();
+            Assert.Equal(4, Items.GetItemNum(36));
+            Assert.Equal(1, Items.GetItemNum(40));
+
+            session.Login("hallower", false, null);
+            session.PumpInWorld();
+            HeroEquip again = Items.HeroEquipDict[hallow.InstanceId];
+            Assert.Equal(new[] { 2, 0, 1 }, new[] { again.EnchantLvl.Value, again.PyxExp.Value, again.PyxBreakLv.Value });
+        }
+    }
+}
