@@ -17,7 +17,7 @@ namespace GameServer
         /// and the equipment's growth: star-up stones (16), glyph roll stones (43), a hallow's exp
         /// stones (36) and break stones (40).
         /// </summary>
-        public static readonly Dictionary<int, int> StartItems = new Dictionary<int, int> { { 101, 5 }, { 102, 2 }, { 1911, 40 }, { 1920, 30 }, { 150, 3 }, { 151, 5 }, { 160, 10 }, { 33, 5 }, { 104, 1 }, { 7001, 1 }, { 7002, 1 }, { 7004, 2 }, { 16, 10 }, { 43, 5 }, { 36, 5 }, { 40, 2 } };
+        public static readonly Dictionary<int, int> StartItems = new Dictionary<int, int> { { 101, 5 }, { 102, 2 }, { 1911, 40 }, { 1920, 30 }, { 150, 3 }, { 151, 5 }, { 160, 10 }, { 33, 5 }, { 104, 1 }, { 7001, 1 }, { 7002, 1 }, { 7004, 2 }, { 16, 4 }, { 43, 5 }, { 36, 5 }, { 40, 2 } };
 
         /// <summary>
         /// The equipment a new role starts with in its bag, by item id: a weapon for each hero class, a

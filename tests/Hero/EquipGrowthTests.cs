@@ -11,7 +11,7 @@ namespace Tests.Hero
     // (EquipUpgradeWin), the one-key strengthen (EquipStrengthenChoiceWin), the glyphs
     // (EquipGlyphsWin) and the hallows (SoulCraftStrengthWin, SoulCraftBreakWin), through the
     // game's ItemManager against the logic server stand-in. A new role starts at team level 20 with
-    // hero 129 (the third class), 5000 gold, the gold staff and hallow, ten star-up stones, five glyph
+    // hero 129 (the third class), 5000 gold, the gold staff and hallow, four star-up stones, five glyph
     // roll stones, five hallow exp stones and two break stones.
     [Collection("Engine")]
     public class EquipGrowthTests : IClassFixture<ShippedConfigData>, IDisposable
@@ -66,7 +66,7 @@ namespace Tests.Hero
             HeroSession.Pump(() => staff.StarLv.Value == 1);
             Assert.Equal(0, staff.StarPhase.Value);
             HeroSession.Settle();
-            Assert.Equal(8, Items.GetItemNum(16));
+            Assert.Equal(2, Items.GetItemNum(16));
 
             session.Login("starer", false, null);
             session.PumpInWorld();
