@@ -145,5 +145,29 @@ namespace Tests.Hero
             HeroEquip again = Items.HeroEquipDict[hallow.InstanceId];
             Assert.Equal(new[] { 2, 0, 1 }, new[] { again.EnchantLvl.Value, again.PyxExp.Value, again.PyxBreakLv.Value });
         }
+
+        // Refusals: a star-up with stones the role does not hold, a glyph roll before a slot is
+        // unlocked, and with no gold a slot's unlock and the one-key strengthen change nothing.
+        [Fact]
+        public void WithoutStonesOrGoldNothingChanges()
+        {
+            session.Settings.StartGold = 0;
+            HeroEquip[] worn = Wear("pauper", 6201, 6102);
+            Items.CurShowEquip.Value = worn[0];
+            Items.EquipStarList = Enumerable.Range(0, 5).Select(i => new UnityEngine.GameObject("slot").AddComponent<Go_EquipSlot>()).ToList();
+            Items.SettingGen(17);
+            bool? starred = null;
+            Items.EquipAddStar(ok => starred = ok);
+            HeroSession.Pump(() => starred != null);
+            Assert.False(starred.Value);
+            Items.RandomGlyphs();
+            Items.CurUnlock = 1;
+            Items.SlotUnlock(1, null);
+            Items.BalancedStrengthenEquipment(worn[0]);
+            HeroSession.Settle();
+            Assert.Equal(new[] { 0, 0, 1, 1 }, new[] { worn[0].StarLv.Value, worn[0].GlyphsRandom.Value, worn[0].EnchantLvl.Value, worn[1].EnchantLvl.Value });
+            Assert.False(worn[0].EquipGlyphs[0].IsUnlock);
+            Assert.Equal(5, Items.GetItemNum(43));
+        }
     }
 }
