@@ -7,10 +7,10 @@
 // is read from the game's own config data (002_NetClient/data: the exp a book gives, the exp a level
 // needs, the shards a summon or star takes, an item's price and what using it gives, the gold a
 // strengthening level takes, the diamonds a rename takes, a skill level's cost and the hero level it
-// needs). Each spend or gain sends the item counts as UpdateOtherItemNotify and the currencies as
-// their notifies ahead of the reply, since the client's reply handlers read the new counts
-// (ItemUseBiz, ExpBookLongPress). The client computes the rest (properties, power, the next star
-// and phase, rune slots).
+// needs, a star-up's success, a glyph's and a hallow's costs and levels). Each spend or gain sends
+// the item counts as UpdateOtherItemNotify and the currencies as their notifies ahead of the reply,
+// since the client's reply handlers read the new counts (ItemUseBiz, ExpBookLongPress). The client
+// computes the rest (properties, power, the next star and phase, rune slots).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -970,7 +970,7 @@ namespace GameServer
         {
             EquipGlyphsTemporary body = LogicConnection.Unpack<EquipGlyphsTemporary>(_p);
             PlayerStore.Equip equip = body == null ? null : _c.Role == null ? null : _c.Role.Equips.Find(e => e.InstId == body._inst_id);
-            PlayerStore.Glyph from = equip == null ? null : equip.Glyphs.Find(g => g.Slot == body._slot && g.Id != 0);
+            PlayerStore.Glyph from = equip == null ? null : equip.Glyphs.Find(g => g.Slot == body._slot && (g.Slot <= 8 || g.Slot == 200) && g.Id != 0);
             PlayerStore.Glyph place = from == null ? null : Enumerable.Range(100, 3).Select(s => HeroGlyph(equip, s)).FirstOrDefault(g => g.Id == 0);
             if (place == null)
             {
@@ -1391,6 +1391,16 @@ namespace GameServer
                 if (_itemId == 1) { _role.Diamond -= (uint)_count; } else { _role.Gold -= (uint)_count; }
                 return true;
             }
+            if (_itemId == 19)
+            {
+                // Crystal, the star-up's fourth stone (ItemManager counts items 16-19).
+                if (_role.Crystal < _count)
+                {
+                    return false;
+                }
+                _role.Crystal -= (uint)_count;
+                return true;
+            }
             int held = HeroHeld(_role, _itemId);
             if (held < _count)
             {
@@ -1411,7 +1421,7 @@ namespace GameServer
         {
             for (int i = 0; i < _items.Count; i++)
             {
-                int have = _items[i] == 1 ? (int)_role.Diamond : _items[i] == 2 ? (int)_role.Gold : HeroHeld(_role, _items[i]);
+                int have = _items[i] == 1 ? (int)_role.Diamond : _items[i] == 2 ? (int)_role.Gold : _items[i] == 19 ? (int)_role.Crystal : HeroHeld(_role, _items[i]);
                 if (have < (i < _counts.Count ? _counts[i] : 0))
                 {
                     return false;
