@@ -22,8 +22,8 @@ namespace GameServer
         /// <summary>
         /// The equipment a new role starts with in its bag, by item id: a weapon for each hero class, a
         /// helmet, an armour and a necklace (with the sword a full set for the master window), five
-        /// old daggers for the smithy to combine, and a gold (quality 4) staff and hallow for the
-        /// third class, whose glyphs and break that quality opens.
+        /// old daggers for the smithy to combine, and a gold (quality 4) necklace and hallow, whose
+        /// glyphs and break that quality opens.
         /// </summary>
         public static readonly int[] StartEquips = { 6101, 6102, 6103, 6104, 6105, 6106, 6106, 6106, 6106, 6106, 6201, 6301 };
 

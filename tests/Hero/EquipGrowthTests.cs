@@ -11,8 +11,8 @@ namespace Tests.Hero
     // (EquipUpgradeWin), the one-key strengthen (EquipStrengthenChoiceWin), the glyphs
     // (EquipGlyphsWin) and the hallows (SoulCraftStrengthWin, SoulCraftBreakWin), through the
     // game's ItemManager against the logic server stand-in. A new role starts at team level 20 with
-    // hero 129 (the third class), 5000 gold, the gold staff and hallow, four star-up stones, five glyph
-    // roll stones, five hallow exp stones and two break stones.
+    // hero 111, 5000 gold, the gold necklace and hallow, four star-up stones, five glyph roll stones,
+    // five hallow exp stones and two break stones.
     [Collection("Engine")]
     public class EquipGrowthTests : IClassFixture<ShippedConfigData>, IDisposable
     {
@@ -23,7 +23,6 @@ namespace Tests.Hero
             session = new HeroSession(data);
             session.Settings.StartLevel = 20;
             session.Settings.StartGold = 5000;
-            session.Settings.StartHeroes = "129";
             session.StartServer();
         }
 
@@ -36,11 +35,11 @@ namespace Tests.Hero
 
         static int Gold => Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Gold);
 
-        // A new role's hero 129 wears these bag pieces (the candidate window's replace).
+        // A new role's hero 111 wears these bag pieces (the candidate window's replace).
         HeroEquip[] Wear(string _account, params int[] _items)
         {
             session.EnterWithNewRole(_account, _account);
-            HeroModule.BizHero.SetCurrentHero(129);
+            HeroModule.BizHero.SetCurrentHero(111);
             return _items.Select(item =>
             {
                 HeroEquip piece = Items.EquipBackpackDict.Values.First(e => e.Item.UniformRefdata.ItemID == item);
@@ -52,28 +51,28 @@ namespace Tests.Hero
             }).ToArray();
         }
 
-        // Job 1: two star-up stones (item 16, half the success each, RefEquipUpgrade) make the staff's
+        // Job 1: two star-up stones (item 16, half the success each, RefEquipUpgrade) make the necklace's
         // first star certain; the stones are spent and the star is seen again after a new login.
         [Fact]
-        public void TwoStonesGiveTheStaffItsFirstStar()
+        public void TwoStonesGiveTheNecklaceItsFirstStar()
         {
-            HeroEquip staff = Wear("starer", 6201)[0];
-            Items.CurShowEquip.Value = staff;
+            HeroEquip necklace = Wear("starer", 6201)[0];
+            Items.CurShowEquip.Value = necklace;
             Items.EquipStarList = Enumerable.Range(0, 5).Select(i => new UnityEngine.GameObject("slot").AddComponent<Go_EquipSlot>()).ToList();
             Items.SettingGen(16);
             Items.SettingGen(16);
             Items.EquipAddStar(ok => { });
-            HeroSession.Pump(() => staff.StarLv.Value == 1);
-            Assert.Equal(0, staff.StarPhase.Value);
+            HeroSession.Pump(() => necklace.StarLv.Value == 1);
+            Assert.Equal(0, necklace.StarPhase.Value);
             HeroSession.Settle();
             Assert.Equal(2, Items.GetItemNum(16));
 
             session.Login("starer", false, null);
             session.PumpInWorld();
-            Assert.Equal(1, Items.HeroEquipDict[staff.InstanceId].StarLv.Value);
+            Assert.Equal(1, Items.HeroEquipDict[necklace.InstanceId].StarLv.Value);
         }
 
-        // Job 2: the one-key strengthen raises the staff and the helmet the hero wears, the lower one
+        // Job 2: the one-key strengthen raises the necklace and the helmet the hero wears, the lower one
         // first, while the gold lasts.
         [Fact]
         public void OneKeyStrengthenRaisesEveryWornPieceWithinTheGold()
@@ -86,41 +85,41 @@ namespace Tests.Hero
             Assert.InRange(Math.Abs(worn[0].EnchantLvl.Value - worn[1].EnchantLvl.Value), 0, 1);
         }
 
-        // Job 3: the staff's first glyph slot is unlocked (1000 gold, RefGlyphsUnlock), a glyph rolled
+        // Job 3: the necklace's first glyph slot is unlocked (1000 gold, RefGlyphsUnlock), a glyph rolled
         // with a roll stone and inlaid; a second roll is scrapped for shards, which level the inlaid
         // glyph; the second slot is unlocked (2000 gold), and all of it comes back after a new login.
         [Fact]
         public void AGlyphIsRolledInlaidAndLevelled()
         {
-            HeroEquip staff = Wear("glypher", 6201)[0];
-            Items.CurShowEquip.Value = staff;
+            HeroEquip necklace = Wear("glypher", 6201)[0];
+            Items.CurShowEquip.Value = necklace;
             Items.CurUnlock = 1;
             Items.SlotUnlock(1, null);
-            HeroSession.Pump(() => staff.EquipGlyphs[0].IsUnlock);
+            HeroSession.Pump(() => necklace.EquipGlyphs[0].IsUnlock);
             Items.RandomGlyphs();
-            HeroSession.Pump(() => staff.GlyphsRandom.Value != 0);
-            int glyph = staff.GlyphsRandom.Value;
+            HeroSession.Pump(() => necklace.GlyphsRandom.Value != 0);
+            int glyph = necklace.GlyphsRandom.Value;
             Items.Inlay(1);
-            HeroSession.Pump(() => staff.EquipGlyphs[0].SlotItemID == glyph);
+            HeroSession.Pump(() => necklace.EquipGlyphs[0].SlotItemID == glyph);
             Items.RandomGlyphs();
-            HeroSession.Pump(() => staff.GlyphsRandom.Value != 0);
+            HeroSession.Pump(() => necklace.GlyphsRandom.Value != 0);
             Items.Recycle();
-            HeroSession.Pump(() => staff.GlyphsRandom.Value == 0);
+            HeroSession.Pump(() => necklace.GlyphsRandom.Value == 0);
             HeroSession.Settle();
             Assert.True(Items.GetItemNum(35) >= 10);
-            Items.CurGlyphs = staff.EquipGlyphs[0];
+            Items.CurGlyphs = necklace.EquipGlyphs[0];
             Items.GlyphsUp();
-            HeroSession.Pump(() => staff.EquipGlyphs[0].Level == 2);
+            HeroSession.Pump(() => necklace.EquipGlyphs[0].Level == 2);
             Items.CurUnlock = 2;
             Items.SlotUnlock(2, null);
-            HeroSession.Pump(() => staff.EquipGlyphs[1].IsUnlock);
+            HeroSession.Pump(() => necklace.EquipGlyphs[1].IsUnlock);
             HeroSession.Settle();
             Assert.Equal(2000, Gold);
             Assert.Equal(3, Items.GetItemNum(43));
 
             session.Login("glypher", false, null);
             session.PumpInWorld();
-            HeroEquip again = Items.HeroEquipDict[staff.InstanceId];
+            HeroEquip again = Items.HeroEquipDict[necklace.InstanceId];
             Assert.Equal(new[] { glyph, 2 }, new[] { again.EquipGlyphs[0].SlotItemID, again.EquipGlyphs[0].Level });
             Assert.Equal(2, again.UnlockSlotLevel);
         }
