@@ -46,17 +46,17 @@ namespace Tests.Hero
                 Assert.True(bought);
                 Assert.Equal(necklaces + 1, Held(6105));
 
-                ItemExchangeBiz exchange = new ItemExchangeBiz(6201, ExchangeType.OrangeEquip);
+                ItemExchangeBiz exchange = new ItemExchangeBiz(6501, ExchangeType.OrangeEquip);
                 exchange.SelectExchangeNum(10);
                 bought = null;
                 exchange.Exchange(ok => bought = ok);
-                ShopSession.Pump(() => bought != null && Items.GetItemNum(6201) == 10);
+                ShopSession.Pump(() => bought != null && Items.GetItemNum(6501) == 10);
                 Assert.Equal(600, Diamond);
 
                 int swords = Held(6101);
                 GainItemBatch made = null;
-                Singleton<PersistentMgr>.Instance.GetInterface<IRecycleModel>().SendEquipCompose(6201, true, batch => made = batch);
-                ShopSession.Pump(() => made != null && Items.GetItemNum(6201) == 0);
+                Singleton<PersistentMgr>.Instance.GetInterface<IRecycleModel>().SendEquipCompose(6501, true, batch => made = batch);
+                ShopSession.Pump(() => made != null && Items.GetItemNum(6501) == 0);
                 Items.AddEquipList(made._equip_set);
                 Assert.Equal(2, made._equip_set.Count);
                 Assert.Equal(swords + 2, Held(6101));
@@ -106,10 +106,10 @@ namespace Tests.Hero
         [Fact]
         public void TooFewShardsDiamondsOrLevelTakeNothing()
         {
-            using (new ShopSession(data, r => { r.Items[6201] = 4; r.Diamond = 50; }))
+            using (new ShopSession(data, r => { r.Items[6501] = 4; r.Diamond = 50; }))
             {
                 bool failed = false;
-                LogicSession.Instance.Send(new ProtoSend(OutCodes.EquipCompose, MessageType.Request, 122, new EquipCompose { _item_id = 6201, _total = true }, true), (s, r) => failed = r.InCode == InCodes.OpNg);
+                LogicSession.Instance.Send(new ProtoSend(OutCodes.EquipCompose, MessageType.Request, 122, new EquipCompose { _item_id = 6501, _total = true }, true), (s, r) => failed = r.InCode == InCodes.OpNg);
                 ShopSession.Pump(() => failed);
 
                 bool? exchanged = null;
@@ -120,7 +120,7 @@ namespace Tests.Hero
                 failed = false;
                 ProtoSender.Send_BuyExpBook(101, 1, (s, r) => failed = r.InCode == InCodes.OpNg);
                 ShopSession.Pump(() => failed);
-                Assert.Equal(4, Items.GetItemNum(6201));
+                Assert.Equal(4, Items.GetItemNum(6501));
                 Assert.Equal(50, Diamond);
                 Assert.Equal(1000, Gold);
             }
