@@ -19,7 +19,7 @@ namespace GameServer
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
             }
-            while (_c.Role.InviteCode.Length == 0 || store.ServerRoles(settings.ServerId).FindAll(r => r.InviteCode == _c.Role.InviteCode).Count > 1)
+            while (_c.Role.InviteCode.Length == 0 || store.AllRoles(settings.ServerId).FindAll(r => r.InviteCode == _c.Role.InviteCode).Count > 1)
             {
                 _c.Role.InviteCode = PlayerStore.NewToken().Substring(0, 8).ToUpperInvariant();
             }
@@ -38,7 +38,7 @@ namespace GameServer
                 return;
             }
             string code = (body._code ?? string.Empty).Trim();
-            PlayerStore.Role inviter = code.Length == 0 ? null : store.ServerRoles(settings.ServerId).Find(r => r.InviteCode == code);
+            PlayerStore.Role inviter = code.Length == 0 ? null : store.AllRoles(settings.ServerId).Find(r => r.InviteCode == code);
             ConfirmInvitationOk ok = new ConfirmInvitationOk { _name = string.Empty };
             if (code.Length == 0)
             {
@@ -72,7 +72,7 @@ namespace GameServer
 
         private List<PlayerStore.Role> Invitees(PlayerStore.Role _role)
         {
-            return store.ServerRoles(settings.ServerId).FindAll(r => r.InvitedBy == _role.PlayerId);
+            return store.AllRoles(settings.ServerId).FindAll(r => r.InvitedBy == _role.PlayerId);
         }
 
         [Serves(OutCodes.GetMyInvitationList)]

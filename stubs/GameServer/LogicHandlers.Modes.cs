@@ -99,7 +99,7 @@ namespace GameServer
         /// </summary>
         private List<PlayerStore.Role> ArenaRanked()
         {
-            List<PlayerStore.Role> roles = store.ModesRolesOn(settings.ServerId);
+            List<PlayerStore.Role> roles = store.AllRoles(settings.ServerId);
             uint next = (uint)Math.Max(1, ArenaOpponents + 2 - roles.Count);
             foreach (PlayerStore.Role r in roles)
             {
@@ -881,7 +881,7 @@ namespace GameServer
                 return;
             }
             List<PlayerStore.Role> owners = new List<PlayerStore.Role>();
-            foreach (PlayerStore.Role r in store.ModesRolesOn(settings.ServerId))
+            foreach (PlayerStore.Role r in store.AllRoles(settings.ServerId))
             {
                 ModesStartShard(r);
                 if (r != role && r.Heroes.Count > 0 && ModesItem(r, body._shard_id) > 0 && !RobProtected(r))
@@ -925,7 +925,7 @@ namespace GameServer
         {
             ShardRobQuick body = LogicConnection.Unpack<ShardRobQuick>(_p);
             PlayerStore.Role role = _c.Role;
-            PlayerStore.Role owner = role == null || body == null || !IsShard(body._shard_id) ? null : store.ModesRolesOn(settings.ServerId).Find(r => r.PlayerId == body._id && r != role && !RobProtected(r));
+            PlayerStore.Role owner = role == null || body == null || !IsShard(body._shard_id) ? null : store.AllRoles(settings.ServerId).Find(r => r.PlayerId == body._id && r != role && !RobProtected(r));
             if (owner == null)
             {
                 _c.Reply(_p, InCodes.OpNg, null);
@@ -980,7 +980,7 @@ namespace GameServer
         {
             ShardRobRepeat body = LogicConnection.Unpack<ShardRobRepeat>(_p);
             PlayerStore.Role role = _c.Role;
-            PlayerStore.Role owner = role == null || body == null || !IsShard(body._shard_id) ? null : store.ModesRolesOn(settings.ServerId).Find(r => r.PlayerId == body._id && r != role && !RobProtected(r));
+            PlayerStore.Role owner = role == null || body == null || !IsShard(body._shard_id) ? null : store.AllRoles(settings.ServerId).Find(r => r.PlayerId == body._id && r != role && !RobProtected(r));
             if (owner == null)
             {
                 _c.Reply(_p, InCodes.OpNg, null);
@@ -1132,7 +1132,7 @@ namespace GameServer
 
         private PlayerStore.Role ModesRole(uint _playerId)
         {
-            return store.ModesRolesOn(settings.ServerId).Find(r => r.PlayerId == _playerId);
+            return store.AllRoles(settings.ServerId).Find(r => r.PlayerId == _playerId);
         }
 
         private static List<Boss2HeroInfo> BossHeroes(PlayerStore.Role _role)

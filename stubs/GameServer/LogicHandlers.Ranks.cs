@@ -19,7 +19,7 @@ namespace GameServer
         /// <summary>The server's roles by a measure, best first; ties by level, then the older role.</summary>
         private List<PlayerStore.Role> Ranking(Func<PlayerStore.Role, long> _measure)
         {
-            List<PlayerStore.Role> roles = store.ServerRoles(settings.ServerId);
+            List<PlayerStore.Role> roles = store.AllRoles(settings.ServerId);
             roles.Sort((a, b) => _measure(a) != _measure(b) ? _measure(b).CompareTo(_measure(a)) : a.Level != b.Level ? b.Level.CompareTo(a.Level) : a.PlayerId.CompareTo(b.PlayerId));
             return roles;
         }

@@ -119,7 +119,7 @@ namespace GameServer
 
         private PlayerStore.Role RoleOf(uint _playerId)
         {
-            return store.ServerRoles(settings.ServerId).Find(r => r.PlayerId == _playerId);
+            return store.AllRoles(settings.ServerId).Find(r => r.PlayerId == _playerId);
         }
 
         /// <summary>The connections of a role in the world.</summary>
@@ -567,7 +567,7 @@ namespace GameServer
                 return;
             }
             FriendQueryRecdListOk ok = new FriendQueryRecdListOk();
-            foreach (PlayerStore.Role other in store.ServerRoles(settings.ServerId))
+            foreach (PlayerStore.Role other in store.AllRoles(settings.ServerId))
             {
                 if (ok._friend.Count >= 10)
                 {
@@ -594,7 +594,7 @@ namespace GameServer
                 return;
             }
             string name = (body._name ?? string.Empty).Trim();
-            PlayerStore.Role found = store.ServerRoles(settings.ServerId).Find(r => r != _c.Role && string.Equals(r.Name, name, StringComparison.OrdinalIgnoreCase));
+            PlayerStore.Role found = store.AllRoles(settings.ServerId).Find(r => r != _c.Role && string.Equals(r.Name, name, StringComparison.OrdinalIgnoreCase));
             if (found == null)
             {
                 _c.Reply(_p, InCodes.NotFound, null);
@@ -1135,7 +1135,7 @@ namespace GameServer
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
             }
-            List<PlayerStore.Role> roles = store.ServerRoles(settings.ServerId);
+            List<PlayerStore.Role> roles = store.AllRoles(settings.ServerId);
             roles.Sort((a, b) => a.Level != b.Level ? b.Level.CompareTo(a.Level) : a.PlayerId.CompareTo(b.PlayerId));
             PowerQueryRankListOk ok = new PowerQueryRankListOk();
             for (int i = 0; i < roles.Count && i < 50; i++)

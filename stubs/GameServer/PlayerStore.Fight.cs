@@ -8,7 +8,7 @@ namespace GameServer
 {
     public partial class PlayerStore
     {
-        /// <summary>All roles on a game server (the duelists' opponents and rankings); callers hold Lock.</summary>
+        /// <summary>All roles on a game server (opponents, rankings, the roles a request names); callers hold Lock.</summary>
         public List<Role> AllRoles(string _serverId)
         {
             List<Role> roles = new List<Role>();

@@ -66,16 +66,5 @@ namespace GameServer
             public int RankUp;
             public bool Win;
         }
-
-        /// <summary>Every role of a game server.</summary>
-        public List<Role> ModesRolesOn(string _serverId)
-        {
-            List<Role> roles = new List<Role>();
-            foreach (Account a in data.Accounts)
-            {
-                roles.AddRange(a.Roles.FindAll(r => r.ServerId == _serverId));
-            }
-            return roles;
-        }
     }
 }

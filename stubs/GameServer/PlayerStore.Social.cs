@@ -84,17 +84,6 @@ namespace GameServer
             public uint NextMailId = 1;
         }
 
-        /// <summary>The roles of a game server; callers hold Lock.</summary>
-        public List<Role> ServerRoles(string _serverId)
-        {
-            List<Role> roles = new List<Role>();
-            foreach (Account a in data.Accounts)
-            {
-                roles.AddRange(a.Roles.FindAll(r => r.ServerId == _serverId));
-            }
-            return roles;
-        }
-
         public List<ChatLine> WorldChat { get { return data.WorldChat; } }
 
         public uint NewMailId()

@@ -94,7 +94,7 @@ namespace Tests.Social
         // A role as the server keeps it now (the stand-in saves its data after each change).
         public GameServer.PlayerStore.Role ServerRole(string _name)
         {
-            return new GameServer.PlayerStore(folder).ServerRoles("1").Find(r => r.Name == _name);
+            return new GameServer.PlayerStore(folder).AllRoles("1").Find(r => r.Name == _name);
         }
 
         public void Dispose()
