@@ -11,18 +11,6 @@ namespace GameServer
 {
     public partial class LogicHandlers
     {
-        /// <summary>The day's counts start again on a new day.</summary>
-        private static void MeleeTaskDayCheck(PlayerStore.Role _role)
-        {
-            long today = DateTime.Now.Date.Ticks / TimeSpan.TicksPerDay;
-            if (_role.MeleeTaskDay != today)
-            {
-                _role.MeleeTaskDay = today;
-                _role.MeleeFightsToday = 0;
-                _role.MeleeTasksGot.Clear();
-            }
-        }
-
         private static int MeleeTaskProgress(PlayerStore.Role _role, Dictionary<string, string> _task)
         {
             return Math.Min(_role.MeleeFightsToday, HeroConfig.Int(_task, "requireNum"));
@@ -31,7 +19,7 @@ namespace GameServer
         /// <summary>A melee fight of the role is over (callers hold store.Lock and save).</summary>
         private void MeleeTaskFought(PlayerStore.Role _role)
         {
-            MeleeTaskDayCheck(_role);
+            ModesNewDay(_role);
             _role.MeleeFightsToday++;
             if (HeroConfig.Rows("RefFreePvPTask").Exists(t => HeroConfig.Int(t, "requireNum") == _role.MeleeFightsToday))
             {
@@ -43,7 +31,7 @@ namespace GameServer
         private void FreePvPQueryDailyTask(LogicConnection _c, Packet _p)
         {
             if (_c.Role == null) { _c.Reply(_p, InCodes.OpNg, null); return; }
-            MeleeTaskDayCheck(_c.Role);
+            ModesNewDay(_c.Role);
             FreePvPQueryDailyTaskOk ok = new FreePvPQueryDailyTaskOk();
             foreach (Dictionary<string, string> task in HeroConfig.Rows("RefFreePvPTask"))
             {
@@ -60,7 +48,7 @@ namespace GameServer
             Dictionary<string, string> task = body == null ? null : HeroConfig.Row("RefFreePvPTask", "id", body._id);
             if (_c.Role != null)
             {
-                MeleeTaskDayCheck(_c.Role);
+                ModesNewDay(_c.Role);
             }
             if (task == null || _c.Role == null || _c.Role.MeleeTasksGot.Contains(body._id) || MeleeTaskProgress(_c.Role, task) < HeroConfig.Int(task, "requireNum"))
             {

@@ -26,6 +26,8 @@ namespace GameServer
             _role.BossFightsToday = 0;
             _role.BossBoughtToday = 0;
             _role.TrialRunsToday.Clear();
+            _role.MeleeFightsToday = 0;
+            _role.MeleeTasksGot.Clear();
             // The client's reset frees the gold draw (LuckDrawData.ResetFree): so does the server's.
             _role.TodayFreeGold = 0;
             _role.GoldFreeAt = 0;

@@ -504,14 +504,6 @@ namespace GameServer
             _c.Reply(_p, InCodes.UgcRequireCardUpgradeOk, new UgcRequireCardUpgradeOk { _level = (byte)level });
         }
 
-        /// <summary>The roles of the role's server by UGC score, highest first (the UGC rank board's order).</summary>
-        private List<PlayerStore.Role> UgcRanked(PlayerStore.Role _role)
-        {
-            List<PlayerStore.Role> roles = store.UgcAllRoles().FindAll(r => r.ServerId == _role.ServerId);
-            roles.Sort((a, b) => a.UgcScore != b.UgcScore ? b.UgcScore.CompareTo(a.UgcScore) : a.PlayerId.CompareTo(b.PlayerId));
-            return roles;
-        }
-
         /// <summary>The UGC rank board: the server's roles by their UGC score, and the role's own place.</summary>
         [Serves(OutCodes.UgcQueryRankList)]
         private void UgcQueryRankList(LogicConnection _c, Packet _p)
@@ -521,14 +513,14 @@ namespace GameServer
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
             }
-            List<PlayerStore.Role> ranked = UgcRanked(_c.Role);
+            List<PlayerStore.Role> ranked = Ranking(r => r.UgcScore);
             UgcQueryRankListOk ok = new UgcQueryRankListOk();
             ok._my_rank = (ushort)(ranked.IndexOf(_c.Role) + 1);
             ok._my_score = (ushort)_c.Role.UgcScore;
             for (int i = 0; i < ranked.Count; i++)
             {
                 PlayerStore.Role r = ranked[i];
-                ok._rank_infos.Add(new DuelistRankInfo { _rank = (ushort)(i + 1), _name = r.Name, _level = (ushort)r.Level, _icon = (byte)(r.Icon != 0 ? r.Icon : r.RoleHeroId), _score = (ushort)r.UgcScore });
+                ok._rank_infos.Add(new DuelistRankInfo { _rank = (ushort)(i + 1), _name = r.Name, _level = (ushort)r.Level, _icon = (byte)ModesIcon(r), _score = (ushort)r.UgcScore });
             }
             _c.Reply(_p, InCodes.UgcQueryRankListOk, ok);
         }
@@ -538,7 +530,7 @@ namespace GameServer
         private void UgcQueryRankDefenderFormDetail(LogicConnection _c, Packet _p)
         {
             UgcQueryRankDefenderFormDetail body = LogicConnection.Unpack<UgcQueryRankDefenderFormDetail>(_p);
-            List<PlayerStore.Role> ranked = body != null && _c.Role != null ? UgcRanked(_c.Role) : new List<PlayerStore.Role>();
+            List<PlayerStore.Role> ranked = body != null && _c.Role != null ? Ranking(r => r.UgcScore) : new List<PlayerStore.Role>();
             if (body == null || body._rank < 1 || body._rank > ranked.Count)
             {
                 _c.Reply(_p, InCodes.OpNg, null);
@@ -584,7 +576,7 @@ namespace GameServer
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
             }
-            List<PlayerStore.Role> others = store.UgcAllRoles().FindAll(r => r.ServerId == _c.Role.ServerId && r.PlayerId != _c.Role.PlayerId);
+            List<PlayerStore.Role> others = store.AllRoles(_c.Role.ServerId).FindAll(r => r.PlayerId != _c.Role.PlayerId);
             List<uint> slots = _c.Role.UgcIslands;
             foreach (PlayerStore.Role other in others)
             {

@@ -9,8 +9,7 @@ namespace GameServer
     {
         public partial class Role
         {
-            /// <summary>The day (days since year 1, this machine's date) the two counts below are of.</summary>
-            public long MeleeTaskDay;
+            /// <summary>The day's counts (ModesDay is their day).</summary>
             public int MeleeFightsToday;
             public List<int> MeleeTasksGot = new List<int>();
         }

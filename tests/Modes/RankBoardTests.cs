@@ -90,7 +90,7 @@ namespace Tests.Modes
         {
             using (ModesSession session = new ModesSession(data, me =>
             {
-                me.MeleeTaskDay = DateTime.Now.Date.Ticks / TimeSpan.TicksPerDay;
+                me.ModesDay = DateTime.Now.Date.Ticks / TimeSpan.TicksPerDay;
                 me.MeleeFightsToday = 1;
             }))
             {
