@@ -527,9 +527,11 @@ namespace GameServer
                     case EDungeonType.GuildWar5V5:
                         {
                             FSGvGBindClient3Ok sides = GvGBind(_fight);
+                            // A side that met no one wins; two sides are not judged.
+                            bool won = !_fight.Players.Exists(q => q.Camp != p.Camp);
                             FSGvGFinishFightNotify finish = new FSGvGFinishFightNotify
                             {
-                                _win = false,
+                                _win = won,
                                 _red_sg_id = sides._red_sg_id,
                                 _blue_sg_id = sides._blue_sg_id,
                                 _red_guild_name = sides._red_guild_name,
@@ -542,8 +544,8 @@ namespace GameServer
                                 finish._player_stats.Add(new FSGvGPlayerStat { _player_name = q.Name, _red_team = q.Camp == 1 });
                             }
                             // The best player the client shows is the first of the winning side (no
-                            // one has scored); not won, that is the other side: its leader's hero.
-                            FightPlayer best = _fight.Players.Find(q => q.Camp != p.Camp);
+                            // one has scored; not won, the other side): its leader's hero.
+                            FightPlayer best = _fight.Players.Find(q => (q.Camp == p.Camp) == won);
                             FSHero3 bestHero = best != null ? best.Heroes.Find(h => h._is_leader) : null;
                             finish._mvp_hero_id = bestHero != null ? bestHero._hero_id : (ushort)0;
                             p.Connection.Notify(InCodes.FSGvGFinishFightNotify, finish);

@@ -435,26 +435,28 @@ namespace GameServer
             {
                 return;
             }
-            Fight fight = Host.Fight.Open(EDungeonType.GuildWar5V5, (ushort)EDungeonType.GuildWar5V5, players, null, f => GuildWarFightOver(_red, _blue, _squad));
+            Fight fight = Host.Fight.Open(EDungeonType.GuildWar5V5, (ushort)EDungeonType.GuildWar5V5, players, null, f => GuildWarFightOver(f, _red, _blue, _squad));
             SendEnterBattleField(fight, online);
         }
 
         /// <summary>
         /// A squad's fight is over (the fight server's thread): the two guilds' members online are
-        /// told the squad's result (GuildFightOverNotify); no side wins a fight the stand-in does
-        /// not judge.
+        /// told the squad's result (GuildFightOverNotify); a side that met no one wins, and the
+        /// stand-in does not judge two sides.
         /// </summary>
-        private void GuildWarFightOver(PlayerStore.Guild _red, PlayerStore.Guild _blue, int _squad)
+        private void GuildWarFightOver(Fight _fight, PlayerStore.Guild _red, PlayerStore.Guild _blue, int _squad)
         {
             lock (store.Lock)
             {
-                GuildWarRecord(_red, _blue, false, false);
-                GuildFightOverNotify over = new GuildFightOverNotify { _squad_id = (byte)_squad, _win = false };
+                bool redWon = !_fight.Players.Exists(p => p.Camp == 2);
+                bool blueWon = !_fight.Players.Exists(p => p.Camp == 1);
+                GuildWarRecord(_red, _blue, redWon, blueWon);
                 foreach (LogicConnection c in InWorld())
                 {
-                    if (_red.Members.Exists(m => m.PlayerId == c.Role.PlayerId) || _blue.Members.Exists(m => m.PlayerId == c.Role.PlayerId))
+                    bool red = _red.Members.Exists(m => m.PlayerId == c.Role.PlayerId);
+                    if (red || _blue.Members.Exists(m => m.PlayerId == c.Role.PlayerId))
                     {
-                        c.Notify(InCodes.GuildFightOverNotify, over);
+                        c.Notify(InCodes.GuildFightOverNotify, new GuildFightOverNotify { _squad_id = (byte)_squad, _win = red ? redWon : blueWon });
                     }
                 }
             }

@@ -374,10 +374,15 @@ namespace Tests.Fight
         // signed up this week: in the guild scene, the player takes the first slot of the first
         // squad; the squad's fight opens on the fight server's guild war path (its bind names the
         // guilds), the 5v5 map is entered, and at the fight's end the squad's result reaches the
-        // guild war's model (2: not won).
-        [Fact]
-        public void GuildWarSquadSlotOpensTheFiveVersusFiveFightAndItsResultComes()
+        // guild war's model: against the other guild's member 2, not won; a squad that meets no
+        // one 1, won, and the war's record is "1:0".
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void GuildWarSquadSlotOpensTheFiveVersusFiveFightAndItsResultComes(bool _rivalJoins)
         {
+            int result = _rivalJoins ? 2 : 1;
+            string resultWin = _rivalJoins ? "GuildWar5V5FailureWin" : "GuildWar5V5WinWin";
             try
             {
                 using (ModesSession session = new ModesSession(data, (store, role) =>
@@ -414,7 +419,10 @@ namespace Tests.Fight
                     // its first squad: the squad's fight has a side each.
                     using (Tests.Social.SocialSession.OtherPlayer rival = new Tests.Social.SocialSession.OtherPlayer(session.Ports.Logic, "rival"))
                     {
-                        Assert.Equal((uint)InCodes.OpOk, rival.Request(OutCodes.GuildFightPrepareJoin, new GuildFightPrepareJoin { _squad_id = 1, _slot = 1 }).Code);
+                        if (_rivalJoins)
+                        {
+                            Assert.Equal((uint)InCodes.OpOk, rival.Request(OutCodes.GuildFightPrepareJoin, new GuildFightPrepareJoin { _squad_id = 1, _slot = 1 }).Code);
+                        }
                         DungeonStage.stageData = null;
                         ok = null;
                         war.QueryGuildFightPrepareJoin(1, x => ok = x);
@@ -437,7 +445,7 @@ namespace Tests.Fight
                         string shownName = null;
                         bool skillsShown = false;
                         DateTime end = DateTime.Now.AddSeconds(20);
-                        while (!(war.GuildResultList.Count > 0 && war.GuildResultList[0] == 2 && Singleton<UIWindowController>.Instance.IsWindowOpened("GuildWar5V5FailureWin")) && DateTime.Now < end)
+                        while (!(war.GuildResultList.Count > 0 && war.GuildResultList[0] == result && Singleton<UIWindowController>.Instance.IsWindowOpened(resultWin)) && DateTime.Now < end)
                         {
                             DungeonStage stage = Singleton<StageMgr>.Instance.Stage as DungeonStage;
                             heroMade |= stage != null && stage.InputCtr != null && stage.InputCtr.MainPlayer != null;
@@ -455,8 +463,12 @@ namespace Tests.Fight
                         Assert.True(heroMade);
                         Assert.Equal(mine.Name, shownName);
                         Assert.True(skillsShown);
-                        Assert.True(Singleton<UIWindowController>.Instance.IsWindowOpened("GuildWar5V5FailureWin"));
-                        Assert.Equal(2, war.GuildResultList[0]);
+                        Assert.True(Singleton<UIWindowController>.Instance.IsWindowOpened(resultWin));
+                        Assert.Equal(result, war.GuildResultList[0]);
+                        ok = null;
+                        war.QueryGuildFightRecordList(x => ok = x);
+                        Pump(() => ok.HasValue);
+                        Assert.Equal(_rivalJoins ? 0 : 1, Assert.Single(war.GuildFightRecordList).redresult);
                     }
                 }
             }
