@@ -735,6 +735,7 @@ public class GuildModel : IPersistent, IGuildData, IGuildCreat, IGuildApplyJoin,
         {
             member.Job = _job;
             memberDict[_playerId] = member;
+            WinMsg.SendMsg(WinMsgType.GuildMemberChange, member.PlayerName);
         }
     }
 
@@ -1074,6 +1075,7 @@ public class GuildModel : IPersistent, IGuildData, IGuildCreat, IGuildApplyJoin,
         GuildFundChangeNotify _notify = new GuildFundChangeNotify();
         _protoRecv.UnPack(_notify);
         baseData.GuildFund = (int)_notify._value;
+        WinMsg.SendMsg(WinMsgType.GuildMoneyChange);
     }
 
     private void OnSkillMedalChangeNotify(ProtoRecv _protoRecv)
@@ -1081,6 +1083,7 @@ public class GuildModel : IPersistent, IGuildData, IGuildCreat, IGuildApplyJoin,
         GuildSkillMedalChangeNotify _notify = new GuildSkillMedalChangeNotify();
         _protoRecv.UnPack(_notify);
         baseData.SkillMedal = (int)_notify._value;
+        WinMsg.SendMsg(WinMsgType.GuildSkillBadgeChange);
     }
 
     private void OnSkillLevelChangeNotify(ProtoRecv _protoRecv)

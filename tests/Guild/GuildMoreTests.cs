@@ -43,7 +43,8 @@ namespace Tests.Guild
 
         // Job 1: while the leader is in the world the member's impeachment is refused; the leader
         // gone (away longer than guildLeaderOfflineTime), the member takes the lead and the leader
-        // becomes a normal member, as the next guild info shows.
+        // becomes a normal member, as the open window's rows hear (by name) and the next guild
+        // info shows.
         [Fact]
         public void AMemberImpeachesTheLeaderOnlyWhenTheLeaderIsAway()
         {
@@ -57,6 +58,9 @@ namespace Tests.Guild
                 {
                     Assert.False(Ask(new GuildBaseInfoBiz().RequestGuildAccuseLeader));
                 }
+                System.Collections.Generic.List<object> heard = new System.Collections.Generic.List<object>();
+                BroadcastCallBack hear = _names => heard.AddRange(_names);
+                WinMsg.RegisterMsg(WinMsgType.GuildMemberChange, hear);
                 // The server sees the leader's connection close.
                 DateTime until = DateTime.Now.AddSeconds(5);
                 bool ok;
@@ -65,6 +69,8 @@ namespace Tests.Guild
                     System.Threading.Thread.Sleep(50);
                 }
                 Assert.True(ok);
+                Assert.Equal(new object[] { guild.GetGuildMemberData(rival).PlayerName, Singleton<CharacterMgr>.Instance.TeamName.Value }, heard);
+                WinMsg.UnregisterMsg(WinMsgType.GuildMemberChange, hear);
                 Assert.True(Ask(guild.RequestQueryGuildInfo));
                 Assert.Equal(GuildJob.President, guild.GetGuildMemberData(me).Job);
                 Assert.Equal(GuildJob.Normal, guild.GetGuildMemberData(rival).Job);
@@ -98,8 +104,9 @@ namespace Tests.Guild
         }
 
         // Job 3: the leader buys the day's 10 skill badges with 100 of the guild's fund (10 a
-        // badge); the fund and the badges come as notifies, the guild info counts the day's
-        // exchanges, so none is left, and the server refuses one more.
+        // badge); the fund and the badges come as notifies, which the open guild window hears,
+        // the guild info counts the day's exchanges, so none is left, and the server refuses one
+        // more.
         [Fact]
         public void TheLeaderBuysSkillBadgesWithTheFundUpToTheDaysLimit()
         {
@@ -111,8 +118,15 @@ namespace Tests.Guild
                 biz.InitUpgradeWin();
                 Assert.Equal(10, biz.curmaxExchangeNum);
                 Assert.Equal(100, biz.CalculateTotalPrice());
+                int heard = 0;
+                BroadcastCallBack hear = _ => heard++;
+                WinMsg.RegisterMsg(WinMsgType.GuildMoneyChange, hear);
+                WinMsg.RegisterMsg(WinMsgType.GuildSkillBadgeChange, hear);
                 Assert.True(Ask(biz.GuildSkillMedalExchange));
-                ModesSession.Pump(() => guild.GetGuildBaseData().GuildFund == 0 && guild.GetGuildBaseData().SkillMedal == 10);
+                ModesSession.Pump(() => guild.GetGuildBaseData().GuildFund == 0 && guild.GetGuildBaseData().SkillMedal == 10 && heard == 2);
+                WinMsg.UnregisterMsg(WinMsgType.GuildMoneyChange, hear);
+                WinMsg.UnregisterMsg(WinMsgType.GuildSkillBadgeChange, hear);
+                Assert.Equal(2, heard);
                 Assert.True(Ask(guild.RequestQueryGuildInfo));
                 Assert.Equal(10, Model<GuildCultivateModel>().DayGuildSkillExchange);
                 biz.InitUpgradeWin();
