@@ -241,7 +241,7 @@ namespace GameServer
                 }
                 GuildMemberInfo info = new GuildMemberInfo();
                 info._player_id = m.PlayerId;
-                info._icon = (byte)(role.Icon != 0 ? role.Icon : role.RoleHeroId);
+                info._icon = (byte)ModesIcon(role);
                 info._name = role.Name;
                 info._level = (byte)role.Level;
                 info._job = (byte)m.Job;
@@ -440,7 +440,7 @@ namespace GameServer
                 {
                     ok._req_list.Add(new GuildJoinRequestInfo
                     {
-                        _player_id = role.PlayerId, _name = role.Name, _icon = (byte)(role.Icon != 0 ? role.Icon : role.RoleHeroId), _level = (byte)role.Level, _req_ts = GameTime(r.Time),
+                        _player_id = role.PlayerId, _name = role.Name, _icon = (byte)ModesIcon(role), _level = (byte)role.Level, _req_ts = GameTime(r.Time),
                     });
                 }
             }
@@ -742,7 +742,7 @@ namespace GameServer
                 ok._chats.Add(new GuildChat
                 {
                     _player_id = line.PlayerId, _name = role != null ? role.Name : string.Empty, _level = (byte)(role != null ? role.Level : 0),
-                    _icon = (byte)(role == null ? 0 : role.Icon != 0 ? role.Icon : role.RoleHeroId), _content = line.Content, _ts = GameTime(line.Time),
+                    _icon = (byte)(role == null ? 0 : ModesIcon(role)), _content = line.Content, _ts = GameTime(line.Time),
                 });
             }
             _c.Reply(_p, InCodes.GuildQueryChatListOk, ok);
@@ -768,7 +768,7 @@ namespace GameServer
             Ok(_c, _p);
             NotifyMembers(guild, InCodes.GuildAddChatNotify, new GuildAddChatNotify
             {
-                _player_id = line.PlayerId, _name = _c.Role.Name, _level = (byte)_c.Role.Level, _icon = (byte)(_c.Role.Icon != 0 ? _c.Role.Icon : _c.Role.RoleHeroId),
+                _player_id = line.PlayerId, _name = _c.Role.Name, _level = (byte)_c.Role.Level, _icon = (byte)ModesIcon(_c.Role),
                 _content = line.Content, _ts = GameTime(line.Time),
             });
         }

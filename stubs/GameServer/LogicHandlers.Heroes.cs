@@ -70,7 +70,7 @@ namespace GameServer
                 h._train_temp_attr = hero.TrainTemp;
                 h._weapon_level = (ushort)hero.WeaponLevel;
             }
-            _info._icon = (byte)(_role.Icon != 0 ? _role.Icon : _role.RoleHeroId);
+            _info._icon = (byte)ModesIcon(_role);
         }
 
         // ---- The hero window (HeroModule's requests) ----

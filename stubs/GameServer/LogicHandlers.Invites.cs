@@ -91,7 +91,7 @@ namespace GameServer
                 {
                     _sg_id = ServerNumber,
                     _name = r.Name,
-                    _icon = Icon(r),
+                    _icon = (byte)ModesIcon(r),
                     _old_level = (ushort)r.InviteOldLevel,
                     _new_level = (ushort)r.Level,
                     _old_hero_num = (ushort)r.InviteOldHeroes,

@@ -134,11 +134,6 @@ namespace GameServer
         }
 
         /// <summary>The head icon the client shows for a role: its hero (the game's RefActor id).</summary>
-        private static byte Icon(PlayerStore.Role _role)
-        {
-            return (byte)_role.RoleHeroId;
-        }
-
         /// <summary>Adds to one of the role's quest counts and tells the role, when it is in the world.</summary>
         private void AddQuestCount(PlayerStore.Role _role, QuestServerCountType _type, uint _n)
         {
@@ -480,7 +475,7 @@ namespace GameServer
 
         private FriendInfo FriendInfoOf(PlayerStore.Role _role)
         {
-            return new FriendInfo { _id = _role.PlayerId, _name = _role.Name, _vip_level = (byte)_role.VipLevel, _level = (byte)_role.Level, _icon = Icon(_role), _last_logout_tm = Online(_role) ? 0 : Math.Max(1, _role.LastSeen) };
+            return new FriendInfo { _id = _role.PlayerId, _name = _role.Name, _vip_level = (byte)_role.VipLevel, _level = (byte)_role.Level, _icon = (byte)ModesIcon(_role), _last_logout_tm = Online(_role) ? 0 : Math.Max(1, _role.LastSeen) };
         }
 
         private List<FriendInfo> FriendInfos(List<uint> _ids)
@@ -885,7 +880,7 @@ namespace GameServer
 
         private static PlayerStore.ChatLine Line(PlayerStore.Role _from, string _content)
         {
-            return new PlayerStore.ChatLine { From = _from.PlayerId, FromName = _from.Name, FromIcon = Icon(_from), FromLevel = _from.Level, Content = _content ?? string.Empty, Time = Time2014() };
+            return new PlayerStore.ChatLine { From = _from.PlayerId, FromName = _from.Name, FromIcon = (byte)ModesIcon(_from), FromLevel = _from.Level, Content = _content ?? string.Empty, Time = Time2014() };
         }
 
         [Serves(OutCodes.ChatReadWorld)]
@@ -945,7 +940,7 @@ namespace GameServer
             PlayerStore.ChatLine line = Line(_c.Role, body._content);
             line.To = other.PlayerId;
             line.ToName = other.Name;
-            line.ToIcon = Icon(other);
+            line.ToIcon = (byte)ModesIcon(other);
             line.ToLevel = other.Level;
             _c.Role.PrivateChat.Add(line);
             if (other != _c.Role)
@@ -1140,7 +1135,7 @@ namespace GameServer
             PowerQueryRankListOk ok = new PowerQueryRankListOk();
             for (int i = 0; i < roles.Count && i < 50; i++)
             {
-                ok._rank_infos.Add(new PowerRankInfo { _rank = (ushort)(i + 1), _name = roles[i].Name, _level = (ushort)roles[i].Level, _icon = Icon(roles[i]), _power = 0 });
+                ok._rank_infos.Add(new PowerRankInfo { _rank = (ushort)(i + 1), _name = roles[i].Name, _level = (ushort)roles[i].Level, _icon = (byte)ModesIcon(roles[i]), _power = 0 });
                 if (roles[i] == _c.Role)
                 {
                     ok._my_rank = (ushort)(i + 1);
