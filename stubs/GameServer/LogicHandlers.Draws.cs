@@ -78,7 +78,7 @@ namespace GameServer
                 int count = Random.Shared.Next(1, Math.Max(1, HeroConfig.Int(card, "CardShardCount")) + 1);
                 role.SoulBoxItems.Add(item);
                 role.SoulBoxCounts.Add(count);
-                HeroGive(role, item, (uint)count);
+                Change(role, item, (uint)count, new List<int>());
                 ok._original_rewards.Add(new OtherItem2 { _item_id = (ushort)item, _quantity = (uint)count });
                 ok._final_rewards._item_set.Add(new OtherItem2 { _item_id = (ushort)item, _quantity = (uint)count });
             }
@@ -102,7 +102,7 @@ namespace GameServer
             int item = role.SoulBoxItems[role.SoulBoxDoubled];
             int count = role.SoulBoxCounts[role.SoulBoxDoubled];
             role.SoulBoxDoubled++;
-            HeroGive(role, item, (uint)count);
+            Change(role, item, (uint)count, new List<int>());
             store.Save();
             HeroNotifyItems(_c, role, item, 1);
             DrawHeroSoulBoxDoubleOk ok = new DrawHeroSoulBoxDoubleOk();
@@ -133,11 +133,11 @@ namespace GameServer
             int priorityItem = HeroConfig.Int(draw, "priorityUse");
             int costItem = HeroConfig.Int(draw, "costItemID");
             bool free = body._times == 1 && role.StarSoulFreeToday < DrawsGeneral("StarSoulFreeDraw", 5);
-            int priority = free || priorityItem == 0 ? 0 : Math.Min(body._times, HeroHeld(role, priorityItem));
+            int priority = free || priorityItem == 0 ? 0 : Math.Min(body._times, (int)Held(role, priorityItem));
             int paid = free ? 0 : body._times - priority;
             int cost = paid == 0 ? 0 : body._times == 10 && priority == 0 ? HeroConfig.Int(draw, "tenCost") : HeroConfig.Int(draw, "itemNum") * paid;
             int allowance = HeroConfig.Int(HeroConfig.Row("RefVip", "vipLv", role.VipLevel), "starSoulDraw");
-            int have = costItem == 1 ? (int)role.Diamond : costItem == 2 ? (int)role.Gold : HeroHeld(role, costItem);
+            int have = (int)Held(role, costItem);
             if ((costItem == 1 && role.StarSoulDiamondToday + paid > allowance) || have < cost)
             {
                 _c.Reply(_p, InCodes.OpNg, null);

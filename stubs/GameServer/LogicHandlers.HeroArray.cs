@@ -133,7 +133,7 @@ namespace GameServer
                 return;
             }
             int stone = HeroConfig.Int(now, "itemID");
-            int stones = System.Math.Min(HeroConfig.Int(now, "itemNum"), HeroHeld(_c.Role, stone));
+            int stones = System.Math.Min(HeroConfig.Int(now, "itemNum"), (int)Held(_c.Role, stone));
             int diamonds = (HeroConfig.Int(now, "itemNum") - stones) * HeroConfig.GeneralInt("ArrayStonePrice");
             if (_c.Role.Diamond < diamonds)
             {

@@ -154,8 +154,8 @@ namespace GameServer
             int cost = step == null ? -1 : HeroConfig.Int(step, "CostShard");
             int ownShard = HeroConfig.Int(HeroConfig.Rows("RefCardShard").Find(r => HeroConfig.Int(r, "ActorID") == hero.Id), "ItemID");
             int boxShard = 120 + (heroStar == null ? 0 : HeroConfig.Int(heroStar, "quality"));
-            int own = Math.Min(cost, HeroHeld(_c.Role, ownShard));
-            if (cost < 0 || own + HeroHeld(_c.Role, boxShard) < cost)
+            int own = Math.Min(cost, (int)Held(_c.Role, ownShard));
+            if (cost < 0 || own + (int)Held(_c.Role, boxShard) < cost)
             {
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
@@ -255,7 +255,7 @@ namespace GameServer
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
             }
-            HeroGive(_c.Role, body._item_id, 1);
+            Change(_c.Role, body._item_id, 1, new List<int>());
             store.Save();
             items.Add(body._item_id);
             HeroNotifyItems(_c, _c.Role, items.ToArray());
@@ -455,7 +455,7 @@ namespace GameServer
             HeroWeaponUpOk ok = new HeroWeaponUpOk { _new_level = (ushort)hero.WeaponLevel, _update_items = new List<OtherItem2>() };
             foreach (int id in items.Where(i => !HeroCurrencies.Contains(i)))
             {
-                ok._update_items.Add(new OtherItem2 { _item_id = (ushort)id, _quantity = (uint)HeroHeld(_c.Role, id) });
+                ok._update_items.Add(new OtherItem2 { _item_id = (ushort)id, _quantity = Held(_c.Role, id) });
             }
             HeroNotifyItems(_c, _c.Role, items.ToArray());
             _c.Reply(_p, InCodes.HeroWeaponUpOk, ok);
@@ -680,7 +680,7 @@ namespace GameServer
             List<Dictionary<string, string>> rows = body == null ? new List<Dictionary<string, string>>() : body._material_set.Select(m => HeroConfig.Row("RefMaterialsSynthesis", "ItemID", m._item_id)).ToList();
             int total = body == null ? 0 : body._material_set.Sum(m => m._quantity);
             if (_c.Role == null || total < 5 || rows.Any(r => r == null || HeroConfig.Int(r, "Enable") != 1)
-                || body._material_set.Any(m => HeroHeld(_c.Role, m._item_id) < m._quantity) || body._material_set.Select(m => m._item_id).Distinct().Count() != body._material_set.Count)
+                || body._material_set.Any(m => Held(_c.Role, m._item_id) < m._quantity) || body._material_set.Select(m => m._item_id).Distinct().Count() != body._material_set.Count)
             {
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
@@ -702,7 +702,7 @@ namespace GameServer
             Dictionary<string, string> next = kin.Where(r => qualityOf(r) == quality + 1).OrderByDescending(r => HeroConfig.Int(r, "Weight")).FirstOrDefault()
                 ?? kin.OrderByDescending(qualityOf).ThenByDescending(r => HeroConfig.Int(r, "Weight")).First();
             int madeId = HeroConfig.Int(next, "ItemID");
-            HeroGive(_c.Role, madeId, (uint)(taken / 5));
+            Change(_c.Role, madeId, (uint)(taken / 5), new List<int>());
             store.Save();
             HeroNotifyItems(_c, _c.Role, body._material_set.Select(m => (int)m._item_id).Concat(new[] { madeId }).ToArray());
             EquipMaterialSmeltOk ok = new EquipMaterialSmeltOk();
@@ -897,7 +897,7 @@ namespace GameServer
             if (roll.Id != 0)
             {
                 int shards = HeroConfig.Int(HeroGlyphUp(roll.Id, 1), "sellShard");
-                HeroGive(_role, GlyphShard, (uint)shards);
+                Change(_role, GlyphShard, (uint)shards, new List<int>());
                 _ok._shard_quantity += (ushort)shards;
             }
             roll.Id = HeroConfig.Int(glyphs[Random.Shared.Next(glyphs.Count)], "id");
@@ -953,7 +953,7 @@ namespace GameServer
                 return;
             }
             int shards = HeroConfig.Int(HeroGlyphUp(roll.Id, 1), "sellShard");
-            HeroGive(_c.Role, GlyphShard, (uint)shards);
+            Change(_c.Role, GlyphShard, (uint)shards, new List<int>());
             roll.Id = 0;
             store.Save();
             HeroNotifyItems(_c, _c.Role, GlyphShard);
@@ -978,7 +978,7 @@ namespace GameServer
                 return;
             }
             int shards = HeroConfig.Int(HeroGlyphUp(from.Id, from.Level), "tempShard");
-            HeroGive(_c.Role, GlyphShard, (uint)shards);
+            Change(_c.Role, GlyphShard, (uint)shards, new List<int>());
             place.Id = from.Id;
             place.Level = 1;
             from.Id = 0;
@@ -1026,7 +1026,7 @@ namespace GameServer
                 return;
             }
             int shards = replace ? HeroConfig.Int(HeroGlyphUp(slot.Id, 1), "sellShard") : 0;
-            HeroGive(_c.Role, GlyphShard, (uint)shards);
+            Change(_c.Role, GlyphShard, (uint)shards, new List<int>());
             slot.Id = roll.Id;
             slot.Level = 1;
             roll.Id = 0;
@@ -1218,7 +1218,7 @@ namespace GameServer
             HeroInheritOk ok = new HeroInheritOk();
             foreach (IGrouping<string, string> rune in from.Runes.Split(',').Where(r => r != "0" && r.Length > 0).GroupBy(r => r))
             {
-                HeroGive(_c.Role, int.Parse(rune.Key), (uint)rune.Count());
+                Change(_c.Role, int.Parse(rune.Key), (uint)rune.Count(), new List<int>());
                 ok._gain._item_set.Add(new OtherItem2 { _item_id = ushort.Parse(rune.Key), _quantity = (uint)rune.Count() });
             }
             from.Level = 1;
@@ -1264,7 +1264,7 @@ namespace GameServer
             uint gainCount = (uint)(HeroConfig.Int(row, "gainValue") * body._quantity);
             if (gainId != 0 && gainCount > 0)
             {
-                HeroGive(_c.Role, gainId, gainCount);
+                Change(_c.Role, gainId, gainCount, new List<int>());
                 gain._item_set.Add(new OtherItem2 { _item_id = (ushort)gainId, _quantity = gainCount });
             }
             store.Save();
@@ -1302,7 +1302,7 @@ namespace GameServer
             }
             else
             {
-                remaining = (uint)HeroHeld(_c.Role, itemId);
+                remaining = Held(_c.Role, itemId);
             }
             _c.Role.Gold += (uint)(HeroConfig.Int(HeroConfig.Row("RefUniformItem", "ItemID", itemId), "Price") * body._quantity);
             store.Save();
@@ -1369,12 +1369,6 @@ namespace GameServer
             return _c.Role == null ? null : _c.Role.Heroes.Find(h => h.Id == _heroId);
         }
 
-        private static int HeroHeld(PlayerStore.Role _role, int _itemId)
-        {
-            int count;
-            return _role.Items.TryGetValue(_itemId, out count) ? count : 0;
-        }
-
         /// <summary>Takes _count of an item (a currency or a held item); false, taking nothing, when the role has fewer.</summary>
         private static bool HeroSpend(PlayerStore.Role _role, int _itemId, int _count)
         {
@@ -1382,37 +1376,14 @@ namespace GameServer
             {
                 return _count == 0;
             }
-            if (_itemId == 1 || _itemId == 2)
-            {
-                if ((_itemId == 1 ? _role.Diamond : _role.Gold) < _count)
-                {
-                    return false;
-                }
-                if (_itemId == 1) { _role.Diamond -= (uint)_count; } else { _role.Gold -= (uint)_count; }
-                return true;
-            }
-            if (_itemId == 19)
-            {
-                // Crystal, the star-up's fourth stone (ItemManager counts items 16-19).
-                if (_role.Crystal < _count)
-                {
-                    return false;
-                }
-                _role.Crystal -= (uint)_count;
-                return true;
-            }
-            int held = HeroHeld(_role, _itemId);
-            if (held < _count)
+            if (Held(_role, _itemId) < _count)
             {
                 return false;
             }
-            if (held == _count)
+            Change(_role, _itemId, -_count, new List<int>());
+            if (Held(_role, _itemId) == 0)
             {
                 _role.Items.Remove(_itemId);
-            }
-            else
-            {
-                _role.Items[_itemId] = held - _count;
             }
             return true;
         }
@@ -1421,8 +1392,7 @@ namespace GameServer
         {
             for (int i = 0; i < _items.Count; i++)
             {
-                int have = _items[i] == 1 ? (int)_role.Diamond : _items[i] == 2 ? (int)_role.Gold : _items[i] == 19 ? (int)_role.Crystal : HeroHeld(_role, _items[i]);
-                if (have < (i < _counts.Count ? _counts[i] : 0))
+                if (Held(_role, _items[i]) < (i < _counts.Count ? _counts[i] : 0))
                 {
                     return false;
                 }
@@ -1434,20 +1404,6 @@ namespace GameServer
             return true;
         }
 
-        /// <summary>Gives _count of an item: a currency to the role's currencies, another item to its bag.</summary>
-        private static void HeroGive(PlayerStore.Role _role, int _itemId, uint _count)
-        {
-            switch (_itemId)
-            {
-                case 1: _role.Diamond += _count; break;
-                case 2: _role.Gold += _count; break;
-                case 3: _role.Energy += _count; break;
-                case 19: _role.Crystal += _count; break;
-                case 20: _role.Vigour += _count; break;
-                default: _role.Items[_itemId] = HeroHeld(_role, _itemId) + (int)_count; break;
-            }
-        }
-
         /// <summary>The held counts of these items (0 for one used up), as the client keeps its bag up to date; currencies are left to NotifyCurrencies.</summary>
         private static void HeroNotifyItems(LogicConnection _c, PlayerStore.Role _role, params int[] _itemIds)
         {
@@ -1456,7 +1412,7 @@ namespace GameServer
             {
                 if (id != 0 && !HeroCurrencies.Contains(id))
                 {
-                    notify._item_set.Add(new OtherItem2 { _item_id = (ushort)id, _quantity = (uint)HeroHeld(_role, id) });
+                    notify._item_set.Add(new OtherItem2 { _item_id = (ushort)id, _quantity = Held(_role, id) });
                 }
             }
             if (notify._item_set.Count > 0)

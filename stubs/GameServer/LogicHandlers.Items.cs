@@ -27,7 +27,7 @@ namespace GameServer
             int shards = HeroConfig.Int(row, "ShardCount");
             int gold = HeroConfig.Int(row, "CostGold");
             int diamond = HeroConfig.Int(row, "CostDiamond");
-            int times = role == null || shards <= 0 ? 0 : HeroHeld(role, body._item_id) / shards;
+            int times = role == null || shards <= 0 ? 0 : (int)Held(role, body._item_id) / shards;
             if (times > 0)
             {
                 times = Math.Min(times, gold > 0 ? (int)(role.Gold / gold) : times);
@@ -150,10 +150,10 @@ namespace GameServer
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
             }
-            HeroGive(_c.Role, body._item_id, body._count);
+            Change(_c.Role, body._item_id, body._count, new List<int>());
             store.Save();
             HeroNotifyItems(_c, _c.Role, body._item_id, 1);
-            _c.Reply(_p, InCodes.OtherItem2, new OtherItem2 { _item_id = body._item_id, _quantity = (uint)HeroHeld(_c.Role, body._item_id) });
+            _c.Reply(_p, InCodes.OtherItem2, new OtherItem2 { _item_id = body._item_id, _quantity = Held(_c.Role, body._item_id) });
         }
 
         /// <summary>Gives _count of a RefEquipOrangeExchangeSet row's item (equipment as new pieces) for its cost; a GainItemBatch reply.</summary>
@@ -207,7 +207,7 @@ namespace GameServer
             List<OtherItem2> given = new List<OtherItem2>();
             foreach (KeyValuePair<int, int> gain in _gains)
             {
-                HeroGive(_role, gain.Key, (uint)gain.Value);
+                Change(_role, gain.Key, (uint)gain.Value, new List<int>());
                 given.Add(new OtherItem2 { _item_id = (ushort)gain.Key, _quantity = (uint)gain.Value });
             }
             return given;
