@@ -760,7 +760,7 @@ public class LoginMgr : Singleton<LoginMgr>
         luckDraw.AddLuckDrawTimerData(_info._timer_set);
         // The guild skills the role has learned (GuildCultivateModel keeps them; a hero's properties count them).
         Singleton<PersistentMgr>.Instance.GetInterface<GuildCultivateModel>().InitGuildSkill(_info._guild_skill);
-        // Social: the quests' server counts, the unread mails, the online rewards' state (global count 1: seconds online before this session, 2: the rewards taken).
+        // Social: the quests' server counts, the unread mails, the online rewards' state (global count 1: seconds online before this session, 2: the rewards taken), the free glyph rolls left (3).
         Singleton<PersistentMgr>.Instance.GetInterface<QuestModel>().SetQuestData(_info._dynamic_global_count_set);
         character.newMail = _info._num_new_mails;
         foreach (GlobalCount count in _info._global_count_set)
@@ -772,6 +772,10 @@ public class LoginMgr : Singleton<LoginMgr>
             else if (count._type == 2)
             {
                 character.OnlineActivityRewardsState = (int)count._count;
+            }
+            else if (count._type == 3)
+            {
+                character.GlyphsRandom.Value = (int)count._count;
             }
         }
 

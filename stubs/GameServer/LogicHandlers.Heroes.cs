@@ -10,7 +10,8 @@
 // needs, a star-up's success, a glyph's and a hallow's costs and levels). Each spend or gain sends
 // the item counts as UpdateOtherItemNotify and the currencies as their notifies ahead of the reply,
 // since the client's reply handlers read the new counts (ItemUseBiz, ExpBookLongPress). The client
-// computes the rest (properties, power, the next star and phase, rune slots).
+// computes the rest (properties, power, the next star and phase, rune slots). The snapshot's
+// GlobalCount type 3 carries the role's free glyph rolls left.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -71,6 +72,7 @@ namespace GameServer
                 h._weapon_level = (ushort)hero.WeaponLevel;
             }
             _info._icon = (byte)ModesIcon(_role);
+            _info._global_count_set.Add(new GlobalCount { _type = GlyphFreeCount, _count = (uint)_role.GlyphFreeRolls });
         }
 
         // ---- The hero window (HeroModule's requests) ----
@@ -840,6 +842,8 @@ namespace GameServer
 
         /// <summary>The glyph item: shards (35), which scrapping gives and a level costs.</summary>
         private const int GlyphShard = 35;
+        /// <summary>The snapshot's GlobalCount type of the free glyph rolls left (CharacterMgr.GlyphsRandom).</summary>
+        private const byte GlyphFreeCount = 3;
 
         /// <summary>A piece's glyph place (slots 1-8, kept aside 100-102, the roll 200), made empty when first asked.</summary>
         private static PlayerStore.Glyph HeroGlyph(PlayerStore.Equip _equip, int _slot)
@@ -867,8 +871,9 @@ namespace GameServer
         }
 
         /// <summary>
-        /// One glyph roll on a piece: a roll stone (43) when the role holds one, else the diamonds of
-        /// the RefGlyphsDia row whose order range holds the role's diamond rolls so far; a random
+        /// One glyph roll on a piece: a free roll while the role has one left, else a roll stone (43)
+        /// when the role holds one, else the diamonds of the RefGlyphsDia row whose order range holds
+        /// the role's diamond rolls so far; a random
         /// RefGlyphs row becomes the roll, and the roll before it is scrapped for its shards (its
         /// level-1 RefGlyphsUp sellShard). False, changing nothing, when it cannot be paid.
         /// </summary>
@@ -880,7 +885,12 @@ namespace GameServer
             {
                 return false;
             }
-            if (HeroSpend(_role, 43, 1))
+            if (_role.GlyphFreeRolls > 0)
+            {
+                _role.GlyphFreeRolls--;
+                _ok._free_tms++;
+            }
+            else if (HeroSpend(_role, 43, 1))
             {
                 _ok._stone_tms++;
             }

@@ -664,13 +664,26 @@ namespace GameServer
             _c.Reply(_p, InCodes.UgcQueryBaseIslandDetailOk, new UgcQueryBaseIslandDetailOk { _oppo_defender_form = UgcOpponentForm(owner) });
         }
 
-        /// <summary>A raid on another castle begins; the battle runs in the client.</summary>
+        /// <summary>
+        /// A raid on another castle begins: it takes the startCost in petroleum of the raided castle's
+        /// RefUGCBaseIslands row (its level's, the row the raid window shows startCost + winCost of);
+        /// the battle runs in the client.
+        /// </summary>
         [Serves(OutCodes.UgcAttackBaseIsland)]
         private void UgcAttackBaseIsland(LogicConnection _c, Packet _p)
         {
             UgcAttackBaseIsland body = LogicConnection.Unpack<UgcAttackBaseIsland>(_p);
             PlayerStore.Role owner = body != null && _c.Role != null ? UgcIslandOwner(_c.Role, body._base_id) : null;
-            _c.Reply(_p, owner != null ? InCodes.OpOk : InCodes.OpNg, null);
+            Dictionary<string, string> island = owner == null ? null : UgcData.Row("RefUGCBaseIslands", owner.CastleLevel.ToString());
+            if (owner == null || _c.Role.Petroleum < UgcData.Int(island, "startCost") + UgcData.Int(island, "winCost"))
+            {
+                _c.Reply(_p, InCodes.OpNg, null);
+                return;
+            }
+            _c.Role.Petroleum -= (uint)UgcData.Int(island, "startCost");
+            store.Save();
+            _c.Reply(_p, InCodes.OpOk, null);
+            NotifyCurrencies(_c, _c.Role);
         }
 
         /// <summary>A raid's end: the raided castle's owner gets its record (a lost castle or a defence won).</summary>
@@ -701,8 +714,9 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A raid on another castle won gives what the raid window promises (UGCAttackDeployBiz):
-        /// for its petroleum (RefUGCBaseIslands startCost + winCost at the raided castle's level) the
+        /// A raid on another castle won takes the winCost in petroleum and gives what the raid window
+        /// promises (UGCAttackDeployBiz): for its petroleum (RefUGCBaseIslands startCost + winCost at
+        /// the raided castle's level) the
         /// team exp of RefGeneral ugcTeamExp and the castle exp of CastleExp for each, the cloud iron
         /// of RefFloatIslandRank (the raider's cloudIronBasic, the raided castle's CloudIronProduce
         /// times UgcCloudIconFix) and the cups of the two scores.
@@ -732,10 +746,12 @@ namespace GameServer
                 Give(role, CloudIronItem, (uint)cloudIron, ok._gain_item_batch, changed);
             }
             AddTeamExp(role, oil * HeroConfig.GeneralInt("ugcTeamExp"));
+            role.Petroleum = (uint)Math.Max(0, role.Petroleum - UgcData.Int(island, "winCost"));
             role.CastleExp += ok._add_exp;
             role.UgcScore += (int)ok._add_score;
             UgcRaidEnd(_c, body._base_id, true);
             NotifyStageGains(_c, changed);
+            NotifyCurrencies(_c, role);
             _c.Notify(InCodes.UpdateCastleNotify, new UpdateCastleNotify { _castle_lv = (byte)role.CastleLevel, _castle_exp = role.CastleExp });
             _c.Notify(InCodes.UgcUpdateScoreNotify, new UgcUpdateScoreNotify { _value = (uint)role.UgcScore });
             _c.Reply(_p, InCodes.UgcAttackBaseIslandWinOk, ok);

@@ -96,6 +96,8 @@ namespace GameServer
             public int Icon;
             /// <summary>The glyph rolls paid with diamonds (their order picks the RefGlyphsDia row).</summary>
             public int GlyphDiaRolls;
+            /// <summary>The free glyph rolls left (the client starts a role at 10 and shows them out of 10).</summary>
+            public int GlyphFreeRolls = 10;
         }
     }
 }

@@ -86,8 +86,9 @@ namespace Tests.Hero
         }
 
         // Job 3: the necklace's first glyph slot is unlocked (1000 gold, RefGlyphsUnlock), a glyph rolled
-        // with a roll stone and inlaid; a second roll is scrapped for shards, which level the inlaid
-        // glyph; the second slot is unlocked (2000 gold), and all of it comes back after a new login.
+        // free (9 of the 10 free rolls left) and inlaid; the ten rolls take the 9 free ones, then a
+        // roll stone, and their last is scrapped for shards, which level the inlaid glyph; the second
+        // slot is unlocked (2000 gold), and all of it comes back after a new login (no free roll left).
         [Fact]
         public void AGlyphIsRolledInlaidAndLevelled()
         {
@@ -99,9 +100,10 @@ namespace Tests.Hero
             Items.RandomGlyphs();
             HeroSession.Pump(() => necklace.GlyphsRandom.Value != 0);
             int glyph = necklace.GlyphsRandom.Value;
+            Assert.Equal(new[] { 9, 5 }, new[] { Singleton<CharacterMgr>.Instance.GlyphsRandom.Value, Items.GetItemNum(43) });
             Items.Inlay(1);
             HeroSession.Pump(() => necklace.EquipGlyphs[0].SlotItemID == glyph);
-            Items.RandomGlyphs();
+            Items.RandomGlyphstimes();
             HeroSession.Pump(() => necklace.GlyphsRandom.Value != 0);
             Items.Recycle();
             HeroSession.Pump(() => necklace.GlyphsRandom.Value == 0);
@@ -115,10 +117,12 @@ namespace Tests.Hero
             HeroSession.Pump(() => necklace.EquipGlyphs[1].IsUnlock);
             HeroSession.Settle();
             Assert.Equal(2000, Gold);
-            Assert.Equal(3, Items.GetItemNum(43));
+            Assert.Equal(new[] { 0, 4 }, new[] { Singleton<CharacterMgr>.Instance.GlyphsRandom.Value, Items.GetItemNum(43) });
 
+            Singleton<CharacterMgr>.Instance.GlyphsRandom.Value = 10; // as a new start's CharacterMgr has it
             session.Login("glypher", false, null);
             session.PumpInWorld();
+            Assert.Equal(0, Singleton<CharacterMgr>.Instance.GlyphsRandom.Value);
             HeroEquip again = Items.HeroEquipDict[necklace.InstanceId];
             Assert.Equal(new[] { glyph, 2 }, new[] { again.EquipGlyphs[0].SlotItemID, again.EquipGlyphs[0].Level });
             Assert.Equal(2, again.UnlockSlotLevel);

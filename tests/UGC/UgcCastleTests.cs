@@ -114,10 +114,12 @@ namespace Tests.UGC
         // A raid on the other castle: its defence comes from the stand-in
         // (UgcQueryBaseIslandDetail), the attack is let in (UgcAttackBaseIsland); at the raid's
         // end (UgcAttackBaseIslandWin, as the UGC battle sends it) the raided castle's owner finds
-        // the lost castle in its record list.
+        // the lost castle in its record list. The raid takes the oil its window shows (a level-1
+        // castle: 5 + 5), and with none left the next attack is refused.
         [Fact]
         public void ARaidEndsInTheRaidedCastlesRecordList()
         {
+            city.Settings.StartPetroleum = 10;
             city.CreateRole("keeper", "Sami");
             city.CreateRole("raider", "Toriel");
             city.Enter("raider");
@@ -132,6 +134,9 @@ namespace Tests.UGC
             UgcCity.Pump(() => attacked != null);
             Assert.True(attacked);
             Assert.Equal(InCodes.UgcAttackBaseIslandWinOk, UgcCity.Ask(OutCodes.UgcAttackBaseIslandWin, new UgcAttackBaseIslandWin { _base_id = 1, _record = string.Empty }).InCode);
+            UgcCity.Pump(() => Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Petroleum) == 0);
+            war.RequestAttackBaseIsland(1, _ok => attacked = _ok);
+            UgcCity.Pump(() => attacked == false);
 
             city.Enter("keeper");
             bool? records = null;
