@@ -30,6 +30,8 @@ namespace GameServer
         private const int MagicSparItem = 58;
         private const int SummonScroll = 3001;
         private const int DiamondTicket = 3002;
+        private const int EnergyPotion = 3101;
+        private const int VigourPotion = 3111;
         /// <summary>VIP experience: gained, it adds to the role's VIP experience (points an item).</summary>
         private const int VipExpItem = 3008;
 
@@ -83,9 +85,22 @@ namespace GameServer
                 new[] { SummonScroll, 1, 0, 2, 5, 50, 100 },
                 new[] { 3003, 2, 0, 0, 99, 20 },
                 new[] { 1920, 5, 0, 1, 1, 100 } } },
+            // The mystery store (5): the first list's goods and the vigour and energy potions, at
+            // the convenient shop's price of the vigour and energy they give.
+            { 5, new[] {
+                new[] { SummonScroll, 1, GoldItem, 2, 5, 100, 200, 400 },
+                new[] { DiamondTicket, 1, DiamondItem, 0, 99, 80 },
+                new[] { 3003, 5, GoldItem, 1, 1, 0 },
+                new[] { RefreshToken, 1, DiamondItem, 0, 99, 5000 },
+                new[] { VipExpItem, 100, DiamondItem, 0, 99, 100 },
+                new[] { VigourPotion, 1, DiamondItem, 0, 99, 20 },
+                new[] { EnergyPotion, 1, DiamondItem, 0, 99, 20 } } },
+            // The UGC shop: the monster cards' shards (RefUgcCardId cardShardId) at the fragment box's price.
             { 6, new[] {
                 new[] { 3007, 1, 0, 0, 99, 50 },
-                new[] { SummonScroll, 1, 0, 2, 5, 100 } } },
+                new[] { SummonScroll, 1, 0, 2, 5, 100 },
+                new[] { 5111, 1, 0, 0, 99, 50 },
+                new[] { 5112, 1, 0, 0, 99, 50 } } },
             { 8, new[] {
                 new[] { SummonScroll, 1, 0, 2, 5, 30 },
                 new[] { 3004, 1, 0, 0, 99, 20 } } },

@@ -163,6 +163,35 @@ namespace Tests.Shop
             }
         }
 
+        // What a new role had no way to get: the UGC shop sells the Archer's shards for cloud iron,
+        // the mystery store the vigour potion for diamonds; both reach the backpack.
+        [Fact]
+        public void UgcShopSellsCardShardsAndTheMysteryStoreAVigourPotion()
+        {
+            using (new ShopSession(data, r => { r.Items[41] = 50; }))
+            {
+                CurrencyMgr currency = Singleton<CurrencyMgr>.Instance;
+                ShopSession.Pump(() => currency.CloudIron.Value == 50);
+                ShopModel shop = Singleton<PersistentMgr>.Instance.GetInterface<ShopModel>();
+                bool? got = null;
+                shop.RequestShopInfo(ShopType.UGCShop, ok => got = ok);
+                ShopSession.Pump(() => got != null);
+                Good shard = shop.GetGoodListByShopType(ShopType.UGCShop).Find(g => g.itemId == 5112);
+                Assert.Equal(CurrencyType.CloudIron, shard.currencyType);
+                bool? bought = null;
+                shard.Purchase(1, ok => bought = ok);
+                ShopSession.Pump(() => bought != null && currency.CloudIron.Value == 0);
+                Assert.Equal(1, Singleton<ItemManager>.Instance.GetItemNum(5112));
+
+                got = bought = null;
+                shop.RequestShopInfo(ShopType.MysteryShop, ok => got = ok);
+                ShopSession.Pump(() => got != null);
+                shop.GetGoodListByShopType(ShopType.MysteryShop).Find(g => g.itemId == 3111).Purchase(1, ok => bought = ok);
+                ShopSession.Pump(() => bought != null && Diamond == 980);
+                Assert.Equal(1, Singleton<ItemManager>.Instance.GetItemNum(3111));
+            }
+        }
+
         // A shop sells in its own coin: the guild shop's goods cost guild medals, and the medals
         // of a prayer (10) buy its first good, which reaches the backpack.
         [Fact]
