@@ -16,7 +16,7 @@ public class BattleWin : UIBaseWindow
     private HeroSkillControl m_SkillControl;
     private BattleTeamControl m_TeamControl;
     /// <summary>
-    /// Btn_Skill_01 and Btn_Skill_02, in the order of RefActor.mobaSkillIds.
+    /// HeroSkillControl's two moba skill buttons (the ones tapped), in the order of RefActor.mobaSkillIds.
     /// </summary>
     private CooldownButton[] m_MobaSkillButtons = new CooldownButton[2];
     private UnityEngine.UI.Button m_BtnAutoFight;
@@ -30,8 +30,8 @@ public class BattleWin : UIBaseWindow
         m_GoTeamSkill = transform.Find("Go_TeamSkill").gameObject;
         m_SkillControl = m_GoHeroSkill.GetComponent<HeroSkillControl>();
         m_TeamControl = m_GoHeroInfo.GetComponent<BattleTeamControl>();
-        m_MobaSkillButtons[0] = UGUITool.GetChildControl<CooldownButton>(m_GoHeroSkill, "Btn_Skill_01");
-        m_MobaSkillButtons[1] = UGUITool.GetChildControl<CooldownButton>(m_GoHeroSkill, "Btn_Skill_02");
+        m_MobaSkillButtons[0] = m_SkillControl.btnSkill01;
+        m_MobaSkillButtons[1] = m_SkillControl.btnSkill02;
         m_BtnAutoFight = UGUITool.GetChildControl<UnityEngine.UI.Button>(gameObject, "Btn_AutoFight");
         m_GoAutoFightOn = transform.Find("Btn_AutoFight/Img_On").gameObject;
     }

@@ -10,8 +10,8 @@ using UnityEngine.UI;
 public class HeroSkillControl : MonoBehaviour
 {
     public Button btnCommonAttack;
-    public Button btnSkill01;
-    public Button btnSkill02;
+    public CooldownButton btnSkill01;
+    public CooldownButton btnSkill02;
     public Button btnRageSkill1;
     public Button btnRageSkill2;
     public Button btnRageSkill3;
@@ -30,6 +30,22 @@ public class HeroSkillControl : MonoBehaviour
         AddListener(btnRageSkill3, () => Singleton<BattleWinMgr>.Instance.DoCastAngerSkill(2));
         AddListener(btnSpecialSkill, () => Singleton<BattleWinMgr>.Instance.DoCastSpecialSkill());
         AddListener(btnTeamSkill, () => Singleton<BattleWinMgr>.Instance.DoCastTeamSkill());
+        WinMsg.RegisterMsg(WinMsgType.MobaSkillEnterCDTime, OnMobaSkillEnterCDTime);
+    }
+
+    /// <summary>
+    /// A moba skill of the controlled hero entering its cooldown (ActorMobaSkillInfo.SetMobaSkillCD,
+    /// at its combo's end) counts it down on its button, which takes no tap meanwhile.
+    /// </summary>
+    void OnMobaSkillEnterCDTime(params object[] _objs)
+    {
+        ActorMobaSkillInfo _info = (ActorMobaSkillInfo)_objs[0];
+        Player _hero = Singleton<PlayerMgr>.Instance.GetMainHero();
+        if (_hero != null && _info.Owner == _hero.ActorData)
+        {
+            CooldownButton _button = _info.GetMobaSkillIndex() == 0 ? btnSkill01 : btnSkill02;
+            _button.StartCoolDown(_info.MobaSkillCDms, _info.GetResidueCD(Time.time));
+        }
     }
 
     void AddListener(Button _button, System.Func<bool> _action)
@@ -85,6 +101,7 @@ public class HeroSkillControl : MonoBehaviour
     /// </summary>
     public void Dispose()
     {
+        WinMsg.UnregisterMsg(WinMsgType.MobaSkillEnterCDTime, OnMobaSkillEnterCDTime);
         Button[] buttons = { btnCommonAttack, btnSkill01, btnSkill02, btnRageSkill1, btnRageSkill2, btnRageSkill3, btnSpecialSkill, btnTeamSkill };
         for (int i = 0; i < buttons.Length; i++)
         {

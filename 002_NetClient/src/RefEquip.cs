@@ -206,7 +206,7 @@ public class RefEquip : CatConfigDataBase<RefEquip> , IDirectSQLiteData
         {
             RefUniformItem _refuniData = RefUniformItem.GetRefdata(ItemID);
             RefPyxUp _refData = RefPyxUp.GetRefData(_refuniData.Quality, _level);
-            _baseValue += _refData.Coefficient / 10000 * BaseAttributeValue[_index];
+            _baseValue += _refData.Coefficient / 10000f * BaseAttributeValue[_index];
         }
 
         return _baseValue;

@@ -202,11 +202,9 @@ namespace Tests.Fight
             }
         }
 
-        // The skill buttons' casts end: after the first skill (FSCastSkill) has played, the common
-        // attack button is taken too and its attack reaches the fight's other player as a second
-        // FSCastSkillNotify (a skill being cast holds back the later casts until it ends).
-        [Fact]
-        public void AfterASkillTheCommonAttackIsCastToo()
+        // A world boss fight on the fight server beside the fight's other player (whose client sees
+        // the casts as FSCastSkillNotify), played by _play once the player's hero stands in it.
+        void InWorldBossFight(Action<FightEntryTests.OtherClient> _play)
         {
             try
             {
@@ -237,12 +235,7 @@ namespace Tests.Fight
                         DungeonStage stage = null;
                         Pump(() => (stage = Singleton<StageMgr>.Instance.Stage as MultiDungeonStage) != null && stage.InputCtr != null && stage.InputCtr.MainPlayer != null);
                         Pump(() => stage._JoyStick.isActiveAndEnabled);
-
-                        Assert.True(Singleton<BattleWinMgr>.Instance.DoCastSkill(1));
-                        Pump(() => other.Count(InCodes.FSCastSkillNotify) == 1);
-                        bool attacked = false;
-                        Pump(() => attacked || (attacked = Singleton<BattleWinMgr>.Instance.DoCommonAttack()));
-                        Pump(() => other.Count(InCodes.FSCastSkillNotify) == 2);
+                        _play(other);
                     }
                 }
             }
@@ -250,6 +243,46 @@ namespace Tests.Fight
             {
                 EndFight();
             }
+        }
+
+        // The skill buttons' casts end: after the first skill (FSCastSkill) has played, the common
+        // attack button is taken too and its attack reaches the fight's other player as a second
+        // FSCastSkillNotify (a skill being cast holds back the later casts until it ends).
+        [Fact]
+        public void AfterASkillTheCommonAttackIsCastToo()
+        {
+            InWorldBossFight(other =>
+            {
+                Assert.True(Singleton<BattleWinMgr>.Instance.DoCastSkill(1));
+                Pump(() => other.Count(InCodes.FSCastSkillNotify) == 1);
+                bool attacked = false;
+                Pump(() => attacked || (attacked = Singleton<BattleWinMgr>.Instance.DoCommonAttack()));
+                Pump(() => other.Count(InCodes.FSCastSkillNotify) == 2);
+            });
+        }
+
+        // The fight window's first skill button, tapped: its skill (RefMobaSkill 11101, 8 s) is cast;
+        // once its combo has ended the button counts the 8 s down and a tap casts nothing, and
+        // after them a tap casts it again.
+        [Fact]
+        public void ASkillButtonWaitsOutItsCooldown()
+        {
+            InWorldBossFight(other =>
+            {
+                WorldBossBattleWin window = Singleton<UIWindowController>.Instance.GetWindow<WorldBossBattleWin>("WorldBossBattleWin");
+                CooldownButton button = window.transform.Find("Go_HeroSkill").GetComponent<HeroSkillControl>().btnSkill01;
+                Action tap = () => button.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                tap();
+                Pump(() => other.Count(InCodes.FSCastSkillNotify) == 1 && button.IsInCoolDown && !Singleton<MobaSkillManager>.Instance.IsCastingMobaSkill);
+                tap();
+                float later = UnityEngine.Time.time + 1f;
+                Pump(() => UnityEngine.Time.time > later);
+                Assert.Equal(1, other.Count(InCodes.FSCastSkillNotify));
+                Pump(() => !button.IsInCoolDown);
+                Assert.True(UnityEngine.Time.time - later > 6f);
+                tap();
+                Pump(() => other.Count(InCodes.FSCastSkillNotify) == 2);
+            });
         }
 
         // Free PvP (melee) with a full team: the scene's grade and the open hours come from the

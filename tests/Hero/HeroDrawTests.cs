@@ -116,19 +116,5 @@ namespace Tests.Hero
             Assert.False(ten.Value);
             Assert.Equal(1000, Diamonds);
         }
-
-        // Job 8: a fight's moba skill (RefSkill SkillCD 8000 ms, one charge) is ready at the start,
-        // waits its 8 s out once used, and is ready again after them.
-        [Fact]
-        public void AFightSkillWaitsOutItsCooldown()
-        {
-            session.StartServer();
-            ActorSkillInfo skill = ActorSkillInfo.Create(11101, null);
-            float now = UnityEngine.Time.time;
-            Assert.True(skill.CheckSkillCanUse(now));
-            skill.SetSkillCDTime(now);
-            Assert.False(skill.CheckSkillCanUse(now + 7.9f));
-            Assert.True(skill.CheckSkillCanUse(now + 8.1f));
-        }
     }
 }

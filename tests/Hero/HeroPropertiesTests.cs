@@ -113,6 +113,19 @@ namespace Tests.Hero
             Assert.Equal(180, HeroModule.BizHero.GetProperty(HeroId, ActorPropertyType.PhysAtk));
         }
 
+        // A hallow's level adds its RefPyxUp factor in ten-thousandths: the shipped Star Hallow (6301,
+        // quality 4, MagicAtk 40) at level 3 (Coefficient 2000) gives 40 + 0.2 * 40.
+        [Fact]
+        public void AHallowsLevelRaisesItsStat()
+        {
+            GeneralDefine.HeroList = new List<int> { HeroId };
+            RegisterHeroModels();
+            HeroModule.BizHero.Initialize();
+            HeroModule.BizHero.ActiveHero(HeroId, 0, 1, 31);
+            HeroModule.BizHero.DataHeroWearEquip(new HeroEquip(78, new Item(6301), HeroId, 0, 0, 3, 0, 0, 0, 0), HeroId);
+            Assert.Equal(48, HeroModule.BizHero.GetProperty(HeroId, ActorPropertyType.MagicAtk));
+        }
+
         [Fact]
         public void TheStrongestOwnedHeroesLeadAndNeighboursWrap()
         {
