@@ -114,6 +114,28 @@ namespace Tests.Config
             Assert.Equal("Please wait...", text["PleaseWait"]["Content"]);
         }
 
+        // The VIP shop's orange exchange panel counts the item its goods cost (RefGeneral
+        // OrangeEquipShopItem), as held: the new role's diamonds.
+        [Fact]
+        public void TheOrangeExchangeCountsWhatItsGoodsCost()
+        {
+            using (new Tests.Shop.ShopSession(data, r => { }))
+            {
+                // The shipped general table, as the start loads it.
+                foreach (Dictionary<string, string> row in D2TableMgr.LoadTableByText("general", data.TextTable("general"), 2, 3).Values)
+                {
+                    Singleton<RefDataMgr>.Instance.general[row["Key"]] = new RefGeneral { Key = row["Key"], Value = row["Value"] };
+                }
+                Singleton<GeneralDefine>.Instance.Init();
+                VipShopBiz biz = new VipShopBiz(ExchangeType.OrangeEquip);
+                List<int> goods;
+                Assert.True(biz.TryGetOrangeEquip(0, out goods));
+                Assert.Equal(RefEquipOrangeExchangeSet.GetRefData(goods[0]).CostItem, biz.exchangeCurrencyId);
+                Assert.Equal(1000, Singleton<ItemManager>.Instance.GetItemNum(biz.exchangeCurrencyId));
+                biz.Dispose();
+            }
+        }
+
         // Rules of the text form: notes above the name line, Windows line ends, blank lines and
         // rows with an empty key skipped, a short row's missing cells empty, a repeated key keeps
         // its first row.
