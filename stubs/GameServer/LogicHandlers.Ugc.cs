@@ -751,7 +751,6 @@ namespace GameServer
             role.UgcScore += (int)ok._add_score;
             UgcRaidEnd(_c, body._base_id, true);
             NotifyStageGains(_c, changed);
-            NotifyCurrencies(_c, role);
             _c.Notify(InCodes.UpdateCastleNotify, new UpdateCastleNotify { _castle_lv = (byte)role.CastleLevel, _castle_exp = role.CastleExp });
             _c.Notify(InCodes.UgcUpdateScoreNotify, new UgcUpdateScoreNotify { _value = (uint)role.UgcScore });
             _c.Reply(_p, InCodes.UgcAttackBaseIslandWinOk, ok);
