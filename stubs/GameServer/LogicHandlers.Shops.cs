@@ -10,6 +10,7 @@
 // ChargeOkNotify is never sent.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using NetClient;
 
 namespace GameServer
@@ -67,6 +68,14 @@ namespace GameServer
             { 10, GuildMedalItemId },
         };
 
+        /// <summary>The first list: the goods of the shops not named below, and the mystery store's first ones.</summary>
+        private static readonly int[][] FirstGoods = {
+            new[] { SummonScroll, 1, GoldItem, 2, 5, 100, 200, 400 },
+            new[] { DiamondTicket, 1, DiamondItem, 0, 99, 80 },
+            new[] { 3003, 5, GoldItem, 1, 1, 0 },
+            new[] { RefreshToken, 1, DiamondItem, 0, 99, 5000 },
+            new[] { VipExpItem, 100, DiamondItem, 0, 99, 100 } };
+
         /// <summary>
         /// The goods of the shops, in order (good id = shop * 100 + n): item, count, currency (0: the
         /// shop's own coin), limit (GoodBuyLimit), how many can be bought, then the prices. The shops
@@ -74,12 +83,7 @@ namespace GameServer
         /// </summary>
         private static readonly Dictionary<int, int[][]> ShopStock = new Dictionary<int, int[][]>
         {
-            { 0, new[] {
-                new[] { SummonScroll, 1, GoldItem, 2, 5, 100, 200, 400 },
-                new[] { DiamondTicket, 1, DiamondItem, 0, 99, 80 },
-                new[] { 3003, 5, GoldItem, 1, 1, 0 },
-                new[] { RefreshToken, 1, DiamondItem, 0, 99, 5000 },
-                new[] { VipExpItem, 100, DiamondItem, 0, 99, 100 } } },
+            { 0, FirstGoods },
             // The arena: its bonus rack holds the goods bought once.
             { 3, new[] {
                 new[] { SummonScroll, 1, 0, 2, 5, 50, 100 },
@@ -87,14 +91,9 @@ namespace GameServer
                 new[] { 1920, 5, 0, 1, 1, 100 } } },
             // The mystery store (5): the first list's goods and the vigour and energy potions, at
             // the convenient shop's price of the vigour and energy they give.
-            { 5, new[] {
-                new[] { SummonScroll, 1, GoldItem, 2, 5, 100, 200, 400 },
-                new[] { DiamondTicket, 1, DiamondItem, 0, 99, 80 },
-                new[] { 3003, 5, GoldItem, 1, 1, 0 },
-                new[] { RefreshToken, 1, DiamondItem, 0, 99, 5000 },
-                new[] { VipExpItem, 100, DiamondItem, 0, 99, 100 },
+            { 5, FirstGoods.Concat(new[] {
                 new[] { VigourPotion, 1, DiamondItem, 0, 99, 20 },
-                new[] { EnergyPotion, 1, DiamondItem, 0, 99, 20 } } },
+                new[] { EnergyPotion, 1, DiamondItem, 0, 99, 20 } }).ToArray() },
             // The UGC shop: the monster cards' shards (RefUgcCardId cardShardId) at the fragment box's price.
             { 6, new[] {
                 new[] { 3007, 1, 0, 0, 99, 50 },
