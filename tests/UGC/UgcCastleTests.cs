@@ -182,5 +182,51 @@ namespace Tests.UGC
             Assert.False(UGCCardUpgradeBiz.CheckUpgradable(next, out error));
             Assert.Equal(4, error);
         }
+
+        // The card list's hand-book tab (Tog_Card4) shows one row a card group, titled with its
+        // tier's ReachDes (RefUgcCardGroupAttribute) formatted with the group's card levels added
+        // up: the start's cards (traps 1 and 2, turret 3, cards 11 and 12 at level 1).
+        [Fact]
+        public void TheHandBookTitlesEachGroupWithItsTiersLine()
+        {
+            city.CreateRole("keeper", "Sami");
+            city.Enter("keeper");
+            QueryCastle();
+            // The language text, as the start loads it.
+            bool textRead = false;
+            Singleton<RefDataMgr>.Instance.InitLanguage(true, false, () => textRead = true, null);
+            Assert.True(UnityEngine.Engine.RunUntil(() => textRead, 1000));
+            string repo = AppContext.BaseDirectory;
+            while (!System.IO.File.Exists(System.IO.Path.Combine(repo, "Game.sln")))
+            {
+                repo = System.IO.Path.GetDirectoryName(repo);
+            }
+            UnityEngine.Engine.PrefabListFile = System.IO.Path.Combine(repo, "examples", "Player", "prefabs.txt");
+            DebugAsset.Use_localUIAssets = true;
+            UIWindowController windows = Singleton<UIWindowController>.Instance;
+            windows.Init();
+            try
+            {
+                windows.OpenWindow("UGCCardListWin", new UGCCardListBiz(UGCCardListBiz.Category.All));
+                UnityEngine.Transform list = windows.GetWindow<UGCCardListWin>("UGCCardListWin").transform.Find("Go_UGCCardList");
+                list.Find("Go_Toggle/Tog_Card4").GetComponent<UnityEngine.UI.Toggle>().isOn = true;
+                List<string> titles = new List<string>();
+                foreach (UnityEngine.Transform row in list.Find("Go_Collect/Go_ScrollRect/content"))
+                {
+                    if (row.gameObject.activeSelf)
+                    {
+                        titles.Add(row.Find("Go_CardEffect/Go_PreCondition/Txt_Content").GetComponent<UnityEngine.UI.Text>().text);
+                    }
+                }
+                titles.Sort();
+                Assert.Equal(new List<string> { "Melee cards: total level 1", "Ranged cards: total level 1", "Trap cards: total level 2", "Turret cards: total level 1" }, titles);
+            }
+            finally
+            {
+                windows.ClearAll();
+                UnityEngine.Engine.PrefabListFile = null;
+                DebugAsset.Use_localUIAssets = false;
+            }
+        }
     }
 }
