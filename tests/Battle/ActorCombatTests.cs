@@ -17,7 +17,8 @@ namespace Tests.Battle
 
         public ActorCombatTests(ShippedConfigData _data)
         {
-            Tests.Core.PlayerData.OpenConfig(_data);
+            // The player's models too: a hero's ActorInfo reads its star souls.
+            Tests.Core.PlayerData.Start(_data);
             savedType = Singleton<DungeonMgr>.Instance.EDungeonType;
             Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.LevelChallenge;
             battle = new GameObject("battle").AddComponent<SinglePlayerBattleManager>();
@@ -26,6 +27,7 @@ namespace Tests.Battle
 
         public void Dispose()
         {
+            Tests.Core.PlayerData.Stop();
             Singleton<StageMgr>.Instance.UnRegistInst();
             Singleton<DungeonMgr>.Instance.EDungeonType = savedType;
             UnityEngine.Engine.Reset();
@@ -120,6 +122,47 @@ namespace Tests.Battle
             target.Properties.Set(ActorPropertyType.PhysDef, 200);
             Hit();
             Assert.Equal(46, target.Properties.Hp.Value);
+        }
+
+        // A hero of the shipped data (111) and a mob before it in a campaign fight: the hero's first
+        // rage skill and its first moba skill, cast, each play their state of the battle animator
+        // (Skill_1, Skill_11) and their hit (the skill's HitEvent row) takes from the mob's HP.
+        [Fact]
+        public void ARageSkillAndAMobaSkillHitTheEnemy()
+        {
+            // Models, animator, hits, life bars and the team combo area from the project's asset
+            // folders (the Player's debug config has the first).
+            DebugAsset.Use_localMobAssets = DebugAsset.Use_localRefdataAssets = DebugAsset.Use_localUIAssets = DebugAsset.Use_localLevelAssets = true;
+            try
+            {
+                DungeonStage.stageData = Row(new StageData());
+                UnityEngine.Engine.PrefabListFile = System.IO.Path.Combine(AppContext.BaseDirectory, "prefabs.txt");
+                UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Map("TeamComboArea"));
+                ActorInfo hero = ActorInfo.CreateActor(1, 111, true, false);
+                hero.Properties.Hp.Value = 1000;
+                hero.Properties.Set(ActorPropertyType.PhysAtk, 100);
+                battle.AddActor(hero, 1, EFighterType.Attacker);
+                ActorInfo mob = ActorInfo.CreateActor(2, 5001, true, false);
+                mob.Actor.Position = new Vector3(0, 0, 1.5f);
+                mob.Properties.Hp.Value = 1000;
+                battle.AddActor(mob, 2, EFighterType.Defencer);
+
+                void Cast(int _skillId, string _state)
+                {
+                    int hp = mob.Properties.Hp.Value;
+                    bool played = false;
+                    Assert.True(UnityEngine.Engine.RunUntil(() => hero.Actor.IsNormal, 100));
+                    Assert.True(hero.Actor.Attack(_skillId));
+                    Assert.True(UnityEngine.Engine.RunUntil(() => (played |= hero.Actor.Animator.GetCurrentAnimatorStateInfo(0).IsName(_state)) && mob.Properties.Hp.Value < hp, 100));
+                }
+                Cast(hero.Refdata.RageSkill_1_Ids[0], "Skill_1");
+                Cast(hero.Refdata.mobaSkillIds[0], "Skill_11");
+            }
+            finally
+            {
+                UnityEngine.Engine.PrefabListFile = null;
+                DebugAsset.Use_localMobAssets = DebugAsset.Use_localRefdataAssets = DebugAsset.Use_localUIAssets = DebugAsset.Use_localLevelAssets = false;
+            }
         }
     }
 }
