@@ -29,6 +29,7 @@ namespace GameServer
         private const int TowerCoinItem = 47;
         private const int DuelistCoinItem = 55;
         private const int MagicSparItem = 58;
+        private const int PetroleumItem = 71;
         private const int SummonScroll = 3001;
         private const int DiamondTicket = 3002;
         private const int EnergyPotion = 3101;
@@ -106,12 +107,15 @@ namespace GameServer
             { 9, new[] {
                 new[] { SummonScroll, 1, 0, 2, 5, 20, 40 },
                 new[] { 33, 2, 0, 0, 99, 30 } } },
-            // The convenient shop (4): the energy, vigour and gold the game's offers sell
-            // (ItemPurchaseBiz), by the good ids they ask (ConvenientGoods).
+            // The convenient shop (4): the energy, vigour, gold, crystal and oil the game's offers
+            // sell (ItemPurchaseBiz), by the good ids they ask (ConvenientGoods): a level-1 bar's
+            // energy, vigour and oil, the crystal of a level-1 building's upgrade.
             { 4, new[] {
                 new[] { EnergyItem, 60, DiamondItem, 0, 5, 20, 40, 60, 80, 100 },
                 new[] { VigourItem, 30, DiamondItem, 0, 5, 20, 40, 60, 80, 100 },
-                new[] { GoldItem, 1000, DiamondItem, 0, 5, 10, 20, 30, 40, 50 } } },
+                new[] { GoldItem, 1000, DiamondItem, 0, 5, 10, 20, 30, 40, 50 },
+                new[] { CrystalItem, 200, DiamondItem, 0, 5, 20, 40, 60, 80, 100 },
+                new[] { PetroleumItem, 100, DiamondItem, 0, 5, 20, 40, 60, 80, 100 } } },
             { 10, new[] {
                 new[] { 3003, 2, 0, 2, 5, 10, 20 },
                 new[] { 1911, 5, 0, 0, 99, 30 },
@@ -119,7 +123,7 @@ namespace GameServer
         };
 
         /// <summary>The convenient shop's good ids, in its stock's order: the ids the game asks them by.</summary>
-        private static readonly int[] ConvenientGoods = { 4001, 4003, 4004 };
+        private static readonly int[] ConvenientGoods = { 4001, 4003, 4004, 4005, 4010 };
 
         /// <summary>The shop a good is sold in: shop * 100 + n, or the convenient shop's own ids.</summary>
         private static int ShopOfGood(int _good)
@@ -184,6 +188,7 @@ namespace GameServer
                 case EnergyItem: return _role.Energy;
                 case CrystalItem: return _role.Crystal;
                 case VigourItem: return _role.Vigour;
+                case PetroleumItem: return _role.Petroleum;
                 case GuildMedalItemId: return _role.GuildMedal;
                 case DuelistCoinItem: return _role.DuelistCoin;
             }
@@ -202,6 +207,7 @@ namespace GameServer
                 case EnergyItem: _role.Energy = value; return;
                 case CrystalItem: _role.Crystal = value; return;
                 case VigourItem: _role.Vigour = value; return;
+                case PetroleumItem: _role.Petroleum = value; return;
                 case GuildMedalItemId: _role.GuildMedal = value; break;
                 case DuelistCoinItem: _role.DuelistCoin = value; break;
                 default: _role.Items[_item] = (int)value; break;

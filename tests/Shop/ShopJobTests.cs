@@ -217,5 +217,49 @@ namespace Tests.Shop
                 Assert.Equal(potion.quantity, Singleton<ItemManager>.Instance.GetItemNum(potion.itemId));
             }
         }
+
+        // Buys a good of the convenient shop as ResourcePurchaseWin does: once, at its first price.
+        private static ItemPurchaseBiz BuyOnce(int _goodId)
+        {
+            ItemPurchaseBiz biz = new ItemPurchaseBiz(Singleton<PersistentMgr>.Instance.GetInterface<IShopData>(), _goodId);
+            biz.RefreshGoods(null);
+            biz.mBuyNum.Value = biz.minNum;
+            biz.mCostCurrencyNum.Value = biz.onceCostCurrency.Value;
+            biz.Buy();
+            return biz;
+        }
+
+        // Oil for the raid (the oil bar's button, the raid's "Not enough oil"): the convenient
+        // shop, asked at login, holds good 4010; bought once, 100 oil for 20 diamonds.
+        [Fact]
+        public void OilIsBoughtForDiamonds()
+        {
+            using (new ShopSession(data, r => { }))
+            {
+                ItemPurchaseBiz biz = BuyOnce(Constant.ConvenientBuyPetroleumGoodId);
+                Assert.Equal((int)ItemType.Petroleum, biz.mItemId.Value);
+                ShopSession.Pump(() => Singleton<CurrencyMgr>.Instance.Petroleum.Value == 100);
+                Assert.Equal(980, Diamond);
+            }
+        }
+
+        // A building's unlock short of crystal (the War College's, 100): good 4005 gives 200 crystal
+        // for 20 diamonds, and the unlock then goes through.
+        [Fact]
+        public void CrystalBoughtLetsTheUnlockThrough()
+        {
+            using (new ShopSession(data, r => { }))
+            {
+                CurrencyMgr currency = Singleton<CurrencyMgr>.Instance;
+                BuyOnce(Constant.ConvenientBuyCrystalGoodId);
+                ShopSession.Pump(() => currency.CrystalCount.Value == 200 && Diamond == 980);
+
+                MainCityModel city = Singleton<PersistentMgr>.Instance.GetInterface<MainCityModel>();
+                bool unlocked = false;
+                city.RequestBuildingUnLock((ushort)BuildingType.WarCollege, () => unlocked = true);
+                ShopSession.Pump(() => unlocked && currency.CrystalCount.Value == 100);
+                Assert.Equal(1, city.GetBuildingData(BuildingType.WarCollege).level.Value);
+            }
+        }
     }
 }

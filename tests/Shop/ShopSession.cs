@@ -60,6 +60,9 @@ namespace Tests.Shop
                 session.AccLogin(false, 1, "shopper", "pw", string.Empty, LoginType.None, null);
             });
             Pump(() => Singleton<CharacterMgr>.Instance.TeamName.Value == "Shopper");
+            // The login's ask of the convenient shop (LoginMgr.OnPlayerInfo) is answered before a
+            // test asks a shop: ShopModel keeps the callback of one ask at a time.
+            Pump(() => Singleton<PersistentMgr>.Instance.GetInterface<ShopModel>().GetShopGood(ShopType.ConvenientBuyShop, 0, Constant.ConvenientBuyEnergyGoodId) != null);
         }
 
         // Runs the session and the engine loop until _done, as the game's frames do.
