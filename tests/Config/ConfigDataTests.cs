@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using SQLite4Unity3d;
 using UnityEngine;
 using Xunit;
@@ -112,6 +114,22 @@ namespace Tests.Config
 
             Dictionary<string, Dictionary<string, string>> text = D2TableMgr.LoadTableByText("prestage_language_EN", data.TextTable("prestage_language_EN"), 2, 3);
             Assert.Equal("Please wait...", text["PleaseWait"]["Content"]);
+        }
+
+        // Each key of the English text has its German row, with the same placeholders and markup,
+        // since GetLang has no fall-back to English for a key the chosen language lacks.
+        [Fact]
+        public void TheGermanTextHoldsEachEnglishKeyWithItsPlaceholders()
+        {
+            Dictionary<string, Dictionary<string, string>> en = D2TableMgr.LoadTableByText("language_EN", data.TextTable("language_EN"), 2, 3);
+            Dictionary<string, Dictionary<string, string>> de = D2TableMgr.LoadTableByText("language_DE", data.TextTable("language_DE"), 2, 3);
+            Func<string, string> marks = s => string.Join(" ", Regex.Matches(s, @"\{\d+\}|<[^>]*>").Select(m => m.Value).OrderBy(v => v, StringComparer.Ordinal));
+            Assert.Equal(en.Keys, de.Keys);
+            foreach (KeyValuePair<string, Dictionary<string, string>> row in en)
+            {
+                Assert.NotEqual("", de[row.Key]["Content"]);
+                Assert.True(marks(row.Value["Content"]) == marks(de[row.Key]["Content"]), row.Key);
+            }
         }
 
         // The VIP shop's orange exchange panel counts the item its goods cost (RefGeneral
