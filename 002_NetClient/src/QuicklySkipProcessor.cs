@@ -1290,8 +1290,8 @@ public static class QuicklySkipProcessor
 
         // Only the acquisition-way window is closed, so other windows stay beneath the shop. The
         // escape handler is added only if the shop reports success.
-        Singleton<UIWindowController>.Instance.CloseWindow("ItemAcquiringWayWin", true);
         Singleton<RollBackKeyMgr>.Instance.RecordQuicklySkip(BuildingType.None);
+        Singleton<UIWindowController>.Instance.CloseWindow("ItemAcquiringWayWin", true);
         GeneralShopBiz.OpenGeneraShop(ShopType.MysteryShop, delegate(bool _ok)
         {
             if (_ok)

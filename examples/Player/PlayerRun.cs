@@ -297,6 +297,7 @@ namespace StartPlayer
         ///                          height from the lower left), held for S seconds, then lifted
         ///   drag PATH PATH ...     a finger pressed on the first object, moved over the others in
         ///                          order, then lifted, with the pointer events of Unity's input module
+        ///   key NAME               the key NAME (a KeyCode, e.g. Escape) pressed for one frame
         /// In a path, NAME#N is the N-th child of that name (from 1).
         /// A tap waits (up to WaitFrames) until its object is there, shown and input is on; the
         /// joystick waits until a joystick control is shown and switched on.
@@ -365,6 +366,14 @@ namespace StartPlayer
                     return TouchScreen(rest);
                 case "drag":
                     return Drag(rest.Split(' ', StringSplitOptions.RemoveEmptyEntries));
+                case "key":
+                    if (!Enum.IsDefined(typeof(KeyCode), rest))
+                    {
+                        return "expected: key NAME (a KeyCode)";
+                    }
+                    Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest));
+                    Engine.Tick();
+                    return null;
                 case "hold":
                     {
                         int split = rest.LastIndexOf(' ');

@@ -3,8 +3,9 @@
 // UnityEngine.Engine is NOT a Unity type. It is the loop that Unity's player would run, for the
 // start program and the tests: Tick() runs one frame, Run(frames), RunUntil(condition) and
 // RunSeconds(seconds) run several; PressFinger, MoveFinger and LiftFinger put one finger on the
-// screen, moved and lifted (Input reports it). Time is simulated: each frame advances by FrameStep seconds
-// (default 1/30 s) times Time.timeScale; with RealTime set, frames are also paced to the wall clock.
+// screen, moved and lifted, PressKey presses a key for the next frame (Input reports them). Time
+// is simulated: each frame advances by FrameStep seconds (default 1/30 s) times Time.timeScale;
+// with RealTime set, frames are also paced to the wall clock.
 // Settings: DataRoot (the folder under which Application's data paths, PlayerPrefs and
 // Resources text files live), the prefab list (PrefabListFile / AddPrefabRule) that says which
 // component a placeholder prefab carries when its name differs from the type's name and which blank
@@ -162,6 +163,9 @@ namespace UnityEngine
         public static void MoveFinger(Vector2 position) => Input.Move(position);
 
         public static void LiftFinger() => Input.Lift();
+
+        // A key pressed on the next frame only: Input.GetKeyDown(key) is true on that frame.
+        public static void PressKey(KeyCode key) => Input.PressKey(key);
 
         // Destroys every object (persistent ones too) and resets time, timers, coroutines, the finger and
         // caches, so that a test starts from an empty world.

@@ -78,10 +78,11 @@ namespace UnityEngine
         F1 = 282, F2 = 283, F3 = 284, F4 = 285, F5 = 286, F12 = 293,
     }
 
-    // One finger on a touch screen, put there by the start (Engine.PressFinger/MoveFinger/LiftFinger);
-    // no keyboard. A change shows from the next frame on (and to pointer events sent before it): the
-    // press frame reports TouchPhase.Began and the mouse button down, a frame after a move Moved,
-    // others Stationary; the frame after the lift reports the touch Ended and the mouse button up,
+    // One finger on a touch screen, put there by the start (Engine.PressFinger/MoveFinger/LiftFinger),
+    // and a key it presses for one frame (Engine.PressKey: GetKeyDown names it on that frame). A
+    // change shows from the next frame on (and to pointer events sent before it): the press frame
+    // reports TouchPhase.Began and the mouse button down, a frame after a move Moved, others
+    // Stationary; the frame after the lift reports the touch Ended and the mouse button up,
     // and then no touch. The mouse position is the finger's (its last place once lifted), and
     // anyKey and the mouse button hold while the finger is down.
     public static class Input
@@ -91,6 +92,8 @@ namespace UnityEngine
         private static int s_PressFrame = -1;
         private static int s_MoveFrame = -1;
         private static int s_LiftFrame = -1;
+        private static KeyCode s_Key;
+        private static int s_KeyFrame = -1;
 
         public static Vector3 mousePosition => s_Position;
         public static int touchCount => s_Down || Time.frameCount <= s_LiftFrame ? 1 : 0;
@@ -108,7 +111,7 @@ namespace UnityEngine
         }
 
         public static bool GetKey(KeyCode key) => false;
-        public static bool GetKeyDown(KeyCode key) => false;
+        public static bool GetKeyDown(KeyCode key) => key == s_Key && Time.frameCount == s_KeyFrame;
         public static bool GetMouseButton(int button) => button == 0 && s_Down;
         public static bool GetMouseButtonDown(int button) => button == 0 && s_Down && Time.frameCount <= s_PressFrame;
         public static bool GetMouseButtonUp(int button) => button == 0 && !s_Down && Time.frameCount <= s_LiftFrame;
@@ -137,9 +140,17 @@ namespace UnityEngine
             s_LiftFrame = Time.frameCount + 1;
         }
 
+        internal static void PressKey(KeyCode key)
+        {
+            s_Key = key;
+            s_KeyFrame = Time.frameCount + 1;
+        }
+
         internal static void Reset()
         {
             s_Down = false;
+            s_Key = KeyCode.None;
+            s_KeyFrame = -1;
             s_Position = Vector2.zero;
             s_PressFrame = s_MoveFrame = s_LiftFrame = -1;
         }
