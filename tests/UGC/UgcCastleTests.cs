@@ -228,5 +228,29 @@ namespace Tests.UGC
                 DebugAsset.Use_localUIAssets = false;
             }
         }
+
+        // Each reached group tier (RefUgcCardGroupAttribute AttrList/ValueList) adds its attributes
+        // to every hero when the heroes are recalculated (as a card's upgrade or activation does):
+        // the start's cards reach Melee (+5% physical damage), Ranged (+5% crit), Turret (+10% crit
+        // damage), Trap (+3% physical and magic damage taken off) and Card_Collect (+2% crit, +5%
+        // crit damage); Fly and Siege are not reached. Values in hundredths of a percent.
+        [Fact]
+        public void TheReachedGroupTiersRaiseTheHeroesByTheTablesValues()
+        {
+            city.CreateRole("keeper", "Sami");
+            city.Enter("keeper");
+            QueryCastle();
+            HeroModule.BizHero.CalculateAllProperties();
+            Dictionary<ActorPropertyType, int> expected = new Dictionary<ActorPropertyType, int>
+            {
+                { ActorPropertyType.PhysDmgBounus, 500 }, { ActorPropertyType.Crit, 700 }, { ActorPropertyType.CritDmg, 1500 },
+                { ActorPropertyType.PhysDmgReduction, 300 }, { ActorPropertyType.MagicDmgReduction, 300 },
+                { ActorPropertyType.MagicDmgBounus, 0 }, { ActorPropertyType.PhysDefIgnore, 0 },
+            };
+            foreach (KeyValuePair<ActorPropertyType, int> bonus in expected)
+            {
+                Assert.Equal(bonus.Value, HeroModule.BizHero.GetProperty(111, bonus.Key) - HeroModule.BizHero.GetBasicProperty(111, bonus.Key));
+            }
+        }
     }
 }
