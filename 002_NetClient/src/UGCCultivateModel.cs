@@ -225,6 +225,7 @@ public class UGCCultivateModel : IPersistent
                 _callBack.UnPack(response);
                 // The cards first: the forms take their traps' and monsters' levels from them.
                 ParseServerCardInfo(response._card_set);
+                HeroModule.BizHero.CalculateAllProperties();
                 UGCWarModel warModel = Singleton<PersistentMgr>.Instance.GetInterface<UGCWarModel>();
                 warModel.ParseServerInfo(response._attack_form,response._defend_form);
                 // castleData is first set here or in OnCastleExpChange. TestCastleUpgradable reads

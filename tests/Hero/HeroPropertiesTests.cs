@@ -56,12 +56,6 @@ namespace Tests.Hero
             HeroTableRows.Add("RefUniformItem", ("ItemID", WeaponItemId), ("ItemType", "Equip"), ("Quality", 2));
             HeroTableRows.Add("RefEquip", ("ItemID", WeaponItemId), ("Slot", 0), ("BaseAttributeType", "PhysAtk"), ("BaseAttributeValue", "40"));
             HeroTableRows.Add("RefEquUp", ("id", 2002), ("Quality", 2), ("UpgradeLevel", 2), ("UpgradeCoefficient", 5000.0));
-            // Every UGC card group has a bonus tier, none of them reached with no cards.
-            string[] groups = { "Card_Melee", "Card_Ranged", "Card_Fly", "Card_Siege", "Card_Turret", "Card_Trap", "Card_Collect" };
-            for (int i = 0; i < groups.Length; i++)
-            {
-                HeroTableRows.Add("RefUgcCardGroupAttribute", ("ID", 9901 + i), ("ReachType", groups[i]), ("ReachCondition", 1));
-            }
             // The magic array (whose red point the hero model keeps) opens at a team level far off.
             HeroTableRows.Add("RefFunctionOpen", ("Id", (int)FuncId.MagicArray), ("TeamLevelNeed", 99));
             ReloadWholeTables();

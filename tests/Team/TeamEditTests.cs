@@ -25,11 +25,6 @@ namespace Tests.Team
                 HeroTableRows.Add("RefHeroStar", ("actorID", id), ("starLv", 10), ("needShard", 10), ("quality", 2));
             }
             HeroTableRows.Add("RefFunctionOpen", ("Id", (int)FuncId.MagicArray), ("TeamLevelNeed", 99));
-            string[] groups = { "Card_Melee", "Card_Ranged", "Card_Fly", "Card_Siege", "Card_Turret", "Card_Trap", "Card_Collect" };
-            for (int i = 0; i < groups.Length; i++)
-            {
-                HeroTableRows.Add("RefUgcCardGroupAttribute", ("ID", 9901 + i), ("ReachType", groups[i]), ("ReachCondition", 1));
-            }
             CatConfigDataBase<RefHeroStar>.GetAll();
 
             // The models the hero data and the team read, after the player's data they follow.

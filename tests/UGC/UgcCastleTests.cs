@@ -230,7 +230,7 @@ namespace Tests.UGC
         }
 
         // Each reached group tier (RefUgcCardGroupAttribute AttrList/ValueList) adds its attributes
-        // to every hero when the heroes are recalculated (as a card's upgrade or activation does):
+        // to every hero once the castle query brings the cards (the model recalculates the heroes):
         // the start's cards reach Melee (+5% physical damage), Ranged (+5% crit), Turret (+10% crit
         // damage), Trap (+3% physical and magic damage taken off) and Card_Collect (+2% crit, +5%
         // crit damage); Fly and Siege are not reached. Values in hundredths of a percent.
@@ -240,7 +240,6 @@ namespace Tests.UGC
             city.CreateRole("keeper", "Sami");
             city.Enter("keeper");
             QueryCastle();
-            HeroModule.BizHero.CalculateAllProperties();
             Dictionary<ActorPropertyType, int> expected = new Dictionary<ActorPropertyType, int>
             {
                 { ActorPropertyType.PhysDmgBounus, 500 }, { ActorPropertyType.Crit, 700 }, { ActorPropertyType.CritDmg, 1500 },
