@@ -143,6 +143,12 @@ public class RollBackKeyMgr : Singleton<RollBackKeyMgr>
                 OpenChallengeList();
                 continue;
             }
+            if (recordWindows[i] == "LuckDrawWin")
+            {
+                // The draw window reads its biz as it opens, as the hero hall gives it.
+                Singleton<UIWindowController>.Instance.OpenWindow("LuckDrawWin", new LuckDrawBiz(Singleton<PersistentMgr>.Instance.GetInterface<ILuckDrawData>().GetLuckDrawData()));
+                continue;
+            }
             Singleton<UIWindowController>.Instance.OpenWindow(recordWindows[i]);
         }
         recordWindows = new List<string>();
