@@ -231,9 +231,9 @@ namespace Tests.UGC
 
         // Each reached group tier (RefUgcCardGroupAttribute AttrList/ValueList) adds its attributes
         // to every hero once the castle query brings the cards (the model recalculates the heroes):
-        // the start's cards reach Melee (+5% physical damage), Ranged (+5% crit), Turret (+10% crit
-        // damage), Trap (+3% physical and magic damage taken off) and Card_Collect (+2% crit, +5%
-        // crit damage); Fly and Siege are not reached. Values in hundredths of a percent.
+        // the start's cards reach Melee (5% physical damage taken off), Ranged (5% magic), Turret
+        // (2% of both), Trap (3%) and Card_Collect (1%); Fly and Siege (the damage bonuses) are not
+        // reached. Values in hundredths of a percent.
         [Fact]
         public void TheReachedGroupTiersRaiseTheHeroesByTheTablesValues()
         {
@@ -242,9 +242,8 @@ namespace Tests.UGC
             QueryCastle();
             Dictionary<ActorPropertyType, int> expected = new Dictionary<ActorPropertyType, int>
             {
-                { ActorPropertyType.PhysDmgBounus, 500 }, { ActorPropertyType.Crit, 700 }, { ActorPropertyType.CritDmg, 1500 },
-                { ActorPropertyType.PhysDmgReduction, 300 }, { ActorPropertyType.MagicDmgReduction, 300 },
-                { ActorPropertyType.MagicDmgBounus, 0 }, { ActorPropertyType.PhysDefIgnore, 0 },
+                { ActorPropertyType.PhysDmgReduction, 1100 }, { ActorPropertyType.MagicDmgReduction, 1100 },
+                { ActorPropertyType.PhysDmgBounus, 0 }, { ActorPropertyType.MagicDmgBounus, 0 },
             };
             foreach (KeyValuePair<ActorPropertyType, int> bonus in expected)
             {
