@@ -100,7 +100,7 @@ public class UGCCultivateModel : IPersistent
     /// Rebuilds card levels and the collection counters from a server card set. A card counts as a
     /// tile when its id is in the trap id list, otherwise as a monster. Ids not in the set keep the
     /// level they already had, so a partial set (as from OnGetNewCard) only overwrites the cards it
-    /// names.
+    /// names. The heroes are recalculated after, since the counters' group tiers feed their stats.
     /// </summary>
     public void ParseServerCardInfo(List<UgcCard2> _cardSet)
     {
@@ -154,6 +154,7 @@ public class UGCCultivateModel : IPersistent
             tileRef = RefUGCTrap.GetRefData(tile.id, tile.level);
             this.cardCollectionDict[tileRef.cardType] += tile.level;
         }
+        HeroModule.BizHero.CalculateAllProperties();
     }
 
     /// <summary>
@@ -225,7 +226,6 @@ public class UGCCultivateModel : IPersistent
                 _callBack.UnPack(response);
                 // The cards first: the forms take their traps' and monsters' levels from them.
                 ParseServerCardInfo(response._card_set);
-                HeroModule.BizHero.CalculateAllProperties();
                 UGCWarModel warModel = Singleton<PersistentMgr>.Instance.GetInterface<UGCWarModel>();
                 warModel.ParseServerInfo(response._attack_form,response._defend_form);
                 // castleData is first set here or in OnCastleExpChange. TestCastleUpgradable reads
