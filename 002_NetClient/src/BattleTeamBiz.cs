@@ -270,7 +270,7 @@ public class BattleTeamBiz
     }
 
     public bool RemoveHero(int _actorId) {
-        string name = RefActor.GetRefData(_actorId).Name;
+        string name = GameMessage.GetLang(RefActor.GetRefData(_actorId).Name);
         if (!heroList.Contains(_actorId) && !substitutionList.Contains(_actorId)) {
             GameMessage.TipsMessage(GameMessage.GetLang("HeroIsOutOfBattleTeam", name), 200, 1f);
             return false;

@@ -276,7 +276,7 @@ public class StageInfoWin : UIBaseWindow
         {
             GameMessage.TipsMessage(
                 GameMessage.GetLang("SweepLimitTips", RefGeneral.GetIntValue("SweepTenTimesLevel", 0),
-                GameMessage.GetLang(string.Format("vipName{0}", RefGeneral.GetIntValue("VIPPrivilege_Sweep", 0)))), 
+                GameMessage.GetLang(string.Format("VipName_{0}", RefGeneral.GetIntValue("VIPPrivilege_Sweep", 0)))), 
                 200f, 
                 1f);
             return;
