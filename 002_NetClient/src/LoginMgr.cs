@@ -810,6 +810,8 @@ public class LoginMgr : Singleton<LoginMgr>
         }
         // The hero arrays (HeroArrayWin) are asked once the heroes are in.
         Singleton<PersistentMgr>.Instance.GetInterface<HeroArrayModel>().RequestQueryHeroArray(null);
+        // The UGC cards, whose tiers add to the heroes' stats, are asked at login too, not only when the world map opens.
+        Singleton<PersistentMgr>.Instance.GetInterface<UGCCultivateModel>().RequestQueryCultivateAndFormInfo(null);
         // The convenient shop's goods, which the purchase windows read at once (ItemPurchaseBiz, WinResourcePurchaseBiz), are asked at each login, not only at the day's reset.
         Singleton<PersistentMgr>.Instance.GetInterface<ShopModel>().RequestShopInfo(ShopType.ConvenientBuyShop, null);
     }

@@ -175,15 +175,15 @@ using UnityEngine.UI;
         // Property ids 15 to 19 give the localized names for HP, physical and magic attack, and
         // physical and magic defence, in that order.
         RefProperties _nameRef = RefProperties.GetRefData(15);
-        _attriSet[0] = new UGCCardAttribData("UGC_MaxHp", _maxHP.ToString(), _nameRef.Name);
+        _attriSet[0] = new UGCCardAttribData("UGC_MaxHp", _maxHP.ToString(), GameMessage.GetLang(_nameRef.Name));
         _nameRef = RefProperties.GetRefData(16);
-        _attriSet[1] = new UGCCardAttribData("UGC_PhyAttackIcon", _physAtk.ToString(), _nameRef.Name);
+        _attriSet[1] = new UGCCardAttribData("UGC_PhyAttackIcon", _physAtk.ToString(), GameMessage.GetLang(_nameRef.Name));
         _nameRef = RefProperties.GetRefData(17);
-        _attriSet[2] = new UGCCardAttribData("UGC_MagAttackIcon", _magicAtk.ToString(), _nameRef.Name);
+        _attriSet[2] = new UGCCardAttribData("UGC_MagAttackIcon", _magicAtk.ToString(), GameMessage.GetLang(_nameRef.Name));
         _nameRef = RefProperties.GetRefData(18);
-        _attriSet[3] = new UGCCardAttribData("UGC_PhyDefendIcon", _physDef.ToString(), _nameRef.Name);
+        _attriSet[3] = new UGCCardAttribData("UGC_PhyDefendIcon", _physDef.ToString(), GameMessage.GetLang(_nameRef.Name));
         _nameRef = RefProperties.GetRefData(19);
-        _attriSet[4] = new UGCCardAttribData("UGC_MagDefendIcon", _magicDef.ToString(), _nameRef.Name);
+        _attriSet[4] = new UGCCardAttribData("UGC_MagDefendIcon", _magicDef.ToString(), GameMessage.GetLang(_nameRef.Name));
         _attriSet[5] = new UGCCardAttribData("UGC_SpeedIcon", _speed, GameMessage.GetLang("MoveAttackSpeed"));
 
         // Relies on _attriSet having exactly ATTRIB_NUM entries.

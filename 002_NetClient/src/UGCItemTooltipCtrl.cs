@@ -175,15 +175,15 @@ public class UGCItemTooltipCtrl : MonoBehaviour{
             // Only the first speed key is shown, so speedKey needs at least one entry.
             string realAddMoveSpeed = GameMessage.GetLang(refData.speedKey[0]);
             RefProperties refProData = RefProperties.GetRefData((int)PropertyName.MAXHP);
-            attribArr[0] = new UGCCardAttribData("UGC_MaxHp", realAddLifeValue.ToString(), refProData.Name);
+            attribArr[0] = new UGCCardAttribData("UGC_MaxHp", realAddLifeValue.ToString(), GameMessage.GetLang(refProData.Name));
             refProData = RefProperties.GetRefData((int)PropertyName.PHYSATK);
-            attribArr[1] = new UGCCardAttribData("UGC_PhyAttackIcon", realAddPhysValue.ToString(), refProData.Name);
+            attribArr[1] = new UGCCardAttribData("UGC_PhyAttackIcon", realAddPhysValue.ToString(), GameMessage.GetLang(refProData.Name));
             refProData = RefProperties.GetRefData((int)PropertyName.MAGICATK);
-            attribArr[2] = new UGCCardAttribData("UGC_MagAttackIcon", realAddMagicValue.ToString(), refProData.Name);
+            attribArr[2] = new UGCCardAttribData("UGC_MagAttackIcon", realAddMagicValue.ToString(), GameMessage.GetLang(refProData.Name));
             refProData = RefProperties.GetRefData((int)PropertyName.PHYSDEF);
-            attribArr[3] = new UGCCardAttribData("UGC_PhyDefendIcon", realAddPhysDefValue.ToString(), refProData.Name);
+            attribArr[3] = new UGCCardAttribData("UGC_PhyDefendIcon", realAddPhysDefValue.ToString(), GameMessage.GetLang(refProData.Name));
             refProData = RefProperties.GetRefData((int)PropertyName.MAGICDEF);
-            attribArr[4] = new UGCCardAttribData("UGC_MagDefendIcon", realAddMagicDefValue.ToString(), refProData.Name);           
+            attribArr[4] = new UGCCardAttribData("UGC_MagDefendIcon", realAddMagicDefValue.ToString(), GameMessage.GetLang(refProData.Name));           
             // Speed has no RefProperties entry, so its label comes from a language key.
             attribArr[5] = new UGCCardAttribData("UGC_SpeedIcon", realAddMoveSpeed, GameMessage.GetLang("MoveAttackSpeed"));
 
@@ -226,7 +226,7 @@ public class UGCItemTooltipCtrl : MonoBehaviour{
                 // 0.5 shows 300.
                 int realSkillDamage = (int)(refData.Damage * (1 + refData.growFix));
                 RefProperties refProData = RefProperties.GetRefData((int)PropertyName.PHYSATK);
-                UGCCardAttribData attribData = new UGCCardAttribData("UGC_PhyAttackIcon", realSkillDamage.ToString(), refProData.Name);                
+                UGCCardAttribData attribData = new UGCCardAttribData("UGC_PhyAttackIcon", realSkillDamage.ToString(), GameMessage.GetLang(refProData.Name));                
                 mSkillAttribArr[0].gameObject.SetActive(true);
                 mSkillAttribArr[0].InitCtrl(attribData);
             }

@@ -105,7 +105,7 @@ public class UGCTrapInfoWin : UIBaseWindow
         if (refActor.PhysAtk > AppConst.INT_ZERO)
         {
             string iconKey = "UGC_PhyAttackIcon";
-            string propertyName = RefProperties.GetRefData((int)AttributeID.PhyAtk).Name;
+            string propertyName = GameMessage.GetLang(RefProperties.GetRefData((int)AttributeID.PhyAtk).Name);
             string propertyValue = refActor.PhysAtk.ToString();
             attributePanelSet[0].DrawAttributeInfo(iconKey, propertyName, propertyValue);
         }
@@ -115,7 +115,7 @@ public class UGCTrapInfoWin : UIBaseWindow
         if (refActor.MagicAtk > AppConst.INT_ZERO)
         {
             string iconKey = "UGC_MagAttackIcon";
-            string propertyName = RefProperties.GetRefData((int)AttributeID.MagAtk).Name;
+            string propertyName = GameMessage.GetLang(RefProperties.GetRefData((int)AttributeID.MagAtk).Name);
             string propertyValue = refActor.MagicAtk.ToString(); 
             attributePanelSet[1].DrawAttributeInfo(iconKey, propertyName, propertyValue);
         }

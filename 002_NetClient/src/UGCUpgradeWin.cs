@@ -285,7 +285,7 @@ public class UGCUpgradeWin: UIBaseWindow
 
             AttributeInfoList[0].Go_UGCUpgradeAttributeItem.SetActive(true);
             RefProperties propertyData = RefProperties.GetRefData((int)PropertyTypes.MaxHp);
-            AttributeInfoList[0].Txt_Name.text = propertyData.Name;
+            AttributeInfoList[0].Txt_Name.text = GameMessage.GetLang(propertyData.Name);
             // The shown value is base stat times (1 + growFix), cut to int. Example: MaxHP 1000,
             // growFix 0.2 gives 1200.
             AttributeInfoList[0].Txt_Basic.text = ((int)(refActor.MaxHP * (1 + refData.growFix))).ToString();
@@ -308,7 +308,7 @@ public class UGCUpgradeWin: UIBaseWindow
 
             propertyData = RefProperties.GetRefData((int)PropertyTypes.PhysAtk);
             AttributeInfoList[1].Go_UGCUpgradeAttributeItem.SetActive(true);
-            AttributeInfoList[1].Txt_Name.text = propertyData.Name;
+            AttributeInfoList[1].Txt_Name.text = GameMessage.GetLang(propertyData.Name);
             AttributeInfoList[1].Txt_Basic.text = ((int)(refActor.PhysAtk * (1 + refData.growFix))).ToString();
             RefIcon.SetSprite(AttributeInfoList[1].Img_Icon, "UGC_PhyAttackIcon");
 
@@ -323,7 +323,7 @@ public class UGCUpgradeWin: UIBaseWindow
 
             AttributeInfoList[2].Go_UGCUpgradeAttributeItem.SetActive(true);
             propertyData = RefProperties.GetRefData((int)PropertyTypes.MagicAtk);
-            AttributeInfoList[2].Txt_Name.text = propertyData.Name;
+            AttributeInfoList[2].Txt_Name.text = GameMessage.GetLang(propertyData.Name);
             AttributeInfoList[2].Txt_Basic.text = ((int)(refActor.MagicAtk * (1 + refData.growFix))).ToString();
             RefIcon.SetSprite(AttributeInfoList[2].Img_Icon, "UGC_MagAttackIcon");
 
@@ -338,7 +338,7 @@ public class UGCUpgradeWin: UIBaseWindow
 
             AttributeInfoList[3].Go_UGCUpgradeAttributeItem.SetActive(true);
             propertyData = RefProperties.GetRefData((int)PropertyTypes.PhysDef);
-            AttributeInfoList[3].Txt_Name.text = propertyData.Name;
+            AttributeInfoList[3].Txt_Name.text = GameMessage.GetLang(propertyData.Name);
             AttributeInfoList[3].Txt_Basic.text = ((int)(refActor.PhysDef * (1 + refData.growFix))).ToString();
             RefIcon.SetSprite(AttributeInfoList[3].Img_Icon, "UGC_PhyDefendIcon");
 
@@ -353,7 +353,7 @@ public class UGCUpgradeWin: UIBaseWindow
 
             AttributeInfoList[4].Go_UGCUpgradeAttributeItem.SetActive(true);
             propertyData = RefProperties.GetRefData((int)PropertyTypes.MagicDef);
-            AttributeInfoList[4].Txt_Name.text = propertyData.Name;
+            AttributeInfoList[4].Txt_Name.text = GameMessage.GetLang(propertyData.Name);
             AttributeInfoList[4].Txt_Basic.text = ((int)(refActor.MagicDef * (1 + refData.growFix))).ToString();
             RefIcon.SetSprite(AttributeInfoList[4].Img_Icon, "UGC_MagDefendIcon");
 
@@ -453,7 +453,7 @@ public class UGCUpgradeWin: UIBaseWindow
 
                 RefProperties propertyData = RefProperties.GetRefData((int)PropertyTypes.PhysAtk);
                 RefIcon.SetSprite(AttributeInfoList[0].Img_Icon, "UGC_PhyAttackIcon");
-                AttributeInfoList[0].Txt_Name.text = propertyData.Name;
+                AttributeInfoList[0].Txt_Name.text = GameMessage.GetLang(propertyData.Name);
 
                 AttributeInfoList[0].Txt_Basic.text = ((int)(refActor.PhysAtk * (1 + refData.growFix))).ToString();
                 bool is_Basic_Lv_Up = canUpgrade && nextCard != null && (refActor.PhysAtk * nextCard.growFix) > 0;
@@ -471,7 +471,7 @@ public class UGCUpgradeWin: UIBaseWindow
             {
                 RefProperties propertyData = RefProperties.GetRefData((int)PropertyTypes.MagicAtk);
                 RefIcon.SetSprite(AttributeInfoList[1].Img_Icon, "UGC_MagAttackIcon");
-                AttributeInfoList[1].Txt_Name.text = propertyData.Name;
+                AttributeInfoList[1].Txt_Name.text = GameMessage.GetLang(propertyData.Name);
                 AttributeInfoList[1].Txt_Basic.text = ((int)(refActor.MagicAtk * (1 + refData.growFix))).ToString();
 
                 bool is_Basic_Lv_Up = canUpgrade && nextCard != null && (refActor.MagicAtk * nextCard.growFix) > 0;
@@ -607,7 +607,7 @@ public class UGCUpgradeWin: UIBaseWindow
             if (refData.Damage > 0)
             {
                 RefProperties propertyData = RefProperties.GetRefData((int)PropertyTypes.PhysAtk);
-                AttributeInfoList[0].Txt_Name.text = propertyData.Name;
+                AttributeInfoList[0].Txt_Name.text = GameMessage.GetLang(propertyData.Name);
                 // A global skill's damage uses its own Damage field instead of an actor and is
                 // labelled with the physical attack name.
                 AttributeInfoList[0].Txt_Basic.text = ((int)(refData.Damage * (1 + refData.growFix))).ToString();
