@@ -11,7 +11,8 @@
 // (Boss2BeginFight): the room's members against the room's boss on the boss's map. When the fight
 // is over its result is kept for the role until the client asks for it (GetFightResult). Guild war
 // 5v5 (the war's fight stage, setting GuildWarStage 3): a member takes a slot of a squad
-// (GuildFightPrepareJoin), and the two paired guilds' members in that squad go into one fight on
+// (GuildFightPrepareJoin; its guild's members are told of each join, exit or kick and seated
+// member's new team), and the two paired guilds' members in that squad go into one fight on
 // the fight server's guild war path; its end is told to both guilds' members as the squad's result
 // (GuildFightOverNotify).
 using System;
@@ -291,12 +292,18 @@ namespace GameServer
             return string.Format("{{\"id\":{0},\"level\":{1},\"icon\":{2},\"name\":{3},\"count\":[{4}]}}", _guild.Id, _guild.Level, _guild.Icon, System.Text.Json.JsonSerializer.Serialize(_guild.Name), string.Join(",", counts));
         }
 
+        /// <summary>The team a role saves for the guild war (DungeonTeamIds of GuildWar5V5's attacker, SetDungeonTeam's team id).</summary>
+        public const int WarTeam = 10;
+
+        /// <summary>The heroes a slot shows: the role's guild war team as it saved it (its first three heroes while it has saved none).</summary>
         private static List<GuildFightHeroInfo> WarHeroes(PlayerStore.Role _role)
         {
             List<GuildFightHeroInfo> heroes = new List<GuildFightHeroInfo>();
-            for (int i = 0; i < _role.Heroes.Count && i < 3; i++)
+            List<int> team;
+            List<PlayerStore.Hero> chosen = _role.DungeonTeams.TryGetValue(WarTeam, out team) ? team.ConvertAll(id => _role.Heroes.Find(h => h.Id == id)).FindAll(h => h != null) : _role.Heroes;
+            for (int i = 0; i < chosen.Count && i < 3; i++)
             {
-                heroes.Add(new GuildFightHeroInfo { _hero_id = (ushort)_role.Heroes[i].Id, _level = (ushort)_role.Heroes[i].Level, _star = (byte)_role.Heroes[i].Star, _rank = (byte)_role.Heroes[i].Rank });
+                heroes.Add(new GuildFightHeroInfo { _hero_id = (ushort)chosen[i].Id, _level = (ushort)chosen[i].Level, _star = (byte)chosen[i].Star, _rank = (byte)chosen[i].Rank });
             }
             return heroes;
         }
@@ -327,7 +334,8 @@ namespace GameServer
 
         /// <summary>
         /// A member takes a free slot of a squad in the war's fight stage (its guild has an
-        /// opponent; one slot a member): the guild's other members are told, and the squad's
+        /// opponent; one slot a member): the guild's members are told (the joiner too: its slot
+        /// window shows its own slot by the notice alone), and the squad's
         /// fight against the opponent's same squad opens FightMatchSeconds after its first member
         /// came (each side's members then in the squad, on the fight server's guild war path).
         /// </summary>
@@ -357,7 +365,7 @@ namespace GameServer
             GuildFightPrepareJoinNotify joined = new GuildFightPrepareJoinNotify { _player_id = _c.Role.PlayerId, _name = _c.Role.Name, _squad_id = body._squad_id, _slot = body._slot, _heros = WarHeroes(_c.Role) };
             foreach (LogicConnection c in InWorld())
             {
-                if (c != _c && guild.Members.Exists(m => m.PlayerId == c.Role.PlayerId))
+                if (guild.Members.Exists(m => m.PlayerId == c.Role.PlayerId))
                 {
                     c.Notify(InCodes.GuildFightPrepareJoinNotify, joined);
                 }
@@ -379,25 +387,58 @@ namespace GameServer
             }
         }
 
-        /// <summary>A member leaves its squad's slot.</summary>
+        /// <summary>
+        /// A member leaves its squad's slot, or the leader takes out the member the request names
+        /// (its id in 16 bits, as ProtoSender.Send_GuildFightPrepareExit sends it): the guild's
+        /// members are told (GuildFightPrepareExitNotify), the one who asked too (its slot window
+        /// empties the slot by the notice alone).
+        /// </summary>
         [Serves(OutCodes.GuildFightPrepareExit)]
         private void GuildFightPrepareExit(LogicConnection _c, Packet _p)
         {
+            GuildFightPrepareExit body = LogicConnection.Unpack<GuildFightPrepareExit>(_p);
             PlayerStore.Guild guild = GuildOf(_c);
-            bool left = false;
-            if (guild != null)
+            PlayerStore.GuildMember member = guild == null || body == null ? null : guild.Members.Find(m => (ushort)m.PlayerId == body._player_id);
+            if (member != null && (member.PlayerId == _c.Role.PlayerId || MemberOf(guild, _c.Role.PlayerId).Job == 1))
             {
-                foreach (uint[] squad in WarSquadsOf(guild))
+                uint[][] squads = WarSquadsOf(guild);
+                for (int s = 0; s < squads.Length; s++)
                 {
-                    int i = Array.IndexOf(squad, _c.Role.PlayerId);
+                    int i = Array.IndexOf(squads[s], member.PlayerId);
                     if (i >= 0)
                     {
-                        squad[i] = 0;
-                        left = true;
+                        squads[s][i] = 0;
+                        _c.Reply(_p, InCodes.OpOk, null);
+                        PlayerStore.Role role = ModesRole(member.PlayerId);
+                        NotifyMembers(guild, InCodes.GuildFightPrepareExitNotify, new GuildFightPrepareExitNotify { _player_id = member.PlayerId, _name = role == null ? string.Empty : role.Name, _squad_id = (byte)(s + 1), _slot = (byte)(i + 1) });
+                        return;
                     }
                 }
             }
-            _c.Reply(_p, left ? InCodes.OpOk : InCodes.OpNg, null);
+            _c.Reply(_p, InCodes.OpNg, null);
+        }
+
+        /// <summary>
+        /// A member saved a team (SetDungeonTeam): its guild war team while it is in a squad's slot
+        /// shows in that slot in the guild's members' slot windows, its own too (the window the team
+        /// editor opens again reads the notice alone): GuildFightTeamChangeNotify.
+        /// </summary>
+        private void GuildWarTeamSaved(LogicConnection _c, int _teamId)
+        {
+            PlayerStore.Guild guild = _teamId == WarTeam ? GuildOf(_c) : null;
+            if (guild == null)
+            {
+                return;
+            }
+            uint[][] squads = WarSquadsOf(guild);
+            for (int s = 0; s < squads.Length; s++)
+            {
+                int i = Array.IndexOf(squads[s], _c.Role.PlayerId);
+                if (i >= 0)
+                {
+                    NotifyMembers(guild, InCodes.GuildFightTeamChangeNotify, new GuildFightTeamChangeNotify { _player_id = _c.Role.PlayerId, _name = _c.Role.Name, _squad_id = (byte)(s + 1), _slot = (byte)(i + 1), _heros = WarHeroes(_c.Role) });
+                }
+            }
         }
 
         /// <summary>

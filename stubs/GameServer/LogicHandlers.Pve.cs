@@ -208,6 +208,7 @@ namespace GameServer
             _c.Role.DungeonTeams[body._dungeon_team._dungeon_type] = body._dungeon_team._hero_id_set.ConvertAll(h => (int)h);
             store.Save();
             _c.Reply(_p, InCodes.OpOk, null);
+            GuildWarTeamSaved(_c, body._dungeon_team._dungeon_type);
         }
 
         /// <summary>A stage fight begins: the stand-in notes the stage; no drops are set.</summary>
