@@ -1,0 +1,77 @@
+using System;
+using Tests.Config;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.UGC
+{
+    // The castle's trap cards in a raid: the raid's battle manager builds a trap from the shipped
+    // rows (RefUGCTrap, its fighter in RefActor, the fighter's team skill, hit and skill phase) as
+    // it builds the keeper's traps.
+    [Collection("Engine")]
+    public class UgcTrapTests : IClassFixture<ShippedConfigData>, IDisposable
+    {
+        private readonly EDungeonType savedType;
+
+        public UgcTrapTests(ShippedConfigData _data)
+        {
+            Tests.Core.PlayerData.Start(_data);
+            savedType = Singleton<DungeonMgr>.Instance.EDungeonType;
+            Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.UGCMode;
+            // Models, animator, hits, the raid's configs and the team combo area from the project's
+            // asset folders, as the Player has them.
+            DebugAsset.Use_localMobAssets = DebugAsset.Use_localRefdataAssets = DebugAsset.Use_localUIAssets = DebugAsset.Use_localLevelAssets = DebugAsset.Use_localDungeonStaticAssets = true;
+            UnityEngine.Engine.PrefabListFile = System.IO.Path.Combine(AppContext.BaseDirectory, "prefabs.txt");
+            DungeonStage.stageData = new StageData();
+            UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Map("TeamComboArea"));
+        }
+
+        public void Dispose()
+        {
+            UnityEngine.Engine.PrefabListFile = null;
+            DebugAsset.Use_localMobAssets = DebugAsset.Use_localRefdataAssets = DebugAsset.Use_localUIAssets = DebugAsset.Use_localLevelAssets = DebugAsset.Use_localDungeonStaticAssets = false;
+            Singleton<PlayerMgr>.Instance.PlayerInfo = null;
+            Tests.Core.PlayerData.Stop();
+            Singleton<StageMgr>.Instance.UnRegistInst();
+            Singleton<DungeonMgr>.Instance.EDungeonType = savedType;
+            UnityEngine.Engine.Reset();
+        }
+
+        // The spike trap (card 1, level 1) on the third cell of the raiders' path and a raider of
+        // monster card 11 walking it: a cell before the trap it is left alone, on the trap's cell
+        // it loses HP.
+        [Fact]
+        public void ASpikeTrapHurtsARaiderThatPassesIt()
+        {
+            UGCModuleDungeon stage = new GameObject("Stage").AddComponent<UGCModuleDungeon>();
+            stage.mapInfo = ScriptableObject.CreateInstance<UGCBuildingMapInfo>();
+            stage.mapInfo.Initialize();
+            for (int row = 0; row < 5; row++)
+            {
+                stage.mapInfo.walkableList.Add(new Vector2(4, row));
+            }
+            UGCModuleBattleManager battle = stage.gameObject.AddComponent<UGCModuleBattleManager>();
+            stage.BattleMgr = battle;
+            // (As a trap no castle's army flag takes: the stage has no castle here.)
+            NewUGCTrap trap = battle.CreateTrap(new UGCBuildingMapInfo.UGCBuildingBase { id = 1, level = 1, type = UGC_BUILDING_TYPE.TRAP, mapPosition = new Vector2(4, 2) }, EFighterType.Defencer, true);
+            Assert.IsType<NewUGCTrapInterval>(trap);
+
+            // The raid's hero (its leader, the battle's main hero) and the raider.
+            ActorInfo hero = ActorInfo.CreateActor(stage.GenerateActorInstId(), 111, true, false);
+            Singleton<PlayerMgr>.Instance.PlayerInfo = new PlayerInfo(1, "raider");
+            Singleton<PlayerMgr>.Instance.PlayerInfo.AddTeamHero(new TeamMateInfo(hero));
+            Singleton<PlayerMgr>.Instance.PlayerInfo.SetLeaderHero(hero.InstId);
+            ActorInfo raider = ActorInfo.CreateActor(stage.GenerateActorInstId(), RefMosterCard.GetRefData(11, 1).actorId, true, false);
+            raider.InitBattleProperties(-1, -1, -1, -1, false);
+            battle.AddActor(raider, (int)EFighterType.Attacker, EFighterType.Attacker);
+            int hp = raider.Properties.Hp.Value;
+
+            raider.Position = trap.Position - new Vector3(UGCModuleDungeon.TILE_SIZE, 0, 0);
+            UnityEngine.Engine.RunUntil(() => { trap.Update(); return false; }, 90);
+            Assert.Equal(hp, raider.Properties.Hp.Value);
+
+            raider.Position = trap.Position + new Vector3(1, 0, 0);
+            Assert.True(UnityEngine.Engine.RunUntil(() => { trap.Update(); return raider.Properties.Hp.Value < hp; }, 90));
+        }
+    }
+}
