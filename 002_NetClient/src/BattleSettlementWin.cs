@@ -115,6 +115,16 @@ public class BattleSettlementWin : UIBaseWindow
 
     private void BtnQuit_OnClick()
     {
+        // A team level-up the win brought opens its window first, as the other result windows
+        // open it (BattleDrawWin.OpenTeamLevelUp): its return button quits the stage, a tap
+        // elsewhere comes back here.
+        if (Singleton<CharacterMgr>.Instance.hasNewTeamLevelBehavior)
+        {
+            NetClient.GainItemBatch itemBatch = Singleton<CharacterMgr>.Instance.teamLevelUpItemBatch;
+            Singleton<UIWindowController>.Instance.OpenWindow("TeamLevelUPWin", new TeamLevelUpBiz(itemBatch._hero_set, itemBatch._equip_set, itemBatch._item_set));
+            Singleton<CharacterMgr>.Instance.hasNewTeamLevelBehavior = false;
+            return;
+        }
         MsgSender.SendMsg(SendType.QuitStage);
     }
 

@@ -576,6 +576,10 @@ public class MainWin : UIBaseWindow
             {
                 RefreshFriendRedPoint();
             }));
+        subscribe.Add(Singleton<PersistentMgr>.Instance.GetInterface<FriendModel>().RecvInviteRedPoint.Subscribe(x =>
+            {
+                RefreshFriendRedPoint();
+            }));
         subscribe.Add(Singleton<CharacterMgr>.Instance.isRecharge.Subscribe(x =>
         {
             OnFirstRecharge(x);

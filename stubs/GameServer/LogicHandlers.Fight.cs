@@ -712,7 +712,7 @@ namespace GameServer
                 {
                     continue;
                 }
-                FightPlayer player = FightPlayerOf(c.Role, 1, true);
+                FightPlayer player = BossFighter(c.Role);
                 player.X = 4f * players.Count - 4f;
                 player.Z = -8f;
                 players.Add(player);

@@ -68,6 +68,28 @@ namespace GameServer
                 Log.Info(string.Format("logic: {0} was invited by {1}", role.Name, inviter.Name));
             }
             _c.Reply(_p, InCodes.ConfirmInvitationOk, ok);
+            if (ok._result == 0)
+            {
+                InviteBadge(inviter);
+            }
+        }
+
+        /// <summary>
+        /// Lights the invite badge of the inviter, when online, if a tier of one of its invitation
+        /// tasks is there to take (FriendModel takes any such notice as the badge on).
+        /// </summary>
+        private void InviteBadge(PlayerStore.Role _inviter)
+        {
+            LogicConnection c = InWorld(_inviter.PlayerId);
+            if (c != null && ConfigRows("RefFriendInvite").Exists(row =>
+            {
+                InvitationTaskProgress task = InviteTask(_inviter, row);
+                List<int> players = Cells(row, "palyerNum");
+                return task._gained_progress < players.Count && task._gained_progress < Cells(row, "rewardNum").Count && task._met_progress >= players[task._gained_progress];
+            }))
+            {
+                c.Notify(InCodes.InvitationCodeRewardRedPointNotify, new InvitationCodeRewardRedPointNotify());
+            }
         }
 
         private List<PlayerStore.Role> Invitees(PlayerStore.Role _role)

@@ -1137,15 +1137,58 @@ namespace GameServer
             return store.AllRoles(settings.ServerId).Find(r => r.PlayerId == _playerId);
         }
 
+        /// <summary>The boss challenge's team id (the client's DungeonTeamIds of BossInvade).</summary>
+        private const int BossTeamId = 7;
+
+        /// <summary>The role's boss team as it saved it (TeamEditWin from the room), in slot order; the first three heroes before it saved one.</summary>
+        private static List<PlayerStore.Hero> BossTeam(PlayerStore.Role _role)
+        {
+            List<int> ids;
+            List<PlayerStore.Hero> team = new List<PlayerStore.Hero>();
+            if (_role.DungeonTeams.TryGetValue(BossTeamId, out ids))
+            {
+                foreach (int id in ids)
+                {
+                    PlayerStore.Hero h = _role.Heroes.Find(x => x.Id == id);
+                    if (h != null && team.Count < 3)
+                    {
+                        team.Add(h);
+                    }
+                }
+            }
+            return team.Count > 0 ? team : _role.Heroes.GetRange(0, Math.Min(3, _role.Heroes.Count));
+        }
+
         private static List<Boss2HeroInfo> BossHeroes(PlayerStore.Role _role)
         {
             List<Boss2HeroInfo> heroes = new List<Boss2HeroInfo>();
-            for (int i = 0; i < _role.Heroes.Count && i < 3; i++)
+            foreach (PlayerStore.Hero h in BossTeam(_role))
             {
-                PlayerStore.Hero h = _role.Heroes[i];
                 heroes.Add(new Boss2HeroInfo { _hero_id = (ushort)h.Id, _level = (byte)h.Level, _star = (byte)h.Star, _rank = (byte)h.Rank });
             }
             return heroes;
+        }
+
+        /// <summary>A room member as the room's fight's player: its boss team, the first hero leading.</summary>
+        private static FightPlayer BossFighter(PlayerStore.Role _role)
+        {
+            FightPlayer player = FightPlayerOf(_role, 1, true);
+            player.Heroes.Clear();
+            foreach (PlayerStore.Hero h in BossTeam(_role))
+            {
+                player.Heroes.Add(new FSHero3 { _hero_id = (ushort)h.Id, _level = (byte)h.Level, _star = (byte)h.Star, _rank = (byte)h.Rank, _hp = FightHandlers.HeroHp, _hp_max = FightHandlers.HeroHp, _is_leader = player.Heroes.Count == 0 });
+            }
+            return player;
+        }
+
+        /// <summary>A member saved a new boss team: every member of its room (its own card too) is told its heroes.</summary>
+        private void BossTeamSaved(PlayerStore.Role _role, int _team)
+        {
+            BossRoom room = _team == BossTeamId ? BossRoomOf(_role) : null;
+            if (room != null)
+            {
+                BossTell(room, null, InCodes.Boss2UpdateTeammateNotify, new Boss2UpdateTeammateNotify { _player_id = _role.PlayerId, _hero_infos = BossHeroes(_role) });
+            }
         }
 
         private Boss2TeammateInfo BossMate(BossRoom _room, int _slot)
@@ -1158,7 +1201,7 @@ namespace GameServer
             };
         }
 
-        /// <summary>Tells the room's other members.</summary>
+        /// <summary>Tells the room's other members (all of them with no _except).</summary>
         private void BossTell(BossRoom _room, PlayerStore.Role _except, InCodes _code, IProtoBody _body)
         {
             foreach (LogicConnection c in InWorld())

@@ -111,14 +111,24 @@ namespace GameServer
             {
                 _role.Exp -= (uint)HeroConfig.Int(level, "PlayerExp");
                 _role.Level++;
+                _role.LevelRisen = true;
                 level = HeroConfig.Row("RefPlayerExp", "Level", _role.Level);
             }
         }
 
-        /// <summary>The gains of a stage's runs or a won raid: currencies, items, and the team level and exp.</summary>
+        /// <summary>
+        /// The gains of a stage's runs or a won raid: currencies, items, and the team level and exp;
+        /// a risen level first as its level-up notice (the shipped data gives a level no reward: an
+        /// empty batch), which the client reads as a rise only before UpdateTeamLevelNotify sets the level.
+        /// </summary>
         private void NotifyStageGains(LogicConnection _c, List<int> _changed)
         {
             NotifyGains(_c, _c.Role, _changed);
+            if (_c.Role.LevelRisen)
+            {
+                _c.Role.LevelRisen = false;
+                _c.Notify(InCodes.UpdateTeamLevelUpRewardNotify, new UpdateTeamLevelUpRewardNotify { _level = (ushort)_c.Role.Level });
+            }
             _c.Notify(InCodes.UpdateTeamLevelNotify, new UpdateTeamLevelNotify { _level = (ushort)_c.Role.Level, _exp = _c.Role.Exp });
         }
 
@@ -209,6 +219,7 @@ namespace GameServer
             store.Save();
             _c.Reply(_p, InCodes.OpOk, null);
             GuildWarTeamSaved(_c, body._dungeon_team._dungeon_type);
+            BossTeamSaved(_c.Role, body._dungeon_team._dungeon_type);
         }
 
         /// <summary>A stage fight begins: the stand-in notes the stage; no drops are set.</summary>

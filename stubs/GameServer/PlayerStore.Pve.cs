@@ -20,6 +20,8 @@ namespace GameServer
             public int FightStage;
             /// <summary>Whether that fight's bonus drop (a breakable box's) was given.</summary>
             public bool FightExtraDropped;
+            /// <summary>Whether team exp raised the level since the client was last told of a level-up.</summary>
+            public bool LevelRisen;
             /// <summary>The dungeon teams: team id -> hero ids, in slot order.</summary>
             public Dictionary<int, List<int>> DungeonTeams = new Dictionary<int, List<int>>();
             /// <summary>The star total of the last star reward claimed (0: none yet).</summary>
