@@ -495,6 +495,11 @@ namespace PF
 
 		void Arrive()
 		{
+			// A route to a position ends on it (the UGC raid's lane walk waits for its exact corner).
+			if (m_Actor != null && m_TargetType == TargetType.Position)
+			{
+				m_Actor.MoveToDest(new Vector3(m_Dest._x, m_Actor.Position.y, m_Dest._z), false);
+			}
 			Stop();
 			if (m_Actor != null)
 			{
