@@ -299,11 +299,9 @@ namespace GameServer
         private static List<GuildFightHeroInfo> WarHeroes(PlayerStore.Role _role)
         {
             List<GuildFightHeroInfo> heroes = new List<GuildFightHeroInfo>();
-            List<int> team;
-            List<PlayerStore.Hero> chosen = _role.DungeonTeams.TryGetValue(WarTeam, out team) ? team.ConvertAll(id => _role.Heroes.Find(h => h.Id == id)).FindAll(h => h != null) : _role.Heroes;
-            for (int i = 0; i < chosen.Count && i < 3; i++)
+            foreach (PlayerStore.Hero h in SavedTeam(_role, WarTeam))
             {
-                heroes.Add(new GuildFightHeroInfo { _hero_id = (ushort)chosen[i].Id, _level = (ushort)chosen[i].Level, _star = (byte)chosen[i].Star, _rank = (byte)chosen[i].Rank });
+                heroes.Add(new GuildFightHeroInfo { _hero_id = (ushort)h.Id, _level = (ushort)h.Level, _star = (byte)h.Star, _rank = (byte)h.Rank });
             }
             return heroes;
         }

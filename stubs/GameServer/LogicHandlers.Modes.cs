@@ -1140,29 +1140,10 @@ namespace GameServer
         /// <summary>The boss challenge's team id (the client's DungeonTeamIds of BossInvade).</summary>
         private const int BossTeamId = 7;
 
-        /// <summary>The role's boss team as it saved it (TeamEditWin from the room), in slot order; the first three heroes before it saved one.</summary>
-        private static List<PlayerStore.Hero> BossTeam(PlayerStore.Role _role)
-        {
-            List<int> ids;
-            List<PlayerStore.Hero> team = new List<PlayerStore.Hero>();
-            if (_role.DungeonTeams.TryGetValue(BossTeamId, out ids))
-            {
-                foreach (int id in ids)
-                {
-                    PlayerStore.Hero h = _role.Heroes.Find(x => x.Id == id);
-                    if (h != null && team.Count < 3)
-                    {
-                        team.Add(h);
-                    }
-                }
-            }
-            return team.Count > 0 ? team : _role.Heroes.GetRange(0, Math.Min(3, _role.Heroes.Count));
-        }
-
         private static List<Boss2HeroInfo> BossHeroes(PlayerStore.Role _role)
         {
             List<Boss2HeroInfo> heroes = new List<Boss2HeroInfo>();
-            foreach (PlayerStore.Hero h in BossTeam(_role))
+            foreach (PlayerStore.Hero h in SavedTeam(_role, BossTeamId))
             {
                 heroes.Add(new Boss2HeroInfo { _hero_id = (ushort)h.Id, _level = (byte)h.Level, _star = (byte)h.Star, _rank = (byte)h.Rank });
             }
@@ -1174,7 +1155,7 @@ namespace GameServer
         {
             FightPlayer player = FightPlayerOf(_role, 1, true);
             player.Heroes.Clear();
-            foreach (PlayerStore.Hero h in BossTeam(_role))
+            foreach (PlayerStore.Hero h in SavedTeam(_role, BossTeamId))
             {
                 player.Heroes.Add(new FSHero3 { _hero_id = (ushort)h.Id, _level = (byte)h.Level, _star = (byte)h.Star, _rank = (byte)h.Rank, _hp = FightHandlers.HeroHp, _hp_max = FightHandlers.HeroHp, _is_leader = player.Heroes.Count == 0 });
             }

@@ -205,6 +205,25 @@ namespace GameServer
             }
         }
 
+        /// <summary>A team the role saved (SetDungeonTeam), at most three heroes in slot order; its first three heroes while it has saved none.</summary>
+        private static List<PlayerStore.Hero> SavedTeam(PlayerStore.Role _role, int _teamId)
+        {
+            List<int> ids;
+            List<PlayerStore.Hero> team = new List<PlayerStore.Hero>();
+            if (_role.DungeonTeams.TryGetValue(_teamId, out ids))
+            {
+                foreach (int id in ids)
+                {
+                    PlayerStore.Hero h = _role.Heroes.Find(x => x.Id == id);
+                    if (h != null && team.Count < 3)
+                    {
+                        team.Add(h);
+                    }
+                }
+            }
+            return team.Count > 0 ? team : _role.Heroes.GetRange(0, Math.Min(3, _role.Heroes.Count));
+        }
+
         /// <summary>Keeps a team (its id and heroes) as the client saves it.</summary>
         [Serves(OutCodes.SetDungeonTeam)]
         private void SetDungeonTeam(LogicConnection _c, Packet _p)
