@@ -185,7 +185,8 @@ namespace Tests.UGC
 
         // The card list's hand-book tab (Tog_Card4) shows one row a card group, titled with its
         // tier's ReachDes (RefUgcCardGroupAttribute) formatted with the group's card levels added
-        // up: the start's cards (traps 1 and 2, turret 3, cards 11 and 12 at level 1).
+        // up: the start's cards (the spike trap 1; the barrier 2 and turret 3, the turret group; cards 11
+        // and 12), all at level 1.
         [Fact]
         public void TheHandBookTitlesEachGroupWithItsTiersLine()
         {
@@ -219,7 +220,7 @@ namespace Tests.UGC
                     }
                 }
                 titles.Sort();
-                Assert.Equal(new List<string> { "Melee cards: total level 1", "Ranged cards: total level 1", "Trap cards: total level 2", "Turret cards: total level 1" }, titles);
+                Assert.Equal(new List<string> { "Melee cards: total level 1", "Ranged cards: total level 1", "Trap cards: total level 1", "Turret cards: total level 2" }, titles);
             }
             finally
             {

@@ -43,24 +43,13 @@ namespace Tests.UGC
         [Fact]
         public void ASpikeTrapHurtsARaiderThatPassesIt()
         {
-            UGCModuleDungeon stage = new GameObject("Stage").AddComponent<UGCModuleDungeon>();
-            stage.mapInfo = ScriptableObject.CreateInstance<UGCBuildingMapInfo>();
-            stage.mapInfo.Initialize();
-            for (int row = 0; row < 5; row++)
-            {
-                stage.mapInfo.walkableList.Add(new Vector2(4, row));
-            }
-            UGCModuleBattleManager battle = stage.gameObject.AddComponent<UGCModuleBattleManager>();
-            stage.BattleMgr = battle;
+            UGCModuleBattleManager battle = RaidOnAPath();
+            UGCModuleDungeon stage = battle.GetComponent<UGCModuleDungeon>();
             // (As a trap no castle's army flag takes: the stage has no castle here.)
             NewUGCTrap trap = battle.CreateTrap(new UGCBuildingMapInfo.UGCBuildingBase { id = 1, level = 1, type = UGC_BUILDING_TYPE.TRAP, mapPosition = new Vector2(4, 2) }, EFighterType.Defencer, true);
             Assert.IsType<NewUGCTrapInterval>(trap);
 
-            // The raid's hero (its leader, the battle's main hero) and the raider.
-            ActorInfo hero = ActorInfo.CreateActor(stage.GenerateActorInstId(), 111, true, false);
-            Singleton<PlayerMgr>.Instance.PlayerInfo = new PlayerInfo(1, "raider");
-            Singleton<PlayerMgr>.Instance.PlayerInfo.AddTeamHero(new TeamMateInfo(hero));
-            Singleton<PlayerMgr>.Instance.PlayerInfo.SetLeaderHero(hero.InstId);
+            // The raider.
             ActorInfo raider = ActorInfo.CreateActor(stage.GenerateActorInstId(), RefMosterCard.GetRefData(11, 1).actorId, true, false);
             raider.InitBattleProperties(-1, -1, -1, -1, false);
             battle.AddActor(raider, (int)EFighterType.Attacker, EFighterType.Attacker);
@@ -72,6 +61,39 @@ namespace Tests.UGC
 
             raider.Position = trap.Position + new Vector3(1, 0, 0);
             Assert.True(UnityEngine.Engine.RunUntil(() => { trap.Update(); return raider.Properties.Hp.Value < hp; }, 90));
+        }
+
+        // The barrier (card 2, its row's trigger Barrier and the turret group) on the path: a wall
+        // with a blood bar, which a raider's blow lowers.
+        [Fact]
+        public void ABarrierOnThePathTakesTheRaidersBlows()
+        {
+            NewUGCTrap barrier = RaidOnAPath().CreateTrap(new UGCBuildingMapInfo.UGCBuildingBase { id = 2, level = 1, type = UGC_BUILDING_TYPE.BARRIER, mapPosition = new Vector2(4, 2) }, EFighterType.Defencer, true);
+            Assert.IsType<NewUGCTrapBarrier>(barrier);
+            int hp = barrier.GetActor().ActorData.Properties.Hp.Value;
+
+            barrier.Hurt(100);
+            Assert.Equal(hp - 100, barrier.GetActor().ActorData.Properties.Hp.Value);
+        }
+
+        // A raid's stage whose raiders' path runs along column 4 over five rows, and the raid's hero.
+        private static UGCModuleBattleManager RaidOnAPath()
+        {
+            UGCModuleDungeon stage = new GameObject("Stage").AddComponent<UGCModuleDungeon>();
+            stage.mapInfo = ScriptableObject.CreateInstance<UGCBuildingMapInfo>();
+            stage.mapInfo.Initialize();
+            for (int row = 0; row < 5; row++)
+            {
+                stage.mapInfo.walkableList.Add(new Vector2(4, row));
+            }
+            UGCModuleBattleManager battle = stage.gameObject.AddComponent<UGCModuleBattleManager>();
+            stage.BattleMgr = battle;
+            // The raid's hero (its leader, the battle's main hero).
+            ActorInfo hero = ActorInfo.CreateActor(stage.GenerateActorInstId(), 111, true, false);
+            Singleton<PlayerMgr>.Instance.PlayerInfo = new PlayerInfo(1, "raider");
+            Singleton<PlayerMgr>.Instance.PlayerInfo.AddTeamHero(new TeamMateInfo(hero));
+            Singleton<PlayerMgr>.Instance.PlayerInfo.SetLeaderHero(hero.InstId);
+            return battle;
         }
     }
 }
