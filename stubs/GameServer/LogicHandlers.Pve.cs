@@ -102,7 +102,10 @@ namespace GameServer
             return batch;
         }
 
-        /// <summary>Team exp within the level: the team goes up while it has the level's RefPlayerExp and a next level exists.</summary>
+        /// <summary>
+        /// Team exp within the level: the team goes up while it has the level's RefPlayerExp and a next level exists;
+        /// each level reached adds its energyAdd and VigourAdd (TeamLevelUPWin shows the values before it as current less the grant).
+        /// </summary>
         private static void AddTeamExp(PlayerStore.Role _role, int _exp)
         {
             _role.Exp += (uint)Math.Max(0, _exp);
@@ -113,12 +116,14 @@ namespace GameServer
                 _role.Level++;
                 _role.LevelRisen = true;
                 level = HeroConfig.Row("RefPlayerExp", "Level", _role.Level);
+                _role.Energy += (uint)Math.Max(0, HeroConfig.Int(level, "energyAdd"));
+                _role.Vigour += (uint)Math.Max(0, HeroConfig.Int(level, "VigourAdd"));
             }
         }
 
         /// <summary>
         /// The gains of a stage's runs or a won raid: currencies, items, and the team level and exp;
-        /// a risen level first as its level-up notice (the shipped data gives a level no reward: an
+        /// a risen level first as the energy and vigour its grant raised, then its level-up notice (the shipped data gives a level no reward: an
         /// empty batch), which the client reads as a rise only before UpdateTeamLevelNotify sets the level.
         /// </summary>
         private void NotifyStageGains(LogicConnection _c, List<int> _changed)
@@ -127,6 +132,8 @@ namespace GameServer
             if (_c.Role.LevelRisen)
             {
                 _c.Role.LevelRisen = false;
+                _c.Notify(InCodes.UpdateEnergyNotify, new UpdateEnergyNotify { _value = _c.Role.Energy });
+                _c.Notify(InCodes.UpdateVigourNotify, new UpdateVigourNotify { _value = _c.Role.Vigour });
                 _c.Notify(InCodes.UpdateTeamLevelUpRewardNotify, new UpdateTeamLevelUpRewardNotify { _level = (ushort)_c.Role.Level });
             }
             _c.Notify(InCodes.UpdateTeamLevelNotify, new UpdateTeamLevelNotify { _level = (ushort)_c.Role.Level, _exp = _c.Role.Exp });

@@ -110,7 +110,8 @@ namespace Tests.Pve
         // three stars won): the server's CustomPassResult2Ok opens BattleSettlementWin with 3/3,
         // the stars and the next stage count at once, the energy is spent and the server keeps
         // the stars. The won stage gives its gold and team exp (RefChallenge 1001: 100 and 10): at
-        // 95 of level 1's 100 (RefPlayerExp) the team reaches level 2 with 5 left over; and it takes
+        // 95 of level 1's 100 (RefPlayerExp) the team reaches level 2 with 5 left over, and level 2's
+        // grant (10 energy, 5 vigour) is added; a win with no level gained takes only its energy. It takes
         // one of the stage's runs at once: the stage window shows 98/99 in the same session, as the
         // server counts it for the next login. A lost fight keeps nothing.
         [Fact]
@@ -121,6 +122,7 @@ namespace Tests.Pve
                 Assert.Equal(60, Energy);
                 CharacterMgr character = Singleton<CharacterMgr>.Instance;
                 int gold = Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Gold);
+                int vigour = Singleton<CurrencyMgr>.Instance.Vigor.Value;
                 DungeonStage stage = new UnityEngine.GameObject("dungeon").AddComponent<DungeonStage>();
                 DungeonStage.challenge = RefChallenge.GetRefdata(1001);
                 Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.LevelChallenge;
@@ -144,7 +146,8 @@ namespace Tests.Pve
                 PveSession.Pump(() => answer == InCodes.CustomPassFightOk);
                 answer = null;
                 Stage_ProtoSender.Send_CustomPassResult(true, handler, true, 7, new List<PlayerBattleData>(), new List<FightDataCheatCheck>());
-                PveSession.Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("BattleSettlementWin") && Energy == 54 && character.TeamLevel.Value == 2);
+                PveSession.Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("BattleSettlementWin") && Energy == 64 && character.TeamLevel.Value == 2);
+                Assert.Equal(vigour + 5, Singleton<CurrencyMgr>.Instance.Vigor.Value);
                 Assert.Equal(InCodes.CustomPassResult2Ok, answer);
                 Assert.Equal("3/3", PveSession.Text("BattleSettlementWin", "Go_Star/Txt_StarNum"));
                 Assert.Equal(3, Chapters.GetChallengeStarData(1001));
@@ -173,6 +176,8 @@ namespace Tests.Pve
                 }
                 Assert.True(Chapters.CheckChapterIsUnlock(1, ChapterLevelType.Elite));
                 Assert.True(Chapters.CheckChallengeUnlockForChallengeId(1101));
+                PveSession.Pump(() => Energy == 52);
+                Assert.Equal(vigour + 5, Singleton<CurrencyMgr>.Instance.Vigor.Value);
             }
         }
 
@@ -204,7 +209,7 @@ namespace Tests.Pve
         }
 
         // Job 5: a three-star stage swept ten times from its stage window: ten results in
-        // StageRushResultWin, 60 energy spent, ten of today's runs counted (and kept by the server
+        // StageRushResultWin, 60 energy spent (and level 2's 10 given: the ten runs' exp levels the team), ten of today's runs counted (and kept by the server
         // for the next login's snapshot).
         [Fact]
         public void ATenSweepSpendsTenRunsAndTheirEnergy()
@@ -233,7 +238,7 @@ namespace Tests.Pve
                 Singleton<UIWindowController>.Instance.OpenWindow("StageInfoWin");
                 PveSession.Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("StageInfoWin"));
                 PveSession.Click("StageInfoWin", "Go_StageInfo/Go_Operate/Btn_VanquishTen");
-                PveSession.Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("StageRushResultWin") && Energy == 20);
+                PveSession.Pump(() => Singleton<UIWindowController>.Instance.IsWindowOpened("StageRushResultWin") && Energy == 30);
                 Assert.Equal(10, Chapters.GetDailyChallengeTimes(1001));
                 Assert.Equal(10, StageInfoMgr.Instance.GetVanquishReward().Count);
                 Assert.Equal(89, StageInfoMgr.Instance.vanquishTimes.Value);
