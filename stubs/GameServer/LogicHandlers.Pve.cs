@@ -123,7 +123,7 @@ namespace GameServer
 
         /// <summary>
         /// The gains of a stage's runs or a won raid: currencies, items, and the team level and exp;
-        /// a risen level first as the energy and vigour its grant raised, then its level-up notice (the shipped data gives a level no reward: an
+        /// a risen level first as its level-up notice (the shipped data gives a level no reward: an
         /// empty batch), which the client reads as a rise only before UpdateTeamLevelNotify sets the level.
         /// </summary>
         private void NotifyStageGains(LogicConnection _c, List<int> _changed)
@@ -132,8 +132,6 @@ namespace GameServer
             if (_c.Role.LevelRisen)
             {
                 _c.Role.LevelRisen = false;
-                _c.Notify(InCodes.UpdateEnergyNotify, new UpdateEnergyNotify { _value = _c.Role.Energy });
-                _c.Notify(InCodes.UpdateVigourNotify, new UpdateVigourNotify { _value = _c.Role.Vigour });
                 _c.Notify(InCodes.UpdateTeamLevelUpRewardNotify, new UpdateTeamLevelUpRewardNotify { _level = (ushort)_c.Role.Level });
             }
             _c.Notify(InCodes.UpdateTeamLevelNotify, new UpdateTeamLevelNotify { _level = (ushort)_c.Role.Level, _exp = _c.Role.Exp });
