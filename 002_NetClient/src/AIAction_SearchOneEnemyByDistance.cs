@@ -275,7 +275,7 @@ public class AIAction_SearchOneEnemyByDistance : AIActionNode
 
             //普通模式玩发现目标后继续查找
             //战车模式什么时候集火查找什么时候集火
-            if (_selfActor.TargetActor == null || isCanattack(_selfActor.TargetActor, _selfActorInfo))
+            if (_selfActor.TargetActor == null || !isCanattack(_selfActor.TargetActor, _selfActorInfo))
             {
                 _selfActor.TargetActor = null;
                 var targetother = BaseBattleManager.GetActorByMinDistanceHit(actorListwithin, _selfActorInfo.Position, SqrAlertRage);
