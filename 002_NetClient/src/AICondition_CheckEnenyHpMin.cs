@@ -36,14 +36,13 @@ public class AICondition_CheckEnenyHpMin : AIConditionNode
         List<ActorInfo> actorList = stage.BattleMgr.GetOtherGroupActorList(actor.GroupID);
         BaseBattleManager.GetActorListByDistance(actorList, actor, ref actorListwithin, sqrAlertRange, int.MaxValue);
         ActorInfo _t = null;
-        // Only adjacent pairs where both can be hit are compared, and each pair overwrites _t. The
-        // result is therefore the lower of the last such pair, not the minimum of the whole list.
-        // Fewer than two enemies gives null.
-        for (int i = 0; i < actorListwithin.Count - 1; i++)
+        // Every hittable enemy is compared, and _t keeps the one with the lowest HP.
+        // No hittable enemy gives null.
+        for (int i = 0; i < actorListwithin.Count; i++)
         {
-            if (EmenyCanHit(actorListwithin[i]) && EmenyCanHit(actorListwithin[i + 1]))
+            if (EmenyCanHit(actorListwithin[i]) && (_t == null || actorListwithin[i].Properties.Hp.Value < _t.Properties.Hp.Value))
             {
-                _t = (actorListwithin[i].Properties.Hp.Value <= actorListwithin[i + 1].Properties.Hp.Value) ? actorListwithin[i] : actorListwithin[i + 1];
+                _t = actorListwithin[i];
             }
         }
 
