@@ -234,9 +234,9 @@ public class AICondition_CheckSkillRange : AIConditionNode
                     for (int i = 0; i < enemyActorList.Count; i++)
                     {
                         float dis = ai.GetDistance(enemyActorList[i].Position);
-                        // The ring is measured from the caster but the radius is taken from
-                        // TargetActor, so this case also depends on the current target.
-                        dis -= BaseGameObject.GetRadiusBetweenTowObj(ActorObj.TargetActor, enemyActorList[i].Actor);
+                        // The ring and the radius are both measured from the caster, so this
+                        // case does not depend on the current target.
+                        dis -= BaseGameObject.GetRadiusBetweenTowObj(ActorObj, enemyActorList[i].Actor);
 
                         // Here RectangleLong is the inner radius and RectangleWide the outer one;
                         // with 3 and 8, enemies 3 to 8 units away count.
