@@ -105,6 +105,10 @@ public class AICondition_CheckTargetAttackType : AIConditionNode
                 // test.
                 if (Act_AlertRange >= dis && ActorTypeList.Contains(enemyActorList[i].Refdata.armsType))
                 {
+                    if (IsChangeTarget)
+                    {
+                        ActorObj.TargetActor = enemyActorList[i].Actor;
+                    }
                     return true;
                 }
             }
