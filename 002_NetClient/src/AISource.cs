@@ -103,6 +103,10 @@ public class AICondition_CheckTargetClassType : AIConditionNode
                 {
                     if (ActorTypeList.Contains((ActorClass)otherGroupActorList[i].Refdata.Class))
                     {
+                        if (IsChangeTarget)
+                        {
+                            ActorObj.TargetActor = otherGroupActorList[i].Actor;
+                        }
                         return true;
                     }
                 }
@@ -584,9 +588,8 @@ public class AIAction_SequenceNode : AIActionNode, IHasChildNode
     }
 
     /// <summary>
-    /// A sequence succeeds only if every child succeeded. BREAK_IF_TRUE therefore succeeds only
-    /// when it has at most one child and that child succeeds, and an empty sequence always
-    /// succeeds.
+    /// A sequence succeeds only if every child succeeded, except BREAK_IF_TRUE, which succeeds
+    /// when any child succeeds. An empty sequence always succeeds.
     /// </summary>
     protected override bool DoExecuteAction(ActorInfo _actorInfo)
     {
@@ -599,7 +602,7 @@ public class AIAction_SequenceNode : AIActionNode, IHasChildNode
                     AIActionNode node = ChildActList[i];
                     if (node.ExecuteAction(_actorInfo))
                     {
-                        _successCnt++;
+                        _successCnt = ChildActList.Count;
                         break;
                     }
                 }
