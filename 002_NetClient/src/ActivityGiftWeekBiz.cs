@@ -424,9 +424,9 @@ public class ActivityGiftWeekBiz : CatBizBase
                         // half-price bundle is pending for that day.
                         if (state == false && (sevenHalfFlag & ((int)(1 << _curDayIndex))) == 0)
                         {
-                            // Subtracts 2^day rather than masking; Math.Max keeps the flag from
-                            // going below zero. Day index 3 subtracts 8.
-                            sevenDayFlag = Math.Max(0, sevenDayFlag - (int)Math.Pow(2d, _curDayIndex));
+                            // Clears the day's bit with a mask, leaving other days' bits as they
+                            // are. Day index 3 clears 8.
+                            sevenDayFlag &= ~(1 << _curDayIndex);
                         }
 
                         CheckRedFlag();
@@ -472,7 +472,7 @@ public class ActivityGiftWeekBiz : CatBizBase
                         
 
                         //修改红点标志
-                        sevenHalfFlag = Math.Max(0, sevenHalfFlag - (int)Math.Pow(2d, dayIndex));
+                        sevenHalfFlag &= ~(1 << dayIndex);
 
                         bool state = false;
                         for (int i = 0; i < openServerActivityDayDataList[dayIndex].f.Count; i++)
@@ -485,7 +485,7 @@ public class ActivityGiftWeekBiz : CatBizBase
                         }
                         if (state == false)
                         {
-                            sevenDayFlag = Math.Max(0, sevenDayFlag - (int)Math.Pow(2d, dayIndex));
+                            sevenDayFlag &= ~(1 << dayIndex);
                         }
 
                         CheckRedFlag();
