@@ -2299,6 +2299,7 @@ public class Actor : ActionObj, ICoroutineDisposable
         if (GuideArrow != null)
         {
             GuideArrowMgr.Recycle(GuideArrow);
+            GuideArrow = null;
         }
 
 
@@ -4936,6 +4937,7 @@ public class Actor : ActionObj, ICoroutineDisposable
             {
                 (actionController as ActorActionCtrl).Stop();
                 Singleton<NetBattleMgr>.Instance.CastAttack((ushort)InstId, (uint)skillInfo.SkillId);
+                return true;
             }
             else
             {
