@@ -35,7 +35,7 @@ public class ActorDotManager
         }
 
         // Id 777 removes the first active pile whose type is not 5, and at most one. The pile's
-        // timer callback stays registered, because only Clear calls Dispose.
+        // timer callback is released through Dispose.
         if (_dotId == 777)
         {
             for (int i = 0; i < dotPileArray.Length; i++)
@@ -46,6 +46,7 @@ public class ActorDotManager
                         continue;
 
                     dotPileArray[i].Remove();
+                    dotPileArray[i].Dispose();
                     dotPileArray[i] = null;
                     break;
                 }
