@@ -377,14 +377,14 @@ public class ActorDotPile
                     {
                         if (_dot.RefData.DmgPer > dotPile.dotList[0].RefData.DmgPer)
                         {
-                            // Parent is recorded as the caster, so later spread skips parent's own
+                            // The original caster is kept, so later spread skips the caster's own
                             // group.
-                            actorInfoList[i].DotMgr.Add(_dot.RefData.Id, parent, m_SkillId);
+                            actorInfoList[i].DotMgr.Add(_dot.RefData.Id, _dot.DotCaster, m_SkillId);
                         }
                     }
                     else
                     {
-                        actorInfoList[i].DotMgr.Add(_dot.RefData.Id, parent, m_SkillId);
+                        actorInfoList[i].DotMgr.Add(_dot.RefData.Id, _dot.DotCaster, m_SkillId);
                     }
                 }
             }
