@@ -106,7 +106,11 @@ public class ActorHaloManager
             {
                 haloList[i].ReSetHalo(parent, _caster, _haloId);
                 return;
-            }            
+            }
+            if (haloList[i].refdata.type == refAura.type)
+            {
+                return;
+            }
         }
 
         //全都没有，新加一个
@@ -146,10 +150,13 @@ public class ActorHaloManager
             {
                 temp = tempDefencerInfoList;
             }
+            else
+            {
+                continue;
+            }
 
 
-            // If camp is neither Attacker nor Defencer, temp keeps the previous aura's list, or
-            // stays null on the first aura.
+            // If camp is neither Attacker nor Defencer, the aura is skipped.
             for (int i = 0; i < temp.Count; i++)
             {
                 for (int k = 0; k < aurasList[j].target.Count; k++)
