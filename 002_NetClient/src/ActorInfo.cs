@@ -1248,6 +1248,7 @@ public class ActorInfo
         if (actor.DeformationActor != null)
         {
             ActorInfo deformationAcotorInfo = actor.DeformationActor.ActorData;
+            actor.DeformationActor.DeformationActor = null;
             actor.DeformationActor = null;
             if (deformationAcotorInfo != null)
             {
