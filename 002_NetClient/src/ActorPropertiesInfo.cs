@@ -29,6 +29,9 @@ public class ActorPropertiesInfo
     // 英雄属性数据
     private Dictionary<ActorPropertyType, float> heroProperties = null;
 
+    // 护甲订阅
+    private IDisposable superArmorSubscription = null;
+
     public ActorPropertiesInfo(ActorInfo _parent)
     {
         parent = _parent;
@@ -155,10 +158,14 @@ public class ActorPropertiesInfo
             }
         }
 
+        if (superArmorSubscription != null)
+        {
+            superArmorSubscription.Dispose();
+        }
         SuperArmor = Get(ActorPropertyType.SuperArmor);
         // A UniRx ReactiveProperty sends its current value on Subscribe. Armour already below max
         // therefore starts recovery as soon as this line runs.
-        SuperArmor.Subscribe(x => {
+        superArmorSubscription = SuperArmor.Subscribe(x => {
             // The clamp changes only the local copy. The stored armour value is not written back.
             x = Mathf.Clamp(x, 0, MaxSuperArmor.Value);
 
@@ -461,8 +468,12 @@ public class ActorPropertiesInfo
         propertiesBool[5] = parent.Refdata.BlackHoleResist;
         propertiesBool[6] = false;
 
+        if (superArmorSubscription != null)
+        {
+            superArmorSubscription.Dispose();
+        }
         SuperArmor = Get(ActorPropertyType.SuperArmor);
-        SuperArmor.Subscribe(x => {
+        superArmorSubscription = SuperArmor.Subscribe(x => {
             x = Mathf.Clamp(x, 0, MaxSuperArmor.Value);
 
             if (x < MaxSuperArmor.Value)
