@@ -265,6 +265,14 @@ public class ActorSkillManager
                 item.Value.Reset();
             }
         }
+        using (Dictionary<int, ActorSkillInfo>.Enumerator iterator = rage2SkillInfoDict.GetEnumerator())
+        {
+            while (iterator.MoveNext())
+            {
+                var item = iterator.Current;
+                item.Value.Reset();
+            }
+        }
         using (Dictionary<int, ActorMobaSkillInfo>.Enumerator iterator = mobaSkillDict.GetEnumerator())
         {
             while (iterator.MoveNext())
