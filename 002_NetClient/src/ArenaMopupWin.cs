@@ -136,8 +136,8 @@ public class ArenaMopupWin : UIBaseWindow,IPointerClickHandler
         {
             // Converts the total needed offset into a step relative to the previous one before
             // moving the list.
-            lastdeltaY = deltay - lastdeltaY;
-            trans.localPosition += new Vector3(0, lastdeltaY, 0);
+            trans.localPosition += new Vector3(0, deltay - lastdeltaY, 0);
+            lastdeltaY = deltay;
         }
         else if(index == mGoBonusList.Count)
         {
@@ -165,8 +165,8 @@ public class ArenaMopupWin : UIBaseWindow,IPointerClickHandler
                 mGoBonusList[i].transform.localScale = Vector3.one;
                 iTween.Stop(mGoBonusList[i]);
             }
-            // Jumps straight to (count + 1) * 180. For example, 5 items give 1080.
-            float deltay = (mGoBonusList.Count + 1) * 180;
+            // Jumps straight to the overflow of (count + 1) * 180 over the list height, never below zero.
+            float deltay = Mathf.Max(0, (mGoBonusList.Count + 1) * 180 - mGoListRectTrans.rect.height);
             RectTransform trans = mGoBonusListRoot.GetComponent<RectTransform>();
             trans.localPosition = new Vector3(0, deltay, 0);
             mBtnComplete.gameObject.SetActive(true);
