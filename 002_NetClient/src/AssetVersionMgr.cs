@@ -196,7 +196,7 @@ public class AssetVersionMgr : Singleton<AssetVersionMgr>
 			return;
 		}
 		
-		if (isSuccess && string.IsNullOrEmpty(_assetInfo))
+		if (isSuccess && (string.IsNullOrEmpty(_assetInfo) || !IsJsonObject(_assetInfo)))
 		{
 			string cont = GameMessage.GetLang("AssetVersionRequestFail");
 			string _leftTxt = GameMessage.GetLang("QuitGame");
@@ -293,6 +293,7 @@ public class AssetVersionMgr : Singleton<AssetVersionMgr>
 		mAssetVersionTxtVersion = _versionNum;
         /// 设置CDN下载地址
         mCurrentCDNURLIndex = 0;
+        mIsUsedAllCDNURL = false;
         if (string.IsNullOrEmpty(_assetUrl) == false)
         {
             DebugAsset.Asset_Url = _assetUrl;
@@ -367,6 +368,18 @@ public class AssetVersionMgr : Singleton<AssetVersionMgr>
 	{
 		yield return null;
 		DownloadAssetVersion(string.Empty, string.Empty, _url);
+	}
+
+	private static bool IsJsonObject(string _text)
+	{
+		try
+		{
+			return JsonMapper.ToObject(_text).IsObject;
+		}
+		catch (Exception)
+		{
+			return false;
+		}
 	}
 
 	/// <summary>
