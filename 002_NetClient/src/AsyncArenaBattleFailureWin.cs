@@ -259,10 +259,9 @@ public class AsyncArenaBattleFailureWin : UIBaseWindow
     IEnumerator CO_EnarningShrink(TextInfo _info)
     {
         #region for UGCCompleteWin
-        // Any end value of zero or below shows the "OutLeaderboard" text and skips the animation.
-        // This applies to every counter routed here, so a zero gold, rank or team exp reward also
-        // shows that text instead of "0".
-        if (_info.EndValue <= 0)
+        // An arena rank of zero or below shows the "OutLeaderboard" text and skips the animation.
+        // Other counters, such as gold or team exp, count up to their value, including "0".
+        if (_info.EndValue <= 0 && _info.ShowText == arena_Rank)
         {
             _info.ShowText.text = GameMessage.GetLang("OutLeaderboard");
             yield break;
