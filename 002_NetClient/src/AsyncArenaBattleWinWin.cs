@@ -597,7 +597,7 @@ public class AsyncArenaBattleWinWin : UIBaseWindow
         // Ignoring raycasts on the button for 0.5 s stops a quick double tap from opening the
         // statistics window twice.
         UGUITool.IgnoreRaycast(Btn_DataStatistics_Comm.gameObject, 0.5f);
-        Singleton<UIWindowController>.Instance.OpenWindow("BattleDateInfoWin", duelistBattleResBiz);
+        Singleton<UIWindowController>.Instance.OpenWindow("BattleDateInfoWin", this.windowBiz);
     }
     //点击称号
     void On_ClickTitleShow()
