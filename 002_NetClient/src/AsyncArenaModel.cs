@@ -1061,6 +1061,7 @@ public class AsyncArenaModel : IAsyncArenaData, IAyncArenaTeam, IAsyncBattleHero
                 int featExp = 0;
                 int diamond = 0;
                 int gold = 0;
+                int goldCoin = 0;
                 // Each reward type keeps only its last quantity. Types not listed are ignored.
                 for (int i = 0; i < resp._reward.Count; i++)
                 {
@@ -1076,6 +1077,9 @@ public class AsyncArenaModel : IAsyncArenaData, IAyncArenaTeam, IAsyncBattleHero
                             break;
                         case ItemType.Reputation:
                             gold = (int)resp._reward[i]._quantity;
+                            break;
+                        case ItemType.Gold:
+                            goldCoin = (int)resp._reward[i]._quantity;
                             break;
                     }
                 }
@@ -1102,7 +1106,7 @@ public class AsyncArenaModel : IAsyncArenaData, IAyncArenaTeam, IAsyncBattleHero
                     // Drawn equipment is also added to the inventory here.
                     Singleton<ItemManager>.Instance.AddEquipList(EquipDrawList);
                 }
-                GetAsyVictorInfo(gold, featExp, extraDiamond, OldRank, mMyRank.Value, OldGrade, MyGrade, RankUp, diamond);
+                GetAsyVictorInfo(gold, goldCoin, diamond, OldRank, mMyRank.Value, OldGrade, MyGrade, RankUp, featExp);
                 this.SetRefreshtime(System.DateTime.Now + new System.TimeSpan(0, 0, (int)resp._cd_time));
                 break;
         }
