@@ -51,9 +51,11 @@ public class AsyncArenaSwipeBonusItem : MonoBehaviour {
         mTxtSpecialItemNum = UGUITool.GetChildControl<Text>(mGoSpecialBonusRoot, "Txt_ItemNum");
         #endregion
 
-        // Runs before InitWnd when the row is created. It relies on mBindingSwipeData already
-        // being set, otherwise it dereferences null.
-        ShowInfo();
+        // Runs before InitWnd when the row is created, so it only draws when mBindingSwipeData
+        // has already been set.
+        if (mBindingSwipeData != null) {
+            ShowInfo();
+        }
     }
     #endregion
 
