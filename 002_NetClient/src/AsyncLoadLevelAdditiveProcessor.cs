@@ -54,9 +54,11 @@ public class AsyncLoadLevelAdditiveProcessor : MonoBehaviour
 
     public void PushLevelAdditive( LevelAdditiveData _data )
     {
-        // Only entries with a non-empty Name are queued. One built with the ID constructor has an
-        // empty Name and is dropped unless Name is set before pushing.
-        if ( string.IsNullOrEmpty(_data.Name ) == false)
+        // Actor-model and breakable entries are keyed by ID and always queued. Other entries are
+        // queued only when Name is non-empty.
+        if ( string.IsNullOrEmpty(_data.Name ) == false
+            || _data.Type == LevelAdditiveType.ActorModel
+            || _data.Type == LevelAdditiveType.Breakable )
         {
             levelAdditiveQueue.Enqueue(_data);
         }
