@@ -65,8 +65,8 @@ public class AtkResetMoba : StarSoulEffect
 			mobaSkill.ReSet();
 			SkillCategory skillCategory = SkillCategory.MobaSkill01;
 
-			// This indexes mobaSkillIds[1], so the actor must list at least two combo skills here.
-			if(self.Refdata.mobaSkillIds[1] == mobaSkill.Refdata.Id)
+			// The second combo skill, when the actor lists one, maps to MobaSkill02.
+			if(self.Refdata.mobaSkillIds.Count > 1 && self.Refdata.mobaSkillIds[1] == mobaSkill.Refdata.Id)
 				skillCategory = SkillCategory.MobaSkill02;
 
 			Player player = PlayerMgr.Instance.GetMainHero();
