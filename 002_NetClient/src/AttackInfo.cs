@@ -94,6 +94,7 @@ public class AttackInfo
         hitEffectGenerater = null;
         isPlayHitAudio = true;
         hitData = null;
+        ControlDuration = 0f;
         
         result.Clear();
     }
