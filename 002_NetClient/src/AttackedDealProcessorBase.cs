@@ -300,9 +300,9 @@ public class AttackedDealProcessorBase
             this.lastKnockDeadDropSpeed *= this.ActorCache.KonckFlyStrength;
         }
         float deltaTime = Time.deltaTime;
-        // MassFator_f is divided as an integer first, so any value below 10000 gives 0 and makes
-        // the drag term divide by zero.
-        float num = (float)(this.ActorCache.ActorData.Refdata.MassFator_f / 10000);
+        // The drag divisor is the actor's mass: MassFator_f in ten-thousandths, or 1 when the table
+        // leaves it 0.
+        float num = this.ActorCache.ActorMass;
         Vector3 vector = this.lastKnockDeadDropSpeed - new Vector3(0f, this.ActorCache.KnockDeadDropStrength, 0f) * deltaTime;
         // v*|v| keeps the sign, so the drag always opposes motion on each axis.
         float d = vector.x * vector.x * ((vector.x <= 0f) ? -1f : 1f);
@@ -341,7 +341,7 @@ public class AttackedDealProcessorBase
             this.lastKnockDeadDropSpeed *= this.ActorCache.KonckFlyStrength;
         }
         float deltaTime = Time.deltaTime;
-        float num = (float)(this.ActorCache.ActorData.Refdata.MassFator_f / 10000);
+        float num = this.ActorCache.ActorMass;
         Vector3 vector = this.lastKnockDeadDropSpeed - new Vector3(0f, this.ActorCache.KnockDeadDropStrength, 0f) * deltaTime;
         float d = vector.x * vector.x * ((vector.x <= 0f) ? -1f : 1f);
         float d2 = vector.y * vector.y * ((vector.y <= 0f) ? -1f : 1f);
