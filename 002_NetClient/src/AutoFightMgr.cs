@@ -471,8 +471,8 @@ public class AutoFightMgr : Singleton<AutoFightMgr>
             Actorthird.PushAct(ActionCmd.TrackingPosition(_pos + new Vector3(-2, 0, -1)));
             IsTherOn = false;
         }
-        // Polled every update until all three are in place; a missing hero counts as not in place,
-        // so with fewer than three heroes it stays registered until Clear.
+        // Polled every update until all three are in place; a missing hero counts as in place,
+        // so with fewer than three heroes it stops once the present heroes arrive.
         GameTimer.Instance.UpdateCallBack.Add(AllHeroOnPlace);
 
     }
@@ -507,7 +507,7 @@ public class AutoFightMgr : Singleton<AutoFightMgr>
 
         }
 
-        return false;
+        return true;
     }
     #endregion
     #region 当只有两个队友时聚集   
