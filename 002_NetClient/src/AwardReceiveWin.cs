@@ -179,7 +179,7 @@ public class AwardReceiveWin : UIBaseWindow, IEscapeClickHandler
         }
 
         // The scrolling grid is put back at y 0 before each run.
-        rect.localPosition = new Vector3(rect.position.x, 0);
+        rect.localPosition = new Vector3(rect.localPosition.x, 0);
         yield return new WaitForSeconds(0.5f);
         
         for (int i = 0; i < itemSlotCtrlPool.Count; i++)
