@@ -664,7 +664,7 @@ public class BITeamLeaderBiz : CatBizBase
         // today. An entry without a comma or with a non-integer throws, so the whole config must
         // parse before the biz is built.
         string str = RefGeneral.GetStringValue("BossRewardFixEventTime", string.Empty);
-        string[] str_arr = str.Split(new char[] { ';' });
+        string[] str_arr = str.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
         for (int i = 0; i < str_arr.Length; i++)
         {
             str_arr[i] = str_arr[i].Replace("[", string.Empty);
