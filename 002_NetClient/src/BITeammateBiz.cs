@@ -221,9 +221,9 @@ public class BITeammateBiz : CatBizBase
         }
         else if (activityTimeSet.Count > 0)
         {
-            // After today's last window, counts toward the first start plus 10 days. Example:
-            // first start 12:00 today and now 23:00 gives about 9 days 13 hours.
-            remainderSec = (int)((new DateTime(activityTimeSet[0].start.Ticks + new TimeSpan(10, 0, 0, 0).Ticks) - now).TotalSeconds);
+            // After today's last window, counts toward the first start plus 1 day. Example:
+            // first start 12:00 today and now 23:00 gives about 13 hours.
+            remainderSec = (int)((new DateTime(activityTimeSet[0].start.Ticks + new TimeSpan(1, 0, 0, 0).Ticks) - now).TotalSeconds);
         }
         return remainderSec;
     }
@@ -562,10 +562,10 @@ public class BITeammateBiz : CatBizBase
         string fullTimeRange = RefGeneral.GetStringValue("BossRewardFixEventTime", string.Empty);
 
         // Expected format is "[start,end];[start,end]", with each value in minutes from midnight.
-        // Example: "[720,780]" gives 12:00 to 13:00. A malformed entry or an empty string makes
-        // int.Parse throw. Windows are assumed to be in order, since the methods above rely on the
-        // last one ending latest.
-        string[] timeRanges = fullTimeRange.Split(';');
+        // Example: "[720,780]" gives 12:00 to 13:00. A malformed entry makes int.Parse throw; an
+        // empty string gives no windows. Windows are assumed to be in order, since the methods
+        // above rely on the last one ending latest.
+        string[] timeRanges = fullTimeRange.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
         for (int i = 0; i < timeRanges.Length; i++)
         {
             timeRanges[i] = timeRanges[i].Replace("[", string.Empty);
