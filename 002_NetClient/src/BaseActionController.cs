@@ -335,9 +335,9 @@ public class BaseActionController : MonoBehaviour, IActionController
                     result = _cmd.IsComplete();
                 }
             }
-            else if (_cmd.giveUpWhenFailed)
+            else
             {
-                result = true;
+                result = _cmd.giveUpWhenFailed;
             }
         }
 
