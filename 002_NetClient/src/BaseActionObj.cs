@@ -355,11 +355,12 @@ public class BaseActionObj : BaseGameObject, ICoroutineDisposable
         }
         set
         {
-            // An exactly equal forward direction cancels rotation and leaves destDir unchanged;
+            // An exactly equal forward direction is stored and cancels rotation;
             // any other direction, however close, starts a rotation.
             Vector3 normalized = value.normalized;
             if (transform.forward == normalized)
             {
+                destDir = normalized;
                 actorRotating = false;
                 return;
             }
