@@ -256,7 +256,7 @@ public class BaseBattleManager : MonoBehaviour
 			// Non-UnitData attackers also get an empty list.
 			UnitData data = _actor.UserData as UnitData;
 			if(data != null
-			   && actorList[i].UserData != null
+			   && actorList[i].UserData is UnitData
 			   && (actorList[i].UserData as UnitData).GroupId == data.GroupId
 			   && data.GroupId != 0)
 			{
