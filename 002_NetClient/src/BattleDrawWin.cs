@@ -75,6 +75,7 @@ public class BattleDrawWin : UIBaseWindow, IPointerClickHandler, IEscapeClickHan
         isCanClosed = false;
         txtClickTip.gameObject.SetActive(false);
         ButtonChange(false);
+        DefaultPos = GoItemlist.transform.position;
         // Started by name so the coroutine can be stopped by that same name string.
         StartCoroutine("PlayEffect");
     }
