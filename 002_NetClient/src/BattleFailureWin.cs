@@ -284,7 +284,7 @@ public class BattleFailureWin : UIBaseWindow
             stage.QuitStage(-1,__cb =>
             {
                 var towerModel = Singleton<PersistentMgr>.Instance.GetInterface<ITowerModel>();
-                // If the request fails, __cb is never called, so the quit does not finish.
+                // If the request fails, __cb is called at once, so the quit still finishes.
                 towerModel.RequestTowerInfo((_ok) =>
                 {
                     if (_ok)
@@ -297,6 +297,10 @@ public class BattleFailureWin : UIBaseWindow
                             // window, including this one.
                             Singleton<UIWindowController>.Instance.CloseAllOtherWindow(TowerWin.towerWinName);
                         });
+                    }
+                    else
+                    {
+                        __cb();
                     }
                 });
             });
