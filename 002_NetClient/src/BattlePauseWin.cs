@@ -83,8 +83,7 @@ public class BattlePauseWin : UIBaseWindow, IEscapeClickHandler
             // this window alone cannot pause them.
             CatGame.CurrentTimeScale = 0f;
 
-            // The previous InShowTime value is saved so Continue can put it back, but only for
-            // Standalone; other offline modes keep InShowTime set to true after closing.
+            // The previous InShowTime value is saved so Continue can put it back.
             recordShow = Singleton<StageMgr>.Instance.Stage.InShowTime.Value;
             Singleton<StageMgr>.Instance.Stage.InShowTime.Value = true;
 
@@ -236,9 +235,9 @@ public class BattlePauseWin : UIBaseWindow, IEscapeClickHandler
 
     void BtnContinue_OnClick()
     {
-        // InShowTime is restored only in Standalone play, which matches where recordShow was
-        // captured for most offline modes.
-        if (Singleton<DungeonMgr>.Instance.CurrentGameplayType == GameplayType.Standalone)
+        // InShowTime is restored under the same condition in which recordShow was captured.
+        if (Singleton<DungeonMgr>.Instance.CurrentGameplayType != GameplayType.Online
+            && Singleton<DungeonMgr>.Instance.EDungeonType != EDungeonType.AsyncBattle)
         {
             Singleton<StageMgr>.Instance.Stage.InShowTime.Value = recordShow;
         }
