@@ -195,9 +195,15 @@ public partial class HeroModule
 
 			ItemStack[] stack = null;
 			// With a surplus, the result has two stacks: the surplus as item 2999 and the
-			// remainder as the card's shard item. The two always add up to CardShardCount. With no
-			// surplus, the whole CardShardCount goes out as shards.
-			if (returnShard > 0) 
+			// remainder as the card's shard item. The two always add up to CardShardCount. A surplus
+			// covering the whole card goes out as a single 2999 stack. With no surplus, the whole
+			// CardShardCount goes out as shards.
+			if (returnShard >= refCard.CardShardCount)
+			{
+				stack = new ItemStack[1];
+				stack[0] = new ItemStack(refCard.CardShardCount, new Item(2999));
+			}
+			else if (returnShard > 0) 
 			{
 				stack = new ItemStack[2];
 				stack[0] = new ItemStack(returnShard, new Item(2999));
@@ -694,11 +700,10 @@ public partial class HeroModule
 				boHero.BreakLevel.Value = x;
 			}));
 
-            // runes starts as one 0 per slot and fills in only as replace events arrive, so
-            // existing rune ids are not copied at creation.
+            // runes starts as a copy of the current rune ids and then follows replace events.
             for(int i=0; i< dataHero.RuneIds.Count; i++)
             {
-                boHero.runes.Add(0);
+                boHero.runes.Add(dataHero.RuneIds[i]);
             }
 
             boHero.AddSubscribe(dataHero.RuneIds.ObserveReplace().Subscribe(e => 
