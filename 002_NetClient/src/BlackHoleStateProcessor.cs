@@ -36,6 +36,7 @@ public class BlackHoleStateProcessor : AttackedDealProcessorBase
     public override void DoEnter(AnimatorState _enter, AnimatorState _exit)
     {
         this.ActorCache.SetActorState(EActorBodyState.BlackHole, true);
+        this.verticalVelocity = 0f;
         if (this.attractToCaster)
         {
             this.normalizeDir = Vector3.Normalize(this.caster.transform.position - this.ActorCache.transform.position);
