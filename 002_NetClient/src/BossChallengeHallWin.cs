@@ -165,6 +165,8 @@ public class BossChallengeHallWin : UIBaseWindow, IEscapeClickHandler
 
     private void RefreshRooms()
     {
+        if (!refreshable) return;
+
         // The button is greyed for refreshInterval seconds from now; LateUpdate re-enables it when
         // Time.time passes refreshableTime.
         refreshableTime = Time.time + refreshInterval;
