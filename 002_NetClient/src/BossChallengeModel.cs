@@ -223,7 +223,7 @@ public class BossChallengeModel : IPersistent
         String _setString = RefGeneral.GetStringValue("BossRewardFixEventTime");
         // The config string is a semicolon-separated list of "[start,end]" pairs; an entry without
         // a comma, or with a non-numeric part, throws during Init.
-        String[] _timeSet = _setString.Split(';');
+        String[] _timeSet = _setString.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
         activityTimeSet.Clear();
         for (int i = 0; i < _timeSet.Length; i++)
         {
@@ -252,7 +252,10 @@ public class BossChallengeModel : IPersistent
         // A request lost with the old session would otherwise leave the flag set and block every
         // later request.
         isQuering = false;
-        ClearRoom();
+        if (prepareStage != PrepareStage.None)
+        {
+            ClearRoom();
+        }
 
         // 清除当前所有队伍信息
         if (roomDestroyEvent != null)
@@ -559,6 +562,23 @@ public class BossChallengeModel : IPersistent
                     buyChallengeTimesCallBack = null;
                 }
                 break;
+            case InCodes.OpNg2:
+                OpNg2 _error = new OpNg2();
+                _callBack.UnPack(_error);
+                ProcessBuyAttackTimes((int)_error._err_code);
+                if (buyChallengeTimesCallBack != null)
+                {
+                    buyChallengeTimesCallBack.Invoke(false);
+                    buyChallengeTimesCallBack = null;
+                }
+                break;
+            default:
+                if (buyChallengeTimesCallBack != null)
+                {
+                    buyChallengeTimesCallBack.Invoke(false);
+                    buyChallengeTimesCallBack = null;
+                }
+                break;
         }
     }
 
@@ -651,6 +671,23 @@ public class BossChallengeModel : IPersistent
                     worldInviteCallBack = null;
                 }
                 break;
+            case InCodes.OpNg2:
+                OpNg2 _error = new OpNg2();
+                _callBack.UnPack(_error);
+                ProcessWorldInviteOpNg2((int)_error._err_code);
+                if (worldInviteCallBack != null)
+                {
+                    worldInviteCallBack.Invoke(false);
+                    worldInviteCallBack = null;
+                }
+                break;
+            default:
+                if (worldInviteCallBack != null)
+                {
+                    worldInviteCallBack.Invoke(false);
+                    worldInviteCallBack = null;
+                }
+                break;
         }
     }
 
@@ -692,11 +729,31 @@ public class BossChallengeModel : IPersistent
                     inviteCallBack = null;
                 }
                 break;
+            case InCodes.OpNg2:
+                OpNg2 _error = new OpNg2();
+                _callBack.UnPack(_error);
+                ProcessInviteJoinOpNg2((int)_error._err_code);
+                if (inviteCallBack != null)
+                {
+                    inviteCallBack.Invoke(false);
+                    inviteCallBack = null;
+                }
+                break;
+            default:
+                if (inviteCallBack != null)
+                {
+                    inviteCallBack.Invoke(false);
+                    inviteCallBack = null;
+                }
+                break;
         }
     }
 
+    private Action<bool> setReadyCallBack;
+
     public void RequestSetReady(bool _ready, Action<bool> _callBack)
     {
+        setReadyCallBack = _callBack;
         Boss2SetReadyState _protoBody = new Boss2SetReadyState();
         _protoBody._ready = _ready;
 
@@ -714,6 +771,11 @@ public class BossChallengeModel : IPersistent
         switch (_callBack.InCode)
         {
             case InCodes.OpNg:
+                if (setReadyCallBack != null)
+                {
+                    setReadyCallBack.Invoke(false);
+                    setReadyCallBack = null;
+                }
                 break;
             case InCodes.OpOk:
                 int _playerid = Singleton<CharacterMgr>.Instance.PlayerId.Value;
@@ -729,6 +791,18 @@ public class BossChallengeModel : IPersistent
                     {
                         mateChangeReadyEvent.Invoke(_slot);
                     }
+                }
+                if (setReadyCallBack != null)
+                {
+                    setReadyCallBack.Invoke(true);
+                    setReadyCallBack = null;
+                }
+                break;
+            default:
+                if (setReadyCallBack != null)
+                {
+                    setReadyCallBack.Invoke(false);
+                    setReadyCallBack = null;
                 }
                 break;
         }
