@@ -57,10 +57,10 @@ public class BossChallengeSettingBiz : CatBizBase
     // 发送设置打赏请求
     public void RequestSetReward()
     {
-        // The request is sent only when the reward id itself changed, so toggling rewardAble alone
-        // sends nothing.
-        if (oldReward != reward)
-            model.RequestSetReward(rewardAble ? reward : 0, null);
+        // The request is sent only when the effective reward (0 when rewardAble is off) changed.
+        int newReward = rewardAble ? reward : 0;
+        if (oldReward != newReward)
+            model.RequestSetReward(newReward, null);
     }
 
     // 发送设定战力需求
