@@ -124,9 +124,10 @@ public class BossChallengeSettingWin : UIBaseWindow, IEscapeClickHandler
         if (_value)
         {
             biz.reward = 1;
-            // Assigning togRewardAll.isOn fires SwitchRewardAll, which syncs all three tier
-            // toggles to biz.reward.
+            // Assigning togRewardAll.isOn fires SwitchRewardAll only when the value changes, so it
+            // is also called directly; it syncs all three tier toggles to biz.reward.
             togRewardAll.isOn = biz.rewardAble = true;
+            SwitchRewardAll(true);
         }
         else if (!togReward1.isOn && !togReward2.isOn && !togReward3.isOn)
         {
@@ -140,6 +141,7 @@ public class BossChallengeSettingWin : UIBaseWindow, IEscapeClickHandler
         {
             biz.reward = 2;
             togRewardAll.isOn = biz.rewardAble = true;
+            SwitchRewardAll(true);
         }
         else if (!togReward1.isOn && !togReward2.isOn && !togReward3.isOn)
         {
@@ -153,6 +155,7 @@ public class BossChallengeSettingWin : UIBaseWindow, IEscapeClickHandler
         {
             biz.reward = 3;
             togRewardAll.isOn = biz.rewardAble = true;
+            SwitchRewardAll(true);
         }
         else if (!togReward1.isOn && !togReward2.isOn && !togReward3.isOn)
         {
