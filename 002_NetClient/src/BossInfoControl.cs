@@ -41,6 +41,7 @@ public class BossInfoControl : MonoBehaviour
         }
         else
         {
+            parentInfo = null;
             bossInfo = _bossInfo;
         }
         OnBossComeOrGo(bossInfo);
@@ -162,7 +163,9 @@ public class BossInfoControl : MonoBehaviour
         if (_hp <= 0 && parentInfo != null)
         {
             bossInfo = parentInfo;
-            OnBossComeOrGo(parentInfo);
+            parentInfo = null;
+            OnBossComeOrGo(bossInfo);
+            return;
         }
 
         if(bossInfo.Properties != null && bossInfo.Properties.MaxHp != null)
