@@ -43,8 +43,11 @@ public class BossshowCam : MonoBehaviour
     public void SetGamePasuse(float _time)
     {
         // Saves the scale in effect before pausing so Update can restore it; calling this again
-        // while already paused saves 0 and the game stays at scale 0 after the timer.
-        OldTimescale = Time.timeScale;
+        // while already paused keeps the scale saved by the first call.
+        if (!ispause)
+        {
+            OldTimescale = Time.timeScale;
+        }
         Time.timeScale = 0;
         pauseTime = _time;
         // Real time is used because Time.time stops advancing while timeScale is 0, so a scaled
