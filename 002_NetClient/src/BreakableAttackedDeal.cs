@@ -40,9 +40,8 @@ public class BreakableAttackedDeal : UnderAttackDealwithBase {
 			Singleton<SFXPlay>.Instance.PlayInPos(transform.position, blastEffect);
 		}		
 		// Waits until the "Broken" state has played 95% of its first loop; this assumes "Broken"
-		// is a state on layer 0 and an Animator is present, since m_Animator is used here without
-		// the null check above.
-		while (m_Animator.GetCurrentAnimatorStateInfo(0).normalizedTime <= 0.95f) 
+		// is a state on layer 0, and the wait is skipped when no Animator is present.
+		while (m_Animator && m_Animator.GetCurrentAnimatorStateInfo(0).normalizedTime <= 0.95f) 
 		{
 			yield return null;
 		}
