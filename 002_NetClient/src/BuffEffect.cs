@@ -173,6 +173,7 @@ public class BuffEffect  {
             }
             
             refdata = RefBuffInfo.GetRefData(buffid);
+            total_second = Refdata.Duration / 1000f;
             var _data = RefBuffInfo.GetRefData(Refdata.Id);
             buffEffect = RefBuffEffect.GetRefData(_data.BuffEffectId);
             if (buffEffect != null)
@@ -232,7 +233,7 @@ public class BuffEffect  {
         {
             total_second--;
             time_escape = 0;
-            if (total_second <= 0 && !string.IsNullOrEmpty(buffEffect.EndEffect)&&BuffParent!=null)
+            if (total_second <= 0 && buffEffect != null && !string.IsNullOrEmpty(buffEffect.EndEffect)&&BuffParent!=null)
             {
                 Singleton<SFXPlay>.Instance.PlayBuffEffect(BuffParent.gameObject, buffEffect.EndEffect,Vector3.zero, Parent.Refdata.BuffScale, true, false);
 
