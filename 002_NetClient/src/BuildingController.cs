@@ -108,6 +108,10 @@ public class BuildingController : MonoBehaviour
     /// </summary>
     public virtual void Init(BuildingBase _building)
     {
+        if (building != null)
+        {
+            buildingData.BuildingStationStateChangeEvent -= OnCanGetStationAward;
+        }
         building = _building;
         bubbleDict = bubbleDict ?? (bubbleDict = new Dictionary<BuildingBubble, BuildingSuspendedTipCtrl>());
 
@@ -332,6 +336,8 @@ public class BuildingController : MonoBehaviour
     protected virtual void RegBubbleProcessor()
     {
         bubbleSubscribe = bubbleSubscribe ?? (bubbleSubscribe = new List<IDisposable>());
+        UGUITool.DisposeSubscribeList(bubbleSubscribe);
+        bubbleSubscribe.Clear();
         // Sets the bubble from the current state before subscribing, because the event fires only
         // on later changes.
         if (buildingData.stationState == BuildingStationState.Award)
