@@ -285,7 +285,7 @@ public class BuildingMysteryShopWin : UIBaseWindow
         if (mGeneralShopBiz.GetOwnCurency() < mGeneralShopBiz.GetRefreshCost())
         {
             GameMessage.TipsMessage(GameMessage.GetLang("CoomingSoon"), 200, 1);
-            
+            return;
         }     
         mGeneralShopBiz.Refresh(RefreshShopCallBack);
     }
@@ -305,6 +305,7 @@ public class BuildingMysteryShopWin : UIBaseWindow
                 goRefreshCostBranch.SetActive(false);
                 mGoRefreshCostGem.SetActive(true);
             }
+            OnGoodListChange(mGeneralShopBiz.mCurShowGoodList.Value);
         }
     }
 
