@@ -22,6 +22,7 @@ public class BuildingUpgradeBiz: CatBizBase
 	ReactiveProperty<bool> m_UpGradeCondition04 = null;
 	ReactiveProperty<bool> m_UpGradeCondition05 = null;
 	List<IDisposable> subscribe = new List<IDisposable> ();
+	IDisposable levelSubscribe = null;
 
 	/// <summary>
 	/// 构造函数
@@ -40,7 +41,7 @@ public class BuildingUpgradeBiz: CatBizBase
 		upGradeCondition03 = new ReactiveProperty<bool> (false);
 		upGradeCondition04 = new ReactiveProperty<bool> (false);
 		upGradeCondition05 = new ReactiveProperty<bool> (false);
-        buildingData.level.Subscribe (OnBuildingLevelChange);
+        levelSubscribe = buildingData.level.Subscribe (OnBuildingLevelChange);
 	}
 
 	/// <summary>
@@ -335,6 +336,10 @@ public class BuildingUpgradeBiz: CatBizBase
 	protected override void OnDispose ()
 	{
 		base.OnDispose ();
+		if (levelSubscribe != null) {
+			levelSubscribe.Dispose ();
+			levelSubscribe = null;
+		}
 		// Stops the currency listeners that the level handler added.
 		UGUITool.DisposeSubscribeList (subscribe);
 	}
