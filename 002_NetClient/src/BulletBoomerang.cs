@@ -39,10 +39,10 @@ public class BulletBoomerang : BulletObject
         if (__is_curve_move)
         {
             Vector3 __move_offset_vertical = CatMathUtil.RotateCCW90(__move_direction);
-            // The curve is sampled at scaled elapsed time, then multiplied by speed and delta, so
-            // the sideways offset per frame scales with frame time.
+            // The curve is sampled at scaled elapsed time, then multiplied by speed, so the
+            // sideways offset does not depend on frame time.
             float __horz_move_offset = __hit_data.animationCure.Evaluate(__time_scale * __move_time);
-            __horz_move_offset *= __z_axis_speed * _delta;
+            __horz_move_offset *= __z_axis_speed;
 
             if (__turn_over)
             {
@@ -68,9 +68,10 @@ public class BulletBoomerang : BulletObject
                 // that is moving.
                 __move_direction = (__caster.Position - __move_position).normalized;
                 float __dist2 = Vector3.SqrMagnitude((__caster.Position - __move_position));
-                // Squared distance 0.01 means within 0.1 units. A fast bullet can step past this
-                // window in one frame, so destruction depends on speed and delta.
-                if (__dist2 < 0.01f)
+                // Squared distance 0.01 means within 0.1 units. The bullet is also destroyed when
+                // this frame's step would reach the caster, so a fast bullet cannot step past it.
+                float __step = __z_axis_speed * _delta;
+                if (__dist2 < 0.01f || __dist2 <= __step * __step)
                 {
                     __is_need_destory = true;
                 }
