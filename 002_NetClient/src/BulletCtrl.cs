@@ -355,8 +355,8 @@ public class BulletCtrl : MonoBehaviour
 
     protected virtual void ProcessHit()
     {
-        // A maxHitCount of 0 stops hit checks here, even though CountHit treats 0 as unlimited.
-        if (__Hit_Count >= __Hit_Data.maxHitCount)
+        // A maxHitCount of 0 means unlimited hits, matching CountHit.
+        if (__Hit_Data.maxHitCount != 0 && __Hit_Count >= __Hit_Data.maxHitCount)
         {
             return;
         }
@@ -495,7 +495,7 @@ public class BulletCtrl : MonoBehaviour
                         }
 
                         //Actor死亡而且非组合技范围内的不受技能影响
-                        if (_target.ActorData == null || _target.ActorData.IsDead() || TeamSkillManager.Instance.IsTeamSkillCasting)
+                        if (_target.ActorData == null || (_target.ActorData.IsDead() && !TeamSkillManager.Instance.IsTeamSkillCasting))
                         {
                             continue;
                         }
@@ -735,6 +735,11 @@ public class BulletCtrl : MonoBehaviour
         }
         else
         {
+            if (!__HitActorDict.ContainsKey(_target.InstId))
+            {
+                __HitActorDict.Add(_target.InstId, _target);
+            }
+
             if (__caster.OnBulletHit != null)
             {
                 // Online, each hit is reported as its own single-target report.
