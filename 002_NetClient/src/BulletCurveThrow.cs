@@ -261,7 +261,7 @@ public class BulletCurveThrow : BulletObject
                 if(_attack_behaviour is ActorAttackedDeal)
                 {
                     p_hited_actor = _overacts[i].GetComponent<Actor>();
-                    if (this.__hit_data.onlyTarget && p_hited_actor.InstId != this.__target.InstId) continue;
+                    if (this.__hit_data.onlyTarget && this.__target != null && p_hited_actor.InstId != this.__target.InstId) continue;
                     if (p_hited_actor.ActorData == null || (p_hited_actor.ActorData.IsDead() && !TeamSkillManager.Instance.IsTeamSkillCasting))
                     {
                         continue;
