@@ -35,9 +35,9 @@ public class BulletFixedTrajectory : BulletObject
         {
             __pre_position = __move_position;
             __move_direction = (m_FixedPosition[m_CurrentIndex] - __move_position).normalized;
-            // Uses Time.deltaTime instead of _delta, and the step can pass a waypoint when speed *
+            // Uses Time.deltaTime instead of _delta; the step stops at the waypoint when speed *
             // dt exceeds the gap.
-            __move_position += (__move_direction * __z_axis_speed * Time.deltaTime);
+            __move_position = Vector3.MoveTowards(__move_position, m_FixedPosition[m_CurrentIndex], __z_axis_speed * Time.deltaTime);
 
             if (__bullet_tf)
             {
