@@ -16,6 +16,7 @@ public class BulletFollow : BulletObject
                 // Aims at half the target's height so it heads for the body centre, not the feet.
                 Vector3 _dir = (this.__target.Position - this.__move_position + new Vector3(0, this.__target.GetHeight() * 0.5f, 0f)).normalized;
                 rotation *= Quaternion.FromToRotation(this.__move_direction, _dir);
+                this.__move_direction = _dir;
                 // Heading snaps to the target each frame with no turn limit.
                 this.__move_position += _dir * this.__z_axis_speed * _delta;
                 if (this.__bullet_tf != null)
@@ -27,8 +28,8 @@ public class BulletFollow : BulletObject
         }
         else
         {
-            // Without a living target it keeps __move_direction, which the homing branch never
-            // updates.
+            // Without a living target it keeps __move_direction, the last heading set by the
+            // homing branch.
             this.__move_position += this.__move_direction * this.__z_axis_speed * _delta;
             if (this.__bullet_tf != null)
             {
