@@ -387,7 +387,7 @@ public class BulletObject
 		{
 			attackInfo.skillPhaseInfo = RefSkillPhase.GetRefData(__hit_data.SkillPhaseId);
 		}
-		attackInfo.hitEffectGenerater = __bullet_tf.transform;
+		attackInfo.hitEffectGenerater = (__bullet_tf != null) ? __bullet_tf.transform : null;
 		if (attackInfo.skillPhaseInfo != null)
 		{
 			// Anger bonus is in units of 1/10000: base 100 with bonus 5000 adds 150 rage.
@@ -396,8 +396,8 @@ public class BulletObject
 		_attack_deal.PushAttacked(attackInfo);
 		__last_hit_time = Time.time;
 		__hit_count++;
-		// With a max of 0 the shot ends on its first hit here.
-		if (__hit_count >= __hit_data.maxHitCount)
+		// A max of 0 means unlimited hits, so the shot is not ended here.
+		if (__hit_data.maxHitCount != 0 && __hit_count >= __hit_data.maxHitCount)
 		{
 			__is_need_destory = true;
 		}
@@ -406,7 +406,7 @@ public class BulletObject
 	protected void HitTargetNet(Actor _target)
 	{
 		// Online shots stop once they reach the max hit count.
-		if (__hit_count >= __hit_data.maxHitCount)
+		if (__hit_data.maxHitCount != 0 && __hit_count >= __hit_data.maxHitCount)
 		{
 			__is_need_destory = true;
 			return;
