@@ -321,8 +321,8 @@ public class BulletObjectManager : Singleton<BulletObjectManager>
                     int enemyGroupId = _caster.GroupID == (int)GroupID.Friend ? (int)GroupID.Enemy : (int)GroupID.Friend ;
                     var list = battleMrg.GetRangeActorInfo(enemyGroupId, _caster.Position, distance);
                     // With controlCount, the volley shrinks to the enemy count in range. An empty
-                    // list then fires nothing. Without it, an empty list makes the modulo below
-                    // divide by zero.
+                    // list then fires nothing. Without it, an empty list fires the full volley at
+                    // the caster's own target.
                     if(_hit_data.controlCount && list.Count < count)
                     {
                         count = list.Count;
@@ -339,7 +339,7 @@ public class BulletObjectManager : Singleton<BulletObjectManager>
                        // reads the target during Initialize, locks onto a different enemy. Targets
                        // wrap round when shots outnumber enemies, and the caster keeps the last
                        // one assigned.
-                       _caster.Actor.TargetActor = list[index % list.Count].Actor;
+                       if (list.Count > 0) _caster.Actor.TargetActor = list[index % list.Count].Actor;
                         quavalue = Quaternion.LookRotation(rotaBaseBone);
                         _bullet = BulletObjectManager.Instance.Request(AmmoType.BulletFollow);
                         if (_bullet != null)
