@@ -203,13 +203,13 @@ using UnityEngine;
         }
 
         /// <summary>
-        /// An empty name copies "CQuality_Default", not the debug default, and the result is a new
+        /// An empty name copies "CDebug_Default", and the result is a new
         /// unsaved instance.
         /// </summary>
         public static CDebug CopyConfig(string name = "")
         {
             if (string.Empty == name)
-                name = "CQuality_Default";
+                name = "CDebug_Default";
             CDebug config = GetConfig(name);
             CDebug debug = CDebug.CreateInstance<CDebug>();
 
