@@ -73,8 +73,11 @@ public class CampEditWin : UIBaseWindow
         mBtnSave.onClick.RemoveAllListeners();
         mBtnView.onClick.RemoveAllListeners();
 
-        // Assumes AddSubscribe found a biz; if the window opened without one, this is null.
-        mCampEditBiz.Dispose();
+        // AddSubscribe may not have found a biz; if the window opened without one, this is null.
+        if (mCampEditBiz != null)
+        {
+            mCampEditBiz.Dispose();
+        }
     }
 
     protected override void OnAfterClose()
