@@ -19,15 +19,17 @@ public class CandidateEquipScrollRect : InfiniteScrollRect
     public void RefreshContent(List<HeroEquip> _heroEquipList)
     {
         heroEquipList = _heroEquipList;
-        // A null or empty list returns early without clearing, so the previous content stays
-        // shown.
-        if (heroEquipList == null || heroEquipList.Count < 1)
-        {
-            return;
-        }
         preHeroEquipList.Clear();
         currentHeroEquipList.Clear();
         rearHeroEquipList.Clear();
+        // A null or empty list clears the windows and hides the content.
+        if (heroEquipList == null || heroEquipList.Count < 1)
+        {
+            upable = false;
+            downable = false;
+            content.gameObject.SetActive(false);
+            return;
+        }
 
         InitHeroEquipInfo();
     }
