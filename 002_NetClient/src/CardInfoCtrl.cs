@@ -123,6 +123,7 @@ public class CardInfoCtrl : MonoBehaviour, IPointerClickHandler
 		else
 		{
 			mGoSelected.SetActiveEx(false);
+			mBindUGCItemCard = null;
 			
 			mImgIcon.gameObject.SetActiveEx(false);
 			mImgCardFrame.gameObject.SetActiveEx(false);
@@ -397,7 +398,7 @@ public class CardInfoCtrl : MonoBehaviour, IPointerClickHandler
 		{
 			// A slot clears the target only if it still owns it, so a neighbour that just took it
 			// keeps it.
-			if(!inRect && targetUGCItem is UGCItemCard && targetUGCItem.GetItemId() == mBindCardId)
+			if(!inRect && DragAndDropMgr.GetTargetSlot() == cardSlotIndex)
 			{
 				DragAndDropMgr.SetTargetUGCItem(null);
 				DragAndDropMgr.SetTargetSlot(-1);
