@@ -247,6 +247,7 @@ public class CastleTerrain : MonoBehaviour, IPointerClickHandler {
 			if (!terrainSignContainerDict.TryGetValue(posInfoList[i].buildingType, out container))
 			{
 				container = new GameObject();
+				container.transform.SetParent(transform, false);
 				container.name = "SignContainer";
 				// The small lift keeps the markers just above the ground surface.
 				container.transform.localPosition = new Vector3(0f, 0.03f, 0f);
