@@ -57,6 +57,7 @@ public class CatConfigDataBase<T> : ConfigDataBase
 
     private static SortedList<int, int> cacheIndexList = new SortedList<int,int>();
     private static int cacheIndex = 0;
+    private static bool cacheHoldsAll = false;
 
     private static int notExistKey = -1;
 
@@ -133,10 +134,11 @@ public class CatConfigDataBase<T> : ConfigDataBase
     }
 
     public static T[] GetAll() {
-        // Reloads all rows whenever the array length differs from the row count, which is also the
-        // case while it still holds the rotating cache.
-        if (cache == null || cache.Length != Count()) {
+        // Reloads all rows while the array still holds only the rotating cache, or whenever its
+        // length differs from the row count.
+        if (cache == null || !cacheHoldsAll || cache.Length != Count()) {
             cache = CatConfigDataMgr.Instance.GetAll<T>();
+            cacheHoldsAll = true;
             // The next rotating insert goes to the last slot.
             cacheIndex = cache.Length - 1;
 
