@@ -91,9 +91,8 @@ public class ChapterModel : IPersistent
             RefChapter item = mChapterList[i];
             if (item.ChapterType == WorldBuildType.Chapter)
             {
-                // Only normal chapters get a model. Each one adds 3 to the game total, no matter
-                // how many stages it has.
-                gameAllStar += 3;
+                // Only normal chapters get a model. Each one adds 3 per stage to the game total.
+                gameAllStar += 3 * item.ChallengeIds.Count;
                 itemModel.chapterId = item.ChapterId;
                 chapterDict.Add(itemModel.chapterId, itemModel);
             }
