@@ -406,6 +406,7 @@ public class CharacterMgr : Singleton<CharacterMgr>, ICharacterCombatPower
         GuildId.Value           = 0;
         GuildName.Value         = string.Empty;
         LogicSession.Instance.UnregNotifyHandler(InCodes.ResetNotify, OnRecv_ResetNotify);
+        LogicSession.Instance.UnregNotifyHandler(InCodes.RecvNewMailNotify, OnRecv_ReadNewMail);
         LogicSession.Instance.UnregNotifyHandler(InCodes.MaxPowerChangedNotify, OnRecv_MaxPowerChangedNotify);
         LogicSession.Instance.UnregNotifyHandler(InCodes.ChatWorldNotify, OnRecv_ChatWorld);
         LogicSession.Instance.UnregNotifyHandler(InCodes.GmScrollerMessageNotify, OnRecv_ChatSys);
