@@ -1067,8 +1067,8 @@ public class ChatModel : IChatData,IPersistent {
             }
             bool isWindowOpened = Singleton<UIWindowController>.Instance.IsWindowOpened("WorldChatWin");
             var playID = CharacterMgr.Instance.PlayerId.Value;
-            // Own messages are not stored here, yet line 986 still reads PrivateChannel under that
-            // ID, which throws if the key was never created.
+            // Own messages are not stored here, so the window is only given a list that exists
+            // under that ID.
             if (ReceivePrivateData.PlayerID != playID)
             {
                 var key = ReceivePrivateData.PlayerID;
@@ -1085,7 +1085,7 @@ public class ChatModel : IChatData,IPersistent {
 
             if (isWindowOpened)
             {
-                if (biz != null)
+                if (biz != null && PrivateChannel.ContainsKey(ReceivePrivateData.PlayerID))
                 {
                     biz.ReceivePrivate(ReceivePrivateData.PlayerID, PrivateChannel[ReceivePrivateData.PlayerID]);
                 }
