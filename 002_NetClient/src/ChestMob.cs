@@ -71,9 +71,11 @@ public class ChestMob : Mob
         DeadBubble();
 
         // 等待死亡动画播完
-        yield return new WaitForSeconds(ActorData.Refdata.deadAnimDuration / 1000f); // 不同的模型死亡动画是不一样的
+        if (ActorData != null)
+            yield return new WaitForSeconds(ActorData.Refdata.deadAnimDuration / 1000f); // 不同的模型死亡动画是不一样的
         // 材质变透动画
-        SwitchMatByType(ActorMatType.Dead, ActorData.Refdata);
+        if (ActorData != null)
+            SwitchMatByType(ActorMatType.Dead, ActorData.Refdata);
         float groundHeight = GroundHeight;
         // Set true here and false only once the dissolve finishes, so an early exit leaves it
         // true.
@@ -100,7 +102,7 @@ public class ChestMob : Mob
             }
             // Stops the dissolve if the chest regains health during it, skipping the cleanup
             // below.
-            if (ActorData.Properties.Hp.Value > 0)
+            if (ActorData != null && ActorData.Properties.Hp.Value > 0)
             {
                 yield break;
             }
