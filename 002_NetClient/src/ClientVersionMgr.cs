@@ -145,7 +145,16 @@ public class ClientVersionMgr : Singleton<ClientVersionMgr>
         string updateUrl = string.Empty;
         bool ifShowUpdate = false;
         
-        JsonData data = JsonMapper.ToObject(_appInfo);
+        JsonData data;
+        try
+        {
+            data = JsonMapper.ToObject(_appInfo);
+        }
+        catch (Exception)
+        {
+            OnGetPackageInfo(false, _appInfo);
+            return;
+        }
         
         string statusMsg = string.Empty;
         if (data.Keys.Contains("status") && data["status"] != null)
