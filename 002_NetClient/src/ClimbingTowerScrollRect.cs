@@ -256,7 +256,7 @@ public class ClimbingTowerScrollRect : InfiniteScrollRect
             ClimbingTowerInfiniteItem childUI = infiniteItemList[i] as ClimbingTowerInfiniteItem;
             int index = infiniteItemList.Count - i - 1;
             //当前值在当前可视区
-            if (i < currentSet.Count)
+            if (index < currentSet.Count)
             {
                 childUI.gameObject.SetActive(true);
                 childUI.RefreshTowerInfo(currentSet[index], currentSet[index] == towerTopIndex, currentSet[index] == 0);
