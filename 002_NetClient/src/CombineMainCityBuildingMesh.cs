@@ -324,9 +324,7 @@ public class CombineMainCityBuildingMesh : Singleton<CombineMainCityBuildingMesh
         {
             List<GameObject> mcbGameObject = new List<GameObject>();
             List<Material> mcMaterial = new List<Material>();
-            // Only the leader's materials are used; the others are assumed to share the same names
-            // because of the match above.
-            mcMaterial.AddRange(mMaterialsDic[item.Key]);
+            // Materials are collected per submesh below, from every renderer in the group.
             mcbGameObject.Add(goList[item.Key]);
             for (int i = 0; i < item.Value.Count; i++)
             {
@@ -343,14 +341,25 @@ public class CombineMainCityBuildingMesh : Singleton<CombineMainCityBuildingMesh
             // A group with no MeshFilter is skipped before any renderer is hidden.
             if (mcMeshFilters.Count < 1) continue;
 
-            CombineInstance[] combine = new CombineInstance[mcMeshFilters.Count];
+            List<CombineInstance> combine = new List<CombineInstance>();
 
             for (int i = 0; i < mcMeshFilters.Count; i++)
             {
-                combine[i].mesh = mcMeshFilters[i].sharedMesh;
-                // localToWorldMatrix bakes each piece into world space, so the merged object has
-                // to sit at the identity transform to stay in place.
-                combine[i].transform = mcMeshFilters[i].transform.localToWorldMatrix;
+                Mesh sm = mcMeshFilters[i].sharedMesh;
+                MeshRenderer fr = mcMeshFilters[i].GetComponent<MeshRenderer>();
+                if (sm == null || fr == null) continue;
+                Material[] mats = fr.sharedMaterials;
+                for (int s = 0; s < Mathf.Min(sm.subMeshCount, mats.Length); s++)
+                {
+                    CombineInstance ci = new CombineInstance();
+                    ci.mesh = sm;
+                    ci.subMeshIndex = s;
+                    // localToWorldMatrix bakes each piece into world space, so the merged object has
+                    // to sit at the identity transform to stay in place.
+                    ci.transform = mcMeshFilters[i].transform.localToWorldMatrix;
+                    combine.Add(ci);
+                    mcMaterial.Add(mats[s]);
+                }
             }
 
             // Originals are hidden, not destroyed, so unCombineMesh can bring them back.
@@ -367,9 +376,9 @@ public class CombineMainCityBuildingMesh : Singleton<CombineMainCityBuildingMesh
             // Reading mf.mesh makes a per-object instance, and the merged mesh is built into that
             // instance.
             mf.mesh = new Mesh();
-            mf.mesh.CombineMeshes(combine);
-            // With mergeSubMeshes left at its default true, the result has a single submesh, so
-            // only the first of these materials is drawn on it.
+            mf.mesh.CombineMeshes(combine.ToArray(), false);
+            // With mergeSubMeshes false, each source submesh stays its own submesh, matching one
+            // material each.
             mr.sharedMaterials = mcMaterial.ToArray();
             combinedGO.SetActive(true);
             // SetParent keeps world position by default, so the baked world-space vertices stay

@@ -32,6 +32,9 @@ namespace UnityEngine
 
         public int vertexCount => m_Vertices.Length;
 
+        /// <summary>A mesh here holds one submesh.</summary>
+        public int subMeshCount => 1;
+
         /// <summary>The box around the vertices in the mesh's own space.</summary>
         public Bounds bounds
         {
@@ -71,6 +74,12 @@ namespace UnityEngine
             m_Uv = uv.ToArray();
         }
 
+        /// <summary>As above; with one submesh a mesh, the parts join alike whether or not they are merged.</summary>
+        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes)
+        {
+            CombineMeshes(combine);
+        }
+
         internal void CopyFrom(Mesh source)
         {
             m_Vertices = (Vector3[])source.m_Vertices.Clone();
@@ -83,6 +92,7 @@ namespace UnityEngine
     {
         public Mesh mesh { get; set; }
         public Matrix4x4 transform { get; set; }
+        public int subMeshIndex { get; set; }
     }
 
     public class MeshFilter : Component
