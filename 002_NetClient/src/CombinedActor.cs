@@ -148,9 +148,9 @@ public class CombinedActor : Actor
     public void Attack(int _skillId, string _animatorStateName, int _baseLayerActionId)
     {
         int skillAction = GetSkillActionId(_skillId);
-        // Unlike Attack(int), this does not check Assembled, so in a CombinedState with a broken
-        // part it still plays on the detached actor.
-        if (GetCurrentAnimatorState() is CombinedState && skillAction != S_ACTION && skillAction != F_ACTION && skillAction != 0)
+        // Like Attack(int), this checks Assembled, so with a broken or missing part the animation
+        // plays on this actor.
+        if (Assembled && GetCurrentAnimatorState() is CombinedState && skillAction != S_ACTION && skillAction != F_ACTION && skillAction != 0)
             assembleActor.Play(_animatorStateName, _baseLayerActionId);
         else Play(_animatorStateName, _baseLayerActionId);
     }
