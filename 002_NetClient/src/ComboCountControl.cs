@@ -33,6 +33,7 @@ public class ComboCountControl : MonoBehaviour
 	private int oldLevel;   
 	private float curReduceSpeed;
 	private int addCrit;
+	private Dictionary<Player, int> heroCrit = new Dictionary<Player, int>();
 	private float ComboHitBufferTime;
 	private float BufferTime; 
 
@@ -68,6 +69,7 @@ public class ComboCountControl : MonoBehaviour
 	{
 		DoHide(); 
 		addCrit=0; 
+		heroCrit.Clear();
 		// Combo digits are glyphs of an art font, looked up by their key per digit.
 		Txt_ComboCount.text = ((char)RefArtFont.GetIndex("ComboCount_0")).ToString();  
 	}
@@ -248,31 +250,37 @@ public class ComboCountControl : MonoBehaviour
 		
 
 		Player _player = Singleton<PlayerMgr>.Instance.GetMainHero();
-		// Heroes that are missing or dead are skipped, yet addCrit is still updated, so a skipped
-		// hero is later reduced by a bonus it never got.
+		// Heroes that are missing or dead are skipped; the bonus applied to each hero is kept
+		// per hero, so a skipped hero is only reduced by a bonus it actually got.
 		if (_player != null && !_player.IsDead)
 		{
-			_player.ActorData.Properties.Crit.Value -= addCrit * 100;
-			_player.ActorData.Properties.Crit.Value += _value * 100;
+			ApplyHeroCrit(_player, _value);
 		}
 		
 		_player = Singleton<PlayerMgr>.Instance.GetSecondHero();
 		if (_player != null && !_player.IsDead)
 		{
-			_player.ActorData.Properties.Crit.Value -= addCrit * 100;
-			_player.ActorData.Properties.Crit.Value += _value * 100;
+			ApplyHeroCrit(_player, _value);
 		}
 		
 		_player = Singleton<PlayerMgr>.Instance.GetThirdHero();
 		if (_player != null && !_player.IsDead)
 		{ 
-			_player.ActorData.Properties.Crit.Value -= addCrit * 100;
-			_player.ActorData.Properties.Crit.Value += _value * 100;
+			ApplyHeroCrit(_player, _value);
 
 		} 
 
 		addCrit = _value;
 	} 
+
+	private void ApplyHeroCrit(Player _player, int _value)
+	{
+		int applied;
+		heroCrit.TryGetValue(_player, out applied);
+		_player.ActorData.Properties.Crit.Value -= applied * 100;
+		_player.ActorData.Properties.Crit.Value += _value * 100;
+		heroCrit[_player] = _value;
+	}
 
 	#endregion
 }
