@@ -18,14 +18,18 @@ public class ComboInfoCtrl : MonoBehaviour
 
 	#region 事件
 	/// <summary>
-	/// Can be called before or after Awake; both paths call ShowComboInfo so the result is the same
-	/// either way.
+	/// Can be called before or after Awake; before Awake the ids are kept and Awake shows them, so
+	/// the result is the same either way.
 	/// </summary>
 	public void InitCtrl(List<int> heroIds)
 	{
 		// Keeps the caller's list itself, not a copy, so later changes by the caller show on the
 		// next refresh.
 		mHeroIds = heroIds;
+		if (mTxtComboEffect == null)
+		{
+			return;
+		}
 		ShowComboInfo();
 	}
 
