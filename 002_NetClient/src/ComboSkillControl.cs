@@ -89,7 +89,8 @@ public class ComboSkillControl : MonoBehaviour
     {
         // _index is one-based; point _index-1 is lit.
         _info.NextIndex += 1;
-        LightenSkillPoint(_index - 1);
+        if (_index - 1 < hintPoints.Length)
+            LightenSkillPoint(_index - 1);
     }
 
     //连击技能结束
