@@ -815,7 +815,7 @@ public class StageData : CatConfigDataBase<StageData>, IDirectSQLiteData
         this.playerRotation = _data.playerRotation;
         this.levelInfo = _data.levelInfo;
 		this.completeType = _data.completeType;
-        this.wayPoints.AddRange(this.wayPoints);
+        this.wayPoints.AddRange(_data.wayPoints);
         this.arguments = _data.arguments;
         this.EnvironmentAreaName = _data.EnvironmentAreaName;
         this.DefaultSpaceTimeType = _data.DefaultSpaceTimeType;
