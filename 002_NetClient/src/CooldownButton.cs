@@ -237,6 +237,12 @@ public class CooldownButton : Button {
         StopCoroutine("CO_CountDown");
         txtCDTime.gameObject.SetActive(false);
         imgMask.fillAmount = 0;
+        if (isButtonAutoEnable || interactable) {
+            imgGreyMask.gameObject.SetActive(false);
+        }
+        if (isButtonAutoEnable) {
+            interactable = true;
+        }
         this.IsInCoolDown = false;
     }
 
