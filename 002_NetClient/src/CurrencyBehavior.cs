@@ -159,7 +159,7 @@ public class CurrencyBehavior : MonoBehaviour
     /// </summary>
     private void OnItemChange(ItemStack _stack)
     {
-        if (_stack.Item.UniformRefdata.ItemID != currencyId)
+        if (_stack.Item.UniformRefdata.ItemID == currencyId)
         {
             UpdateCount(_stack.Count.Value);
         }
@@ -193,17 +193,22 @@ public class CurrencyBehavior : MonoBehaviour
     /// <param name="_itemType">Item type.</param>
     private void AddCurrencySubscribe(ItemType _itemType)
     {
+        if (currencySubscribe != null)
+        {
+            currencySubscribe.Dispose();
+            currencySubscribe = null;
+        }
         switch (_itemType)
         {
             case ItemType.DuelistCoin:
-                currencySubscribe = CurrencyMgr.Instance.GoldCount.Subscribe(
+                currencySubscribe = CurrencyMgr.Instance.DuelistCoin.Subscribe(
                     x => UpdateCount(x)
                 );
                 break;
             case ItemType.Protection:
                 break;
             case ItemType.MagicSpar:
-                currencySubscribe = CurrencyMgr.Instance.GoldCount.Subscribe(
+                currencySubscribe = CurrencyMgr.Instance.MagicSpar.Subscribe(
                     x => UpdateCount(x)
                 );
                 break;
@@ -222,7 +227,7 @@ public class CurrencyBehavior : MonoBehaviour
                 );
                 break;
             case ItemType.Crystal:
-                currencySubscribe = CurrencyMgr.Instance.GoldCount.Subscribe(
+                currencySubscribe = CurrencyMgr.Instance.CrystalCount.Subscribe(
                     x => UpdateCount(x)
                 );
                 break;
@@ -239,37 +244,37 @@ public class CurrencyBehavior : MonoBehaviour
                 );
                 break;
             case ItemType.BossCoin:
-                currencySubscribe = CurrencyMgr.Instance.GoldCount.Subscribe(
+                currencySubscribe = CurrencyMgr.Instance.BossCoin.Subscribe(
                     x => UpdateCount(x)    
                 );
                 break;
             case ItemType.TowerCoin:
-                currencySubscribe = CurrencyMgr.Instance.GoldCount.Subscribe(
+                currencySubscribe = CurrencyMgr.Instance.TowerCoin.Subscribe(
                     x => UpdateCount(x)    
                 );
                 break;
             case ItemType.Petroleum:
-                currencySubscribe = CurrencyMgr.Instance.GoldCount.Subscribe(
+                currencySubscribe = CurrencyMgr.Instance.Petroleum.Subscribe(
                     x => UpdateCount(x,petroleumLimit)    
                 );
                 break;
             case ItemType.RefStone:
-                currencySubscribe = CurrencyMgr.Instance.GoldCount.Subscribe(
+                currencySubscribe = CurrencyMgr.Instance.RefStone.Subscribe(
                     x => UpdateCount(x)    
                 );
                 break;
             case ItemType.Reputation:
-                currencySubscribe = CurrencyMgr.Instance.GoldCount.Subscribe(
+                currencySubscribe = CurrencyMgr.Instance.ReputationCount.Subscribe(
                     x => UpdateCount(x)
                     );
                 break;
             case ItemType.CloudIron:
-                currencySubscribe = CurrencyMgr.Instance.GoldCount.Subscribe(
+                currencySubscribe = CurrencyMgr.Instance.CloudIron.Subscribe(
                     x => UpdateCount(x)    
                 );
                 break;
             case ItemType.GuildMedal:
-                currencySubscribe = CurrencyMgr.Instance.GoldCount.Subscribe(
+                currencySubscribe = CurrencyMgr.Instance.GuildMedal.Subscribe(
                     x => UpdateCount(x)    
                 );
                 break;
