@@ -20,13 +20,17 @@ public class DebugSound : MonoBehaviour
 	{
 		get
 		{
-			// No value saved means full volume.
+			// No value saved, or a value that is not a whole number, means full volume.
 			if (string.IsNullOrEmpty(Volume))
 			{
 				return 1f;
 			}
 
-			int volume = int.Parse(Volume);
+			int volume;
+			if (!int.TryParse(Volume, out volume))
+			{
+				return 1f;
+			}
 			// Values outside 0–100 mean mute, not clamping. For example, 150 gives 0.
 			if (volume > 100 || volume < 0)
 			{
