@@ -23,13 +23,13 @@ public class DefenderForm
             return;
         }
 
-        if (!int.TryParse(array[1], out mMapId))
+        if (array.Length < 2 || !int.TryParse(array[1], out mMapId))
         {
             CatDebugger.LogError("MapId 解析错误");
             return;
         }
 
-        string[] cardIdArr = array[2].Split(',');
+        string[] cardIdArr = array.Length > 2 ? array[2].Split(',') : new string[0];
         if (cardIdArr.Length != 12)
         {
             CatDebugger.LogError("卡牌数量 != " + 12);
@@ -77,13 +77,13 @@ public class DefenderForm
                     return;
                 }
 
-                if (!int.TryParse(heroAndTripAtts[1], out data.mX))
+                if (heroAndTripAtts.Length < 2 || !int.TryParse(heroAndTripAtts[1], out data.mX))
                 {
                     CatDebugger.LogError(string.Format("解析陷阱、英雄驻扎数据错误 j = {0}, index = {1}", i, 1));
                     return;
                 }
 
-                if (!int.TryParse(heroAndTripAtts[2], out data.mId))
+                if (heroAndTripAtts.Length < 3 || !int.TryParse(heroAndTripAtts[2], out data.mId))
                 {
                     CatDebugger.LogError(string.Format("解析陷阱、英雄驻扎数据错误 j = {0}, index = {1}", i, 2));
                     return;
