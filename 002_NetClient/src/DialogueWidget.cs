@@ -57,9 +57,8 @@ public class DialogueDbubble : FollowGameObject
         lifeTime -= Time.deltaTime;
         if (lifeTime < 0)
         {
-            // This destroys only this component, not its game object; OnDestroy then hands it back
-            // to the pool.
-            GameObject.Destroy(this);
+            // The bubble is handed back to the pool once its life time is over.
+            Recycle();
         }
     }
 
