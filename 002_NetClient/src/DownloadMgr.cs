@@ -38,12 +38,16 @@ public class DownloadMgr : Singleton<DownloadMgr>
     /// </summary>
     public IEnumerator WaitPrority(int _prority)
     {
-        // Each call drops queued tasks and stops the running one, so only this call's priority
-        // gets loaded.
-        allTask.Clear();
-        ClearCurTask();
+        // Unless the running task already covers this priority, each call drops queued tasks and
+        // stops the running one, so only this call's priority gets loaded.
+        bool covered = curTask != null && curTask.prority >= _prority;
+        if (!covered)
+        {
+            allTask.Clear();
+            ClearCurTask();
+        }
 
-        if (_prority > g_loadedPriority)
+        if (!covered && _prority > g_loadedPriority)
         {
             AddTaskByPrority(_prority);
         }
