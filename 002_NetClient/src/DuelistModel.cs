@@ -359,6 +359,13 @@ public class DuelistModel : IDuelistModel, IDuelistRankModel, IPersistent
                         else { break; }
                     }
 
+                    // After a loss the pre-fight score may have reached thresholds above Score, so
+                    // the highest threshold it reached is taken from the whole list.
+                    for (int i = 0; i < ScoreRanks.Count; i++)
+                    {
+                        if (biz.Score - biz.AddScore >= ScoreRanks[i] && ScoreRanks[i] > oldRank) { oldRank = ScoreRanks[i]; }
+                    }
+
                     RefDuelistTitle oldTitle = RefDuelistTitle.GetRefdata(oldRank);
                     RefDuelistTitle newTitle = RefDuelistTitle.GetRefdata(newRank);
                     RefDuelistTitle nextTitle = RefDuelistTitle.GetRefdata(nextTitleRank);
