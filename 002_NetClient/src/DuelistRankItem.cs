@@ -40,6 +40,7 @@ public class DuelistRankItem : InfiniteItem {
         // A null record comes back at either end of the list while scrolling. The row is then
         // hidden rather than left with stale text.
         if (data == null) { gameObject.SetActive(false); return; }
+        gameObject.SetActive(true);
 
         txtRank.text = data._rank.ToString();
         RefIcon.SetSprite(imgIcon, RefActor.GetRefData(data._icon).HeadIcon);
