@@ -119,7 +119,7 @@ public class DuelistRewardWin : UIBaseWindow,IEscapeClickHandler
         RefIcon.SetSprite(imageTitleIcon,title_1.TitleIcon);
         // Appends a percent sign, so 15 shows as "15%".
         attribute1Num.text = string.Format("{0}{1}",title_1.AttrAddition1Num,"%");
-        attribute2Num.text = string.Format("{0}{1}", title_1.AttrAddition1Num, "%");
+        attribute2Num.text = string.Format("{0}{1}", title_1.AttrAddition2Num, "%");
 
         // ScrollView
         duelistRewardScrollRect.InitData(biz);
