@@ -94,6 +94,11 @@ public class DungeonEnergyBall : MonoBehaviour
             balls[i].transform.localScale = Vector3.one;
         }
 
+        if (target == null)
+        {
+            return;
+        }
+
         // The side normal is the direction to the target turned 90 degrees in the XY plane, so the
         // curve bends sideways from the straight path.
         Vector3 toTargetNormalized = Vector3.Normalize(target.position - transform.position);
@@ -111,8 +116,8 @@ public class DungeonEnergyBall : MonoBehaviour
         // Any other energy type leaves the target from the previous use.
         switch (energyType)
         {
-            case EnergyType.Rage: target = SingletonMonoBehaviour<DungeonRageBallTarget>.Instance.transform; break;
-            case EnergyType.Team: target = SingletonMonoBehaviour<DungeonTeamEnergyBallTarget>.Instance.transform; break;
+            case EnergyType.Rage: { DungeonRageBallTarget rageTarget = SingletonMonoBehaviour<DungeonRageBallTarget>.Instance; target = rageTarget != null ? rageTarget.transform : null; } break;
+            case EnergyType.Team: { DungeonTeamEnergyBallTarget teamTarget = SingletonMonoBehaviour<DungeonTeamEnergyBallTarget>.Instance; target = teamTarget != null ? teamTarget.transform : null; } break;
         }
     }
 
