@@ -514,7 +514,7 @@ public class DungeonProgress
     }
 
     /// <summary>
-    /// Each entry of CompleteArguments counts once per matching death. Entries that do not parse
+    /// Each entry of CompleteArguments counts once when a matching death is recorded. Entries that do not parse
     /// are never matched but still count toward the total, so that total can become unreachable.
     /// </summary>
     bool JudgeSpecifiedMonsterDead()
@@ -528,16 +528,13 @@ public class DungeonProgress
         int actorID = 0;
         int completeCount = 0;
         // Matches against unit ids, not actor ids.
-        for (int i = 0; i < deadMonsterActorUnitIdList.Count; i++)
+        for (int j = 0; j < Args.Length; j++)
         {
-            for (int j = 0; j < Args.Length; j++)
+            if (int.TryParse(Args[j], out actorID))
             {
-                if (int.TryParse(Args[j], out actorID))
+                if (deadMonsterActorUnitIdList.Contains(actorID))
                 {
-                    if (actorID == deadMonsterActorUnitIdList[i])
-                    {
-                        completeCount++;
-                    }
+                    completeCount++;
                 }
             }
         }
