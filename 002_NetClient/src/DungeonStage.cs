@@ -1544,7 +1544,7 @@ public class DungeonStage : Stage
         Actor target = null;
         // Riding dragons are positioned through their rider actor, and the rider carries the
         // dragon.
-        if (mob.Actor is FloodDragon)
+        if (mob.Actor is FloodDragon && (mob.Actor as FloodDragon).RidingActorInfo != null)
         {
             target = (mob.Actor as FloodDragon).RidingActorInfo.Actor;
         }
@@ -1706,7 +1706,7 @@ public class DungeonStage : Stage
         _actorInfo.Actor.EnableAIControl(false);
         _actorInfo.Actor.IsProtecting = true;
 
-        if (_actorInfo.Actor is FloodDragon)
+        if (_actorInfo.Actor is FloodDragon && (_actorInfo.Actor as FloodDragon).RidingActorInfo != null)
         {
             FloodDragon dragon = _actorInfo.Actor as FloodDragon;
             dragon.RidingActorInfo.Actor.Position = _pos;
@@ -1725,7 +1725,6 @@ public class DungeonStage : Stage
         }
         _actorInfo.Actor.ShowModel(true, false);
         _actorInfo.FighterType = EFighterType.Defencer;
-        _actorInfo.ActionCallBack_OnDead.Add(() => { OnActorDead(_actorInfo); }, false);
 
         // The coroutine waits one frame so the Animator has switched to the new clip before its
         // state length is read.
@@ -2009,7 +2008,7 @@ public class DungeonStage : Stage
         mob.ActorType = _refGenerate.Actortype;
 
         Actor target = null;
-        if (mob.Actor is FloodDragon)
+        if (mob.Actor is FloodDragon && (mob.Actor as FloodDragon).RidingActorInfo != null)
         {
             target = (mob.Actor as FloodDragon).RidingActorInfo.Actor;
         }
@@ -2324,9 +2323,9 @@ public class DungeonStage : Stage
                 if (unitData.DropIDs.Count > 0)
                 {
                     // The random index is drawn with Unity's integer Range, which excludes its
-                    // upper bound Count − 1. With one drop id the range is (0, 0) and the index is
-                    // 0.
-                    int random = UnityEngine.Random.Range(0, unitData.DropIDs.Count - 1);
+                    // upper bound Count, so every drop id can be chosen. With one drop id the
+                    // index is 0.
+                    int random = UnityEngine.Random.Range(0, unitData.DropIDs.Count);
                     RefSceneBuff.CreateSceneBuff(unitData.DropIDs[random], _info.Position, 1, false);
                 }
             }
@@ -4129,9 +4128,9 @@ public class DungeonStage : Stage
         if (tInfo != null)
         {
             // The random index is drawn with Unity's integer Range, which excludes the upper
-            // bound, so the result lies between 0 and Count − 2. A list with exactly one entry
+            // bound, so the result lies between 0 and Count − 1. A list with exactly one entry
             // yields index 0.
-            int random = UnityEngine.Random.Range(0, tInfo.SceneBuffId.Count - 1);
+            int random = UnityEngine.Random.Range(0, tInfo.SceneBuffId.Count);
             RefSceneBuff.CreateSceneBuff(tInfo.SceneBuffId[random], tInfo.Position, 1, false);
         }
     }
