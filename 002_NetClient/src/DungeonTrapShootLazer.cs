@@ -38,7 +38,7 @@ public class DungeonTrapShootLazer : DungeonTrapBase
     {
         base.ProcessUpdate();
         CalculateTargets();
-        if ((__range_actor.Count == 0 || __range_actor.Count < __hit_data.maxHitTargetNum))
+        if (__range_actor.Count == 0)
         {
             if (__effect_laser != null && __effect_laser.gameObject.activeSelf)
             {
