@@ -22,13 +22,17 @@ public class EquipRecycleInfiniteItem : InfiniteItem
     private HeroEquip heroEquip;
 
     /// <summary>
-    /// A null equip leaves the row untouched, so it keeps showing whatever it displayed before.
+    /// A null equip clears the row's click handler; the rest of the row keeps whatever it displayed before.
     /// </summary>
     public void DisplayEquip(HeroEquip _heroEquip)
     {
         heroEquip = _heroEquip;
         if (heroEquip == null)
         {
+            if (button != null)
+            {
+                button.onClick.RemoveAllListeners();
+            }
             return;
         }
 
