@@ -254,7 +254,7 @@ public class EquipStrengthenChoiceWin : UIBaseWindow, IEscapeClickHandler
             }
         }
         //装备中等级是否相同
-        haveSame = lastLevel != equipList[0].EnchantLvl.Value ? false : true;
+        haveSame = equipList.Count > 1 && equipList[1].EnchantLvl.Value == equipList[0].EnchantLvl.Value;
 
         // equipList must hold at least one item here, or indexing element 0 throws.
         return equipList[0];
@@ -277,7 +277,7 @@ public class EquipStrengthenChoiceWin : UIBaseWindow, IEscapeClickHandler
             HeroEquip he1 = equipList[i];
             if (he1.InstanceId != he.InstanceId)
             {
-                int code1 = CanStrenghenEquip(he);
+                int code1 = CanStrenghenEquip(he1);
 
                 if (code1 == 0)
                 {
