@@ -138,7 +138,7 @@ public class EquipmentPromoteWin : UIBaseWindow
         {
             // This uses refEquip as set by OnShowEquipmentLeven, so that must have run at least
             // once before IsLimit fires.
-            if (i < refEquip.BaseAttributeValue.Count)
+            if (refEquip.BaseAttributeValue != null && i < refEquip.BaseAttributeValue.Count)
             {
                 txtBasicPropertyAfterArray[i].gameObject.SetActive(true);
                 txtBasicPropertyAfterArray[i].text = (refEquip.BaseAttributeValue[i] * (1f + (refEquUpData.UpgradeCoefficient / 10000f))).ToString();
