@@ -42,8 +42,8 @@ public class FloodDragon : Mob {
 
     private void CreateRiding()
     {
-        // Without ride data for this actor id the boss has no mount, but later calls still read
-        // the mount fields while RidingDead is false.
+        // Without ride data for this actor id the boss has no mount and acts on its own, as after
+        // its mount's death.
         m_RefRideActor = RefRideActor.GetRefData(ActorData.Refdata.Id);
         if (m_RefRideActor != null)
         {
@@ -53,8 +53,8 @@ public class FloodDragon : Mob {
             m_RidingTransform = m_RidingActor.transform.Find(m_RefRideActor.ridingBindBone);
             m_RiderTransform = this.transform.Find(m_RefRideActor.riderBindBone);
 
-            // World position and euler angles of the rider bone, restored when the mount dies.
-            m_OrigionPosition = m_RiderTransform.position;
+            // Local position and world euler angles of the rider bone, restored when the mount dies.
+            m_OrigionPosition = m_RiderTransform.localPosition;
             m_OrigionDirection = m_RiderTransform.transform.eulerAngles;
 
             Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage().BattleMgr.AddActor(m_RidingActorInfo, 2,
@@ -84,6 +84,10 @@ public class FloodDragon : Mob {
                 m_RidingActor.ChangeAnimationClip(m_RefRideActor.ridingInitOriginClipNames.ToArray(),
                                                   m_RefRideActor.ridingInitReplaceClipNames.ToArray());
             }
+        }
+        else
+        {
+            RidingDead = true;
         }
     }
 
@@ -371,8 +375,7 @@ public class FloodDragon : Mob {
 
     private IEnumerator DoRidingDead()
     {
-        // Restores the saved values as local position and world euler angles, although the
-        // position was captured in world space.
+        // Restores the saved local position and world euler angles.
         m_RiderTransform.localPosition = m_OrigionPosition;
         m_RiderTransform.transform.eulerAngles = m_OrigionDirection;
         // Waits one frame so the pose reset applies before the clips change.
@@ -390,9 +393,10 @@ public class FloodDragon : Mob {
                                     m_RefRideActor.ridingDeadReplaceClipNames.ToArray());
             }
         }
-        else
+        else if (m_RefRideActor.ridingDeadOriginClipNames != null && m_RefRideActor.ridingDeadOriginClipNames.Count > 0
+            && m_RefRideActor.ridingDeadReplaceClipNames != null && m_RefRideActor.ridingDeadReplaceClipNames.Count > 0)
         {
-            // This branch reads the death clip lists without null checks.
+            // This branch applies the death clips when both lists are present.
             ChangeAnimationClip(m_RefRideActor.ridingDeadOriginClipNames.ToArray(),
                                 m_RefRideActor.ridingDeadReplaceClipNames.ToArray());
         }
