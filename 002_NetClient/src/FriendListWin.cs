@@ -608,6 +608,9 @@ public class FriendListWin : UIBaseWindow, IEscapeClickHandler
             case FriendFunctionType.SearchFriend:
                 biz.QueryRecommendList(QueryRecommendListCallBack);
                 break;
+            case FriendFunctionType.FriendInvite:
+                biz.QueryFriendInvateMissionListCallBack(QueryFriendInvateMissionListCallBack);
+                break;
         }
     }
 
