@@ -242,9 +242,8 @@ public class FriendModel : IPersistent
                 protoRecv.UnPack(friendGetForbidListOk);
 
 
-                // The id list is created lazily on the first blacklist query. DoAddToBlackList and
-                // DoRemoveFromBlackList dereference it, so the blacklist must have been queried
-                // once before either runs.
+                // The id list is created lazily on the first blacklist query. DoRemoveFromBlackList
+                // dereferences it, so the blacklist must have been queried once before it runs.
                 if (blackListIDList == null)
                 {
                     blackListIDList = new List<int>();
@@ -1322,8 +1321,8 @@ public class FriendModel : IPersistent
     private void DoAddToBlackList(int id)
     {
         // The Contains check keeps the id list free of duplicates when the same player is blocked
-        // twice.
-        if (!blackListIDList.Contains(id))
+        // twice. A list not yet queried stays null, so the next query loads the whole blacklist.
+        if (blackListIDList != null && !blackListIDList.Contains(id))
         {
             blackListIDList.Add(id);
         }
