@@ -17,6 +17,7 @@ public class FrostAreasController  {
 	Vector3 __attack_pos;
 	GameObject __warnning_effect;
 	float __scale;
+	GameObject __skill_circle;
 
 	public void Initialize(Vector3 _cast_pos, RefUGCGlobalSkill _ref_data)
 	{
@@ -35,8 +36,8 @@ public class FrostAreasController  {
 		{
 		case 0:
 			Singleton<SFXPlay>.Instance.PlayInPos(__attack_pos, __ref_data.FlareEffect, 1f);
-			GameObject skillCircle = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Actor(9000, false)) as GameObject;
-			skillCircle.SetActive(true);
+			__skill_circle = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Actor(9000, false)) as GameObject;
+			__skill_circle.SetActive(true);
 			__warnning_effect = Singleton<SFXPlay>.Instance.PlayInPos(__attack_pos, "E_UGC_Byj_1", __scale);
 			__time_escape = Time.time;
 			__phase = 1;
@@ -57,6 +58,7 @@ public class FrostAreasController  {
 				// The warning effect started in phase 0 is stopped here, just before the freeze
 				// lands.
 				Singleton<SFXPlay>.Instance.StopSfx(__warnning_effect);
+				UnityEngine.Object.Destroy(__skill_circle);
 				NewUGCDungeonStage stage = Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage() as NewUGCDungeonStage;
 				NewUGCBattleManager manager = stage.BattleMgr as NewUGCBattleManager;
 
