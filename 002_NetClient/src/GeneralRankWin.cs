@@ -123,9 +123,9 @@ public class GeneralRankWin : UIBaseWindow, IEscapeClickHandler
         // are ignored by OnToggleValueChanged.
         IsFirstOpen = true;
 
-        IsCrossServer = false;
-
         biz = windowBiz as GeneralRankBiz;
+
+        IsCrossServer = biz.ranktype == GeneralRankType.CrossMeleeRank;
 
         ranklScrollView.InitInfo(biz);
 
