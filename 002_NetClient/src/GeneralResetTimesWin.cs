@@ -79,9 +79,9 @@ public class GeneralResetTimesWin : UIBaseWindow
             }
         }
 
-        // The fallback applies only when more buys have been made than the highest order.
+        // The fallback applies only when the buys made have reached the highest order.
         // Otherwise the missing row is a table gap, and it is logged with null returned.
-        if (buyTime > maxOrder)
+        if (buyTime >= maxOrder)
         {
             refVipCost = RefVipCost.GetRefData(maxOrder);
         }
