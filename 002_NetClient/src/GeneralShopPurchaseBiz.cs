@@ -71,9 +71,9 @@ public class GeneralShopPurchaseBiz : CatBizBase {
 	public bool CheckRankNeed(Good good) {
 		int userRank = Singleton<CharacterMgr>.Instance.historyhighest.Value;
 		if(good.buyConditionType == ShopCondType.RankNeed) {
-			// A rank of 0 always passes. Otherwise the stored rank must be strictly greater than
+			// A rank of 0 means no rank and never passes. Otherwise the stored rank must be at most
 			// the required value.
-			return (userRank > good.buyConditionValue || userRank == 0);
+			return (userRank != 0 && userRank <= good.buyConditionValue);
 		}
 		return true;
 	}
