@@ -293,17 +293,16 @@ public class GoPlayerChat : InfiniteItem
                     greatThanIndex = tempStr.IndexOf(">");
                     if (greatThanIndex != -1)
                     {
-                        // The next '>' index is taken from i, but the offset is added with
-                        // addStr.Length + 1. The sum lands just past the '>' only when LineIndex
-                        // is 0.
-                        greatThanIndex = greatThanIndex + addStr.Length + 1;
+                        // The next '>' index is taken from i, so i + 1 is added to land just
+                        // past the '>'.
+                        greatThanIndex = greatThanIndex + i + 1;
                         // 字符串是否为表情
                         isFace = IsFaceStr(_content.Substring(lessThanIndex, greatThanIndex - lessThanIndex));
                         if (isFace)
                         {
                             // If the tag is an emoticon it stays whole at the end of this line,
                             // and the next line starts after it.
-                            addStr = _content.Substring(LineIndex, greatThanIndex);
+                            addStr = _content.Substring(LineIndex, greatThanIndex - LineIndex);
                             faceIndex = greatThanIndex;
                         }
                     }
