@@ -130,6 +130,7 @@ public class Go_Chest_UGCChestWin : MonoBehaviour,IPointerClickHandler
         // A null control shows an empty slot with only the title.
         if (ctrl == null)
         {
+            DisposeSubscribe();
             Go_Unlock.SetActive(false);
             Go_Opening.SetActive(false);
             Go_Open.SetActive(false);
