@@ -225,4 +225,13 @@ public class Go_MailAbstract : MonoBehaviour, IPointerClickHandler
         goBGSeen.SetActive(data.IsRead.Value);
     }
 
+    void OnDestroy()
+    {
+        if (getChage != null)
+        {
+            getChage.Dispose();
+            getChage = null;
+        }
+    }
+
 }
