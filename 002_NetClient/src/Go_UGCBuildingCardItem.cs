@@ -85,8 +85,8 @@ public class Go_UGCBuildingCardItem : MonoBehaviour, IPointerClickHandler
     /// <param name="_objs"></param>
     private void RefreshPrompt(params object[] _objs)
     {
-        // Anything that is neither a card nor a global skill is treated as a trap; with no
-        // InitInfo call yet, Iteminfo is null and the trap branch dereferences it.
+        // Only a trap item reaches the trap branch; with no InitInfo call yet, Iteminfo is null
+        // and nothing is refreshed.
         if (Iteminfo is UGCItemCard)
         {
             UGCItemCard item = Iteminfo as UGCItemCard;
@@ -97,7 +97,7 @@ public class Go_UGCBuildingCardItem : MonoBehaviour, IPointerClickHandler
             UGCItemGlobalSkill item = Iteminfo as UGCItemGlobalSkill;
             Img_RedPoint.gameObject.SetActive(item.CanUpgrade() && !IsShow);
         }
-        else
+        else if (Iteminfo is UGCItemTrap)
         {
             UGCItemTrap item = Iteminfo as UGCItemTrap;
             Img_TrapRedPoint.gameObject.SetActive(item.CanUpgrade() && !IsShow);
