@@ -368,7 +368,7 @@ public class GuildCompetitionModel : IPersistent
                                 // shows as "003".
                                 if ( serNumber != -1 && serNumber >= 30004 )
                                 {
-                                        RuServerKey = "ServerTagRUW ";
+                                        RuServerKey = "ServerTagRUW";
                                         serNumber -= 3;
                                         sever = serNumber.ToString();
                                 }
