@@ -139,10 +139,12 @@ public class GuildIconChangeWin : UIBaseWindow, IEscapeClickHandler
             if (_biz is GuildCreateWinBiz)//Create
             {
                 Createbiz = _biz as GuildCreateWinBiz;
+                OperationBiz = null;
             }
             else //OperationBiz
             {
                 OperationBiz = _biz as GuildOperationBiz;
+                Createbiz = null;
             }
             btn.onClick.AddListener(BtnIconSelect_OnClick);
         }
