@@ -106,11 +106,12 @@ public class GuildJobRenameWin : UIBaseWindow, IEscapeClickHandler
 
     private void IpfPresident_OnEndEdit(string _content)
     {
-        // An emptied field is put back to the old rank name and the new name is left as it was, so
+        // An emptied field is put back to the old rank name and the new name is reset to it, so
         // a rank name can never be submitted as empty from here.
         if (string.IsNullOrEmpty(_content))
         {
             ipfPresident.text = biz.PresidentJobNameOld;
+            biz.PresidentJobNameNew = biz.PresidentJobNameOld;
         }
         else
         {
@@ -123,6 +124,7 @@ public class GuildJobRenameWin : UIBaseWindow, IEscapeClickHandler
         if (string.IsNullOrEmpty(_content))
         {
             ipfVicePresident.text = biz.VicePresidentJobNameOld;
+            biz.VicePresidentJobNameNew = biz.VicePresidentJobNameOld;
         }
         else
         {
@@ -135,6 +137,7 @@ public class GuildJobRenameWin : UIBaseWindow, IEscapeClickHandler
         if (string.IsNullOrEmpty(_content))
         {
             ipfElite.text = biz.EliteJobNameOld;
+            biz.EliteJobNameNew = biz.EliteJobNameOld;
         }
         else
         {
@@ -147,6 +150,7 @@ public class GuildJobRenameWin : UIBaseWindow, IEscapeClickHandler
         if (string.IsNullOrEmpty(_content))
         {
             ipfNormal.text = biz.NormalJobNameOld;
+            biz.NormalJobNameNew = biz.NormalJobNameOld;
         }
         else
         {
