@@ -54,7 +54,11 @@ public class GuildMemberInfiniteItem : InfiniteItem
 
     public void Dispose()
     {
-
+        WinMsg.UnregisterMsg(WinMsgType.GuildMemberChange, new BroadcastCallBack(GuildMemberChange));
+        if (biz != null)
+        {
+            biz.MemberInfoRefreshEvent -= OnMemberInfoChange;
+        }
     }
     //公会成员信息更改事件
     private void GuildMemberChange(params object[] _objs)
