@@ -120,8 +120,8 @@ public class GuildSceneWin : UIBaseWindow, IEscapeClickHandler
         subscribe.Add(guildModel.prayExistsBless.Subscribe(x => RefreshGuildPrayRedPoint(x)));
         subscribe.Add(guildModel.prayExistsBlessReward.Subscribe(x => RefreshGuildPrayRedPoint(x)));
         subscribe.Add(m_Biz.GetGuildCompetitionModel().fightStageChage.Subscribe(x => RefreshGuildWarRedPointUpdate(x)));//入侵
-        // This subscription is never added to subscribe, so it is not released with the others.
-        Singleton<CharacterMgr>.Instance.TeamHeadIconId.Subscribe((int x) => OnHeroHeadIconChanged(x));
+        // This subscription is added to subscribe, so it is released with the others.
+        subscribe.Add(Singleton<CharacterMgr>.Instance.TeamHeadIconId.Subscribe((int x) => OnHeroHeadIconChanged(x)));
         OnGuildChestRedpointUpdate();
         mailRedPoint.gameObject.SetActive(Singleton<CharacterMgr>.Instance.newMail > 0);
     }
