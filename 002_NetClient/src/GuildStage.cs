@@ -537,6 +537,7 @@ public class GuildStage : DungeonStage
         playerInfo.SetLeaderHero(instId);
         // Input must be rebound because the old Player object was destroyed.
         InputCtr.MainPlayer = actorInfo.Actor;
+        OrbitFollowCameraCtrl.Instance.SetTraceTarget(actorInfo.Actor.transform);
         Singleton<CharacterMgr>.Instance.ChangeTeamHeadIcon(actorId);
 
         Singleton<UIWindowController>.Instance.CloseWindow("TeamIconChangeWin", true);
@@ -630,6 +631,10 @@ public class GuildStageBuilding
         // Both the prefab and the fallback cube are looked up for a MountPoint child to anchor the
         // name tag, and the cube has no children.
         Transform prevGoPoint = m_Performer.transform.Find("MountPoint");
+        if (prevGoPoint == null)
+        {
+            prevGoPoint = m_Performer.transform;
+        }
         guildBuildingNameCtrl.Init(GameMessage.GetLang(refGuildBuilding.buildName), prevGoPoint.transform, OnClickBuildingEvent);
     }
 
