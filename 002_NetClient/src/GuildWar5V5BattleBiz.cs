@@ -560,40 +560,40 @@ public class GuildWar5V5BattleBiz : CatBizBase {
 			}
 		};
 		// The argument cp is true when the holder differs from the previous one. An update that
-		// repeats the same owner therefore passes false. Unlike the other handlers this one has no
-		// null check, so it throws if no listener is registered.
+		// repeats the same owner therefore passes false. If no listener is registered, the owner
+		// is only stored.
 		_onUpdateOwner += (_ownerGroup)=>{
 			bool cp = !(occupyGroup == _ownerGroup);
 			occupyGroup = _ownerGroup;
-			onUpdateOwner(cp);
+			if(onUpdateOwner != null) onUpdateOwner(cp);
 		};
 		// The arguments are whether the capturing group changed, whether it is the local group,
-		// and the raw progress, for example 3 and 10 meaning three of ten steps. This event also
-		// has no null check.
+		// and the raw progress, for example 3 and 10 meaning three of ten steps. This event is
+		// skipped when no listener is registered.
 		_onSwitchingGroup += (_switchingG, _p, _pMax)=>{
 			bool cp = !(switchingGroup == _switchingG);
 			switchingGroup = _switchingG;
 			switchingStep = _p;
 			switchingStepMax = _pMax;
-			onSwitchingGroup(cp, myGid == switchingGroup, _p, _pMax);
+			if(onSwitchingGroup != null) onSwitchingGroup(cp, myGid == switchingGroup, _p, _pMax);
 		};
-		// This event has no null check.
+		// This event is skipped when no listener is registered.
 		_onOvertime += (_overT, _overTMax)=>{
 			overTime = _overT;
 			overTimeMax = _overTMax;
-			onOverTime(overTime, overTimeMax);
+			if(onOverTime != null) onOverTime(overTime, overTimeMax);
 		};
 		// The message is passed through unchanged. There is no group filter, so kills on both
 		// sides arrive here.
 		_onKillMsg += (_killerIsEnemy, _killerHeroId, _killer, _slain, _killCount)=>{
-			onKillMsg(_killerIsEnemy, _killerHeroId, _killer, _slain, _killCount);
+			if(onKillMsg != null) onKillMsg(_killerIsEnemy, _killerHeroId, _killer, _slain, _killCount);
 		};
 
 		// The flag is set before the listeners run, so IsBegin already reads true inside them.
-		// onBeginFight is never cleared by Clear and has no null check.
+		// onBeginFight is cleared by Clear and is skipped when no listener is registered.
 		_onBeginFight += ()=>{
 			begin = true;
-			onBeginFight();
+			if(onBeginFight != null) onBeginFight();
 		};
 	}
 
@@ -708,7 +708,7 @@ public class GuildWar5V5BattleBiz : CatBizBase {
 
 		// With myGid set to -1, group checks in later events match only a group id of -1. Listener
 		// delegates are nulled below, so any event that still arrives is logged as an error, or
-		// throws in the handlers that have no null check.
+		// skipped in the handlers that do not log.
 		myGid = -1;
 		myTeamScore = 0;
 		enemyTeamScore = 0;
@@ -764,5 +764,6 @@ public class GuildWar5V5BattleBiz : CatBizBase {
 		onSwitchingGroup = null;
 		onOverTime = null;
 		onKillMsg = null;
+		onBeginFight = null;
 	}
 }
