@@ -140,7 +140,7 @@ public class GuildWar5V5FailureWin : UIBaseWindow
     /// </summary>
     private void OnConfirmClick()
     {
-        Singleton<UIWindowController>.Instance.CloseWindow("GuildWar5V5WinWin", true);
+        Singleton<UIWindowController>.Instance.CloseWindow("GuildWar5V5FailureWin", true);
 
         SingletonMonoBehaviour<CatGame>.Instance.EnterGuildStage();
     }
