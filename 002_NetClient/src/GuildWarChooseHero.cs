@@ -222,6 +222,7 @@ public class GuildWarChooseHeroWin : UIBaseWindow {
         // Only panels with a hero are filled; empty slots are hidden so they cannot be clicked.
         if (biz.Hero01InstId != -1)
         {
+            arrHeroPanels[0].SetActivity(true);
             // The panel counts as selected only if the slot holds the last chosen hero and IsBegin
             // is true.
             arrHeroPanels[0].DisplayHeroInfo(biz.Hero01Id, RefLanguage.GetLanguage(RefActor.GetRefData(biz.Hero01Id).Name).Content, 
@@ -239,6 +240,7 @@ public class GuildWarChooseHeroWin : UIBaseWindow {
 
         if (biz.Hero02InstId != -1)
         {
+            arrHeroPanels[1].SetActivity(true);
             arrHeroPanels[1].DisplayHeroInfo(biz.Hero02Id, RefLanguage.GetLanguage(RefActor.GetRefData(biz.Hero02Id).Name).Content,
                 biz.Hero02Power, (biz.LastSelectedHeroInstId == biz.Hero02InstId && biz.IsBegin),
                 () => 
@@ -254,6 +256,7 @@ public class GuildWarChooseHeroWin : UIBaseWindow {
 
         if (biz.Hero03InstId != -1)
         {
+            arrHeroPanels[2].SetActivity(true);
             arrHeroPanels[2].DisplayHeroInfo(biz.Hero03Id, RefLanguage.GetLanguage(RefActor.GetRefData(biz.Hero03Id).Name).Content,
                 biz.Hero03Power, (biz.LastSelectedHeroInstId == biz.Hero03InstId && biz.IsBegin),
                 () => 
