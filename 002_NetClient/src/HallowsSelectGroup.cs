@@ -264,7 +264,7 @@ public class HallowsSelectGroup
                 }
 
                 //检测是否可以突破
-                if (__HeroEquip.CheckPyxCanBreak())
+                if (__HeroEquip.CheckPyxCanBreak() && Singleton<CharacterMgr>.Instance.TeamLevel.Value >= RefFunctionOpen.GetRefData(48).TeamLevelNeed)
                 {
                     Singleton<UIWindowController>.Instance.OpenWindow("SoulCraftBreakWin");
                     Singleton<UIWindowController>.Instance.CloseWindow("HeroEquipToolTipWin", false);
