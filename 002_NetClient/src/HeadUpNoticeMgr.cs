@@ -142,6 +142,9 @@ public class HeadUpNoticeMgr : Singleton<HeadUpNoticeMgr> {
             }
             notice = UI3DWidgetManager.Require<HeadUpNotice>(headUpNoTiceDeBuff_Pool, headUpNoticeDeBuff_Prefab);
         }
+        if (null == notice) {
+            return;
+        }
         Vector3 pos = _actor.MountPoint.transform.position + new Vector3(0, offsetY, 0);
         notice.StartUp(_actor, _content, _isBuff, pos);
     }
