@@ -902,6 +902,11 @@ public class HeroArrayBiz : CatBizBase
         {
             ShowMainPowerUp(mainSlotRecord, mainHeroOldPowerRecord);
         }
+
+        if (upgradeSlotCallBack != null)
+        {
+            upgradeSlotCallBack(_ok);
+        }
     }
 
 
@@ -968,6 +973,11 @@ public class HeroArrayBiz : CatBizBase
         if (_ok)
         {
             ShowMainPowerUp(mainSlotRecord, mainHeroOldPowerRecord);
+        }
+
+        if (changeMainHeroCallBack != null)
+        {
+            changeMainHeroCallBack(_ok);
         }
     }
 
@@ -1049,6 +1059,11 @@ public class HeroArrayBiz : CatBizBase
         if (_ok)
         {
             ShowMainPowerUp(mainSlotRecord, mainHeroOldPowerRecord);
+        }
+
+        if (changeViceHeroCallBack != null)
+        {
+            changeViceHeroCallBack(_ok);
         }
     }
 
@@ -1262,9 +1277,8 @@ public class HeroArrayBiz : CatBizBase
     public void SortCandidates(ref List<int> _candidates)
     {
         // Order: heroes in no formation come first, then heroes that are only support heroes, then
-        // main heroes; within a group, higher fightPower first. The comparer never returns 0, so
-        // it never reports two heroes as equal, and items with equal power may end up in either
-        // order.
+        // main heroes; within a group, higher fightPower first. Heroes with equal power compare
+        // as equal and may end up in either order.
         _candidates.Sort(
             (int a, int b) =>
             {
@@ -1301,9 +1315,13 @@ public class HeroArrayBiz : CatBizBase
                     return -1;
                 }
 
-                // Equal or lower fightPower both land here, so ties sort after each other in
-                // whatever order Sort visits them.
-                return 1;
+                if (aBoHeroInfo.fightPower < bBoHeroInfo.fightPower)
+                {
+                    return 1;
+                }
+
+                // Equal fightPower compares as equal.
+                return 0;
             }
             );
     }
