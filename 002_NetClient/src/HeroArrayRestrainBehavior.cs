@@ -32,10 +32,10 @@ public class HeroArrayRestrainBehavior : MonoBehaviour
         RefHeroArrayResTrain data = RefHeroArrayResTrain.GetRefData(_id);
         ActorPropertyType type = data.attType;
         // Property types ordered after Defense show as a percentage of attValue/100. Example: 1250
-        // becomes "12.50%". Types up to Defense show the type name.
+        // becomes "12.50%". Types up to Defense show attValue as is.
         var isSpecial = type > ActorPropertyType.Defense;
         var value = !isSpecial
-            ? type.ToString()
+            ? data.attValue.ToString()
             : StringUtil.StringBuild(((float)data.attValue * 0.01f).ToString("f2"), "%");
 
         if (title != null)
