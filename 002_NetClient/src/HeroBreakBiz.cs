@@ -73,7 +73,12 @@ public class HeroBreakBiz : CatBizBase
 		_error = 1;
 		int _heroBreakLevel = GetHeroBreakLevel(_heroId);
 		// This looks up the requirements for the next break level, so at max level the row may be
-		// missing. The max-level check comes only after the row has already been used.
+		// missing. The max-level check therefore runs before the row is used.
+		if (_heroBreakLevel >= MaxHeroBreakLevel)
+		{
+			_error = 6;
+			return false;
+		}
 		RefHeroBreachSet _refHeroBreakLevel = RefHeroBreachSet.GetRefData(_heroId, _heroBreakLevel + 1);
 		int _level = HeroModule.BizHero.GetBoHeroData(_heroId).level;
 		int _needLevel = _refHeroBreakLevel.needLv;
@@ -132,9 +137,8 @@ public class HeroBreakBiz : CatBizBase
 		//请求服务器升阶
 		isServerRequsting = true;
 		heroBreakCallBack = _callBack;
-		// The request is sent for HeroId, which is taken from the current hero at construction,
-		// not for the _heroId that was checked above.
-		HeroModule.BizHero.HeroBreak(HeroId, HeroBreakCallBack);
+		// The request is sent for the _heroId that was checked above.
+		HeroModule.BizHero.HeroBreak(_heroId, HeroBreakCallBack);
 		return true;
 	}
 
@@ -204,6 +208,10 @@ public class HeroBreakBiz : CatBizBase
 		else
 		{
 			int _heroBreakLevel = HeroModule.BizHero.GetHeroBreakLevel(_heroId);
+			if (_heroBreakLevel >= RefGeneral.GetIntValue("HeroBreakMaxLevel", 0))
+			{
+				return false;
+			}
 			RefHeroBreachSet _refHeroBreakLevel = RefHeroBreachSet.GetRefData(_heroId, _heroBreakLevel + 1);
 			int _level = HeroModule.BizHero.GetBoHeroData(_heroId).level;
 			int _needLevel = _refHeroBreakLevel.needLv;
