@@ -63,7 +63,7 @@ public class HeroEquipToolTipWin: UIBaseWindow, IEscapeClickHandler
 
 
         var curEquip = Singleton<ItemManager>.Instance.CurShowEquip.Value;
-        var recommendEquip = Singleton<ItemManager>.Instance.GetRecommendEquip((EquipmentType)curEquip.refEquipData.Slot, curEquip);
+        var recommendEquip = curEquip == null ? null : Singleton<ItemManager>.Instance.GetRecommendEquip((EquipmentType)curEquip.refEquipData.Slot, curEquip);
         if(curEquip == null)
         {
             redTag.SetActive(recommendEquip != null);
@@ -137,7 +137,7 @@ public class HeroEquipToolTipWin: UIBaseWindow, IEscapeClickHandler
     void OnCurShowEquipChange(HeroEquip _equip)
     {
         equipInfo.OnShowEquipment(_equip);
-        var recommendEquip = Singleton<ItemManager>.Instance.GetRecommendEquip((EquipmentType)_equip.refEquipData.Slot, _equip);
+        var recommendEquip = _equip == null ? null : Singleton<ItemManager>.Instance.GetRecommendEquip((EquipmentType)_equip.refEquipData.Slot, _equip);
         // The red dot only shows when the recommended item is a different instance from the one
         // displayed.
         if(recommendEquip != null && recommendEquip.InstanceId != _equip.InstanceId)
