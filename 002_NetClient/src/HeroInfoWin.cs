@@ -427,7 +427,8 @@ public class HeroInfoWin : UIBaseWindow, IEscapeClickHandler
             return;
 
         Singleton<UIActorManager>.Instance.Release(showActorId, Showactor);
-        Singleton<SFXPlay>.Instance.Stop(Showactor.gameObject);
+        if (Showactor != null)
+            Singleton<SFXPlay>.Instance.Stop(Showactor.gameObject);
 
         int nextId = 0;
         // Active and inactive heroes are stepped through as separate lists, so moving never
@@ -450,7 +451,8 @@ public class HeroInfoWin : UIBaseWindow, IEscapeClickHandler
         if (!isActorLoadFinished)
             return;
         Singleton<UIActorManager>.Instance.Release(showActorId, Showactor);
-        Singleton<SFXPlay>.Instance.Stop(Showactor.gameObject);
+        if (Showactor != null)
+            Singleton<SFXPlay>.Instance.Stop(Showactor.gameObject);
         StopCoroutine("DoLoadActor");
         RefActor refActor = RefActor.GetRefData(_actorId);
         StartCoroutine("DoLoadActor", refActor);
@@ -464,7 +466,8 @@ public class HeroInfoWin : UIBaseWindow, IEscapeClickHandler
         if (!isActorLoadFinished)
             return;
         Singleton<UIActorManager>.Instance.Release(showActorId, Showactor);
-        Singleton<SFXPlay>.Instance.Stop(Showactor.gameObject);
+        if (Showactor != null)
+            Singleton<SFXPlay>.Instance.Stop(Showactor.gameObject);
 
         int nextId = 0;
         if (BizHero.IsHeroActived(hero.id))
