@@ -691,8 +691,7 @@ public partial class HeroModule
             {
                 case SkillCategory.MobaSkill01:
                     // The request goes only while the current level is at or below _expectLevel.
-                    // With _expectLevel 0 it is sent only if the level is 0 or less, and the
-                    // clamps elsewhere keep levels at 1 or more.
+                    // With _expectLevel 0 it is always sent, to upgrade as far as money allows.
                     canBeSendSkillLevelUpOneKey = (skillTrainData.mobaLevel01 <= _expectLevel);
                     break;
                 case SkillCategory.MobaSkill02:
@@ -708,6 +707,8 @@ public partial class HeroModule
                     canBeSendSkillLevelUpOneKey = (skillTrainData.specialLevel <= _expectLevel);
                     break;
             }
+            if (_expectLevel == 0)
+                canBeSendSkillLevelUpOneKey = true;
             if (canBeSendSkillLevelUpOneKey)
             {
                 heroSkillLevelUpOnekeyCallBack = _callBack;
