@@ -219,10 +219,10 @@ public partial class HeroModule
 			}
 
 			//将符文的栏位数据修正
-			for (int i = 0; i < RuneIds.Count; i++)
+			for (int i = runes.Length; i < RuneIds.Count; i++)
 			{
-				// This clears every rune slot after they were loaded above, so the final rune
-				// state is all zeros whatever the inherit result held.
+				// This clears only the rune slots that the inherit result does not cover, so the
+				// slots loaded above keep their inherited runes.
 				RuneIds[i] = 0;
 			}
 
