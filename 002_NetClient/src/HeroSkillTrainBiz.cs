@@ -1112,7 +1112,7 @@ public class HeroSkillTrainBiz : CatBizBase
                 var buffId2 = skillLevelInfo.TargetBuffs[skillLevelInfo.showBuffParam[1] - 1];
                 var buffInfo2 = RefBuffInfo.GetRefData(buffId2);
                 var time = 1 + (float)(_level - 1) / buffInfo2.timeGrowth[0] * buffInfo2.timeGrowth[1] * 0.0001f;
-                value = buffInfo2.Duration / 1000f;
+                value = buffInfo2.Duration / 1000f * time;
                 break;
             case AttributeType.selfBuffVal:
                 if (skillLevelInfo.CasterBuffs.Count < skillLevelInfo.showBuffParam[0] - 1)
@@ -1359,9 +1359,9 @@ public class HeroSkillTrainBiz : CatBizBase
         result = GameMessage.GetLang(skillLevelInfo.UseList[0].ToString());
         if (skillLevelInfo.UseList.Count > 1)
         {
-            for (int i = 0; i < skillLevelInfo.UseList.Count; i++)
+            for (int i = 1; i < skillLevelInfo.UseList.Count; i++)
             {
-                string.Join(" ", result, GameMessage.GetLang(skillLevelInfo.UseList[i].ToString()));
+                result = string.Join(" ", result, GameMessage.GetLang(skillLevelInfo.UseList[i].ToString()));
             }
         }
 
@@ -1528,10 +1528,9 @@ public class HeroSkillTrainBiz : CatBizBase
         }
         else
         {
-            // The restore is written for the current ActorId, not skillUpActorRef. If the current
-            // hero changes while a request is pending, the saved levels go to whichever hero is
-            // current when the reply arrives.
-            var heroSkillRef = HeroModule.BizHero.GetHeroSkillTrainData(ActorId);
+            // The restore is written for skillUpActorRef, the hero the request was made for, even
+            // if the current hero changes while a request is pending.
+            var heroSkillRef = HeroModule.BizHero.GetHeroSkillTrainData(skillUpActorRef);
             RefSkillLevel refSkillData = null;
             // fakeSkillUpIdList and fakeSkillUpLevelList are filled together by StartFakeSkillUp
             // and share indexes. Only StartFakeSkillUp clears them, so an old snapshot is restored
@@ -1561,7 +1560,23 @@ public class HeroSkillTrainBiz : CatBizBase
                         break;
                 }
             }
-            HeroModule.BizHero.SetSkillTrainData(ActorId, heroSkillRef);
+            HeroModule.BizHero.SetSkillTrainData(skillUpActorRef, heroSkillRef);
+            for (int i = 0; i < fakeSkillUpCostIdRecorder.Count; i++)
+            {
+                var costItem = RefUniformItem.GetRefdata(fakeSkillUpCostIdRecorder[i]);
+                switch (costItem.ItemType)
+                {
+                    case ItemType.Gold:
+                        Singleton<CurrencyMgr>.Instance.GoldCount.Value = fakeSkillUpCostNumRecorder[i];
+                        break;
+                    case ItemType.Diamond:
+                        Singleton<CurrencyMgr>.Instance.DiamondCount.Value = fakeSkillUpCostNumRecorder[i];
+                        break;
+                    default:
+                        Singleton<ItemManager>.Instance.SetOneItem(fakeSkillUpCostIdRecorder[i], fakeSkillUpCostNumRecorder[i]);
+                        break;
+                }
+            }
 
             if (skillUpgradeCallBack != null)
             {
