@@ -187,14 +187,21 @@ public class Img_HeroIconControl : MonoBehaviour
             // movement.
             speed = Mathf.Clamp(m_newExpProportion - m_curExpProportion, 0f, m_newExpProportion - m_curExpProportion);
             sldExp.value = m_curExpProportion;
+            countTime = 0f;
             GameTimer.Instance.UpdateCallBack.Add(ChangeScb_EXP);
         }
     }
 
     public void UnInit()
     {
+        GameTimer.Instance.UpdateCallBack.Del(ChangeScb_EXP);
         imgLevelUp.SetActive(false);
         heroPortrait.SetContent(0, 0, 0, 0);
+    }
+
+    private void OnDestroy()
+    {
+        GameTimer.Instance.UpdateCallBack.Del(ChangeScb_EXP);
     }
 
     /// <summary>
