@@ -41,8 +41,7 @@ public class ItemDropEftController : MonoBehaviour
             return;
         }
         var endpos = hero.Position  + new Vector3(0, hero.GetHeight() * 0.5f, 0);
-        var direction = (endpos - transform.position).normalized;
-        transform.position += direction * __speed * Time.deltaTime;
+        transform.position = Vector3.MoveTowards(transform.position, endpos, __speed * Time.deltaTime);
         // Speed grows by a fixed step each frame, not per second, so acceleration depends on frame
         // rate.
         __speed += __aspeed;
