@@ -608,7 +608,7 @@ public class ItemManager : Singleton<ItemManager>
 			if (i != 0)
 			{
 				num2 += RefEquUp.GetEquUpInfo(CurShowEquip.Value.Item.UniformRefdata.Quality, i).UpgradeCostGold;
-				if (Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Gold) >= _costGlod)
+				if (Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Gold) >= num2)
 				{
 					num++;
 					continue;
