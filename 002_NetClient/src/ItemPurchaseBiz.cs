@@ -101,6 +101,7 @@ public class ItemPurchaseBiz : CatBizBase
         }
         mBuyNum.Value = 1;
         setValueWithNum();
+        CalcValue();
     }
 
     /// <summary>
