@@ -84,15 +84,20 @@ public class ItemRecoverTipsWin : UIBaseWindow
         // Places the panel's centre half its width to the right of the pointer, so its left edge
         // sits at the touch point.
         Vector3 pos = new Vector3(mItemRecoverBiz.mPointerEventData.position.x + rect.rect.width / 2, mItemRecoverBiz.mPointerEventData.position.y, 0);
-        // Keeps the panel inside the canvas vertically by snapping to the top or bottom half
-        // height; the point is a screen position compared with canvas sizes.
-        if (pos.y + rect.rect.height / 2 > canvasRect.rect.height / 2)
+        // Keeps the panel inside the canvas vertically by clamping its edges to the top or bottom
+        // of the canvas; the point is measured in the canvas's local space.
+        Vector2 localPos;
+        if (RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasRect, pos, mItemRecoverBiz.mPointerEventData.pressEventCamera, out localPos))
         {
-            pos.y = canvasRect.rect.height / 2;
-        }
-        else if (pos.y - rect.rect.height / 2 < -canvasRect.rect.height / 2)
-        {
-            pos.y = -canvasRect.rect.height / 2;
+            if (localPos.y + rect.rect.height / 2 > canvasRect.rect.yMax)
+            {
+                localPos.y = canvasRect.rect.yMax - rect.rect.height / 2;
+            }
+            else if (localPos.y - rect.rect.height / 2 < canvasRect.rect.yMin)
+            {
+                localPos.y = canvasRect.rect.yMin + rect.rect.height / 2;
+            }
+            pos.y = RectTransformUtility.WorldToScreenPoint(mItemRecoverBiz.mPointerEventData.pressEventCamera, canvasRect.TransformPoint(localPos)).y;
         }
         var worldPos = transform.position;
         // Converts the screen point through the press camera; if the conversion fails the panel

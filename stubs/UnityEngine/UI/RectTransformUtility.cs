@@ -40,6 +40,12 @@ namespace UnityEngine
             return false;
         }
 
+        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint)
+        {
+            if (cam != null) return cam.WorldToScreenPoint(worldPoint);
+            return new Vector2(worldPoint.x, worldPoint.y);
+        }
+
         public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
         {
             Vector2 localPoint;
