@@ -31,25 +31,26 @@ public class ItemRedeemBiz : CatBizBase
         {
             for (int i = 0; i < costId.Length; i++)
             {
-                // A bad entry is skipped in one list only, so the two lists can drift out of index
+                // A bad entry is skipped in both lists together, so the two lists keep index
                 // alignment.
                 var tmp = 0;
-                if (int.TryParse(costId[i], out tmp))
-                {
-                    costItemId.Add(tmp);
-                }
-                else
+                var tmpNum = 0;
+                bool idOk = int.TryParse(costId[i], out tmp);
+                if (!idOk)
                 {
                     CatDebugger.LogError($"_costItemId 第{i}个不能被 TryParse");
                 }
 
-                if (int.TryParse(costNum[i], out tmp))
-                {
-                    costItemNum.Add(tmp);
-                }
-                else
+                bool numOk = int.TryParse(costNum[i], out tmpNum);
+                if (!numOk)
                 {
                     CatDebugger.LogError($"_costItemNum 第{i}个不能被 TryParse");
+                }
+
+                if (idOk && numOk)
+                {
+                    costItemId.Add(tmp);
+                    costItemNum.Add(tmpNum);
                 }
             }
 
