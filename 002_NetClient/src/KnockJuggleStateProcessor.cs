@@ -58,7 +58,6 @@ public class KnockJuggleStateProcessor : AttackedDealProcessorBase
 			} 
 		}
 		if (!IsGround ()) {
-			totalStaggerDuration += UnityEngine.Time.deltaTime;
 			// While the stagger window lasts the actor hangs in the air; once it ends, gravity
 			// takes over.
 			if (staggerDuration > 0.0f && staggerDuration >= totalStaggerDuration) {
