@@ -12,6 +12,7 @@ public class LifeRecoverController  {
 	public bool isCastOver;
 	RefUGCGlobalSkill __ref_data;
 	GameObject __last_effect;
+	GameObject __skill_circle;
 	List<int> __already_effect_list = new List<int>();
 
 	public void Initialize(Vector3 _cast_pos, RefUGCGlobalSkill _refData)
@@ -30,8 +31,8 @@ public class LifeRecoverController  {
 		{
 		case 0:
 			Singleton<SFXPlay>.Instance.PlayInPos(__attack_pos, __ref_data.FlareEffect, 1f);
-			GameObject skillCircle = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Actor(9000, false)) as GameObject;
-			skillCircle.SetActive(true);
+			__skill_circle = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Actor(9000, false)) as GameObject;
+			__skill_circle.SetActive(true);
 			__time_escape = Time.time;
 			__phase = 1;
 			break;
@@ -81,6 +82,11 @@ public class LifeRecoverController  {
 			isCastOver = true;
 			__phase = 4;
 			Singleton<SFXPlay>.Instance.StopSfx(__last_effect);
+			if(__skill_circle != null)
+			{
+				UnityEngine.Object.Destroy(__skill_circle);
+				__skill_circle = null;
+			}
 			Singleton<UGCGlobalSkillMgr>.Instance.isCasting = false;
 			break;
 		}
