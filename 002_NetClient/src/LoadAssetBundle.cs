@@ -146,7 +146,7 @@ public class LoadAssetBundle : Singleton<LoadAssetBundle>
         List<string> needOtherLoadAssetBundle = null;
         // An asset missing from the table gets an empty list, so nothing loads and the result is
         // whatever the cache already holds.
-        if (loadSomeABDic.ContainsKey(assetName))
+        if (loadSomeABDic != null && loadSomeABDic.ContainsKey(assetName))
         {
             needOtherLoadAssetBundle = loadSomeABDic[assetName];
         }
