@@ -134,10 +134,9 @@ public class LoadingWin:UIBaseWindow
         RefActor refActor = RefActor.GetRefData(heroId);
         RefheroIntro refheroIntro = RefheroIntro.GetRefData(heroId);
 
-        // The title text receives the hero name and the name text receives the title key, as the
-        // fields stand.
-        txtTile.text = GameMessage.GetLang(refActor.Name);
-        txtName.text = GameMessage.GetLang(refActor.TitleKey);
+        // The name text receives the hero name and the title text receives the title key.
+        txtName.text = GameMessage.GetLang(refActor.Name);
+        txtTile.text = GameMessage.GetLang(refActor.TitleKey);
 
         // Per-attribute maximums, read in the same order as HeroAttribute; both need at least four
         // entries.
