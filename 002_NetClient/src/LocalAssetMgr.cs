@@ -1957,8 +1957,8 @@ public class LocalAssetMgr : Singleton<LocalAssetMgr>
             }
         }
 
-        // Always returns a new instance of the cached prefab.
-        return MonoBehaviour.Instantiate(go) as GameObject;
+        // Returns a new instance of the cached prefab, or null when it is not found.
+        return go != null ? MonoBehaviour.Instantiate(go) as GameObject : null;
     }
     public bool PreLoadBreakable(string _name)
     {
@@ -1993,7 +1993,7 @@ public class LocalAssetMgr : Singleton<LocalAssetMgr>
             // create-and-destroy below.
             needDestroy = true;
         }
-        if (needDestroy)
+        if (needDestroy && go != null)
         {
             GameObject cloneObject = MonoBehaviour.Instantiate(go) as GameObject;
             if (cloneObject != null)
