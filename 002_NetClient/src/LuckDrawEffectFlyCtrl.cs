@@ -58,7 +58,7 @@ public class LuckDrawEffectFlyCtrl : MonoBehaviour
                         {
                             this.stage = LuckDrawEffectFlyCtrl.Stage.StageEnd;
                         }
-                        var target_position = UI3DWidgetManager.UguiToWorld(CameraManager.MainCityCamera, this.endPos, 0f);
+                        var target_position = this.endPos;
                         float lerp_factor = Mathf.Clamp01(this.timer / this.Duration);
                         this.transform.position = Vector3.Lerp(this.startPos, target_position, lerp_factor);
                     }
