@@ -105,9 +105,11 @@ public class LuckDrawHeroShowProcessor : SingletonMonoBehaviour<LuckDrawHeroShow
         // Input stays off for this configured delay, so the reveal animation cannot be cut short.
         yield return new WaitForSeconds(RefGeneral.GetFloatValue("LuckDrawHeroShowEnsureDelay"));
         
-        // Assumes DrawHeroBasicInfo obtained an actor; when Request returned null, this line
-        // throws.
-        curShowActor.Controller.enabled = true;
+        // DrawHeroBasicInfo may not have obtained an actor when Request returned null.
+        if (null != curShowActor)
+        {
+            curShowActor.Controller.enabled = true;
+        }
         txtEnsureTips.gameObject.SetActive(true);
 
         // The raycaster is enabled only now, so the close button cannot be clicked during the
