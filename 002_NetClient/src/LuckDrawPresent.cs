@@ -31,10 +31,12 @@ public class LuckDrawPresent : LuckDrawState
         if (summon_l != null)
         {
             summon_l.setParameterValue("quit", 0f);
+            summon_l.start();
         }
         if (summon_r != null)
         {
             summon_r.setParameterValue("quit", 0f);
+            summon_r.start();
         }
 
         skip = false;
