@@ -339,13 +339,13 @@ public class LuckDrawStateMachine : FSMBase
 	{
 		Tick();
 
-		// Fade-in keeps running after Weather_keep_duration elapses, so from then on both fades
-		// lerp every frame, fade-in first and fade-out second.
+		// Fade-in stops once Weather_keep_duration elapses, and fade-out takes over from then on.
 		if(__weatherFadeIn && !__over)
 		{
 			DoWeatherFadeIn(Time.deltaTime);
 			if(Time.time - __weatherFadeInTime >= __luckDrawEnvData.Weather_keep_duration)
 			{
+				__weatherFadeIn = false;
 				__weatherFadeOut = true;
 			}
 		}
