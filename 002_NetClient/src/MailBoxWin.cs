@@ -316,12 +316,16 @@ public class MailBoxWin : UIBaseWindow, IEscapeClickHandler
         string[] detailArr = _data.Content.Split(',');
         int contentType = 1;
         // Content is handled the same way, but type 0 goes through MailMessageReader. A numeric
-        // type other than 0 leaves txtMailDetails unchanged from the previous mail.
+        // type other than 0 shows the text as is.
         if (int.TryParse(detailArr[0], out contentType) && detailArr.Length >= 2)
         {
             if (contentType == 0)
             {
                 txtMailDetails.text = MailMessageReader(detailArr);
+            }
+            else
+            {
+                txtMailDetails.text = detailArr[1];
             }
            
         }
