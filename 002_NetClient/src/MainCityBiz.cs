@@ -280,9 +280,11 @@ public class MainCityBiz
 			break;
 		
 		}
-		// For an id with no case, bBase stays null and null is added to the list, which
-		// CreatBuildingEvent then receives.
-		AddBuildingBase(bBase);
+		// For an id with no case, bBase stays null and nothing is added to the list.
+		if(bBase != null)
+		{
+			AddBuildingBase(bBase);
+		}
 	}
 
 	/// <summary>
