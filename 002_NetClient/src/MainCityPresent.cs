@@ -335,7 +335,10 @@ public class MainCityPresent
             DestroyBuilding(bData);
             CreatBuilding(biz.GetBuildingBiz((BuildingType)buildingType));
             BuildingController go = GetBuilding((BuildingType)buildingType);
-            go.PlayUnLockSuccessEffect();
+            if (go != null)
+            {
+                go.PlayUnLockSuccessEffect();
+            }
         }
     }
 
