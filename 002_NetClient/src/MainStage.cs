@@ -308,7 +308,7 @@ public class MainStage : Stage
         BuildingSuspendedTipMgr.DestroyAllBubble();
         //生命周期由MonoBehaviour来控制 仅仅卸载的时候 FMOD.Studio.EventInstance 才被回收
 
-        ambSoundEvent.start();
+        ambSoundEvent.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
         ambSoundEvent.release();
 
         // __redHeroPointBiz is created only in DoOnSceneLoadEnd.
