@@ -651,6 +651,7 @@ public class MainWin : UIBaseWindow
         // Sets which controls are visible for the area the stage is in now, after HideWinElement
         // hid them all.
         SwitchWinElement(MainStageAreaConverter.CurrentMainStageArea);
+        MainStageAreaConverter.AreaConverterEvent += SwitchWinElement;
 
         InitQuestGuide();
 
@@ -720,9 +721,6 @@ public class MainWin : UIBaseWindow
         bossInvadePanel.SetActive(true);
 
         guildModel.cultivateModel.GuildRedpointUpdateEvent += RefreshGuildRedPoint;
-
-        HeroArrayModel heroModel = Singleton<PersistentMgr>.Instance.GetInterface<HeroArrayModel>();
-        heroModel.redpointChangeEvent -= RefreshMenuRedPoint;
 
         // Add onEvent
         WinMsg.RegisterMsg(WinMsgType.ReceiveShowChat, ShowChatInfo);
@@ -825,6 +823,9 @@ public class MainWin : UIBaseWindow
         mainStage.QMsgProcessor.QuestGuideRefreshEvent -= OnQuestGuideRefresh;
 
         guildModel.cultivateModel.GuildRedpointUpdateEvent -= RefreshGuildRedPoint;
+
+        HeroArrayModel heroModel = Singleton<PersistentMgr>.Instance.GetInterface<HeroArrayModel>();
+        heroModel.redpointChangeEvent -= RefreshMenuRedPoint;
 
         bossInvadePanel.Dispose();
 
