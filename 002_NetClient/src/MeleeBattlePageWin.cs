@@ -153,6 +153,9 @@ using UnityEngine.Events;
         protected override void OnPreClose()
         {
             base.OnPreClose();
+            m_Btn_Back.onClick.RemoveListener(OnReturnBtnClicked);
+            m_Btn_DuelistStart.onClick.RemoveListener(OnDuelistStartBtnClicked);
+            m_Btn_TangledWarfareStart.onClick.RemoveListener(OnTangledWarfareStartBtnClicked);
             
         }
 
