@@ -70,7 +70,7 @@ public class MeleeBattleSettlementWin : UIBaseWindow, IEscapeClickHandler
         m_Biz = windowBiz as MeleeBattleSettlementWinBiz;
         for (int i = 0; i < 5; i++)
         {
-            if (i < m_Biz.Players.Count)
+            if (m_Biz.Players != null && i < m_Biz.Players.Count)
             {
                 battleRankItems[i].parent.gameObject.SetActive(true);
                 battleRankItems[i].Init(m_Biz.Players[i]._name, m_Biz.Players[i]._num_kills, (int)m_Biz.Players[i]._sg_id,
