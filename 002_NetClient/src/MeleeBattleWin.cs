@@ -174,7 +174,7 @@ public class MeleeBattleWin : UIBaseWindow
         m_KillTip.Init(m_Biz.MyPlayerId == killerPlayerId, name1, name2, ()=> { });
         m_KillTip.transform.SetParent(m_Tf_killInfo);
         //挪到中间
-        Vector3 pos = m_Tf_killInfo.position;
+        Vector3 pos = Vector3.zero;
         // This is half the height difference between the container and the tip, used to centre the
         // tip vertically. For example, a container 200 high and a tip 60 high give a shift of 70.
         float height = (m_Tf_killInfo.sizeDelta.y - (m_KillTip.transform as RectTransform).sizeDelta.y) * .5f;
