@@ -119,7 +119,7 @@ public class MobAI : ControledActorAI {
             branchCheckEnemy.SetAction (seqSearchEnemy, false);
 
             branchAlive.SetAction (branchCheckEnemy);
-            AiCtrl.SetAction (branchAlive, false);
+            AiCtrl.SetAction (branchAlive);
         }
     }
 
