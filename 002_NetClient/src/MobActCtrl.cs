@@ -96,11 +96,11 @@ public class MobActCtrl :  ActorActionCtrl {
     public override void Update() {
         base.Update();
 
-        // A pending warning is cancelled only when the actor can no longer cast, for example while
-        // under a control effect.
-        if( warnningWait || actor == null || actor.ActorData == null || actor.ActorData.IsDead() )
+        // A pending warning is cancelled when the actor is missing, dead or can no longer cast, for
+        // example while under a control effect.
+        if( warnningWait )
         {
-            if(!actor.UnderControlMgr.CanCastSkill)
+            if(actor == null || actor.ActorData == null || actor.ActorData.IsDead() || !actor.UnderControlMgr.CanCastSkill)
             {
                 if (warnningEffectGo) {
                     Singleton<SFXPlay>.Instance.StopSfx (warnningEffectGo);
