@@ -426,6 +426,7 @@ public class MultipleBar : MonoBehaviour
                 // Increase: the back layer is emptied and raised to the top, then becomes the new
                 // top bar and fills from 0. It is reactivated when going from one bar to two.
                 this.imageBack.fillAmount = 0f;
+                this.imageFore.fillAmount = 1f;
                 this.imageTransition.fillAmount = 0f;
                 this.imageTransition.transform.SetAsLastSibling();
                 this.imageBack.transform.SetAsLastSibling();
