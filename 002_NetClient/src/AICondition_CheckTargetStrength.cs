@@ -65,7 +65,7 @@ public class AICondition_CheckTargetStrength : AIConditionNode
         }
 
         // Without IsRange only the current target is tested; with it, any enemy within range
-        // matching a listed type passes, and the target is never changed.
+        // matching a listed type passes and, with IsChangeTarget, becomes the target.
         if (!IsRange)
         {
             Actor target = ActorObj.TargetActor;
@@ -98,6 +98,10 @@ public class AICondition_CheckTargetStrength : AIConditionNode
                 // the centre distance.
                 if (Act_AlertRange >= dis && ActorTypeList.Contains(enemyActorList[i].ActorType))
                 {
+                    if (IsChangeTarget)
+                    {
+                        ActorObj.TargetActor = enemyActorList[i].Actor;
+                    }
                     return true;
                 }
             }
