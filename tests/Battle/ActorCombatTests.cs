@@ -164,5 +164,45 @@ namespace Tests.Battle
                 DebugAsset.Use_localMobAssets = DebugAsset.Use_localRefdataAssets = DebugAsset.Use_localUIAssets = DebugAsset.Use_localLevelAssets = false;
             }
         }
+
+        // A lone enemy in alert range is the weakest one there: the condition takes it as the
+        // target.
+        [Fact]
+        public void TheAiTargetsTheOnlyEnemyInRange()
+        {
+            ActorInfo self = AddMob("self", Vector3.zero, 100, 1);
+            ActorInfo enemy = AddMob("enemy", new Vector3(3, 0, 0), 50, 2);
+
+            Assert.True(new AICondition_CheckEnenyHpMin(10f).CheckCondition(self.Actor));
+            Assert.Same(enemy.Actor, self.Actor.TargetActor);
+        }
+
+        // A "break if true" sequence stops at its first action that succeeds and succeeds itself.
+        [Fact]
+        public void ABreakIfTrueSequenceSucceedsWithItsFirstAction()
+        {
+            ActorInfo self = AddMob("self", Vector3.zero, 100, 1);
+            AIAction_Idle first = new AIAction_Idle("first");
+            AIAction_Idle second = new AIAction_Idle("second");
+            AIAction_SequenceNode ai = AIAction_SequenceNode.Create("mob", EAIActionSequenceType.BREAK_IF_TRUE, first, second);
+
+            Assert.True(ai.ExecuteAction(self));
+            Assert.Same(first, self.Actor.AI.CurActionNode);
+        }
+
+        // In an arena fight, a mob whose target has died and that sees no other enemy in range
+        // drops the dead target.
+        [Fact]
+        public void TheSearchDropsADeadTargetWithNoEnemyLeft()
+        {
+            Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.AsyncBattle;
+            ActorInfo self = AddMob("self", Vector3.zero, 100, 1);
+            ActorInfo enemy = AddMob("enemy", new Vector3(3, 0, 0), 50, 2);
+            self.Actor.TargetActor = enemy.Actor;
+            enemy.Properties.Hp.Value = 0;
+
+            Assert.False(new AIAction_SearchOneEnemyByDistance(10f).ExecuteAction(self));
+            Assert.Null(self.Actor.TargetActor);
+        }
     }
 }
