@@ -249,5 +249,21 @@ namespace Tests.Hero
             Assert.Equal(7001, result.refundList.Single().ItemId);
             Assert.Equal(70, Singleton<CurrencyMgr>.Instance.DiamondCount.Value);
         }
+
+        // Job 2, runes: the hero window's data (BizHero.GetBoHero) made after a rune is inlaid
+        // shows that rune in its slot, not an empty one.
+        [Fact]
+        public void TheHeroWindowsDataShowsTheInlaidRune()
+        {
+            session.EnterWithNewRole("runeview", "Runeview");
+            HeroModule.BizHero.SetCurrentHero(111);
+            HeroModule.BizHero.HeroUpgradeRank();
+            HeroSession.Pump(() => Hero111.rankLevel == 1);
+            HeroModule.BizHero.HeroRuneInlay(0);
+            HeroSession.Pump(() => Runes[0] == 7001);
+
+            HeroModule.BoHero hero = HeroModule.BizHero.GetBoHero(111, false);
+            Assert.Equal(7001, hero.runes[0]);
+        }
     }
 }
