@@ -32,9 +32,9 @@ public class BulletNormal : BulletObject
 		if (__is_curve_move)
 		{
 			__move_time += _delta;
-			// Curve value is a lateral speed, scaled by speed and frame time. With time scale 2
-			// and 0.5 s flown, the curve is sampled at 1.
-			float num = __hit_data.animationCure.Evaluate(base.__time_scale * __move_time) * base.__z_axis_speed * _delta;
+			// Curve value is a lateral offset, scaled by speed, so it does not depend on frame
+			// time. With time scale 2 and 0.5 s flown, the curve is sampled at 1.
+			float num = __hit_data.animationCure.Evaluate(base.__time_scale * __move_time) * base.__z_axis_speed;
 			// Base path advances as if straight, so the lateral offset never feeds back into
 			// forward motion.
 			__temp_move_position += base.__z_axis_speed * base.__move_direction * _delta;
