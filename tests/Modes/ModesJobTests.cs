@@ -311,5 +311,52 @@ namespace Tests.Modes
                 }
             }
         }
+
+        // The leader of a boss challenge room sets ready: the server takes it and the caller is
+        // told so.
+        [Fact]
+        public void BossChallengeSetReadyAnswersItsCaller()
+        {
+            using (ModesSession session = new ModesSession(data))
+            {
+                BossChallengeModel boss = Model<BossChallengeModel>();
+                bool done = false;
+                boss.RequestQueryBossChallengeInfo(ok => done = ok);
+                ModesSession.Pump(() => done);
+                done = false;
+                boss.RequestCreateRoom(1, 1, 1, ok => done = ok);
+                ModesSession.Pump(() => done);
+
+                done = false;
+                boss.RequestSetReady(true, ok => done = ok);
+                ModesSession.Pump(() => done);
+            }
+        }
+
+        // A room offers reward 1; the leader turns rewarding off in the settings and saves: the
+        // room's reward becomes none.
+        [Fact]
+        public void BossChallengeRewardTurnedOffIsSentAsNone()
+        {
+            using (ModesSession session = new ModesSession(data))
+            {
+                BossChallengeModel boss = Model<BossChallengeModel>();
+                bool done = false;
+                boss.RequestQueryBossChallengeInfo(ok => done = ok);
+                ModesSession.Pump(() => done);
+                done = false;
+                boss.RequestCreateRoom(1, 1, 1, ok => done = ok);
+                ModesSession.Pump(() => done);
+                done = false;
+                boss.RequestSetReward(1, ok => done = ok);
+                ModesSession.Pump(() => done);
+                Assert.Equal(1, boss.challengingRewardId);
+
+                BossChallengeSettingBiz biz = new BossChallengeSettingBiz();
+                biz.rewardAble = false;
+                biz.RequestSetReward();
+                ModesSession.Pump(() => boss.challengingRewardId == 0);
+            }
+        }
     }
 }
