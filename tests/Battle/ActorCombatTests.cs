@@ -204,5 +204,32 @@ namespace Tests.Battle
             Assert.False(new AIAction_SearchOneEnemyByDistance(10f).ExecuteAction(self));
             Assert.Null(self.Actor.TargetActor);
         }
+
+        // A bullet with no hit limit (maxHitCount 0), of a skill and a phase of the shipped data,
+        // strikes the enemy it sits on and flies on: the hit does not end it.
+        [Fact]
+        public void ABulletWithNoHitLimitFliesOnAfterItsFirstHit()
+        {
+            DebugAsset.Use_localLevelAssets = true;
+            try
+            {
+                DungeonStage.stageData = Row(new StageData());
+                UnityEngine.Engine.PrefabListFile = System.IO.Path.Combine(AppContext.BaseDirectory, "prefabs.txt");
+                UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Map("TeamComboArea"));
+                ActorInfo attacker = AddMob("attacker", Vector3.zero, 100, 1);
+                AddMob("target", new Vector3(2, 0, 0), 80, 2);
+                HitData hitData = new HitData { effectTargetType = HitEffectTargetType.All, maxHitCount = 0, Radius = 1f, Duration = 10f, SkillPhaseId = 100001 };
+                BulletNormal bullet = new BulletNormal();
+                bullet.Initialize(attacker.Actor, 11000, ScriptableObject.CreateInstance<HitEvent>(), hitData, 0, 0, new Vector3(2, 0, 0), Vector3.forward, null, Quaternion.identity);
+
+                bullet.Update(0.1f);
+                Assert.False(bullet.IsNeedDestory);
+            }
+            finally
+            {
+                UnityEngine.Engine.PrefabListFile = null;
+                DebugAsset.Use_localLevelAssets = false;
+            }
+        }
     }
 }
