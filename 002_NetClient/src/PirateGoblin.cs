@@ -324,11 +324,12 @@ public class PirateGoblin : Mob
         DeadBubble();
 
         // deadAnimDuration is in milliseconds, so 800 waits 0.8 seconds.
-        float count = ActorData.Refdata.deadAnimDuration / 1000f;
+        float count = ActorData != null ? ActorData.Refdata.deadAnimDuration / 1000f : 0f;
         //等待死亡动画时间
         yield return new WaitForSeconds(count);
 
-        SwitchMatByType(ActorMatType.Dead, ActorData.Refdata);
+        if (ActorData != null)
+            SwitchMatByType(ActorMatType.Dead, ActorData.Refdata);
 
         float delayHeight = GroundHeight;
         DeadGroundHeight = true;
@@ -366,7 +367,7 @@ public class PirateGoblin : Mob
             }
 
             //如果已被复活，则取消死亡的表演
-            if (ActorData.Properties.Hp.Value > 0)
+            if (ActorData != null && ActorData.Properties.Hp.Value > 0)
             {
                 yield break;
             }
