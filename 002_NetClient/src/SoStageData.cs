@@ -55,7 +55,7 @@ public class SoStageData : ScriptableObject{
         playerRotation = _data.stageData.playerRotation;
         levelInfo = _data.stageData.levelInfo;
         completeType = _data.stageData.completeType;
-        wayPoints.AddRange(wayPoints);
+        wayPoints.AddRange(_data.stageData.wayPoints);
         arguments = _data.stageData.arguments;
         EnvironmentAreaName = _data.stageData.EnvironmentAreaName;
         DefaultSpaceTimeType = _data.stageData.DefaultSpaceTimeType;
