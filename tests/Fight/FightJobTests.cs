@@ -510,5 +510,22 @@ namespace Tests.Fight
                 EndFight();
             }
         }
+
+        // A skill button whose cooldown is stopped (as the fight window does for a ready skill,
+        // RefreshSkillCD) takes taps again: it is no longer counting down and is interactable.
+        [Fact]
+        public void AStoppedCooldownLeavesTheSkillButtonTappable()
+        {
+            InWorldBossFight(other =>
+            {
+                WorldBossBattleWin window = Singleton<UIWindowController>.Instance.GetWindow<WorldBossBattleWin>("WorldBossBattleWin");
+                CooldownButton button = window.transform.Find("Go_HeroSkill").GetComponent<HeroSkillControl>().btnSkill01;
+                button.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                Pump(() => button.IsInCoolDown && !button.interactable);
+                button.StopCoolDown();
+                Assert.False(button.IsInCoolDown);
+                Assert.True(button.interactable);
+            });
+        }
     }
 }
