@@ -678,9 +678,9 @@ public class NewUGCTrapShootLaser : NewUGCTrap {
         base.ProcessUpdate();
         CalculateTargets();
 
-        // The beam fires only when at least maxHitTargetNum targets are in range. Otherwise the
-        // effects are hidden and the locked target is cleared.
-        if(__range_actor.Count == 0 || __range_actor.Count < __hit_data.maxHitTargetNum) {
+        // The beam fires whenever a target is in range. Otherwise the effects are hidden and the
+        // locked target is cleared.
+        if(__range_actor.Count == 0) {
             this.DisableAttackEffect();
             return;
         }
