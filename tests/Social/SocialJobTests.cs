@@ -237,5 +237,25 @@ namespace Tests.Social
                 Assert.Equal(3u, s.ServerRole("Anna").OnlineRewards);
             }
         }
+
+        // Blocking a player before the blacklist was ever asked for: the block is confirmed, and the
+        // blacklist asked for afterwards holds him.
+        [Fact]
+        public void BlockBeforeTheBlacklistIsAskedIsConfirmedAndListed()
+        {
+            using (SocialSession s = new SocialSession(data))
+            {
+                FriendModel friends = Singleton<PersistentMgr>.Instance.GetInterface<FriendModel>();
+                bool? blocked = null;
+                friends.AddToBlackList((int)s.BobId, ok => blocked = ok);
+                SocialSession.Pump(() => blocked != null);
+                Assert.True(blocked);
+
+                bool? listed = null;
+                friends.QueryBlackList(ok => listed = ok);
+                SocialSession.Pump(() => listed != null);
+                Assert.Contains((int)s.BobId, friends.BlackListIDList);
+            }
+        }
     }
 }

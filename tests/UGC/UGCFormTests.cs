@@ -115,5 +115,15 @@ namespace Tests.UGC
             Assert.Equal(5, form.mServerMapUnitDataList[1].mZ);
             Assert.Equal(36, form.mServerMapUnitDataList[1].mId);
         }
+
+        // A defence code cut off after its map id: the parse error is logged and the map id kept.
+        [Fact]
+        public void DefenderCodeWithoutCardsKeepsTheMapId()
+        {
+            DefenderForm form = new DefenderForm("1.4");
+
+            Assert.Equal(4, form.mMapId);
+            Assert.Empty(form.mServerMapUnitDataList);
+        }
     }
 }
