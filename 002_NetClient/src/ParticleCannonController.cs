@@ -15,6 +15,7 @@ public class ParticleCannonController  {
 	int __phase;
 	float __time_escape;
 	List<NewUGCBuilding> __attack_building = new List<NewUGCBuilding> ();
+	GameObject __skill_circle;
 
 	public void Initialize(Vector3 _cast_pos, RefUGCGlobalSkill _refData)
 	{
@@ -34,8 +35,8 @@ public class ParticleCannonController  {
 		{
 		case 0:
 			Singleton<SFXPlay>.Instance.PlayInPos(__attack_pos, __ref_data.FlareEffect, 1f);
-			GameObject skillCircle = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Actor(9000, false)) as GameObject;
-			skillCircle.SetActive(true);
+			__skill_circle = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Actor(9000, false)) as GameObject;
+			__skill_circle.SetActive(true);
 			__time_escape = Time.time;
 			__phase = 1;
 			break;
@@ -115,6 +116,7 @@ public class ParticleCannonController  {
 				for (int i = 0 ; i< __warnning_effect.Count ; i++) {
 					Singleton<SFXPlay>.Instance.StopSfx (__warnning_effect[i]);
 				}
+				UnityEngine.Object.Destroy(__skill_circle);
 				for (int i = 0 ; i< __attack_building.Count ; i++) {
 					Singleton<SFXPlay>.Instance.PlayInPos (__attack_building[i].Position,__ref_data.HitEffectName, 1f);
 					__attack_building [i].Hurt (__ref_data.Damage);
