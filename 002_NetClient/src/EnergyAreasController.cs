@@ -17,6 +17,7 @@ public class EnergyAreasController
     public bool isCastOver;
     private RefUGCGlobalSkill __ref_data;
     private GameObject __last_effect;
+    private GameObject __skill_circle;
     /// <summary>
     /// Holds instance ids already buffed. An actor that enters the area gets the buffs once, even
     /// if it leaves and comes back.
@@ -44,8 +45,8 @@ public class EnergyAreasController
             case 0:
                 {
                     Singleton<SFXPlay>.Instance.PlayInPos(__attack_pos, __ref_data.FlareEffect, 1);
-                    GameObject eff = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Actor(9000, false)) as GameObject;
-                    eff.SetActive(true);
+                    __skill_circle = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Actor(9000, false)) as GameObject;
+                    __skill_circle.SetActive(true);
                     __time_escape = Time.time;
                     __phase = 1;
                 }
@@ -99,6 +100,7 @@ public class EnergyAreasController
                     isCastOver = true;
                     __phase = 4;
                     Singleton<SFXPlay>.Instance.StopSfx(__last_effect);
+                    UnityEngine.Object.Destroy(__skill_circle);
                     Singleton<UGCGlobalSkillMgr>.Instance.isCasting = false;
                 }
                 break;
