@@ -19,6 +19,7 @@ public class ElectromagneticAreasController
     private RefUGCGlobalSkill __ref_data;
     private GameObject __warnning_effect;
     private float __scale;
+    private GameObject __skill_circle;
 
     public ElectromagneticAreasController()
     {
@@ -44,8 +45,8 @@ public class ElectromagneticAreasController
             case 0:
                 {
                     Singleton<SFXPlay>.Instance.PlayInPos(__attack_pos, __ref_data.FlareEffect, 1);
-                    GameObject eff = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Actor(9000, false)) as GameObject;
-                    eff.SetActive(true);
+                    __skill_circle = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Actor(9000, false)) as GameObject;
+                    __skill_circle.SetActive(true);
 
                     __warnning_effect = Singleton<SFXPlay>.Instance.PlayInPos(__attack_pos, __skill_scale_effect_name, __scale);
                     __time_escape = Time.time;
@@ -64,6 +65,7 @@ public class ElectromagneticAreasController
                 if (Time.time - __time_escape > __ref_data.WaitForAttack)
                 {
                     Singleton<SFXPlay>.Instance.StopSfx(__warnning_effect);
+                    UnityEngine.Object.Destroy(__skill_circle);
                     float dis = 0.0f;
 
                     NewUGCDungeonStage stage = Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage() as NewUGCDungeonStage;
