@@ -234,11 +234,11 @@ using System.Collections.Generic;
                         nextIndex = subTemp2.IndexOf(">");
                         if (nextIndex != -1)
                         {
-                            nextIndex = nextIndex + temp2.Length + 1;
+                            nextIndex = nextIndex + i + 1;
                             haveFace = IsFaceStr(_content.Substring(startIndex, nextIndex - startIndex));
                             if (haveFace)
                             {
-                                temp2 = _content.Substring(LineIndex, nextIndex);
+                                temp2 = _content.Substring(LineIndex, nextIndex - LineIndex);
                                 anotherLineindex = nextIndex;
                             }
                         }
