@@ -133,12 +133,12 @@ using System.Collections.Generic;
                         if (nextIndex != -1)
                         {
                             // Turns the offset of ">" in the rest of the text into an end index
-                            // counted from LineIndex, one past the ">".
-                            nextIndex = nextIndex + temp2.Length + 1;
+                            // counted from the start of the text, one past the ">".
+                            nextIndex = nextIndex + i + 1;
                             haveFace = IsFaceStr(_content.Substring(startIndex, nextIndex - startIndex));
                             if (haveFace)
                             {
-                                temp2 = _content.Substring(LineIndex, nextIndex);
+                                temp2 = _content.Substring(LineIndex, nextIndex - LineIndex);
                                 anotherLineindex = nextIndex;
                             }
                         }
