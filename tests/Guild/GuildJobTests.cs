@@ -225,5 +225,39 @@ namespace Tests.Guild
             GuildWorld.Pump(() => items.GetItemNum(3003) == potions + 2 && items.GetItemNum(3004) == pouches + 1);
             Assert.Equal(new[] { 3003, 3004 }, Guild.GuildBlessAwardItemBatch._item_set.Select(i => (int)i._item_id));
         }
+
+        // The rank rename window: a rank name typed and then cleared shows the old name again, and
+        // the old name is what a confirm would send, for each of the four ranks.
+        [Fact]
+        public void ARankNameTypedThenClearedIsTheOldNameAgain()
+        {
+            Found("namer", "Owls");
+            Assert.True(GuildWorld.Ask(Guild.RequestQueryGuildInfo));
+            UnityEngine.Engine.AddPrefabRule("Win_*=*Win");
+            DebugAsset.Use_localUIAssets = true;
+            Singleton<UIWindowController>.Instance.Init();
+            try
+            {
+                GuildJobRenameBiz biz = new GuildJobRenameBiz();
+                Singleton<UIWindowController>.Instance.OpenWindow("GuildJobRenameWin", biz);
+                Assert.True(Singleton<UIWindowController>.Instance.IsWindowOpened("GuildJobRenameWin"));
+                UnityEngine.GameObject win = Singleton<UIWindowController>.Instance.GetWindowGameObject("GuildJobRenameWin");
+                for (int i = 1; i <= 4; i++)
+                {
+                    UnityEngine.UI.InputField field = win.transform.Find("Go_GuildJobRename/Go_JobRename/Go_Job_0" + i + "/Ipf_Account").GetComponent<UnityEngine.UI.InputField>();
+                    field.onEndEdit.Invoke("Captain");
+                    field.onEndEdit.Invoke(string.Empty);
+                }
+                Assert.Equal(biz.PresidentJobNameOld, biz.PresidentJobNameNew);
+                Assert.Equal(biz.VicePresidentJobNameOld, biz.VicePresidentJobNameNew);
+                Assert.Equal(biz.EliteJobNameOld, biz.EliteJobNameNew);
+                Assert.Equal(biz.NormalJobNameOld, biz.NormalJobNameNew);
+            }
+            finally
+            {
+                DebugAsset.Use_localUIAssets = false;
+                Singleton<UIWindowController>.Instance.ClearAll();
+            }
+        }
     }
 }

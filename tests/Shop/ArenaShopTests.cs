@@ -45,5 +45,21 @@ namespace Tests.Shop
             Assert.True(biz.CheckBonusGoodHasBuy(bought));
             Assert.False(biz.CheckBonusGoodHasBuy(rankGood));
         }
+
+        // The general shop's purchase check reads a rank need the same way: best ranks 1 to 10
+        // may buy a good needing 10, no rank or rank 11 may not.
+        [Fact]
+        public void GeneralShopPurchaseRankNeedIsForRanksUpToTheRequiredOne()
+        {
+            Good rankGood = MakeGood(GoodBuyLimit.ArenaResetable, 5, 0, ShopCondType.RankNeed, 10);
+            GeneralShopPurchaseBiz biz = new GeneralShopPurchaseBiz(rankGood, ShopType.MysteryShop);
+
+            Singleton<CharacterMgr>.Instance.historyhighest.Value = 0;
+            Assert.False(biz.CheckRankNeed(rankGood));
+            Singleton<CharacterMgr>.Instance.historyhighest.Value = 3;
+            Assert.True(biz.CheckRankNeed(rankGood));
+            Singleton<CharacterMgr>.Instance.historyhighest.Value = 11;
+            Assert.False(biz.CheckRankNeed(rankGood));
+        }
     }
 }
