@@ -116,5 +116,27 @@ namespace Tests.Hero
             Assert.False(ten.Value);
             Assert.Equal(1000, Diamonds);
         }
+
+        // Job 5, the vice slot's own button (HeroArrayViceHeroBehavior): at team level 25, with hero
+        // 111 array 1's main hero, hero 120 goes into the first vice slot through HeroArrayBiz, and
+        // the answer reaches the button's callback, which redraws the slot.
+        [Fact]
+        public void TheViceSlotHearsTheAnswerToItsChange()
+        {
+            session.Settings.StartLevel = 25;
+            session.Settings.StartHeroes = "120";
+            session.StartServer();
+            session.EnterWithNewRole("vicer", "Vicer");
+            HeroArrayModel model = Singleton<PersistentMgr>.Instance.GetInterface<HeroArrayModel>();
+            bool? main = null, vice = null;
+            model.RequestChangeMainHero(1, 111, ok => main = ok);
+            HeroSession.Pump(() => main.HasValue);
+
+            HeroArrayBiz biz = new HeroArrayBiz();
+            biz.RequestChangeViceHero(1, 1, 120, ok => vice = ok);
+            HeroSession.Pump(() => vice.HasValue);
+            Assert.True(vice);
+            biz.Clear();
+        }
     }
 }

@@ -215,5 +215,32 @@ namespace Tests.Hero
             Assert.Equal(120, character.TeamHeadIconId.Value);
             Assert.Equal("Warden", character.TeamName.Value);
         }
+
+        // Job 2, the skill window refused: a held step raises hero 111's first moba skill to 2 and
+        // takes its 100 gold off the shown balance, but the server refuses the request at its end
+        // (skill level 2 needs hero level 2; the hero is at 1). The step is given back to hero 111,
+        // though the window has moved on to hero 120 meanwhile, and so is the shown gold.
+        [Fact]
+        public void ARefusedSkillRequestGivesTheHeldStepBack()
+        {
+            session.EnterWithNewRole("refused", "Refused");
+            HeroModule.BizHero.SetCurrentHero(120);
+            HeroModule.BizHero.HeroActive();
+            HeroSession.Pump(() => HeroModule.BizHero.IsHeroActived(120));
+            HeroModule.BizHero.SetCurrentHero(111);
+            HeroSkillTrainBiz biz = new HeroSkillTrainBiz();
+
+            bool? ok = null;
+            biz.StartFakeSkillUp(new System.Collections.Generic.List<int> { 11101 });
+            biz.FakeHeroSkillUp(11101, (done, actor, skills) => { });
+            Assert.Equal(900, Singleton<CurrencyMgr>.Instance.GoldCount.Value);
+            biz.RequestSkillUpgradeOnekey(11101, biz.QuerySkillLevel(11101), (done, actor, skills) => ok = done);
+            HeroModule.BizHero.SetCurrentHero(120);
+            HeroSession.Pump(() => ok.HasValue);
+            Assert.False(ok);
+            Assert.Equal(1, HeroModule.BizHero.GetHeroSkillTrainData(111).mobaLevel01);
+            Assert.Equal(1000, Singleton<CurrencyMgr>.Instance.GoldCount.Value);
+            biz.Dispose();
+        }
     }
 }
