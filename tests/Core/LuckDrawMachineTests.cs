@@ -49,5 +49,33 @@ namespace Tests.Core
             Assert.False(draw.LuckDrawStarted);
             Assert.True(homeCamera.enabled);
         }
+
+        // A gold draw brightens the scene for the weather's keep time; after it the brightness
+        // fades back to the scene's own while the presentation still runs.
+        [Fact]
+        public void TheSceneBrightnessFadesBackAfterTheWeatherKeepTime()
+        {
+            UnityEngine.Engine.Reset();
+            Place<HomeCameraMgr>("HomeCameraMgr");
+            Place<UIRootThreeD>("UIRootThreeD");
+            CityWeatherManager weather = Place<CityWeatherManager>("CityWeatherManager");
+            LuckDrawStateMachine draw = Place<LuckDrawStateMachine>("LuckDrawStateMachine");
+            draw.Test = true;
+            draw.__luckDrawEnvData.One_EnvironmentDuration = 60f;
+            draw.__luckDrawEnvData.Weather_keep_duration = 1f;
+            float own = weather.TotalBrightness;
+            draw.__luckDrawEnvData.Gold_totalBrightness = own + 1f;
+            draw.__luckDrawEnvData.Gold_lightBloom = weather.LightBloom;
+            draw.GoldRender.GetComponent<MaterialController>().Material2 = new Material((Shader)null);
+
+            UnityEngine.Engine.Tick();
+            draw.BeginLuckDraw(LuckDrawType.gold, true);
+            for (int i = 0; i < 30; i++) UnityEngine.Engine.Tick();
+            Assert.True(weather.TotalBrightness > own + 0.3f);
+            for (int i = 0; i < 600; i++) UnityEngine.Engine.Tick();
+
+            Assert.Equal("环境表现", draw.stateMachine.CurrentStates[0].name);
+            Assert.Equal(own, weather.TotalBrightness, 2);
+        }
     }
 }
