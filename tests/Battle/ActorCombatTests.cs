@@ -231,5 +231,19 @@ namespace Tests.Battle
                 DebugAsset.Use_localLevelAssets = false;
             }
         }
+
+        // A common mob's AI (MobAI) runs while the stage's boss lives: with no boss down it finds
+        // the enemy in its range and takes it as its target.
+        [Fact]
+        public void AMobsAiFindsAnEnemyWhileTheBossLives()
+        {
+            ActorInfo self = AddMob("self", Vector3.zero, 100, 1);
+            ActorInfo enemy = AddMob("enemy", new Vector3(3, 0, 0), 50, 2);
+            MobAI ai = self.Actor.gameObject.AddComponent<MobAI>();
+            ai.InitAICtrl();
+
+            ai.AiCtrl.ExecuteAction(self);
+            Assert.Same(enemy.Actor, self.Actor.TargetActor);
+        }
     }
 }
