@@ -233,10 +233,12 @@ namespace Tests.Battle
         }
 
         // A common mob's AI (MobAI) runs while the stage's boss lives: with no boss down it finds
-        // the enemy in its range and takes it as its target.
+        // the nearest enemy (an async battle's mobs search the whole map) and takes it as its
+        // target.
         [Fact]
         public void AMobsAiFindsAnEnemyWhileTheBossLives()
         {
+            Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.AsyncBattle;
             ActorInfo self = AddMob("self", Vector3.zero, 100, 1);
             ActorInfo enemy = AddMob("enemy", new Vector3(3, 0, 0), 50, 2);
             MobAI ai = self.Actor.gameObject.AddComponent<MobAI>();
