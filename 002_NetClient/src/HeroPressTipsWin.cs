@@ -40,7 +40,7 @@ public class HeroPressTipsWin : UIBaseWindow
     {
         int _heroId = biz.heroId;
         RefActor refActor = RefActor.GetRefData(_heroId);
-        string heroName = GameMessage.GetLang(refActor.TitleKey);
+        string heroName = GameMessage.GetLang(refActor.Name);
         // Unactivated heroes show a bare portrait with rank, level and star all 0 and a quality-0
         // name colour.
         if (biz.heroData.actived)
