@@ -164,5 +164,88 @@ namespace Tests.Battle
                 DebugAsset.Use_localMobAssets = DebugAsset.Use_localRefdataAssets = DebugAsset.Use_localUIAssets = DebugAsset.Use_localLevelAssets = false;
             }
         }
+
+        // A lone enemy in alert range is the weakest one there: the condition takes it as the
+        // target.
+        [Fact]
+        public void TheAiTargetsTheOnlyEnemyInRange()
+        {
+            ActorInfo self = AddMob("self", Vector3.zero, 100, 1);
+            ActorInfo enemy = AddMob("enemy", new Vector3(3, 0, 0), 50, 2);
+
+            Assert.True(new AICondition_CheckEnenyHpMin(10f).CheckCondition(self.Actor));
+            Assert.Same(enemy.Actor, self.Actor.TargetActor);
+        }
+
+        // A "break if true" sequence stops at its first action that succeeds and succeeds itself.
+        [Fact]
+        public void ABreakIfTrueSequenceSucceedsWithItsFirstAction()
+        {
+            ActorInfo self = AddMob("self", Vector3.zero, 100, 1);
+            AIAction_Idle first = new AIAction_Idle("first");
+            AIAction_Idle second = new AIAction_Idle("second");
+            AIAction_SequenceNode ai = AIAction_SequenceNode.Create("mob", EAIActionSequenceType.BREAK_IF_TRUE, first, second);
+
+            Assert.True(ai.ExecuteAction(self));
+            Assert.Same(first, self.Actor.AI.CurActionNode);
+        }
+
+        // In an arena fight, a mob whose target has died and that sees no other enemy in range
+        // drops the dead target.
+        [Fact]
+        public void TheSearchDropsADeadTargetWithNoEnemyLeft()
+        {
+            Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.AsyncBattle;
+            ActorInfo self = AddMob("self", Vector3.zero, 100, 1);
+            ActorInfo enemy = AddMob("enemy", new Vector3(3, 0, 0), 50, 2);
+            self.Actor.TargetActor = enemy.Actor;
+            enemy.Properties.Hp.Value = 0;
+
+            Assert.False(new AIAction_SearchOneEnemyByDistance(10f).ExecuteAction(self));
+            Assert.Null(self.Actor.TargetActor);
+        }
+
+        // A bullet with no hit limit (maxHitCount 0), of a skill and a phase of the shipped data,
+        // strikes the enemy it sits on and flies on: the hit does not end it.
+        [Fact]
+        public void ABulletWithNoHitLimitFliesOnAfterItsFirstHit()
+        {
+            DebugAsset.Use_localLevelAssets = true;
+            try
+            {
+                DungeonStage.stageData = Row(new StageData());
+                UnityEngine.Engine.PrefabListFile = System.IO.Path.Combine(AppContext.BaseDirectory, "prefabs.txt");
+                UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Map("TeamComboArea"));
+                ActorInfo attacker = AddMob("attacker", Vector3.zero, 100, 1);
+                AddMob("target", new Vector3(2, 0, 0), 80, 2);
+                HitData hitData = new HitData { effectTargetType = HitEffectTargetType.All, maxHitCount = 0, Radius = 1f, Duration = 10f, SkillPhaseId = 100001 };
+                BulletNormal bullet = new BulletNormal();
+                bullet.Initialize(attacker.Actor, 11000, ScriptableObject.CreateInstance<HitEvent>(), hitData, 0, 0, new Vector3(2, 0, 0), Vector3.forward, null, Quaternion.identity);
+
+                bullet.Update(0.1f);
+                Assert.False(bullet.IsNeedDestory);
+            }
+            finally
+            {
+                UnityEngine.Engine.PrefabListFile = null;
+                DebugAsset.Use_localLevelAssets = false;
+            }
+        }
+
+        // A common mob's AI (MobAI) runs while the stage's boss lives: with no boss down it finds
+        // the nearest enemy (an async battle's mobs search the whole map) and takes it as its
+        // target.
+        [Fact]
+        public void AMobsAiFindsAnEnemyWhileTheBossLives()
+        {
+            Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.AsyncBattle;
+            ActorInfo self = AddMob("self", Vector3.zero, 100, 1);
+            ActorInfo enemy = AddMob("enemy", new Vector3(3, 0, 0), 50, 2);
+            MobAI ai = self.Actor.gameObject.AddComponent<MobAI>();
+            ai.InitAICtrl();
+
+            ai.AiCtrl.ExecuteAction(self);
+            Assert.Same(enemy.Actor, self.Actor.TargetActor);
+        }
     }
 }
