@@ -736,8 +736,8 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
                 // always null and _mvpPos is always 0 here.
                 DuelistBattleBiz _biz = new DuelistBattleBiz(
                     this.i_dungeonFinTickCount,
-                    _myNpi.Score.Value, _myNpi.Name,
-                    _enemyNpi.Score.Value, _enemyNpi.Name,
+                    _myNpi != null ? _myNpi.Score.Value : 0, _myNpi != null ? _myNpi.Name : null,
+                    _enemyNpi != null ? _enemyNpi.Score.Value : 0, _enemyNpi != null ? _enemyNpi.Name : null,
                     _myHero01, _deadHero01,
                     _myHero02, _deadHero02,
                     _myHero03, _deadHero03,
