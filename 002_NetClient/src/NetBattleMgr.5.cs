@@ -239,9 +239,9 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
   {
     //SOS1 离开副本后隐藏虚拟摇杆（在虚拟摇杆显示开关先关闭的情况下）
     var virtualJoystickNGUI = CameraManager.UGUICamera.transform.Find("CatJoyStick");
-    // Find returns null when no "CatJoyStick" child exists, and GetComponent would then throw;
-    // only a missing component is handled.
-    var virtualJoystick = virtualJoystickNGUI.GetComponent<CNJoystick>();
+    // Find returns null when no "CatJoyStick" child exists; both a missing child and a missing
+    // component are handled.
+    var virtualJoystick = virtualJoystickNGUI != null ? virtualJoystickNGUI.GetComponent<CNJoystick>() : null;
     if (virtualJoystick != null)
     {
       virtualJoystick.Disable();
