@@ -440,9 +440,12 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
                 {
                     // 英雄死亡状态下，初始化英雄HP,SuperArmor的方式，最大值为指定值，当前值为0
                     NetHeroBaseData nhbd = new NetHeroBaseData(pi._player_id, pi._hero_inst_id, pi._hero_id, pi._camp, 1, (uint)0, (uint)0, false, 1, 1, 1, 0);
-                    // Dictionary.Add throws if this instance id is already stored. A repeated full
-                    // player list for the same dead hero would fail here.
-                    d_otherDeadHerosOnField.Add(nhbd.HeroInstId, nhbd);
+                    // An entry already stored for this instance id is kept, so a repeated full
+                    // player list for the same dead hero is accepted.
+                    if (!d_otherDeadHerosOnField.ContainsKey(nhbd.HeroInstId))
+                    {
+                        d_otherDeadHerosOnField.Add(nhbd.HeroInstId, nhbd);
+                    }
                 }
                 else
                 {
@@ -478,8 +481,12 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
         {
             if (!d_allAliveHerosOnField.ContainsKey(protoBody._hero_inst_id))
             {
-                NetHeroBaseData nhbd = new NetHeroBaseData(protoBody._player_id, protoBody._hero_inst_id, protoBody._hero_id, protoBody._camp, 1, (uint)0, (uint)0, false, 1, 1, 1, 0);
-                d_otherDeadHerosOnField.Add(nhbd.HeroInstId, nhbd);
+                NetHeroBaseData nhbd;
+                if (!d_otherDeadHerosOnField.TryGetValue(protoBody._hero_inst_id, out nhbd))
+                {
+                    nhbd = new NetHeroBaseData(protoBody._player_id, protoBody._hero_inst_id, protoBody._hero_id, protoBody._camp, 1, (uint)0, (uint)0, false, 1, 1, 1, 0);
+                    d_otherDeadHerosOnField.Add(nhbd.HeroInstId, nhbd);
+                }
                 
 
                 if (OnPlayerOnLineAction != null)
@@ -818,7 +825,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
         }
         if (OnAddPlayer != null)
         {
-            OnAddPlayer(playerInfo, localHero.ActorInfo.Actor);
+            OnAddPlayer(playerInfo, localHero != null ? localHero.ActorInfo.Actor : null);
         }
     }
 
