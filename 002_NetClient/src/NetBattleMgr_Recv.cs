@@ -137,14 +137,14 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
         {
             _actorInfo.Actor.InitActorLayer(Layer.MobLayer, Layer.PlayerLayer);
             if (_actorInfo.Actor.DeformationActor != null) {
-                _actorInfo.Actor.InitActorLayer(Layer.MobLayer, Layer.PlayerLayer);
+                _actorInfo.Actor.DeformationActor.InitActorLayer(Layer.MobLayer, Layer.PlayerLayer);
             }
         }
         else
         {
             _actorInfo.Actor.InitActorLayer(Layer.PlayerLayer, Layer.MobLayer);
             if (_actorInfo.Actor.DeformationActor != null) {
-                _actorInfo.Actor.InitActorLayer(Layer.PlayerLayer, Layer.MobLayer);
+                _actorInfo.Actor.DeformationActor.InitActorLayer(Layer.PlayerLayer, Layer.MobLayer);
             }
         }
 
