@@ -118,6 +118,12 @@ public class NetBattleTeamControl : MonoBehaviour
         // Clears old subscriptions before new ones are added. Without this, a second Init would
         // leave the previous actors still updating these widgets.
         DisposeHeroSubscribe();
+        btnHero01.onClick.RemoveListener(BtnHero01_OnClick);
+        btnHero01.onClick.AddListener(BtnHero01_OnClick);
+        btnHero02.onClick.RemoveListener(BtnHero02_OnClick);
+        btnHero02.onClick.AddListener(BtnHero02_OnClick);
+        btnHero03.onClick.RemoveListener(BtnHero03_OnClick);
+        btnHero03.onClick.AddListener(BtnHero03_OnClick);
         if (hero01 != null)
         {
             imgHero01.SetIcon(hero01.ActorData.Refdata.HeadIcon);
@@ -127,8 +133,8 @@ public class NetBattleTeamControl : MonoBehaviour
             heroAliveSubscribe01.Add(hero01.ActorData.IsAlive.Subscribe(x => OnHeroOnFieldDead(1, x)));
             heroAliveSubscribe01.Add(hero01.ActorData.Properties.Hp.Subscribe(x => OnHeroOnFieldHpChange(1, x)));
 
-            // Removing first keeps exactly one listener when Init runs more than once. The
-            // listener is only added for slots that start with a live actor.
+            // Removing first keeps exactly one listener when Init runs more than once. Every
+            // slot already gets its listener above, whether it starts live or not.
             btnHero01.onClick.RemoveListener(BtnHero01_OnClick);
             btnHero01.onClick.AddListener(BtnHero01_OnClick);
 
