@@ -670,7 +670,7 @@ public class NetBehaviorObj
                             _changeHitRes._dead_flag = _hitRes._dead_flag;
                             this.l_fsHitResults.Add(_changeHitRes);
                         }
-                        NetBattleMgr.Instance.DealHitRess(_skillId, this.n_netHero.InstId, _hitId, this.l_fsHitResults);
+                        NetBattleMgr.Instance.DealHitRess(_skillId, this.n_netHero.InstId, _hitDataIdx, this.l_fsHitResults);
                         this.l_fsHitResults.Clear();
                     }
                 });
@@ -1050,7 +1050,10 @@ public class NetBehaviorObj
             }
             this.n_castSkillCmd.IsSkillMoveAlong = true;
             this.n_castSkillCmd.MoveAlongTime = this.LocalTimeMs;
+            this.n_castSkillCmd.PosV2s.Clear();
             this.n_castSkillCmd.PosV2s.AddRange(_posV2s);
+            this.n_castSkillCmd.SegIdx = 0;
+            this.n_castSkillCmd.IsReach = false;
             this.n_castSkillCmd.StopR = _stopR;
             this.n_castSkillCmd.Speed = _speed;
             this.n_castSkillCmd.LastUpdateTime = this.LocalTimeMs;
@@ -1948,7 +1951,7 @@ public class NetBehaviorObj
     {
         get
         {
-            if (!this.SkillWithTarget)
+            if (!this.SkillWithTarget || this.n_castSkillCmd.TargetActor == null)
             {
                 return 0;
             }
