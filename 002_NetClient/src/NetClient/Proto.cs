@@ -55,10 +55,8 @@ namespace NetClient
         /// </summary>
         protected static uint CreateSid()
         {
-            Interlocked.Increment(ref l_globalSid);
-            // This reads the shared field again after incrementing. If another thread increments
-            // in between, two callers may get the same value.
-            return (uint)l_globalSid;
+            // Use the value returned by the atomic increment so each caller gets its own number.
+            return (uint)Interlocked.Increment(ref l_globalSid);
         }
 
         /// <summary>
