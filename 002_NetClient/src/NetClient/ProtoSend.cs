@@ -70,7 +70,7 @@ namespace NetClient
             List<byte> byteHeaderList = new List<byte>(16);
 
             // プロトコルボディサイズ
-            int nBodySize = (ProtoBody != null) ? p_protoBody.Size : a_protoBodyBuff.Length;
+            int nBodySize = (ProtoBody != null) ? p_protoBody.Size : (a_protoBodyBuff != null ? a_protoBodyBuff.Length : 0);
             // A size of 0 writes no size bytes and leaves the top two bits 0.
             if (nBodySize > 0)
             {
@@ -228,7 +228,7 @@ namespace NetClient
                 p_protoBody.Pack(bs);
                 Array.Copy(bs.Buffer, 0, writeBuff, 2 + byteHeaderList.Count, nBodySize);
             }
-            else
+            else if (a_protoBodyBuff != null)
             {
                 Array.Copy(a_protoBodyBuff, 0, writeBuff, 2 + byteHeaderList.Count, nBodySize);
             }
