@@ -86,9 +86,9 @@ namespace NetClient {
                     // SocketException, which the catch below reports as a connect event.
                     IPHostEntry hostEntry = Dns.GetHostEntry(_ip);
                     IPAddress[] addresses = hostEntry.AddressList;
-                    // Takes the last resolved address; an empty list would throw
-                    // IndexOutOfRangeException, which the catch does not handle.
-                    ipAddr = addresses[addresses.Length - 1];
+                    // Takes the last resolved address of the socket's family, else the last one; an
+                    // empty list would throw IndexOutOfRangeException, which the catch does not handle.
+                    ipAddr = Array.FindLast(addresses, a => a.AddressFamily == addressFamily) ?? addresses[addresses.Length - 1];
                 }
 
                 addr_hostEndPoint = new IPEndPoint(ipAddr, _port);
@@ -224,6 +224,10 @@ namespace NetClient {
         /// next.
         /// </summary>
         private void PostReceive() {
+            Socket socket = s_clientSocket;
+            if (!enable || socket == null) {
+                return;
+            }
             //分配这个异步接收相关联的内存缓冲区
             if (!b_bufferMgr.SetBuffer(s_recvAsyncEventArgs)) {
                 //如果内存缓冲区不够,则抛出错误信息并断开客户端连接
@@ -237,10 +241,16 @@ namespace NetClient {
                 return;
             }
 
-            bool status = s_clientSocket.ReceiveAsync(s_recvAsyncEventArgs);
+            bool status;
+            try {
+                status = socket.ReceiveAsync(s_recvAsyncEventArgs);
+            } catch (ObjectDisposedException) {
+                b_bufferMgr.FreeBuffer(s_recvAsyncEventArgs);
+                return;
+            }
             //如果同步完成，则直接调用IO_Completed处理
             if (!status) {
-                IO_Completed(s_clientSocket, s_recvAsyncEventArgs);
+                IO_Completed(socket, s_recvAsyncEventArgs);
             }
         }
 
