@@ -278,13 +278,13 @@ public class WWWDownloadUtilty : MonoBehaviour
             yield return null;
             _timer += Time.deltaTime;
 
-            // Timeouts are active only when positive; AddDownload passes -1. After the limit, the
-            // request is still not abandoned until progress goes above 10%. It checks in 5-second
-            // steps and only then reports TimeOut.
+            // Timeouts are active only when positive; AddDownload passes -1. After the limit, a
+            // request at or below 10% progress gets one more 5-second wait at low priority, and
+            // then TimeOut is reported.
             if (_info.timeout > 0 && _timer >= _info.timeout)
             {
                 www.threadPriority = ThreadPriority.Low;
-                while (www.progress <= 0.1f)
+                if (www.progress <= 0.1f)
                 {
                     yield return new WaitForSeconds(5f);
                 }
