@@ -209,6 +209,7 @@ public class NetHero
         if (b_isSummon)//设置英雄为召唤物
         {
             SummonShow();
+            CoDelegator.Coroutine(CO_CheckAlive());
         }
 
         b_isSplit = _isSplit;
@@ -224,8 +225,8 @@ public class NetHero
             {
                 (a_actor as CombinedActor).AssembleActor.gameObject.SetActive(true);
             }
-            // The lifetime watcher is started only for clones. Summons get no watcher here, so
-            // CheckSummonAlive runs only for a summon whose Init also ran the split branch.
+            // The lifetime watcher for clones is started here; summons start theirs in the
+            // summon branch above.
             CoDelegator.Coroutine(CO_CheckAlive());
         }
 
@@ -1439,9 +1440,9 @@ public class NetHero
                     {
                         continue;
                     }
-                    // The hit result is applied to the caster's NetHero, not to the target found
-                    // above, so each result reaches the shield holder.
-                    DealShieldExplosionHitRes(_netHero, _item);
+                    // The hit result is applied to the target found above, with the caster's
+                    // NetHero passed for the caster death check.
+                    _targetNetHero.DealShieldExplosionHitRes(_netHero, _item);
                 }
             }
         });
