@@ -33,7 +33,7 @@ public class NetKnockDownStateProcessor : AttackedDealProcessorBase
 
         // Movement and the hand-off only run while the knock-down clip is the current base-layer
         // state.
-        if (ActorCache.AnimatorStateInfo_BaseLayer.IsTag(ActorCache.AttackedBack_StateName))
+        if (ActorCache.AnimatorStateInfo_BaseLayer.IsTag(Actor.KnockDownTag))
         {
             //如果Knockdown的部分播放结束，进入lie状态或者起身
             if (ActorCache.AnimatorStateInfo_BaseLayer.normalizedTime > 0.99f)
