@@ -64,7 +64,7 @@ public class NetLieStateProcessor : AttackedDealProcessorBase
         {
             // Anywhere outside LieHurt2, once the lie time drops below the threshold, a living
             // actor stands up with the rest of the control time and this frame stops.
-            if (f_lieDuration >= 0.00001f)  //Lie_1
+            if (f_lieDuration < 0.00001f)  //Lie_1
             {
                 // An actor with no data counts as alive here.
                 if (ActorCache.ActorData == null || !ActorCache.ActorData.IsDead())
@@ -95,7 +95,7 @@ public class NetLieStateProcessor : AttackedDealProcessorBase
         }
 
         // 计算击飞位移
-        if (f_horizontalMoveDuration < 0.00001f)
+        if (f_totalHorizotalMoveDuration < f_horizontalMoveDuration)
         {
             ProcessKnockBack(f_totalHorizotalMoveDuration, f_horizontalMoveDuration, f_horizontalMoveDir);
             f_totalHorizotalMoveDuration += Time.deltaTime;
