@@ -61,8 +61,8 @@ public class NetSkillMovementState : AnimatorState, ICatGameInputHandler, IAnima
         float radius = actorCache.GetRadius();
         int steps = (int)(offset / radius + 1);
         
-        for( int i = 1; i < steps; i++ ) {
-            Vector3 stagePos = actorCache.Position + v_direction * i * radius;
+        for( int i = 1; i <= steps; i++ ) {
+            Vector3 stagePos = actorCache.Position + v_direction * Mathf.Min(i * radius, offset);
             dest = stagePos;
         }
         f_distance -= offset;
@@ -128,7 +128,7 @@ public class NetSkillMovementState : AnimatorState, ICatGameInputHandler, IAnima
                     // Both radii are subtracted so the actor stops at contact rather than at the
                     // target's centre.
                     f_distance -= actorCache.GetRadius();
-                    f_distance -= a_targetActor.GetRadius();
+                    f_distance = Mathf.Max(0f, f_distance - a_targetActor.GetRadius());
                     actorCache.transform.LookAt(new Vector3(t_targetTransform.position.x, actorCache.transform.position.y, t_targetTransform.position.z));
                     actorCache.IgnoreUnitCollisions(true);
                     
