@@ -143,10 +143,10 @@ public class NewHeroDungeonStage : DungeonStage
             {
                 for(int i=0;i<_refreshCount-count;i++)
                 {
-                    // The int Range excludes its upper bound, so the last entry of unitDataIds is
-                    // never picked; with a single entry the range is (0,0) and index 0 is
-                    // returned.
-                    int num = UnityEngine.Random.Range(0, DungeonStage.stageData.unitDataIds.Count - 1);
+                    // The int Range excludes its upper bound, so passing Count lets every entry
+                    // of unitDataIds be picked; with a single entry the range is (0,1) and index 0
+                    // is returned.
+                    int num = UnityEngine.Random.Range(0, DungeonStage.stageData.unitDataIds.Count);
                     RefreshMonster(DungeonStage.stageData.unitDataIds[num], EFighterType.Defencer,true);
                 }
             }
