@@ -268,7 +268,28 @@ public class NewTeamSkillMgr : FSMBase
     /// </summary>
     public int CastTeamSkill()
     {
-        // The party list is rebuilt and CastingTeamSkill is set before the refusal checks run. An
+        if (teamSkillCasting)
+        {
+            CatDebugger.LogError("队伍技能释放中!");
+            return -3;
+        }
+        DungeonStage dungeonStage = Singleton<StageMgr>.Instance.Stage as DungeonStage;
+        if (dungeonStage == null)
+        {
+            CatDebugger.LogError("不在战斗区域中!");
+            return -8;
+        }
+        if (dungeonStage.InShowTime.Value || dungeonStage.IsInBossShow)
+        {
+            CatDebugger.LogError("场景事件中!");
+            return -4;
+        }
+        if (stageVictory)
+        {
+            CatDebugger.LogError("已经胜利，不需要释放队伍Combo!");
+            return -5;
+        }
+        // The party list is rebuilt and CastingTeamSkill is set after the scene checks. A later
         // early return therefore still leaves the living heroes marked.
         aliveActor.Clear();
         Actor player = Singleton<PlayerMgr>.Instance.GetMainHero();
@@ -298,27 +319,6 @@ public class NewTeamSkillMgr : FSMBase
             if (player.ActorData.IsDead()) { continue; }
             aliveActor.Add(player);
             player.CastingTeamSkill = true;
-        }
-        if (teamSkillCasting)
-        {
-            CatDebugger.LogError("队伍技能释放中!");
-            return -3;
-        }
-        DungeonStage dungeonStage = Singleton<StageMgr>.Instance.Stage as DungeonStage;
-        if (dungeonStage == null)
-        {
-            CatDebugger.LogError("不在战斗区域中!");
-            return -8;
-        }
-        if (dungeonStage.InShowTime.Value || dungeonStage.IsInBossShow)
-        {
-            CatDebugger.LogError("场景事件中!");
-            return -4;
-        }
-        if (stageVictory)
-        {
-            CatDebugger.LogError("已经胜利，不需要释放队伍Combo!");
-            return -5;
         }
         // CalcTarget must run before CalcDesiredPos, because the spread positions are built around
         // targetPos and targetRadius.
@@ -967,6 +967,7 @@ public class NewTeamSkillMgr : FSMBase
         {
             complete = false;
             porcessQueue.Clear();
+            internalStatus.Clear();
             stateBeginTime = Time.time;
             MsgSender.RegisterMsg(SendType.ActorCastTeamSkill, OnActorTeamSkillStart);
             MsgSender.RegisterMsg(SendType.ActorCaskTeamSkillComplete, OnActorTeamSkillComplete);
