@@ -75,13 +75,13 @@ public class NewUGCBuildingUnderCtrlMgr
         }
 
         /// <summary>
-        /// Extends only when the new duration exceeds the elapsed time. Example: started at 0 with
-        /// duration 5, Reset(4) at time 3 makes the duration 5 + (4 - 3) = 6.
+        /// Restarts the timer so the remaining time becomes the new duration. Example: Reset(4) at
+        /// time 3 makes the control end at time 7.
         /// </summary>
         public void Reset (float _duration)
         {
-            if (UnityEngine.Time.time - __start_time < _duration)
-                __duration += _duration - (UnityEngine.Time.time - __start_time);
+            __start_time = UnityEngine.Time.time;
+            __duration = _duration;
         }
 
         public void Update ()
