@@ -199,7 +199,6 @@ public class NewUGCMonster
         {
             __actor_cache.Direction = UnityEngine.Vector3.back;
             __actor_cache.SwitchMatByType(ActorMatType.UGCDefend, __actor_info_cache.Refdata.ModelId);
-            MsgSender.SendMsg(SendType.UGCActorCreated, UGCActorType.UGCActorDefMonster, this);
 
             UGCSceneOpponentInfo info = mapInterface.GetCurUGCSceneOpponentInfo();
             // Defenders scale with the opponent's island level and team level. Attackers scale
@@ -211,7 +210,6 @@ public class NewUGCMonster
         {
             __actor_cache.Direction = UnityEngine.Vector3.forward;
             __actor_cache.SwitchMatByType(ActorMatType.UGCAttack, __actor_info_cache.Refdata.ModelId);
-            MsgSender.SendMsg(SendType.UGCActorCreated, UGCActorType.UGCActorAtkMonster, this);
 
             int myMapLevel = Singleton<PersistentMgr>.Instance.GetInterface<IMainCityData>().GetBuildingData(BuildingType.FloatIsland).Level.Value;
             monsterRefData = RefFloatIslandRank.GetRefData(myMapLevel);
@@ -310,8 +308,9 @@ public class NewUGCMonster
                             }
                             else
                             {
-                                // The last waypoint is kept as the target, and Fight takes over
-                                // from the next frame.
+                                // The path is now used up, and Fight takes over from the next
+                                // frame.
+                                ++__waypoint_index;
                                 __action_type = UGCActionType.Fight;
                             }
                         }
