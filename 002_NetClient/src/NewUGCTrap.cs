@@ -107,7 +107,7 @@ public class NewUGCTrap : NewUGCBuilding {
             m_BloodBar.gameObject.transform.localPosition = new Vector3(0, 0.6f, 0);
             m_BloodBar.gameObject.transform.localRotation = Quaternion.identity;
             // Attackers get color02 and defenders color01 here. ChangeFightGroup assigns them the
-            // other way round, keyed on the group after the switch.
+            // other way round, keyed on the group before the switch, which nothing flips.
             if(actorInfoCache.FighterType == EFighterType.Attacker) {
                 m_BloodBar.SetColor(m_BloodBar.color02);
             }else if(actorInfoCache.FighterType == EFighterType.Defencer) {
@@ -141,6 +141,9 @@ public class NewUGCTrap : NewUGCBuilding {
 
     public override void ChangeFightGroup() {
         base.ChangeFightGroup();
+        if(m_BloodBar == null) {
+            return;
+        }
         if(actorInfoCache.FighterType == EFighterType.Attacker) {
             m_BloodBar.SetColor(m_BloodBar.color01);
         } else if(actorInfoCache.FighterType == EFighterType.Defencer) {
