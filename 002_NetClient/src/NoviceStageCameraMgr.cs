@@ -111,8 +111,7 @@ public class NoviceStageCameraMgr : MonoBehaviour
 	float newRotZ;
 	float newRotW;
 	/// <summary>
-	/// Called every frame while the camera is within 0.1 of desPos; a callback that does not
-	/// replace or clear itself keeps running each frame.
+	/// Called once when the camera comes within 0.1 of desPos; a callback may set the next step.
 	/// </summary>
 	private System.Action lookEndFunction;
 	
@@ -133,7 +132,9 @@ public class NoviceStageCameraMgr : MonoBehaviour
 		{
 			if(lookEndFunction != null)
 			{
-				lookEndFunction();
+				System.Action endFunction = lookEndFunction;
+				lookEndFunction = null;
+				endFunction();
 			}
 			return;
 		}
@@ -158,10 +159,11 @@ public class NoviceStageCameraMgr : MonoBehaviour
 
 		// Quaternion components are damped one by one and not renormalised; the result is only
 		// approximately a unit rotation between endpoints.
-		newRotX = Mathf.SmoothDamp(CameraGo.transform.rotation.x, desRot.x, ref curRotXVel, moveCameraDamping);
-		newRotY = Mathf.SmoothDamp(CameraGo.transform.rotation.y, desRot.y, ref curRotYVel, moveCameraDamping);
-		newRotZ = Mathf.SmoothDamp(CameraGo.transform.rotation.z, desRot.z, ref curRotZVel, moveCameraDamping);
-		newRotW = Mathf.SmoothDamp(CameraGo.transform.rotation.w, desRot.w, ref curRotWVel, moveCameraDamping);
+		float sign = Quaternion.Dot(CameraGo.transform.rotation, desRot) < 0 ? -1f : 1f;
+		newRotX = Mathf.SmoothDamp(CameraGo.transform.rotation.x, desRot.x * sign, ref curRotXVel, moveCameraDamping);
+		newRotY = Mathf.SmoothDamp(CameraGo.transform.rotation.y, desRot.y * sign, ref curRotYVel, moveCameraDamping);
+		newRotZ = Mathf.SmoothDamp(CameraGo.transform.rotation.z, desRot.z * sign, ref curRotZVel, moveCameraDamping);
+		newRotW = Mathf.SmoothDamp(CameraGo.transform.rotation.w, desRot.w * sign, ref curRotWVel, moveCameraDamping);
 		
 		CameraGo.transform.rotation = new Quaternion (newRotX, newRotY, newRotZ, newRotW);
 	}
