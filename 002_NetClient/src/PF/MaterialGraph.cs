@@ -48,6 +48,12 @@ namespace PF
                     {
                         _points[i] = points[i];
                     }
+                    float area = 0;
+                    for(int i = 0; i < _points.Length; ++i)
+                    {
+                        area += Vector.CrossProduct(new Vector(_points[i].x, _points[i].z), new Vector(_points[(i + 1) % _points.Length].x, _points[(i + 1) % _points.Length].z));
+                    }
+                    if (area < 0) Array.Reverse(_points);
                     List<Vector3[]> polys = new List<Vector3[]>();
                     // Decompose runs on a copy, and pieces of three or fewer points can reuse the
                     // array passed in, so later edits to points cannot reach stored pieces.
@@ -55,10 +61,11 @@ namespace PF
                     //非凸多边形，分割建立各区格顶点
                     for(int i = 0; i < polys.Count; ++i)
                     {
-                        // Pieces added here get no isSelected entry and currentSelectedIndex is
+                        // Pieces added here start unselected and currentSelectedIndex is
                         // not moved, unlike the convex branch below.
                         polygons.Add(polys[i]);
                         materials.Add(GroundMaterial.Default);
+                        isSelected.Add(false);
                     }
                 }
                 else
@@ -319,8 +326,7 @@ namespace PF
             {
                 for (int j = 0; j < polygons[i].Length; j++)
                 {
-                    // isSelected needs an entry for each piece here; pieces from a concave split
-                    // have none.
+                    // isSelected needs an entry for each piece here.
                     if (isSelected[i])
                     {
                         Gizmos.color = Color.green;
@@ -485,7 +491,7 @@ namespace PF
                     // cut edge with the piece above.
                     for (int s = 1; s <= poly.Length; ++s)
                     {
-                        if(s <= i || s >= j)
+                        if(j <= poly.Length ? (s <= i || s >= j) : (s <= i && s >= j - poly.Length))
                         list.Add(poly[s % poly.Length]);
                     }
                     Vector3[] outer = list.ToArray();
