@@ -18,12 +18,12 @@ namespace PF
             // zero means that end lies on line1's infinite line.
             float CrossTo1 = Vector.CrossProduct(Vector, Vector.MakeVector(line1._to, line2._from));
             float CrossTo2 = Vector.CrossProduct(Vector, Vector.MakeVector(line1._to, line2._to));
-            if (CrossTo1 == 0)
+            if (CrossTo1 == 0 && Vector.DotProduct(Vector.MakeVector(line2._from, line1._from), Vector.MakeVector(line2._from, line1._to)) <= 0.0001)
             {
                 pt = line2._from;
                 return true;
             }
-            if (CrossTo2 == 0)
+            if (CrossTo2 == 0 && Vector.DotProduct(Vector.MakeVector(line2._to, line1._from), Vector.MakeVector(line2._to, line1._to)) <= 0.0001)
             {
                 pt = line2._to;
                 return true;
