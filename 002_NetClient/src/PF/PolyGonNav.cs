@@ -610,6 +610,7 @@ namespace PF
             if (poly.GetNumVertices() == 3)
             {
                 polys.Add(poly);
+                return;
             }
             for (int i = 1; i <= poly.GetNumVertices(); ++i)
             {
@@ -640,9 +641,10 @@ namespace PF
                     }
                     polys_1.Clear();
 
+                    pts = new List<Vector>();
                     for (int t = 1; t < poly.GetNumVertices(); ++t)
                     {
-                        if (t <= i || t >= j)
+                        if (j <= poly.GetNumVertices() ? (t <= i || t >= j) : (t <= i && t >= j - poly.GetNumVertices()))
                         {
                             pts.Add(poly.GetVertex(t));
                         }
@@ -717,7 +719,7 @@ namespace PF
                             int end = start + node._polygon.GetNumVertices() - 2;
                             for (int j = start; j <= end; ++j)
                             {
-                                s._pts.Add(node_1._polygon.GetVertex(j));
+                                s._pts.Add(node._polygon.GetVertex(j));
                             }
 
 
