@@ -78,7 +78,7 @@ public class ParticleCannonController  {
 						}
 					}
 
-				}else if(manager.defendHq.Turrents.Count>0){
+				}else{
 					distance = Vector3.SqrMagnitude(manager.defendHq.Position - __attack_pos);
 					if(distance < __ref_data.AttackRadius * __ref_data.AttackRadius)
 					{
