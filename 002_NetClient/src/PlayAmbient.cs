@@ -26,13 +26,13 @@ public class PlayAmbient : MonoBehaviour
 	void OnEnable()
 	{
 		// With CatGame present the instance is only created; playback waits for StartAmbient.
-		if (SingletonMonoBehaviour<CatGame>.IsValid() && !string.IsNullOrEmpty(EventName))
+		if (ambientStorm == null && SingletonMonoBehaviour<CatGame>.IsValid() && !string.IsNullOrEmpty(EventName))
 		{
 			ambientStorm = FMODUnity.RuntimeManager.CreateInstance(EventName);
 		}
 
 		// Standalone runs start playback at once because nothing else will call StartAmbient.
-		if (!SingletonMonoBehaviour<CatGame>.IsValid() && !string.IsNullOrEmpty(EventName)) {
+		if (ambientStorm == null && !SingletonMonoBehaviour<CatGame>.IsValid() && !string.IsNullOrEmpty(EventName)) {
 			ambientStorm = FMODUnity.RuntimeManager.CreateInstance(EventName);
 			if (ambientStorm != null) {
 				ambientStorm.start();
