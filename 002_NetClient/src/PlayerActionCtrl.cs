@@ -362,6 +362,7 @@ public class PlayerActionCtrl : ActorActionCtrl
         //离开碰撞半径靠近目标时，达到冲锋时间额定时间时 自动停止
         if (distance <= expectDis || totalTime > actor.ChargeDuration || chargeActor != actor.TargetActor)
         {
+            totalTime += UnityEngine.Time.deltaTime;
             if (totalTime > actor.ChargeDuration + 1)
             {
                 return true;    // must stop walking here to enable player turning to attack
