@@ -127,6 +127,10 @@ public class PlayerInfo
         // and sends AppointCaptain each time.
         set
         {
+            if (leaderHero != null && leaderHero != value)
+            {
+                leaderHero.ActorData.IsCaptain.Value = false;
+            }
             leaderHero = value;
             if (leaderHero != null)
             {
