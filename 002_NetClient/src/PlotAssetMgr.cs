@@ -171,10 +171,10 @@ public class PlotAssetMgr : MonoBehaviour
             {
                 index = Animator.StringToHash(res.actor_wep_game_mat_2);
                 Renderer weaponRender = goActorExhibition.GetChildControl<SkinnedMeshRenderer>(string.Format("Race_{0}_Weapon_2", _mobId));
-                // Unlike the body material, this lookup has no ContainsKey check, so a weapon
-                // material that failed to load throws KeyNotFoundException.
-                Material weaponMat = plot_asset_list[plot_asset_index_dic[index]] as Material;
-                if (weaponRender != null)
+                // Like the body material, the weapon material is applied only when it is
+                // cached.
+                Material weaponMat = plot_asset_index_dic.ContainsKey(index) ? plot_asset_list[plot_asset_index_dic[index]] as Material : null;
+                if (weaponRender != null && plot_asset_index_dic.ContainsKey(index))
                 {
                     weaponRender.material = weaponMat;
                 }
