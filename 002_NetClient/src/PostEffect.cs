@@ -405,31 +405,35 @@ public class PostEffect : SingletonMonoBehaviour<PostEffect>
 
         if (duration >= 0.00001f)
         {
-            if (RadialBlur == null)
+            var blur = RadialBlur;
+            if (blur == null)
             {
                 Debug.LogWarning("radialBlur component no exist!");
                 yield break;
             }
 
-            RadialBlur.enabled = true;
+            blur.enabled = true;
 
             amount = Mathf.Clamp01(amount);
 
             // A weaker burst never cuts a stronger one still fading.
-            RadialBlur.amount = amount > RadialBlur.amount ? amount : RadialBlur.amount;
+            blur.amount = amount > blur.amount ? amount : blur.amount;
 
             // Linear fade: amount 0.6 over 0.3 s falls 2 per second.
-            var accel = RadialBlur.amount / duration;
+            var accel = blur.amount / duration;
 
-            while (RadialBlur.amount > 0.00001f)
+            while (blur != null && blur.amount > 0.00001f)
             {
-                RadialBlur.amount -= accel * Time.deltaTime;
+                blur.amount -= accel * Time.deltaTime;
                 yield return null;
             }
 
-            RadialBlur.amount = 0;
+            if (blur == null)
+                yield break;
 
-            RadialBlur.enabled = false;
+            blur.amount = 0;
+
+            blur.enabled = false;
         }
     }
 
@@ -479,7 +483,8 @@ public class PostEffect : SingletonMonoBehaviour<PostEffect>
             // negative distance still gives a positive time.
             var tempDuration = distance / speed;
 
-            backupDistance = OrbitFollowCameraCtrl.Instance.destDistance;
+            var savedDistance = OrbitFollowCameraCtrl.Instance.destDistance;
+            backupDistance = savedDistance;
 
             OrbitFollowCameraCtrl.Instance.zoomDampingDuration = Mathf.Abs(tempDuration);
 
@@ -492,7 +497,7 @@ public class PostEffect : SingletonMonoBehaviour<PostEffect>
             // The duration counts from after the zoom starts, not after it settles.
             yield return new WaitForSeconds(duration);
 
-            OrbitFollowCameraCtrl.Instance.destDistance = backupDistance;
+            OrbitFollowCameraCtrl.Instance.destDistance = savedDistance;
             backupDistance = -1;
             CameraZooming = false;
         }
