@@ -9,7 +9,7 @@ public class PowderKeg : MonoBehaviour
 {
 	private UnityEngine.UI.Text txt_count;
 	private PowderKegData data;
-	private bool isInit = false, isBoom = false, isTrigger = false;
+	private bool isInit = false, isBoom = false, isTrigger = false, isExploding = false;
 	private float time = 0;
 
 	private Animator animtor;
@@ -91,6 +91,9 @@ public class PowderKeg : MonoBehaviour
 
 	public void DoPowderKegBoom()
 	{
+		if (isExploding)
+			return;
+		isExploding = true;
 		StartCoroutine("Co_DoPowderKegBoom");
 	}
 
@@ -109,7 +112,7 @@ public class PowderKeg : MonoBehaviour
 
 		//引爆所有区域范围内的爆炸桶
 		float distance = 0;
-		// Neighbours already exploding still get another coroutine; each one removes itself from
+		// Neighbours already exploding ignore the extra call; each one removes itself from
 		// the list only after its own 0.1 second wait.
 		for(int i = 0; i < powderKegList.Count; i++)
 		{
