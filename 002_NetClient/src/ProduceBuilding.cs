@@ -25,7 +25,7 @@ public class ProduceBuilding : UnStableBuilding
     /// </summary>
     public override void OpenFunctionList()
     {
-        if (PData.ACapacity.Value > productRankInfo.ResourceMax * RefGeneral.GetFloatValue("CollectionableLimit", 0f) * 0.01f)
+        if (productRankInfo != null && PData.ACapacity.Value > productRankInfo.ResourceMax * RefGeneral.GetFloatValue("CollectionableLimit", 0f) * 0.01f)
         {
             iProduceNet.Send_BuildCollect((ushort)BData.BuildingId, ResourceCollectCallBack);
             return;
