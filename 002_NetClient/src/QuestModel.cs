@@ -771,13 +771,28 @@ public class QuestModel : IPersistent, IQuest {
     }
     private void OnTeamLevelChange(int _level) {
         this.mainLineDict = this.RefreshMainLineQuestList(this.completedMainLineDict);
+        foreach (QuestContent current in this.mainLineDict.Keys) {
+            if (QuestModel.QuestDataCounter.IsClientCount(current)) {
+                this.questDataSubscribe.RefreshClientQuestCount((QuestClientCountType)current);
+            }
+        }
         this.RefreshCanAwardMainLineList();
         if (this.QuestGuideRefreshEvent != null) {
             this.QuestGuideRefreshEvent();
         }
         this.dailyQuestDict = this.RefreshDailyQuestList(this.completedDailyQuestDict);
+        foreach (QuestContent current in this.dailyQuestDict.Keys) {
+            if (QuestModel.QuestDataCounter.IsClientCount(current)) {
+                this.questDataSubscribe.RefreshClientQuestCount((QuestClientCountType)current);
+            }
+        }
         this.RefreshCanAwardDailyList();
         this.achievementDict = this.RefreshAchievementList(this.completedAchievementDict);
+        foreach (QuestContent current in this.achievementDict.Keys) {
+            if (QuestModel.QuestDataCounter.IsClientCount(current)) {
+                this.questDataSubscribe.RefreshClientQuestCount((QuestClientCountType)current);
+            }
+        }
         this.RefreshCanAwardAchievementList();
     }
     /// <summary>
@@ -1414,6 +1429,7 @@ public class QuestModel : IPersistent, IQuest {
         private void OnEquipObtainGlyphs(params object[] _objs) {
             this.UpdateClientCount(QuestClientCountType.MLObtainGlyphs);
             this.UpdateClientCount(QuestClientCountType.MLObtainQualityGlyphs);
+            this.UpdateClientCount(QuestClientCountType.AhObtainGlyphsCount);
         }
         private void OnEquipUpGlyphs(params object[] _objs) {
             this.UpdateClientCount(QuestClientCountType.MLUpgradeGlyphs);
@@ -1487,8 +1503,7 @@ public class QuestModel : IPersistent, IQuest {
             return result;
         }
         /// <summary>
-        /// Types with no case, including AhObtainGlyphsCount, do nothing here, so their count is
-        /// never updated.
+        /// Types with no case do nothing here, so their count is never updated.
         /// </summary>
         private void UpdateClientCount(QuestClientCountType _type) {
             QuestClientCountType questClientCountType = _type;
@@ -1570,6 +1585,9 @@ public class QuestModel : IPersistent, IQuest {
                 break;
             case QuestClientCountType.AhObtainEquipment:
                 this.UpdateAhObtainEquipment();
+                break;
+            case QuestClientCountType.AhObtainGlyphsCount:
+                this.UpdateAhObtainGlyphsCount();
                 break;
             case QuestClientCountType.AhALLHeroSerendipity:
                 this.UpdateAhALLHeroSerendipity();
