@@ -40,6 +40,7 @@ public class QuestScrollRect : InfiniteScrollRect
         questList = _questList;
         if (questList == null || questList.Count < 1)
         {
+            StopCoroutine("Co_InitInfo");
             content.gameObject.SetActive(false);
             return;
         }
