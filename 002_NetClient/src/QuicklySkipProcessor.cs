@@ -1438,7 +1438,7 @@ public static class QuicklySkipProcessor
         List<WorldMapModel.UGCIsland> _ugcIslandlist = worldMapModel.GetUGCIslandList();
         // Sorts the list returned by GetUGCIslandList in place, ascending by islandLevel, so the
         // loop below meets the lowest-level islands first.
-        _ugcIslandlist.Sort((a, b) => a.islandLevel >= b.islandLevel ? 1 : -1);
+        _ugcIslandlist.Sort((a, b) => a.islandLevel.CompareTo(b.islandLevel));
 
         for (int i = 0; i < _ugcIslandlist.Count; i++)
         {
@@ -1534,7 +1534,7 @@ public static class QuicklySkipProcessor
         WorldMapModel.UGCIsland _selectedIsland = null;
 
         List<WorldMapModel.UGCIsland> _ugcIslandlist = worldMapModel.GetUGCIslandList();
-        _ugcIslandlist.Sort((a, b) => a.islandLevel >= b.islandLevel ? 1 : -1);
+        _ugcIslandlist.Sort((a, b) => a.islandLevel.CompareTo(b.islandLevel));
 
         for (int i = 0; i < _ugcIslandlist.Count; i++)
         {
