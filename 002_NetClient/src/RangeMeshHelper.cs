@@ -163,7 +163,7 @@ public class RangeMeshHelper
         if (_modify_parent)
         {
             gameObject.transform.SetParent(_parent);
-            gameObject.transform.localPosition = new Vector3(0f, 0.05f, 0f) + _parent.transform.forward * _pos_offset;
+            gameObject.transform.localPosition = new Vector3(0f, 0.05f, 0f) + Vector3.forward * _pos_offset;
         }
         else
         {
