@@ -207,6 +207,7 @@ public class RefAssetVersionMgr : Singleton<RefAssetVersionMgr>
             if (instalAssetInfo == null)
 			{
 				CatDebugger.LogError("加载本地文件失败 assetversion.txt");
+				CoDelegator.Coroutine(InitRemoteVersionInfo());
             }
             else
 			{
@@ -303,6 +304,10 @@ public class RefAssetVersionMgr : Singleton<RefAssetVersionMgr>
                 
             }
             refAssetVersion.VersionPath = versionPath;
+            if (versionPath == "")
+            {
+                versionPath = refAssetVersion.Path;
+            }
             
 			// Bundles load straight from the package; every other listed type is mapped to the
 			// writable local path instead.
@@ -392,8 +397,8 @@ public class RefAssetVersionMgr : Singleton<RefAssetVersionMgr>
             string url = basePath + localPath;
             string loadUrl = LocalSave.GetLocalPath() + localPath;
 
-            // Unlike InitInstal, a remote Path without a dot makes Substring get -1 and throw.
-            string ePath = value.Path.Substring(value.Path.LastIndexOf("."));
+            // As in InitInstal, a remote Path without a dot after its first character leaves ePath empty.
+            string ePath = value.Path.LastIndexOf(".") > 0 ? value.Path.Substring(value.Path.LastIndexOf(".")) : "";
             if (ePath == ".unity3d" || ePath == ".7z"  ||ePath == ".bank" || ePath == ".ini")
             {
                 if (value.Version > 0)
