@@ -61,7 +61,7 @@ public class RefBossRandomRewardSet : CatConfigDataBase<RefBossRandomRewardSet>,
       }
     }
 
-    return bossIdRefdataDict[_buildingId];
+    return bossIdRefdataDict.TryGetValue(_buildingId, out list) ? list : new List<int>();
   }
 
   public void OnGetValue(System.IntPtr stmt)
