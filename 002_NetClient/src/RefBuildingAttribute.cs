@@ -86,7 +86,7 @@ public class RefBuildingAttribute : CatConfigDataBase<RefBuildingAttribute>, IDi
       }
     }
 
-    return buildingIdRefdataListDict[_buildingId];
+    return buildingIdRefdataListDict.TryGetValue(_buildingId, out list) ? list : new List<int>();
   }
 
   ///通过建筑ID获取已经解锁的最高级里程碑ID
