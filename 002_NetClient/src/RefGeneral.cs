@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using SQLite4Unity3d;
 
 /// <summary>
@@ -49,9 +50,9 @@ public class RefGeneral : CatConfigDataBase<RefGeneral>, IDirectSQLiteData
         if (Singleton<RefDataMgr>.Instance.general.ContainsKey(key))
         {
             string v = Singleton<RefDataMgr>.Instance.general[key].Value;
-            // float.Parse uses the current culture, so a value like "1.5" may fail to parse on
+            // float.Parse uses the invariant culture, so a value like "1.5" parses the same on
             // systems that use a comma as the decimal mark.
-            return float.Parse(v);
+            return float.Parse(v, CultureInfo.InvariantCulture);
         }
 
         CatDebugger.LogWarning("RefGeneral.GetFloatValue: not find key = " + key);
@@ -92,7 +93,7 @@ public class RefGeneral : CatConfigDataBase<RefGeneral>, IDirectSQLiteData
                 }
                 else if (type == typeof(float))
                 {
-                    object obj = Convert.ChangeType(float.Parse(tmpStrArray[i]), type);
+                    object obj = Convert.ChangeType(float.Parse(tmpStrArray[i], CultureInfo.InvariantCulture), type);
                     list.Add((T)obj);
                 }
                 else if (type == typeof(string))
@@ -133,9 +134,9 @@ public class RefGeneral : CatConfigDataBase<RefGeneral>, IDirectSQLiteData
             float x, y, z;
             // TryParse never throws: a part that cannot be read becomes 0 silently, so the catch
             // below is not reached by bad numbers.
-            float.TryParse(tmpStrings[0], out x);
-            float.TryParse(tmpStrings[1], out y);
-            float.TryParse(tmpStrings[2], out z);
+            float.TryParse(tmpStrings[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x);
+            float.TryParse(tmpStrings[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y);
+            float.TryParse(tmpStrings[2], NumberStyles.Float, CultureInfo.InvariantCulture, out z);
             Vector3 v3 = new Vector3(x, y, z);
             return v3;
         }
