@@ -83,9 +83,13 @@ public class RefHeroTalentSet : CatConfigDataBase<RefHeroTalentSet>, IDirectSQLi
             }
         }
 
-        // The indexer throws KeyNotFoundException for a hero with no talent rows rather than
-        // returning an empty list.
-        return heroIdRefDataDict[_heroId];
+        // A hero with no talent rows gets an empty list.
+        List<RefHeroTalentSet> result;
+        if (!heroIdRefDataDict.TryGetValue(_heroId, out result))
+        {
+            return new List<RefHeroTalentSet>();
+        }
+        return result;
 
     }
 
