@@ -77,7 +77,8 @@ public class RefIcon : CatConfigDataBase<RefIcon>, IDirectSQLiteData
             return;
 
         RefIcon refData = null;
-        Singleton<RefDataMgr>.Instance.icon.TryGetValue(_id, out refData);
+        if (_id != null)
+            Singleton<RefDataMgr>.Instance.icon.TryGetValue(_id, out refData);
 
         if (refData != null)
         {
@@ -91,7 +92,7 @@ public class RefIcon : CatConfigDataBase<RefIcon>, IDirectSQLiteData
         }
         else
         {
-            if (_id.Length > 0)
+            if (!string.IsNullOrEmpty(_id))
             {
                 CatDebugger.LogError(string.Format("RefIcon doesn't exist key : {0}", _id));
             }
