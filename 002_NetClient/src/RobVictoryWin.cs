@@ -77,7 +77,7 @@ public class RobVictoryWin : UIBaseWindow, IEscapeClickHandler
     {        
         Singleton<UIWindowController>.Instance.CloseWindow("RobVictoryWin", true);
         
-        // With no equipment and no items at all, nothing further runs, so RobQuickEnd is not sent.
+        // With no equipment and no items at all, the flow ends straight away without the popup.
         bool isHaveEquip = robBiz.robResultModel.GetGainItemBatch._equip_set.Count > 0 ? true : false;
         bool ishaveItem = robBiz.robResultModel.GetGainItemBatch._item_set.Count > 0 ? true : false;
         if (isHaveEquip || ishaveItem)
@@ -114,6 +114,10 @@ public class RobVictoryWin : UIBaseWindow, IEscapeClickHandler
             {
                 CloseBattleDrawWinEvent();
             }          
+        }
+        else
+        {
+            CloseBattleDrawWinEvent();
         }
     }
 
