@@ -483,7 +483,10 @@ public class RobWin : UIBaseWindow, IEscapeClickHandler
         // Cleared so the next opening does not start with input blocked.
         winBiz.isActionEnd = false;
 
-        currentLayout.gameObject.SetActive(false);
+        if (currentLayout)
+        {
+            currentLayout.gameObject.SetActive(false);
+        }
 
         MsgSender.UnregisterMsg(SendType.RobQuickEnd, OnHideEvent);
 
@@ -621,6 +624,10 @@ public class RobingRecordItem : RobingInfiniteItem
         if (itemModel.GetRobReward > 0)
         {
             forIndex = 1;
+            if (!extraList[0].activeSelf)
+            {
+                extraList[0].SetActive(true);
+            }
             Image extraIcon = UGUITool.GetChildControl<Image>(extraList[0], "Img_Icon");
             Text extraText = UGUITool.GetChildControl<Text>(extraList[0], "Txt_Num");
             RefUniformItem itemData = RefUniformItem.GetRefdata(2);
