@@ -589,11 +589,14 @@ public class RunePromoteWin : UIBaseWindow
     }
 
     /// <summary>
-    /// A single rune inlay follows the same path as a successful one-key inlay.
+    /// A single rune inlay updates the button as a successful one-key inlay does; its gain tips
+    /// come from the rune replace event.
     /// </summary>
     void PlayEffectWinType(params object[] _objs)
     {
         PlayEffectCallBack(true);
+        __type_2_value.Clear();
+        __do_one_key_inlay = false;
     }
 
     void OnAddOrDeleteRuneEvent(ItemStack _item)
