@@ -216,7 +216,7 @@ public class RuneSlot
         {
             RefRankInfo rankInfo = RefRankInfo.GetRefData(__Hero.id, RefGeneral.GetIntValue("MaxHeroRankLevel")-1);
             RefUniformItem refUniformItem = RefUniformItem.GetRefdata(rankInfo.RuneID[__Index]);
-            runeIdAtSlot = refUniformItem.ItemID;
+            runeIdAtSlot = runeId = refUniformItem.ItemID;
         }
         SelectedRuneIndex = __Index;
         RuneOperationWin.RuneId = runeId;
