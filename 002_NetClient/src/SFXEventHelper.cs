@@ -510,16 +510,15 @@ public class SFXEventHelper : MonoBehaviour
             {
                 if (m_AddOtDel) 
                 {
-                    time = m_ChangeTime;
+                    time = 1;
                 }
                 else 
                 { 
                     time = 0; 
                 }
                 start = true;
-                // The progress variable moves at 1/m_ChangeTime per second. It is then divided by
-                // m_ChangeTime again, so the shader value runs between 0 and 1/m_ChangeTime. For 2
-                // s, counting up, it reaches 0.5.
+                // The progress variable moves at 1/m_ChangeTime per second and is used directly,
+                // so the shader value runs between 0 and 1 over m_ChangeTime seconds.
                 dissolveSpeed = 1 / m_ChangeTime;
                 while (start)
                 {
@@ -534,7 +533,7 @@ public class SFXEventHelper : MonoBehaviour
                         start = time < 1;
                     }
 
-                    float value = time / m_ChangeTime;
+                    float value = time;
 
                     if (actorCache.BodyRender)
                     {
@@ -860,7 +859,7 @@ public class SFXEventHelper : MonoBehaviour
                 ParentEffectCtrl = PlaySkillEffect(gameObject, EffectId);
 
                 ActorSkillInfo info = actorCache.ActorData.SkillMgr.GetSkillInfo(SkillId);
-                if (info != null)
+                if (info != null && ParentEffectCtrl != null)
                 {
                     info.skillEffectName = ParentEffectCtrl.gameObject.name;
                 }
@@ -1675,7 +1674,7 @@ public class SFXEventHelper : MonoBehaviour
         }
 
         //在发动组合技的时候如果打到了组合技的目标，将目标排到命中目标列表的第一个
-        if (TeamSkillManager.Instance.IsTeamSkillCasting && TeamSkillManager.Instance.TargetActor.Actor && !hitedList.Contains(TeamSkillManager.Instance.TargetActor.Actor.AttackedDeal))
+        if (TeamSkillManager.Instance != null && TeamSkillManager.Instance.IsTeamSkillCasting && TeamSkillManager.Instance.TargetActor.Actor && !hitedList.Contains(TeamSkillManager.Instance.TargetActor.Actor.AttackedDeal))
         {
             hitedList.Add(TeamSkillManager.Instance.TargetActor.Actor.AttackedDeal);
         }
@@ -1712,7 +1711,7 @@ public class SFXEventHelper : MonoBehaviour
 
             // In UGC mode a phase caps how many targets one segment can hit. _hitCount is reset at
             // the top of every DoSphereSweep call, so the cap applies per segment.
-            if (DungeonMgr.Instance.EDungeonType == EDungeonType.UGCMode && _hitCount > phaseRef.maxHitCount)
+            if (DungeonMgr.Instance.EDungeonType == EDungeonType.UGCMode && phaseRef != null && _hitCount >= phaseRef.maxHitCount)
             {
                 break;
             }
@@ -1826,7 +1825,7 @@ public class SFXEventHelper : MonoBehaviour
                 }
 
                 // 添加距离控制
-                if (_data.controllTarget && !m_UnderControlActorList.Contains(_targetDealWithBase.actorCache.InstId) && !string.IsNullOrEmpty(_data.bindToBoneName))
+                if (_data.controllTarget && _targetDealWithBase.actorCache != null && !m_UnderControlActorList.Contains(_targetDealWithBase.actorCache.InstId) && !string.IsNullOrEmpty(_data.bindToBoneName))
                 {
                     _targetDealWithBase.actorCache.DeadGroundHeight = true;
                     m_UnderControlActorList.Add(_targetDealWithBase.actorCache.InstId);
@@ -2024,13 +2023,14 @@ public class SFXEventHelper : MonoBehaviour
     void SweepEnemy(Vector3 _start, Vector3 _end, HitData _hitData,
         ref List<UnderAttackDealwithBase> _hitList, List<ActorInfo> _actor_list, ref List<Transform> _hitPowderKegList)
     {
-        // The radius starts as the sphere radius times the actor's x scale. When a range-scale
-        // entry exists, TryGetScale replaces it with that entry's value.
-        float Radius = _hitData.SphereRadius * actorCache.transform.localScale.x;
-        if(!RefSkillRangeScale.TryGetScale(actorCache.ActorData.Refdata.Id, CurrentSkillId, out Radius))
+        // The radius is the sphere radius times the actor's x scale. When a range-scale
+        // entry exists, that entry's value is used as the scale instead.
+        float radiusScale;
+        if(!RefSkillRangeScale.TryGetScale(actorCache.ActorData.Refdata.Id, CurrentSkillId, out radiusScale))
         {
-            Radius = _hitData.SphereRadius * actorCache.transform.localScale.x;
+            radiusScale = actorCache.transform.localScale.x;
         }
+        float Radius = _hitData.SphereRadius * radiusScale;
 
         //normal actors
         ActorInfo actorInfo = null;
