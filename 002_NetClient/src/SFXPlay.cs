@@ -144,9 +144,9 @@ public class SFXPlay : Singleton<SFXPlay>
         if (_isUIEffect)
         {
             Layer.SetMaskLayer(ctrl.gameObject, Layer.UILayer, true);
-            // This changes the renderers under the target _obj, not the ones under the effect
-            // itself.
-            Renderer[] renderCom = _obj.GetComponentsInChildren<Renderer>();
+            // This changes the renderers under the effect itself, inactive ones included, not the
+            // ones under the target _obj.
+            Renderer[] renderCom = ctrl.GetComponentsInChildren<Renderer>(true);
 
             foreach (Renderer render in renderCom)
             {
@@ -186,7 +186,7 @@ public class SFXPlay : Singleton<SFXPlay>
         if (_isUIEffect)
         {
             Layer.SetMaskLayer(ctrl.gameObject, Layer.UILayer, true);
-            Renderer[] renderCom = _obj.GetComponentsInChildren<Renderer>();
+            Renderer[] renderCom = ctrl.GetComponentsInChildren<Renderer>(true);
 
             foreach (Renderer render in renderCom)
             {
@@ -535,9 +535,9 @@ public class SFXPlay : Singleton<SFXPlay>
 
                 particle.startSize = oriScale * _scale.x;
                 particle.startSpeed = oriSpeed * _scale.x;
-                // The gravity modifier is set to _scale.x directly, not multiplied by a stored
-                // value.
-                particle.gravityModifier = _scale.x;
+                // The gravity modifier is the stored value multiplied by _scale.x.
+                float particleGravityModifier = _effectCtrl.particleGravityModifierList[i];
+                particle.gravityModifier = particleGravityModifier * _scale.x;
             }
         }
     }
@@ -561,7 +561,7 @@ public class SFXPlay : Singleton<SFXPlay>
         ScaleEffect(ctrl, _scale, _scale);
 
         // The key is the bare effect name, so two of these calls with the same name share one
-        // entry. Stop(GameObject) can reach these entries only through the substring match.
+        // entry. Stop(GameObject) reaches these entries only if the name starts with the target's id.
         sfxList[_sfxName] = ctrl;
 		
 		ctrl.gameObject.SetActive(true); 
@@ -628,9 +628,16 @@ public class SFXPlay : Singleton<SFXPlay>
         sfxList.Remove(_obj.GetInstanceID() + _gfxName);
     }
 
+	private static bool KeyBelongsTo(string _key, string _id)
+	{
+		if (!_key.StartsWith(_id, System.StringComparison.Ordinal))
+			return false;
+		return _key.Length == _id.Length || !char.IsDigit(_key[_id.Length]);
+	}
+
 	/// <summary>
-	/// Picks keys by substring match on the instance id. Any key whose text contains that id is
-	/// matched, including an id that sits inside a longer one, for example "12" inside "123Hit".
+	/// Picks keys that start with the instance id and don't go on with another digit, so an id
+	/// that sits inside a longer one, for example "12" inside "123Hit", isn't matched.
 	/// Keys are collected first and removed after the loop, because changing the dictionary during
 	/// foreach would throw.
 	/// </summary>
@@ -642,7 +649,7 @@ public class SFXPlay : Singleton<SFXPlay>
 
         foreach (KeyValuePair<string, EffectCtrl> item in sfxList){
 
-            if (item.Key.Contains(str))
+            if (KeyBelongsTo(item.Key, str))
             {
                 list.Add(item.Key);
                 if (item.Value != null)
@@ -688,7 +695,7 @@ public class SFXPlay : Singleton<SFXPlay>
         foreach (KeyValuePair<string, EffectCtrl> item in sfxList)
         {
 
-            if (item.Key.Contains(str))
+            if (KeyBelongsTo(item.Key, str))
             {
                 list.Add(item.Key);
                 if (item.Value != null)
