@@ -60,6 +60,10 @@ public class ScenePlayBubble : FollowGameObject
             txtContent.text = GameMessage.GetLang(_content);
         }
         // Everything is hidden first, and ContentShow reveals only the text pair or the icon.
+        if (txtContent.IsActive() || Img_Icon.IsActive())
+        {
+            stage.PlayBubbleMgr.CurBubbleNum -= 1;
+        }
         txtContent.gameObject.SetActive(false);
         imgBG.gameObject.SetActive(false);
         Img_Icon.gameObject.SetActive(false);
@@ -88,13 +92,16 @@ public class ScenePlayBubble : FollowGameObject
                 StartCoroutine("CO_WaitForHide");
                 break;
         }
-        // Counted on every Show; Hide decrements only while the matching element is visible, so
-        // repeated Hide calls do not count twice.
-        stage.PlayBubbleMgr.CurBubbleNum += 1;
     }
 
     void ContentShow(bool _isFace)
     {
+        // Counted when the bubble becomes visible; Hide decrements only while the matching element
+        // is visible, so repeated Hide calls do not count twice.
+        if (!txtContent.IsActive() && !Img_Icon.IsActive())
+        {
+            stage.PlayBubbleMgr.CurBubbleNum += 1;
+        }
         if (!_isFace)
         {
             txtContent.gameObject.SetActive(true);
