@@ -51,6 +51,7 @@ public class SecretaryRemindEntrance : MonoBehaviour
         // again.
         if ((RefFunctionOpen.IsFunctionOpen(FunctionOpenType.SecretaryRemind)) && (Singleton<CharacterMgr>.Instance.TeamLevel.Value >= RefFunctionOpen.GetRefData(FunctionOpenType.SecretaryRemind).TeamLevelNeed))
         {
+            model.secretaryRemindUpdateEvent -= OnsecretaryRemindUpdate;
             model.secretaryRemindUpdateEvent += OnsecretaryRemindUpdate;
 
         }
