@@ -211,7 +211,7 @@ public class SelectGiftBagBiz : CatBizBase {
 	/// <param name="_callBack"></param>
 	public bool TryRequestUseGiftBag( Action<bool> _callBack, out int _errorId ) {
 		// Error 1 means no valid option selected, error 2 means the count is outside 1..ownNum;
-		// _callBack is not used, the result arrives through UseGiftBagCallBack.
+		// the server result passes through UseGiftBagCallBack and then to _callBack.
 		_errorId = 0;
 		bool result = true;
 
@@ -224,7 +224,12 @@ public class SelectGiftBagBiz : CatBizBase {
 		} else {
 			// Only the single selected option id is sent, multiplied server-side by selectedNum.
 			List<int> _itemIdList = new List<int>() { optionalItemSet[selectedItemIndex].Id };
-			Singleton<ItemManager>.Instance.SelectBagUse( giftBagId, selectedNum, _itemIdList, UseGiftBagCallBack );
+			Singleton<ItemManager>.Instance.SelectBagUse( giftBagId, selectedNum, _itemIdList, _ok => {
+				UseGiftBagCallBack( _ok );
+				if( _callBack != null ) {
+					_callBack( _ok );
+				}
+			} );
 			result = true;
 		}
 
