@@ -142,8 +142,8 @@ public partial class ServerSelectedWin : UIBaseWindow, IEscapeClickHandler {
 
     void InitServerGroupTogCtrlState () {
         for (int i = 0; i < serverGroupTogList.Count; i++) {
-            // Slots beyond the current group count are destroyed but stay in the list, so only
-            // indices below ServerGroupCount may be used afterwards.
+            // Slots beyond the current group count are destroyed and then removed from the list,
+            // so only indices below ServerGroupCount remain afterwards.
             if (i < biz.ServerGroupCount) {
                 serverGroupTogList[i].gameObject.SetActive (i < biz.ServerGroupCount);
                 serverGroupTogList[i].SetToggleGroup (togGroup);
@@ -156,6 +156,9 @@ public partial class ServerSelectedWin : UIBaseWindow, IEscapeClickHandler {
             } else {
                 Object.Destroy(serverGroupTogList[i].gameObject);
             }
+        }
+        if (serverGroupTogList.Count > biz.ServerGroupCount) {
+            serverGroupTogList.RemoveRange(biz.ServerGroupCount, serverGroupTogList.Count - biz.ServerGroupCount);
         }
     }
 
