@@ -235,10 +235,13 @@ public class ShopModel : IShopData, IPersistent
             return;
         }
 
-        // Only one pending request callback is kept; overlapping requests for different shops
-        // replace it, and it is never cleared after use.
-        requestCallBack = _callback;
-        ProtoSender.Send_RequestShopInfo((ushort)shopType,QueryShopInfoCallBack);
+        // Each request keeps its own callback and sets it only while its reply is handled.
+        ProtoSender.Send_RequestShopInfo((ushort)shopType, (send, recv) =>
+        {
+            requestCallBack = _callback;
+            QueryShopInfoCallBack(send, recv);
+            requestCallBack = null;
+        });
         return;
     }
 
@@ -789,7 +792,7 @@ public class ShopModel : IShopData, IPersistent
                 if (refreshCallBack != null)
                 {
                     refreshCallBack(true);
-                    // Cleared after use, unlike requestCallBack; other reply codes leave it
+                    // Cleared after use; other reply codes leave it
                     // pending.
                     refreshCallBack = null;
                 }
