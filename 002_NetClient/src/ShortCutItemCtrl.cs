@@ -113,14 +113,17 @@ public class ShortCutItemCtrl : MonoBehaviour,IPointerClickHandler
             if (isActivity)
             {
                 Btn_GO.gameObject.SetActive(true);
-                Img_BG.gameObject.SetActive(true);
+                Img_BG_Unactivity.gameObject.SetActive(false);
+                Img_BG.gameObject.SetActive(!Img_BG_CheckMark.gameObject.activeSelf);
                 Txt_Activity.gameObject.SetActive(true);
                 Img_Btn_Orange.gameObject.SetActive(true);
             }
             else
             {
                 Btn_GO.gameObject.SetActive(false);
+                Img_BG_Unactivity.gameObject.SetActive(true);
                 Img_BG.gameObject.SetActive(false);
+                Img_BG_CheckMark.gameObject.SetActive(false);
                 Txt_Activity.gameObject.SetActive(false);
                 Img_Btn_Orange.gameObject.SetActive(false);
             }
@@ -173,6 +176,8 @@ public class ShortCutItemCtrl : MonoBehaviour,IPointerClickHandler
     {
         win = _win;
         refquickEnterData = _refdata;        
+        TimeArray = null;
+        doubleTimeArray = null;
         refFunctionOpenData = RefFunctionOpen.GetRefData(_refdata.id);
 
         // Rows are reused across openings, so old listeners are cleared to avoid firing the jump
