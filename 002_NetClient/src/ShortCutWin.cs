@@ -143,9 +143,9 @@ public class ShortCutWin : UIBaseWindow, IEscapeClickHandler
 
     public void SetSelect(int _id)
     {
-        for (int i = 0; i < quickEnterDataList.Count; i++)
+        for (int i = 0; i < quickEnterDataList.Count && i < shortCutItemArray.Length; i++)
         {
-            // Iterates the config count, which must not exceed the 16 rows.
+            // Iterates only the config entries that have a row.
             shortCutItemArray[i].SetUnCheck(_id);
         }
     }
