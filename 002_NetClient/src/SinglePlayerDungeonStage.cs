@@ -272,7 +272,8 @@ public class SinglePlayerDungeonStage : DungeonStage
         WinMsg.UnregisterMsg(WinMsgType.StoryOver, StoryOverAction);
         // Other stage teardown, including hiding the low-health warning and removing the joystick
         // update, also runs when the stage is destroyed.
-        playerHpSubscribe.Dispose();
+        if (playerHpSubscribe != null)
+            playerHpSubscribe.Dispose();
         Singleton<PlayerMgr>.Instance.Clear();
         SetLifeWarnning(false);
         battleWin = null;
@@ -282,6 +283,7 @@ public class SinglePlayerDungeonStage : DungeonStage
         BlackDrop = null;
         Singleton<GameGuideManager>.Instance.UnitGuideAdd();
         GameTimer.Instance.UpdateCallBack.Del(JoyUpdate);
+        GameTimer.Instance.UpdateCallBack.Del(CheckTeammateArrive);
         playerList.Clear();
         if (guideHerolist != null)
         {
@@ -365,17 +367,6 @@ public class SinglePlayerDungeonStage : DungeonStage
     {
         base.DoOnSceneLoadEnd();
         StartCoroutine("Co_DoOnSceneLoadEnd");
-        // 触发武器播陆特效
-        List<ActorInfo> allPlayerList = BattleMgr.GetAllActorList();
-        for (int i = 0; i < allPlayerList.Count; i++)
-        {
-            if (allPlayerList[i].ActorType == EActorType.Player && allPlayerList[i].FighterType == EFighterType.Attacker)
-            {
-                allPlayerList[i].Actor.ShowWeaponEffect(allPlayerList[i].Actor.ActorData.Refdata, -1);
-            }
-
-            allPlayerList[i].StarSoulMgr.TriggerWhenBattleBegin();
-        }
 
         if (CreateRoleStage.LastStageIsCreatRoleStage)
         {
@@ -456,6 +447,17 @@ public class SinglePlayerDungeonStage : DungeonStage
         DoCreatePlayer();
 
         BattleBegin();
+        // 触发武器播陆特效
+        List<ActorInfo> allPlayerList = BattleMgr.GetAllActorList();
+        for (int i = 0; i < allPlayerList.Count; i++)
+        {
+            if (allPlayerList[i].ActorType == EActorType.Player && allPlayerList[i].FighterType == EFighterType.Attacker)
+            {
+                allPlayerList[i].Actor.ShowWeaponEffect(allPlayerList[i].Actor.ActorData.Refdata, -1);
+            }
+
+            allPlayerList[i].StarSoulMgr.TriggerWhenBattleBegin();
+        }
         if (isUsingTpsCamera)
             UseTpsCamera(false);
 
