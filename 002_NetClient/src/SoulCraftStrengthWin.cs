@@ -618,8 +618,9 @@ public class SoulCraftStrengthWin : UIBaseWindow, IEscapeClickHandler
             Singleton<SFXPlay>.Instance.Stop(Go_ItemList[i]);
         }
         // Stopping the exp animation here means a close or refresh during it skips the part that
-        // sets isButtonCanClick back to true, which OnPreOpen covers.
+        // sets isButtonCanClick back to true, so it is reset here as well.
         StopCoroutine("ChangePgb_Shards");
+        isButtonCanClick = true;
     }
     #endregion 洗练
 }
