@@ -38,8 +38,17 @@ public class SpiritWeaponsInfo : MonoBehaviour, IPointerClickHandler
         imgLock = UGUITool.GetChildControl<Image>(goHeroInfo, "Image_Lock");
     }
 
+    void OnDestroy()
+    {
+        foreach (IDisposable d in subscribe)
+        {
+            d.Dispose();
+        }
+        subscribe.Clear();
+    }
+
     /// <summary>
-    /// Subscriptions are only added here and never disposed in this class.
+    /// Subscriptions are added here and disposed in OnDestroy.
     /// </summary>
     private void AddSubscribe()
     {
