@@ -361,15 +361,15 @@ public class StageDesigner : MonoBehaviour
             else
                 stageData.doorIds.Clear();
 
+            for (i = 0; i < delete_doorList.Count; i++)
+            {
+                delete_doorList[i].DeleteData(dataService);
+            }
+
             for (i = 0; i < doorList.Count; i++)
             {
                 doorList[i].SaveData(dataService);
                 stageData.doorIds.Add(doorList[i].data.Id);
-            }
-
-            for (i = 0; i < delete_doorList.Count; i++)
-            {
-                delete_doorList[i].DeleteData(dataService);
             }
 
             if (stageData.unitDataIds == null)
@@ -379,22 +379,27 @@ public class StageDesigner : MonoBehaviour
 
             // Units are saved before triggers, but each trigger's Units list is rebuilt from
             // unitList itself, so the order within the transaction does not affect the result.
+            for (i = 0; i < delete_unitList.Count; i++)
+            {
+
+                delete_unitList[i].DeleteData(dataService);
+            }
+
             for (i = 0; i < unitList.Count; i++)
             {
 
                 unitList[i].SaveData(dataService);
                 stageData.unitDataIds.Add(unitList[i].data.Id);
             }
-
-            for (i = 0; i < delete_unitList.Count; i++)
-            {
-
-                delete_unitList[i].DeleteData(dataService);
-            }
             if (stageData.triggerIds == null)
                 stageData.triggerIds = new List<int>();
             else
                 stageData.triggerIds.Clear();
+
+            for (i = 0; i < delete_triggerList.Count; i++)
+            {
+                delete_triggerList[i].DeleteData(dataService);
+            }
 
             for (i = 0; i < triggerList.Count; i++)
             {
@@ -410,11 +415,6 @@ public class StageDesigner : MonoBehaviour
 
                 triggerList[i].SaveData(dataService);
                 stageData.triggerIds.Add(triggerList[i].data.Id);
-            }
-
-            for (i = 0; i < delete_triggerList.Count; i++)
-            {
-                delete_triggerList[i].DeleteData(dataService);
             }
             // Only x and z are stored, with two decimals, as "x|z". y is lost, and loading
             // restores it as 0. The format uses the current culture, so a comma decimal separator
@@ -446,44 +446,44 @@ public class StageDesigner : MonoBehaviour
                 stageData.trapIdList.Add(stageTrapList[w].data.Id);
             }
             stageData.sceneBuffIdList.Clear();
+            for (i = 0; i < delete_stageSceneBuffList.Count; i++)
+            {
+                delete_stageSceneBuffList[i].DeleteData(dataService);
+            }
             for (int w = 0; w < stageSceneBuffList.Count; w++)
             {
                 stageSceneBuffList[w].SaveData(dataService);
                 stageData.sceneBuffIdList.Add(stageSceneBuffList[w].data.Id);
             }
-            for (i = 0; i < delete_stageSceneBuffList.Count; i++)
-            {
-                delete_stageSceneBuffList[i].DeleteData(dataService);
-            }
             stageData.navigationPathIdList.Clear();
+            for (i = 0; i < delete_naviList.Count; i++)
+            {
+                delete_naviList[i].DeleteData(dataService);
+            }
             for (int w = 0; w < naviList.Count; w++)
             {
                 naviList[w].SaveData(dataService);
                 stageData.navigationPathIdList.Add(naviList[w].data.id);
             }
-            for (i = 0; i < delete_naviList.Count; i++)
-            {
-                delete_naviList[i].DeleteData(dataService);
-            }
             stageData.TornadoIdList.Clear();
+            for (i = 0; i < delete_tornadoList.Count; i++)
+            {
+                delete_tornadoList[i].DeleteData(dataService);
+            }
             for (int w = 0; w < tornadoList.Count; w++)
             {
                 tornadoList[w].SaveData(dataService);
                 stageData.TornadoIdList.Add(tornadoList[w].data.Id);
             }
-            for (i = 0; i < delete_tornadoList.Count; i++)
-            {
-                delete_tornadoList[i].DeleteData(dataService);
-            }
             stageData.PowderKegIdList.Clear();
+            for (i = 0; i < delete_powderKegList.Count; i++)
+            {
+                delete_powderKegList[i].DeleteData(dataService);
+            }
             for (int w = 0; w < powderKegList.Count; w++)
             {
                 powderKegList[w].SaveData(dataService);
                 stageData.PowderKegIdList.Add(powderKegList[w].data.Id);
-            }
-            for (i = 0; i < delete_powderKegList.Count; i++)
-            {
-                delete_powderKegList[i].DeleteData(dataService);
             }
             dataService.CreateTable<StageData>();
             dataService.Save(stageData, stageData.Id);
@@ -630,15 +630,15 @@ public class StageDesigner : MonoBehaviour
             else
                 stageData.doorIds.Clear();
 
+            for (i = 0; i < delete_doorList.Count; i++)
+            {
+                delete_doorList[i].DeleteData(dataService);
+            }
+
             for (i = 0; i < doorList.Count; i++)
             {
                 doorList[i].SaveData(dataService);
                 stageData.doorIds.Add(doorList[i].data.Id);
-            }
-
-            for (i = 0; i < delete_doorList.Count; i++)
-            {
-                delete_doorList[i].DeleteData(dataService);
             }
 
 
@@ -647,16 +647,16 @@ public class StageDesigner : MonoBehaviour
             else
                 stageData.unitDataIds.Clear();
 
-            for (i = 0; i < unitList.Count; i++)
-            {
-                unitList[i].SaveData(dataService);
-                stageData.unitDataIds.Add(unitList[i].data.Id);
-            }
-
             for (i = 0; i < delete_unitList.Count; i++)
             {
 
                 delete_unitList[i].DeleteData(dataService);
+            }
+
+            for (i = 0; i < unitList.Count; i++)
+            {
+                unitList[i].SaveData(dataService);
+                stageData.unitDataIds.Add(unitList[i].data.Id);
             }
 
 
@@ -667,6 +667,10 @@ public class StageDesigner : MonoBehaviour
 
 
 
+            for (i = 0; i < delete_triggerList.Count; i++)
+            {
+                delete_triggerList[i].DeleteData(dataService);
+            }
             for (i = 0; i < triggerList.Count; i++)
             {
                 //重新检查触发器中刷怪数据引用
@@ -681,10 +685,6 @@ public class StageDesigner : MonoBehaviour
 
                 triggerList[i].SaveData(dataService);
                 stageData.triggerIds.Add(triggerList[i].data.Id);
-            }
-            for (i = 0; i < delete_triggerList.Count; i++)
-            {
-                delete_triggerList[i].DeleteData(dataService);
             }
 
             stageData.wayPoints.Clear();
@@ -772,56 +772,56 @@ public class StageDesigner : MonoBehaviour
             else
                 stageData.trapIdList.Clear();
 
+            for (int w = 0; w < delete_stageTrapList.Count; w++)
+            {
+                delete_stageTrapList[w].DeleteData(dataService);
+            }
+
             for (int w = 0; w < stageTrapList.Count; w++)
             {
                 stageTrapList[w].SaveData(dataService);
                 stageData.trapIdList.Add(stageTrapList[w].data.Id);
             }
 
-            for (int w = 0; w < delete_stageTrapList.Count; w++)
-            {
-                delete_stageTrapList[w].DeleteData(dataService);
-            }
-
             stageData.sceneBuffIdList.Clear();
+            for (i = 0; i < delete_stageSceneBuffList.Count; i++)
+            {
+                delete_stageSceneBuffList[i].DeleteData(dataService);
+            }
             for (int w = 0; w < stageSceneBuffList.Count; w++)
             {
                 stageSceneBuffList[w].SaveData(dataService);
                 stageData.sceneBuffIdList.Add(stageSceneBuffList[w].data.Id);
             }
-            for (i = 0; i < delete_stageSceneBuffList.Count; i++)
-            {
-                delete_stageSceneBuffList[i].DeleteData(dataService);
-            }
             stageData.navigationPathIdList.Clear();
+            for (i = 0; i < delete_naviList.Count; i++)
+            {
+                delete_naviList[i].DeleteData(dataService);
+            }
             for (int w = 0; w < naviList.Count; w++)
             {
                 naviList[w].SaveData(dataService);
                 stageData.navigationPathIdList.Add(naviList[w].data.id);
             }
-            for (i = 0; i < delete_naviList.Count; i++)
-            {
-                delete_naviList[i].DeleteData(dataService);
-            }
             stageData.TornadoIdList.Clear();
+            for (i = 0; i < delete_tornadoList.Count; i++)
+            {
+                delete_tornadoList[i].DeleteData(dataService);
+            }
             for (int w = 0; w < tornadoList.Count; w++)
             {
                 tornadoList[w].SaveData(dataService);
                 stageData.TornadoIdList.Add(tornadoList[w].data.Id);
             }
-            for (i = 0; i < delete_tornadoList.Count; i++)
-            {
-                delete_tornadoList[i].DeleteData(dataService);
-            }
             stageData.PowderKegIdList.Clear();
+            for (i = 0; i < delete_powderKegList.Count; i++)
+            {
+                delete_powderKegList[i].DeleteData(dataService);
+            }
             for (int w = 0; w < powderKegList.Count; w++)
             {
                 powderKegList[w].SaveData(dataService);
                 stageData.PowderKegIdList.Add(powderKegList[w].data.Id);
-            }
-            for (i = 0; i < delete_powderKegList.Count; i++)
-            {
-                delete_powderKegList[i].DeleteData(dataService);
             }
             dataService.CreateTable<StageData>();
             dataService.Save(stageData, stageData.Id);
@@ -842,6 +842,7 @@ public class StageDesigner : MonoBehaviour
         delete_doorList.Clear();
         delete_triggerList.Clear();
         delete_unitList.Clear();
+        delete_stageTrapList.Clear();
         delete_stageSceneBuffList.Clear();
         delete_naviList.Clear();
         delete_tornadoList.Clear();
