@@ -183,6 +183,8 @@ public class StageInfoMgr :Singleton< StageInfoMgr >
 							// not called here.
 							StoryWinBiz storyWinBiz = new StoryWinBiz (story.beforeStoryID, false, null, _event, false);
 							Singleton<UIWindowController>.Instance.OpenWindow ("StoryModeNewWin", storyWinBiz);
+						} else if (_event != null) {
+							_event ();
 						}
 					} else if (data.beforeMode == StoryActionType.IllustrationMode) {
 
