@@ -221,9 +221,8 @@ public class StageStarRewardWin : UIBaseWindow, IEscapeClickHandler
             //隐藏已领取完所有奖励的提示
             Txt_FullTip.gameObject.SetActive(false);
             Txt_Num.text = string.Format("{0}/{1}", biz.totalStar, refdata.stars);
-            // Enabling compares total stars with the next tier's id, while the label and the claim
-            // check use refdata.stars.
-            if (biz.totalStar >= nextStarId && biz.totalStar > 0)
+            // Enabling, the label and the claim check all use refdata.stars.
+            if (biz.totalStar >= refdata.stars && biz.totalStar > 0)
             {
                 IE_Btn_Receive.EndGray();     //启用领取按钮
                 //设置当前总获得星级的颜色为绿色
@@ -268,9 +267,10 @@ public class StageStarRewardWin : UIBaseWindow, IEscapeClickHandler
                     SetActive(false);
             }
         }
-        // Runs on every refresh, even when all tiers are claimed, using whichever refdata was last
-        // loaded.
-        SetRewardData();
+        // Runs on every refresh once a tier has been loaded, even when all tiers are claimed, using
+        // whichever refdata was last loaded.
+        if (refdata != null)
+            SetRewardData();
     }
 
     //设置章节宝箱预览的物品
