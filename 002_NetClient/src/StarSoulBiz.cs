@@ -671,6 +671,10 @@ public class StarSoulBiz : CatBizBase
                 {
                     return -1;
                 }
+                else if (sa.refItemData.ItemID < sb.refItemData.ItemID)
+                {
+                    return 1;
+                }
 
                 return 0;
             }
@@ -708,6 +712,10 @@ public class StarSoulBiz : CatBizBase
                 if (sa.refItemData.ItemID > sb.refItemData.ItemID)
                 {
                     return -1;
+                }
+                else if (sa.refItemData.ItemID < sb.refItemData.ItemID)
+                {
+                    return 1;
                 }
                 return 0;
             }
@@ -747,6 +755,10 @@ public class StarSoulBiz : CatBizBase
                 {
                     return -1;
                 }
+                else if (sa.refItemData.ItemID < sb.refItemData.ItemID)
+                {
+                    return 1;
+                }
                 return 0;
             }
             );
@@ -785,6 +797,10 @@ public class StarSoulBiz : CatBizBase
                 {
                     return -1;
                 }
+                else if (sa.refItemData.ItemID < sb.refItemData.ItemID)
+                {
+                    return 1;
+                }
                 return 0;
             }
             );
@@ -821,6 +837,10 @@ public class StarSoulBiz : CatBizBase
                 if (sa.refItemData.ItemID > sb.refItemData.ItemID)
                 {
                     return -1;
+                }
+                else if (sa.refItemData.ItemID < sb.refItemData.ItemID)
+                {
+                    return 1;
                 }
                 return 0;
             }
