@@ -387,6 +387,7 @@ public class StarSoulLuckdrawWin: UIBaseWindow,IEscapeClickHandler
 		// Running animations are stopped before the window is rebuilt from biz, so they can't
 		// overwrite the fresh state.
 		StopAllCoroutines ();
+		showing = false;
 		InitWindowInfo ();
 	}
 	#endregion
