@@ -109,8 +109,9 @@ public class StoryModeNewWin : UIBaseWindow, IPointerClickHandler,IEscapeClickHa
             SingletonMonoBehaviour<HomeCameraMgr>.Instance.IsAcceptOperation = false;
         }
         // The delay is reset on every subscription, so a reopened window does not inherit a
-        // shortened or negative timer.
+        // shortened or negative timer, nor a pending auto-advance.
         nextTime = 1.2f;
+        IsClickNext = true;
     }
 
     protected override void OnPreOpen()
