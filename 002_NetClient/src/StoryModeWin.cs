@@ -51,6 +51,7 @@ public class StoryModeWin : UIBaseWindow,IPointerClickHandler,IEscapeClickHandle
 	private int quickenCharsPerSecond;
 	private bool isClickSkip;
 	private bool isSkipByPlot = false;
+	private float timeScaleBeforeFastForward = -1f;
 	private AnimationClip _anim;
 	private Vector3 OffSet = new Vector3(3,0,0);
 	private Vector3 CurPos = new Vector3(169f,-200,0);
@@ -166,6 +167,10 @@ public class StoryModeWin : UIBaseWindow,IPointerClickHandler,IEscapeClickHandle
 	{
 		Go_WinMask.SetActive (true);
 		Go_WinMaskAni.Play ("Open");
+		if (StorySataList.Count == 0) {
+			StartCoroutine ("ReplyInfo");
+			return;
+		}
 		if (StorySataList.Count >= 2) {
 			if(StorySataList [0].PosLeftorRight == StorySataList[1].PosLeftorRight){
 				FirsCreate (StorySataList [0]);
@@ -174,6 +179,8 @@ public class StoryModeWin : UIBaseWindow,IPointerClickHandler,IEscapeClickHandle
 				FirsCreate (StorySataList [0]);
 				FirsCreate (StorySataList [1]);
 			}
+		} else {
+			FirsCreate (StorySataList [0]);
 		}
 		CurStrotyInfoData = StorySataList [0].PosLeftorRight == 0 ? LeftData : RightData;
 		index = 0;
@@ -457,6 +464,7 @@ public class StoryModeWin : UIBaseWindow,IPointerClickHandler,IEscapeClickHandle
 
 	private void Btn_FastForwardOnClick()
 	{
+		if (timeScaleBeforeFastForward < 0f) timeScaleBeforeFastForward = Time.timeScale;
 		Time.timeScale = 2f;
 	}
 
@@ -519,6 +527,10 @@ public class StoryModeWin : UIBaseWindow,IPointerClickHandler,IEscapeClickHandle
 		WinMsg.UnregisterMsg (WinMsgType.DialogueComplete,StartDialogue);
 		Btn_Back.onClick.RemoveAllListeners ();
 		Btn_FastForward.onClick.RemoveAllListeners ();
+		if (timeScaleBeforeFastForward >= 0f) {
+			Time.timeScale = timeScaleBeforeFastForward;
+			timeScaleBeforeFastForward = -1f;
+		}
 		if (Biz.IsOpenTrigger) {
 			HomeCameraMgr.Instance.IsAcceptOperation = true;
 		}
