@@ -51,7 +51,10 @@ public class StorySecondModeWin : UIBaseWindow,IEscapeClickHandler
         // The first background is consumed here, so bgIndex afterwards points at the background
         // for the next scene transition.
         playStorySecondMode.PlayBlackCurtain(biz.bgList[biz.bgIndex]);
-        biz.bgIndex++;
+        if (biz.bgIndex < biz.bgList.Count - 1)
+        {
+            biz.bgIndex++;
+        }
     }
 
     /// <summary>
