@@ -36,13 +36,13 @@ public class StoryWinBiz : CatBizBase
     }
 
     /// <summary>
-    /// The finalizer runs on the GC's finalizer thread at an unpredictable time. It clears the
-    /// dictionary the caller passed in, so the caller's copy is emptied as well.
+    /// The finalizer runs on the GC's finalizer thread at an unpredictable time. It drops its
+    /// reference to the dictionary the caller passed in, leaving the caller's copy untouched.
     /// </summary>
     ~StoryWinBiz()
     {
         closeCallback = null;
         if (AnimationClipDict != null)
-            AnimationClipDict.Clear();
+            AnimationClipDict = null;
     }
 }
