@@ -151,8 +151,8 @@ public class TangledWarfareModel : IPersistent
     public bool IsActivityStarted
     {
         // True only when today is a configured day and the client time lies within [m_BeginTime,
-        // m_EndTime], both ends inclusive. The comparison uses the full DateTime values fixed when
-        // InitConfig last ran. It throws if InitConfig has never succeeded, because m_ActivityDays
+        // m_EndTime], both ends inclusive. The comparison uses the configured times anchored to the
+        // current client date. It throws if InitConfig has never succeeded, because m_ActivityDays
         // is null then.
         get
         {
@@ -165,6 +165,12 @@ public class TangledWarfareModel : IPersistent
                     m_IsActivityStarted = true;
                     break;
                 }
+            }
+
+            if (m_IsInited)
+            {
+                m_BeginTime = time.Date + new TimeSpan(m_IntBeginTime * TimeSpan.TicksPerMinute);
+                m_EndTime = time.Date + new TimeSpan(m_IntEndTime * TimeSpan.TicksPerMinute);
             }
 
             if (time < m_BeginTime || time > m_EndTime)
