@@ -271,7 +271,11 @@ public class TangledWarfareWin  : UIBaseWindow,IEscapeClickHandler
         //双倍quota时间
         string dateTimeDouble = RefGeneral.GetStringValue("MeleeBattleDoubleTime", string.Empty);
         string[] dts = dateTimeDouble.Split(',');
-        m_Txt_DoubleTime.text = TimeUtil.GetBeginAndEndTime(int.Parse(dts[0]), int.Parse(dts[1]));
+        int dtBegin, dtEnd;
+        if (dts.Length >= 2 && int.TryParse(dts[0], out dtBegin) && int.TryParse(dts[1], out dtEnd))
+        {
+            m_Txt_DoubleTime.text = TimeUtil.GetBeginAndEndTime(dtBegin, dtEnd);
+        }
        
     }
 
