@@ -12,7 +12,7 @@ public class Tavern : UnStableBuilding
     public event Action starSoulLuckdrawableEvent;
 
     /// <summary>
-    /// Never assigned in this class, so the finalizer's dispose is skipped.
+    /// Removes the model listener when the finalizer disposes it.
     /// </summary>
     IDisposable subscribe;
 
@@ -41,7 +41,17 @@ public class Tavern : UnStableBuilding
     {
         // Sets the initial state before listening for model updates.
         OnStarSoulLuckdrawStateChange();
-        model.UpdateRedPointEvent += OnStarSoulLuckdrawStateChange;
+        var m = model;
+        var weak = new WeakReference(this);
+        Action handler = null;
+        handler = () =>
+        {
+            var t = weak.Target as Tavern;
+            if (t != null) t.OnStarSoulLuckdrawStateChange();
+            else m.UpdateRedPointEvent -= handler;
+        };
+        m.UpdateRedPointEvent += handler;
+        subscribe = Disposable.Create(() => m.UpdateRedPointEvent -= handler);
     }
 
     /// <summary>
