@@ -171,6 +171,7 @@ public class TimeShiftManager : MonoBehaviour
         {
             ShiftMaterial.Clear();
         }
+        if (thunderSound != null) thunderSound.release();
     }
    
 	/// <summary>
@@ -455,6 +456,7 @@ public class TimeShiftManager : MonoBehaviour
             int i = Random.Range(0, _data.LightMultiplier.Count);
             if (_data.SoundEffect[i] != string.Empty)
             {
+                if (thunderSound != null) thunderSound.release();
                 thunderSound = RuntimeManager.CreateInstance(_data.SoundEffect[i]);
                 thunderSound.start();
             }
