@@ -31,6 +31,10 @@ public class TornadoDesigner : MonoBehaviour
         data.Id = stageDesigner.stageData.Id * 10000 + data.Id % 10000;
         data.OriginPos = transform.position;
         data.Scale = transform.localScale;
+        if (targetPosGo != null)
+        {
+            data.TargetPos = targetPosGo.transform.position;
+        }
 
         // The inspector fields are copied into data only on save, so data is stale until SaveData
         // runs.
