@@ -68,7 +68,7 @@ public class TornadoState : AnimatorState, ICatGameInputHandler, ICatMoveHandler
 
             // A target that was dead and had no replacement in range leaves the tornado standing
             // still.
-            if (m_CurrentTarget != null && !m_CurrentTarget.ActorData.IsDead())
+            if (m_CurrentTarget != null && m_CurrentTarget.ActorData != null && !m_CurrentTarget.ActorData.IsDead())
             {
                 // Also 1/10000 units: SkillMoveSpeed_f 30000 moves 3 units per second, scaled by
                 // frame time.
