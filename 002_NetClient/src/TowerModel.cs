@@ -716,7 +716,7 @@ public class TowerModel : IPersistent, ITowerModel {
     //请求爬塔进度信息
     public void RequestTowerInfoNew(System.Action<bool> _callBack)
     {
-        if (needRequestTowInfo)
+        if (needRequestTowInfo || dailyRewardList == null || tomorrowRewardList == null)
         {
             requestCallBack = _callBack;
             TowerQueryProgress tempObj = new TowerQueryProgress();
