@@ -21,7 +21,7 @@ public class TowerRedPointBiz : CatBizBase
             towerSweepCheck = towerModel.TowerSweepFlag.Subscribe(CheckTowerSweepFlagFlag);
             towerStarsRewardCheck = towerModel.TowerStarsRewardsFlag.Subscribe(CheckStarsRewardFlag);
         }
-        if(TowerBiz.TowerUnlock())
+        if(towerModel != null && TowerBiz.TowerUnlock())
         {
             // Loads claimed milestones once per session so the star-reward red dot can be
             // computed. The model's cache flag skips later queries.
@@ -41,10 +41,10 @@ public class TowerRedPointBiz : CatBizBase
     protected override void OnDispose()
     {
         base.OnDispose();
-        // These subscriptions are null when no model was found at construction, so Dispose would
-        // throw here in that case.
-        towerSweepCheck.Dispose();
-        towerStarsRewardCheck.Dispose();
+        // These subscriptions are null when no model was found at construction, so they are
+        // disposed only when present.
+        towerSweepCheck?.Dispose();
+        towerStarsRewardCheck?.Dispose();
     }
 
     void CheckTowerSweepFlagFlag(bool _flag)
