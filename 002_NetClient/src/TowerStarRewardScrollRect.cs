@@ -54,8 +54,11 @@ public class TowerStarRewardScrollRect : InfiniteScrollRect
         {
             TowerStarRewardInfiniteItem _item = infiniteItemList[i] as TowerStarRewardInfiniteItem;
             int _index = infiniteItemList.Count - i - 1;
-            // Indexes currentSet by pooled position, assuming RewardCount is at least the number
-            // of pooled items.
+            // Indexes currentSet by pooled position; pooled items beyond RewardCount are skipped.
+            if (_index >= currentSet.Count)
+            {
+                continue;
+            }
             _item.index= currentSet[_index];
         }
 
