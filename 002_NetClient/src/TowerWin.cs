@@ -347,26 +347,25 @@ public class TowerWin : UIBaseWindow, IEscapeClickHandler
 
 	void LateUpdate()
 	{
-		// Work is only done when the tower scroll height differs from the last value seen, so an
-		// idle scroll costs nothing per frame.
+		if (backSky)
+		{
+			// The sky image moves down by its own height times the tower's normalized scroll
+			// height, so at height 0 it sits at originY and at height 1 it is a full image
+			// height lower.
+			float destination = originY - backSky.sizeDelta.y * towerScrollRect.NormalizedHeight;
+			// Only moves while the target is at least 0.2 units from zero. A target closer to
+			// zero than that leaves the image where it is.
+			if (Mathf.Abs(destination) >= 0.2f)//差距比较小的时候就跳
+			{
+				// SmoothDamp keeps curVel between frames, so the sky eases toward the target
+				// instead of jumping. It runs every frame, so the sky keeps easing after the scroll stops.
+				backSky.localPosition = Vector3.SmoothDamp(backSky.localPosition, new Vector3(backSky.localPosition.x, destination, backSky.localPosition.z), ref curVel, 0.1f);
+			}
+		}
+		// The cloud is only updated when the tower scroll height differs from the last value seen.
 		if (CatMathUtil.CompareTo(oldScrollRectNormalizedHeight, towerScrollRect.NormalizedHeight) != 0)
 		{
 			oldScrollRectNormalizedHeight = towerScrollRect.NormalizedHeight;
-			if (backSky)
-			{
-				// The sky image moves down by its own height times the tower's normalized scroll
-				// height, so at height 0 it sits at originY and at height 1 it is a full image
-				// height lower.
-				float destination = originY - backSky.sizeDelta.y * towerScrollRect.NormalizedHeight;
-				// Only moves while the target is at least 0.2 units from zero. A target closer to
-				// zero than that leaves the image where it is.
-				if (Mathf.Abs(destination) >= 0.2f)//差距比较小的时候就跳
-				{
-					// SmoothDamp keeps curVel between frames, so the sky eases toward the target
-					// instead of jumping. It only runs on frames where the scroll height changed.
-					backSky.localPosition = Vector3.SmoothDamp(backSky.localPosition, new Vector3(backSky.localPosition.x, destination, backSky.localPosition.z), ref curVel, 0.1f);
-				}
-			}
 			if (frontCloudScrollRect != null)
 			{
 				frontCloudScrollRect.TowerNormalizedHeight = this.towerScrollRect.NormalizedHeight;
@@ -559,15 +558,15 @@ public class TowerWin : UIBaseWindow, IEscapeClickHandler
 			GameMessage.TipsMessage(GameMessage.GetLang("BackPackFullTips"));
 			return;
 		}
-		// A locked floor is rejected before the id check below. `info` must be set by
-		// ProgressUpdate, otherwise that check throws.
+		// A locked floor is rejected before the id check below. When `info` is not set by
+		// ProgressUpdate, that check rejects the challenge.
 		if (info != null && info.inLock)
 		{
 			GameMessage.TipsMessage(GameMessage.GetLang("TowerLayerUnlockTip"));
 			return;
 		}
 		// Floors above the current fight floor cannot be challenged even when they are unlocked.
-		if (info.id > mode.GetFightTowerId())
+		if (info == null || info.id > mode.GetFightTowerId())
 		{
 			GameMessage.TipsMessage(GameMessage.GetLang("TowerCantChallengeTip"));
 			return;
