@@ -82,6 +82,8 @@ public class TrapChantController : MonoBehaviour
         _delay = 0f;
         skillId = 0;
         skillInstId = 0;
+        skillInfo = null;
+        skillPhaseInfo = null;
         l_target.Clear();
     }
 
@@ -134,10 +136,10 @@ public class TrapChantController : MonoBehaviour
             if (!string.IsNullOrEmpty(hitData.blastEffectName))
             {
                 Singleton<SFXPlay>.Instance.PlayInPos(transform.position, transform.rotation, hitData.blastEffectName);
-                //播完受击特效回收
-                Singleton<LocalAssetMgr>.Instance.RecyleEffectCtrl(GetComponent<EffectCtrl>());
             }
             l_target.Clear();
+            //播完受击特效回收
+            Singleton<LocalAssetMgr>.Instance.RecyleEffectCtrl(GetComponent<EffectCtrl>());
             return;
 		}
 
@@ -338,7 +340,7 @@ public class TrapChantController : MonoBehaviour
 
                 if (Singleton<DungeonMgr>.Instance.CurrentGameplayType == GameplayType.Standalone)
                 {
-                    if (_hiteds.Count > 0)
+                    if (_hiteds.Count > 0 && skillPhaseInfo != null)
                     {
                         //忍术部分没有策划案作为标准，这里按照核算鸣人的大招普通攻击的公式，添加怒气值
                         shooter.ActorData.AddRage((int)(skillPhaseInfo.AddAnger * (1 + shooter.ActorData.Properties.AngerBounus / 10000f)));
@@ -563,7 +565,7 @@ public class TrapChantController : MonoBehaviour
         allActors.Clear();
         if (allPowderKegList != null)
         {
-            allPowderKegList.Clear();
+            allPowderKegList = null;
         }
     }
 
