@@ -84,9 +84,10 @@ public class TrapFactory : Singleton<TrapFactory>
                 }
                 else
                 {
-                    // This branch needs a non-null _parent. The offset is taken in parent space,
-                    // and the height is pinned to the caster's height.
-                    var position = _parent.TransformPoint(_data.DistanceOffset);
+                    // The offset is taken in parent space, or from the passed x/z and y rotation
+                    // when there is no parent, and the height is pinned to the caster's height.
+                    var position = _parent != null ? _parent.TransformPoint(_data.DistanceOffset)
+                        : new Vector3(_posX, 0f, _posZ) + Quaternion.Euler(0f, _rotY, 0f) * _data.DistanceOffset;
                     position.y = _caster.Position.y;
                     effectctrl.transform.position = position;
                 }
@@ -116,9 +117,9 @@ public class TrapFactory : Singleton<TrapFactory>
                         }
                         break;
                     case TrapBaseType.followBone:
-                        if (!string.IsNullOrEmpty(_data.followBonePath))
+                        if (_parent != null && !string.IsNullOrEmpty(_data.followBonePath))
                         {
-                            // The bone is looked up under _parent, so this case needs a non-null
+                            // The bone is looked up under _parent, so nothing is done without a
                             // parent.
                             Transform leftHands = _parent.Find(_data.followBonePath);
                             if (leftHands)
