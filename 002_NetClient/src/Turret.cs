@@ -161,11 +161,21 @@ public class Turret : Actor
         {
             Vector3[] prevPostion = new Vector3[shakeParts.Length];
 
+            // Rest positions are kept until a shake completes, so a restarted shake reuses them.
+            if (brokenPartsPos.Count != prevPostion.Length)
+            {
+                brokenPartsPos.Clear();
+                for (int i = 0; i < prevPostion.Length; i++)
+                {
+                    brokenPartsPos.Add(shakeParts[i].localPosition);
+                }
+            }
+
             for (int i = 0; i < prevPostion.Length; i++)
             {
                 // Positions are saved before moving so each part always returns to where it
                 // started.
-                prevPostion[i] = shakeParts[i].localPosition;
+                prevPostion[i] = brokenPartsPos[i];
             }
 
             for (int i = 0; i < shakeParts.Length; i++)
@@ -190,6 +200,7 @@ public class Turret : Actor
             {
                 shakeParts[i].localPosition = prevPostion[i];
             }
+            brokenPartsPos.Clear();
         }
     }
 
