@@ -134,8 +134,8 @@ public class UGCBattleMiniMapWin : UIBaseWindow
 
         // 创建主角
         m_MainHero = Request(EActorType.Player, EFighterType.Attacker);
-        // The main hero marker is never put in m_DictActors, so the close and destroy cleanups do
-        // not reach it.
+        // The main hero marker is never put in m_DictActors, so the close cleanup destroys it
+        // separately.
         m_MainHero.Initialize(Singleton<PlayerMgr>.Instance.GetMainHero().InstId, EFighterType.Attacker);
 
 
@@ -220,9 +220,35 @@ public class UGCBattleMiniMapWin : UIBaseWindow
         m_Prefab_RedSoldier = null;
 
 
-        // Live markers are only dropped from the dictionary here, not destroyed; only pooled
-        // soldiers are destroyed.
+        // Live markers, flags, the main hero and pooled soldiers are all destroyed here.
+        foreach (var item in m_DictActors.Values)
+        {
+            item.UnInitialize();
+            GameObject.Destroy(item.gameObject);
+        }
         m_DictActors.Clear();
+
+        if (m_RedFlag != null)
+        {
+            for (int i = 0; i < m_RedFlag.Length; ++i)
+            {
+                GameObject.Destroy(m_RedFlag[i].gameObject);
+            }
+            m_RedFlag = null;
+        }
+
+        if (m_BlueFlag != null)
+        {
+            GameObject.Destroy(m_BlueFlag.gameObject);
+            m_BlueFlag = null;
+        }
+
+        if (m_MainHero != null)
+        {
+            m_MainHero.UnInitialize();
+            GameObject.Destroy(m_MainHero.gameObject);
+            m_MainHero = null;
+        }
         m_MonsterIds.Clear();
 
 
@@ -356,7 +382,15 @@ public class UGCBattleMiniMapWin : UIBaseWindow
         // Deaths of actors that never got a marker are ignored.
         if (m_DictActors.TryGetValue(actorInfo.InstId, out miniMapElement))
         {
-            Release(miniMapElement);
+            if (actorInfo.Refdata.ActorType == EActorType.Player)
+            {
+                miniMapElement.UnInitialize();
+                GameObject.Destroy(miniMapElement.gameObject);
+            }
+            else
+            {
+                Release(miniMapElement);
+            }
             m_DictActors.Remove(actorInfo.InstId);
         }
     }
