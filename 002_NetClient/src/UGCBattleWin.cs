@@ -153,10 +153,10 @@ public class UGCBattleWin : UIBaseWindow
 
         m_GlobalSkillCtrl.Initialize(m_WinBiz);
 
-        // The hero switch control is added if absent; it is not kept in m_HeroSwitchCtrl, so the
-        // UnInitialize calls on that field do not reach it.
-        var heroSwitch = UGUITool.AddMissingComponent<UGCHeroSwitchCtrl>(transform.Find("Go_ActorCountDown"));
-        heroSwitch.Initialize(m_WinBiz);
+        // The hero switch control is added if absent; it is kept in m_HeroSwitchCtrl, so the
+        // UnInitialize calls on that field reach it.
+        m_HeroSwitchCtrl = UGUITool.AddMissingComponent<UGCHeroSwitchCtrl>(transform.Find("Go_ActorCountDown"));
+        m_HeroSwitchCtrl.Initialize(m_WinBiz);
     }
 
     private System.IDisposable m_PauseDisposable;
