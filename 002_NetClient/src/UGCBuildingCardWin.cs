@@ -115,11 +115,11 @@ public class UGCBuildingCardWin : UIBaseWindow
     {
         #region 道具
 
-        // With no owned cards nothing is built, the locked section included, so locked items never
-        // show while owned cards are empty.
+        // With no owned cards the card list is treated as empty, so owned skills and the locked
+        // section are still built.
         if (_activeCardList == null || _activeCardList.Count == 0)
         {
-            return;
+            _activeCardList = new List<UGCItemCard>();
         }
         if (cardItemPrefab == null)
         {
