@@ -50,8 +50,8 @@ public class UGCCandidateMonsterAttack : MonoBehaviour, IPointerDownHandler, IPo
 	}
 
 	/// <summary>
-	/// Controls are bound lazily inside DrawMonsterInfo, so with a monster id of 0 nothing gets
-	/// bound and the outline and button lookups below would hit unassigned fields.
+	/// Controls are bound here when not yet bound, so even with a monster id of 0 the outline
+	/// and button lookups below use assigned fields.
 	/// </summary>
 	public void Init(UGCMonster _monster, UGCAttackDeployBiz _biz)
 	{
@@ -60,6 +60,10 @@ public class UGCCandidateMonsterAttack : MonoBehaviour, IPointerDownHandler, IPo
 		// The press time is read from config on every Init and falls back to 1 second when the key
 		// is absent.
 		this.responseTime = RefGeneral.GetFloatValue("UgcCardPressTime", 1f);
+		if (!this.isAlreadyBindController)
+		{
+			this.BindController();
+		}
 		if (this.monster.id != 0)
 		{
 			this.DrawMonsterInfo(this.monster);
