@@ -165,10 +165,12 @@ public class UGCCandidateMonsterDefense : MonoBehaviour, IPointerDownHandler, IP
 		{
 			this.timer += Time.deltaTime;
 			this.imgOutLine.fillAmount = Mathf.Clamp01(this.timer / this.responseTime);
-			// The details window opens on every frame after the threshold while the pointer stays
-			// down, because neither down nor timer is reset here.
+			// The details window opens once after the threshold, and the press state is then
+			// cleared.
 			if (this.timer > this.responseTime)
 			{
+				this.down = false;
+				this.timer = 0f;
 				this.DisplayMonsterDetail();
 				this.imgOutLine.gameObject.SetActive(false);
 			}
