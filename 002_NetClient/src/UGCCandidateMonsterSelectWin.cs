@@ -98,8 +98,8 @@ public class UGCCandidateMonsterSelectWin : UIBaseWindow, IEscapeClickHandler {
 
         for (int i = 0; i < controllerList.Count; i++) {
             // When _cardPool is null, cardCount is 0 and no controllers are created on first open,
-            // so the loop body is skipped; a null pool after earlier opens would reach this Count.
-            if (i < _cardPool.Count) {
+            // so the loop body is skipped; a null pool after earlier opens hides every controller.
+            if (i < cardCount) {
                 controllerList[i].gameObject.SetActive(true);
                 controllerList[i].Init(_cardPool[i], biz);
             }
