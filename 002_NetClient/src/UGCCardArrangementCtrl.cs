@@ -308,11 +308,15 @@ public class UGCCardArrangementCtrl : MonoBehaviour
                 mSkillCtrlArr[tempIndex % CARD_NUM].gameObject.SetActive(true);
                 mSkillCtrlArr[tempIndex % CARD_NUM].InitCtrl(UGCItemCtrlState.DragSource, skillList[tempIndex], mUGCBiz, boUGCItem);
             }
-            // Skill slots from the count placed on this page onward are hidden. This relies on
-            // skills starting at slot 0 of a page.
-            for (int i = skillLength; i < CARD_NUM; i++)
+            // Skill slots not filled on this page are hidden, counting from the slot of the
+            // first skill placed here.
+            int firstSlot = index - skillLength - cardNum;
+            for (int i = 0; i < CARD_NUM; i++)
             {
-                mSkillCtrlArr[i].gameObject.SetActive(false);
+                if (((i - firstSlot) % CARD_NUM + CARD_NUM) % CARD_NUM >= skillLength)
+                {
+                    mSkillCtrlArr[i].gameObject.SetActive(false);
+                }
             }
         }
         else
@@ -410,7 +414,14 @@ public class UGCCardArrangementCtrl : MonoBehaviour
 
     private void ShowCardByTypeImpl()
     {
-        ShowFrame();
+        if (mInSkillFrame)
+        {
+            ShowSkillFrame();
+        }
+        else
+        {
+            ShowFrame();
+        }
     }
 
     /// <summary>
