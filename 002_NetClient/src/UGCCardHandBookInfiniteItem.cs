@@ -122,8 +122,12 @@ public class UGCCardHandBookInfiniteItem : InfiniteItem
 			txtCollectEarnings.gameObject.SetActive(true);
 			string[] descs = new string[refUgcCardGroupAttributeReached.AttrList.Count];
 			for (int i = 0; i < descs.Length; i++) {
-				// Values are in hundredths of a percent, so 250 becomes "+2.5%".
-				descs[i] = StringUtil.StringBuild(GameMessage.GetLang (refUgcCardGroupAttributeReached.AttrList[i].ToString ()), "+", refUgcCardGroupAttributeReached.ValueList[i] * 0.01f, "%");
+				// Plain-integer types (21 or below) show the flat value; others are in hundredths of a percent, so 250 becomes "+2.5%".
+				if ((int)refUgcCardGroupAttributeReached.AttrList[i] <= 21) {
+					descs[i] = StringUtil.StringBuild(GameMessage.GetLang (refUgcCardGroupAttributeReached.AttrList[i].ToString ()), "+", refUgcCardGroupAttributeReached.ValueList[i]);
+				} else {
+					descs[i] = StringUtil.StringBuild(GameMessage.GetLang (refUgcCardGroupAttributeReached.AttrList[i].ToString ()), "+", refUgcCardGroupAttributeReached.ValueList[i] * 0.01f, "%");
+				}
 			}
 			txtCollectEarnings.text = string.Join(",", descs);
 		} else {
