@@ -17,8 +17,7 @@ public class UGCCardListBiz : CatBizBase
     {
         currentCategory = _category;
 
-        // Subscriptions are removed only in the finalizer, so the model keeps this object
-        // reachable until then.
+        // Subscriptions are removed when the window disposes this biz on close.
         cultivateModel = Singleton<PersistentMgr>.Instance.GetInterface<UGCCultivateModel>();
         cultivateModel.MonsterCardUpgradeEvent += OnMonsterUpgrade;
         cultivateModel.TileCardUpgradeEvent += OnTileUpgrade;   
@@ -26,10 +25,11 @@ public class UGCCardListBiz : CatBizBase
 
     public Category currentCategory { get; private set; }
 
-    ~UGCCardListBiz()
+    protected override void OnDispose()
     {
         cultivateModel.MonsterCardUpgradeEvent -= OnMonsterUpgrade;
         cultivateModel.TileCardUpgradeEvent -= OnTileUpgrade;
+        base.OnDispose();
     }
 
     public void SwitchCategory(Category _category)
