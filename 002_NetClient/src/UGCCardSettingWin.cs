@@ -520,6 +520,9 @@ public class UGCCardSettingWin : UIBaseWindow
         }
         // Only the front panel (headquarters at the start) accepts drops. Back panels are view
         // only until they rotate to position 2.
+        cardListPanelList[0].index = 1;
+        cardListPanelList[1].index = 2;
+        cardListPanelList[2].index = 3;
         cardListPanelList[2].SetCardsCtrlState(UGCItemCtrlState.View);
         cardListPanelList[0].SetCardsCtrlState(UGCItemCtrlState.View);
         txtAreaType.text = GameMessage.GetLang("SetHQ");
@@ -569,10 +572,12 @@ public class UGCCardSettingWin : UIBaseWindow
             subscribe.Add(ugcBiz.mAtkInUsedSkillIds.ObserveReplace().Subscribe(OnAtkInUsedSkillIdReplace));
         }
 
-        // Both refreshes write the same text, so the defence cost, called last, is what appears at
-        // open, even in attack mode.
-        RefreshAtkCardCost();
-        RefreshDefCardCost();
+        // Both refreshes write the same text, so only the cost of the current mode is shown at
+        // open.
+        if (ugcBiz.GetCurMode() == UGCCardSettingMode.UGCCardSettingDef)
+            RefreshDefCardCost();
+        else
+            RefreshAtkCardCost();
     }
 
     private void BtnReturn_OnClick()
