@@ -549,7 +549,7 @@ public class UGCCardUpgradeWin : UIBaseWindow, IEscapeClickHandler
         int id = _monster.id;
         // A locked card (level 0) is looked up at level 1 so that the ref data exists for display.
         int lv = _monster.level >= 1 ? _monster.level : 1;
-        bool isMaxLv = false;
+        bool isMaxLv = _monster.level >= biz.maxLevel;
         bool locked = _monster.level <= 0;
         RefMosterCard refMonster = RefMosterCard.GetRefData(id, lv);
         RefMosterCard refNextMonster = RefMosterCard.GetRefData(id, isMaxLv ? lv : lv + 1);
@@ -635,7 +635,7 @@ public class UGCCardUpgradeWin : UIBaseWindow, IEscapeClickHandler
         goResistSet.SetActive(false);
 
         bool locked = _tile.level <= 0;
-        bool isMaxLv = false;
+        bool isMaxLv = _tile.level >= biz.maxLevel;
         int id = _tile.id;
         int lv = _tile.level >= 1 ? _tile.level : 1;
         RefUGCTrap refTile = RefUGCTrap.GetRefData(id, lv);
@@ -702,7 +702,7 @@ public class UGCCardUpgradeWin : UIBaseWindow, IEscapeClickHandler
         goResistSet.SetActive(false);
 
         bool locked = _tile.level <= 0;
-        bool isMaxLv = false;
+        bool isMaxLv = _tile.level >= biz.maxLevel;
         int id = _tile.id;
         int lv = _tile.level >= 1 ? _tile.level : 1;
         RefUGCTrap refTile = RefUGCTrap.GetRefData(id, lv);
