@@ -12,6 +12,7 @@ public class UGCCastle : MonoBehaviour
     private Transform mountPoint;
     private UGCCampAttr campAttr;
     private bool castleLock = false;
+    private bool mInitLock = false;
     private int index = -1;
 
     private void Awake()
@@ -26,7 +27,7 @@ public class UGCCastle : MonoBehaviour
             if (!bubble.gameObject.activeInHierarchy)
                 bubble.gameObject.SetActive(true);
         }
-        castleLock = true;
+        castleLock = mInitLock;
         // Every enabled castle gets each double click. Unregistering on disable keeps hidden
         // castles from reacting.
         MsgSender.RegisterMsg(SendType.DoubleClick, OnDoubleClick);
@@ -135,6 +136,7 @@ public class UGCCastle : MonoBehaviour
                 }
             }
         }
+        mInitLock = castleLock;
         bubble.Init(info.mTeamLevel, info.mName, mountPoint, Vector3.zero, castleLock);
         bubble.SetClickCallBack(OnClick);
     }
