@@ -278,6 +278,12 @@ public class UGCCastleEditMgr : Singleton<UGCCastleEditMgr>
             }
         }
 
+        if(!CheckTrapCost(mapMSG, _index, _trapId, CanReplace))
+        {
+            GameMessage.TipsMessage(GameMessage.GetLang("TrapLimitTips"), 200, 1);
+            return false;
+        }
+
         // Replacing pools the old building and dismantles it by its Id before the slot is cleared.
         // The dictionary entry must exist here, otherwise a KeyNotFoundException is thrown.
         if(CanReplace && mapMSG.UnTile(_index))
@@ -285,12 +291,6 @@ public class UGCCastleEditMgr : Singleton<UGCCastleEditMgr>
             buildingMgr.RecyleBuilding(gridBuildingDict[_index]);
             mapMSG.Dismantle(gridBuildingDict[_index].Id);
             gridBuildingDict[_index] = null;
-        }
-
-        if(!mapMSG.CheckTrapTotalCost(_trapId))
-        {
-            GameMessage.TipsMessage(GameMessage.GetLang("TrapLimitTips"), 200, 1);
-            return false;
         }
 
         //如果实例化并放置成功
@@ -349,17 +349,18 @@ public class UGCCastleEditMgr : Singleton<UGCCastleEditMgr>
             }
         }
 
+        if (!CheckTrapCost(mapMSG, _index, _trapId, CanReplace))
+        {
+            GameMessage.TipsMessage(GameMessage.GetLang("TrapLimitTips"),200,1);
+            return false;
+        }
+
         if (CanReplace && mapMSG.UnTile(_index))
         {
             buildingMgr.RecyleBuilding(gridBuildingDict[_index]);
             mapMSG.Dismantle(gridBuildingDict[_index].Id);
+            buildingMgr.ugcBattleManager.RemoveTrap(_index, gridBuildingDict[_index].ugcBuilding);
             gridBuildingDict[_index] = null;
-        }
-
-        if (!mapMSG.CheckTrapTotalCost(_trapId))
-        {
-            GameMessage.TipsMessage(GameMessage.GetLang("TrapLimitTips"),200,1);
-            return false;
         }
 
         //如果实例化并放置成功
@@ -384,6 +385,19 @@ public class UGCCastleEditMgr : Singleton<UGCCastleEditMgr>
             CatDebugger.Log("已经没有多余的陷阱！");
             return false;
         }
+    }
+
+    /// <summary>
+    /// Cost check made before anything is removed; a trap being replaced is left out of the total
+    /// for the check, as CanReplace does on the edit handle, and put back at once.
+    /// </summary>
+    private bool CheckTrapCost(UGCMapModel mapMSG, int _index, int _trapId, bool _replace)
+    {
+        UGCBaseEditMap mapEdit = mapMSG.GetUGCMapEditHandle();
+        int oldId = _replace ? mapEdit.UnTile(_index) : -1;
+        bool ok = mapMSG.CheckTrapTotalCost(_trapId);
+        if (oldId != -1) mapEdit.Tile(_index, oldId, true);
+        return ok;
     }
 
     /// <summary>
