@@ -58,8 +58,9 @@ public class UGCChestControl
 	public void Clear()
 	{
 		ChestData = null;
-		// ugcMapInterface is never assigned in this class, so it must be set before Clear runs.
-		ugcMapInterface.RemoveUGCChest( this );
+		// Nothing else assigns ugcMapInterface, so the map is looked up here and drops this chest.
+		ugcMapInterface = Singleton<PersistentMgr>.Instance.GetInterface<IUGCMapInterface>();
+		if ( ugcMapInterface != null ) ugcMapInterface.RemoveUGCChest( this );
 		// Only an InTheOpen chest still has Update registered, so only that state needs removing.
 		if ( state.Value == UGCChestState.InTheOpen )
 		{
