@@ -110,6 +110,10 @@ public class UGCChestWin : UIBaseWindow
             }
         }
         Txt_Tips.gameObject.SetActive(isHaveOtherChestInTheOpen);
+        if (curChest.state.Value == UGCChestState.Closs)
+        {
+            OnStateChange(curChest.state.Value);
+        }
     }
 
     /// <summary>
