@@ -252,12 +252,14 @@ public class UGCCloseUpCameraMgr : SingletonMonoBehaviour<UGCCloseUpCameraMgr> {
     /// </summary>
     private void UpdateMove() {
         // Stops easing within 0.01 units so SmoothDamp is not called forever on tiny remainders.
-        if (Vector3.Distance(curMovePos, destMovePos) < 0.01f) {
+        // Z is left to UpdateZoom, so only X and Y are eased toward the target here.
+        Vector3 moveTarget = destMovePos.SetZ(curMovePos.z);
+        if (Vector3.Distance(curMovePos, moveTarget) < 0.01f) {
             return;
         }
 
         //计算三维的移动矢量
-        Vector3 v = Vector3.SmoothDamp(curMovePos, destMovePos, ref refMovePos, moveDamping);
+        Vector3 v = Vector3.SmoothDamp(curMovePos, moveTarget, ref refMovePos, moveDamping);
         //然后再限制X轴范围
         v = new Vector3(Mathf.Clamp(v.x, cameraDragXMin, cameraDragXMax), v.y, v.z);
         //变成最终的移动目标
@@ -427,7 +429,7 @@ public class UGCCloseUpCameraMgr : SingletonMonoBehaviour<UGCCloseUpCameraMgr> {
             allowMoveToNearest = true;
             rightMoveStrong = false;
             leftMoveStrong = false;
-        } else if (leftMoveStrong && cameraPointIndex < 2) {
+        } else if (leftMoveStrong && cameraPointIndex < GetViewPointCount() - 1) {
             destMovePos = zoom.localPosition;
             MoveToNextViewPoint();
             allowMoveToNearest = true;
@@ -437,9 +439,16 @@ public class UGCCloseUpCameraMgr : SingletonMonoBehaviour<UGCCloseUpCameraMgr> {
             //设置位置
             destMovePos = GetNearestViewPoint();
         }
+        rightMoveStrong = false;
+        leftMoveStrong = false;
 
         lastTouchOne = Vector2.zero;
         lastTouchTwo = Vector2.zero;
+    }
+    //获取可用的观察位置数量
+    private int GetViewPointCount() {
+        RefUGCSceneData cameraData = Singleton<UGCCastleEditMgr>.Instance.GetCurTerrain().sceneData;
+        return Mathf.Min(cameraData.ViewPointX.Count, cameraData.ViewPointY.Count, cameraData.ViewPointZ.Count);
     }
     //获取最近观察位置
     private Vector3 GetNearestViewPoint() {
