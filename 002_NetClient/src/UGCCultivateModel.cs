@@ -496,7 +496,7 @@ public class UGCCultivateModel : IPersistent
                 // event fires after it so listeners read false.
                 this.cloudIronReceivable = false;
                 if (CloudIconReciveEvent != null) { CloudIconReciveEvent(); }
-                if (collectCloudIronCallBack != null) { collectCloudIronCallBack(false, (int)response._cloud_iron); }
+                if (collectCloudIronCallBack != null) { collectCloudIronCallBack(true, (int)response._cloud_iron); }
                 break;
             case InCodes.OpNg:
                 if (collectCloudIronCallBack != null) { collectCloudIronCallBack(false, 0); }
