@@ -231,6 +231,8 @@ public class UGCDefendForm
         // This message does not set breakLevel.
         hero.starPhase = _serverDefendform._hero_star % 10;
 
+        candidateMonster = new List<UGCMonster>();
+
         combatMartixSet = new List<UGCCombatMartix>();
         for (int j = 0; j < _serverDefendform._beast_tide_set.Count; j++)
         {
