@@ -253,7 +253,7 @@ public class UGCDefenseDeployBiz : CatBizBase
 		// 需要先求出cardRound，再进行人口上限检查
 		int nextPopulation = CalculateUsedPopulation (_martixIndex) + RefMosterCard.GetRefData (_card.id, _card.level).cardRound;
 		// 检查人口条件
-		if (nextPopulation > totalPopulation) {
+		if (nextPopulation > floatIslandRankInfo.cardCostLimit [_martixIndex]) {
 			_errorId = 3;
 			return false;
 		}
