@@ -71,6 +71,7 @@ public class UGCEditCard : MonoBehaviour, IPointerClickHandler, IPointerDownHand
         // Snaps back to the rest position captured in Awake, so a reused card does not start out
         // raised.
         rectTransform.anchoredPosition = originalPosition;
+        Retraction();
 
         // Unsubscribing before subscribing keeps repeated Init calls from adding duplicate
         // handlers.
