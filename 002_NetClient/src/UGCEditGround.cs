@@ -120,6 +120,7 @@ public class UGCEditGround : MonoBehaviour, IDragHandler, IBeginDragHandler, IEn
     private Vector2 curTouchPosition01;
     private Vector2 lastTouchPosition02;
     private Vector2 curTouchPosition02;
+    private int lastTouchCount;
     //====================
     private UGCEditGuide startPoint;
     //================
@@ -168,6 +169,7 @@ public class UGCEditGround : MonoBehaviour, IDragHandler, IBeginDragHandler, IEn
     }
     public void OnBeginDrag(PointerEventData eventData)
     {
+        lastTouchCount = 0;
         // Panning and zooming are blocked while a path is being drawn, so a drag used to draw the
         // path does not also move the board.
         if (biz.drawPathNode || biz.state == UGCTileEditBiz.State.Path) {
@@ -175,14 +177,16 @@ public class UGCEditGround : MonoBehaviour, IDragHandler, IBeginDragHandler, IEn
         }
         if (Input.touchCount == 2) { TwoFingerHandleBegin(); }
         if (Input.touchCount == 1) { OneFingerHandleBegin(eventData); }
+        lastTouchCount = Input.touchCount;
     }
     public void OnDrag(PointerEventData eventData)
     {
         if (biz.drawPathNode || biz.state == UGCTileEditBiz.State.Path) {
             return;
         }
-        if (Input.touchCount == 2) { TwoFingerHandle(); }
-        if (Input.touchCount == 1) { OneFingerHandle(eventData); }
+        if (Input.touchCount == 2) { if (lastTouchCount != 2) { TwoFingerHandleBegin(); } TwoFingerHandle(); }
+        if (Input.touchCount == 1) { if (lastTouchCount != 1) { OneFingerHandleBegin(eventData); } OneFingerHandle(eventData); }
+        lastTouchCount = Input.touchCount;
     }
     public void OnEndDrag(PointerEventData eventData)
     {
