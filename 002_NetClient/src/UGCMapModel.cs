@@ -283,6 +283,9 @@ public class UGCMapModel : IUGCMapInterface, IPersistent
         List<int> tRefIdList = new List<int>();
 		
 		for(int i=0;i<mDefInUsedCardIdList.Count;i++){
+			if(mDefInUsedCardIdList[i]<=0){
+				continue;
+			}
 			int id                  = mDefInUsedCardIdList[i];                  
         	UGCItemCard tUsedCard   = mBoUGCItem.GetCardById(id);
 			
@@ -777,6 +780,10 @@ public class UGCMapModel : IUGCMapInterface, IPersistent
             }
         }
 
+        if (tServerMapUnitData.Count == 0)
+        {
+            tUnitStr += ".";
+        }
         tPackStr += tUnitStr;
 
         string tHeroSt = string.Empty;
