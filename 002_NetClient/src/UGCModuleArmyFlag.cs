@@ -118,7 +118,8 @@ public class UGCModuleArmyFlag
                         Singleton<SFXPlay>.Instance.StopSfx(m_Effect);
                         m_Effect = null;
                     }
-                    if (UGCModuleBattleManager.GetUGCGuideMission() == 1)
+                    m_Effect = Singleton<SFXPlay>.Instance.PlayInPos(m_Position, "E_UGC_Ground_Matrix_01", 1f);
+                    if (m_Effect != null && UGCModuleBattleManager.GetUGCGuideMission() == 1)
                     {
                         m_Effect.gameObject.layer = Layer.TeamSkillEffectLayer;
                         for (int i = 0; i < m_Effect.transform.childCount; i++)
