@@ -70,7 +70,7 @@ public class UGCRecordListBiz : CatBizBase{
     }
 
     /// <summary>
-    /// Newest first by timestamp. Equal timestamps always return 1, and a missing record would
+    /// Newest first by timestamp. Equal timestamps compare as equal, and a missing record would
     /// throw.
     /// </summary>
     private void SortRecord(List<int> _recordList)
@@ -85,10 +85,11 @@ public class UGCRecordListBiz : CatBizBase{
             {
                 return -1;
             }
-            else
+            else if(recordA.ts < recordB.ts)
             {
                 return 1;
             }
+            return 0;
         });
     }
 
