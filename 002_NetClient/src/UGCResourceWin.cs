@@ -57,8 +57,6 @@ public class UGCResourceWin : UIBaseWindow
     protected override void OnPreOpen()
     {
         base.OnPreOpen();
-        // base.OnPreOpen runs twice here.
-        base.OnPreOpen();
         // Each effect is stopped before it is played, so reopening the bar does not layer a second
         // copy.
         PlayEffect();
