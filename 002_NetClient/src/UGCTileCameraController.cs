@@ -141,8 +141,8 @@ public class UGCTileCameraController : MonoBehaviour
         if (Vector3.Distance(currentPostion, destPosition) > 0.01)
         {
             // pos
-            var posX = Mathf.SmoothDamp(currentPostion.x, destPosition.z, ref refVelocityMoveX, smoothTime);
-            var posZ = Mathf.SmoothDamp(currentPostion.z, destPosition.x, ref refVelocityMoveZ, smoothTime);
+            var posX = Mathf.SmoothDamp(currentPostion.x, destPosition.x, ref refVelocityMoveX, smoothTime);
+            var posZ = Mathf.SmoothDamp(currentPostion.z, destPosition.z, ref refVelocityMoveZ, smoothTime);
             currentPostion = new Vector3(posX, currentPostion.y, posZ);
         }
     }
@@ -254,7 +254,7 @@ public class UGCTileCameraController : MonoBehaviour
         //引导中不会自动还原
         if (Singleton<GameGuideManager>.Instance.InGuiding)
         {
-            return;
+            operationType = OperationType.None;
         }
 
         switch (operationType)
