@@ -318,7 +318,7 @@ public class UGCTileEditBiz : CatBizBase
 		int prev = nodeList[nodeList.Count - 1];
 		// A cell index is row * COLUMN + column, so a step of 1 moves along a row and a step of 11
 		// moves between rows; the path can only grow from its last node.
-		if (UnityEngine.Mathf.Abs(_index - prev) == 1 || UnityEngine.Mathf.Abs(_index - prev) == 11) {
+		if ((UnityEngine.Mathf.Abs(_index - prev) == 1 && _index / COLUMN == prev / COLUMN) || UnityEngine.Mathf.Abs(_index - prev) == 11) {
 			nodeList.Add(_index);
 			error = 0;
 			startingPointPathNode = _index;
@@ -346,6 +346,10 @@ public class UGCTileEditBiz : CatBizBase
 					}
 					break;
 				}
+			}
+			if (stationHero.index >= 0 && bornNode.Contains(stationHero.index)) {
+				error = 0;
+				TryUnStationHero(stationHero.index, out error);
 			}
 			if (AddPathNodeEvent != null) {
 				AddPathNodeEvent(_index);
@@ -396,16 +400,17 @@ public class UGCTileEditBiz : CatBizBase
 				break;
 			case UGC_BUILDING_TYPE.BARRIER:
 			case UGC_BUILDING_TYPE.TRAP:
-				if (!nodeList.Contains(tileGridIndex) || bornNode.Contains(tileGridIndex)) {
+				if (!nodeList.Contains(tileGridIndex) || bornNode.Contains(tileGridIndex) || startingPointPathNode == tileGridIndex) {
 					error = 0;
 					TryTearDown(tileGridIndex, out error);
 				}
 				break;
 			}
 		}
-		// A stationed hero whose cell has left the path is unstationed as well.
+		// A stationed hero whose cell has left the path, or is now the starting point or a born
+		// node, is unstationed as well.
 		if (stationHero.index >= 0) {
-			if (!nodeList.Contains(stationHero.index)) {
+			if (!nodeList.Contains(stationHero.index) || bornNode.Contains(stationHero.index) || startingPointPathNode == stationHero.index) {
 				error = 0;
 				TryUnStationHero(stationHero.index, out error);
 			}
