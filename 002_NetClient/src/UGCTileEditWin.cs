@@ -559,11 +559,15 @@ public class UGCTileEditWin : UIBaseWindow, IEscapeClickHandler
     }
 
     /// <summary>
-    /// Runs whatever _ok is; the island view opens only when the island is known locally, otherwise
+    /// Runs only when _ok is true; the island view opens only when the island is known locally, otherwise
     /// a failure tip is shown.
     /// </summary>
     private void SaveStationHeroCallBack(bool _ok)
     {
+        if (_ok == false)
+        {
+            return;
+        }
         //点击确定批量驻扎，然后关闭界面，前往自己基地结算界面
         Singleton<UIWindowController>.Instance.CloseWindow(GetType().Name);
         Singleton<UIWindowController>.Instance.OpenWindow("ResourceWin");
