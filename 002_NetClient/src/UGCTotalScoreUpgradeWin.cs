@@ -264,6 +264,15 @@ public class UGCTotalScoreUpgradeWin : UIBaseWindow
         // would leave an extra subscriber recolouring the cost.
         UGUITool.DisposeSubscribeList(subscribe);
 
+        if (_isMaxLevel)
+        {
+            txtIntergrationNeedCount.text = GameMessage.GetLang("Max");
+            txtCurrencyNeedCount.text = GameMessage.GetLang("Max");
+            btnUpgrade.interactable = false;
+            return;
+        }
+        btnUpgrade.interactable = true;
+
         txtIntergrationNeedCount.text = biz.ScoreNeed.ToString();
         txtIntergrationNeedCount.color = 
             biz.CurrentScore < biz.ScoreNeed ? Constant.CatColorRed : Constant.CatColorGreen;
