@@ -24,9 +24,9 @@ public class UGCTrapTooltipCtrl : MonoBehaviour
     void Awake()
     {
         GameObject goInfo = transform.Find("Go_TrapInfo").gameObject;
-        GameObject goIcon = goInfo.transform.Find("Go_TrapInfo/Go_Icon").gameObject;
+        GameObject goIcon = goInfo.transform.Find("Go_Icon").gameObject;
         mImgIcon = UGUITool.GetChildControl<UnityEngine.UI.Image>(goIcon, "Img_Icon");
-        GameObject goTxt = goInfo.transform.Find("Go_TrapInfo/Go_Txt").gameObject;
+        GameObject goTxt = goInfo.transform.Find("Go_Txt").gameObject;
         mTxtName = UGUITool.GetChildControl<UnityEngine.UI.Text>(goTxt, "Txt_Name");
         mTxtSize = UGUITool.GetChildControl<UnityEngine.UI.Text>(goTxt, "Txt_Size");
         mTxtSettingNum = UGUITool.GetChildControl<UnityEngine.UI.Text>(goTxt, "Txt_SettingTimes");
