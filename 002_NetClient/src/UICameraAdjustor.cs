@@ -76,15 +76,14 @@ public class UICameraAdjustor : MonoBehaviour
             return;
         }
 
-        // 57 and below counts as portrait 9:16; up to 178 counts as landscape 16:9; wider screens
-        // keep the previous values.
+        // 57 and below counts as portrait 9:16; anything wider counts as landscape 16:9.
         if (ratio <= 57)
         {
             // 9:16
             RecordScreenData(9, 16, ResolutionRatio.Ratio_9_16);
             return;
         }
-        else if (ratio <= 178)
+        else
         {
             // 16:9
             RecordScreenData(16, 9, ResolutionRatio.Ratio_16_9);
