@@ -72,7 +72,7 @@ public class UIToolTipTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHa
 		{
 			posOffsetX = _rectT.rect.width * -0.5f;
 		}
-		else if ((viewportPos.x - 1) > -rectWidth)
+		else if (viewportPos.x < rectWidth)
 		{
 			posOffsetX = _rectT.rect.width * 0.5f;
 		}
