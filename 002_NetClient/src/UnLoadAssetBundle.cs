@@ -374,20 +374,21 @@ public class UnLoadAssetBundle : Singleton<UnLoadAssetBundle>
         if (_isDependencies)
         {
             //第1种情况
+            _return = false;
             if (mLocalDependenciesAssetBundleDic.ContainsKey(_assetBundleName))
             {
                 Dictionary<string, Dictionary<string, AssetBundle>> _dic = mLocalDependenciesAssetBundleDic[_assetBundleName];
                 foreach (var item in _dic)
                 {
                     //如果相同的为单个asset unload的ab则跳过
-                    if (item.Key == _assetBundleName)
+                    if (item.Key == _assetName)
                     {
                         continue;
                     }
-                    //不同时检查_assetBundleDependenciesName是否包含在其他的unload列表中，如果为true则其他ab也会unload，不包含继续循环，最终表示都不包含就不删除该ab
+                    //不同时检查_assetBundleDependenciesName是否包含在其他的unload列表中，包含则其他asset仍在使用不unload，不包含继续循环，最终表示都不包含就删除该ab
                     if (item.Value.ContainsKey(_assetBundleDependenciesName))
                     {
-                        return false;
+                        return true;
                     }
                 }
             }
