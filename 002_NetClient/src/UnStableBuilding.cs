@@ -70,11 +70,16 @@ public class UnStableBuilding : BuildingBase
             subscribe.Add(Singleton<CurrencyMgr>.Instance.CrystalCount.Subscribe(x => OnCrystalChange(x)));
 
             // A LimitBuildingId of zero or less means no prerequisite building;
-            // conditionLimitBuildingLv is then left as it was, and it starts false.
+            // conditionLimitBuildingLv is then treated as met.
             if (buildingRankInfo.LimitBuildingId > 0)
             {
                 BuildingData limitedBuildingData = mainCityModel.GetBuildingData((BuildingType)buildingRankInfo.LimitBuildingId);
                 subscribe.Add(limitedBuildingData.level.Subscribe(x => OnLimitedBuildingLevelChange(x)));
+            }
+            else
+            {
+                conditionLimitBuildingLv = true;
+                CheckUpgradable();
             }
         }
     }
