@@ -413,13 +413,13 @@ public class UnderControlManager : IRestrict, IUnderControlMgr {
     //是否停止motion播放
     public bool IsStopAnimator {
         get {
-            // This aggregate starts from false and combines with AND.
+            // This aggregate starts from false and combines with OR.
             bool result = false;
             for (int i = 1; i < 16; ++i) {
                 IUnderControl uc = this.UnderControlArray[i];
                 if( uc != null ) {
-                    result &= uc.IsStopAnimator;
-                    if (!result)
+                    result |= uc.IsStopAnimator;
+                    if (result)
                     {
                         break;
                     }
@@ -1986,6 +1986,7 @@ public class UnderControlManager : IRestrict, IUnderControlMgr {
         public void Exit()
         {
             this.__mgr.actorCache.ChangeAnimationClip(null, null);
+            __mgr.actorCache.ActorData.ActionCallBack_OnHurt.Del(OnActorHurt);
             if (this.__effect != null)
             {
                 Singleton<SFXPlay>.Instance.StopSfx(this.__effect);
