@@ -507,8 +507,11 @@ public class UniqueEquipTrainWin : UIBaseWindow
             //升级成功
             //切换武器并打开成功界面
             var refactor = RefActor.GetRefData(biz.ActorId);
-            actor.Changeweapon(refactor, RefUniqueWeaponConf.GetShowQuality(curCofInfo.quality));
-            actor.ShowWeaponEffect(refactor, RefUniqueWeaponConf.GetShowQuality(curCofInfo.quality));
+            if (actor != null)
+            {
+                actor.Changeweapon(refactor, RefUniqueWeaponConf.GetShowQuality(curCofInfo.quality));
+                actor.ShowWeaponEffect(refactor, RefUniqueWeaponConf.GetShowQuality(curCofInfo.quality));
+            }
             Singleton<UIWindowController>.Instance.OpenWindow("UniqueEquipUpgradeSuccessWin", biz);
         }
         //恢复射线检测
