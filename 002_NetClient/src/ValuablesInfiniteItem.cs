@@ -98,7 +98,7 @@ public class ValuablesInfiniteItem : InfiniteItem {
         base.DoFirstToLast();
         var _itemValue = valuablesScrollView.GetNextItem();
         // ID 0 means GetNextItem had nothing left, so the recycled item is hidden and not filled.
-        if(_itemValue.Data.ID != 0) {
+        if(_itemValue.Data != null && _itemValue.Data.ID != 0) {
             InitInfo(_itemValue);
             gameObject.SetActive(true);
         }  else {
@@ -112,7 +112,7 @@ public class ValuablesInfiniteItem : InfiniteItem {
         // This mirrors DoFirstToLast for scrolling the other way. GetLastItem returns a default
         // item once nothing is buffered above.
         var _itemValue = valuablesScrollView.GetLastItem();
-        if (_itemValue.Data.ID != 0) {
+        if (_itemValue.Data != null && _itemValue.Data.ID != 0) {
             InitInfo(_itemValue);
             gameObject.SetActive(true);
         } else {
