@@ -189,7 +189,9 @@ public class VipShopBiz : CatBizBase
     public void RequestExchangeInfo(ExchangeType _type)
     {
         currentShopType = ShopType.None;
+        shopTypeRecord = ShopType.None;
         exchangeType = _type;
+        exchangeTypeRecord = _type;
         exchangeGroupIndex = 0;
 
         exchangeList = RefEquipOrangeExchangeSet.GetItemListByShopType((int)exchangeType);
@@ -221,6 +223,8 @@ public class VipShopBiz : CatBizBase
         if (_ok)
         {
             exchangeType = ExchangeType.None;
+            shopTypeRecord = this.currentShopType;
+            exchangeTypeRecord = ExchangeType.None;
             this.goodList = this.model.GetGoodListByShopType(this.currentShopType);
         }
         else
