@@ -415,6 +415,8 @@ public class VipShopWin : UIBaseWindow, IEscapeClickHandler
         // Stopped by name to match how the slides are started.
         StopCoroutine("Co_GoodPanelMove");
         StopCoroutine("Co_OrangeGoodPanelMove");
+        vipShopGestureProcessor.allow = true;
+        exchangeGestureProcessor.allow = true;
 
         base.OnPreClose();
     }
@@ -871,8 +873,10 @@ public class VipShopWin : UIBaseWindow, IEscapeClickHandler
         // Both slide coroutines are stopped and both gesture processors disabled, so no swipe or
         // running slide moves the hidden pages.
         StopCoroutine("Co_OrangeGoodPanelMove");
+        exchangeGestureProcessor.allow = true;
         exchangeGestureProcessor.enabled = false;
         StopCoroutine("Co_GoodPanelMove");
+        vipShopGestureProcessor.allow = true;
         vipShopGestureProcessor.enabled = false;
         orangeCurrencyPanel.SetActive(false);
         exchangePanel1.SetActive(false);
@@ -892,8 +896,8 @@ public class VipShopWin : UIBaseWindow, IEscapeClickHandler
     private IEnumerator Co_GoodPanelMove(bool _next)
     {
         // Swipes are blocked for the whole slide. A second swipe would swap currentPanel and
-        // standbyPanel while both are still moving. The allow flag is restored only at the end of
-        // the loop.
+        // standbyPanel while both are still moving. The allow flag is restored at the end of the
+        // loop, or wherever the slide is stopped early.
         vipShopGestureProcessor.allow = false;
         currentPanel.parent.SetActive(true);
         standbyPanel.parent.SetActive(true);
