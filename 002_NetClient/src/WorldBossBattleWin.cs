@@ -205,7 +205,7 @@ public class WorldBossBattleWin : UIBaseWindow
 			{
 				rDStage = refDStages[i];
 			}
-			else if (i == refDStages.Count)
+			else if (rDStage == null && i == refDStages.Count - 1)
 			{
 				rDStage = refDStages[i];
 			}
