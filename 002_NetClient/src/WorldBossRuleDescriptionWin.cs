@@ -97,7 +97,7 @@ public class WorldBossRuleDescriptionWin : UIBaseWindow, IEscapeClickHandler
         {
             // Escape closes the window registered under this name and reports the key as handled;
             // while not opened it returns false so the key can go elsewhere.
-            Singleton<UIWindowController>.Instance.CloseWindow("GuildWarRuleDescriptionWin", true);
+            Singleton<UIWindowController>.Instance.CloseWindow("WorldBossRuleDescriptionWin", true);
             return true;
         }
 
