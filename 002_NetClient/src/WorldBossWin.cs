@@ -301,7 +301,7 @@ public class WorldBossWin : UIBaseWindow,IEscapeClickHandler
             imgMyRank.gameObject.SetActive(false);
             txtMyRank.text = "-";
         }
-        else if (biz.myRank > 3)
+        else if (_ok._my_rank > 3)
         {
             txtMyRank.gameObject.SetActive(true);
             imgMyRank.gameObject.SetActive(false);
