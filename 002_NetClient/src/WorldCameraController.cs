@@ -175,6 +175,7 @@ public class WorldCameraController : MonoBehaviour
 
         if (Singleton<DungeonMgr>.Instance.curZoom != 0)
         {
+            originalZoomZ = zoomRange.InitializationZ;
             float z = Singleton<DungeonMgr>.Instance.curZoom;
             currentZ = z;
             destZ = z;
