@@ -557,6 +557,10 @@ public class WorldMapBiz
 	{
 		//最后一项是最旧还未进行解雾的ID
 		int index = (mWorldMapData.GetUnActionFogList().Count - 1);
+		while(index > 0 && mWorldMapData.GetUnActionFogList()[index].fogId != id)
+		{
+			index--;
+		}
 		WorldMapModel.FogUnlockInfo data = mWorldMapData.GetUnActionFogList()[index];
 		data.isAction = true;
 		mWorldMapData.GetUnActionFogList().RemoveAt(index);
