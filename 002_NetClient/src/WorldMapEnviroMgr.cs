@@ -470,6 +470,7 @@ public class WorldMapEnviroMgr : SingletonMonoBehaviour<WorldMapEnviroMgr>
 
 		    zoomFinishCallBack = () =>
 		    {
+                inZoom = false;
                 _chapter.openWinAfterAni();//region界面拉近打开区域界面
                   if (_endRecv != null)
 		                 _endRecv();
