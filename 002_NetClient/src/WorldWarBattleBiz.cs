@@ -126,7 +126,7 @@ public class WorldWarBattleBiz : CatBizBase
 
     /// <summary>
     /// The reserve slot whose instance id matches the requested hero takes the hero coming off the
-    /// field. Both reserve slots are read without null checks, so an empty first slot throws here.
+    /// field. An empty reserve slot is skipped when matching.
     /// </summary>
     public void DoSwitchHero(ushort _heroInstId, Action<Actor, NetHeroBaseData, NetHeroBaseData> _switchOkCb)
     {
@@ -136,11 +136,11 @@ public class WorldWarBattleBiz : CatBizBase
             {
                 netHeroOnField = _netHeroOnField;
 
-                if(netHeroOffField01.HeroInstId == _heroInstId)
+                if(netHeroOffField01 != null && netHeroOffField01.HeroInstId == _heroInstId)
                 {
                     netHeroOffField01 = _netHeroOffField;
                 }
-                else if(netHeroOffField02.HeroInstId == _heroInstId)
+                else if(netHeroOffField02 != null && netHeroOffField02.HeroInstId == _heroInstId)
                 {
                     netHeroOffField02 = _netHeroOffField;
                 }
