@@ -50,7 +50,7 @@ public class exGameUtility
             XmlSerializer s = new XmlSerializer(typeof(T));
             s.Serialize(ms, _data);
 
-            string key = Encrypt(Encoding.ASCII.GetString(ms.ToArray()));
+            string key = Encrypt(BytesToString(ms.ToArray()));
 
             using (FileStream o = File.Open(Path.Combine(Application.persistentDataPath, _name + ".bin"), FileMode.Create, FileAccess.Write))
             {
@@ -75,7 +75,7 @@ public class exGameUtility
                     o.Close();
                     string key = Encoding.ASCII.GetString(data);
                     key = Decrypt(key);
-                    using (MemoryStream ms = new MemoryStream(Encoding.ASCII.GetBytes(key)))
+                    using (MemoryStream ms = new MemoryStream(StringToBytes(key)))
                     {
                         byte[] ver = new byte[4];
                         ms.Read(ver, 0, ver.Length);
@@ -100,6 +100,22 @@ public class exGameUtility
         }
 
         return new T();
+    }
+
+    private static string BytesToString(byte[] _bytes)
+    {
+        char[] chars = new char[_bytes.Length];
+        for (int i = 0; i < _bytes.Length; i++)
+            chars[i] = (char)_bytes[i];
+        return new string(chars);
+    }
+
+    private static byte[] StringToBytes(string _str)
+    {
+        byte[] bytes = new byte[_str.Length];
+        for (int i = 0; i < _str.Length; i++)
+            bytes[i] = (byte)_str[i];
+        return bytes;
     }
 
     #endregion
