@@ -117,6 +117,8 @@ public class exGameObjectPool {
 
     public GameObject Request(Vector2 _pos) {
         GameObject _obj = Request();
+        if (_obj == null)
+            return null;
         // Keeps the item's current z and replaces only x and y.
         _obj.transform.position = new Vector3(_pos.x, _pos.y, _obj.transform.position.z);
         return _obj;
@@ -124,6 +126,8 @@ public class exGameObjectPool {
 
     public GameObject Request(Vector3 _pos, Quaternion _rot) {
         GameObject _obj = Request();
+        if (_obj == null)
+            return null;
         _obj.transform.position = _pos;
         _obj.transform.rotation = _rot;
         return _obj;
