@@ -55,10 +55,12 @@ public class SoStageData : ScriptableObject{
         playerRotation = _data.stageData.playerRotation;
         levelInfo = _data.stageData.levelInfo;
         completeType = _data.stageData.completeType;
+        wayPoints.Clear();
         wayPoints.AddRange(_data.stageData.wayPoints);
         arguments = _data.stageData.arguments;
         EnvironmentAreaName = _data.stageData.EnvironmentAreaName;
         DefaultSpaceTimeType = _data.stageData.DefaultSpaceTimeType;
+        TargetIDs.Clear();
         TargetIDs.AddRange(_data.stageData.TargetIDs);
         Id_Server = _data.stageData.Id_Server;
         ProtectTargetUnitID = _data.stageData.ProtectTargetUnitID;
