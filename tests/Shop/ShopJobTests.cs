@@ -261,5 +261,22 @@ namespace Tests.Shop
                 Assert.Equal(1, city.GetBuildingData(BuildingType.WarCollege).level.Value);
             }
         }
+
+        // Two shops asked before the first reply (a quick jump to the hot shop, then the mystery
+        // store): each caller hears its own shop's answer.
+        [Fact]
+        public void TwoShopsAskedAtOnceAnswerEachCaller()
+        {
+            using (new ShopSession(data, r => { }))
+            {
+                ShopModel shop = Singleton<PersistentMgr>.Instance.GetInterface<ShopModel>();
+                bool? hot = null, mystery = null;
+                shop.RequestShopInfo(ShopType.HotShop, ok => hot = ok);
+                shop.RequestShopInfo(ShopType.MysteryShop, ok => mystery = ok);
+                ShopSession.Pump(() => hot != null && mystery != null);
+                Assert.True(hot);
+                Assert.True(mystery);
+            }
+        }
     }
 }
