@@ -22,5 +22,13 @@ namespace Tests.Net
             Assert.Equal("player", read._acc_name);
             Assert.Equal("pw", read._password);
         }
+
+        // A request without a body packs to its header alone: the size field is absent.
+        [Fact]
+        public void ARequestWithoutABodyPacksToItsHeaderOnly()
+        {
+            byte[] bytes = new ProtoSend(OutCodes.GetServerTime, MessageType.Request, 122, (IProtoBody)null).Pack();
+            Assert.Equal(0, bytes[0] & 0xC0);
+        }
     }
 }
