@@ -251,5 +251,47 @@ namespace Tests.UGC
                 Assert.Equal(bonus.Value, HeroModule.BizHero.GetProperty(111, bonus.Key) - HeroModule.BizHero.GetBasicProperty(111, bonus.Key));
             }
         }
+
+        // The path starts at cell 5 and runs along row 0 to its last cell (10); the next row's
+        // first cell (11) is not a neighbour of it, so the path does not wrap across the board.
+        [Fact]
+        public void APathStepDoesNotWrapToTheNextRow()
+        {
+            city.CreateRole("keeper", "Sami");
+            city.Enter("keeper");
+            QueryCastle();
+
+            UGCTileEditBiz biz = new UGCTileEditBiz();
+            int error;
+            for (int cell = 6; cell <= 10; cell++)
+            {
+                Assert.True(biz.TryAddPathNode(cell, out error));
+            }
+            Assert.False(biz.TryAddPathNode(11, out error));
+            Assert.Equal(1, error);
+            Assert.Equal(6, biz.nodeCount);
+        }
+
+        // Stepping the path back makes the trap's cell (27) the starting point, where no trap may
+        // stand, so the trap is torn down.
+        [Fact]
+        public void ATrapOnTheNewStartingPointIsTornDown()
+        {
+            city.CreateRole("keeper", "Sami");
+            city.Enter("keeper");
+            QueryCastle();
+
+            UGCTileEditBiz biz = new UGCTileEditBiz();
+            List<UGCTile> pool;
+            Assert.True(biz.TryGetTileGroup(0, out pool));
+            int error;
+            Assert.True(biz.TryAddPathNode(16, out error));
+            Assert.True(biz.TryAddPathNode(27, out error));
+            Assert.True(biz.TryAddPathNode(38, out error));
+            Assert.True(biz.TryTileTrapOrBarrier(pool[0], 27, out error));
+            Assert.True(biz.TryRemoveLastPathNode(27, out error));
+            Assert.Equal(27, biz.startingPointPathNode);
+            Assert.Equal(0, biz.CountTrap());
+        }
     }
 }
