@@ -293,5 +293,19 @@ namespace Tests.UGC
             Assert.Equal(27, biz.startingPointPathNode);
             Assert.Equal(0, biz.CountTrap());
         }
+
+        // Collecting the castle's cloud iron is answered with success.
+        [Fact]
+        public void CollectingTheCastlesCloudIronReportsSuccess()
+        {
+            city.CreateRole("keeper", "Sami");
+            city.Enter("keeper");
+            QueryCastle();
+
+            bool? collected = null;
+            city.Model<UGCCultivateModel>().RequestCollectCastleProduce((_ok, _iron) => collected = _ok);
+            UgcCity.Pump(() => collected != null);
+            Assert.True(collected);
+        }
     }
 }
