@@ -41,5 +41,20 @@ namespace Tests.UI
                 ModesSession.Pump(() => !windows.IsWindowOpened("ItemAcquiringWayWin"));
             }
         }
+
+        // The world boss's rule window open: the back key closes it.
+        [Fact]
+        public void TheBackKeyClosesTheWorldBossRules()
+        {
+            using (new ModesSession(data))
+            {
+                UIWindowController windows = Singleton<UIWindowController>.Instance;
+                windows.OpenWindow("WorldBossRuleDescriptionWin");
+                ModesSession.Pump(() => windows.IsWindowOpened("WorldBossRuleDescriptionWin"));
+
+                UnityEngine.Engine.PressKey(KeyCode.Escape);
+                ModesSession.Pump(() => !windows.IsWindowOpened("WorldBossRuleDescriptionWin"));
+            }
+        }
     }
 }
