@@ -72,6 +72,23 @@ namespace Tests.SystemArea
             Assert.Equal(bundle, File.ReadAllBytes(entry.GetLoadUrl()));
         }
 
+        // Two effects of one bundle share a dependency bundle: unloading the first effect keeps the
+        // shared bundle loaded for the second, and unloading the second unloads it.
+        [Fact]
+        public void ASharedDependencyStaysLoadedWhileAnotherAssetUsesIt()
+        {
+            UnLoadAssetBundle bundles = Singleton<UnLoadAssetBundle>.Instance;
+            AssetBundle shared = AssetBundle.LoadFromFile("effect/mats.unity3d");
+            bundles.saveLocalAssetBundle("effect/fx", "fx_a", "effect/mats", shared);
+            bundles.saveLocalAssetBundle("effect/fx", "fx_b", "effect/mats", shared);
+
+            bundles.UnLoadOneAssetBundle("effect/fx", "fx_a", true);
+            Assert.True(shared != null);
+            bundles.UnLoadOneAssetBundle("effect/fx", "fx_b", true);
+            Assert.True(shared == null);
+            bundles.UnLoadSomeAssetBundle("effect/fx", true);
+        }
+
         // Frames at about the pace of the wall clock: the game's requests time out in game time.
         private static bool Run(Func<bool> _done)
         {
