@@ -155,6 +155,11 @@ public class UGCGlobalSkillMgr :  Singleton<UGCGlobalSkillMgr> {
 				}
 			}else
 			{
+				distance = Vector3.SqrMagnitude(__battle_manager.defendHq.Position - mainHero.Position);
+				if(distance < refData.AttackRadius * refData.AttackRadius)
+				{
+					canCast = true;
+				}
 				for (int i = 0; i < __battle_manager.defendHq.Turrents.Count; i++) {
 					distance = Vector3.SqrMagnitude(__battle_manager.defendHq.Turrents[i].Position - mainHero.Position);
 					if(distance < refData.AttackRadius * refData.AttackRadius)
