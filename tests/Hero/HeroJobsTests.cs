@@ -242,5 +242,14 @@ namespace Tests.Hero
             Assert.Equal(1000, Singleton<CurrencyMgr>.Instance.GoldCount.Value);
             biz.Dispose();
         }
+
+        // The power-up window's biz on the shipped settings, which have no EquipmentRecommend: it
+        // is built, with no recommended equipment.
+        [Fact]
+        public void ThePowerUpWindowsBizIsBuiltWithNoRecommendedEquipment()
+        {
+            session.EnterWithNewRole("powerup", "PowerUp");
+            Assert.Empty(new PowerUpBiz().EquipmentRecommend);
+        }
     }
 }
