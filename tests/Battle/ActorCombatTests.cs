@@ -247,5 +247,32 @@ namespace Tests.Battle
             ai.AiCtrl.ExecuteAction(self);
             Assert.Same(enemy.Actor, self.Actor.TargetActor);
         }
+
+        // The leader is switched from hero 111 to hero 120 as SetCaptainActor does: only the new
+        // leader is left marked captain.
+        [Fact]
+        public void ASwitchedLeaderLeavesOnlyTheNewOneCaptain()
+        {
+            DebugAsset.Use_localMobAssets = true;
+            try
+            {
+                UnityEngine.Engine.PrefabListFile = System.IO.Path.Combine(AppContext.BaseDirectory, "prefabs.txt");
+                ActorInfo first = ActorInfo.CreateActor(++nextInstId, 111, true, false);
+                ActorInfo second = ActorInfo.CreateActor(++nextInstId, 120, true, false);
+                PlayerInfo team = new PlayerInfo(1, "leader");
+                team.AddTeamHero(new TeamMateInfo(first));
+                team.AddTeamHero(new TeamMateInfo(second));
+                team.SetLeaderHero(first.InstId);
+
+                team.SetLeaderHero(second.InstId);
+                Assert.False(first.IsCaptain.Value);
+                Assert.True(second.IsCaptain.Value);
+            }
+            finally
+            {
+                UnityEngine.Engine.PrefabListFile = null;
+                DebugAsset.Use_localMobAssets = false;
+            }
+        }
     }
 }
