@@ -307,5 +307,46 @@ namespace Tests.UGC
             UgcCity.Pump(() => collected != null);
             Assert.True(collected);
         }
+
+        // The upgrade window for a card at its top level (castle level 2, card 11 at level 2, the
+        // tables' top) offers no upgrade: the button is hidden.
+        [Fact]
+        public void TheUpgradeWindowOffersNoUpgradeForACardAtItsTopLevel()
+        {
+            city.CreateRole("keeper", "Sami");
+            city.ChangeStored("keeper", _role =>
+            {
+                _role.CastleLevel = 2;
+                _role.UgcCards = new Dictionary<int, int> { { 11, 2 }, { 12, 1 } };
+            });
+            city.Enter("keeper");
+            QueryCastle();
+            UGCCardListBiz.CardInfo top;
+            Assert.True(new UGCCardListBiz(UGCCardListBiz.Category.Monster).TryGetCardInfo(UGCCardListBiz.CardType.Monster, 11, out top));
+            bool textRead = false;
+            Singleton<RefDataMgr>.Instance.InitLanguage(true, false, () => textRead = true, null);
+            Assert.True(UnityEngine.Engine.RunUntil(() => textRead, 1000));
+            string repo = AppContext.BaseDirectory;
+            while (!System.IO.File.Exists(System.IO.Path.Combine(repo, "Game.sln")))
+            {
+                repo = System.IO.Path.GetDirectoryName(repo);
+            }
+            UnityEngine.Engine.PrefabListFile = System.IO.Path.Combine(repo, "examples", "Player", "prefabs.txt");
+            DebugAsset.Use_localUIAssets = true;
+            UIWindowController windows = Singleton<UIWindowController>.Instance;
+            windows.Init();
+            try
+            {
+                windows.OpenWindow("UGCCardUpgradeWin", new UGCCardUpgradeBiz(top, false));
+                UnityEngine.Transform win = windows.GetWindow<UGCCardUpgradeWin>("UGCCardUpgradeWin").transform;
+                Assert.False(win.Find("Go_UGCCardInfo/Go_Info/Go_LayoutList/Btn_Upgrade").gameObject.activeSelf);
+            }
+            finally
+            {
+                windows.ClearAll();
+                UnityEngine.Engine.PrefabListFile = null;
+                DebugAsset.Use_localUIAssets = false;
+            }
+        }
     }
 }
