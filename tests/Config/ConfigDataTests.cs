@@ -168,5 +168,26 @@ namespace Tests.Config
             Assert.Equal("3", table["y"]["A"]);
             Assert.Equal("", table["y"]["B"]);
         }
+
+        // A device set to a comma-decimal language reads the general table's decimals as shipped:
+        // BossRewardFixEvent 0.2 is 0.2, not 2.
+        [Fact]
+        public void GeneralDecimalsReadTheSameInACommaCulture()
+        {
+            foreach (Dictionary<string, string> row in D2TableMgr.LoadTableByText("general", data.TextTable("general"), 2, 3).Values)
+            {
+                Singleton<RefDataMgr>.Instance.general[row["Key"]] = new RefGeneral { Key = row["Key"], Value = row["Value"] };
+            }
+            System.Globalization.CultureInfo saved = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(0.2f, RefGeneral.GetFloatValue("BossRewardFixEvent"));
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = saved;
+            }
+        }
     }
 }
