@@ -105,5 +105,38 @@ namespace Tests.SystemArea
             yield return CoDelegator.Coroutine(Singleton<DownloadMgr>.Instance.LaunchWait());
             _done();
         }
+
+        // A package whose installed list can't be read still gets through the start's asset step:
+        // the CDN's list is read and its bundle listed.
+        [Fact]
+        public void WithoutAnInstalledListTheStartReadsTheCdnList()
+        {
+            UnityEngine.Engine.Reset();
+            string installed = Path.Combine(Application.streamingAssetsPath, "InstallAssetBundle", "android", "assetversion.txt");
+            if (File.Exists(installed)) File.Delete(installed);
+
+            string server = Path.Combine(root.Folder, "server");
+            string cdn = Path.Combine(server, "cdn", "android");
+            Directory.CreateDirectory(cdn);
+            File.WriteAllText(Path.Combine(cdn, "assetversion_2.txt"), ListHead + "ui/uiwin.7z\t2\t1\t1\t\n");
+            ThirdPlatformConfig.ThirdPlatform_VersionRequestPHPURL = GameServer.Host.Start(new GameServer.Settings { DataFolder = server, ResVersion = "2" }).PhpUrl;
+            DebugAsset.Use_InstalAssetBundle = true;
+            DebugAsset.Use_DownloadAssetBundle = true;
+
+            // The CDN's list is kept for the process; each start here reads its own.
+            AssetVersionMgr.sRemoteAssetVersionTxtDic.Clear();
+            try
+            {
+                Singleton<AssetVersionMgr>.Instance.RequestAssetVersion();
+                Assert.True(Run(() => AssetVersionMgr.sIsProcessOK));
+                Assert.Equal(2, Singleton<RefAssetVersionMgr>.Instance.assetVersions["ui/uiwin.7z"].Version);
+            }
+            finally
+            {
+                AssetVersionMgr.sRemoteAssetVersionTxtDic.Clear();
+                typeof(Singleton<RefAssetVersionMgr>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                typeof(Singleton<AssetVersionMgr>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            }
+        }
     }
 }
