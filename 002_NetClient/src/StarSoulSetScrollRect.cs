@@ -21,6 +21,7 @@ public class StarSoulSetScrollRect : InfiniteScrollRect {
         // An empty or missing list hides the content and leaves the earlier windows and items as
         // they were.
         if (this.totalList == null || this.totalList.Count < 1) {
+            StopCoroutine("Co_InitInfo");
             content.gameObject.SetActive(false);
             return;
         }
