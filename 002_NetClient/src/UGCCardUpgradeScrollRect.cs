@@ -45,10 +45,10 @@ public class UGCCardUpgradeScrollRect : InfiniteScrollRect
     public void RefreshContent ( UGCCardListBiz _biz, List<UGCCardListBiz.CardInfo> _cardInfoSet )
     {
         biz = _biz;
-        // A null or empty list hides the content and returns before Co_InitInfo is stopped, so a
-        // previous fill still running keeps going.
+        // A null or empty list stops a previous fill still running, hides the content and returns.
         if ( null == _cardInfoSet || 0 == _cardInfoSet.Count )
         {
+            StopCoroutine ( "Co_InitInfo" );
             content.gameObject.SetActive ( false );
             return;
         }
