@@ -527,5 +527,28 @@ namespace Tests.Fight
                 Assert.True(button.interactable);
             });
         }
+
+        // A session kept open past midnight: the melee's shipped hours (every day, all day) hold
+        // on the next day too, though the config was read the day before.
+        [Fact]
+        public void MeleeStaysOpenOnTheDayAfterItsConfigWasRead()
+        {
+            DateTime kept = TimeUtil.serverTime;
+            try
+            {
+                using (ModesSession session = new ModesSession(data))
+                {
+                    TangledWarfareModel melee = Model<TangledWarfareModel>();
+                    melee.InitConfig();
+                    Assert.Equal(TangledWarfareModel.E_ChallengeStatu.Ok, melee.GetChallengeStatu());
+                    TimeUtil.serverTime = TimeUtil.serverTime.AddDays(1);
+                    Assert.Equal(TangledWarfareModel.E_ChallengeStatu.Ok, melee.GetChallengeStatu());
+                }
+            }
+            finally
+            {
+                TimeUtil.serverTime = kept;
+            }
+        }
     }
 }
