@@ -274,5 +274,24 @@ namespace Tests.Battle
                 DebugAsset.Use_localMobAssets = false;
             }
         }
+
+        // A defence tower hit again while its parts still shake (a trap's hit shakes it,
+        // RandomShake): once the shaking is over, its part is back where it rested.
+        [Fact]
+        public void ATowerHitTwiceInARowComesBackToRest()
+        {
+            GameObject go = new GameObject("tower", typeof(ActorPresentInfo), typeof(Animator));
+            Turret tower = go.AddComponent<Turret>();
+            Transform part = new GameObject("part").transform;
+            part.SetParent(go.transform);
+            part.localPosition = new Vector3(1f, 2f, 3f);
+            tower.shakeParts = new[] { part };
+
+            tower.RandomShake();
+            UnityEngine.Engine.Tick();
+            tower.RandomShake();
+            UnityEngine.Engine.RunSeconds(0.5f);
+            Assert.Equal(new Vector3(1f, 2f, 3f), part.localPosition);
+        }
     }
 }
