@@ -293,5 +293,22 @@ namespace Tests.Battle
             UnityEngine.Engine.RunSeconds(0.5f);
             Assert.Equal(new Vector3(1f, 2f, 3f), part.localPosition);
         }
+
+        // A chant trap that has swept the stage once, then goes (its effect destroyed): the
+        // stage's powder kegs stay listed for the next trap to blow up.
+        [Fact]
+        public void AGoneTrapLeavesTheStagesPowderKegsListed()
+        {
+            ActorInfo caster = AddMob("caster", Vector3.zero, 100, 1);
+            battle.powderKegList.Add(new GameObject("keg").AddComponent<PowderKeg>());
+            GameObject effect = new GameObject("trap");
+            TrapChantController trap = effect.AddComponent<TrapChantController>();
+            trap.shooter = caster.Actor;
+            trap.Init(0, 0, new HitData { Duration = -1f }, false, 0);
+            UnityEngine.Engine.Tick();
+            UnityEngine.Object.Destroy(effect);
+            UnityEngine.Engine.Tick();
+            Assert.Single(battle.powderKegList);
+        }
     }
 }
