@@ -234,8 +234,8 @@ public class BossChallengeModel : IPersistent
             String[] _startEndTime = _timeSet[i].Split(',');
 
             // Each configured number counts units of ten minutes from today's local midnight, so
-            // an entry "[54,60]" gives a window from 09:00 to 10:00; the window is rebuilt only
-            // when Init runs.
+            // an entry "[54,60]" gives a window from 09:00 to 10:00; the window is rebuilt when
+            // Init runs and on each IsDuringActivity check.
             DateTime _start = new DateTime(_dateTimeNow.Year, _dateTimeNow.Month, _dateTimeNow.Day) + new TimeSpan((long)(int.Parse(_startEndTime[0]) * TimeSpan.TicksPerMinute * 10)); // 10min
             DateTime _end = new DateTime(_dateTimeNow.Year, _dateTimeNow.Month, _dateTimeNow.Day) + new TimeSpan((long)(int.Parse(_startEndTime[1]) * TimeSpan.TicksPerMinute * 10));
 
@@ -370,6 +370,8 @@ public class BossChallengeModel : IPersistent
     public bool IsDuringActivity()
     {
         DateTime _now = TimeUtil.GetCurrentTimeByClient();
+        // Rebuilt on each check, so a session kept past midnight compares against today's windows.
+        InitActivityTime();
 
         bool _flag = false;
         for (int i = 0; i < activityTimeSet.Count; i++)
