@@ -247,5 +247,68 @@ namespace Tests.Battle
             ai.AiCtrl.ExecuteAction(self);
             Assert.Same(enemy.Actor, self.Actor.TargetActor);
         }
+
+        // The leader is switched from hero 111 to hero 120 as SetCaptainActor does: only the new
+        // leader is left marked captain.
+        [Fact]
+        public void ASwitchedLeaderLeavesOnlyTheNewOneCaptain()
+        {
+            DebugAsset.Use_localMobAssets = true;
+            try
+            {
+                UnityEngine.Engine.PrefabListFile = System.IO.Path.Combine(AppContext.BaseDirectory, "prefabs.txt");
+                ActorInfo first = ActorInfo.CreateActor(++nextInstId, 111, true, false);
+                ActorInfo second = ActorInfo.CreateActor(++nextInstId, 120, true, false);
+                PlayerInfo team = new PlayerInfo(1, "leader");
+                team.AddTeamHero(new TeamMateInfo(first));
+                team.AddTeamHero(new TeamMateInfo(second));
+                team.SetLeaderHero(first.InstId);
+
+                team.SetLeaderHero(second.InstId);
+                Assert.False(first.IsCaptain.Value);
+                Assert.True(second.IsCaptain.Value);
+            }
+            finally
+            {
+                UnityEngine.Engine.PrefabListFile = null;
+                DebugAsset.Use_localMobAssets = false;
+            }
+        }
+
+        // A defence tower hit again while its parts still shake (a trap's hit shakes it,
+        // RandomShake): once the shaking is over, its part is back where it rested.
+        [Fact]
+        public void ATowerHitTwiceInARowComesBackToRest()
+        {
+            GameObject go = new GameObject("tower", typeof(ActorPresentInfo), typeof(Animator));
+            Turret tower = go.AddComponent<Turret>();
+            Transform part = new GameObject("part").transform;
+            part.SetParent(go.transform);
+            part.localPosition = new Vector3(1f, 2f, 3f);
+            tower.shakeParts = new[] { part };
+
+            tower.RandomShake();
+            UnityEngine.Engine.Tick();
+            tower.RandomShake();
+            UnityEngine.Engine.RunSeconds(0.5f);
+            Assert.Equal(new Vector3(1f, 2f, 3f), part.localPosition);
+        }
+
+        // A chant trap that has swept the stage once, then goes (its effect destroyed): the
+        // stage's powder kegs stay listed for the next trap to blow up.
+        [Fact]
+        public void AGoneTrapLeavesTheStagesPowderKegsListed()
+        {
+            ActorInfo caster = AddMob("caster", Vector3.zero, 100, 1);
+            battle.powderKegList.Add(new GameObject("keg").AddComponent<PowderKeg>());
+            GameObject effect = new GameObject("trap");
+            TrapChantController trap = effect.AddComponent<TrapChantController>();
+            trap.shooter = caster.Actor;
+            trap.Init(0, 0, new HitData { Duration = -1f }, false, 0);
+            UnityEngine.Engine.Tick();
+            UnityEngine.Object.Destroy(effect);
+            UnityEngine.Engine.Tick();
+            Assert.Single(battle.powderKegList);
+        }
     }
 }

@@ -251,5 +251,102 @@ namespace Tests.UGC
                 Assert.Equal(bonus.Value, HeroModule.BizHero.GetProperty(111, bonus.Key) - HeroModule.BizHero.GetBasicProperty(111, bonus.Key));
             }
         }
+
+        // The path starts at cell 5 and runs along row 0 to its last cell (10); the next row's
+        // first cell (11) is not a neighbour of it, so the path does not wrap across the board.
+        [Fact]
+        public void APathStepDoesNotWrapToTheNextRow()
+        {
+            city.CreateRole("keeper", "Sami");
+            city.Enter("keeper");
+            QueryCastle();
+
+            UGCTileEditBiz biz = new UGCTileEditBiz();
+            int error;
+            for (int cell = 6; cell <= 10; cell++)
+            {
+                Assert.True(biz.TryAddPathNode(cell, out error));
+            }
+            Assert.False(biz.TryAddPathNode(11, out error));
+            Assert.Equal(1, error);
+            Assert.Equal(6, biz.nodeCount);
+        }
+
+        // Stepping the path back makes the trap's cell (27) the starting point, where no trap may
+        // stand, so the trap is torn down.
+        [Fact]
+        public void ATrapOnTheNewStartingPointIsTornDown()
+        {
+            city.CreateRole("keeper", "Sami");
+            city.Enter("keeper");
+            QueryCastle();
+
+            UGCTileEditBiz biz = new UGCTileEditBiz();
+            List<UGCTile> pool;
+            Assert.True(biz.TryGetTileGroup(0, out pool));
+            int error;
+            Assert.True(biz.TryAddPathNode(16, out error));
+            Assert.True(biz.TryAddPathNode(27, out error));
+            Assert.True(biz.TryAddPathNode(38, out error));
+            Assert.True(biz.TryTileTrapOrBarrier(pool[0], 27, out error));
+            Assert.True(biz.TryRemoveLastPathNode(27, out error));
+            Assert.Equal(27, biz.startingPointPathNode);
+            Assert.Equal(0, biz.CountTrap());
+        }
+
+        // Collecting the castle's cloud iron is answered with success.
+        [Fact]
+        public void CollectingTheCastlesCloudIronReportsSuccess()
+        {
+            city.CreateRole("keeper", "Sami");
+            city.Enter("keeper");
+            QueryCastle();
+
+            bool? collected = null;
+            city.Model<UGCCultivateModel>().RequestCollectCastleProduce((_ok, _iron) => collected = _ok);
+            UgcCity.Pump(() => collected != null);
+            Assert.True(collected);
+        }
+
+        // The upgrade window for a card at its top level (castle level 2, card 11 at level 2, the
+        // tables' top) offers no upgrade: the button is hidden.
+        [Fact]
+        public void TheUpgradeWindowOffersNoUpgradeForACardAtItsTopLevel()
+        {
+            city.CreateRole("keeper", "Sami");
+            city.ChangeStored("keeper", _role =>
+            {
+                _role.CastleLevel = 2;
+                _role.UgcCards = new Dictionary<int, int> { { 11, 2 }, { 12, 1 } };
+            });
+            city.Enter("keeper");
+            QueryCastle();
+            UGCCardListBiz.CardInfo top;
+            Assert.True(new UGCCardListBiz(UGCCardListBiz.Category.Monster).TryGetCardInfo(UGCCardListBiz.CardType.Monster, 11, out top));
+            bool textRead = false;
+            Singleton<RefDataMgr>.Instance.InitLanguage(true, false, () => textRead = true, null);
+            Assert.True(UnityEngine.Engine.RunUntil(() => textRead, 1000));
+            string repo = AppContext.BaseDirectory;
+            while (!System.IO.File.Exists(System.IO.Path.Combine(repo, "Game.sln")))
+            {
+                repo = System.IO.Path.GetDirectoryName(repo);
+            }
+            UnityEngine.Engine.PrefabListFile = System.IO.Path.Combine(repo, "examples", "Player", "prefabs.txt");
+            DebugAsset.Use_localUIAssets = true;
+            UIWindowController windows = Singleton<UIWindowController>.Instance;
+            windows.Init();
+            try
+            {
+                windows.OpenWindow("UGCCardUpgradeWin", new UGCCardUpgradeBiz(top, false));
+                UnityEngine.Transform win = windows.GetWindow<UGCCardUpgradeWin>("UGCCardUpgradeWin").transform;
+                Assert.False(win.Find("Go_UGCCardInfo/Go_Info/Go_LayoutList/Btn_Upgrade").gameObject.activeSelf);
+            }
+            finally
+            {
+                windows.ClearAll();
+                UnityEngine.Engine.PrefabListFile = null;
+                DebugAsset.Use_localUIAssets = false;
+            }
+        }
     }
 }
