@@ -143,9 +143,9 @@ public class GameMessageWrap
 		{
 			ToLua.CheckArgsCount(L, 3);
 			bool isReachKill = LuaDLL.luaL_checkboolean(L, 1);
-			string text2 = ToLua.CheckString(L, 2);
-			string text = ToLua.CheckString(L, 3);
-			GameMessage.KillTipsMessage(isReachKill, text2, text);
+			string name1 = ToLua.CheckString(L, 2);
+			string name2 = ToLua.CheckString(L, 3);
+			GameMessage.KillTipsMessage(isReachKill, name1, name2);
 			return 0;
 		}
 		catch(Exception e)
@@ -185,21 +185,21 @@ public class GameMessageWrap
 			// check never reach the delegate branch.
 			if (count == 7 && TypeChecker.CheckTypes<string, string, string, LuaFunction, LuaFunction, string, bool>(L, 1))
 			{
-				string text1 = ToLua.ToString(L, 1);
-				string text2 = ToLua.ToString(L, 2);
-				string text3 = ToLua.ToString(L, 3);
+				string content = ToLua.ToString(L, 1);
+				string cancelText = ToLua.ToString(L, 2);
+				string ensureText = ToLua.ToString(L, 3);
 				LuaFunction leftButtonFun = ToLua.ToLuaFunction(L, 4);
 				LuaFunction rightButtonFun = ToLua.ToLuaFunction(L, 5);
 				string glodText = ToLua.ToString(L, 6);
 				bool bCloseCheck = LuaDLL.lua_toboolean(L, 7);
-				GameMessage.ConfirmCancelBox(text1, text2, text3, leftButtonFun, rightButtonFun, glodText, bCloseCheck);
+				GameMessage.ConfirmCancelBox(content, cancelText, ensureText, leftButtonFun, rightButtonFun, glodText, bCloseCheck);
 				return 0;
 			}
 			else if (count == 7 && TypeChecker.CheckTypes<string, string, string, Action, Action, string, bool>(L, 1))
 			{
-				string text1 = ToLua.ToString(L, 1);
-				string text2 = ToLua.ToString(L, 2);
-				string text3 = ToLua.ToString(L, 3);
+				string content = ToLua.ToString(L, 1);
+				string cancelText = ToLua.ToString(L, 2);
+				string ensureText = ToLua.ToString(L, 3);
 				Action leftButtonFun = null;
 				LuaTypes funType4 = LuaDLL.lua_type(L, 4);
 
@@ -230,7 +230,7 @@ public class GameMessageWrap
 
 				string glodText = ToLua.ToString(L, 6);
 				bool bCloseCheck = LuaDLL.lua_toboolean(L, 7);
-				GameMessage.ConfirmCancelBox(text1, text2, text3, leftButtonFun, rightButtonFun, glodText, bCloseCheck);
+				GameMessage.ConfirmCancelBox(content, cancelText, ensureText, leftButtonFun, rightButtonFun, glodText, bCloseCheck);
 				return 0;
 			}
 			else
@@ -298,9 +298,9 @@ public class GameMessageWrap
 		try
 		{
 			ToLua.CheckArgsCount(L, 6);
-			string text1 = ToLua.CheckString(L, 1);
-			string text2 = ToLua.CheckString(L, 2);
-			string text3 = ToLua.CheckString(L, 3);
+			string content = ToLua.CheckString(L, 1);
+			string cancelText = ToLua.CheckString(L, 2);
+			string ensureText = ToLua.CheckString(L, 3);
 			Action leftButtonFun = null;
 			LuaTypes funType4 = LuaDLL.lua_type(L, 4);
 
@@ -328,7 +328,7 @@ public class GameMessageWrap
 			}
 
 			string glodText = ToLua.CheckString(L, 6);
-			GameMessage.NetConfirmCancelBox(text1, text2, text3, leftButtonFun, rightButtonFun, glodText);
+			GameMessage.NetConfirmCancelBox(content, cancelText, ensureText, leftButtonFun, rightButtonFun, glodText);
 			return 0;
 		}
 		catch(Exception e)
@@ -343,9 +343,9 @@ public class GameMessageWrap
 		try
 		{
 			ToLua.CheckArgsCount(L, 6);
-			string text1 = ToLua.CheckString(L, 1);
-			string text2 = ToLua.CheckString(L, 2);
-			string text3 = ToLua.CheckString(L, 3);
+			string content = ToLua.CheckString(L, 1);
+			string cancelText = ToLua.CheckString(L, 2);
+			string ensureText = ToLua.CheckString(L, 3);
 			Action leftButtonFun = null;
 			LuaTypes funType4 = LuaDLL.lua_type(L, 4);
 
@@ -373,7 +373,7 @@ public class GameMessageWrap
 			}
 
 			string glodText = ToLua.CheckString(L, 6);
-			GameMessage.DownloadConfirmCancelBox(text1, text2, text3, leftButtonFun, rightButtonFun, glodText);
+			GameMessage.DownloadConfirmCancelBox(content, cancelText, ensureText, leftButtonFun, rightButtonFun, glodText);
 			return 0;
 		}
 		catch(Exception e)
@@ -758,13 +758,13 @@ public class GameMessageWrap
 	{
 		try
 		{
-			EventObject obj = null;
+			EventObject eventObj = null;
 
 			// Lua's "+=" and "-=" on this event hand over an EventObject userdata. Any other
 			// value, such as a plain assignment of a function, is rejected here.
 			if (LuaDLL.lua_isuserdata(L, 2) != 0)
 			{
-				obj = (EventObject)ToLua.ToObject(L, 2);
+				eventObj = (EventObject)ToLua.ToObject(L, 2);
 			}
 			else
 			{
@@ -773,12 +773,12 @@ public class GameMessageWrap
 
 			// op and func are filled in by the Lua-side += or -= on the EventObject from the
 			// getter. Add wraps func in a new delegate of the event's handler type.
-			if (obj.op == EventOp.Add)
+			if (eventObj.op == EventOp.Add)
 			{
-				GameMessage.TipsHandler ev = (GameMessage.TipsHandler)DelegateFactory.CreateDelegate(typeof(GameMessage.TipsHandler), obj.func);
+				GameMessage.TipsHandler ev = (GameMessage.TipsHandler)DelegateFactory.CreateDelegate(typeof(GameMessage.TipsHandler), eventObj.func);
 				GameMessage.GeneralTipEvent += ev;
 			}
-			else if (obj.op == EventOp.Sub)
+			else if (eventObj.op == EventOp.Sub)
 			{
 				GameMessage.TipsHandler ev = (GameMessage.TipsHandler)LuaMisc.GetEventHandler(null, typeof(GameMessage), "GeneralTipEvent");
 				Delegate[] ds = ev.GetInvocationList();
@@ -792,7 +792,7 @@ public class GameMessageWrap
 					// A matching handler is one whose LuaDelegate wraps the same LuaFunction
 					// passed to -=. Only the first match is removed, so a function added twice
 					// needs two -= calls.
-					if (ld != null && ld.func == obj.func)
+					if (ld != null && ld.func == eventObj.func)
 					{
 						GameMessage.GeneralTipEvent -= ev;
 						// The removed handler's function is handed to the state for deferred
@@ -804,7 +804,7 @@ public class GameMessageWrap
 
 				// This reference was created just for the -= expression. It is released whether or
 				// not a matching handler was found.
-				obj.func.Dispose();
+				eventObj.func.Dispose();
 			}
 
 			return 0;
@@ -820,23 +820,23 @@ public class GameMessageWrap
 	{
 		try
 		{
-			EventObject obj = null;
+			EventObject eventObj = null;
 
 			if (LuaDLL.lua_isuserdata(L, 2) != 0)
 			{
-				obj = (EventObject)ToLua.ToObject(L, 2);
+				eventObj = (EventObject)ToLua.ToObject(L, 2);
 			}
 			else
 			{
 				return LuaDLL.luaL_throw(L, "The event 'GameMessage.GeneralKillTipEvent' can only appear on the left hand side of += or -= when used outside of the type 'GameMessage'");
 			}
 
-			if (obj.op == EventOp.Add)
+			if (eventObj.op == EventOp.Add)
 			{
-				GameMessage.KillTipsHandler ev = (GameMessage.KillTipsHandler)DelegateFactory.CreateDelegate(typeof(GameMessage.KillTipsHandler), obj.func);
+				GameMessage.KillTipsHandler ev = (GameMessage.KillTipsHandler)DelegateFactory.CreateDelegate(typeof(GameMessage.KillTipsHandler), eventObj.func);
 				GameMessage.GeneralKillTipEvent += ev;
 			}
-			else if (obj.op == EventOp.Sub)
+			else if (eventObj.op == EventOp.Sub)
 			{
 				GameMessage.KillTipsHandler ev = (GameMessage.KillTipsHandler)LuaMisc.GetEventHandler(null, typeof(GameMessage), "GeneralKillTipEvent");
 				Delegate[] ds = ev.GetInvocationList();
@@ -847,7 +847,7 @@ public class GameMessageWrap
 					ev = (GameMessage.KillTipsHandler)ds[i];
 					LuaDelegate ld = ev.Target as LuaDelegate;
 
-					if (ld != null && ld.func == obj.func)
+					if (ld != null && ld.func == eventObj.func)
 					{
 						GameMessage.GeneralKillTipEvent -= ev;
 						state.DelayDispose(ld.func);
@@ -855,7 +855,7 @@ public class GameMessageWrap
 					}
 				}
 
-				obj.func.Dispose();
+				eventObj.func.Dispose();
 			}
 
 			return 0;
@@ -871,23 +871,23 @@ public class GameMessageWrap
 	{
 		try
 		{
-			EventObject obj = null;
+			EventObject eventObj = null;
 
 			if (LuaDLL.lua_isuserdata(L, 2) != 0)
 			{
-				obj = (EventObject)ToLua.ToObject(L, 2);
+				eventObj = (EventObject)ToLua.ToObject(L, 2);
 			}
 			else
 			{
 				return LuaDLL.luaL_throw(L, "The event 'GameMessage.CombatPowerChangeEvent' can only appear on the left hand side of += or -= when used outside of the type 'GameMessage'");
 			}
 
-			if (obj.op == EventOp.Add)
+			if (eventObj.op == EventOp.Add)
 			{
-				GameMessage.CombatPowerHandler ev = (GameMessage.CombatPowerHandler)DelegateFactory.CreateDelegate(typeof(GameMessage.CombatPowerHandler), obj.func);
+				GameMessage.CombatPowerHandler ev = (GameMessage.CombatPowerHandler)DelegateFactory.CreateDelegate(typeof(GameMessage.CombatPowerHandler), eventObj.func);
 				GameMessage.CombatPowerChangeEvent += ev;
 			}
-			else if (obj.op == EventOp.Sub)
+			else if (eventObj.op == EventOp.Sub)
 			{
 				GameMessage.CombatPowerHandler ev = (GameMessage.CombatPowerHandler)LuaMisc.GetEventHandler(null, typeof(GameMessage), "CombatPowerChangeEvent");
 				Delegate[] ds = ev.GetInvocationList();
@@ -898,7 +898,7 @@ public class GameMessageWrap
 					ev = (GameMessage.CombatPowerHandler)ds[i];
 					LuaDelegate ld = ev.Target as LuaDelegate;
 
-					if (ld != null && ld.func == obj.func)
+					if (ld != null && ld.func == eventObj.func)
 					{
 						GameMessage.CombatPowerChangeEvent -= ev;
 						state.DelayDispose(ld.func);
@@ -906,7 +906,7 @@ public class GameMessageWrap
 					}
 				}
 
-				obj.func.Dispose();
+				eventObj.func.Dispose();
 			}
 
 			return 0;
