@@ -36,61 +36,61 @@ public class DebugFile : MonoBehaviour
 
 	private void Show_Open()
 	{
-		int num = Screen.width - 150;
-		int num2 = 10;
-		int num3 = 100;
-		int num4 = 40 * Screen.height / 640;
-		if (GUI.Button(new Rect((float)num, (float)num2, (float)num3, (float)num4), "Close"))
+		int left = Screen.width - 150;
+		int top = 10;
+		int width = 100;
+		int height = 40 * Screen.height / 640;
+		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "Close"))
 		{
 			DebugFile.isOpen = false;
 		}
-		num2 += num4;
-		num2 += num4;
-		GUI.Label(new Rect((float)num, (float)num2, (float)num3, (float)num4), "LocalPath");
-		num2 += num4;
+		top += height;
+		top += height;
+		GUI.Label(new Rect((float)left, (float)top, (float)width, (float)height), "LocalPath");
+		top += height;
 		// The label is widened by 5 pixels per character of the path and right-aligned to the
 		// screen edge so a long path stays on screen.
-		int num5 = 5 * LocalSave.GetLocalPath().Length + num3;
-		GUI.Label(new Rect((float)(Screen.width - num5), (float)num2, (float)num5, (float)num4), LocalSave.GetLocalPath());
-		num2 += num4;
-		GUI.Label(new Rect((float)(num - 200), (float)num2, (float)num3, (float)num4), "toWrite");
-		this.toWrite = GUI.TextField(new Rect((float)(num - 100), (float)num2, (float)num3, (float)num4), this.toWrite);
-		if (GUI.Button(new Rect((float)num, (float)num2, (float)num3, (float)num4), "Save"))
+		int pathWidth = 5 * LocalSave.GetLocalPath().Length + width;
+		GUI.Label(new Rect((float)(Screen.width - pathWidth), (float)top, (float)pathWidth, (float)height), LocalSave.GetLocalPath());
+		top += height;
+		GUI.Label(new Rect((float)(left - 200), (float)top, (float)width, (float)height), "toWrite");
+		this.toWrite = GUI.TextField(new Rect((float)(left - 100), (float)top, (float)width, (float)height), this.toWrite);
+		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "Save"))
 		{
 			// Saving and reading use the same Test.txt under the local path, so Read returns the
 			// last saved text.
 			LocalSave.SaveFile(LocalSave.GetLocalPath() + "Test.txt", Encoding.Default.GetBytes(this.toWrite));
 		}
-		num2 += num4;
-		GUI.Label(new Rect((float)num, (float)num2, (float)num3, (float)num4), "readed::");
-		num2 += num4;
-		GUI.Label(new Rect((float)(num - 200), (float)num2, (float)num3, (float)num4), this.readed);
-		if (GUI.Button(new Rect((float)num, (float)num2, (float)num3, (float)num4), "Read"))
+		top += height;
+		GUI.Label(new Rect((float)left, (float)top, (float)width, (float)height), "readed::");
+		top += height;
+		GUI.Label(new Rect((float)(left - 200), (float)top, (float)width, (float)height), this.readed);
+		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "Read"))
 		{
 			string text = string.Empty;
 			text = LocalSave.readFile(LocalSave.GetLocalPath() + "Test.txt");
 			this.readed = text;
 		}
-		num2 += num4;
-		GUI.Label(new Rect((float)num, (float)num2, (float)num3, (float)num4), "streamingAssetsPath");
-		num2 += num4;
-		GUI.Label(new Rect((float)(num - 200), (float)num2, 350f, (float)num4), Application.streamingAssetsPath);
-		num2 += num4;
-		GUI.Label(new Rect((float)num, (float)num2, (float)num3, (float)num4), "dataPath");
-		num2 += num4;
-		GUI.Label(new Rect((float)(num - 200), (float)num2, 350f, (float)num4), Application.dataPath);
-		num2 += num4;
-		if (GUI.Button(new Rect((float)num, (float)num2, (float)num3, (float)num4), "Load File"))
+		top += height;
+		GUI.Label(new Rect((float)left, (float)top, (float)width, (float)height), "streamingAssetsPath");
+		top += height;
+		GUI.Label(new Rect((float)(left - 200), (float)top, 350f, (float)height), Application.streamingAssetsPath);
+		top += height;
+		GUI.Label(new Rect((float)left, (float)top, (float)width, (float)height), "dataPath");
+		top += height;
+		GUI.Label(new Rect((float)(left - 200), (float)top, 350f, (float)height), Application.dataPath);
+		top += height;
+		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "Load File"))
 		{
 			base.StartCoroutine(this.loadFile("txt.unity3d"));
 		}
-		num2 += num4;
-		if (GUI.Button(new Rect((float)num, (float)num2, (float)num3, (float)num4), "Load FromCatch"))
+		top += height;
+		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "Load FromCatch"))
 		{
 			base.StartCoroutine(this.loadFromCatch("txt.unity3d"));
 		}
-		num2 += num4;
-		if (GUI.Button(new Rect((float)num, (float)num2, (float)num3, (float)num4), "ClearWWW"))
+		top += height;
+		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "ClearWWW"))
 		{
 			this.ClearWWW(DebugFile.fileWWW);
 			this.ClearWWW(DebugFile.cacheWWW);
