@@ -23,30 +23,30 @@ public class DebugLang : MonoBehaviour
 
 	private void Show_Open()
 	{
-		int num = Screen.width - 150;
-		int num2 = 10;
-		int num3 = 100;
-		int num4 = 40 * Screen.height / 640;
-		if (GUI.Button(new Rect((float)num, (float)num2, (float)num3, (float)num4), "Close"))
+		int left = Screen.width - 150;
+		int top = 10;
+		int width = 100;
+		int height = 40 * Screen.height / 640;
+		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "Close"))
 		{
 			DebugLang.isOpen = false;
 		}
-		num2 += num4;
-		num2 += num4;
-		if (GUI.Button(new Rect((float)num, (float)num2, (float)num3, (float)num4), "Create Sound"))
+		top += height;
+		top += height;
+		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "Create Sound"))
 		{
 		}
-		num2 += num4;
-		GUI.Label(new Rect((float)num, (float)num2, (float)num3, (float)num4), "SoundName: ");
-		num2 += num4;
+		top += height;
+		GUI.Label(new Rect((float)left, (float)top, (float)width, (float)height), "SoundName: ");
+		top += height;
 		// The text fields are offset 40 pixels right of their labels, one row below each label.
-		this.soundName = GUI.TextField(new Rect((float)(num + 40), (float)num2, (float)num3, (float)num4), this.soundName);
-		num2 += num4;
-		GUI.Label(new Rect((float)num, (float)num2, (float)num3, (float)num4), "effectName: ");
-		num2 += num4;
-		this.effectName = GUI.TextField(new Rect((float)(num + 40), (float)num2, (float)num3, (float)num4), this.effectName);
-		num2 += num4;
-		if (GUI.Button(new Rect((float)num, (float)num2, (float)num3, (float)num4), "Play"))
+		this.soundName = GUI.TextField(new Rect((float)(left + 40), (float)top, (float)width, (float)height), this.soundName);
+		top += height;
+		GUI.Label(new Rect((float)left, (float)top, (float)width, (float)height), "effectName: ");
+		top += height;
+		this.effectName = GUI.TextField(new Rect((float)(left + 40), (float)top, (float)width, (float)height), this.effectName);
+		top += height;
+		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "Play"))
 		{
 			// The name typed in the field is passed as is, with true and -1 as the remaining
 			// arguments.
