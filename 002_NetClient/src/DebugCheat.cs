@@ -42,38 +42,38 @@ public class DebugCheat : MonoBehaviour
 
 	private void Show_Open()
 	{
-		int num = Screen.width - 150;
-		int num2 = 10;
-		int num3 = 100;
-		int num4 = 40 * Screen.height / 640;
-		if (GUI.Button(new Rect((float)num, (float)num2, (float)num3, (float)num4), "Close"))
+		int left = Screen.width - 150;
+		int top = 10;
+		int width = 100;
+		int height = 40 * Screen.height / 640;
+		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "Close"))
 		{
 			DebugCheat.isOpen = false;
 		}
-		num2 += num4;
+		top += height;
 		GUILayout.BeginHorizontal(new GUILayoutOption[0]);
-		GUILayout.Space((float)(num - 200));
+		GUILayout.Space((float)(left - 200));
 		GUILayout.BeginVertical(new GUILayoutOption[0]);
-		GUILayout.Space((float)num2);
+		GUILayout.Space((float)top);
 		this.scrollValue = GUILayout.BeginScrollView(this.scrollValue, false, true, new GUILayoutOption[]
 		{
-			GUILayout.Width((float)(num3 + 200)),
+			GUILayout.Width((float)(width + 200)),
 			GUILayout.Height((float)this.boxHeight)
 		});
 		GUILayout.TextArea(this.recordString, new GUILayoutOption[0]);
 		GUILayout.EndScrollView();
 		GUILayout.EndVertical();
 		GUILayout.EndHorizontal();
-		num2 += this.boxHeight;
-		GUI.Label(new Rect((float)(num - 150), (float)num2, (float)num3, (float)num4), "命令:");
-		this.cheatString = GUI.TextField(new Rect((float)(num - 100), (float)num2, (float)(num3 + 100), (float)num4), this.cheatString);
-		num2 += num4;
-		if (GUI.Button(new Rect((float)num, (float)num2, (float)num3, (float)num4), "Send"))
+		top += this.boxHeight;
+		GUI.Label(new Rect((float)(left - 150), (float)top, (float)width, (float)height), "命令:");
+		this.cheatString = GUI.TextField(new Rect((float)(left - 100), (float)top, (float)(width + 100), (float)height), this.cheatString);
+		top += height;
+		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "Send"))
 		{
 			this.SendCheatMessage(this.cheatString);
 		}
-		num2 += num4;
-		if (GUI.Button(new Rect((float)num, (float)num2, (float)num3, (float)num4), "Clear"))
+		top += height;
+		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "Clear"))
 		{
 			this.recordString = string.Empty;
 		}
