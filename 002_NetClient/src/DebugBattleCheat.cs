@@ -62,37 +62,37 @@ public class DebugBattleCheat : MonoBehaviour
 
 	private void Show_Open()
 	{
-		int num = Screen.width - 150;
-		int num2 = 10;
-		int num3 = 100;
+		int left = Screen.width - 150;
+		int top = 10;
+		int width = 100;
 		// Row height scales with screen height against a 640-pixel base; at 1280 pixels tall a row
 		// is 80 pixels.
-		int num4 = 40 * Screen.height / 640;
-		if (GUI.Button(new Rect((float)num, (float)num2, (float)num3, (float)num4), "Close"))
+		int height = 40 * Screen.height / 640;
+		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "Close"))
 		{
 			DebugBattleCheat.isOpen = false;
 		}
-		num2 += num4;
+		top += height;
 		GUILayout.BeginHorizontal(new GUILayoutOption[0]);
 		// The scroll box is pushed right so it ends near the Close button column, which sits 150
 		// pixels from the right edge.
-		GUILayout.Space((float)(num - 200));
+		GUILayout.Space((float)(left - 200));
 		GUILayout.BeginVertical(new GUILayoutOption[0]);
-		GUILayout.Space((float)num2);
+		GUILayout.Space((float)top);
 		this.scrollValue = GUILayout.BeginScrollView(this.scrollValue, false, true, new GUILayoutOption[]
 		{
-			GUILayout.Width((float)(num3 + 200)),
+			GUILayout.Width((float)(width + 200)),
 			GUILayout.Height((float)this.boxHeight)
 		});
 		GUILayout.TextArea(this.recordString, new GUILayoutOption[0]);
 		GUILayout.EndScrollView();
 		GUILayout.EndVertical();
 		GUILayout.EndHorizontal();
-		num2 += this.boxHeight;
-		GUI.Label(new Rect((float)(num - 150), (float)num2, (float)num3, (float)num4), "命令:");
-		this.cheatString = GUI.TextField(new Rect((float)(num - 100), (float)num2, (float)(num3 + 100), (float)num4), this.cheatString);
-		num2 += num4;
-		if (GUI.Button(new Rect((float)num, (float)num2, (float)num3, (float)num4), "Send"))
+		top += this.boxHeight;
+		GUI.Label(new Rect((float)(left - 150), (float)top, (float)width, (float)height), "命令:");
+		this.cheatString = GUI.TextField(new Rect((float)(left - 100), (float)top, (float)(width + 100), (float)height), this.cheatString);
+		top += height;
+		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "Send"))
 		{
 			this.SendCheatMessage(this.cheatString);
 		}
