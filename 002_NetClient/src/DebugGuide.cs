@@ -43,16 +43,16 @@ public class DebugGuide : MonoBehaviour
 
 	private void Show_Open()
 	{
-		int num = Screen.width - 150;
-		int num2 = 10;
-		int num3 = 100;
-		int num4 = 40 * Screen.height / 640;
+		int left = Screen.width - 150;
+		int top = 10;
+		int width = 100;
+		int height = 40 * Screen.height / 640;
 		GUIStyle gUIStyle = new GUIStyle();
 		gUIStyle.normal.textColor = Color.green;
-		if (GUI.Button(new Rect((float)num, (float)num2, (float)num3, (float)num4), "Close"))
+		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "Close"))
 		{
 			DebugGuide.isOpen = false;
 		}
-		num2 += num4 * 2;
+		top += height * 2;
 	}
 }
