@@ -115,14 +115,14 @@ public class DebugBasic : MonoBehaviour
 		this.posX += 200;
 		// Bytes per megabyte; 3,145,728 bytes allocated shows as 3M. Integer division truncates,
 		// so anything under 1 MB shows as 0.
-		int num = 1048576;
+		int bytesPerMegabyte = 1048576;
 		GUI.Label(new Rect((float)this.posX, (float)this.posY, (float)this.width, (float)this.height), string.Format("Mem:(TA:{0}M| TR:{1}M| TUR:{2}M| MH:{3}|MU:{4})", new object[]
 		{
-			(long)Profiler.GetTotalAllocatedMemory() / (long)num,
-			(long)Profiler.GetTotalReservedMemory() / (long)num,
-			(long)Profiler.GetTotalUnusedReservedMemory() / (long)num,
-			(long)Profiler.GetMonoHeapSize() / (long)num,
-			(long)Profiler.GetMonoUsedSize() / (long)num
+			(long)Profiler.GetTotalAllocatedMemory() / (long)bytesPerMegabyte,
+			(long)Profiler.GetTotalReservedMemory() / (long)bytesPerMegabyte,
+			(long)Profiler.GetTotalUnusedReservedMemory() / (long)bytesPerMegabyte,
+			(long)Profiler.GetMonoHeapSize() / (long)bytesPerMegabyte,
+			(long)Profiler.GetMonoUsedSize() / (long)bytesPerMegabyte
 		}), gUIStyle);
 		this.posX = 10;
 		this.posY += 20;
