@@ -412,16 +412,16 @@ public class DungeonStage : Stage
         {
             if (DoorDic.ContainsKey(DoorIDList[i]))
             {
-                var temp = DoorDic[DoorIDList[i]];
+                var door = DoorDic[DoorIDList[i]];
                 DoorData data = DoorData.GetRefData(DoorIDList[i]);
 
                 if (data.State == DoorState.Opened)
                 {
-                    temp.OpenDoorComplete();
+                    door.OpenDoorComplete();
                 }
                 else
                 {
-                    temp.CloseDoorComplete();
+                    door.CloseDoorComplete();
                 }
             }
         }
@@ -440,10 +440,10 @@ public class DungeonStage : Stage
                 SingletonMonoBehaviour<SoundManager>.Instance.ChangeFightMusic(x);
             }));
         }
-        GameObject obj = GameObject.Find("PlayAmb_actor");
-        if (obj != null)
+        GameObject ambientObj = GameObject.Find("PlayAmb_actor");
+        if (ambientObj != null)
         {
-            playAmbient = obj.GetComponent<PlayAmbient>();
+            playAmbient = ambientObj.GetComponent<PlayAmbient>();
             if (playAmbient != null)
             {
                 playAmbient.StartAmbient();
@@ -3925,10 +3925,10 @@ public class DungeonStage : Stage
             // pool never drops more than the server granted.
             if (random1 <= EachMobCanGetItem)
             {
-                int temp = UnityEngine.Random.Range(0, Mob_Item_Reward.Count);
-                ItemDropManager.DropItem(new Vector3(_actor.Position.x, _actor.Position.y + _actor.GetHeight() / 2f, _actor.Position.z), Mob_Item_Reward[temp], 1, 2, 0.5f);
-                MsgSender.SendMsg(SendType.DungeonItemDrop, Mob_Item_Reward[temp], 1);
-                Mob_Item_Reward.Remove(Mob_Item_Reward[temp]);
+                int rewardIndex = UnityEngine.Random.Range(0, Mob_Item_Reward.Count);
+                ItemDropManager.DropItem(new Vector3(_actor.Position.x, _actor.Position.y + _actor.GetHeight() / 2f, _actor.Position.z), Mob_Item_Reward[rewardIndex], 1, 2, 0.5f);
+                MsgSender.SendMsg(SendType.DungeonItemDrop, Mob_Item_Reward[rewardIndex], 1);
+                Mob_Item_Reward.Remove(Mob_Item_Reward[rewardIndex]);
             }
         }
     }
@@ -3978,12 +3978,12 @@ public class DungeonStage : Stage
     private void DoBossDrop(Actor _actor)
     {
         // An online boss drops three times the usual amount: 30 and 9 pieces instead of 10 and 3.
-        int temp = Singleton<DungeonMgr>.Instance.CurrentGameplayType == GameplayType.Online && _actor.ActorType == EActorType.Boss ? 3 : 1;
-        for (int i = 10 * temp; i > 0; i--)
+        int dropMultiplier = Singleton<DungeonMgr>.Instance.CurrentGameplayType == GameplayType.Online && _actor.ActorType == EActorType.Boss ? 3 : 1;
+        for (int i = 10 * dropMultiplier; i > 0; i--)
         {
             ItemDropManager.DropItem(new Vector3(_actor.Position.x, _actor.Position.y + _actor.GetHeight() / 2f, _actor.Position.z), 2, 1, 2, _actor.GetRadius());
         }
-        for (int i = 3 * temp; i > 0; i--)
+        for (int i = 3 * dropMultiplier; i > 0; i--)
         {
             ItemDropManager.DropItem(new Vector3(_actor.Position.x, _actor.Position.y + _actor.GetHeight() / 2f, _actor.Position.z), 3, 1, 2, _actor.GetRadius());
         }
