@@ -33,10 +33,10 @@ public class GuildApplyScrollView : InfiniteScrollRect
 	public void NextRefreshList()
 	{
 		RectTransform component = this.infiniteItemList[0].GetComponent<RectTransform>();
-		float num = component.sizeDelta.y;
+		float itemHeight = component.sizeDelta.y;
 		// Scroll range is total rows times row height minus the viewport plus 80 of padding, never
 		// below zero; e.g. 20 rows of 100 in a 600 viewport gives 1480.
-		this.contentMaxY = this.contentMinY + Mathf.Clamp(num * (float)this.biz.CurguildList.Count - this.mRectTransform.rect.height + 80f, 0f, float.MaxValue);
+		this.contentMaxY = this.contentMinY + Mathf.Clamp(itemHeight * (float)this.biz.CurguildList.Count - this.mRectTransform.rect.height + 80f, 0f, float.MaxValue);
 		int newRecommendNum = this.biz.GetNewRecommendNum();
 		// Only the newly loaded entries, the last GetNewRecommendNum of the list, are appended
 		// below the window; the count must not exceed the list length.
@@ -44,15 +44,15 @@ public class GuildApplyScrollView : InfiniteScrollRect
 		base.upable = (this.rearGuildApplyList.Count > 0);
 		for (int i = 0; i < this.infiniteItemList.Count; i++)
 		{
-			GuildListGroup component2 = this.infiniteItemList[i] as GuildListGroup;
+			GuildListGroup guildListGroup = this.infiniteItemList[i] as GuildListGroup;
 			if (i < this.currentGuildApplyList.Count)
 			{
-				component2.gameObject.SetActive(true);
-				component2.InitInfo(this.currentGuildApplyList[i], this.biz);
+				guildListGroup.gameObject.SetActive(true);
+				guildListGroup.InitInfo(this.currentGuildApplyList[i], this.biz);
 			}
 			else
 			{
-				component2.gameObject.SetActive(false);
+				guildListGroup.gameObject.SetActive(false);
 			}
 		}
 		base.ProcessCrossTopBorder();
@@ -68,8 +68,8 @@ public class GuildApplyScrollView : InfiniteScrollRect
 		this.guildApplyList.AddRange(this.biz.CurguildList);
 		// With fewer guilds than item slots, the window holds all of them and the spare slots are
 		// hidden.
-		int num = Mathf.Min(this.infiniteItemList.Count, this.guildApplyList.Count);
-		this.currentGuildApplyList.AddRange(this.guildApplyList.GetRange(0, num));
+		int visibleCount = Mathf.Min(this.infiniteItemList.Count, this.guildApplyList.Count);
+		this.currentGuildApplyList.AddRange(this.guildApplyList.GetRange(0, visibleCount));
 		this.rearGuildApplyList.Clear();
 		if (this.guildApplyList.Count > this.infiniteItemList.Count)
 		{
@@ -78,20 +78,20 @@ public class GuildApplyScrollView : InfiniteScrollRect
 		base.upable = (this.rearGuildApplyList.Count > 0);
 		base.downable = (this.preGuildApplyList.Count > 0);
 		RectTransform component = this.infiniteItemList[0].GetComponent<RectTransform>();
-		float num2 = component.sizeDelta.y;
+		float itemHeight = component.sizeDelta.y;
 		this.contentMinY = this.content.localPosition.y;
-		this.contentMaxY = this.contentMinY + Mathf.Clamp(num2 * (float)this.biz.CurguildList.Count - this.mRectTransform.rect.height + 80f, 0f, float.MaxValue);
+		this.contentMaxY = this.contentMinY + Mathf.Clamp(itemHeight * (float)this.biz.CurguildList.Count - this.mRectTransform.rect.height + 80f, 0f, float.MaxValue);
 		for (int i = 0; i < this.infiniteItemList.Count; i++)
 		{
-			GuildListGroup component2 = this.infiniteItemList[i] as GuildListGroup;
+			GuildListGroup guildListGroup = this.infiniteItemList[i] as GuildListGroup;
 			if (i < this.guildApplyList.Count)
 			{
-				component2.gameObject.SetActive(true);
-				component2.InitInfo(this.guildApplyList[i], this.biz);
+				guildListGroup.gameObject.SetActive(true);
+				guildListGroup.InitInfo(this.guildApplyList[i], this.biz);
 			}
 			else
 			{
-				component2.gameObject.SetActive(false);
+				guildListGroup.gameObject.SetActive(false);
 			}
 		}
 	}
