@@ -250,14 +250,14 @@ public class EquipUpgradeWin : UIBaseWindow, IEscapeClickHandler
             Go_PhaseList[i].SetActive(i == Singleton<ItemManager>.Instance.flat - 1);
         }
 
-        // The tier is star / 5 and the filled count is star % 5. Star 7 gives level 1, num 2:
+        // The tier is star / 5 and the filled count is star % 5. Star 7 gives level 1, filledCount 2:
         // stars 0 and 1 use tier 2 and the rest tier 1. The filled tier is capped at 3.
         int level = star / 5;
-        int num = star % 5;
+        int filledCount = star % 5;
         for (int j = 0; j < MAX_Star; j++)
         {
 
-            string spriteName = j >= num ? level.ToString() : Mathf.Clamp(level + 1, 0, 3).ToString();
+            string spriteName = j >= filledCount ? level.ToString() : Mathf.Clamp(level + 1, 0, 3).ToString();
 
             RefIcon.SetSprite(StarOwner[j], string.Format("Icon_Star_Lv_{0}", spriteName));
         }
@@ -271,8 +271,8 @@ public class EquipUpgradeWin : UIBaseWindow, IEscapeClickHandler
     {
         // This is integer division when flat is an int, so the bar stays at 0 until the phase
         // reaches flat; flat of 0 would throw.
-        int num = Mathf.Clamp(_equip.StarPhase.Value, 0, MAX_Star);//进度条根据阶级转为0-1的值
-        float value = num / Singleton<ItemManager>.Instance.flat;
+        int phase = Mathf.Clamp(_equip.StarPhase.Value, 0, MAX_Star);//进度条根据阶级转为0-1的值
+        float value = phase / Singleton<ItemManager>.Instance.flat;
         // Right after a star success the bar is driven to full once, and the flag is reset so
         // later phase updates animate normally.
         if (Singleton<ItemManager>.Instance.isEqustarSucceed)
@@ -321,8 +321,8 @@ public class EquipUpgradeWin : UIBaseWindow, IEscapeClickHandler
         // before its stats are drawn.
         ClearSlot();
         UpdateStar(_equip);
-        int num = Mathf.Clamp(_equip.StarPhase.Value, 0, MAX_Star);
-        pgbPhase.value = num / Singleton<ItemManager>.Instance.flat;
+        int phase = Mathf.Clamp(_equip.StarPhase.Value, 0, MAX_Star);
+        pgbPhase.value = phase / Singleton<ItemManager>.Instance.flat;
     }
     /// <summary>
     /// 初始化装备生成物
@@ -455,8 +455,7 @@ public class EquipUpgradeWin : UIBaseWindow, IEscapeClickHandler
         }
         hikeup.transform.SetParent(gameObject.transform);
         hikeup.transform.localScale = Vector3.one * 0.8f;
-        Vector3 temp = new Vector3(3, 1, 0);
-        hikeup.transform.position = imgEquipIcon.transform.position + temp;
+        hikeup.transform.position = imgEquipIcon.transform.position + new Vector3(3, 1, 0);
         hikeup.GetComponent<TxtHikeup>().Initinfo(HikeupString, HikeupNum);
         hikeup.SetActive(true);
         iTween.ScaleAdd(hikeup, hikeup.transform.localScale, 0.2f);
@@ -468,10 +467,10 @@ public class EquipUpgradeWin : UIBaseWindow, IEscapeClickHandler
         yield return new WaitForSeconds(0.4f);
         iTween.ScaleTo(_hikeup, iTween.Hash("x", 0, "y", 0, "time", 0.5f, "EaseType", iTween.EaseType.easeInBack));
 
-        Vector3 temp = new Vector3(0, 0.5f, 0);
+        Vector3 offset = new Vector3(0, 0.5f, 0);
         // The popup always flies to the second attribute row, so it needs MAX_BASICPROPERTY_COUNT
         // of at least 2.
-        iTween.MoveTo(_hikeup, iTween.Hash("position", txtAttrValues[1].transform.position + temp, "EaseType", iTween.EaseType.easeInBack, "time", 0.4f, "oncomplete", "AnimationEnd", "oncompletetarget", gameObject, "oncompleteparams", _hikeup));
+        iTween.MoveTo(_hikeup, iTween.Hash("position", txtAttrValues[1].transform.position + offset, "EaseType", iTween.EaseType.easeInBack, "time", 0.4f, "oncomplete", "AnimationEnd", "oncompletetarget", gameObject, "oncompleteparams", _hikeup));
     }
     void AnimationEnd(GameObject _hikeup)
     {
