@@ -17,21 +17,21 @@ public class GeneralShopPurchaseBiz : CatBizBase {
 	/// <summary>
 	/// 购买
 	/// </summary>
-	public bool Purchase (int num){
+	public bool Purchase (int count){
 		int errorId = 0;
 		// A failed check shows its own tip or lack handling, and no request is sent.
-		if(!CheckBuyCondition(good, num, out errorId)) {
+		if(!CheckBuyCondition(good, count, out errorId)) {
 			ProcessError(errorId, good);
 			return false;
 		}
-		good.Purchase(num);
+		good.Purchase(count);
 		return true;
 	}
 
 	/// <summary>
 	/// 购买条件验证
 	/// </summary>
-	public bool CheckBuyCondition(Good good, int num, out int _errorId) {
+	public bool CheckBuyCondition(Good good, int count, out int _errorId) {
 		_errorId = 0;
 		bool success = true;
 		// Only the OnlyOnce and ArenaResetable limits compare bought and total times; other limits
@@ -45,7 +45,7 @@ public class GeneralShopPurchaseBiz : CatBizBase {
 		} else if(!CheckRankNeed(good)) {
 			_errorId = 2;
 			success = false;
-		} else if(!CheckCurrency(good, num)) {
+		} else if(!CheckCurrency(good, count)) {
 			_errorId = 3;
 			success = false;
 		} else {

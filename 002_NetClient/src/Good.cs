@@ -60,25 +60,25 @@ public class Good {
 	}
 
 	/// <summary>
-	/// 购买物品，_num是购买数量
+	/// 购买物品，count是购买数量
 	/// </summary>
-	public void Purchase(int num) {
+	public void Purchase(int count) {
 		if (quering) {
 			return;
 		}
 		quering = true;
 
 		// Id and amount are sent as ushort; values above 65535 wrap.
-		ProtoSender.Send_ShopBuyGoods((ushort)(this.id), (ushort)num, BuyGoodsCallBack);
+		ProtoSender.Send_ShopBuyGoods((ushort)(this.id), (ushort)count, BuyGoodsCallBack);
 	}
-	public void Purchase(int num,System.Action<bool> _callBack)
+	public void Purchase(int count,System.Action<bool> _callBack)
 	{
 		if (quering) {
 			return;
 		}
 		quering = true;
 		this.purchaseCallBack = _callBack;
-		ProtoSender.Send_ShopBuyGoods((ushort)(this.id), (ushort)num, BuyGoodsCallBack);
+		ProtoSender.Send_ShopBuyGoods((ushort)(this.id), (ushort)count, BuyGoodsCallBack);
 	}
 	private void BuyGoodsCallBack(ProtoSend _protoSend, ProtoRecv _protoRecv) {
 		quering = false;
@@ -178,7 +178,7 @@ public class Good {
 		return iCurrencyOwn;
 	}
 
-	public int GetCostCurrencyNum(int num) {
+	public int GetCostCurrencyNum(int count) {
 		int priceCount = priceSet.Count;
 		int total = 0;
 		// Each purchase is priced by its position in the price list; once the list runs out, every
@@ -187,14 +187,14 @@ public class Good {
 		int timesToStartCost = priceCount - buyTimes;
 		int timesWillCost = 0;
 		if(timesToStartCost > 0) {
-			timesWillCost = Mathf.Min(timesToStartCost, num);
+			timesWillCost = Mathf.Min(timesToStartCost, count);
 		}
 		for(int i = buyTimes; i < buyTimes + timesWillCost; i++) {
 			int index = Mathf.Min(i, priceCount - 1);
 			total += priceSet[index];
 		}
 		
-		int timesLeft = num - timesWillCost;
+		int timesLeft = count - timesWillCost;
 		total += timesLeft * priceSet[priceCount - 1];
 		return total;
 	}
