@@ -625,16 +625,16 @@ public class CurrencyMgr : Singleton<CurrencyMgr>
 		/// </summary>
 		private void AddVigor(int _count, bool _isNatural)
 		{
-			int num = this.mgr.Vigor.Value + _count;
+			int newVigor = this.mgr.Vigor.Value + _count;
 			if (_isNatural)
 			{
-				num = Mathf.Clamp(num, 0, this.mgr.VigorUpperLimit.Value);
+				newVigor = Mathf.Clamp(newVigor, 0, this.mgr.VigorUpperLimit.Value);
 			}
 			else if (this.mgr.Vigor.Value >= RefGeneral.GetIntValue("VigorAbsoluteValue", 0))
 			{
 				return;
 			}
-			this.mgr.Vigor.Value = num;
+			this.mgr.Vigor.Value = newVigor;
 		}
 
 		/// <summary>
@@ -648,16 +648,16 @@ public class CurrencyMgr : Singleton<CurrencyMgr>
 
 		private void AddEnergy(int _count, bool _isNatural)
 		{
-			int num = this.mgr.Energy.Value + _count;
+			int newEnergy = this.mgr.Energy.Value + _count;
 			if (_isNatural)
 			{
-				num = Mathf.Clamp(num, 0, this.mgr.EnergyUpperLimit.Value);
+				newEnergy = Mathf.Clamp(newEnergy, 0, this.mgr.EnergyUpperLimit.Value);
 			}
 			else if (this.mgr.Energy.Value >= RefGeneral.GetIntValue("EnergyAbsoluteValue", 0))
 			{
 				return;
 			}
-			this.mgr.Energy.Value = num;
+			this.mgr.Energy.Value = newEnergy;
 		}
 
 		/// <summary>
@@ -675,16 +675,16 @@ public class CurrencyMgr : Singleton<CurrencyMgr>
 
 		private void AddPetroleum(int _count, bool _isNatural)
 		{
-			int num = this.mgr.Petroleum.Value + _count;
+			int newPetroleum = this.mgr.Petroleum.Value + _count;
 			if (_isNatural)
 			{
-				num = Mathf.Clamp(num, 0, this.mgr.PetroleumUpperLimit.Value);
+				newPetroleum = Mathf.Clamp(newPetroleum, 0, this.mgr.PetroleumUpperLimit.Value);
 			}
 			else if (this.mgr.Petroleum.Value >= RefGeneral.GetIntValue("PetroleumAbsoluteValue", 0))
 			{
 				return;
 			}
-			this.mgr.Petroleum.Value = num;
+			this.mgr.Petroleum.Value = newPetroleum;
 		}
 
 		public bool PetroleumCanAdd(int count, bool _isNatural)
