@@ -328,9 +328,9 @@ public class GameGuideManager : Singleton<GameGuideManager>
     public void SaveGuideStep(int _guideStep)
     {
         int step = (int)_guideStep;
-        int num = step / 8;
+        int byteIndex = step / 8;
         int bit = step % 8;
-        steps[num] |= (byte)(1 << bit);
+        steps[byteIndex] |= (byte)(1 << bit);
     }
     public int GetTotal()
     {
@@ -392,15 +392,14 @@ public class GameGuideManager : Singleton<GameGuideManager>
     public bool IsGuideStepFinished(GuideType _guideStep)
     {
         int step = (int)_guideStep;
-        int num = step / 8;
+        int byteIndex = step / 8;
         int bit = step % 8;
         if (steps != null)
         {
-            if (num >= 0 && num < steps.Length)
+            if (byteIndex >= 0 && byteIndex < steps.Length)
             {
-                byte _steps = steps[num];
-                bool Isok = (((_steps >> bit) & 1) == 1);
-                return Isok;
+                byte _steps = steps[byteIndex];
+                return (((_steps >> bit) & 1) == 1);
             }
             else
             {
