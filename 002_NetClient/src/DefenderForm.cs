@@ -16,20 +16,20 @@ public class DefenderForm
     /// </summary>
     public DefenderForm(string formCode)
     {
-        string[] array = formCode.Split('.');
-        if (!int.TryParse(array[0], out mVersion))
+        string[] segments = formCode.Split('.');
+        if (!int.TryParse(segments[0], out mVersion))
         {
             CatDebugger.LogError("Version字段解析错误");
             return;
         }
 
-        if (array.Length < 2 || !int.TryParse(array[1], out mMapId))
+        if (segments.Length < 2 || !int.TryParse(segments[1], out mMapId))
         {
             CatDebugger.LogError("MapId 解析错误");
             return;
         }
 
-        string[] cardIdArr = array.Length > 2 ? array[2].Split(',') : new string[0];
+        string[] cardIdArr = segments.Length > 2 ? segments[2].Split(',') : new string[0];
         if (cardIdArr.Length != 12)
         {
             CatDebugger.LogError("卡牌数量 != " + 12);
@@ -52,9 +52,9 @@ public class DefenderForm
         string heroAndTripString;
         // Every segment after index 2 is a group of ';'-separated "z,x,id" entries, for example
         // "0,3,72;0,2,36;". Empty segments are skipped.
-        for (int j = 3; j < array.Length; j++)
+        for (int j = 3; j < segments.Length; j++)
         {
-            heroAndTripString = array[j];
+            heroAndTripString = segments[j];
             if (string.IsNullOrEmpty(heroAndTripString)) continue;
 
             string[] heroAndTripArr = heroAndTripString.Split(';');
