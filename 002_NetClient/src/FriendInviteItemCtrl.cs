@@ -65,8 +65,8 @@ public class FriendInviteItemCtrl : MonoBehaviour
 
         // The reward tier follows gainedProgress and sticks at the last entry past the end:
         // rewardNum [10, 20, 30] with gainedProgress 5 shows 30. An empty list throws.
-        int num02 = data.gainedProgress < refData.rewardNum.Count ? refData.rewardNum[data.gainedProgress] : refData.rewardNum[refData.rewardNum.Count - 1];
-        txtRewardNum.text = num02.ToString();
+        int rewardCount = data.gainedProgress < refData.rewardNum.Count ? refData.rewardNum[data.gainedProgress] : refData.rewardNum[refData.rewardNum.Count - 1];
+        txtRewardNum.text = rewardCount.ToString();
 
         // gainState 0 shows progress, 1 shows the claim button, and any other value shows the
         // claimed text.
@@ -88,11 +88,11 @@ public class FriendInviteItemCtrl : MonoBehaviour
             txtProgress.text = GameMessage.GetLang("ReceivedTips");//已领取
         }
 
-        int num01 = data.gainedProgress < refData.palyerNum.Count ? refData.palyerNum[data.gainedProgress] : refData.palyerNum[refData.palyerNum.Count - 1];
+        int playerCount = data.gainedProgress < refData.palyerNum.Count ? refData.palyerNum[data.gainedProgress] : refData.palyerNum[refData.palyerNum.Count - 1];
         if (refData.type == 0)
-            txtTitle.text = string.Format(GameMessage.GetLang(refData.desKey), num01);
+            txtTitle.text = string.Format(GameMessage.GetLang(refData.desKey), playerCount);
         else
-            txtTitle.text = string.Format(GameMessage.GetLang(refData.desKey), num01, refData.requireNum);
+            txtTitle.text = string.Format(GameMessage.GetLang(refData.desKey), playerCount, refData.requireNum);
     }
 
     /// <summary>
