@@ -99,12 +99,12 @@ public class GuildChestWin : UIBaseWindow, IEscapeClickHandler {
     }
 
     private void BtnOnekeyOpen_OnClick() {
-        int num = 0;
-        // When it fails, num holds a reason code; only code 1 is handled, and it only logs.
-        if (biz.TestOpenAllGift(out num)) {
+        int reasonCode = 0;
+        // When it fails, reasonCode holds the reason; only code 1 is handled, and it only logs.
+        if (biz.TestOpenAllGift(out reasonCode)) {
             StartCoroutine("Co_OpenAllGiftPerform");
         } else {
-            switch (num) {
+            switch (reasonCode) {
                 case 1:
                     CatDebugger.Log("没有任何可以领取的宝箱！");
                     break;
