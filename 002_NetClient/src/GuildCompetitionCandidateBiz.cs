@@ -230,17 +230,17 @@ public class GuildCompetitionCandidateBiz : CatBizBase
     /// </summary>
     public int GetSlotNum()
     {
-        int num = 0;
+        int occupiedCount = 0;
         for(int i = 0 ; i < this.competitionModel.GuildSlotInfoList.Count;i++)
         {
             if(this.competitionModel.GuildSlotInfoList[i].player_id != 0)
             {
-                num++;
+                occupiedCount++;
             }
 
         }
      
-        return num;
+        return occupiedCount;
     }
 
     public List<GuildSlotInfo> GetGuildSlotInfoList()
