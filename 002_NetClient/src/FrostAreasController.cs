@@ -129,9 +129,9 @@ public class FrostAreasController  {
 
 		float distance = Vector2.Distance(tempPoint[0],new Vector2(_point.x, _point.z));
 		for (int i = 1; i < tempPoint.Length; i++) {
-			float temp = Vector2.Distance(tempPoint[i],new Vector2(_point.x, _point.z));
-			if (distance > temp) {
-				distance = temp;
+			float pointDistance = Vector2.Distance(tempPoint[i],new Vector2(_point.x, _point.z));
+			if (distance > pointDistance) {
+				distance = pointDistance;
 			}
 		}
 		return distance;
