@@ -100,14 +100,14 @@ public class DrawCardImg : MonoBehaviour, IPointerClickHandler
             string itemIcon = string.Empty;
             string itemName = string.Empty;
             int itemCount = 0;
-            Dictionary<int, HeroEquip> temp = iAsyncBattleResultData.GetEquiDraw();
-            List<int> keylist = new List<int>(temp.Keys);
+            Dictionary<int, HeroEquip> equipDraws = iAsyncBattleResultData.GetEquiDraw();
+            List<int> keylist = new List<int>(equipDraws.Keys);
             HeroEquip item = new HeroEquip();
             // Each loop overwrites the previous values, so the item shown comes from the last
             // equipment entry, or from the last item stack when that list has any.
             for (int i = 0; i < keylist.Count; i++)
             {
-                temp.TryGetValue(keylist[i], out item);
+                equipDraws.TryGetValue(keylist[i], out item);
                 itemIcon = item.Item.UniformRefdata.Icon;
                 itemName = item.Item.UniformRefdata.Name;
                 itemCount = item.Count.Value;
