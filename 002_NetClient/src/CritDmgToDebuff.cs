@@ -45,8 +45,8 @@ public class CritDmgToDebuff : StarSoulEffect
         if(isHasDebuff)
         {
             // The bonus is truncated. For example, 1000 damage at 0.2 gives 1200.
-            int temp = (int)(value * m_AddPercent);
-            value = value + temp;
+            int bonus = (int)(value * m_AddPercent);
+            value = value + bonus;
         }
     }
 }
