@@ -383,21 +383,21 @@ public class DungeonProgress
         // Format per phase: "min;count;id,id,..." with phases split by '/'. For example
         // "2;3;101,102,103" spawns three units and waits until at most 2 are alive.
         string[] PhaseArr = triggerData.RefreshMonsterDate.Split('/');
-        string[] p2 = PhaseArr[_PhaseID].Split(';');
-        // count must not exceed the number of ids listed, or p3[i] throws.
-        string[] p3 = p2[2].Split(',');
-        int count = int.Parse(p2[1]);
-        MonsterMinValue = int.Parse(p2[0]);
+        string[] phaseFields = PhaseArr[_PhaseID].Split(';');
+        // count must not exceed the number of ids listed, or unitIds[i] throws.
+        string[] unitIds = phaseFields[2].Split(',');
+        int count = int.Parse(phaseFields[1]);
+        MonsterMinValue = int.Parse(phaseFields[0]);
         for (int i = 0; i < count; i++)
         {
             if (!triggerData.IsDelayRefreshMonster)
             {
 
-                currentDungeonStage.RefreshMonster(int.Parse(p3[i]), EFighterType.Defencer, true);
+                currentDungeonStage.RefreshMonster(int.Parse(unitIds[i]), EFighterType.Defencer, true);
             }
             else
             {
-                currentDungeonStage.DelayRefreshMonster(int.Parse(p3[i]), dungeonProgressId, false);
+                currentDungeonStage.DelayRefreshMonster(int.Parse(unitIds[i]), dungeonProgressId, false);
             }
         }
     }
@@ -409,31 +409,31 @@ public class DungeonProgress
     void RefreshPhaseMonster1(int _PhaseID)
     {
         string[] PhaseArr = triggerData.RefreshMonsterDate1.Split('/');
-        string[] p2 = PhaseArr[_PhaseID].Split(';');
-        int groupIndex = int.Parse(p2[1]);
-        List<int> p3 = new List<int>();
+        string[] phaseFields = PhaseArr[_PhaseID].Split(';');
+        int groupIndex = int.Parse(phaseFields[1]);
+        List<int> unitIds = new List<int>();
         for (int i = 0; i < triggerData.Units.Count; i++)
         {
             if (UnitData.GetRefData(triggerData.Units[i]).GroupId == groupIndex)
             {
-                p3.Add(triggerData.Units[i]);
+                unitIds.Add(triggerData.Units[i]);
             }
         }
-        MonsterMinValue = int.Parse(p2[0]);
-        for (int i = 0; i < p3.Count; i++)
+        MonsterMinValue = int.Parse(phaseFields[0]);
+        for (int i = 0; i < unitIds.Count; i++)
         {
             if (triggerData.IsDelayRefreshMonster)
             {
-                currentDungeonStage.DelayRefreshMonster(p3[i], dungeonProgressId, false);
+                currentDungeonStage.DelayRefreshMonster(unitIds[i], dungeonProgressId, false);
             }
             else if (triggerData.IsInorderRefreshMonster)
             {
                 // Staggered spawning: the i-th unit waits i times the interval.
-                currentDungeonStage.InorderRefreshMonster(p3[i], triggerData.InorderRefreshMonsterInterval * i, this);
+                currentDungeonStage.InorderRefreshMonster(unitIds[i], triggerData.InorderRefreshMonsterInterval * i, this);
             }
             else
             {
-                currentDungeonStage.RefreshMonster(p3[i], EFighterType.Defencer, true);
+                currentDungeonStage.RefreshMonster(unitIds[i], EFighterType.Defencer, true);
             }
         }
     }
@@ -451,17 +451,17 @@ public class DungeonProgress
         {
             // Format per phase: "seconds;groupId"; the wait comes before that phase's spawn.
             string[] PhaseArr = triggerData.TimingRefreshMonsterDate.Split('/');
-            string[] p2 = PhaseArr[curPhase - 1].Split(';');
-            int groupIndex = int.Parse(p2[1]);
-            List<int> p3 = new List<int>();
+            string[] phaseFields = PhaseArr[curPhase - 1].Split(';');
+            int groupIndex = int.Parse(phaseFields[1]);
+            List<int> unitIds = new List<int>();
             for (int k = 0; k < triggerData.Units.Count; k++)
             {
                 if (UnitData.GetRefData(triggerData.Units[k]).GroupId == groupIndex)
                 {
-                    p3.Add(triggerData.Units[k]);
+                    unitIds.Add(triggerData.Units[k]);
                 }
             }
-            float timer = float.Parse(p2[0]); // 当前波怪的刷新时间
+            float timer = float.Parse(phaseFields[0]); // 当前波怪的刷新时间
             float curTimer = 0;
             while (curTimer < timer)
             {
@@ -486,19 +486,19 @@ public class DungeonProgress
             {
                 MsgSender.SendMsg(SendType.StartStagePhaseCountdown, new object[] { curPhase, PhaseAmount });
             }
-            for (int j = 0; j < p3.Count; j++)
+            for (int j = 0; j < unitIds.Count; j++)
             {
                 if (triggerData.IsDelayRefreshMonster)
                 {
-                    currentDungeonStage.DelayRefreshMonster(p3[j], dungeonProgressId, true);
+                    currentDungeonStage.DelayRefreshMonster(unitIds[j], dungeonProgressId, true);
                 }
                 else if (triggerData.IsInorderRefreshMonster)
                 {
-                    currentDungeonStage.InorderRefreshMonster(p3[j], triggerData.InorderRefreshMonsterInterval * j, this);
+                    currentDungeonStage.InorderRefreshMonster(unitIds[j], triggerData.InorderRefreshMonsterInterval * j, this);
                 }
                 else
                 {
-                    currentDungeonStage.RefreshMonster(p3[j], EFighterType.Defencer, true);
+                    currentDungeonStage.RefreshMonster(unitIds[j], EFighterType.Defencer, true);
                 }
             }
 
