@@ -274,20 +274,20 @@ public class EquipStrengthenChoiceWin : UIBaseWindow, IEscapeClickHandler
         int code = 0;
         for (int i = 0; i < equipList.Count; i++)
         {
-            HeroEquip he1 = equipList[i];
-            if (he1.InstanceId != he.InstanceId)
+            HeroEquip otherEquip = equipList[i];
+            if (otherEquip.InstanceId != he.InstanceId)
             {
-                int code1 = CanStrenghenEquip(he1);
+                int otherCode = CanStrenghenEquip(otherEquip);
 
-                if (code1 == 0)
+                if (otherCode == 0)
                 {
                     // This returns the accumulated code as it stands at the first affordable item,
                     // so the result can still be 0.
                     return code;
                 }
-                else if (code1 == 2)
+                else if (otherCode == 2)
                 {
-                    code = code1;
+                    code = otherCode;
                 }
             }
         }
