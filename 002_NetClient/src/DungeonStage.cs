@@ -2960,24 +2960,23 @@ public class DungeonStage : Stage
 
     public Vector3 GetStandPos(Vector3 _startPos, Quaternion _rotaion, int _standId, float _standRadius)
     {
-        Vector3 t_vector3 = Vector3.zero;
+        Vector3 standOffset = Vector3.zero;
         switch (_standId)
         {
             case 0:
-                t_vector3 = Vector3.zero;
+                standOffset = Vector3.zero;
                 break;
             case 1:
-                t_vector3 = Vector3.left + Vector3.back;
+                standOffset = Vector3.left + Vector3.back;
                 break;
             case 2:
-                t_vector3 = Vector3.right + Vector3.back;
+                standOffset = Vector3.right + Vector3.back;
                 break;
             default:
-                t_vector3 = Vector3.back + Vector3.back;
+                standOffset = Vector3.back + Vector3.back;
                 break;
         }
-        Vector3 temp_ = _startPos + _rotaion * t_vector3 * _standRadius;
-        return temp_;
+        return _startPos + _rotaion * standOffset * _standRadius;
     }
 
     public void EnterMovieMode(bool _isShowTime = true)
