@@ -96,8 +96,7 @@ public class DotEffect
         int harmValue = 0;
         int tmpValue = 0;
         int damagePer = 0;
-        DamageType tmpType = _dmgType;
-        switch (tmpType)
+        switch (_dmgType)
         {
             case DamageType.PhysDmg:
                 // The hit never falls below 30% of attack, so high defense cannot zero it. E.g.
