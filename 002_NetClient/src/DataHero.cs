@@ -777,8 +777,7 @@ public partial class HeroModule
             //情缘属性
             for (int i = 1; i <= 5; i++)
             {
-                int tempId = hero_id * 100 + i;
-                var refAffinity = RefHeroAffinity.GetRefData(tempId);
+                var refAffinity = RefHeroAffinity.GetRefData(hero_id * 100 + i);
                 // For a hero affinity, the level is the lowest star level among this hero and
                 // every linked hero. A linked hero that is missing or inactive sets it to 0, which
                 // means not active.
