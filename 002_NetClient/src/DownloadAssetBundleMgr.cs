@@ -777,8 +777,7 @@ public partial class DownloadAssetBundleMgr : Singleton<DownloadAssetBundleMgr>
             this.progress = value;
             UncompressWin.UpdateProgress2(this.progress);
 
-            float tempProgress = this.progress * 100;
-            string content = string.Format("{0:F}%", tempProgress);
+            string content = string.Format("{0:F}%", this.progress * 100);
 
             int finishTaskCount = Singleton<DownloadAssetBundleMgr>.Instance.ProcessCompleteCount;
             int totalTaskCount = Singleton<DownloadAssetBundleMgr>.Instance.ProcessTotalCount;
