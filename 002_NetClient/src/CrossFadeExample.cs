@@ -139,19 +139,16 @@ public class CrossFadeExample : SingletonMonoBehaviour<CrossFadeExample>
     {
         // Puts the world pivot at its city-to-world arrival height, based on the height recorded
         // by the last world exit.
-        float tmpPosY = worldCamPivotRecordPosY + city2worldPositionY_IN;
-        worldCameraPivot.transform.localPosition = Unity.SetY(worldCameraPivot.transform.localPosition, tmpPosY);
+        worldCameraPivot.transform.localPosition = Unity.SetY(worldCameraPivot.transform.localPosition, worldCamPivotRecordPosY + city2worldPositionY_IN);
     }
 
     public void SetInUGCMapCameraState()
     {
-        float tmpPosY = ugcCamPivotRecordPosY + ugcCameraPivotPositionYArrive;
-        ugcCameraPivot.transform.localPosition = Unity.SetY(ugcCameraPivot.transform.localPosition, tmpPosY);
+        ugcCameraPivot.transform.localPosition = Unity.SetY(ugcCameraPivot.transform.localPosition, ugcCamPivotRecordPosY + ugcCameraPivotPositionYArrive);
 
         // The arrive values are added to the recorded base values, the same way the enter
         // animations compute their targets.
-        float tmpRotX = ugcCamPivotRecordRotX + ugcCameraPivotRotationXArrive;
-        ugcCameraPivot.transform.localEulerAngles = Unity.SetX(ugcCameraPivot.transform.localRotation.eulerAngles, tmpRotX);
+        ugcCameraPivot.transform.localEulerAngles = Unity.SetX(ugcCameraPivot.transform.localRotation.eulerAngles, ugcCamPivotRecordRotX + ugcCameraPivotRotationXArrive);
     }
 
     public void SetWorldCamPovitRot(float rotX)
