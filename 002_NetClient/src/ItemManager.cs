@@ -220,15 +220,15 @@ public class ItemManager : Singleton<ItemManager>
 
 	public int SlotHaveNum(int _vale)
 	{
-		int num = 0;
+		int count = 0;
 		for (int i = 0; i < EquipStarList.Count; i++)
 		{
 			if (EquipStarList[i].SlotItem.Value == _vale)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public bool IspairGen(int _vale)
@@ -385,11 +385,7 @@ public class ItemManager : Singleton<ItemManager>
 				{
 					// Slot values are item ids, so list index j maps back to item id j + 16.
 					EquipStarList[i].SlotItem.Value = (ushort)(j + 16);
-					List<int> list = Genlist;
-					int index = j;
-					int num = index;
-					int num2 = list[num];
-					list[index] = num2 - 1;
+					Genlist[j]--;
 					if (this.ItemAutoGen != null)
 					{
 						this.ItemAutoGen((int)EquipStarList[i].SlotItem.Value);
@@ -408,9 +404,9 @@ public class ItemManager : Singleton<ItemManager>
 		// percent before being compared, so float error like 0.9999 doesn't count as under 100%.
 		for (int k = 0; k < 3; k++)
 		{
-			float num3 = StarFate.Value;
-			num3 = (float)(System.Math.Round(num3, 2) * 100.0);
-			if (!(num3 < 100f))
+			float ratePercent = StarFate.Value;
+			ratePercent = (float)(System.Math.Round(ratePercent, 2) * 100.0);
+			if (!(ratePercent < 100f))
 			{
 				continue;
 			}
@@ -420,21 +416,16 @@ public class ItemManager : Singleton<ItemManager>
 				// the total at 100% or more is unloaded and its stock returned.
 				if (StarFate.Value >= 1f)
 				{
-					float num4 = StarFate.Value;
+					float rateWithoutGem = StarFate.Value;
 					if ((int)EquipStarList[l].SlotItem.Value != 0)
 					{
 						RefEquipUpgrade refData = RefEquipUpgrade.GetRefData(NextStar, NextPphase);
-						num4 -= refData.SuccessRate[EquipStarList[l].SlotItem.Value - 16];
-						num4 = (float)(System.Math.Round(num4, 2) * 100.0);
-						if (num4 >= 100f)
+						rateWithoutGem -= refData.SuccessRate[EquipStarList[l].SlotItem.Value - 16];
+						rateWithoutGem = (float)(System.Math.Round(rateWithoutGem, 2) * 100.0);
+						if (rateWithoutGem >= 100f)
 						{
 							UnloadGen(EquipStarList[l].SlotItem.Value);
-							List<int> list2 = Genlist;
-							List<int> list = list2;
-							int index2 = EquipStarList[l].SlotItem.Value - 16;
-							int num = index2;
-							int num2 = list[num];
-							list2[index2] = num2 + 1;
+							Genlist[EquipStarList[l].SlotItem.Value - 16]++;
 							EquipStarList[l].SlotItem.Value = 0;
 						}
 					}
@@ -446,43 +437,33 @@ public class ItemManager : Singleton<ItemManager>
 				{
 					continue;
 				}
-				num3 = StarFate.Value;
-				num3 = (float)(System.Math.Round(num3, 2) * 100.0);
-				if (num3 >= 100f)
+				ratePercent = StarFate.Value;
+				ratePercent = (float)(System.Math.Round(ratePercent, 2) * 100.0);
+				if (ratePercent >= 100f)
 				{
 					break;
 				}
-				// num5 starts at 15, which points one item id above the gem in the slot. The loop
-				// lowers num5, moving the candidate further up, while the candidate has no stock
-				// and its index is below 3. The swap below therefore targets the nearest id above
-				// the current gem that still has stock.
-				int num5 = 15;
+				// candidateOffset starts at 15, which points one item id above the gem in the slot.
+				// The loop lowers candidateOffset, moving the candidate further up, while the
+				// candidate has no stock and its index is below 3. The swap below therefore targets
+				// the nearest id above the current gem that still has stock.
+				int candidateOffset = 15;
 				for (int m = 0; m < Genlist.Count - 1; m++)
 				{
-					if (Genlist[EquipStarList[l].SlotItem.Value - num5] == 0 && EquipStarList[l].SlotItem.Value - num5 < 3)
+					if (Genlist[EquipStarList[l].SlotItem.Value - candidateOffset] == 0 && EquipStarList[l].SlotItem.Value - candidateOffset < 3)
 					{
-						num5--;
+						candidateOffset--;
 					}
 				}
 				// The swap returns one unit of the old gem to stock, changes the slot to item id +
-				// (16 - num5), and takes one unit of the new gem. The unload and reload events
-				// keep StarFate in step with the slot contents.
-				if (Genlist[EquipStarList[l].SlotItem.Value - num5] != 0)
+				// (16 - candidateOffset), and takes one unit of the new gem. The unload and reload
+				// events keep StarFate in step with the slot contents.
+				if (Genlist[EquipStarList[l].SlotItem.Value - candidateOffset] != 0)
 				{
 					UnloadGen(EquipStarList[l].SlotItem.Value);
-					List<int> list3 = Genlist;
-					List<int> list4 = list3;
-					int index3 = EquipStarList[l].SlotItem.Value - 16;
-					int num = index3;
-					int num2 = list4[num];
-					list3[index3] = num2 + 1;
-					EquipStarList[l].SlotItem.Value = (ushort)((int)EquipStarList[l].SlotItem.Value + (16 - num5));
-					List<int> list5 = Genlist;
-					List<int> list = list5;
-					int index4 = EquipStarList[l].SlotItem.Value - 16;
-					num = index4;
-					num2 = list[num];
-					list5[index4] = num2 - 1;
+					Genlist[EquipStarList[l].SlotItem.Value - 16]++;
+					EquipStarList[l].SlotItem.Value = (ushort)((int)EquipStarList[l].SlotItem.Value + (16 - candidateOffset));
+					Genlist[EquipStarList[l].SlotItem.Value - 16]--;
 					if (this.ItemAutoGen != null)
 					{
 						this.ItemAutoGen((int)EquipStarList[l].SlotItem.Value);
@@ -547,15 +528,14 @@ public class ItemManager : Singleton<ItemManager>
 	/// </summary>
 	private bool GetGenSuccessratePoor(int _vale, int _next)
 	{
-		float num = 0f;
+		float rateDelta = 0f;
 		if (CurShowEquip.Value != null)
 		{
 			RefEquipUpgrade refData = RefEquipUpgrade.GetRefData(NextStar, NextPphase);
 			int index = Mathf.Clamp(_vale - 16 + _next, 0, 3);
-			num = refData.SuccessRate[index] - refData.SuccessRate[_vale - 16];
+			rateDelta = refData.SuccessRate[index] - refData.SuccessRate[_vale - 16];
 		}
-		float value = StarFate.Value;
-		return value + num < 1f;
+		return StarFate.Value + rateDelta < 1f;
 	}
 
 	/// <summary>
@@ -576,13 +556,13 @@ public class ItemManager : Singleton<ItemManager>
 	public bool IsHaveGen()
 	{
 		int item = 16;
-		int num = 0;
+		int gemCount = 0;
 		for (int i = 0; i < MAX_Gen; i++)
 		{
-			num += Singleton<ItemManager>.Instance.GetItemNum(item);
+			gemCount += Singleton<ItemManager>.Instance.GetItemNum(item);
 			item++;
 		}
-		return num > 0;
+		return gemCount > 0;
 	}
 
 	public void StrengthenEquipment(HeroEquip _heroEquip, byte _times)
@@ -601,22 +581,22 @@ public class ItemManager : Singleton<ItemManager>
 	/// </summary>
 	public int CanStrngthenToHigh(int _CurLeve)
 	{
-		int num = 0;
-		int num2 = 0;
+		int stepCount = 0;
+		int totalGold = 0;
 		for (int i = CurShowEquip.Value.EnchantLvl.Value; i < Mathf.Min(Singleton<CharacterMgr>.Instance.TeamLevel.Value, RefEquUp.GetMaxUpLevel()); i++)
 		{
 			if (i != 0)
 			{
-				num2 += RefEquUp.GetEquUpInfo(CurShowEquip.Value.Item.UniformRefdata.Quality, i).UpgradeCostGold;
-				if (Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Gold) >= num2)
+				totalGold += RefEquUp.GetEquUpInfo(CurShowEquip.Value.Item.UniformRefdata.Quality, i).UpgradeCostGold;
+				if (Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Gold) >= totalGold)
 				{
-					num++;
+					stepCount++;
 					continue;
 				}
 				break;
 			}
 		}
-		return num;
+		return stepCount;
 	}
 
 	/// <summary>
@@ -627,7 +607,7 @@ public class ItemManager : Singleton<ItemManager>
 	/// </summary>
 	private void OnRecv_HeroEquipUpgrage(NetClient.ProtoSend _protoSend, NetClient.ProtoRecv _protoRecv)
 	{
-		bool flag = false;
+		bool shownEquipUpgraded = false;
 		switch (_protoRecv.InCode)
 		{
 		case NetClient.InCodes.OpNg:
@@ -636,46 +616,46 @@ public class ItemManager : Singleton<ItemManager>
 		case NetClient.InCodes.EquipUpgradeOk:
 		{
 			NetClient.EquipUpgrade equipUpgrade = _protoSend.ProtoBody as NetClient.EquipUpgrade;
-			int num = (int)equipUpgrade._inst_id;
-			int num3 = 0;
+			int instanceId = (int)equipUpgrade._inst_id;
+			int oldLevel = 0;
 			NetClient.EquipUpgradeOk equipUpgradeOk = new NetClient.EquipUpgradeOk();
 			_protoRecv.UnPack<NetClient.EquipUpgradeOk>(equipUpgradeOk);
-			if (CurShowEquip.Value != null && num == CurShowEquip.Value.InstanceId)
+			if (CurShowEquip.Value != null && instanceId == CurShowEquip.Value.InstanceId)
 			{
-				num3 = CurShowEquip.Value.EnchantLvl.Value;
+				oldLevel = CurShowEquip.Value.EnchantLvl.Value;
 				CurShowEquip.Value.EquipOldLvl = CurShowEquip.Value.EnchantLvl.Value;
 				CurShowEquip.Value.EnchantLvl.Value = equipUpgradeOk._new_level;
 				HeroModule.BizHero.CalculateProperties(CurShowEquip.Value.ActorID);
 				HeroRedPointBiz.CheckRedPoint(CurShowEquip.Value.ActorID, HeroRedPointType.HeroEquip);
-				flag = true;
+				shownEquipUpgraded = true;
 			}
-			else if (HeroEquipDict.ContainsKey(num))
+			else if (HeroEquipDict.ContainsKey(instanceId))
 			{
-				HeroEquip heroEquip = HeroEquipDict[num];
-				num3 = heroEquip.EnchantLvl.Value;
+				HeroEquip heroEquip = HeroEquipDict[instanceId];
+				oldLevel = heroEquip.EnchantLvl.Value;
 				heroEquip.EquipOldLvl = heroEquip.EnchantLvl.Value;
 				heroEquip.EnchantLvl.Value = equipUpgradeOk._new_level;
 				HeroModule.BizHero.CalculateProperties(heroEquip.ActorID);
 				HeroRedPointBiz.CheckRedPoint(heroEquip.ActorID, HeroRedPointType.HeroEquip);
 			}
-			// The old minimum passed to the master check uses num3, the level before the change,
+			// The old minimum passed to the master check uses oldLevel, the level before the change,
 			// together with the levels of the three other main-slot pieces. The check only runs
 			// when all three other main slots are filled.
-			if (HeroEquipDict.ContainsKey(num))
+			if (HeroEquipDict.ContainsKey(instanceId))
 			{
-				HeroEquip heroEquip2 = HeroEquipDict[num];
+				HeroEquip heroEquip2 = HeroEquipDict[instanceId];
 				List<HeroEquipSlot> dataHeroEquipSlotInList = HeroModule.BizHero.GetDataHeroEquipSlotInList(heroEquip2.ActorID);
 				List<HeroEquip> list = new List<HeroEquip>();
 				for (int i = 0; i < dataHeroEquipSlotInList.Count; i++)
 				{
-					if (dataHeroEquipSlotInList[i].Equip.Value != null && dataHeroEquipSlotInList[i].Equip.Value.refEquipData.Slot >= 0 && dataHeroEquipSlotInList[i].Equip.Value.refEquipData.Slot <= 3 && dataHeroEquipSlotInList[i].Equip.Value.InstanceId != num)
+					if (dataHeroEquipSlotInList[i].Equip.Value != null && dataHeroEquipSlotInList[i].Equip.Value.refEquipData.Slot >= 0 && dataHeroEquipSlotInList[i].Equip.Value.refEquipData.Slot <= 3 && dataHeroEquipSlotInList[i].Equip.Value.InstanceId != instanceId)
 					{
 						list.Add(dataHeroEquipSlotInList[i].Equip.Value);
 					}
 				}
 				if (list.Count == 3)
 				{
-					ChackEquipMasterTip(Mathf.Min(list[0].EnchantLvl.Value, list[1].EnchantLvl.Value, list[2].EnchantLvl.Value, heroEquip2.EnchantLvl.Value), Mathf.Min(list[0].EnchantLvl.Value, list[1].EnchantLvl.Value, list[2].EnchantLvl.Value, num3), EquipMasterType.EquipUpgrade);
+					ChackEquipMasterTip(Mathf.Min(list[0].EnchantLvl.Value, list[1].EnchantLvl.Value, list[2].EnchantLvl.Value, heroEquip2.EnchantLvl.Value), Mathf.Min(list[0].EnchantLvl.Value, list[1].EnchantLvl.Value, list[2].EnchantLvl.Value, oldLevel), EquipMasterType.EquipUpgrade);
 				}
 			}
 			break;
@@ -693,17 +673,17 @@ public class ItemManager : Singleton<ItemManager>
 				int actorID = 0;
 				for (int j = 0; j < heroEquipUpOnekeyOk._up_list.Count; j++)
 				{
-					int num4 = (int)heroEquipUpOnekeyOk._up_list[j]._inst_id;
-					if (CurShowEquip.Value != null && num4 == CurShowEquip.Value.InstanceId)
+					int instanceId = (int)heroEquipUpOnekeyOk._up_list[j]._inst_id;
+					if (CurShowEquip.Value != null && instanceId == CurShowEquip.Value.InstanceId)
 					{
 						CurShowEquip.Value.EquipOldLvl = CurShowEquip.Value.EnchantLvl.Value;
 						dictionary[CurShowEquip.Value.InstanceId] = CurShowEquip.Value.EnchantLvl.Value;
 						CurShowEquip.Value.EnchantLvl.Value = heroEquipUpOnekeyOk._up_list[j]._level;
-						flag = true;
+						shownEquipUpgraded = true;
 					}
-					if (HeroEquipDict.ContainsKey(num4))
+					if (HeroEquipDict.ContainsKey(instanceId))
 					{
-						HeroEquip heroEquip3 = HeroEquipDict[num4];
+						HeroEquip heroEquip3 = HeroEquipDict[instanceId];
 						if (!dictionary.ContainsKey(heroEquip3.InstanceId))
 						{
 							dictionary[heroEquip3.InstanceId] = heroEquip3.EnchantLvl.Value;
@@ -733,28 +713,28 @@ public class ItemManager : Singleton<ItemManager>
 						list.Add(dataHeroEquipSlotInList[k].Equip.Value);
 					}
 				}
-				List<int> list2 = new List<int>();
+				List<int> oldLevels = new List<int>();
 				for (int l = 0; l < list.Count; l++)
 				{
 					if (dictionary.ContainsKey(list[l].InstanceId))
 					{
-						list2.Add(dictionary[list[l].InstanceId]);
+						oldLevels.Add(dictionary[list[l].InstanceId]);
 					}
 					else
 					{
-						list2.Add(list[l].EnchantLvl.Value);
+						oldLevels.Add(list[l].EnchantLvl.Value);
 					}
 				}
 				if (list.Count == 4)
 				{
-					ChackEquipMasterTip(Mathf.Min(list[0].EnchantLvl.Value, list[1].EnchantLvl.Value, list[2].EnchantLvl.Value, list[3].EnchantLvl.Value), Mathf.Min(list2[0], list2[1], list2[2], list2[3]), EquipMasterType.EquipUpgrade);
+					ChackEquipMasterTip(Mathf.Min(list[0].EnchantLvl.Value, list[1].EnchantLvl.Value, list[2].EnchantLvl.Value, list[3].EnchantLvl.Value), Mathf.Min(oldLevels[0], oldLevels[1], oldLevels[2], oldLevels[3]), EquipMasterType.EquipUpgrade);
 				}
 			}
 			break;
 		}
 		}
 		WinMsg.SendMsg(WinMsgType.onEquipUpgradeFinish);
-		WinMsg.SendMsg(WinMsgType.OnRecv_HeroUpgrage, _protoRecv.InCode, flag);
+		WinMsg.SendMsg(WinMsgType.OnRecv_HeroUpgrage, _protoRecv.InCode, shownEquipUpgraded);
 	}
 
 	/// <summary>
@@ -776,44 +756,44 @@ public class ItemManager : Singleton<ItemManager>
 		case NetClient.InCodes.EquipAddStarOk:
 		{
 			NetClient.EquipAddStar equipAddStar = _protoSend.ProtoBody as NetClient.EquipAddStar;
-			int num = (int)equipAddStar._inst_id;
+			int instanceId = (int)equipAddStar._inst_id;
 			NetClient.EquipAddStarOk equipAddStarOk = new NetClient.EquipAddStarOk();
 			_protoRecv.UnPack<NetClient.EquipAddStarOk>(equipAddStarOk);
 			Isrepeat = true;
-			int num2 = 0;
-			int num3 = 0;
-			bool flag = false;
-			int num4 = 0;
+			int oldStar = 0;
+			int oldPhase = 0;
+			bool starChanged = false;
+			int actorId = 0;
 			// CurShowEquip.Value is dereferenced before its null check in this condition, so this
 			// branch relies on equipment being on show whenever this reply arrives.
-			if (num == CurShowEquip.Value.InstanceId && CurShowEquip.Value != null)
+			if (instanceId == CurShowEquip.Value.InstanceId && CurShowEquip.Value != null)
 			{
 				if (CurShowEquip.Value.StarLv.Value != equipAddStarOk._star)
 				{
-					flag = true;
+					starChanged = true;
 				}
-				num2 = CurShowEquip.Value.StarLv.Value;
-				num3 = CurShowEquip.Value.StarPhase.Value;
+				oldStar = CurShowEquip.Value.StarLv.Value;
+				oldPhase = CurShowEquip.Value.StarPhase.Value;
 				CurShowEquip.Value.StarLv.Value = equipAddStarOk._star;
 				CurShowEquip.Value.StarPhase.Value = equipAddStarOk._star_phase;
-				num4 = CurShowEquip.Value.ActorID;
+				actorId = CurShowEquip.Value.ActorID;
 			}
-			else if (HeroEquipDict.ContainsKey(num))
+			else if (HeroEquipDict.ContainsKey(instanceId))
 			{
-				HeroEquip heroEquip = HeroEquipDict[num];
+				HeroEquip heroEquip = HeroEquipDict[instanceId];
 				if (heroEquip.StarLv.Value != equipAddStarOk._star)
 				{
-					flag = true;
+					starChanged = true;
 				}
-				num2 = heroEquip.StarLv.Value;
-				num3 = heroEquip.StarPhase.Value;
+				oldStar = heroEquip.StarLv.Value;
+				oldPhase = heroEquip.StarPhase.Value;
 				heroEquip.StarLv.Value = equipAddStarOk._star;
 				heroEquip.StarPhase.Value = equipAddStarOk._star_phase;
-				num4 = heroEquip.ActorID;
+				actorId = heroEquip.ActorID;
 			}
 			if (equipAddStarOk._success)
 			{
-				if (num2 == equipAddStarOk._star)
+				if (oldStar == equipAddStarOk._star)
 				{
 					if (this.EquPhaseSucceed != null)
 					{
@@ -829,7 +809,7 @@ public class ItemManager : Singleton<ItemManager>
 			}
 			else
 			{
-				if (num3 != equipAddStarOk._star_phase && this.EquPhaseSucceed != null)
+				if (oldPhase != equipAddStarOk._star_phase && this.EquPhaseSucceed != null)
 				{
 					this.EquPhaseSucceed();
 				}
@@ -871,9 +851,9 @@ public class ItemManager : Singleton<ItemManager>
 				GameMessage.TipsMessage(GameMessage.GetLang("EquipStarLvlStoneChange"), 200f, 1f);
 			}
 			WinMsg.SendMsg(WinMsgType.EquipStarLevelUpSuccess);
-			if (flag)
+			if (starChanged)
 			{
-				HeroModule.BizHero.CalculateProperties(num4);
+				HeroModule.BizHero.CalculateProperties(actorId);
 			}
 			HeroRedPointBiz.CheckRedPoint(CurShowEquip.Value.ActorID, HeroRedPointType.HeroEquip);
 			if (EquipAddStarCallBack != null)
@@ -881,23 +861,23 @@ public class ItemManager : Singleton<ItemManager>
 				EquipAddStarCallBack(obj: true);
 			}
 			// The equipment master check compares the lowest star across the four main slots, 0 to
-			// 3, before and after the change. num2 holds the star before the reply, so the old
+			// 3, before and after the change. oldStar holds the star before the reply, so the old
 			// minimum uses the pre-upgrade value.
-			if (HeroEquipDict.ContainsKey(num))
+			if (HeroEquipDict.ContainsKey(instanceId))
 			{
-				HeroEquip heroEquip2 = HeroEquipDict[num];
+				HeroEquip heroEquip2 = HeroEquipDict[instanceId];
 				List<HeroEquipSlot> dataHeroEquipSlotInList = HeroModule.BizHero.GetDataHeroEquipSlotInList(heroEquip2.ActorID);
 				List<HeroEquip> list = new List<HeroEquip>();
 				for (int j = 0; j < dataHeroEquipSlotInList.Count; j++)
 				{
-					if (dataHeroEquipSlotInList[j].Equip.Value != null && dataHeroEquipSlotInList[j].Equip.Value.refEquipData.Slot >= 0 && dataHeroEquipSlotInList[j].Equip.Value.refEquipData.Slot <= 3 && dataHeroEquipSlotInList[j].Equip.Value.InstanceId != num)
+					if (dataHeroEquipSlotInList[j].Equip.Value != null && dataHeroEquipSlotInList[j].Equip.Value.refEquipData.Slot >= 0 && dataHeroEquipSlotInList[j].Equip.Value.refEquipData.Slot <= 3 && dataHeroEquipSlotInList[j].Equip.Value.InstanceId != instanceId)
 					{
 						list.Add(dataHeroEquipSlotInList[j].Equip.Value);
 					}
 				}
 				if (list.Count == 3)
 				{
-					ChackEquipMasterTip(Mathf.Min(list[0].StarLv.Value, list[1].StarLv.Value, list[2].StarLv.Value, heroEquip2.StarLv.Value), Mathf.Min(list[0].StarLv.Value, list[1].StarLv.Value, list[2].StarLv.Value, num2), EquipMasterType.EquipStarUp);
+					ChackEquipMasterTip(Mathf.Min(list[0].StarLv.Value, list[1].StarLv.Value, list[2].StarLv.Value, heroEquip2.StarLv.Value), Mathf.Min(list[0].StarLv.Value, list[1].StarLv.Value, list[2].StarLv.Value, oldStar), EquipMasterType.EquipStarUp);
 				}
 			}
 			break;
@@ -957,8 +937,7 @@ public class ItemManager : Singleton<ItemManager>
 	public ItemStack GetCompoundItemID()
 	{
 		Item item = new Item(CompoundItemID);
-		ItemStack result = new ItemStack(CompoundItemNum, item);
-		return result;
+		return new ItemStack(CompoundItemNum, item);
 	}
 
 	/// <summary>
@@ -1199,69 +1178,69 @@ public class ItemManager : Singleton<ItemManager>
 
 	public int GetEquipCount()
 	{
-		int num = 0;
-		num += HeroEquipDict.Count;
-		return num + EquipBackpackDict.Count;
+		int count = 0;
+		count += HeroEquipDict.Count;
+		return count + EquipBackpackDict.Count;
 	}
 
 	public int GetEquipCountByQuality(QualityType _quality)
 	{
-		int num = 0;
+		int count = 0;
 		foreach (int key in HeroEquipDict.Keys)
 		{
 			if (HeroEquipDict[key].Item.UniformRefdata.Quality == (int)_quality)
 			{
-				num++;
+				count++;
 			}
 		}
 		foreach (int key2 in EquipBackpackDict.Keys)
 		{
 			if (EquipBackpackDict[key2].Item.UniformRefdata.Quality == (int)_quality)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public int GetEquipCountByStarLevel(int _starLevel)
 	{
-		int num = 0;
+		int count = 0;
 		foreach (int key in HeroEquipDict.Keys)
 		{
 			if (HeroEquipDict[key].StarLv.Value >= _starLevel)
 			{
-				num++;
+				count++;
 			}
 		}
 		foreach (int key2 in EquipBackpackDict.Keys)
 		{
 			if (EquipBackpackDict[key2].StarLv.Value >= _starLevel)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public int GetEquipCountByStrengthenLevel(int _strengthenLevel)
 	{
-		int num = 0;
+		int count = 0;
 		foreach (int key in HeroEquipDict.Keys)
 		{
 			if (HeroEquipDict[key].EnchantLvl.Value >= _strengthenLevel)
 			{
-				num++;
+				count++;
 			}
 		}
 		foreach (int key2 in EquipBackpackDict.Keys)
 		{
 			if (EquipBackpackDict[key2].EnchantLvl.Value >= _strengthenLevel)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	/// <summary>
@@ -1270,41 +1249,41 @@ public class ItemManager : Singleton<ItemManager>
 	/// </summary>
 	public int GetEquipAllStrengthenLevel()
 	{
-		int num = 0;
+		int count = 0;
 		foreach (int key in HeroEquipDict.Keys)
 		{
-			num += HeroEquipDict[key].EnchantLvl.Value - 1;
+			count += HeroEquipDict[key].EnchantLvl.Value - 1;
 		}
 		foreach (int key2 in EquipBackpackDict.Keys)
 		{
-			num += EquipBackpackDict[key2].EnchantLvl.Value - 1;
+			count += EquipBackpackDict[key2].EnchantLvl.Value - 1;
 		}
-		return num;
+		return count;
 	}
 
 	public int GetEquipCountByRefineLevel(int _refineLevel)
 	{
-		int num = 0;
+		int count = 0;
 		foreach (int key in HeroEquipDict.Keys)
 		{
 			if (HeroEquipDict[key].RefineLv.Value >= _refineLevel)
 			{
-				num++;
+				count++;
 			}
 		}
 		foreach (int key2 in EquipBackpackDict.Keys)
 		{
 			if (EquipBackpackDict[key2].RefineLv.Value >= _refineLevel)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public int GetUnLockGlyphsSlotCount()
 	{
-		int num = 0;
+		int count = 0;
 		HeroEquip heroEquip = null;
 		foreach (int key in HeroEquipDict.Keys)
 		{
@@ -1313,22 +1292,22 @@ public class ItemManager : Singleton<ItemManager>
 			{
 				if (heroEquip.EquipGlyphs[i].IsUnlock)
 				{
-					num++;
+					count++;
 				}
 			}
 		}
 		foreach (int key2 in EquipBackpackDict.Keys)
 		{
 			heroEquip = EquipBackpackDict[key2];
-			for (int num2 = 0; num2 < heroEquip.EquipGlyphs.Count; num2++)
+			for (int i = 0; i < heroEquip.EquipGlyphs.Count; i++)
 			{
-				if (heroEquip.EquipGlyphs[num2].IsUnlock)
+				if (heroEquip.EquipGlyphs[i].IsUnlock)
 				{
-					num++;
+					count++;
 				}
 			}
 		}
-		return num;
+		return count;
 	}
 
 	/// <summary>
@@ -1337,7 +1316,7 @@ public class ItemManager : Singleton<ItemManager>
 	/// </summary>
 	public int GetGlyphsCountByQuality(QualityType _quality)
 	{
-		int num = 0;
+		int count = 0;
 		HeroEquip heroEquip = null;
 		foreach (int key in HeroEquipDict.Keys)
 		{
@@ -1346,27 +1325,27 @@ public class ItemManager : Singleton<ItemManager>
 			{
 				if (heroEquip.EquipGlyphsTemp[i].SlotItemID > 0 && RefGlyphs.GetRefData(heroEquip.EquipGlyphsTemp[i].SlotItemID).quality >= (int)_quality)
 				{
-					num++;
+					count++;
 				}
 			}
 		}
 		foreach (int key2 in EquipBackpackDict.Keys)
 		{
 			heroEquip = EquipBackpackDict[key2];
-			for (int num2 = 0; num2 < heroEquip.EquipGlyphsTemp.Count; num2++)
+			for (int i = 0; i < heroEquip.EquipGlyphsTemp.Count; i++)
 			{
-				if (heroEquip.EquipGlyphsTemp[num2].SlotItemID > 0 && RefGlyphs.GetRefData(heroEquip.EquipGlyphsTemp[num2].SlotItemID).quality >= (int)_quality)
+				if (heroEquip.EquipGlyphsTemp[i].SlotItemID > 0 && RefGlyphs.GetRefData(heroEquip.EquipGlyphsTemp[i].SlotItemID).quality >= (int)_quality)
 				{
-					num++;
+					count++;
 				}
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public int GetGlyphsCountByLevel(int _level)
 	{
-		int num = 0;
+		int count = 0;
 		HeroEquip heroEquip = null;
 		foreach (int key in HeroEquipDict.Keys)
 		{
@@ -1375,22 +1354,22 @@ public class ItemManager : Singleton<ItemManager>
 			{
 				if (heroEquip.EquipGlyphsTemp[i].Level >= _level)
 				{
-					num++;
+					count++;
 				}
 			}
 		}
 		foreach (int key2 in EquipBackpackDict.Keys)
 		{
 			heroEquip = EquipBackpackDict[key2];
-			for (int num2 = 0; num2 < heroEquip.EquipGlyphsTemp.Count; num2++)
+			for (int i = 0; i < heroEquip.EquipGlyphsTemp.Count; i++)
 			{
-				if (heroEquip.EquipGlyphsTemp[num2].Level >= _level)
+				if (heroEquip.EquipGlyphsTemp[i].Level >= _level)
 				{
-					num++;
+					count++;
 				}
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public int GetWearedEquipCount()
@@ -1400,32 +1379,32 @@ public class ItemManager : Singleton<ItemManager>
 
 	public int GetWearedAtkPyx()
 	{
-		int num = 0;
+		int count = 0;
 		HeroEquip heroEquip = null;
 		foreach (int key in HeroEquipDict.Keys)
 		{
 			heroEquip = HeroEquipDict[key];
-			if (heroEquip.refEquipData.Slot == 4)
+			if (heroEquip.refEquipData.Slot == (int)EquipmentType.Pyx01)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public int GetWearedDefPyx()
 	{
-		int num = 0;
+		int count = 0;
 		HeroEquip heroEquip = null;
 		foreach (int key in HeroEquipDict.Keys)
 		{
 			heroEquip = HeroEquipDict[key];
-			if (heroEquip.refEquipData.Slot == 5)
+			if (heroEquip.refEquipData.Slot == (int)EquipmentType.Pyx02)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public HeroEquip GetEquipFromBackpack(int _instID)
@@ -1750,12 +1729,12 @@ public class ItemManager : Singleton<ItemManager>
 		BeltSlot.State.Value = HeroEquipSlot.SlotState.None;
 		Pyx01Slot.State.Value = HeroEquipSlot.SlotState.None;
 		Pyx02Slot.State.Value = HeroEquipSlot.SlotState.None;
-		bool flag = false;
-		bool flag2 = false;
-		bool flag3 = false;
-		bool flag4 = false;
-		bool flag5 = false;
-		bool flag6 = false;
+		bool weaponSet = false;
+		bool armorSet = false;
+		bool legSet = false;
+		bool beltSet = false;
+		bool pyx01Set = false;
+		bool pyx02Set = false;
 		HeroEquip heroEquip = null;
 		List<HeroEquip> list = new List<HeroEquip>(EquipBackpackDict.Values);
 		for (int i = 0; i < list.Count; i++)
@@ -1768,68 +1747,68 @@ public class ItemManager : Singleton<ItemManager>
 			switch ((EquipmentType)heroEquip.refEquipData.Slot)
 			{
 			case EquipmentType.Weapon:
-				if (!flag)
+				if (!weaponSet)
 				{
-					flag = AnalyzeSlotState(WeaponSlot, heroEquip);
+					weaponSet = AnalyzeSlotState(WeaponSlot, heroEquip);
 				}
 				break;
 			case EquipmentType.Armor:
-				if (!flag2)
+				if (!armorSet)
 				{
-					flag2 = AnalyzeSlotState(ArmorSlot, heroEquip);
+					armorSet = AnalyzeSlotState(ArmorSlot, heroEquip);
 				}
 				break;
 			case EquipmentType.Leg:
-				if (!flag3)
+				if (!legSet)
 				{
-					flag3 = AnalyzeSlotState(LegSlot, heroEquip);
+					legSet = AnalyzeSlotState(LegSlot, heroEquip);
 				}
 				break;
 			case EquipmentType.Belt:
-				if (!flag4)
+				if (!beltSet)
 				{
-					flag4 = AnalyzeSlotState(BeltSlot, heroEquip);
+					beltSet = AnalyzeSlotState(BeltSlot, heroEquip);
 				}
 				break;
 			case EquipmentType.Pyx01:
-				if (!flag5)
+				if (!pyx01Set)
 				{
-					flag5 = AnalyzeSlotState(Pyx01Slot, heroEquip);
+					pyx01Set = AnalyzeSlotState(Pyx01Slot, heroEquip);
 				}
 				break;
 			case EquipmentType.Pyx02:
-				if (!flag6)
+				if (!pyx02Set)
 				{
-					flag6 = AnalyzeSlotState(Pyx02Slot, heroEquip);
+					pyx02Set = AnalyzeSlotState(Pyx02Slot, heroEquip);
 				}
 				break;
 			}
-			if (flag && flag2 && flag3 && flag4 && flag5 && flag6)
+			if (weaponSet && armorSet && legSet && beltSet && pyx01Set && pyx02Set)
 			{
 				break;
 			}
 		}
-		if (!flag)
+		if (!weaponSet)
 		{
 			WeaponSlot.State.Value = HeroEquipSlot.SlotState.None;
 		}
-		if (!flag2)
+		if (!armorSet)
 		{
 			ArmorSlot.State.Value = HeroEquipSlot.SlotState.None;
 		}
-		if (!flag3)
+		if (!legSet)
 		{
 			LegSlot.State.Value = HeroEquipSlot.SlotState.None;
 		}
-		if (!flag4)
+		if (!beltSet)
 		{
 			BeltSlot.State.Value = HeroEquipSlot.SlotState.None;
 		}
-		if (!flag5)
+		if (!pyx01Set)
 		{
 			Pyx01Slot.State.Value = HeroEquipSlot.SlotState.None;
 		}
-		if (!flag6)
+		if (!pyx02Set)
 		{
 			Pyx02Slot.State.Value = HeroEquipSlot.SlotState.None;
 		}
@@ -1893,45 +1872,45 @@ public class ItemManager : Singleton<ItemManager>
 	public List<HeroEquip> GetEquipListByType(EquipmentType _type, int _selectHero)
 	{
 		List<HeroEquip> list = new List<HeroEquip>();
-		List<HeroEquip> list2 = new List<HeroEquip>();
-		foreach (HeroEquip value2 in Singleton<ItemManager>.Instance.HeroEquipDict.Values)
+		List<HeroEquip> wornByOthers = new List<HeroEquip>();
+		foreach (HeroEquip wornEquip in Singleton<ItemManager>.Instance.HeroEquipDict.Values)
 		{
-			if (value2.refEquipData.Slot == (int)_type && value2.ActorID != _selectHero)
+			if (wornEquip.refEquipData.Slot == (int)_type && wornEquip.ActorID != _selectHero)
 			{
-				list2.Add(value2);
+				wornByOthers.Add(wornEquip);
 			}
 		}
-		foreach (HeroEquip value3 in Singleton<ItemManager>.Instance.EquipBackpackDict.Values)
+		foreach (HeroEquip backpackEquip in Singleton<ItemManager>.Instance.EquipBackpackDict.Values)
 		{
-			if (value3.refEquipData.Slot == (int)_type)
+			if (backpackEquip.refEquipData.Slot == (int)_type)
 			{
-				list.Add(value3);
+				list.Add(backpackEquip);
 			}
 		}
 		if (_type == EquipmentType.Pyx01 || _type == EquipmentType.Pyx02)
 		{
-			int pyx01Id2 = 0;
-			int pyx02Id2 = 0;
+			int pyx01Id = 0;
+			int pyx02Id = 0;
 			// Hero affinity rows are keyed as hero id * 100 + slot, where 4 and 5 are the relic
 			// slots. The first toId in each row is the relic that suits the hero, and suiting
 			// relics sort ahead of the rest.
 			if (RefHeroAffinity.GetRefData(_selectHero * 100 + 4).toId != null && RefHeroAffinity.GetRefData(_selectHero * 100 + 4).toId.Count > 0)
 			{
-				pyx01Id2 = RefHeroAffinity.GetRefData(_selectHero * 100 + 4).toId[0];
+				pyx01Id = RefHeroAffinity.GetRefData(_selectHero * 100 + 4).toId[0];
 			}
 			if (RefHeroAffinity.GetRefData(_selectHero * 100 + 5).toId != null && RefHeroAffinity.GetRefData(_selectHero * 100 + 5).toId.Count > 0)
 			{
-				pyx02Id2 = RefHeroAffinity.GetRefData(_selectHero * 100 + 5).toId[0];
+				pyx02Id = RefHeroAffinity.GetRefData(_selectHero * 100 + 5).toId[0];
 			}
-			list.Sort((HeroEquip a, HeroEquip b) => equipid_isTa(a, b, pyx01Id2, pyx02Id2));
-			list2.Sort((HeroEquip a, HeroEquip b) => equipid_isTa(a, b, pyx01Id2, pyx02Id2));
+			list.Sort((HeroEquip a, HeroEquip b) => equipid_isTa(a, b, pyx01Id, pyx02Id));
+			wornByOthers.Sort((HeroEquip a, HeroEquip b) => equipid_isTa(a, b, pyx01Id, pyx02Id));
 		}
 		else
 		{
 			list.Sort(CompareCandidateEquip);
-			list2.Sort(CompareCandidateEquip);
+			wornByOthers.Sort(CompareCandidateEquip);
 		}
-		list.AddRange(list2);
+		list.AddRange(wornByOthers);
 		return list;
 	}
 
@@ -2045,7 +2024,7 @@ public class ItemManager : Singleton<ItemManager>
 		List<HeroEquip> list = new List<HeroEquip>();
 		foreach (HeroEquip value in Singleton<ItemManager>.Instance.EquipBackpackDict.Values)
 		{
-			if ((value.refEquipData.Slot == 4 || value.refEquipData.Slot == 5) && value.Item.UniformRefdata.Quality <= _quality)
+			if ((value.refEquipData.Slot == (int)EquipmentType.Pyx01 || value.refEquipData.Slot == (int)EquipmentType.Pyx02) && value.Item.UniformRefdata.Quality <= _quality)
 			{
 				list.Add(value);
 			}
@@ -2061,9 +2040,9 @@ public class ItemManager : Singleton<ItemManager>
 	/// </summary>
 	public HeroEquip GetRecommendEquip(EquipmentType _type, HeroEquip _CurrentSelect, int _heroId = -1)
 	{
-		int num = -1;
-		num = ((_heroId != -1) ? _heroId : HeroModule.BizHero.GetCurrentHero());
-		List<HeroEquip> equipListByType = GetEquipListByType(_type, num);
+		int heroId = -1;
+		heroId = ((_heroId != -1) ? _heroId : HeroModule.BizHero.GetCurrentHero());
+		List<HeroEquip> equipListByType = GetEquipListByType(_type, heroId);
 		if (equipListByType != null && equipListByType.Count > 0)
 		{
 			if (_CurrentSelect == null)
@@ -2076,23 +2055,23 @@ public class ItemManager : Singleton<ItemManager>
 			}
 			if (_type == EquipmentType.Pyx01 || _type == EquipmentType.Pyx02)
 			{
-				int num2 = 0;
-				int num3 = 0;
-				if (RefHeroAffinity.GetRefData(num * 100 + 4).toId != null && RefHeroAffinity.GetRefData(num * 100 + 4).toId.Count > 0)
+				int pyx01Id = 0;
+				int pyx02Id = 0;
+				if (RefHeroAffinity.GetRefData(heroId * 100 + 4).toId != null && RefHeroAffinity.GetRefData(heroId * 100 + 4).toId.Count > 0)
 				{
-					num2 = RefHeroAffinity.GetRefData(num * 100 + 4).toId[0];
+					pyx01Id = RefHeroAffinity.GetRefData(heroId * 100 + 4).toId[0];
 				}
-				if (RefHeroAffinity.GetRefData(num * 100 + 5).toId != null && RefHeroAffinity.GetRefData(num * 100 + 5).toId.Count > 0)
+				if (RefHeroAffinity.GetRefData(heroId * 100 + 5).toId != null && RefHeroAffinity.GetRefData(heroId * 100 + 5).toId.Count > 0)
 				{
-					num3 = RefHeroAffinity.GetRefData(num * 100 + 5).toId[0];
+					pyx02Id = RefHeroAffinity.GetRefData(heroId * 100 + 5).toId[0];
 				}
-				bool flag = _CurrentSelect.Item.UniformRefdata.ItemID == num2 || _CurrentSelect.Item.UniformRefdata.ItemID == num3;
-				bool flag2 = equipListByType[0].Item.UniformRefdata.ItemID == num2 || equipListByType[0].Item.UniformRefdata.ItemID == num3;
-				if (flag && !flag2)
+				bool currentSuits = _CurrentSelect.Item.UniformRefdata.ItemID == pyx01Id || _CurrentSelect.Item.UniformRefdata.ItemID == pyx02Id;
+				bool bestSuits = equipListByType[0].Item.UniformRefdata.ItemID == pyx01Id || equipListByType[0].Item.UniformRefdata.ItemID == pyx02Id;
+				if (currentSuits && !bestSuits)
 				{
 					return _CurrentSelect;
 				}
-				if (!flag && flag2)
+				if (!currentSuits && bestSuits)
 				{
 					return equipListByType[0];
 				}
@@ -2166,8 +2145,8 @@ public class ItemManager : Singleton<ItemManager>
 	/// </summary>
 	public void ChackEquipMasterTip(int _newMinLevel, int _oldMinLevel, EquipMasterType _type)
 	{
-		int num = 0;
-		int num2 = 0;
+		int oldTier = 0;
+		int newTier = 0;
 		Dictionary<int, RefequipForgeMaster> refequipForgeMasterDataByType = RefequipForgeMaster.GetRefequipForgeMasterDataByType(_type);
 		// The loop counts up until either a tier key is missing or its RequireLevel is above the
 		// minimum, and then takes the tier before it. For example, with tiers 1 to 3 requiring 10,
@@ -2180,12 +2159,12 @@ public class ItemManager : Singleton<ItemManager>
 				RefequipForgeMaster refequipForgeMaster = refequipForgeMasterDataByType[(int)_type * 100 + i];
 				if (refequipForgeMaster.RequireLevel > _newMinLevel)
 				{
-					num2 = i - 1;
+					newTier = i - 1;
 					break;
 				}
 				continue;
 			}
-			num2 = i - 1;
+			newTier = i - 1;
 			break;
 		}
 		for (int j = 1; j >= 0; j++)
@@ -2195,36 +2174,36 @@ public class ItemManager : Singleton<ItemManager>
 				RefequipForgeMaster refequipForgeMaster2 = refequipForgeMasterDataByType[(int)_type * 100 + j];
 				if (refequipForgeMaster2.RequireLevel > _oldMinLevel)
 				{
-					num = j - 1;
+					oldTier = j - 1;
 					break;
 				}
 				continue;
 			}
-			num = j - 1;
+			oldTier = j - 1;
 			break;
 		}
 		// The tip is shown only when the new tier is above the old one, so both staying in the
 		// same tier and dropping a tier are silent.
-		if (num2 <= num)
+		if (newTier <= oldTier)
 		{
 			return;
 		}
 		switch (_type)
 		{
 		case EquipMasterType.EquipUpgrade:
-			GameMessage.TipsMessage(GameMessage.GetLang("ReachTips_1", num2), 200f, 1f);
+			GameMessage.TipsMessage(GameMessage.GetLang("ReachTips_1", newTier), 200f, 1f);
 			break;
 		case EquipMasterType.EquipRefine:
-			GameMessage.TipsMessage(GameMessage.GetLang("ReachTips_2", num2), 200f, 1f);
+			GameMessage.TipsMessage(GameMessage.GetLang("ReachTips_2", newTier), 200f, 1f);
 			break;
 		case EquipMasterType.EquipStarUp:
-			GameMessage.TipsMessage(GameMessage.GetLang("ReachTips_3", num2), 200f, 1f);
+			GameMessage.TipsMessage(GameMessage.GetLang("ReachTips_3", newTier), 200f, 1f);
 			break;
 		case EquipMasterType.RelicUpgrade:
-			GameMessage.TipsMessage(GameMessage.GetLang("ReachTips_4", num2), 200f, 1f);
+			GameMessage.TipsMessage(GameMessage.GetLang("ReachTips_4", newTier), 200f, 1f);
 			break;
 		case EquipMasterType.RelicTranscend:
-			GameMessage.TipsMessage(GameMessage.GetLang("ReachTips_5", num2), 200f, 1f);
+			GameMessage.TipsMessage(GameMessage.GetLang("ReachTips_5", newTier), 200f, 1f);
 			break;
 		}
 	}
@@ -2289,7 +2268,7 @@ public class ItemManager : Singleton<ItemManager>
 				HeroEquip heroEquip = HeroEquipDict[instanceId_WearEquip];
 				List<HeroEquipSlot> dataHeroEquipSlotInList = HeroModule.BizHero.GetDataHeroEquipSlotInList(heroEquip.ActorID);
 				List<HeroEquip> list = new List<HeroEquip>();
-				List<HeroEquip> list2 = new List<HeroEquip>();
+				List<HeroEquip> relics = new List<HeroEquip>();
 				for (int i = 0; i < dataHeroEquipSlotInList.Count; i++)
 				{
 					if (heroEquip.refEquipData.Slot >= 0 && heroEquip.refEquipData.Slot <= 3 && dataHeroEquipSlotInList[i].Equip.Value != null && dataHeroEquipSlotInList[i].Equip.Value.refEquipData.Slot >= 0 && dataHeroEquipSlotInList[i].Equip.Value.refEquipData.Slot <= 3)
@@ -2298,7 +2277,7 @@ public class ItemManager : Singleton<ItemManager>
 					}
 					if (heroEquip.refEquipData.Slot >= 4 && heroEquip.refEquipData.Slot <= 5 && dataHeroEquipSlotInList[i].Equip.Value != null && dataHeroEquipSlotInList[i].Equip.Value.refEquipData.Slot >= 4 && dataHeroEquipSlotInList[i].Equip.Value.refEquipData.Slot <= 5)
 					{
-						list2.Add(dataHeroEquipSlotInList[i].Equip.Value);
+						relics.Add(dataHeroEquipSlotInList[i].Equip.Value);
 					}
 				}
 				// With all four main slots or both relic slots filled after the swap, the master
@@ -2310,10 +2289,10 @@ public class ItemManager : Singleton<ItemManager>
 					ChackEquipMasterTip(Mathf.Min(list[0].RefineLv.Value, list[1].RefineLv.Value, list[2].RefineLv.Value, list[3].RefineLv.Value), 0, EquipMasterType.EquipRefine);
 					ChackEquipMasterTip(Mathf.Min(list[0].StarLv.Value, list[1].StarLv.Value, list[2].StarLv.Value, list[3].StarLv.Value), 0, EquipMasterType.EquipStarUp);
 				}
-				if (list2.Count == 2)
+				if (relics.Count == 2)
 				{
-					ChackEquipMasterTip(Mathf.Min(list2[0].EnchantLvl.Value, list2[1].EnchantLvl.Value), 0, EquipMasterType.RelicUpgrade);
-					ChackEquipMasterTip(Mathf.Min(list2[0].PyxBreakLv.Value, list2[1].PyxBreakLv.Value), 0, EquipMasterType.RelicTranscend);
+					ChackEquipMasterTip(Mathf.Min(relics[0].EnchantLvl.Value, relics[1].EnchantLvl.Value), 0, EquipMasterType.RelicUpgrade);
+					ChackEquipMasterTip(Mathf.Min(relics[0].PyxBreakLv.Value, relics[1].PyxBreakLv.Value), 0, EquipMasterType.RelicTranscend);
 				}
 			}
 			break;
@@ -2378,7 +2357,7 @@ public class ItemManager : Singleton<ItemManager>
 			{
 				List<HeroEquipSlot> dataHeroEquipSlotInList = HeroModule.BizHero.GetDataHeroEquipSlotInList(heroEquip2.ActorID);
 				List<HeroEquip> list = new List<HeroEquip>();
-				List<HeroEquip> list2 = new List<HeroEquip>();
+				List<HeroEquip> relics = new List<HeroEquip>();
 				for (int i = 0; i < dataHeroEquipSlotInList.Count; i++)
 				{
 					if (heroEquip2.refEquipData.Slot >= 0 && heroEquip2.refEquipData.Slot <= 3 && dataHeroEquipSlotInList[i].Equip.Value != null && dataHeroEquipSlotInList[i].Equip.Value.refEquipData.Slot >= 0 && dataHeroEquipSlotInList[i].Equip.Value.refEquipData.Slot <= 3 && dataHeroEquipSlotInList[i].Equip.Value.InstanceId != heroEquip2.InstanceId)
@@ -2387,7 +2366,7 @@ public class ItemManager : Singleton<ItemManager>
 					}
 					if (heroEquip2.refEquipData.Slot >= 4 && heroEquip2.refEquipData.Slot <= 5 && dataHeroEquipSlotInList[i].Equip.Value != null && dataHeroEquipSlotInList[i].Equip.Value.refEquipData.Slot >= 4 && dataHeroEquipSlotInList[i].Equip.Value.refEquipData.Slot <= 5 && dataHeroEquipSlotInList[i].Equip.Value.InstanceId != heroEquip2.InstanceId)
 					{
-						list2.Add(dataHeroEquipSlotInList[i].Equip.Value);
+						relics.Add(dataHeroEquipSlotInList[i].Equip.Value);
 					}
 				}
 				// The old minimum uses the replaced item's levels, or 0 for an empty slot,
@@ -2399,10 +2378,10 @@ public class ItemManager : Singleton<ItemManager>
 					ChackEquipMasterTip(Mathf.Min(list[0].RefineLv.Value, list[1].RefineLv.Value, list[2].RefineLv.Value, heroEquip2.RefineLv.Value), Mathf.Min(list[0].RefineLv.Value, list[1].RefineLv.Value, list[2].RefineLv.Value, (heroEquip == null) ? 0 : heroEquip.RefineLv.Value), EquipMasterType.EquipRefine);
 					ChackEquipMasterTip(Mathf.Min(list[0].StarLv.Value, list[1].StarLv.Value, list[2].StarLv.Value, heroEquip2.StarLv.Value), Mathf.Min(list[0].StarLv.Value, list[1].StarLv.Value, list[2].StarLv.Value, (heroEquip == null) ? 0 : heroEquip.StarLv.Value), EquipMasterType.EquipStarUp);
 				}
-				if (list2.Count == 1)
+				if (relics.Count == 1)
 				{
-					ChackEquipMasterTip(Mathf.Min(list2[0].EnchantLvl.Value, heroEquip2.EnchantLvl.Value), Mathf.Min(list2[0].EnchantLvl.Value, (heroEquip == null) ? 0 : heroEquip.EnchantLvl.Value), EquipMasterType.RelicUpgrade);
-					ChackEquipMasterTip(Mathf.Min(list2[0].PyxBreakLv.Value, heroEquip2.PyxBreakLv.Value), Mathf.Min(list2[0].PyxBreakLv.Value, (heroEquip == null) ? 0 : heroEquip.PyxBreakLv.Value), EquipMasterType.RelicTranscend);
+					ChackEquipMasterTip(Mathf.Min(relics[0].EnchantLvl.Value, heroEquip2.EnchantLvl.Value), Mathf.Min(relics[0].EnchantLvl.Value, (heroEquip == null) ? 0 : heroEquip.EnchantLvl.Value), EquipMasterType.RelicUpgrade);
+					ChackEquipMasterTip(Mathf.Min(relics[0].PyxBreakLv.Value, heroEquip2.PyxBreakLv.Value), Mathf.Min(relics[0].PyxBreakLv.Value, (heroEquip == null) ? 0 : heroEquip.PyxBreakLv.Value), EquipMasterType.RelicTranscend);
 				}
 			}
 			break;
@@ -2470,7 +2449,7 @@ public class ItemManager : Singleton<ItemManager>
 	}
 
 	/// <summary>
-	/// Refine reply. For the equipment on show, num2 is the progress gained, measured in levels.
+	/// Refine reply. For the equipment on show, levelProgress is the progress gained, measured in levels.
 	/// Whole levels count 1 each. A partial level is the experience divided by that level's
 	/// refineExp.
 	/// </summary>
@@ -2487,11 +2466,11 @@ public class ItemManager : Singleton<ItemManager>
 			int inst_id = equipRefine._inst_id;
 			NetClient.EquipRefineOk equipRefineOk = new NetClient.EquipRefineOk();
 			_protoRecv.UnPack<NetClient.EquipRefineOk>(equipRefineOk);
-			int num = 0;
+			int oldLevel = 0;
 			if (CurShowEquip.Value != null && inst_id == CurShowEquip.Value.InstanceId)
 			{
 				RefEqurefine refData = RefEqurefine.GetRefData(CurShowEquip.Value.Item.UniformRefdata.Quality, CurShowEquip.Value.refEquipData.Slot, CurShowEquip.Value.RefineLv.Value);
-				float num2 = 0f;
+				float levelProgress = 0f;
 				if (CurShowEquip.Value.RefineLv.Value < equipRefineOk._refine_level)
 				{
 					RefEqurefine refData2 = RefEqurefine.GetRefData(CurShowEquip.Value.Item.UniformRefdata.Quality, CurShowEquip.Value.refEquipData.Slot, equipRefineOk._refine_level);
@@ -2499,27 +2478,27 @@ public class ItemManager : Singleton<ItemManager>
 					// fraction of the new level, and 1 for each full level in between. For
 					// example, going from level 3 with 40/100 to level 5 with 30/200 gives 0.6 +
 					// 0.15 + 1 = 1.75.
-					num2 = 1f - (float)CurShowEquip.Value.RefineExp.Value / (float)refData.refineExp + (float)equipRefineOk._refine_exp / (float)refData2.refineExp;
+					levelProgress = 1f - (float)CurShowEquip.Value.RefineExp.Value / (float)refData.refineExp + (float)equipRefineOk._refine_exp / (float)refData2.refineExp;
 					for (int i = CurShowEquip.Value.RefineLv.Value + 1; i < equipRefineOk._refine_level; i++)
 					{
-						num2 += 1f;
+						levelProgress += 1f;
 					}
 				}
 				else
 				{
-					num2 = (float)equipRefineOk._refine_exp / (float)refData.refineExp - (float)CurShowEquip.Value.RefineExp.Value / (float)refData.refineExp;
+					levelProgress = (float)equipRefineOk._refine_exp / (float)refData.refineExp - (float)CurShowEquip.Value.RefineExp.Value / (float)refData.refineExp;
 				}
 				int value = CurShowEquip.Value.RefineLv.Value;
-				num = value;
-				bool flag = false;
+				oldLevel = value;
+				bool levelChanged = false;
 				if (CurShowEquip.Value.RefineLv.Value != equipRefineOk._refine_level)
 				{
-					flag = true;
+					levelChanged = true;
 				}
 				CurShowEquip.Value.RefineLv.Value = equipRefineOk._refine_level;
 				CurShowEquip.Value.RefineExp.Value = equipRefineOk._refine_exp;
-				WinMsg.SendMsg(WinMsgType.EquipRefineSuccess, num2, value, equipRefineOk._rate_list);
-				if (flag)
+				WinMsg.SendMsg(WinMsgType.EquipRefineSuccess, levelProgress, value, equipRefineOk._rate_list);
+				if (levelChanged)
 				{
 					HeroModule.BizHero.CalculateProperties(CurShowEquip.Value.ActorID);
 				}
@@ -2528,16 +2507,16 @@ public class ItemManager : Singleton<ItemManager>
 			else if (HeroEquipDict.ContainsKey(inst_id))
 			{
 				HeroEquip heroEquip = HeroEquipDict[inst_id];
-				bool flag2 = false;
+				bool levelChanged = false;
 				if (heroEquip.RefineLv.Value != equipRefineOk._refine_level)
 				{
-					flag2 = true;
+					levelChanged = true;
 				}
-				num = heroEquip.RefineLv.Value;
+				oldLevel = heroEquip.RefineLv.Value;
 				heroEquip.RefineLv.Value = equipRefineOk._refine_level;
 				heroEquip.RefineExp.Value = equipRefineOk._refine_exp;
 				WinMsg.SendMsg(WinMsgType.EquipRefineSuccess, null);
-				if (flag2)
+				if (levelChanged)
 				{
 					HeroModule.BizHero.CalculateProperties(heroEquip.ActorID);
 				}
@@ -2557,7 +2536,7 @@ public class ItemManager : Singleton<ItemManager>
 				}
 				if (list.Count == 3)
 				{
-					ChackEquipMasterTip(Mathf.Min(list[0].RefineLv.Value, list[1].RefineLv.Value, list[2].RefineLv.Value, heroEquip2.RefineLv.Value), Mathf.Min(list[0].RefineLv.Value, list[1].RefineLv.Value, list[2].RefineLv.Value, num), EquipMasterType.EquipRefine);
+					ChackEquipMasterTip(Mathf.Min(list[0].RefineLv.Value, list[1].RefineLv.Value, list[2].RefineLv.Value, heroEquip2.RefineLv.Value), Mathf.Min(list[0].RefineLv.Value, list[1].RefineLv.Value, list[2].RefineLv.Value, oldLevel), EquipMasterType.EquipRefine);
 				}
 			}
 			break;
@@ -2576,52 +2555,52 @@ public class ItemManager : Singleton<ItemManager>
 		{
 			NetClient.EquipRefineOnekey equipRefineOnekey = _protoSend.ProtoBody as NetClient.EquipRefineOnekey;
 			int inst_id = equipRefineOnekey._inst_id;
-			int num = 0;
+			int oldLevel = 0;
 			NetClient.EquipRefineOk equipRefineOk = new NetClient.EquipRefineOk();
 			_protoRecv.UnPack<NetClient.EquipRefineOk>(equipRefineOk);
 			if (CurShowEquip.Value != null && inst_id == CurShowEquip.Value.InstanceId)
 			{
 				RefEqurefine refData = RefEqurefine.GetRefData(CurShowEquip.Value.Item.UniformRefdata.Quality, CurShowEquip.Value.refEquipData.Slot, CurShowEquip.Value.RefineLv.Value);
-				float num2 = 0f;
-				int num3 = 0;
+				float levelProgress = 0f;
+				int expGained = 0;
 				if (CurShowEquip.Value.RefineLv.Value < equipRefineOk._refine_level)
 				{
 					RefEqurefine refData2 = RefEqurefine.GetRefData(CurShowEquip.Value.Item.UniformRefdata.Quality, CurShowEquip.Value.refEquipData.Slot, equipRefineOk._refine_level);
 					// At refine level 50 the new level's share is a fixed 0.1 instead of an
-					// experience fraction, and num3 adds up the raw experience gained across all
+					// experience fraction, and expGained adds up the raw experience gained across all
 					// levels crossed.
 					if (equipRefineOk._refine_level == 50)
 					{
-						num2 = 1f - (float)CurShowEquip.Value.RefineExp.Value / (float)refData.refineExp + 0.1f;
+						levelProgress = 1f - (float)CurShowEquip.Value.RefineExp.Value / (float)refData.refineExp + 0.1f;
 					}
 					else
 					{
-						num2 = 1f - (float)CurShowEquip.Value.RefineExp.Value / (float)refData.refineExp + (float)equipRefineOk._refine_exp / (float)refData2.refineExp;
+						levelProgress = 1f - (float)CurShowEquip.Value.RefineExp.Value / (float)refData.refineExp + (float)equipRefineOk._refine_exp / (float)refData2.refineExp;
 					}
-					num3 = refData.refineExp - CurShowEquip.Value.RefineExp.Value + equipRefineOk._refine_exp;
+					expGained = refData.refineExp - CurShowEquip.Value.RefineExp.Value + equipRefineOk._refine_exp;
 					for (int i = CurShowEquip.Value.RefineLv.Value + 1; i < equipRefineOk._refine_level; i++)
 					{
-						num2 += 1f;
-						num3 += RefEqurefine.GetRefData(CurShowEquip.Value.Item.UniformRefdata.Quality, CurShowEquip.Value.refEquipData.Slot, i).refineExp;
+						levelProgress += 1f;
+						expGained += RefEqurefine.GetRefData(CurShowEquip.Value.Item.UniformRefdata.Quality, CurShowEquip.Value.refEquipData.Slot, i).refineExp;
 					}
 				}
 				else
 				{
-					num2 = (float)equipRefineOk._refine_exp / (float)refData.refineExp - (float)CurShowEquip.Value.RefineExp.Value / (float)refData.refineExp;
-					num3 = equipRefineOk._refine_exp - CurShowEquip.Value.RefineExp.Value;
+					levelProgress = (float)equipRefineOk._refine_exp / (float)refData.refineExp - (float)CurShowEquip.Value.RefineExp.Value / (float)refData.refineExp;
+					expGained = equipRefineOk._refine_exp - CurShowEquip.Value.RefineExp.Value;
 				}
 				int value = CurShowEquip.Value.RefineLv.Value;
-				num = value;
+				oldLevel = value;
 				CurShowEquip.Value.RefineLv.Value = equipRefineOk._refine_level;
 				CurShowEquip.Value.RefineExp.Value = equipRefineOk._refine_exp;
-				WinMsg.SendMsg(WinMsgType.EquipRefineSuccess, num2, value, equipRefineOk._rate_list, (int)equipRefineOk._stone_cost, num3);
+				WinMsg.SendMsg(WinMsgType.EquipRefineSuccess, levelProgress, value, equipRefineOk._rate_list, (int)equipRefineOk._stone_cost, expGained);
 				HeroModule.BizHero.CalculateProperties(CurShowEquip.Value.ActorID);
 				HeroRedPointBiz.CheckRedPoint(CurShowEquip.Value.ActorID, HeroRedPointType.HeroEquip);
 			}
 			else if (HeroEquipDict.ContainsKey(inst_id))
 			{
 				HeroEquip heroEquip = HeroEquipDict[inst_id];
-				num = heroEquip.RefineLv.Value;
+				oldLevel = heroEquip.RefineLv.Value;
 				heroEquip.RefineLv.Value = equipRefineOk._refine_level;
 				heroEquip.RefineExp.Value = equipRefineOk._refine_exp;
 				WinMsg.SendMsg(WinMsgType.EquipRefineSuccess, null);
@@ -2642,7 +2621,7 @@ public class ItemManager : Singleton<ItemManager>
 				}
 				if (list.Count == 3)
 				{
-					ChackEquipMasterTip(Mathf.Min(list[0].RefineLv.Value, list[1].RefineLv.Value, list[2].RefineLv.Value, heroEquip2.RefineLv.Value), Mathf.Min(list[0].RefineLv.Value, list[1].RefineLv.Value, list[2].RefineLv.Value, num), EquipMasterType.EquipRefine);
+					ChackEquipMasterTip(Mathf.Min(list[0].RefineLv.Value, list[1].RefineLv.Value, list[2].RefineLv.Value, heroEquip2.RefineLv.Value), Mathf.Min(list[0].RefineLv.Value, list[1].RefineLv.Value, list[2].RefineLv.Value, oldLevel), EquipMasterType.EquipRefine);
 				}
 			}
 			break;
@@ -2651,9 +2630,9 @@ public class ItemManager : Singleton<ItemManager>
 	}
 
 	/// <summary>
-	/// Relic strengthen reply. num3 is the experience gained, counting the cost of every level
-	/// crossed plus the change in current experience. num5 is the fill of the new level's bar, plus
-	/// 1 if a level was gained. Materials used as fodder are removed from the backpack.
+	/// Relic strengthen reply. expGained is the experience gained, counting the cost of every
+	/// level crossed plus the change in current experience. barFill is the fill of the new level's
+	/// bar, plus 1 if a level was gained. Materials used as fodder are removed from the backpack.
 	/// </summary>
 	private void OnRecv_DoPyxStrengthening(NetClient.ProtoSend _protoSend, NetClient.ProtoRecv _protoRecv)
 	{
@@ -2665,45 +2644,45 @@ public class ItemManager : Singleton<ItemManager>
 		case NetClient.InCodes.EquipHallowsUpOk:
 		{
 			NetClient.EquipHallowsUp equipHallowsUp = _protoSend.ProtoBody as NetClient.EquipHallowsUp;
-			int num = (int)equipHallowsUp._inst_id;
+			int instanceId = (int)equipHallowsUp._inst_id;
 			NetClient.EquipHallowsUpOk equipHallowsUpOk = new NetClient.EquipHallowsUpOk();
 			_protoRecv.UnPack<NetClient.EquipHallowsUpOk>(equipHallowsUpOk);
-			int num2 = 0;
-			if (CurShowEquip.Value != null && num == CurShowEquip.Value.InstanceId)
+			int oldLevel = 0;
+			if (CurShowEquip.Value != null && instanceId == CurShowEquip.Value.InstanceId)
 			{
-				int num3 = (int)equipHallowsUpOk._exp - CurShowEquip.Value.PyxExp.Value;
-				int num4 = equipHallowsUpOk._level - CurShowEquip.Value.EnchantLvl.Value;
+				int expGained = (int)equipHallowsUpOk._exp - CurShowEquip.Value.PyxExp.Value;
+				int levelsGained = equipHallowsUpOk._level - CurShowEquip.Value.EnchantLvl.Value;
 				// The fill is the experience returned by the server divided by the CostExp of the
 				// new level. For example, 150 experience against a CostExp of 300 gives 0.5, or
 				// 1.5 if a level was gained.
-				float num5 = (float)(int)equipHallowsUpOk._exp / (float)RefPyxUp.GetRefData(CurShowEquip.Value.Item.UniformRefdata.Quality, equipHallowsUpOk._level).CostExp;
-				if (num4 > 0)
+				float barFill = (float)(int)equipHallowsUpOk._exp / (float)RefPyxUp.GetRefData(CurShowEquip.Value.Item.UniformRefdata.Quality, equipHallowsUpOk._level).CostExp;
+				if (levelsGained > 0)
 				{
-					num5 += 1f;
+					barFill += 1f;
 				}
-				if (num4 != 0)
+				if (levelsGained != 0)
 				{
 					for (int i = CurShowEquip.Value.EnchantLvl.Value; i < equipHallowsUpOk._level; i++)
 					{
 						RefPyxUp refData = RefPyxUp.GetRefData(CurShowEquip.Value.Item.UniformRefdata.Quality, i);
-						num3 += refData.CostExp;
+						expGained += refData.CostExp;
 					}
 				}
-				num2 = CurShowEquip.Value.EnchantLvl.Value;
+				oldLevel = CurShowEquip.Value.EnchantLvl.Value;
 				CurShowEquip.Value.PyxExp.Value = (int)equipHallowsUpOk._exp;
 				CurShowEquip.Value.EnchantLvl.Value = equipHallowsUpOk._level;
 				for (int j = 0; j < equipHallowsUp._cost_inst_ids.Count; j++)
 				{
 					Singleton<ItemManager>.Instance.DeleteEquipFromBackpack((int)equipHallowsUp._cost_inst_ids[j]);
 				}
-				WinMsg.SendMsg(WinMsgType.PyxUpSuccess, equipHallowsUp._cost_inst_ids, num3, num4, num5);
+				WinMsg.SendMsg(WinMsgType.PyxUpSuccess, equipHallowsUp._cost_inst_ids, expGained, levelsGained, barFill);
 				HeroModule.BizHero.CalculateProperties(CurShowEquip.Value.ActorID);
 				HeroRedPointBiz.CheckRedPoint(CurShowEquip.Value.ActorID, HeroRedPointType.HeroEquip);
 			}
-			else if (HeroEquipDict.ContainsKey(num))
+			else if (HeroEquipDict.ContainsKey(instanceId))
 			{
-				HeroEquip heroEquip = HeroEquipDict[num];
-				num2 = heroEquip.EnchantLvl.Value;
+				HeroEquip heroEquip = HeroEquipDict[instanceId];
+				oldLevel = heroEquip.EnchantLvl.Value;
 				heroEquip.PyxExp.Value = (int)equipHallowsUpOk._exp;
 				heroEquip.EnchantLvl.Value = equipHallowsUpOk._level;
 				for (int k = 0; k < equipHallowsUp._cost_inst_ids.Count; k++)
@@ -2714,11 +2693,11 @@ public class ItemManager : Singleton<ItemManager>
 				HeroModule.BizHero.CalculateProperties(heroEquip.ActorID);
 				HeroRedPointBiz.CheckRedPoint(heroEquip.ActorID, HeroRedPointType.HeroEquip);
 			}
-			if (HeroEquipDict.ContainsKey(num))
+			if (HeroEquipDict.ContainsKey(instanceId))
 			{
-				HeroEquip heroEquip2 = HeroEquipDict[num];
+				HeroEquip heroEquip2 = HeroEquipDict[instanceId];
 				List<HeroEquipSlot> dataHeroEquipSlotInList = HeroModule.BizHero.GetDataHeroEquipSlotInList(heroEquip2.ActorID);
-				HeroEquip heroEquip3 = null;
+				HeroEquip otherRelic = null;
 				// The two relic slots are 4 and 5. The other relic is whichever of them holds a
 				// different instance, and the master check pairs it with this one.
 				for (int l = 0; l < dataHeroEquipSlotInList.Count; l++)
@@ -2729,23 +2708,23 @@ public class ItemManager : Singleton<ItemManager>
 					}
 					switch (dataHeroEquipSlotInList[l].Equip.Value.refEquipData.Slot)
 					{
-					case 4:
-						if (dataHeroEquipSlotInList[l].Equip.Value.InstanceId != num)
+					case (int)EquipmentType.Pyx01:
+						if (dataHeroEquipSlotInList[l].Equip.Value.InstanceId != instanceId)
 						{
-							heroEquip3 = dataHeroEquipSlotInList[l].Equip.Value;
+							otherRelic = dataHeroEquipSlotInList[l].Equip.Value;
 						}
 						break;
-					case 5:
-						if (dataHeroEquipSlotInList[l].Equip.Value.InstanceId != num)
+					case (int)EquipmentType.Pyx02:
+						if (dataHeroEquipSlotInList[l].Equip.Value.InstanceId != instanceId)
 						{
-							heroEquip3 = dataHeroEquipSlotInList[l].Equip.Value;
+							otherRelic = dataHeroEquipSlotInList[l].Equip.Value;
 						}
 						break;
 					}
 				}
-				if (heroEquip3 != null)
+				if (otherRelic != null)
 				{
-					ChackEquipMasterTip(Mathf.Min(heroEquip2.EnchantLvl.Value, heroEquip3.EnchantLvl.Value), Mathf.Min(num2, heroEquip3.EnchantLvl.Value), EquipMasterType.RelicUpgrade);
+					ChackEquipMasterTip(Mathf.Min(heroEquip2.EnchantLvl.Value, otherRelic.EnchantLvl.Value), Mathf.Min(oldLevel, otherRelic.EnchantLvl.Value), EquipMasterType.RelicUpgrade);
 				}
 			}
 			break;
@@ -2763,14 +2742,14 @@ public class ItemManager : Singleton<ItemManager>
 		case NetClient.InCodes.EquipHallowsBreakOk:
 		{
 			NetClient.EquipHallowsBreak equipHallowsBreak = _protoSend.ProtoBody as NetClient.EquipHallowsBreak;
-			int num = (int)equipHallowsBreak._inst_id;
+			int instanceId = (int)equipHallowsBreak._inst_id;
 			NetClient.EquipHallowsBreakOk equipHallowsBreakOk = new NetClient.EquipHallowsBreakOk();
 			_protoRecv.UnPack<NetClient.EquipHallowsBreakOk>(equipHallowsBreakOk);
 			for (int i = 0; i < equipHallowsBreak._cost_inst_ids.Count; i++)
 			{
 				Singleton<ItemManager>.Instance.DeleteEquipFromBackpack((int)equipHallowsBreak._cost_inst_ids[i]);
 			}
-			if (CurShowEquip.Value != null && num == CurShowEquip.Value.InstanceId)
+			if (CurShowEquip.Value != null && instanceId == CurShowEquip.Value.InstanceId)
 			{
 				// A successful break always raises the break level by exactly one on the client.
 				// That is why the old minimum below uses PyxBreakLv - 1.
@@ -2779,19 +2758,19 @@ public class ItemManager : Singleton<ItemManager>
 				HeroModule.BizHero.CalculateProperties(CurShowEquip.Value.ActorID);
 				HeroRedPointBiz.CheckRedPoint(CurShowEquip.Value.ActorID, HeroRedPointType.HeroEquip);
 			}
-			else if (HeroEquipDict.ContainsKey(num))
+			else if (HeroEquipDict.ContainsKey(instanceId))
 			{
-				HeroEquip heroEquip = HeroEquipDict[num];
+				HeroEquip heroEquip = HeroEquipDict[instanceId];
 				heroEquip.PyxBreakLv.Value++;
 				WinMsg.SendMsg(WinMsgType.PyxBreakSuccess);
 				HeroModule.BizHero.CalculateProperties(heroEquip.ActorID);
 				HeroRedPointBiz.CheckRedPoint(heroEquip.ActorID, HeroRedPointType.HeroEquip);
 			}
-			if (HeroEquipDict.ContainsKey(num))
+			if (HeroEquipDict.ContainsKey(instanceId))
 			{
-				HeroEquip heroEquip2 = HeroEquipDict[num];
+				HeroEquip heroEquip2 = HeroEquipDict[instanceId];
 				List<HeroEquipSlot> dataHeroEquipSlotInList = HeroModule.BizHero.GetDataHeroEquipSlotInList(heroEquip2.ActorID);
-				HeroEquip heroEquip3 = null;
+				HeroEquip otherRelic = null;
 				for (int j = 0; j < dataHeroEquipSlotInList.Count; j++)
 				{
 					if (dataHeroEquipSlotInList[j].Equip.Value == null)
@@ -2800,23 +2779,23 @@ public class ItemManager : Singleton<ItemManager>
 					}
 					switch (dataHeroEquipSlotInList[j].Equip.Value.refEquipData.Slot)
 					{
-					case 4:
-						if (dataHeroEquipSlotInList[j].Equip.Value.InstanceId != num)
+					case (int)EquipmentType.Pyx01:
+						if (dataHeroEquipSlotInList[j].Equip.Value.InstanceId != instanceId)
 						{
-							heroEquip3 = dataHeroEquipSlotInList[j].Equip.Value;
+							otherRelic = dataHeroEquipSlotInList[j].Equip.Value;
 						}
 						break;
-					case 5:
-						if (dataHeroEquipSlotInList[j].Equip.Value.InstanceId != num)
+					case (int)EquipmentType.Pyx02:
+						if (dataHeroEquipSlotInList[j].Equip.Value.InstanceId != instanceId)
 						{
-							heroEquip3 = dataHeroEquipSlotInList[j].Equip.Value;
+							otherRelic = dataHeroEquipSlotInList[j].Equip.Value;
 						}
 						break;
 					}
 				}
-				if (heroEquip3 != null)
+				if (otherRelic != null)
 				{
-					ChackEquipMasterTip(Mathf.Min(heroEquip2.PyxBreakLv.Value, heroEquip3.PyxBreakLv.Value), Mathf.Min(heroEquip2.PyxBreakLv.Value - 1, heroEquip3.PyxBreakLv.Value), EquipMasterType.RelicTranscend);
+					ChackEquipMasterTip(Mathf.Min(heroEquip2.PyxBreakLv.Value, otherRelic.PyxBreakLv.Value), Mathf.Min(heroEquip2.PyxBreakLv.Value - 1, otherRelic.PyxBreakLv.Value), EquipMasterType.RelicTranscend);
 				}
 			}
 			break;
@@ -3130,15 +3109,15 @@ public class ItemManager : Singleton<ItemManager>
 
 	public int IsTemporaryStorageIdfull()
 	{
-		int num = 0;
+		int filledCount = 0;
 		for (int i = 0; i < CurShowEquip.Value.EquipGlyphsTemp.Count; i++)
 		{
 			if (CurShowEquip.Value.EquipGlyphsTemp[i].SlotItemID != 0)
 			{
-				num++;
+				filledCount++;
 			}
 		}
-		return num;
+		return filledCount;
 	}
 
 	public void Replace(int _OnID, int _OffID)
@@ -3324,7 +3303,7 @@ public class ItemManager : Singleton<ItemManager>
 			{
 				EquChipShowEffect();
 			}
-			int num = 0;
+			int removedGlyphId = 0;
 			if (!IsInlayTemporary)
 			{
 				int glyphsRandom = CurShowEquip.Value.GlyphsRandom.Value;
@@ -3345,7 +3324,7 @@ public class ItemManager : Singleton<ItemManager>
 				{
 					if (TemporaryStorageID == CurShowEquip.Value.EquipGlyphs[j].SlotID)
 					{
-						num = CurShowEquip.Value.EquipGlyphs[j].SlotItemID;
+						removedGlyphId = CurShowEquip.Value.EquipGlyphs[j].SlotItemID;
 						CurShowEquip.Value.EquipGlyphs[j].SlotItemID = 0;
 					}
 				}
@@ -3353,7 +3332,7 @@ public class ItemManager : Singleton<ItemManager>
 				{
 					if (CurShowEquip.Value.EquipGlyphsTemp[k].SlotItemID == 0)
 					{
-						CurShowEquip.Value.EquipGlyphsTemp[k].SlotItemID = num;
+						CurShowEquip.Value.EquipGlyphsTemp[k].SlotItemID = removedGlyphId;
 						break;
 					}
 				}
@@ -3449,18 +3428,18 @@ public class ItemManager : Singleton<ItemManager>
 			break;
 		case NetClient.InCodes.OpOk:
 		{
-			int num = 0;
+			int takenGlyphId = 0;
 			for (int i = 0; i < CurShowEquip.Value.EquipGlyphsTemp.Count; i++)
 			{
 				if (CurShowEquip.Value.EquipGlyphsTemp[i].SlotID == TakeOutSlot)
 				{
-					num = CurShowEquip.Value.EquipGlyphsTemp[i].SlotItemID;
+					takenGlyphId = CurShowEquip.Value.EquipGlyphsTemp[i].SlotItemID;
 					CurShowEquip.Value.EquipGlyphsTemp[i].SlotItemID = 0;
 					break;
 				}
 			}
-			CurShowEquip.Value.GlyphsRandom.Value = num;
-			WinGlyphsRandom.Value = num;
+			CurShowEquip.Value.GlyphsRandom.Value = takenGlyphId;
+			WinGlyphsRandom.Value = takenGlyphId;
 			SlotChangGlyphs();
 			if (this.EquGlyphsTakeout != null)
 			{
@@ -3552,18 +3531,18 @@ public class ItemManager : Singleton<ItemManager>
 	/// </summary>
 	public int GetItemStackCount()
 	{
-		int num = 0;
-		num += EquipBackpackDict.Count;
-		num += RuneDict.Count;
-		num += EquipShardDict.Count;
+		int count = 0;
+		count += EquipBackpackDict.Count;
+		count += RuneDict.Count;
+		count += EquipShardDict.Count;
 		foreach (int key in OtherItemDict.Keys)
 		{
 			if (OtherItemDict[key].Item.UniformRefdata.ShowInBag)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public bool IsMoreThanItemStackCountLimit()
@@ -3794,16 +3773,16 @@ public class ItemManager : Singleton<ItemManager>
 		// list is owned, and fall back to the purchase prompt otherwise.
 		case ItemType.Energy:
 		{
-			bool flag2 = false;
+			bool ownsPotion = false;
 			for (int k = 0; k < Singleton<GeneralDefine>.Instance.EnergyPotionList.Count; k++)
 			{
 				if (GetItemNum(Singleton<GeneralDefine>.Instance.EnergyPotionList[k]) > 0)
 				{
-					flag2 = true;
+					ownsPotion = true;
 					break;
 				}
 			}
-			if (flag2)
+			if (ownsPotion)
 			{
 				ResourceRecoverBiz bizData3 = new ResourceRecoverBiz(ItemType.EnergyDan);
 				Singleton<UIWindowController>.Instance.OpenWindow("ResourceRecoverWin", bizData3);
@@ -3822,16 +3801,16 @@ public class ItemManager : Singleton<ItemManager>
 		}
 		case ItemType.Vigour:
 		{
-			bool flag = false;
+			bool ownsPotion = false;
 			for (int j = 0; j < Singleton<GeneralDefine>.Instance.VigorPotionList.Count; j++)
 			{
 				if (GetItemNum(Singleton<GeneralDefine>.Instance.VigorPotionList[j]) > 0)
 				{
-					flag = true;
+					ownsPotion = true;
 					break;
 				}
 			}
-			if (flag)
+			if (ownsPotion)
 			{
 				ResourceRecoverBiz bizData2 = new ResourceRecoverBiz(ItemType.VigourDan);
 				Singleton<UIWindowController>.Instance.OpenWindow("ResourceRecoverWin", bizData2);
@@ -3988,16 +3967,16 @@ public class ItemManager : Singleton<ItemManager>
 				GetOnlineRewardsCallback(obj: true);
 				GetOnlineRewardsCallback = null;
 			}
-			bool flag = true;
+			bool allClaimed = true;
 			for (int i = 1; i <= RefActivityOnline.GetCount(); i++)
 			{
 				if (!Singleton<CharacterMgr>.Instance.GetOnlineActivityRewardsState(i))
 				{
-					flag = false;
+					allClaimed = false;
 					break;
 				}
 			}
-			if (flag)
+			if (allClaimed)
 			{
 				Singleton<CharacterMgr>.Instance.OnlineRewardsSwitch.Value = false;
 			}
