@@ -1120,7 +1120,7 @@ public class HeroArrayBiz : CatBizBase
     /// <returns></returns>
     public int GetViceSlotUnLockNum()
     {
-        int num = 0;
+        int unlockedCount = 0;
         // Slot numbers are 1-based, hence i + 1 and j + 1. A slot counts as unlocked only if its
         // level is above 0.
         for (int i = 0; i < MaxMainSlotCount; i++)
@@ -1129,11 +1129,11 @@ public class HeroArrayBiz : CatBizBase
             {
                 if (GetViceSlotLevel(i + 1, j + 1) > 0)
                 {
-                    num++;
+                    unlockedCount++;
                 }
             }
         }
-        return num;
+        return unlockedCount;
     }
 
     /// <summary>
