@@ -122,9 +122,9 @@ public class HeroAttributeWin : UIBaseWindow
             RefIcon.SetSprite(Img_Frame_cost, Constant.itemFrameKeySet[item.Quality]);
         }
 
-        public void SetNumCost(int num, Color color)
+        public void SetNumCost(int count, Color color)
         {
-            Txt_Num_cost.text = string.Format("x{0}", num);
+            Txt_Num_cost.text = string.Format("x{0}", count);
             Txt_Num_cost.color = color;
         }
 
@@ -867,15 +867,15 @@ public class HeroAttributeWin : UIBaseWindow
                 RefExp.GetRefData(__Hero.level.Value).ActorExp);
             Pgb_Shards_levelup.value = (float)__Hero.exp.Value / RefExp.GetRefData(__Hero.level.Value).ActorExp;
 
-            bool flag = false;
+            bool hasExpBook = false;
             for (int i = 0; i < 4; i++)
             {
                 if (ItemManager.Instance.GetItemNum(EXPBookID_List[i]) > 0)
                 {
-                    flag = true;
+                    hasExpBook = true;
                 }
             }
-            if (flag)
+            if (hasExpBook)
             {
                 Img_RedPoint_level.gameObject.SetActive(true);
             }
@@ -1647,15 +1647,15 @@ public class HeroAttributeWin : UIBaseWindow
         }
         else
         {
-            bool flag = false;
+            bool hasExpBook = false;
             for (int i = 0; i < 4; i++)
             {
                 if (ItemManager.Instance.GetItemNum(EXPBookID_List[i]) > 0)
                 {
-                    flag = true;
+                    hasExpBook = true;
                 }
             }
-            if (flag)
+            if (hasExpBook)
             {
                 Img_RedPoint_level.gameObject.SetActive(true);
             }
