@@ -950,8 +950,8 @@ public class HeroSkillTrainBiz : CatBizBase
                     case SkillDmgType.Both:
                         // Both takes the average of physical and magic attack. For example,
                         // attacks of 100 and 60 give 80.
-                        var temp = (HeroModule.BizHero.GetProperty(_actorId, ActorPropertyType.PhysAtk) + HeroModule.BizHero.GetProperty(_actorId, ActorPropertyType.MagicAtk)) / 2;
-                        value = (int)(temp * list[0] * list[1]);
+                        var averageAtk = (HeroModule.BizHero.GetProperty(_actorId, ActorPropertyType.PhysAtk) + HeroModule.BizHero.GetProperty(_actorId, ActorPropertyType.MagicAtk)) / 2;
+                        value = (int)(averageAtk * list[0] * list[1]);
                         break;
                 }
                 break;
@@ -1284,8 +1284,8 @@ public class HeroSkillTrainBiz : CatBizBase
         for (int i = 0; i < list.Count; i++)
         {
             var per = new List<float>();
-            var temp = list[i].Split(':');
-            foreach (var item in temp)
+            var fields = list[i].Split(':');
+            foreach (var item in fields)
             {
                 int value = int.Parse(item);
                 var value1 = GetValueWithType(_hero_id, (AttributeType)value, skillLevelInfo, _level);
