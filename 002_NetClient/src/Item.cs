@@ -22,28 +22,28 @@ public class Item
 
     public int GetItemNum()
     {
-        int num = 0;
+        int count = 0;
         RefUniformItem refUniformData = this.UniformRefdata;
         // Gold and crystal come from currency totals, and the two dan types come from stacks in
         // the other-item dictionary.
         if (refUniformData.ItemType == ItemType.Gold)
         {
-            num = Singleton<CurrencyMgr>.Instance.GoldCount.Value;
+            count = Singleton<CurrencyMgr>.Instance.GoldCount.Value;
         }
         else if (refUniformData.ItemType == ItemType.Crystal)
         {
-            num = Singleton<CurrencyMgr>.Instance.CrystalCount.Value;
+            count = Singleton<CurrencyMgr>.Instance.CrystalCount.Value;
         }
         else if (refUniformData.ItemType == ItemType.EnergyDan)
         {
             ItemStack itemStack;
             if (Singleton<ItemManager>.Instance.OtherItemDict.TryGetValue(refUniformData.ItemID, out itemStack))
             {
-                num = itemStack.Count.Value;
+                count = itemStack.Count.Value;
             }
             else
             {
-                num = 0;
+                count = 0;
             }
         }
         else if (refUniformData.ItemType == ItemType.VigourDan)
@@ -51,11 +51,11 @@ public class Item
             ItemStack itemStack;
             if (Singleton<ItemManager>.Instance.OtherItemDict.TryGetValue(refUniformData.ItemID, out itemStack))
             {
-                num = itemStack.Count.Value;
+                count = itemStack.Count.Value;
             }
             else
             {
-                num = 0;
+                count = 0;
             }
         }
         else
@@ -63,7 +63,7 @@ public class Item
             // Other types are logged and report 0.
             CatDebugger.LogError("暂不支持的购买类型");
         }
-        return num;
+        return count;
     }
 
     public int GetAddResNumPer()
