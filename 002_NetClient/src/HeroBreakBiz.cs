@@ -198,12 +198,12 @@ public class HeroBreakBiz : CatBizBase
 	/// <returns></returns>
 	public static bool CanHeroBreak(int _heroId)
 	{
-		bool flag = true;
+		bool canBreak = true;
 
 		//主界面入口没有开启 那么不显示英雄的升阶红点
 		if (Singleton<CharacterMgr>.Instance.TeamLevel.Value < RefFunctionOpen.GetRefData((int)FunctionOpenType.HeroBreak).TeamLevelNeed)
 		{
-			flag = false;
+			canBreak = false;
 		}
 		else
 		{
@@ -239,10 +239,10 @@ public class HeroBreakBiz : CatBizBase
                 || (_equipID > 0 && Singleton<ItemManager>.Instance.GetItemNum(_equipID) < 1)
 				)
 			{
-				flag = false;
+				canBreak = false;
 			}
 		}
-		return flag;
+		return canBreak;
 	}
 
 	/// <summary>
