@@ -310,14 +310,14 @@ public class HeroEquip : ItemStack
             return false;
         }
         int[] upgradeItemList = new int[]{36, 37, 38, 39};
-        bool flag = false;
+        bool canUpgrade = false;
         // Owning any one of these items is enough, so the scan order does not change the result.
         for (int i = upgradeItemList.Length - 1; i >= 0; i--)
         {
             if (Singleton<ItemManager>.Instance.GetItemNum(upgradeItemList[i])>0)
             {
-                flag = true;
-                return flag;
+                canUpgrade = true;
+                return canUpgrade;
             }
         }
         // With none of those items owned, fragments of the same quality in the backpack also count
@@ -325,10 +325,10 @@ public class HeroEquip : ItemStack
         List<HeroEquip> Pyx1AndPyx12List = Singleton<ItemManager>.Instance.GetPyx1AndPyx2ListFromBackpack(Item.UniformRefdata.Quality);
         if (Pyx1AndPyx12List.Count > 0)
         {
-            flag = true;
-            return flag;
+            canUpgrade = true;
+            return canUpgrade;
         }
-        return flag;
+        return canUpgrade;
     }
 
     /// <summary>
