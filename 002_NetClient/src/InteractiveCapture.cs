@@ -149,9 +149,9 @@ public class InteractiveCapture : MonoBehaviour {
         content = content + ItemManager.Instance.GetItemNum(103).ToString() + "|";                          //现金
         content = content + ItemManager.Instance.GetItemNum(104).ToString() + "|";                          //城堡币 
         content = content + LocalSave.GetInt("CameraZoomScaleState", 2).ToString() + "|";                   //镜头缩放状态
-        // num counts the heroes already written, so ";" is placed between hero records but not
-        // before the first one.
-        int num = 0;
+        // heroesWritten counts the heroes already written, so ";" is placed between hero records
+        // but not before the first one.
+        int heroesWritten = 0;
         for (int i = 0; i < GeneralDefine.HeroList.Count; i++)
         {
             HeroModule.BoHeroInfoStruct dataModel = HeroModule.BizHero.GetBoHeroData(GeneralDefine.HeroList[i]);
@@ -161,7 +161,7 @@ public class InteractiveCapture : MonoBehaviour {
             {
                 if (dataModel.actived)
                 {
-                    if (num != 0)
+                    if (heroesWritten != 0)
                     {
                         content += ";";
                     }
@@ -176,7 +176,7 @@ public class InteractiveCapture : MonoBehaviour {
                     content = content + dataModel.breakLevel.ToString() + ",";//突破等级
                     content = content + dataModel.rankLevel.ToString() + ",";//进阶等级
                     content += dataModel.uniqueWeaponLevel.ToString();//武器等级
-                    num++;
+                    heroesWritten++;
                 }
             }
         }
