@@ -195,13 +195,13 @@ public class GuildMutualHelpResultWin : UIBaseWindow ,IEscapeClickHandler
         {
             for (int i = 0, len = _logList.Count - guildlogList.Count; i < len; i++)
             {
-                GameObject obj = Instantiate(guildlogPrefab) as GameObject;
+                GameObject logObject = Instantiate(guildlogPrefab) as GameObject;
 
-                Transform rtf = obj.transform;
+                Transform rtf = logObject.transform;
 
-                obj.transform.SetParent(goContent.transform);
+                logObject.transform.SetParent(goContent.transform);
 
-                GuildMutualHelpResultLog ctrl = UGUITool.AddMissingComponent<GuildMutualHelpResultLog>(obj);
+                GuildMutualHelpResultLog ctrl = UGUITool.AddMissingComponent<GuildMutualHelpResultLog>(logObject);
 
                 // SetParent keeps the world position by default, so z and scale are reset to sit
                 // flat in the list.
