@@ -54,12 +54,12 @@ public class GuildLogScrollRect : InfiniteScrollRect
 	//释放数据
 	public void Dispose()
 	{
-		GuildLogInfinitem temp = null;
+		GuildLogInfinitem item = null;
 		for(int i = 0; i < infiniteItemList.Count; i++)
 		{
-			temp = infiniteItemList[i] as GuildLogInfinitem;
-			temp.Dispose();
-			temp.gameObject.SetActive(false);
+			item = infiniteItemList[i] as GuildLogInfinitem;
+			item.Dispose();
+			item.gameObject.SetActive(false);
 		}
 	}
 
