@@ -465,12 +465,12 @@ public class GuildSceneWin : UIBaseWindow, IEscapeClickHandler
 
     private void OnCloseToBuilding(params object[] values)
     {
-        int temp = -1;
+        int buildingId = -1;
         // A first value that parses as an int becomes the nearest building and enables the open-UI
         // button. Anything else dims the button and leaves the stored id unchanged.
-        if (int.TryParse(values[0].ToString(), out temp))
+        if (int.TryParse(values[0].ToString(), out buildingId))
         {
-            currentClosestBuildingId = temp;
+            currentClosestBuildingId = buildingId;
             btnOpenUI.interactable = true;
             imgMaskOpenUI.color = Constant.CatColorWhite;
             imgMaskOpenUI1.color = Constant.CatColorWhite;
