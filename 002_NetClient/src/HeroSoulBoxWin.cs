@@ -207,8 +207,8 @@ public class HeroSoulBoxWin : UIBaseWindow, IEscapeClickHandler
             if (heroStage == null)
             {
                 GameObject prefab = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("HeroSoulBoxExhibitionStage");
-                GameObject obj = Instantiate(prefab) as GameObject;
-                heroStage = obj.GetComponent<HeroSoulBoxExhibitionStage>();
+                GameObject stageObject = Instantiate(prefab) as GameObject;
+                heroStage = stageObject.GetComponent<HeroSoulBoxExhibitionStage>();
             }
 
             for (int i = 0; i < this.soulBoxHeroSet.Length; i++)
