@@ -130,7 +130,7 @@ public class HeroEquipWin : UIBaseWindow
 	/// When the hero changes, all open button lists are hidden so none of them still shows actions
 	/// for the previous hero.
 	/// </summary>
-	private void OnCurrentHeroChange(int obj)
+	private void OnCurrentHeroChange(int heroId)
 	{
 		for (int i = 0; i < this.__NormalEquip.Length; i++)
 		{
