@@ -199,8 +199,8 @@ public class GuildWarChooseHeroWin : UIBaseWindow {
         arrHeroPanels = new HeroPanel[3];
         for (int i = 0; i < 3; i++)
         {
-            GameObject obj = transform.Find("Go_PlayerInfo/Go_Player"+(i+1)).gameObject;
-            arrHeroPanels[i] = new HeroPanel(obj);
+            GameObject panelObject = transform.Find("Go_PlayerInfo/Go_Player"+(i+1)).gameObject;
+            arrHeroPanels[i] = new HeroPanel(panelObject);
         }
     }
 
