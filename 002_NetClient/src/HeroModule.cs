@@ -157,181 +157,181 @@ public partial class HeroModule
             // The star level is divided by 10 as an integer. For example, starLv 35 selects 3.
             var refStarLevel = RefStarLevel.GetRefData(hero_id, RefHeroStar.GetRefData(hero_id).starLv / 10, 0);
             // The scaled stat is rounded up. For example, 101*1.05 = 106.05 gives 107.
-            float one = Mathf.CeilToInt(dataActor.Strength*(refStarLevel.MainGrowthFix));
-            basicProperties[ActorPropertyType.Strength] = one;
+            float strength = Mathf.CeilToInt(dataActor.Strength*(refStarLevel.MainGrowthFix));
+            basicProperties[ActorPropertyType.Strength] = strength;
             // Each stat is written to both the basic and the current table, so that later percent
             // bonuses scale from the basic value.
-            _properties[ActorPropertyType.Strength] = one;
-            float two = Mathf.CeilToInt(dataActor.Dexterity*(refStarLevel.MainGrowthFix));
-            basicProperties[ActorPropertyType.Dexterity] = two;
-            _properties[ActorPropertyType.Dexterity] = two;
-            float three = Mathf.CeilToInt(dataActor.Intelligence*(refStarLevel.MainGrowthFix));
-            basicProperties[ActorPropertyType.Intelligence] = three;
-            _properties[ActorPropertyType.Intelligence] = three;
-            float four = Mathf.CeilToInt(dataActor.Constitution*(refStarLevel.MainGrowthFix));
-            basicProperties[ActorPropertyType.Constitution] = four;
-            _properties[ActorPropertyType.Constitution] = four;
+            _properties[ActorPropertyType.Strength] = strength;
+            float dexterity = Mathf.CeilToInt(dataActor.Dexterity*(refStarLevel.MainGrowthFix));
+            basicProperties[ActorPropertyType.Dexterity] = dexterity;
+            _properties[ActorPropertyType.Dexterity] = dexterity;
+            float intelligence = Mathf.CeilToInt(dataActor.Intelligence*(refStarLevel.MainGrowthFix));
+            basicProperties[ActorPropertyType.Intelligence] = intelligence;
+            _properties[ActorPropertyType.Intelligence] = intelligence;
+            float constitution = Mathf.CeilToInt(dataActor.Constitution*(refStarLevel.MainGrowthFix));
+            basicProperties[ActorPropertyType.Constitution] = constitution;
+            _properties[ActorPropertyType.Constitution] = constitution;
 
-            float five =Mathf.CeilToInt(dataActor.MaxHP*(refStarLevel.PhaseToHpFix));
-            basicProperties[ActorPropertyType.MaxHp] = five;
-            _properties[ActorPropertyType.MaxHp] = five;
-            float six = Mathf.CeilToInt(dataActor.PhysAtk* (refStarLevel.PhaseToPaFix));
-            basicProperties[ActorPropertyType.PhysAtk] = six;
-            _properties[ActorPropertyType.PhysAtk] = six;
+            float maxHp =Mathf.CeilToInt(dataActor.MaxHP*(refStarLevel.PhaseToHpFix));
+            basicProperties[ActorPropertyType.MaxHp] = maxHp;
+            _properties[ActorPropertyType.MaxHp] = maxHp;
+            float physAtk = Mathf.CeilToInt(dataActor.PhysAtk* (refStarLevel.PhaseToPaFix));
+            basicProperties[ActorPropertyType.PhysAtk] = physAtk;
+            _properties[ActorPropertyType.PhysAtk] = physAtk;
 
-            float seven = Mathf.CeilToInt(dataActor.MagicAtk* (refStarLevel.PhaseToMaFix));
-            basicProperties[ActorPropertyType.MagicAtk] = seven;
-            _properties[ActorPropertyType.MagicAtk] = seven;
+            float magicAtk = Mathf.CeilToInt(dataActor.MagicAtk* (refStarLevel.PhaseToMaFix));
+            basicProperties[ActorPropertyType.MagicAtk] = magicAtk;
+            _properties[ActorPropertyType.MagicAtk] = magicAtk;
 
-            float eight = Mathf.CeilToInt(dataActor.PhysDef * (refStarLevel.PhaseToDfFix));
-            basicProperties[ActorPropertyType.PhysDef] = eight;
-            _properties[ActorPropertyType.PhysDef] = eight;
+            float physDef = Mathf.CeilToInt(dataActor.PhysDef * (refStarLevel.PhaseToDfFix));
+            basicProperties[ActorPropertyType.PhysDef] = physDef;
+            _properties[ActorPropertyType.PhysDef] = physDef;
 
-            float nine = Mathf.CeilToInt(dataActor.MagicDef*(refStarLevel.PhaseToMfFix));
-            basicProperties[ActorPropertyType.MagicDef] = nine;
-            _properties[ActorPropertyType.MagicDef] = nine;
+            float magicDef = Mathf.CeilToInt(dataActor.MagicDef*(refStarLevel.PhaseToMfFix));
+            basicProperties[ActorPropertyType.MagicDef] = magicDef;
+            _properties[ActorPropertyType.MagicDef] = magicDef;
 
             // RunSpeed_f is divided by 10000. For example, 35000 gives 3.5.
-            float mPG = dataActor.RunSpeed_f/10000;
-            basicProperties[ActorPropertyType.MovementSpeed] = mPG;
-            _properties[ActorPropertyType.MovementSpeed] = mPG;
+            float movementSpeed = dataActor.RunSpeed_f/10000;
+            basicProperties[ActorPropertyType.MovementSpeed] = movementSpeed;
+            _properties[ActorPropertyType.MovementSpeed] = movementSpeed;
 
             // MaxSuperArmor is seeded from the same SuperArmor field that is used for SuperArmor
             // below.
-            float ten = dataActor.SuperArmor;
-            basicProperties[ActorPropertyType.MaxSuperArmor] = ten;
-            _properties[ActorPropertyType.MaxSuperArmor] = ten;
+            float maxSuperArmor = dataActor.SuperArmor;
+            basicProperties[ActorPropertyType.MaxSuperArmor] = maxSuperArmor;
+            _properties[ActorPropertyType.MaxSuperArmor] = maxSuperArmor;
 
 
-            float f = dataActor.Crit;
-            basicProperties[ActorPropertyType.Crit] = f;
-            _properties[ActorPropertyType.Crit] = f;
+            float crit = dataActor.Crit;
+            basicProperties[ActorPropertyType.Crit] = crit;
+            _properties[ActorPropertyType.Crit] = crit;
 
 
-            float f2 = dataActor.CritDmg;
-            basicProperties[ActorPropertyType.CritDmg] = f2;
-            _properties[ActorPropertyType.CritDmg] = f2;
+            float critDmg = dataActor.CritDmg;
+            basicProperties[ActorPropertyType.CritDmg] = critDmg;
+            _properties[ActorPropertyType.CritDmg] = critDmg;
 
-            float f3 = dataActor.PhysDefIgnore;
-            basicProperties[ActorPropertyType.PhysDefIgnore] = f3;
-            _properties[ActorPropertyType.PhysDefIgnore] = f3;
+            float physDefIgnore = dataActor.PhysDefIgnore;
+            basicProperties[ActorPropertyType.PhysDefIgnore] = physDefIgnore;
+            _properties[ActorPropertyType.PhysDefIgnore] = physDefIgnore;
 
-            float f4 = dataActor.MagicDefIgnore;
-            basicProperties[ActorPropertyType.MagicDefIgnore] = f4;
-            _properties[ActorPropertyType.MagicDefIgnore] = f4;
+            float magicDefIgnore = dataActor.MagicDefIgnore;
+            basicProperties[ActorPropertyType.MagicDefIgnore] = magicDefIgnore;
+            _properties[ActorPropertyType.MagicDefIgnore] = magicDefIgnore;
 
-            float f5 = dataActor.AtkSpeedBounus;
-            basicProperties[ActorPropertyType.AtkSpeedBounus] = f5;
-            _properties[ActorPropertyType.AtkSpeedBounus] = f5;
+            float atkSpeedBounus = dataActor.AtkSpeedBounus;
+            basicProperties[ActorPropertyType.AtkSpeedBounus] = atkSpeedBounus;
+            _properties[ActorPropertyType.AtkSpeedBounus] = atkSpeedBounus;
 
-            float f6 = dataActor.MovementSpeedBounus;
-            basicProperties[ActorPropertyType.MovementSpeedBounus] = f6;
-            _properties[ActorPropertyType.MovementSpeedBounus] = f6;
+            float movementSpeedBounus = dataActor.MovementSpeedBounus;
+            basicProperties[ActorPropertyType.MovementSpeedBounus] = movementSpeedBounus;
+            _properties[ActorPropertyType.MovementSpeedBounus] = movementSpeedBounus;
 
-            float f7 = dataActor.CoolDown;
-            basicProperties[ActorPropertyType.CoolDown] = f7;
-            _properties[ActorPropertyType.CoolDown] = f7;
+            float coolDown = dataActor.CoolDown;
+            basicProperties[ActorPropertyType.CoolDown] = coolDown;
+            _properties[ActorPropertyType.CoolDown] = coolDown;
 
-            float f8 = dataActor.NormalAtkDmgBounus;
-            basicProperties[ActorPropertyType.NormalAtkDmgBounus] = f8;
-            _properties[ActorPropertyType.NormalAtkDmgBounus] = f8;
+            float normalAtkDmgBounus = dataActor.NormalAtkDmgBounus;
+            basicProperties[ActorPropertyType.NormalAtkDmgBounus] = normalAtkDmgBounus;
+            _properties[ActorPropertyType.NormalAtkDmgBounus] = normalAtkDmgBounus;
 
-            float f9 = dataActor.SkillDmgBounus;
-            basicProperties[ActorPropertyType.SkillDmgBounus] = f9;
-            _properties[ActorPropertyType.SkillDmgBounus] = f9;
+            float skillDmgBounus = dataActor.SkillDmgBounus;
+            basicProperties[ActorPropertyType.SkillDmgBounus] = skillDmgBounus;
+            _properties[ActorPropertyType.SkillDmgBounus] = skillDmgBounus;
 
-            float fa = dataActor.PhysDmgBounus;
-            basicProperties[ActorPropertyType.PhysDmgBounus] = fa;
-            _properties[ActorPropertyType.PhysDmgBounus] = fa;
+            float physDmgBounus = dataActor.PhysDmgBounus;
+            basicProperties[ActorPropertyType.PhysDmgBounus] = physDmgBounus;
+            _properties[ActorPropertyType.PhysDmgBounus] = physDmgBounus;
 
-            float fb = dataActor.MagicDmgBounus;
-            basicProperties[ActorPropertyType.MagicDmgBounus] = fb;
-            _properties[ActorPropertyType.MagicDmgBounus] = fb;
+            float magicDmgBounus = dataActor.MagicDmgBounus;
+            basicProperties[ActorPropertyType.MagicDmgBounus] = magicDmgBounus;
+            _properties[ActorPropertyType.MagicDmgBounus] = magicDmgBounus;
 
-            float fc = dataActor.SuperArmorDmgBounus;
-            basicProperties[ActorPropertyType.SuperArmorDmgBounus] = fc;
-            _properties[ActorPropertyType.SuperArmorDmgBounus] = fc;
+            float superArmorDmgBounus = dataActor.SuperArmorDmgBounus;
+            basicProperties[ActorPropertyType.SuperArmorDmgBounus] = superArmorDmgBounus;
+            _properties[ActorPropertyType.SuperArmorDmgBounus] = superArmorDmgBounus;
 
-            float fd = dataActor.TeamSkillEnergeBounus;
-            basicProperties[ActorPropertyType.TeamSkillEnergeBounus] = fd;
-            _properties[ActorPropertyType.TeamSkillEnergeBounus] = fd;
+            float teamSkillEnergeBounus = dataActor.TeamSkillEnergeBounus;
+            basicProperties[ActorPropertyType.TeamSkillEnergeBounus] = teamSkillEnergeBounus;
+            _properties[ActorPropertyType.TeamSkillEnergeBounus] = teamSkillEnergeBounus;
 
-            float fe = dataActor.NormalAtkLeech;
-            basicProperties[ActorPropertyType.NormalAtkLeech] = fe;
-            _properties[ActorPropertyType.NormalAtkLeech] = fe;
+            float normalAtkLeech = dataActor.NormalAtkLeech;
+            basicProperties[ActorPropertyType.NormalAtkLeech] = normalAtkLeech;
+            _properties[ActorPropertyType.NormalAtkLeech] = normalAtkLeech;
 
-            float ff = dataActor.SkillLeech;
-            basicProperties[ActorPropertyType.SkillLeech] = ff;
-            _properties[ActorPropertyType.SkillLeech] = ff;
-
-
-            float h = dataActor.CritResist;
-            basicProperties[ActorPropertyType.CritResist] = h;
-            _properties[ActorPropertyType.CritResist] = h;
-
-            float i = dataActor.CritDmgResist;
-            basicProperties[ActorPropertyType.CritDmgResist] = i;
-            _properties[ActorPropertyType.CritDmgResist] = i;
-
-            float k = dataActor.HPRegen;
-            basicProperties[ActorPropertyType.HPRegen] = k;
-            _properties[ActorPropertyType.HPRegen] = k;
-
-            float l = dataActor.CureBounus;
-            basicProperties[ActorPropertyType.CureBounus] = l;
-            _properties[ActorPropertyType.CureBounus] = l;
-            float l2 = dataActor.CureFix;
-            basicProperties[ActorPropertyType.CureFix] = l2;
-            _properties[ActorPropertyType.CureFix] = l2;
+            float skillLeech = dataActor.SkillLeech;
+            basicProperties[ActorPropertyType.SkillLeech] = skillLeech;
+            _properties[ActorPropertyType.SkillLeech] = skillLeech;
 
 
-            float m = dataActor.DmgRefelect;
-            basicProperties[ActorPropertyType.DmgRefelect] = m;
-            _properties[ActorPropertyType.DmgRefelect] = m;
+            float critResist = dataActor.CritResist;
+            basicProperties[ActorPropertyType.CritResist] = critResist;
+            _properties[ActorPropertyType.CritResist] = critResist;
 
-            float n = dataActor.NormalAtkDmgReduction;
-            basicProperties[ActorPropertyType.NormalAtkDmgReduction] = n;
-            _properties[ActorPropertyType.NormalAtkDmgReduction] = n;
+            float critDmgResist = dataActor.CritDmgResist;
+            basicProperties[ActorPropertyType.CritDmgResist] = critDmgResist;
+            _properties[ActorPropertyType.CritDmgResist] = critDmgResist;
 
-            float o = dataActor.SkillDmgReduction;
-            basicProperties[ActorPropertyType.SkillDmgReduction] = o;
-            _properties[ActorPropertyType.SkillDmgReduction] = o;
+            float hpRegen = dataActor.HPRegen;
+            basicProperties[ActorPropertyType.HPRegen] = hpRegen;
+            _properties[ActorPropertyType.HPRegen] = hpRegen;
 
-            float p = dataActor.PhysDmgReduction;
-            basicProperties[ActorPropertyType.PhysDmgReduction] = p;
-            _properties[ActorPropertyType.PhysDmgReduction] = p;
+            float cureBounus = dataActor.CureBounus;
+            basicProperties[ActorPropertyType.CureBounus] = cureBounus;
+            _properties[ActorPropertyType.CureBounus] = cureBounus;
+            float cureFix = dataActor.CureFix;
+            basicProperties[ActorPropertyType.CureFix] = cureFix;
+            _properties[ActorPropertyType.CureFix] = cureFix;
 
-            float q = dataActor.MagicDmgReduction;
-            basicProperties[ActorPropertyType.MagicDmgReduction] = q;
-            _properties[ActorPropertyType.MagicDmgReduction] = q;
 
-            float r = dataActor.SuperArmorDmgReduction;
-            basicProperties[ActorPropertyType.SuperArmorDmgReduction] = r;
-            _properties[ActorPropertyType.SuperArmorDmgReduction] = r;
+            float dmgRefelect = dataActor.DmgRefelect;
+            basicProperties[ActorPropertyType.DmgRefelect] = dmgRefelect;
+            _properties[ActorPropertyType.DmgRefelect] = dmgRefelect;
 
-            float s = dataActor.SuperArmor;
-            basicProperties[ActorPropertyType.SuperArmor] = s;
-            _properties[ActorPropertyType.SuperArmor] = s;
+            float normalAtkDmgReduction = dataActor.NormalAtkDmgReduction;
+            basicProperties[ActorPropertyType.NormalAtkDmgReduction] = normalAtkDmgReduction;
+            _properties[ActorPropertyType.NormalAtkDmgReduction] = normalAtkDmgReduction;
 
-            float f10 = dataActor.AngerBounus;
-            basicProperties[ActorPropertyType.AngerBounus] = f10;
-            _properties[ActorPropertyType.AngerBounus] = f10;
+            float skillDmgReduction = dataActor.SkillDmgReduction;
+            basicProperties[ActorPropertyType.SkillDmgReduction] = skillDmgReduction;
+            _properties[ActorPropertyType.SkillDmgReduction] = skillDmgReduction;
 
-            float f11 = dataActor.poisonReduce;
-            basicProperties[ActorPropertyType.PoisonReduce] = f11;
-            _properties[ActorPropertyType.PoisonReduce] = f11;
+            float physDmgReduction = dataActor.PhysDmgReduction;
+            basicProperties[ActorPropertyType.PhysDmgReduction] = physDmgReduction;
+            _properties[ActorPropertyType.PhysDmgReduction] = physDmgReduction;
 
-            float f12 = dataActor.burnReduce;
-            basicProperties[ActorPropertyType.BurnReduce] = f12;
-            _properties[ActorPropertyType.BurnReduce] = f12;
+            float magicDmgReduction = dataActor.MagicDmgReduction;
+            basicProperties[ActorPropertyType.MagicDmgReduction] = magicDmgReduction;
+            _properties[ActorPropertyType.MagicDmgReduction] = magicDmgReduction;
 
-            float f13 = dataActor.bleedReduce;
-            basicProperties[ActorPropertyType.BleedReduce] = f13;
-            _properties[ActorPropertyType.BleedReduce] = f13;
+            float superArmorDmgReduction = dataActor.SuperArmorDmgReduction;
+            basicProperties[ActorPropertyType.SuperArmorDmgReduction] = superArmorDmgReduction;
+            _properties[ActorPropertyType.SuperArmorDmgReduction] = superArmorDmgReduction;
 
-            float f14 = dataActor.plagueReduce;
-            basicProperties[ActorPropertyType.PlagueReduce] = f14;
-            _properties[ActorPropertyType.PlagueReduce] = f14;
+            float superArmor = dataActor.SuperArmor;
+            basicProperties[ActorPropertyType.SuperArmor] = superArmor;
+            _properties[ActorPropertyType.SuperArmor] = superArmor;
+
+            float angerBounus = dataActor.AngerBounus;
+            basicProperties[ActorPropertyType.AngerBounus] = angerBounus;
+            _properties[ActorPropertyType.AngerBounus] = angerBounus;
+
+            float poisonReduce = dataActor.poisonReduce;
+            basicProperties[ActorPropertyType.PoisonReduce] = poisonReduce;
+            _properties[ActorPropertyType.PoisonReduce] = poisonReduce;
+
+            float burnReduce = dataActor.burnReduce;
+            basicProperties[ActorPropertyType.BurnReduce] = burnReduce;
+            _properties[ActorPropertyType.BurnReduce] = burnReduce;
+
+            float bleedReduce = dataActor.bleedReduce;
+            basicProperties[ActorPropertyType.BleedReduce] = bleedReduce;
+            _properties[ActorPropertyType.BleedReduce] = bleedReduce;
+
+            float plagueReduce = dataActor.plagueReduce;
+            basicProperties[ActorPropertyType.PlagueReduce] = plagueReduce;
+            _properties[ActorPropertyType.PlagueReduce] = plagueReduce;
 
             // Current Hp starts full, equal to MaxHp. It must be set after MaxHp is written.
             _properties[ActorPropertyType.Hp] = _properties[ActorPropertyType.MaxHp];
