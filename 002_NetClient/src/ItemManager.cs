@@ -2221,45 +2221,45 @@ public class ItemManager : Singleton<ItemManager>
 		{
 		case NetClient.InCodes.OpOk:
 		{
-			HeroEquip value = null;
-			HeroEquip value2 = null;
+			HeroEquip wornEquip = null;
+			HeroEquip coveredEquip = null;
 			if (HeroEquipDict.ContainsKey(instanceId_beCoverEquip))
 			{
-				value2 = HeroEquipDict[instanceId_beCoverEquip];
+				coveredEquip = HeroEquipDict[instanceId_beCoverEquip];
 			}
 			if (EquipBackpackDict.ContainsKey(instanceId_WearEquip))
 			{
-				value = EquipBackpackDict[instanceId_WearEquip];
+				wornEquip = EquipBackpackDict[instanceId_WearEquip];
 			}
-			if (!value.IsEquiped)
+			if (!wornEquip.IsEquiped)
 			{
-				value.IsEquiped = true;
-				HeroEquipDict[value.InstanceId] = value;
-				EquipBackpackDict.Remove(value.InstanceId);
+				wornEquip.IsEquiped = true;
+				HeroEquipDict[wornEquip.InstanceId] = wornEquip;
+				EquipBackpackDict.Remove(wornEquip.InstanceId);
 			}
-			value.ActorID = HeroModule.BizHero.GetCurrentHero();
-			if (value2 != null)
+			wornEquip.ActorID = HeroModule.BizHero.GetCurrentHero();
+			if (coveredEquip != null)
 			{
-				value2.ActorID = 0;
-				value2.IsEquiped = false;
-				HeroEquipDict.Remove(value2.InstanceId);
-				EquipBackpackDict[value2.InstanceId] = value2;
-				value2 = null;
+				coveredEquip.ActorID = 0;
+				coveredEquip.IsEquiped = false;
+				HeroEquipDict.Remove(coveredEquip.InstanceId);
+				EquipBackpackDict[coveredEquip.InstanceId] = coveredEquip;
+				coveredEquip = null;
 			}
-			HeroEquipSlot equipSlotByType = Singleton<ItemManager>.Instance.GetEquipSlotByType((EquipmentType)value.refEquipData.Slot);
+			HeroEquipSlot equipSlotByType = Singleton<ItemManager>.Instance.GetEquipSlotByType((EquipmentType)wornEquip.refEquipData.Slot);
 			// The attribute change tip is started before the slot is overwritten, so it still
 			// receives the old item from the slot.
-			SingletonMonoBehaviour<CoDelegator>.Instance.StartCoroutine(EquipChangeTip(value, equipSlotByType.Equip.Value));
-			equipSlotByType.Equip.Value = value;
+			SingletonMonoBehaviour<CoDelegator>.Instance.StartCoroutine(EquipChangeTip(wornEquip, equipSlotByType.Equip.Value));
+			equipSlotByType.Equip.Value = wornEquip;
 			// The hero's slot is cleared before the new item is worn, so the hero-side data never
 			// holds two items for one slot.
-			HeroModule.BizHero.DataHeroUnfixEquip((EquipmentType)value.refEquipData.Slot, value.ActorID);
-			HeroModule.BizHero.DataHeroWearEquip(value, value.ActorID);
+			HeroModule.BizHero.DataHeroUnfixEquip((EquipmentType)wornEquip.refEquipData.Slot, wornEquip.ActorID);
+			HeroModule.BizHero.DataHeroWearEquip(wornEquip, wornEquip.ActorID);
 			if (this.AddHeroEquipEvent != null)
 			{
 				this.AddHeroEquipEvent();
 			}
-			HeroRedPointBiz.CheckRedPoint(value.ActorID, HeroRedPointType.HeroEquip);
+			HeroRedPointBiz.CheckRedPoint(wornEquip.ActorID, HeroRedPointType.HeroEquip);
 			SelectedCandidateEquip.Value = null;
 			Singleton<UIWindowController>.Instance.CloseWindow("CandidateEquipWin");
 			WinMsg.SendMsg(WinMsgType.PutOnEquip, equipSlotByType.Equip.Value.InstanceId);
