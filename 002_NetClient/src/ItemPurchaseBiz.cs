@@ -107,14 +107,14 @@ public class ItemPurchaseBiz : CatBizBase
     /// <summary>
     /// 购买数量增加
     /// </summary>
-    /// <param name="num">+1</param>
-    public void OnAdd(int num)
+    /// <param name="step">+1</param>
+    public void OnAdd(int step)
     {
         int maxBuyNum = mBindGood.GetMaxCanBuy();
         // The count is capped first by the good's own maximum, then by the times left today, and
-        // then held at no less than 1. With mBuyNum 3, num 4, max 5 and 2 times left, the result
+        // then held at no less than 1. With mBuyNum 3, step 4, max 5 and 2 times left, the result
         // is 2.
-        int buyB = Mathf.Min(num + mBuyNum.Value, maxBuyNum);
+        int buyB = Mathf.Min(step + mBuyNum.Value, maxBuyNum);
         buyB = Mathf.Min(buyB, mCanBuyNum.Value);
         // Applied last, so when no times are left the count stays at 1 and Buy then shows the VIP
         // message.
@@ -126,11 +126,11 @@ public class ItemPurchaseBiz : CatBizBase
     /// <summary>
     /// 购买数量减少
     /// </summary>
-    /// <param name="num">-1</param>
-    public void OnReduce(int num)
+    /// <param name="step">-1</param>
+    public void OnReduce(int step)
     {
-        int reduceC = mBuyNum.Value - num;
-        // The count never drops below 1, whatever num is.
+        int reduceC = mBuyNum.Value - step;
+        // The count never drops below 1, whatever step is.
         reduceC = Mathf.Max(1, reduceC);
         mBuyNum.Value = reduceC;
         CalcValue();
@@ -217,7 +217,7 @@ public class ItemPurchaseBiz : CatBizBase
     /// </summary>
     private void CalcValue()
     {
-        int num = mBuyNum.Value;
+        int buyCount = mBuyNum.Value;
         mCurOwnNum.Value = Singleton<ItemManager>.Instance.GetItemNum(mBindGood.itemId);
         int hasBuy = mBindGood.buyTimes;
         // The times left are total times minus times bought. They can be 0, and the code here does
@@ -225,13 +225,11 @@ public class ItemPurchaseBiz : CatBizBase
         mCanBuyNum.Value = mBindGood.totalTimes - hasBuy;
         mHasBuyNum.Value = hasBuy;
         mCostCurrency.Value = (int)mBindGood.currencyType;
-        int costCurrencyNum = mBindGood.GetCostCurrencyNum(num);
-        mCostCurrencyNum.Value = costCurrencyNum;
+        mCostCurrencyNum.Value = mBindGood.GetCostCurrencyNum(buyCount);
         mItemId.Value = mBindGood.itemId;
         // Amount received = quantity per purchase × count; for example, quantity 10 and count 3
         // give 30.
-        int getNum = mBindGood.quantity * num;
-        mPayNum.Value = getNum;
+        mPayNum.Value = mBindGood.quantity * buyCount;
     }
     /// <summary> 
     /// 数量不变化的时候的时候调用
