@@ -300,8 +300,8 @@ public class ItemPurchaseWin : UIBaseWindow
     /// <summary>
     /// Ons the can buy number change.
     /// </summary>
-    /// <param name="num">Number.</param>
-    private void OnCanBuyNumChange(int num)
+    /// <param name="changedCount">Number.</param>
+    private void OnCanBuyNumChange(int changedCount)
     {
         var hasbuyNum = mItemPurchaseBiz.mHasBuyNum.Value;
         var maxBuyNum = mItemPurchaseBiz.mCanBuyNum.Value + hasbuyNum;
