@@ -33,15 +33,15 @@ public class ItemRedeemBiz : CatBizBase
             {
                 // A bad entry is skipped in both lists together, so the two lists keep index
                 // alignment.
-                var tmp = 0;
-                var tmpNum = 0;
-                bool idOk = int.TryParse(costId[i], out tmp);
+                var itemId = 0;
+                var itemCount = 0;
+                bool idOk = int.TryParse(costId[i], out itemId);
                 if (!idOk)
                 {
                     CatDebugger.LogError($"_costItemId 第{i}个不能被 TryParse");
                 }
 
-                bool numOk = int.TryParse(costNum[i], out tmpNum);
+                bool numOk = int.TryParse(costNum[i], out itemCount);
                 if (!numOk)
                 {
                     CatDebugger.LogError($"_costItemNum 第{i}个不能被 TryParse");
@@ -49,8 +49,8 @@ public class ItemRedeemBiz : CatBizBase
 
                 if (idOk && numOk)
                 {
-                    costItemId.Add(tmp);
-                    costItemNum.Add(tmpNum);
+                    costItemId.Add(itemId);
+                    costItemNum.Add(itemCount);
                 }
             }
 
