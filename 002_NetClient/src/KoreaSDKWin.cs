@@ -21,9 +21,9 @@ public class KoreaSDKWin : UIBaseWindow
         btnControl = gameObject.GetChildControl<Button>("Go_ControlBtn/Btn_Control");
         btnGamecenter = gameObject.GetChildControl<Button>("Btn_Gamecenter");
         // The gray effect is optional; the toggle checks imgControl before using it.
-        Transform tmp = transform.Find("Go_ControlBtn/Btn_Control/Img_Btn");
-        if (tmp)
-            imgControl = tmp.AddMissingComponent<ImageEffect>();
+        Transform imgBtn = transform.Find("Go_ControlBtn/Btn_Control/Img_Btn");
+        if (imgBtn)
+            imgControl = imgBtn.AddMissingComponent<ImageEffect>();
         btnAnim = transform.Find("Go_ControlBtn").GetComponent<Animator>();
     }
 
