@@ -28,10 +28,10 @@ public class KnockBackStateProcessor : AttackedDealProcessorBase
             this.StaggerAnimtorSpeed = 1f;
             // Example: 0.4 - 0.1 back gives 0.3, and a stagger of 0.3 gives speed 0.3/0.6 = 0.5.
             // If the knockback takes 0.4 s or more, the speed stays 1.
-            float num = 0.4f - this.knockBackDuration;
-            if (num > 0f)
+            float timeLeft = 0.4f - this.knockBackDuration;
+            if (timeLeft > 0f)
             {
-                this.StaggerAnimtorSpeed = num / (num + this.StaggerDuration);
+                this.StaggerAnimtorSpeed = timeLeft / (timeLeft + this.StaggerDuration);
             }
         }
         if (this.ActorCache.ActorData.IsDead())
