@@ -28,27 +28,27 @@ public class Launch : SingletonMonoBehaviour<Launch> {
 
 		Singleton<ThirdPlatformManager>.Instance.processSDKVersionUpdate();
 
-		Object obj;
+		Object instance;
 		string resourcesName;
 
 		resourcesName = "GameDebug";
-		obj = GameObject.Instantiate(Resources.Load("Game/" + resourcesName));
-		obj.name = resourcesName;
+		instance = GameObject.Instantiate(Resources.Load("Game/" + resourcesName));
+		instance.name = resourcesName;
 		// Each prefab is loaded from Resources/Game and renamed to drop Unity's "(Clone)" suffix;
 		// the debug object is also kept in MJDebug.
-		MJDebug.mjDebugGO = (obj as GameObject);
+		MJDebug.mjDebugGO = (instance as GameObject);
 
 		resourcesName = "GameSound";
-		obj = GameObject.Instantiate(Resources.Load("Game/" + resourcesName));
-		obj.name = resourcesName;
+		instance = GameObject.Instantiate(Resources.Load("Game/" + resourcesName));
+		instance.name = resourcesName;
 
 		resourcesName = "GameBase";
-		obj = GameObject.Instantiate(Resources.Load ("Game/" + resourcesName));
-		obj.name = resourcesName;
+		instance = GameObject.Instantiate(Resources.Load ("Game/" + resourcesName));
+		instance.name = resourcesName;
 
 		resourcesName = "CatGame";
-		obj = GameObject.Instantiate(Resources.Load ("Game/" + resourcesName));
-		obj.name = resourcesName;
+		instance = GameObject.Instantiate(Resources.Load ("Game/" + resourcesName));
+		instance.name = resourcesName;
         
         // Keeps the screen from dimming or sleeping during play.
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
