@@ -38,11 +38,11 @@ public class LieStateProcessor : AttackedDealProcessorBase {
 		}
 		else if(ActorCache.AnimatorStateInfo_BaseLayer.IsName( "Lie_30" ))
 		{
-			var flag = true;
+			var lieTimeUp = true;
 			// Stand-up only once the accumulated lie time reaches the lie duration; dead actors
 			// stay down and keep counting.
-			flag = totalLieDuration>=this.ActorAttackedDeal.LieDuration;
-			if(flag)
+			lieTimeUp = totalLieDuration>=this.ActorAttackedDeal.LieDuration;
+			if(lieTimeUp)
 			{
 				//tell processor need stand,notify ActorCache...
 				if(ActorCache.ActorData == null || !ActorCache.ActorData.IsDead())
