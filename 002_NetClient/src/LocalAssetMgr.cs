@@ -1177,22 +1177,22 @@ public class LocalAssetMgr : Singleton<LocalAssetMgr>
     #region 加载 DungeonStatic
     public GameObject Load_DungeonStatic(string name)
     {
-        GameObject obj = null;
+        GameObject prefab = null;
 
         if (DebugAsset.Use_localDungeonStaticAssets)
         {
             string path = local_dungeon_static + name + ".prefab";
-            obj = Resources.LoadAssetAtPath<GameObject>(path);
-            if (obj == null) { CatDebugger.LogError("Load_DungeonStatic null, name:" + name); return null; }
+            prefab = Resources.LoadAssetAtPath<GameObject>(path);
+            if (prefab == null) { CatDebugger.LogError("Load_DungeonStatic null, name:" + name); return null; }
         }
 
-        if (null == obj)
+        if (null == prefab)
         {
-            obj = Singleton<AssetBundleMgr>.Instance.LoadAsset<GameObject>(ab_dungeonStatic, name, true);
-            if (null == obj) { CatDebugger.LogError("dungeon static pos not find name : " + name); return null; }
+            prefab = Singleton<AssetBundleMgr>.Instance.LoadAsset<GameObject>(ab_dungeonStatic, name, true);
+            if (null == prefab) { CatDebugger.LogError("dungeon static pos not find name : " + name); return null; }
         }
 
-        return obj;
+        return prefab;
     }
 
     #endregion
