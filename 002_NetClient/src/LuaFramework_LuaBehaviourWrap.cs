@@ -415,12 +415,11 @@ public class LuaFramework_LuaBehaviourWrap
 			LuaInterface.ToLua.CheckArgsCount(L, 2);
 			// Each cast throws if its operand is not a UnityEngine.Object, and the catch below
 			// turns that into a Lua error.
-			UnityEngine.Object obj = (UnityEngine.Object)LuaInterface.ToLua.ToObject(L, 1);
-			UnityEngine.Object obj2 = (UnityEngine.Object)LuaInterface.ToLua.ToObject(L, 2);
+			UnityEngine.Object lhs = (UnityEngine.Object)LuaInterface.ToLua.ToObject(L, 1);
+			UnityEngine.Object rhs = (UnityEngine.Object)LuaInterface.ToLua.ToObject(L, 2);
 			// UnityEngine.Object's == operator applies here, so a destroyed object compares equal
 			// to null, and two nils compare equal.
-			bool value = obj == obj2;
-			LuaInterface.LuaDLL.lua_pushboolean(L, value);
+			LuaInterface.LuaDLL.lua_pushboolean(L, lhs == rhs);
 			result = 1;
 		}
 		catch (System.Exception e)

@@ -24,18 +24,18 @@ public class LuaFramework_NetManagerWrap
 		int result;
 		try
 		{
-			int num = LuaInterface.LuaDLL.lua_gettop(L);
+			int argCount = LuaInterface.LuaDLL.lua_gettop(L);
 			// Two arguments (self, string) choose the text overload, and three (self, opcode,
 			// ProtoBodyStream) choose the opcode overload. Types are checked starting from self at
 			// index 1.
-			if (num == 2 && LuaInterface.TypeChecker.CheckTypes(L, 1, typeof(LuaFramework.NetManager), typeof(string)))
+			if (argCount == 2 && LuaInterface.TypeChecker.CheckTypes(L, 1, typeof(LuaFramework.NetManager), typeof(string)))
 			{
 				LuaFramework.NetManager netManager = (LuaFramework.NetManager)LuaInterface.ToLua.ToObject(L, 1);
 				string content = LuaInterface.ToLua.ToString(L, 2);
 				netManager.SendPotocolToServer(content);
 				result = 0;
 			}
-			else if (num == 3 && LuaInterface.TypeChecker.CheckTypes(L, 1, typeof(LuaFramework.NetManager), typeof(int), typeof(NetClient.ProtoBodyStream)))
+			else if (argCount == 3 && LuaInterface.TypeChecker.CheckTypes(L, 1, typeof(LuaFramework.NetManager), typeof(int), typeof(NetClient.ProtoBodyStream)))
 			{
 				LuaFramework.NetManager netManager = (LuaFramework.NetManager)LuaInterface.ToLua.ToObject(L, 1);
 				// lua_tonumber returns a double, and the cast truncates, so 101.7 is sent as
@@ -65,10 +65,9 @@ public class LuaFramework_NetManagerWrap
 		try
 		{
 			LuaInterface.ToLua.CheckArgsCount(L, 2);
-			UnityEngine.Object obj = (UnityEngine.Object)LuaInterface.ToLua.ToObject(L, 1);
-			UnityEngine.Object obj2 = (UnityEngine.Object)LuaInterface.ToLua.ToObject(L, 2);
-			bool value = obj == obj2;
-			LuaInterface.LuaDLL.lua_pushboolean(L, value);
+			UnityEngine.Object lhs = (UnityEngine.Object)LuaInterface.ToLua.ToObject(L, 1);
+			UnityEngine.Object rhs = (UnityEngine.Object)LuaInterface.ToLua.ToObject(L, 2);
+			LuaInterface.LuaDLL.lua_pushboolean(L, lhs == rhs);
 			result = 1;
 		}
 		catch (System.Exception e)
