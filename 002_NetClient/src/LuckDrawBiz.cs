@@ -122,11 +122,11 @@ public class LuckDrawBiz : CatBizBase
     {
         RefVip vip = RefVip.GetRefData(Singleton<CharacterMgr>.Instance.VipLevel.Value);
         var discountArray = vip.diamondDrawTimes;
-        var num = luckDrawModel.dailyDiamondDiscountTimes;
+        var discountedDraws = luckDrawModel.dailyDiamondDiscountTimes;
         // The index is how many discounted draws were made today, and entries are percentages.
         // With [50, 80], the first draw is 0.5, the second 0.8, and from the third on the price is
         // full (1).
-        return (num < discountArray.Count) ? discountArray[num] / 100f : 1f;
+        return (discountedDraws < discountArray.Count) ? discountArray[discountedDraws] / 100f : 1f;
     }
 
     public bool TestLuckDraw(int _times, LuckDrawType _type, out int _error)
