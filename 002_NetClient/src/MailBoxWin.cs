@@ -222,8 +222,8 @@ public class MailBoxWin : UIBaseWindow, IEscapeClickHandler
         // rows, and leftover rows are hidden rather than destroyed.
         if (_maillist.Count > mailAbstractList.Count)
         {
-            int num = _maillist.Count - mailAbstractList.Count;
-            for (int j = 0; j < num; j++)
+            int missingRows = _maillist.Count - mailAbstractList.Count;
+            for (int j = 0; j < missingRows; j++)
             {
                 GameObject objMail = Instantiate(mailRowPrefab) as GameObject;
                 Transform transMail = objMail.transform;
@@ -385,8 +385,8 @@ public class MailBoxWin : UIBaseWindow, IEscapeClickHandler
         // Reward slots are pooled the same way as mail rows.
         if (_data.MainItem.Count > mailItemList.Count)
         {
-            int num = _data.MainItem.Count - mailItemList.Count;
-            for (int j = 0; j < num; j++)
+            int missingSlots = _data.MainItem.Count - mailItemList.Count;
+            for (int j = 0; j < missingSlots; j++)
             {
                 GameObject objMailItem = Instantiate(mailItemPrefab) as GameObject;
                 Transform transMailItem = objMailItem.transform;
