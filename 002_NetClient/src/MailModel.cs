@@ -54,7 +54,7 @@ public class MailModel : IMailBoxData, IMailBoxEditor, IMailBoxGet, IPersistent
                 // Batch-claim ids are rebuilt on every load, so GetAllAward sends only mail that
                 // came in the latest list.
                 allGetAward.Clear();
-                int num = 0;
+                int unreadCount = 0;
                 for (int i = 0; i < _MyDatasOk._mails.Count; i++)
                 {
                     MailData mailData = new MailData();
@@ -74,7 +74,7 @@ public class MailModel : IMailBoxData, IMailBoxEditor, IMailBoxGet, IPersistent
                     mailData.SendTime = TimeChange((int)_MyDatasOk._mails[i]._stime);
                     mailData.IsRead.Value = _MyDatasOk._mails[i]._read;
                     if (!mailData.IsRead.Value)
-                        num++;
+                        unreadCount++;
                     for (int j = 0; j < _MyDatasOk._mails[i]._items.Count; j++)
                     {
                         MailDataItem m = new MailDataItem();
@@ -100,8 +100,8 @@ public class MailModel : IMailBoxData, IMailBoxEditor, IMailBoxGet, IPersistent
                 }
                 // The unread count is set from the server list; when it is zero the mailbox
                 // building is told to clear its new-mail state.
-                Singleton<CharacterMgr>.Instance.newMail = num;
-                if (num == 0)
+                Singleton<CharacterMgr>.Instance.newMail = unreadCount;
+                if (unreadCount == 0)
                     MsgSender.SendMsg(SendType.BuildingMailColsed);
 			
                 // The window only opens when the reply succeeds; on OpNg the player sees a tip and
@@ -239,14 +239,14 @@ public class MailModel : IMailBoxData, IMailBoxEditor, IMailBoxGet, IPersistent
                     }
                 }
 
-                int num = 0;
+                int unreadCount = 0;
                 for (int k = 0; k < this.mailDataList.Count; k++)
                 {
                     if (!this.mailDataList[k].IsRead.Value)
-                        num++;
+                        unreadCount++;
                 }
-                Singleton<CharacterMgr>.Instance.newMail = num;
-                if (num == 0)
+                Singleton<CharacterMgr>.Instance.newMail = unreadCount;
+                if (unreadCount == 0)
                     MsgSender.SendMsg(SendType.BuildingMailColsed);
 
                 // The claim list is cleared only on success, so after OpNg a retry sends the same
@@ -295,14 +295,14 @@ public class MailModel : IMailBoxData, IMailBoxEditor, IMailBoxGet, IPersistent
                 if (mailbiz != null)
                     mailbiz.GetReware();
 
-                int num = 0;
+                int unreadCount = 0;
                 for (int k = 0; k < this.mailDataList.Count; k++)
                 {
                     if (!this.mailDataList[k].IsRead.Value)
-                        num++;
+                        unreadCount++;
                 }
-                Singleton<CharacterMgr>.Instance.newMail = num;
-                if (num == 0)
+                Singleton<CharacterMgr>.Instance.newMail = unreadCount;
+                if (unreadCount == 0)
                     MsgSender.SendMsg(SendType.BuildingMailColsed);
 
                 AwardReceiveBiz award = new AwardReceiveBiz(_MyDatasOk._hero_set, _MyDatasOk._equip_set, _MyDatasOk._item_set);
@@ -345,14 +345,14 @@ public class MailModel : IMailBoxData, IMailBoxEditor, IMailBoxGet, IPersistent
                 if (mailbiz != null)
                     mailbiz.OpenMail();
 
-                int num = 0;
+                int unreadCount = 0;
                 for (int j = 0; j < this.mailDataList.Count; j++)
                 {
                     if (!this.mailDataList[j].IsRead.Value)
-                        num++;
+                        unreadCount++;
                 }
-                Singleton<CharacterMgr>.Instance.newMail = num;
-                if (num == 0)
+                Singleton<CharacterMgr>.Instance.newMail = unreadCount;
+                if (unreadCount == 0)
                     MsgSender.SendMsg(SendType.BuildingMailColsed);
                 break;
 
