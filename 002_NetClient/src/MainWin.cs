@@ -1437,9 +1437,9 @@ public class MainWin : UIBaseWindow
                                     string[] time = timeRangeArray[j].Split(',');
                                     for (int k = 0; k < time.Length; k++)
                                     {
-                                        int temp = 0;
-                                        int.TryParse(time[k], out temp);
-                                        duelistTimeArrayByRedPopint[j * 2 + k] = temp * 60;
+                                        int minutes = 0;
+                                        int.TryParse(time[k], out minutes);
+                                        duelistTimeArrayByRedPopint[j * 2 + k] = minutes * 60;
                                     }
                                 }
                                 GameTimer.Instance.UpdateCallBack.Add(duelistRedPointUpdate);
@@ -1458,9 +1458,9 @@ public class MainWin : UIBaseWindow
                                     string[] time = timeRangeArray[j].Split(',');
                                     for (int k = 0; k < time.Length; k++)
                                     {
-                                        int temp = 0;
-                                        int.TryParse(time[k], out temp);
-                                        worldBossTimeArrayByRedPopint[j * 2 + k] = temp * 60;
+                                        int minutes = 0;
+                                        int.TryParse(time[k], out minutes);
+                                        worldBossTimeArrayByRedPopint[j * 2 + k] = minutes * 60;
                                     }
                                 }
                                 GameTimer.Instance.UpdateCallBack.Add(worldBossRedPointUpdate);
@@ -1475,9 +1475,9 @@ public class MainWin : UIBaseWindow
                                     string[] time = timeRangeArray[j].Split(',');
                                     for (int k = 0; k < time.Length; k++)
                                     {
-                                        int temp = 0;
-                                        int.TryParse(time[k], out temp);
-                                        tangledWarfareTimeArrayByRedPopint[j * 2 + k] = temp * 60;
+                                        int minutes = 0;
+                                        int.TryParse(time[k], out minutes);
+                                        tangledWarfareTimeArrayByRedPopint[j * 2 + k] = minutes * 60;
                                     }
                                 }
                                 GameTimer.Instance.UpdateCallBack.Add(tangledWarfareRedPointUpdate);
@@ -1625,7 +1625,7 @@ public class MainWin : UIBaseWindow
         {
             try
             {
-                bool flag = mainStage.StageStarRewardBiz.HaveRedPointInWorldMap();
+                bool hasRedPoint = mainStage.StageStarRewardBiz.HaveRedPointInWorldMap();
                 int stageStarRewardFlag = mainStage.StageStarRewardBiz.stageStarRewardFlag;
                 int totalStar = mainStage.StageStarRewardBiz.totalStar;
                 txtStageReward.gameObject.SetActive(true);
@@ -1639,7 +1639,7 @@ public class MainWin : UIBaseWindow
                     RefchallengeStarReward nextStageData = RefchallengeStarReward.GetRefData(nextStage);
                     txtStageReward.text = string.Format("{0}/{1}", totalStar, nextStageData.stars);
                 }
-                if (flag)
+                if (hasRedPoint)
                 {
                     if (!stageRewardRedPoint.activeSelf)
                     {
@@ -2144,8 +2144,8 @@ public class MainWin : UIBaseWindow
         // while the menu is folded.
         var redpointSum = isPlayerOutDecider ? true : isHaveCanPassivesSkillHerolList;
         imgRedPointHero.gameObject.SetActive(redpointSum);
-        var flag = redpointSum && !ppMenu.isUnfold.Value;
-        imgRedPointMenu.gameObject.SetActive(flag);
+        var showMenuRedPoint = redpointSum && !ppMenu.isUnfold.Value;
+        imgRedPointMenu.gameObject.SetActive(showMenuRedPoint);
     }
 
     /// <summary>
