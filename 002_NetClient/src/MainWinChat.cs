@@ -95,7 +95,7 @@ using System.Collections.Generic;
 
             LineIndex = 0;
             float length = 0;
-            float temp = 0;
+            float prevLength = 0;
             // Glyphs must be in the font texture at this size before GetCharacterInfo can report
             // their widths.
             Normaltxt.font.RequestCharactersInTexture(_content, Normaltxt.fontSize, FontStyle.Normal);
@@ -114,22 +114,22 @@ using System.Collections.Generic;
                 anotherLineindex = 0;
                 CharacterInfo characterInfo;
                 Normaltxt.font.GetCharacterInfo(_content[i], out characterInfo, Normaltxt.fontSize);
-                temp = length;
+                prevLength = length;
                 length += characterInfo.width;
                 bool haveFace = false;
-                if (temp < 640 && length >= 640)
+                if (prevLength < 640 && length >= 640)
                 {
-                    string temp2;
+                    string lineText;
 
-                    temp2 = _content.Substring(LineIndex, i - LineIndex);
+                    lineText = _content.Substring(LineIndex, i - LineIndex);
                     //检查下一行开始是不是一个字符串
-                    int startIndex = temp2.LastIndexOf("<");
+                    int startIndex = lineText.LastIndexOf("<");
                     int nextIndex = 0;
                     if (startIndex != -1)
                     {
                         startIndex = startIndex + LineIndex;
-                        string subTemp2 = _content.Substring(i);
-                        nextIndex = subTemp2.IndexOf(">");
+                        string restText = _content.Substring(i);
+                        nextIndex = restText.IndexOf(">");
                         if (nextIndex != -1)
                         {
                             // Turns the offset of ">" in the rest of the text into an end index
@@ -138,15 +138,15 @@ using System.Collections.Generic;
                             haveFace = IsFaceStr(_content.Substring(startIndex, nextIndex - startIndex));
                             if (haveFace)
                             {
-                                temp2 = _content.Substring(LineIndex, nextIndex - LineIndex);
+                                lineText = _content.Substring(LineIndex, nextIndex - LineIndex);
                                 anotherLineindex = nextIndex;
                             }
                         }
                     }
 
                     LineIndex = haveFace ? nextIndex : i;
-                    temp = length = 0;
-                    contentList.Add(temp2);
+                    prevLength = length = 0;
+                    contentList.Add(lineText);
                 }
             }
 
