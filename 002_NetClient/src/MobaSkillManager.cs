@@ -266,10 +266,8 @@ public class MobaSkillManager : Singleton<MobaSkillManager>
     /// </summary>
     public float GetCaptainerMobaSkillResdueCD(int _mobaSkillId)
     {
-        float num = 0f;
         ActorMobaSkillInfo mobaSkillInfo = this.CaptainActor.ActorData.SkillMgr.GetMobaSkillInfo(_mobaSkillId);
-        num = mobaSkillInfo.GetResidueCD(Time.time);
-        return num;
+        return mobaSkillInfo.GetResidueCD(Time.time);
     }
 
     public float GetCaptainerMobaSkillCD(int _mobaSkillId)
@@ -333,21 +331,21 @@ public class MobaSkillManager : Singleton<MobaSkillManager>
     /// </summary>
     private void OnActorCastSkill(params object[] _objs)
     {
-        int num = (int)_objs[0];
+        int skillId = (int)_objs[0];
         Actor actor = (Actor)_objs[1];
-        if (!actor.ActorData.Refdata.mobaSkillIds.Contains(num))
+        if (!actor.ActorData.Refdata.mobaSkillIds.Contains(skillId))
         {
             return;
         }
         if (this.bufMobaSkillInfo == null || actor != this.CaptainActor)
         {
-            ActorMobaSkillInfo mobaSkillInfo = actor.ActorData.SkillMgr.GetMobaSkillInfo(num);
+            ActorMobaSkillInfo mobaSkillInfo = actor.ActorData.SkillMgr.GetMobaSkillInfo(skillId);
             if (mobaSkillInfo != null)
             {
                 mobaSkillInfo.SetMobaSkillCD(Time.time);
                 return;
             }
-            CatDebugger.Log(string.Format("can not found ActorMobaSkillInfo skillId {0}", num));
+            CatDebugger.Log(string.Format("can not found ActorMobaSkillInfo skillId {0}", skillId));
             return;
         }
         else
@@ -388,7 +386,7 @@ public class MobaSkillManager : Singleton<MobaSkillManager>
             }
             if (this.startCastMobaSkillHandler != null)
             {
-                this.startCastMobaSkillHandler(this.curMobaSkillInfo, this.curMobaSkillInfo.GetSkillIndex(num));
+                this.startCastMobaSkillHandler(this.curMobaSkillInfo, this.curMobaSkillInfo.GetSkillIndex(skillId));
             }
             return;
         }
@@ -400,12 +398,12 @@ public class MobaSkillManager : Singleton<MobaSkillManager>
     /// </summary>
     private void OnActorCastSkillComplete(params object[] _objs)
     {
-        int num = (int)_objs[0];
-        if (this.curMobaSkillInfo == null || !this.curMobaSkillInfo.CheckContainSkill(num))
+        int skillId = (int)_objs[0];
+        if (this.curMobaSkillInfo == null || !this.curMobaSkillInfo.CheckContainSkill(skillId))
         {
             return;
         }
-        if (this.curMobaSkillInfo.IsLastSkill(num))
+        if (this.curMobaSkillInfo.IsLastSkill(skillId))
         {
             if (this.exitMobaSkillHandler != null)
             {
@@ -415,7 +413,7 @@ public class MobaSkillManager : Singleton<MobaSkillManager>
         }
         else if (this.castMobaSkillCompleteHandler != null)
         {
-            this.castMobaSkillCompleteHandler(this.curMobaSkillInfo, this.curMobaSkillInfo.GetSkillIndex(num));
+            this.castMobaSkillCompleteHandler(this.curMobaSkillInfo, this.curMobaSkillInfo.GetSkillIndex(skillId));
         }
     }
 
