@@ -94,13 +94,13 @@ public class MultiDungeonStage : DungeonStage
 		
         if (!string.IsNullOrEmpty(stageData.EnvironmentAreaName))
         {
-            GameObject obj = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_EnvironmentArea(stageData.EnvironmentAreaName)) as GameObject;
-            if (obj != null)
+            GameObject environmentArea = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_EnvironmentArea(stageData.EnvironmentAreaName)) as GameObject;
+            if (environmentArea != null)
             {
-                obj.name = stageData.EnvironmentAreaName;
-                obj.transform.localPosition = Vector3.zero;
-                obj.transform.localScale = Vector3.one;
-                obj.transform.localEulerAngles = Vector3.zero;
+                environmentArea.name = stageData.EnvironmentAreaName;
+                environmentArea.transform.localPosition = Vector3.zero;
+                environmentArea.transform.localScale = Vector3.one;
+                environmentArea.transform.localEulerAngles = Vector3.zero;
             }
             else
             {
