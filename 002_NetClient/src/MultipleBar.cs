@@ -175,8 +175,8 @@ public class MultipleBar : MonoBehaviour
         // The integer part counts full bars below and the fraction is the fill of the top bar.
         // E.g. 730 of 1000 over 5 bars gives 3.64999, a fill of 0.65. The 1E-05 makes an exact
         // boundary such as 600 (3.0) show a full bar instead of an empty one.
-        float num = this.curValue / this.maxValue * (float)_count - 1E-05f;
-        this.imageFore.fillAmount = num - (float)((long)num);
+        float barLevel = this.curValue / this.maxValue * (float)_count - 1E-05f;
+        this.imageFore.fillAmount = barLevel - (float)((long)barLevel);
         this.imageTransition.fillAmount = this.imageFore.fillAmount;
         if (this.isShowBarSurplus)
         {
@@ -377,25 +377,23 @@ public class MultipleBar : MonoBehaviour
 
     private string CalculateSpriteID(int _count)
     {
-        string result = null;
         // An empty array throws here. With 4 IDs, bar counts 1 to 6 pick indices 0, 2, 3, 1, 2, 3,
         // so neighbouring bars differ.
         if (_count == 1 || this.spriteIDs.Length == 1)
         {
             return this.spriteIDs[0];
         }
-        int num = _count % (this.spriteIDs.Length - 1);
-        num = ((num != 0) ? num : (this.spriteIDs.Length - 1));
-        result = this.spriteIDs[num];
-        return result;
+        int spriteIndex = _count % (this.spriteIDs.Length - 1);
+        spriteIndex = ((spriteIndex != 0) ? spriteIndex : (this.spriteIDs.Length - 1));
+        return this.spriteIDs[spriteIndex];
     }
 
     private void ChangeImage(MultipleBar.TransformationType _type)
     {
-        int num = this.CalculateSurplusBar();
-        this.ShowSurplusBar(num);
-        // num is the bar count after the crossing; at zero only the trail is hidden.
-        if (num == 0)
+        int surplusBars = this.CalculateSurplusBar();
+        this.ShowSurplusBar(surplusBars);
+        // surplusBars is the bar count after the crossing; at zero only the trail is hidden.
+        if (surplusBars == 0)
         {
             this.imageTransition.gameObject.SetActive(false);
         }
@@ -412,13 +410,13 @@ public class MultipleBar : MonoBehaviour
                 // The trail is reset to full so SlowMotionAnimation later shrinks it from the top
                 // of the new bar.
                 this.imageTransition.fillAmount = 1f;
-                if (num - 1 <= 0)
+                if (surplusBars - 1 <= 0)
                 {
                     this.imageFore.fillAmount = 0f;
                 }
                 else
                 {
-                    RefIcon.SetSprite(this.imageFore, this.CalculateSpriteID(num - 1));
+                    RefIcon.SetSprite(this.imageFore, this.CalculateSpriteID(surplusBars - 1));
                 }
             }
             else if (_type == MultipleBar.TransformationType.INCREASE)
@@ -430,11 +428,11 @@ public class MultipleBar : MonoBehaviour
                 this.imageTransition.fillAmount = 0f;
                 this.imageTransition.transform.SetAsLastSibling();
                 this.imageBack.transform.SetAsLastSibling();
-                if (num == 2)
+                if (surplusBars == 2)
                 {
                     this.imageBack.gameObject.SetActive(true);
                 }
-                RefIcon.SetSprite(this.imageBack, this.CalculateSpriteID(num));
+                RefIcon.SetSprite(this.imageBack, this.CalculateSpriteID(surplusBars));
             }
             // Swap so imageFore always names the top bar; the trail takes its sprite.
             UnityEngine.UI.Image image = this.imageBack;
