@@ -669,22 +669,22 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
 
         for (int i = 0; i < l_netMines.Count; i++)
         {
-            NetMines tmp = l_netMines[i];
-            if (tmp.SkillInstId == protoBody._skill_inst_id && tmp.Idx == protoBody._idx)
+            NetMines netMine = l_netMines[i];
+            if (netMine.SkillInstId == protoBody._skill_inst_id && netMine.Idx == protoBody._idx)
             {
                 DealHitRess(
-                    (uint)tmp.SkillId,
+                    (uint)netMine.SkillId,
                     protoBody._caster_hero_inst_id,
-                    (byte)tmp.HitIdx,
+                    (byte)netMine.HitIdx,
                     protoBody._hit_results
                     );
 
-                tmp.Blast();
-                tmp.Destroy();
+                netMine.Blast();
+                netMine.Destroy();
                 // Blown mines are gathered first and removed afterwards, because removing from
                 // l_netMines inside the index loop above would shift the list and skip the next
                 // mine. The shared buffer is cleared at the end so the next notice starts empty.
-                tmpNetMines.Add(tmp);
+                tmpNetMines.Add(netMine);
             }
         }
 
@@ -705,12 +705,12 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
             FSMine mine = protoBody._mines[i];
             for (int j = 0; j < l_netMines.Count; j++)
             {
-                NetMines tmp = l_netMines[j];
-                if (tmp.SkillInstId == mine._skill_inst_id && tmp.Idx == mine._idx)
+                NetMines netMine = l_netMines[j];
+                if (netMine.SkillInstId == mine._skill_inst_id && netMine.Idx == mine._idx)
                 {
                     // Mines removed this way are destroyed but stay in l_netMines. A later blast
                     // notice with the same skill instance and index can still match them.
-                    tmp.Destroy();
+                    netMine.Destroy();
                 }
             }
         }
