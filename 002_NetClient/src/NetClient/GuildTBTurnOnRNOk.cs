@@ -60,13 +60,13 @@ namespace NetClient
 				ushort count0 = ps.ReadUInt16();
 				for (int i0 = 0; i0 < count0; ++i0)
 				{
-					UGCCard tmp = new UGCCard();
+					UGCCard card = new UGCCard();
 					// A nested failure stops the read, and cards read before it stay in the list.
-					if (!tmp.Unpack(ps))
+					if (!card.Unpack(ps))
 					{
 						return false;
 					}
-					_ugc_card.Add(tmp);
+					_ugc_card.Add(card);
 				}
 			}
 			catch (ProtoBodyStream.EosException)

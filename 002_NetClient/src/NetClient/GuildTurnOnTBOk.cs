@@ -54,12 +54,12 @@ namespace NetClient
 				ushort count0 = ps.ReadUInt16();
 				for (int i0 = 0; i0 < count0; ++i0)
 				{
-					UGCCard tmp = new UGCCard();
-					if (!tmp.Unpack(ps))
+					UGCCard card = new UGCCard();
+					if (!card.Unpack(ps))
 					{
 						return false;
 					}
-					_ugc_card.Add(tmp);
+					_ugc_card.Add(card);
 				}
 			}
 			catch (ProtoBodyStream.EosException)

@@ -46,12 +46,12 @@ namespace NetClient
 				ushort count0 = ps.ReadUInt16();
 				for (int i0 = 0; i0 < count0; ++i0)
 				{
-					OtherItem2 tmp = new OtherItem2();
-					if (!tmp.Unpack(ps))
+					OtherItem2 reward = new OtherItem2();
+					if (!reward.Unpack(ps))
 					{
 						return false;
 					}
-					_rewards.Add(tmp);
+					_rewards.Add(reward);
 				}
 			}
 			catch (ProtoBodyStream.EosException)

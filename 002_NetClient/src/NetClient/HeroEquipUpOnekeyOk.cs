@@ -46,12 +46,12 @@ namespace NetClient
 				ushort count0 = ps.ReadUInt16();
 				for (int i0 = 0; i0 < count0; ++i0)
 				{
-					EquipInfo3 tmp = new EquipInfo3();
-					if (!tmp.Unpack(ps))
+					EquipInfo3 equip = new EquipInfo3();
+					if (!equip.Unpack(ps))
 					{
 						return false;
 					}
-					_up_list.Add(tmp);
+					_up_list.Add(equip);
 				}
 			}
 			catch (ProtoBodyStream.EosException)

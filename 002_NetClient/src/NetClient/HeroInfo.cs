@@ -111,12 +111,12 @@ namespace NetClient
 				// duplicates them.
 				for (int i0 = 0; i0 < count0; ++i0)
 				{
-					EquipSlotInfo tmp = new EquipSlotInfo();
-					if (!tmp.Unpack(ps))
+					EquipSlotInfo equipSlot = new EquipSlotInfo();
+					if (!equipSlot.Unpack(ps))
 					{
 						return false;
 					}
-					_equips.Add(tmp);
+					_equips.Add(equipSlot);
 				}
 				_soul_id = ps.ReadUInt16();
 				_breach_lv = ps.ReadByte();

@@ -119,12 +119,12 @@ namespace NetClient
 				ushort count0 = ps.ReadUInt16();
 				for (int i0 = 0; i0 < count0; ++i0)
 				{
-					EquipSlotInfo tmp = new EquipSlotInfo();
-					if (!tmp.Unpack(ps))
+					EquipSlotInfo equipSlot = new EquipSlotInfo();
+					if (!equipSlot.Unpack(ps))
 					{
 						return false;
 					}
-					_equips.Add(tmp);
+					_equips.Add(equipSlot);
 				}
 				_soul_id = ps.ReadUInt16();
 				_breach_lv = ps.ReadByte();
@@ -137,12 +137,12 @@ namespace NetClient
 				ushort count1 = ps.ReadUInt16();
 				for (int i0 = 0; i0 < count1; ++i0)
 				{
-					StarSoul2 tmp = new StarSoul2();
-					if (!tmp.Unpack(ps))
+					StarSoul2 starSoul = new StarSoul2();
+					if (!starSoul.Unpack(ps))
 					{
 						return false;
 					}
-					_star_soul_set.Add(tmp);
+					_star_soul_set.Add(starSoul);
 				}
 			}
 			catch (ProtoBodyStream.EosException)

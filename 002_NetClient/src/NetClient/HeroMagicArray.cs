@@ -55,12 +55,12 @@ namespace NetClient
 				ushort count0 = ps.ReadUInt16();
 				for (int i0 = 0; i0 < count0; ++i0)
 				{
-					MagicArray tmp = new MagicArray();
-					if (!tmp.Unpack(ps))
+					MagicArray magicArray = new MagicArray();
+					if (!magicArray.Unpack(ps))
 					{
 						return false;
 					}
-					_magic_arrays.Add(tmp);
+					_magic_arrays.Add(magicArray);
 				}
 			}
 			catch (ProtoBodyStream.EosException)
