@@ -273,14 +273,14 @@ public class KnockFlyStateProcessor : AttackedDealProcessorBase
 
                     // T is used as the lerp factor and Lerp clamps it to 1, so a fall of about 4.9
                     // units or more reaches the target in one frame.
-                    var vector = Vector3.Lerp(ActorCache.Position, m_RecordPosition, m_LastTime);
-                    if (MovingObject.GetPointInPolygonIndex(vector) == -1)
+                    var nextPosition = Vector3.Lerp(ActorCache.Position, m_RecordPosition, m_LastTime);
+                    if (MovingObject.GetPointInPolygonIndex(nextPosition) == -1)
                     {
-                        ActorCache.Position = new Vector3(ActorCache.Position.x, vector.y, ActorCache.Position.z);
+                        ActorCache.Position = new Vector3(ActorCache.Position.x, nextPosition.y, ActorCache.Position.z);
                     }
                     else
                     {
-                        ActorCache.Position = vector;
+                        ActorCache.Position = nextPosition;
                     }
                 }
                   
