@@ -22,8 +22,7 @@ public class LoadAssetBundle : Singleton<LoadAssetBundle>
 
 	public static AssetBundle LoadABFromFile(string _shortUrl)
 	{
-        AssetBundle ab = AssetBundle.CreateFromFile(_shortUrl);
-        return ab;
+        return AssetBundle.CreateFromFile(_shortUrl);
 	}
 
     /// <summary>
@@ -326,8 +325,7 @@ public class LoadAssetBundle : Singleton<LoadAssetBundle>
             return null;
         }
    
-        var abRequest = ab.LoadAsync(_name, typeof(T));
-        return abRequest;
+        return ab.LoadAsync(_name, typeof(T));
     }
 
     /// <summary>
