@@ -303,8 +303,7 @@ public class LuckDrawBiz : CatBizBase
     public LuckDrawCost CalculateGoldLuckDrawCost(int _times)
     {
         // Gold draws cost one priorityUse item per draw, so a ten-draw needs 10.
-        LuckDrawCost cost = new LuckDrawCost(goldLuckDrawInfo.priorityUse, _times);
-        return cost;
+        return new LuckDrawCost(goldLuckDrawInfo.priorityUse, _times);
     }
 
     /// <summary>
