@@ -343,9 +343,9 @@ public class MailBoxWin : UIBaseWindow, IEscapeClickHandler
         // shows it raw, and both get the "MailFromText: " prefix.
         if (int.TryParse(senderArr[0], out senderType) && senderArr.Length >= 2)
         {
-            string LOZN1 = GameMessage.GetLang("MailFromText") + ": " + GameMessage.GetLang(senderArr[1]);
-            string LOZNoo = GameMessage.GetLang("MailFromText") + ": " + senderArr[1];
-            txtAddresser.text = senderType == 0 ? LOZN1 : LOZNoo;
+            string localizedSender = GameMessage.GetLang("MailFromText") + ": " + GameMessage.GetLang(senderArr[1]);
+            string rawSender = GameMessage.GetLang("MailFromText") + ": " + senderArr[1];
+            txtAddresser.text = senderType == 0 ? localizedSender : rawSender;
         }
         else
         {
