@@ -191,8 +191,7 @@ public class MailModel : IMailBoxData, IMailBoxEditor, IMailBoxGet, IPersistent
 
     private MailType JudgeMainType(MailData _data)
     {
-        MailType result = MailType.PrivateMail;
-        return result;
+        return MailType.PrivateMail;
     }
 
     public NetClient.GainItemBatch GetGainItemBatch()
