@@ -51,8 +51,7 @@ public partial class MainCityModel : IMainCityData, IMainCityNetWork,IPersistent
     {
         // Returns a new list, so callers may change it without touching the dictionary; order
         // follows the dictionary, not building id.
-        List<BuildingData> _buildingData = new List<BuildingData>(buildingDataDict.Values);
-        return _buildingData;
+        return new List<BuildingData>(buildingDataDict.Values);
     }
 
     public BuildingData GetBuildingData(BuildingType _type)
