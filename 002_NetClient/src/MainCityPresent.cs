@@ -352,12 +352,10 @@ public class MainCityPresent
         int buildingType = (int)_objs[0];
         IMainCityData mcData = Singleton<PersistentMgr>.Instance.GetInterface<IMainCityData>();
         BuildingData bData = mcData.GetBuildingData((BuildingType)buildingType);
-        BuildingController go = GetBuilding((BuildingType)buildingType);
-        go.StopUnLockEffect();
+        GetBuilding((BuildingType)buildingType).StopUnLockEffect();
         DestroyBuilding(bData);
         CreatBuilding(biz.GetBuildingBiz((BuildingType)buildingType));
-        BuildingController go1 = GetBuilding((BuildingType)buildingType);
-        go1.PlayUnLockSuccessEffect();
+        GetBuilding((BuildingType)buildingType).PlayUnLockSuccessEffect();
     }
 
     /// <summary>
