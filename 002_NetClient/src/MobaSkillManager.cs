@@ -381,8 +381,8 @@ public class MobaSkillManager : Singleton<MobaSkillManager>
             // the next step starts.
             if (this.endConnectHandler != null && this.duringConnectCheck)
             {
-                int mobaSkillIndex2 = this.curMobaSkillInfo.GetMobaSkillIndex();
-                this.endConnectHandler(mobaSkillIndex2, 0f);
+                int mobaSkillIndex = this.curMobaSkillInfo.GetMobaSkillIndex();
+                this.endConnectHandler(mobaSkillIndex, 0f);
             }
             if (this.startCastMobaSkillHandler != null)
             {
