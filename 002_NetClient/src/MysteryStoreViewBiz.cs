@@ -67,8 +67,7 @@ public class MysteryStoreViewBiz : CatBizBase
     /// </summary>
     public BuildingInfoBiz OpenInfo()
     {
-        BuildingInfoBiz biz = new BuildingInfoBiz(BData);
-        return biz;
+        return new BuildingInfoBiz(BData);
     }
 
     /// <summary>
@@ -76,8 +75,7 @@ public class MysteryStoreViewBiz : CatBizBase
     /// </summary>
     public BuildingUpgradeBiz OpenUpgrade()
     {
-        BuildingUpgradeBiz biz = new BuildingUpgradeBiz(BData);
-        return biz;
+        return new BuildingUpgradeBiz(BData);
     }
 
     public void OpenMysterStore()
