@@ -265,8 +265,8 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr> {
                     continue;
                 }
                 foreach (var item in actorInfos) {
-                    int ID2 = GameLogicUtil.GetDetailsIDByActorID(item.Refdata.Id);
-                    if (null != CatRef.RefHelper.GetSmallMonsterData(ID2, PDataNet.instance.getStageId())) {
+                    int detailsId = GameLogicUtil.GetDetailsIDByActorID(item.Refdata.Id);
+                    if (null != CatRef.RefHelper.GetSmallMonsterData(detailsId, PDataNet.instance.getStageId())) {
                         StageGlobeParam globeParam = StageGlobeInfo.instance.getGlobeParam();
                         item.Actor.CacheMonsterProperty(globeParam, PDataNet.instance.getStageId());
                     }
