@@ -71,8 +71,8 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
                             if (Unity.IsHeroModel(_refData.Id))
                             {
                                 string _voiceType = VoiceConfig.GetVoice(LanguageSelectedWin.currentLanguageType);
-                                string _voiceType2 = VoiceConfig.GetVoice(Config.GetConfig().LanguageType);
-                                FMODBankManager.GetInstances().LoadHeroBank(string.Concat(_refData.ModelId, ".bank"), _voiceType, _voiceType2);
+                                string _configVoiceType = VoiceConfig.GetVoice(Config.GetConfig().LanguageType);
+                                FMODBankManager.GetInstances().LoadHeroBank(string.Concat(_refData.ModelId, ".bank"), _voiceType, _configVoiceType);
                             }
                             else
                             {
