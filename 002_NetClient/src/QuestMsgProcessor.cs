@@ -61,10 +61,10 @@ public class QuestMsgProcessor
     public int QueryQuestCountByType(QuestType _type)
     {
         int result = 0;
-        List<int> temp = this.model.GetQuestList(_type);
-        if (temp != null)
+        List<int> questList = this.model.GetQuestList(_type);
+        if (questList != null)
         {
-            result = temp.Count;
+            result = questList.Count;
         }
         return result;
     }
