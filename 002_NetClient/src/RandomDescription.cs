@@ -40,13 +40,13 @@ public class RandomDescription : MonoBehaviour
     {
         if (languageKeys != null && languageKeys.Length > 0)
         {
-            int num = GetRandomIndex();
+            int nextIndex = GetRandomIndex();
             // Up to three rerolls to avoid repeating the last tip; with a single key it still
             // repeats.
-            for (int retry = 3; num == currentIndex && retry > 0; num = GetRandomIndex(), retry--)
+            for (int retry = 3; nextIndex == currentIndex && retry > 0; nextIndex = GetRandomIndex(), retry--)
             {
             }
-            currentIndex = num;
+            currentIndex = nextIndex;
             txtContent.text = GameMessage.GetLang(languageKeys[currentIndex]);
         }
         else
