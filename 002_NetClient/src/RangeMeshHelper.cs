@@ -42,16 +42,16 @@ public class RangeMeshHelper
         public void BuildRectMesh(float _width, float _height, float _offset)
         {
             this.m_MeshRenderer.material.SetFloat("_Discard", _offset);
-            Vector3 vector = Vector3.forward;
-            float num = _width * 0.5f;
-            Vector3 item = _offset * vector + new Vector3(-num, 0f, 0f);
-            Vector3 vector2 = _offset * vector + new Vector3(num, 0f, 0f);
-            Vector3 item2 = vector2 + new Vector3(0f, 0f, _height);
-            Vector3 item3 = item + new Vector3(0f, 0f, _height);
-            this.points.Add(item);
-            this.points.Add(vector2);
-            this.points.Add(item2);
-            this.points.Add(item3);
+            Vector3 forward = Vector3.forward;
+            float halfWidth = _width * 0.5f;
+            Vector3 nearLeft = _offset * forward + new Vector3(-halfWidth, 0f, 0f);
+            Vector3 nearRight = _offset * forward + new Vector3(halfWidth, 0f, 0f);
+            Vector3 farRight = nearRight + new Vector3(0f, 0f, _height);
+            Vector3 farLeft = nearLeft + new Vector3(0f, 0f, _height);
+            this.points.Add(nearLeft);
+            this.points.Add(nearRight);
+            this.points.Add(farRight);
+            this.points.Add(farLeft);
             this.Build();
         }
 
@@ -63,30 +63,29 @@ public class RangeMeshHelper
         public void BuildCircleMesh(float _r, int _angle, float _offset)
         {
             this.m_MeshRenderer.material.SetFloat("_Discard", _offset);
-            int num = _angle / 10 + 1;
-            float num2 = 0f;
-            if (num % 2 == 0)
+            int rayCount = _angle / ANGLE_SPACE + 1;
+            float startAngle = 0f;
+            if (rayCount % 2 == 0)
             {
-                num2 = -(int)((float)num * 0.5f - 1f) * 10f - 5f;
+                startAngle = -(int)((float)rayCount * 0.5f - 1f) * 10f - 5f;
             }
             else
             {
-                num2 = -(int)((float)num * 0.5f) * 10f;
+                startAngle = -(int)((float)rayCount * 0.5f) * 10f;
             }
-            if (num2 < 0f)
+            if (startAngle < 0f)
             {
-                num2 += 360f;
+                startAngle += 360f;
             }
-            num2 += 90f;
+            startAngle += 90f;
             this.points.Add(Vector3.zero);
             // Rays are added in reverse order so the winding in Build faces upward.
-            for (int i = num - 1; i >= 0; i--)
+            for (int i = rayCount - 1; i >= 0; i--)
             {
-                float d = (num2 + i * 10f) * 3.14159274f / 180f;
+                float d = (startAngle + i * 10f) * Mathf.PI / 180f;
                 float x = Mathf.Sin(d);
                 float z = -Mathf.Cos(d);
-                Vector3 item = new Vector3(z, 0f, x) * _r;
-                this.points.Add(item);
+                this.points.Add(new Vector3(z, 0f, x) * _r);
             }
             this.Build();
         }
@@ -99,25 +98,25 @@ public class RangeMeshHelper
         {
             this.triangles = new int[3 * (this.points.Count - 2)];
             this.vertices = new Vector3[this.points.Count];
-            Vector2[] array = new Vector2[this.vertices.Length];
+            Vector2[] uvs = new Vector2[this.vertices.Length];
             for (int i = 0; i < this.points.Count; i++)
             {
                 this.vertices[i] = this.points[i];
             }
-            int num = this.points.Count - 2;
-            for (int j = 0; j < num; j++)
+            int triangleCount = this.points.Count - 2;
+            for (int j = 0; j < triangleCount; j++)
             {
                 this.triangles[3 * j] = 0;
                 this.triangles[3 * j + 1] = j + 2;
                 this.triangles[3 * j + 2] = j + 1;
             }
-            for (int k = 0; k < array.Length; k++)
+            for (int k = 0; k < uvs.Length; k++)
             {
-                array[k] = new Vector2(this.vertices[k].x, this.vertices[k].z);
+                uvs[k] = new Vector2(this.vertices[k].x, this.vertices[k].z);
             }
             this.mesh.vertices = this.vertices;
             this.mesh.triangles = this.triangles;
-            this.mesh.uv = array;
+            this.mesh.uv = uvs;
         }
 
         /// <summary>
