@@ -809,18 +809,18 @@ public class RecycleWin : UIBaseWindow,
             for (int i = 0, count = Mathf.Min(refine.returnStone.Count, refine.returnStoneNum.Count); i < count; i++)
             {
                 int id = refine.returnStone[i];
-                int num = refine.returnStoneNum[i];
-                if (num == 0)
+                int stoneCount = refine.returnStoneNum[i];
+                if (stoneCount == 0)
                 {
                     continue;
                 }
                 if (resultList.ContainsKey(id))
                 {
-                    resultList[id] += num;
+                    resultList[id] += stoneCount;
                 }
                 else
                 {
-                    resultList.Add(id, num);
+                    resultList.Add(id, stoneCount);
                 }
             }
         }
@@ -829,18 +829,18 @@ public class RecycleWin : UIBaseWindow,
             for (int i = 0, count = Mathf.Min(star.returnStone.Count, star.returnStoneNum.Count); i < count; i++)
             {
                 int id = star.returnStone[i];
-                int num = star.returnStoneNum[i];
-                if (num == 0)
+                int stoneCount = star.returnStoneNum[i];
+                if (stoneCount == 0)
                 {
                     continue;
                 }
                 if (resultList.ContainsKey(id))
                 {
-                    resultList[id] += num;
+                    resultList[id] += stoneCount;
                 }
                 else
                 {
-                    resultList.Add(id, num);
+                    resultList.Add(id, stoneCount);
                 }
             }
         }
@@ -861,18 +861,18 @@ public class RecycleWin : UIBaseWindow,
             for (int i = 0, count = Mathf.Min(pyxUp.returnStoneId.Count, pyxUp.returnStoneNum.Count); i < count; i++)
             {
                 int id = pyxUp.returnStoneId[i];
-                int num = pyxUp.returnStoneNum[i];
-                if (num == 0)
+                int stoneCount = pyxUp.returnStoneNum[i];
+                if (stoneCount == 0)
                 {
                     continue;
                 }
                 if (resultList.ContainsKey(id))
                 {
-                    resultList[id] += num;
+                    resultList[id] += stoneCount;
                 }
                 else
                 {
-                    resultList.Add(id, num);
+                    resultList.Add(id, stoneCount);
                 }
             }
         }
@@ -900,18 +900,18 @@ public class RecycleWin : UIBaseWindow,
             for (int i = 0, count = Mathf.Min(pyxBreak.returnStone.Count, pyxBreak.returnStoneNum.Count); i < count; i++)
             {
                 int id = pyxBreak.returnStone[i];
-                int num = pyxBreak.returnStoneNum[i];
-                if (num == 0)
+                int stoneCount = pyxBreak.returnStoneNum[i];
+                if (stoneCount == 0)
                 {
                     continue;
                 }
                 if (resultList.ContainsKey(id))
                 {
-                    resultList[id] += num;
+                    resultList[id] += stoneCount;
                 }
                 else
                 {
-                    resultList.Add(id, num);
+                    resultList.Add(id, stoneCount);
                 }
             }
         }
