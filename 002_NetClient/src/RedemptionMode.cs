@@ -362,17 +362,17 @@ public class RedemptionMode : IPersistent
 
                 freePvPDailyTaskKeys.Clear();
                 freePvPDailyTaskKeys.AddRange(freePvPDailyTaskDic.Keys);
-                int num = 0;
+                int finishedCount = 0;
                 for (int i = 0; i < freePvPDailyTaskKeys.Count; i++)
                 {
                     RefFreePvPTask tempFreePvPDailyTask = RefFreePvPTask.GetRefData(freePvPDailyTaskKeys[i]);
                     if (freePvPDailyTaskDic[freePvPDailyTaskKeys[i]].progress == tempFreePvPDailyTask.requireNum)
                     {
-                        num++;
+                        finishedCount++;
                         break;
                     }
                 }
-                freePvPDailyTaskRedPoint.Value = (num == 0) ? false : true;
+                freePvPDailyTaskRedPoint.Value = (finishedCount == 0) ? false : true;
 
                 if (queryFreePvPDailyTaskRewardsCallBack != null)
                 {
