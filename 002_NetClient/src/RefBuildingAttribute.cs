@@ -93,19 +93,19 @@ public class RefBuildingAttribute : CatConfigDataBase<RefBuildingAttribute>, IDi
   public static RefBuildingAttribute GetHighestPointRefdataByBuildingId(int _buildingId)
   {
     RefBuildingAttribute refData = null;
-    RefBuildingAttribute temp = null;
+    RefBuildingAttribute candidate = null;
     // Starting at -1 lets a row with level 0 be chosen.
     int maxPointLevel = -1;
     List<int> tempIdList = GetRefdataIdSetByBuildingId(_buildingId);
     for (int i = 0; i < tempIdList.Count; ++i)
     {
 
-      temp = GetRefdata(tempIdList[i]);
+      candidate = GetRefdata(tempIdList[i]);
 
-      if (temp.pointLevel > maxPointLevel)
+      if (candidate.pointLevel > maxPointLevel)
       {
-        maxPointLevel = temp.pointLevel;
-        refData = temp;
+        maxPointLevel = candidate.pointLevel;
+        refData = candidate;
       }
     }
 
