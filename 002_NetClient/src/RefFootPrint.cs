@@ -58,8 +58,7 @@ public class RefFootPrint : CatConfigDataBase<RefFootPrint>, IDirectSQLiteData {
         // on ground 3 reads row 5203. This holds only while the ground value stays below 100.
         int key = _modelId * 100 + (int)_groundMaterial;
         // A missing combination logs an error and gives an empty record with null effect names.
-        var obj = GetRefData(key);
-        return obj;
+        return GetRefData(key);
     }
 
     [Obsolete("废弃")]
