@@ -88,18 +88,18 @@ public class RefGeneral : CatConfigDataBase<RefGeneral>, IDirectSQLiteData
                 // other T leaves the list empty.
                 if (type == typeof(int))
                 {
-                    object obj = Convert.ChangeType(int.Parse(tmpStrArray[i]), type);
-                    list.Add((T)obj);
+                    object value = Convert.ChangeType(int.Parse(tmpStrArray[i]), type);
+                    list.Add((T)value);
                 }
                 else if (type == typeof(float))
                 {
-                    object obj = Convert.ChangeType(float.Parse(tmpStrArray[i], CultureInfo.InvariantCulture), type);
-                    list.Add((T)obj);
+                    object value = Convert.ChangeType(float.Parse(tmpStrArray[i], CultureInfo.InvariantCulture), type);
+                    list.Add((T)value);
                 }
                 else if (type == typeof(string))
                 {
-                    object obj = Convert.ChangeType(tmpStrArray[i], type);
-                    list.Add((T)obj);
+                    object value = Convert.ChangeType(tmpStrArray[i], type);
+                    list.Add((T)value);
                 }
             }
         }
