@@ -26,14 +26,14 @@ public class RefGlyphs : CatConfigDataBase<RefGlyphs>,IDirectSQLiteData {
 	/// </summary>
 	public static RefGlyphs GetRefData(int _id)
 	{
-		RefGlyphs tmp = null;
-		tmp = GetDataByKey(_id);
-		if(tmp==null)
+		RefGlyphs refData = null;
+		refData = GetDataByKey(_id);
+		if(refData==null)
 		{
 			CatDebugger.LogError(string.Format("RefGlyphs doesn't exist key : {0}",_id));
-			tmp = new RefGlyphs();
+			refData = new RefGlyphs();
 		}
-		return tmp;
+		return refData;
 	}
 
 	public void OnGetValue(System.IntPtr stmt)

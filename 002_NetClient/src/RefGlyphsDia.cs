@@ -19,14 +19,14 @@ public class RefGlyphsDia : CatConfigDataBase<RefGlyphsDia>,IDirectSQLiteData {
 	/// </summary>
 	public static RefGlyphsDia GetRefData(int _id)
 	{
-		RefGlyphsDia tmp = null;
-		tmp = GetDataByKey(_id);
-		if(tmp==null)
+		RefGlyphsDia refData = null;
+		refData = GetDataByKey(_id);
+		if(refData==null)
 		{
 			CatDebugger.LogError(string.Format("RefGlyphsDia doesn't exist key : {0}",_id));
-			tmp = new RefGlyphsDia();
+			refData = new RefGlyphsDia();
 		}
-		return tmp;
+		return refData;
 	}
 	
 	public void OnGetValue(System.IntPtr stmt)

@@ -25,15 +25,15 @@ public class RefGlyphsUnlock : CatConfigDataBase<RefGlyphsUnlock>,IDirectSQLiteD
 	/// </summary>
 	public static RefGlyphsUnlock GetRefData(int _id,int _level)
 	{
-		RefGlyphsUnlock tmp = null;
+		RefGlyphsUnlock refData = null;
 		_id= _id*100+_level;
-		tmp = GetDataByKey(_id);
-		if(tmp==null)
+		refData = GetDataByKey(_id);
+		if(refData==null)
 		{
 			CatDebugger.LogError(string.Format("RefGlyphsUnlock doesn't exist key : {0}",_id));
-			tmp = new RefGlyphsUnlock();
+			refData = new RefGlyphsUnlock();
 		}
-		return tmp;
+		return refData;
 	}
 	
 	public void OnGetValue(System.IntPtr stmt)

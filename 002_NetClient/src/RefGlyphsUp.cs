@@ -22,14 +22,14 @@ public class RefGlyphsUp : CatConfigDataBase<RefGlyphsUp>,IDirectSQLiteData {
 	/// </summary>
 	public static RefGlyphsUp GetRefData(int _id)
 	{
-		RefGlyphsUp tmp = null;
-		tmp = GetDataByKey(_id);
-		if(tmp==null)
+		RefGlyphsUp refData = null;
+		refData = GetDataByKey(_id);
+		if(refData==null)
 		{
 			CatDebugger.LogError(string.Format("RefGlyphsUp doesn't exist key : {0}",_id));
-			tmp = new RefGlyphsUp();
+			refData = new RefGlyphsUp();
 		}
-		return tmp;
+		return refData;
 	}
 
 	public void OnGetValue(System.IntPtr stmt)

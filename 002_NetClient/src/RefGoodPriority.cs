@@ -17,14 +17,14 @@ public class RefGoodPriority : CatConfigDataBase<RefGoodPriority>,IDirectSQLiteD
 	/// </summary>
 	public static RefGoodPriority GetRefData(int _id)
 	{
-		RefGoodPriority tmp = null;
-		tmp = GetDataByKey(_id);
-		if(tmp==null)
+		RefGoodPriority refData = null;
+		refData = GetDataByKey(_id);
+		if(refData==null)
 		{
 			CatDebugger.LogError(string.Format("RefGoodPriority doesn't exist key : {0}",_id));
-			tmp = new RefGoodPriority();
+			refData = new RefGoodPriority();
 		}
-		return tmp;
+		return refData;
 	}
 
 	public void OnGetValue(System.IntPtr stmt)

@@ -21,14 +21,14 @@ public class RefGoods : CatConfigDataBase<RefGoods>,IDirectSQLiteData {
 	/// </summary>
 	public static RefGoods GetRefData(int id)
 	{
-		RefGoods tmp = null;
-		tmp = GetDataByKey(id);
-		if(tmp==null)
+		RefGoods refData = null;
+		refData = GetDataByKey(id);
+		if(refData==null)
 		{
 			CatDebugger.LogError(string.Format("RefGoods doesn't exist key : {0}",id));
-			tmp = new RefGoods();
+			refData = new RefGoods();
 		}
-		return tmp;
+		return refData;
 	}
 
 	public void OnGetValue(System.IntPtr stmt)

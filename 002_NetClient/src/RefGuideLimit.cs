@@ -19,14 +19,14 @@ public class RefGuideLimit : CatConfigDataBase<RefGuideLimit>,IDirectSQLiteData 
 	/// </summary>
 	public static RefGuideLimit GetRefData(int _id)
 	{
-		RefGuideLimit tmp = null;
-		tmp = GetDataByKey(_id);
-		if(tmp==null)
+		RefGuideLimit refData = null;
+		refData = GetDataByKey(_id);
+		if(refData==null)
 		{
 			CatDebugger.LogWarning(string.Format("RefGuideLimit doesn't exist key : {0}",_id));
-			tmp = new RefGuideLimit();
+			refData = new RefGuideLimit();
 		}
-		return tmp;
+		return refData;
 	}
 
 	public void OnGetValue(System.IntPtr stmt)

@@ -23,13 +23,13 @@ public class RefGuildBuilding : CatConfigDataBase<RefGuildBuilding>,IDirectSQLit
 	/// </summary>
 	public static RefGuildBuilding GetRefData(int id)
 	{
-		RefGuildBuilding tmp = null;
-		tmp = GetDataByKey(id);
-		if(tmp==null)
+		RefGuildBuilding refData = null;
+		refData = GetDataByKey(id);
+		if(refData==null)
 		{
 			UnityEngine.Debug.LogError(string.Format("RefGuildBuilding doesn't exist key : {0}",id));
 		}
-		return tmp;
+		return refData;
 	}
 
 	public void OnGetValue(System.IntPtr stmt)

@@ -20,13 +20,13 @@ public class RefGuildChest : CatConfigDataBase<RefGuildChest>,IDirectSQLiteData 
 	/// </summary>
 	public static RefGuildChest GetRefData(int _id)
 	{
-		RefGuildChest tmp = null;
-		tmp = GetDataByKey(_id);
-		if(tmp==null)
+		RefGuildChest refData = null;
+		refData = GetDataByKey(_id);
+		if(refData==null)
 		{
 			CatDebugger.LogError(string.Format("RefGuildChest id为:{0}的数据不存在!",_id));
 		}
-		return tmp;
+		return refData;
 	}
 	
 	public void OnGetValue(System.IntPtr stmt)

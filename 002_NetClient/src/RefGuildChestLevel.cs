@@ -18,13 +18,13 @@ public class RefGuildChestLevel : CatConfigDataBase<RefGuildChestLevel>,IDirectS
 	/// </summary>
 	public static RefGuildChestLevel GetRefData(int _id)
 	{
-		RefGuildChestLevel tmp = null;
-		tmp = GetDataByKey(_id);
-		if(tmp==null)
+		RefGuildChestLevel refData = null;
+		refData = GetDataByKey(_id);
+		if(refData==null)
 		{
 			CatDebugger.LogError(string.Format("RefGuildChestLevel id为:{0}的数据不存在!",_id));
 		}
-		return tmp;
+		return refData;
 	}
 	
 	public void OnGetValue(System.IntPtr stmt)

@@ -19,13 +19,13 @@ public class RefGuildGift : CatConfigDataBase<RefGuildGift>,IDirectSQLiteData {
 	/// </summary>
 	public static RefGuildGift GetRefData(int _id)
 	{
-		RefGuildGift tmp = null;
-		tmp = GetDataByKey(_id);
-		if(tmp==null)
+		RefGuildGift refData = null;
+		refData = GetDataByKey(_id);
+		if(refData==null)
 		{
 			CatDebugger.LogError(string.Format("RefGuildGift id为:{0}的数据不存在!",_id));
 		}
-		return tmp;
+		return refData;
 	}
 	
 	public void OnGetValue(System.IntPtr stmt)

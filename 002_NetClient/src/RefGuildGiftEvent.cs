@@ -20,13 +20,13 @@ public class RefGuildGiftEvent : CatConfigDataBase<RefGuildGiftEvent>,IDirectSQL
 	/// </summary>
 	public static RefGuildGiftEvent GetRefData(int _id)
 	{
-		RefGuildGiftEvent tmp = null;
-		tmp = GetDataByKey(_id);
-		if(tmp==null)
+		RefGuildGiftEvent refData = null;
+		refData = GetDataByKey(_id);
+		if(refData==null)
 		{
 			CatDebugger.LogError(string.Format("RefGuildGiftEvent id为:{0}的数据不存在!",_id));
 		}
-		return tmp;
+		return refData;
 	}
 	
 	public void OnGetValue(System.IntPtr stmt)

@@ -26,14 +26,14 @@ public class RefGuildGoddess : CatConfigDataBase<RefGuildGoddess>,IDirectSQLiteD
 	/// </summary>
 	public static RefGuildGoddess GetRefData(int _id)
 	{
-		RefGuildGoddess tmp = null;
-		tmp = GetDataByKey(_id);
-		if(tmp==null)
+		RefGuildGoddess refData = null;
+		refData = GetDataByKey(_id);
+		if(refData==null)
 		{
 			CatDebugger.LogError(string.Format("RefGuildGoddess doesn't exist key : {0}",_id));
-			tmp = new RefGuildGoddess();
+			refData = new RefGuildGoddess();
 		}
-		return tmp;
+		return refData;
 	}
 
 	public void OnGetValue(System.IntPtr stmt)

@@ -17,14 +17,14 @@ public class RefGuildGoddessExp : CatConfigDataBase<RefGuildGoddessExp>,IDirectS
 	/// </summary>
 	public static RefGuildGoddessExp GetRefData(int id)
 	{
-		RefGuildGoddessExp tmp = null;
-		tmp = GetDataByKey(id);
-		if(tmp==null)
+		RefGuildGoddessExp refData = null;
+		refData = GetDataByKey(id);
+		if(refData==null)
 		{
 			CatDebugger.LogError(string.Format("RefGuildGoddessExp doesn't exist key : {0}",id));
-			tmp = null;
+			refData = null;
 		}
-		return tmp;
+		return refData;
 	}
 	
 	/// <summary>

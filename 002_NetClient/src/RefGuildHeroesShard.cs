@@ -20,14 +20,14 @@ public class RefGuildHeroesShard : CatConfigDataBase<RefGuildHeroesShard>,IDirec
 	/// </summary>
 	public static RefGuildHeroesShard GetRefData(int _id)
 	{
-		RefGuildHeroesShard tmp = null;
-		tmp = GetDataByKey(_id);
-		if(tmp==null)
+		RefGuildHeroesShard refData = null;
+		refData = GetDataByKey(_id);
+		if(refData==null)
 		{
 			CatDebugger.LogError(string.Format("RefGuildHeroesShard  doesn't exist key : {0}",_id));
-			tmp = new RefGuildHeroesShard();
+			refData = new RefGuildHeroesShard();
 		}
-		return tmp;
+		return refData;
 	}
 	
 	public void OnGetValue(System.IntPtr stmt)

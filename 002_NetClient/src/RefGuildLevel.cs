@@ -27,14 +27,14 @@ public class RefGuildLevel : CatConfigDataBase<RefGuildLevel>,IDirectSQLiteData 
 	/// </summary>
 	public static RefGuildLevel GetRefData(int _id)
 	{
-		RefGuildLevel tmp = null;
-		tmp = GetDataByKey(_id);
-		if(tmp==null)
+		RefGuildLevel refData = null;
+		refData = GetDataByKey(_id);
+		if(refData==null)
 		{
 			CatDebugger.LogError(string.Format("RefGuildLevel doesn't exist key : {0}",_id));
-			tmp = new RefGuildLevel();
+			refData = new RefGuildLevel();
 		}
-		return tmp;
+		return refData;
 	}
 
 	public void OnGetValue(System.IntPtr stmt)

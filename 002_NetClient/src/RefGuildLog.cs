@@ -18,14 +18,14 @@ public class RefGuildLog : CatConfigDataBase<RefGuildLog>,IDirectSQLiteData {
 	/// </summary>
 	public static RefGuildLog GetRefData(int _id)
 	{
-		RefGuildLog tmp = null;
-		tmp = GetDataByKey(_id);
-		if(tmp==null)
+		RefGuildLog refData = null;
+		refData = GetDataByKey(_id);
+		if(refData==null)
 		{
 			CatDebugger.LogError(string.Format("RefGuildLog doesn't exist key : {0}",_id));
-			tmp = new RefGuildLog();
+			refData = new RefGuildLog();
 		}
-		return tmp;
+		return refData;
 	}
 	
 	public void OnGetValue(System.IntPtr stmt)

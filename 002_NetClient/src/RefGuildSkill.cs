@@ -30,14 +30,14 @@ public class RefGuildSkill : CatConfigDataBase<RefGuildSkill>,IDirectSQLiteData 
 	/// </summary>
 	public static RefGuildSkill GetRefData(int _id)
 	{
-		RefGuildSkill tmp = null;
-		tmp = GetDataByKey(_id);
-		if(tmp==null)
+		RefGuildSkill refData = null;
+		refData = GetDataByKey(_id);
+		if(refData==null)
 		{
 			CatDebugger.LogError(string.Format("RefGuildSkill doesn't exist key : {0}",_id));
-			tmp = new RefGuildSkill();
+			refData = new RefGuildSkill();
 		}
-		return tmp;
+		return refData;
 	}
 	
 	

@@ -20,14 +20,14 @@ public class RefGuildWarStage : CatConfigDataBase<RefGuildWarStage>,IDirectSQLit
 	/// </summary>
 	public static RefGuildWarStage GetRefData(int _id)
 	{
-		RefGuildWarStage tmp = null;
-		tmp = GetDataByKey(_id);
-		if(tmp==null)
+		RefGuildWarStage refData = null;
+		refData = GetDataByKey(_id);
+		if(refData==null)
 		{
 			CatDebugger.LogError(string.Format("RefGuildWarStage doesn't exist key : {0}",_id));
-			tmp = new RefGuildWarStage();
+			refData = new RefGuildWarStage();
 		}
-		return tmp;
+		return refData;
 	}
 	
 	public void OnGetValue(System.IntPtr stmt)

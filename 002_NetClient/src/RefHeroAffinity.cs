@@ -29,14 +29,14 @@ public class RefHeroAffinity : CatConfigDataBase<RefHeroAffinity>,IDirectSQLiteD
 	/// </summary>
 	public static RefHeroAffinity GetRefData(int _id)
 	{
-		RefHeroAffinity tmp = null;
-		tmp = GetDataByKey(_id);
-		if(tmp==null)
+		RefHeroAffinity refData = null;
+		refData = GetDataByKey(_id);
+		if(refData==null)
 		{
 			CatDebugger.LogError(string.Format("RefHeroAffinity doesn't exist key : {0}",_id));
-			tmp = new RefHeroAffinity();
+			refData = new RefHeroAffinity();
 		}
-		return tmp;
+		return refData;
 	}
 
 	public void OnGetValue(System.IntPtr stmt)

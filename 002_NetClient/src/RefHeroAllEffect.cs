@@ -21,14 +21,14 @@ public class RefHeroAllEffect : CatConfigDataBase<RefHeroAllEffect>,IDirectSQLit
 	/// </summary>
 	public static RefHeroAllEffect GetRefData(int id)
 	{
-		RefHeroAllEffect tmp = null;
-		tmp = GetDataByKey(id);
-		if(tmp==null)
+		RefHeroAllEffect refData = null;
+		refData = GetDataByKey(id);
+		if(refData==null)
 		{
 			CatDebugger.LogError(string.Format("RefHeroAllEffect doesn't exist key : {0}",id));
-			tmp = new RefHeroAllEffect();
+			refData = new RefHeroAllEffect();
 		}
-		return tmp;
+		return refData;
 	}
 	
 	public void OnGetValue(System.IntPtr stmt)
