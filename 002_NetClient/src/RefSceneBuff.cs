@@ -53,8 +53,8 @@ public class RefSceneBuff : CatConfigDataBase<RefSceneBuff>, IDirectSQLiteData
             return;
         }
 
-        GameObject obj = new GameObject();
-        SceneBuffController sceneBuffController = (SceneBuffController)obj.AddMissingComponent<SceneBuffController>();
+        GameObject buffObject = new GameObject();
+        SceneBuffController sceneBuffController = (SceneBuffController)buffObject.AddMissingComponent<SceneBuffController>();
         // The controller stays disabled while Initialize runs, so Update-style callbacks cannot
         // see it half set up.
         sceneBuffController.enabled = false;
@@ -73,9 +73,9 @@ public class RefSceneBuff : CatConfigDataBase<RefSceneBuff>, IDirectSQLiteData
                 _create_pos = new Vector3(_create_pos.x, hitInfo.point.y, _create_pos.z);
             }
         }
-        obj.transform.position = _create_pos;
-        obj.name = "SceneBuff" + _scene_buff_id;
-        obj.SetActive(true);
+        buffObject.transform.position = _create_pos;
+        buffObject.name = "SceneBuff" + _scene_buff_id;
+        buffObject.SetActive(true);
         // Registering with the battle manager is what the ceiling check above counts.
         DungeonMgr.Instance.GetCurrentDungeonStage().BattleMgr.AddSceneBuff(sceneBuffController);
     }
