@@ -23,11 +23,11 @@ public class ResourcePurchaseWin : UIBaseWindow, IEscapeClickHandler
     protected override void OnInitGUI()
     {
         base.OnInitGUI();
-        var obj = gameObject.transform.Find("Go_Purchase").gameObject;
-        itemIcon = UGUITool.GetChildControl<Image>(obj, "Go_Purchase/Img_Item");
-        changeNum = UGUITool.GetChildControl<Text>(obj, "Go_Purchase/Txt_Num");
-        remainNum = UGUITool.GetChildControl<Text>(obj, "Go_Limit/Txt_Num");
-        btnLayout = obj.transform.Find("Go_BtnLayout").gameObject;
+        var purchaseRoot = gameObject.transform.Find("Go_Purchase").gameObject;
+        itemIcon = UGUITool.GetChildControl<Image>(purchaseRoot, "Go_Purchase/Img_Item");
+        changeNum = UGUITool.GetChildControl<Text>(purchaseRoot, "Go_Purchase/Txt_Num");
+        remainNum = UGUITool.GetChildControl<Text>(purchaseRoot, "Go_Limit/Txt_Num");
+        btnLayout = purchaseRoot.transform.Find("Go_BtnLayout").gameObject;
         btnMaxGroup = btnLayout.transform.Find("Go_Purchase5").gameObject;
         btnMax = UGUITool.GetChildControl<Button>(btnMaxGroup, "Btn_Purchase5");
         btnOnce = UGUITool.GetChildControl<Button>(btnLayout, "Go_Purchase/Btn_Purchase");
@@ -66,14 +66,14 @@ public class ResourcePurchaseWin : UIBaseWindow, IEscapeClickHandler
         subscribe.Add(winBiz.canBuyNum.Subscribe(x => OnRemainNumChange(x)));
         subscribe.Add(Singleton<CurrencyMgr>.Instance.DiamondCount.Subscribe(x => OnDiamondCountChange(x)));
     }
-    private void OnOnceCostCurrencyChange(int num)
+    private void OnOnceCostCurrencyChange(int cost)
     {
-        onceUseCurrency.text = num.ToString();
+        onceUseCurrency.text = cost.ToString();
         OnBuyMaxNumChange();
     }
-    private void OnMaxCostCurrencyChange(int num)
+    private void OnMaxCostCurrencyChange(int cost)
     {
-        maxUseCurrency.text = num.ToString();
+        maxUseCurrency.text = cost.ToString();
         OnBuyMaxNumChange();
     }
 
@@ -95,8 +95,8 @@ public class ResourcePurchaseWin : UIBaseWindow, IEscapeClickHandler
     /// <summary>
     /// 剩余购买次数变化整个界面变化
     /// </summary>
-    /// <param name="num"></param>
-    private void OnRemainNumChange(int num)
+    /// <param name="remaining"></param>
+    private void OnRemainNumChange(int remaining)
     {
         string result = string.Empty;
         remainNum.color = Color.clear;
@@ -201,8 +201,8 @@ public class ResourcePurchaseWin : UIBaseWindow, IEscapeClickHandler
     /// <summary>
     /// 钻石变化的时候如何处理
     /// </summary>
-    /// <param name="num"></param>
-    private void OnDiamondCountChange(int num)
+    /// <param name="diamondCount"></param>
+    private void OnDiamondCountChange(int diamondCount)
     {
         OnBuyMaxNumChange();
     }
