@@ -139,8 +139,8 @@ public class ResourceRecoverBiz : CatBizBase
             result = true;
             for (int i = 0; i < itemList.Count; i++)
             {
-                int num = Singleton<ItemManager>.Instance.GetItemNum(itemList[i]);
-                if (num > 0)
+                int ownedCount = Singleton<ItemManager>.Instance.GetItemNum(itemList[i]);
+                if (ownedCount > 0)
                 {
                     result = false;
                     break;
