@@ -103,13 +103,13 @@ public class ResourceRecoverWin : UIBaseWindow, IEscapeClickHandler {
                 break;
         }
         List<int> itemIdSet = biz.itemList;
-        int num = 0;
+        int ownedCount = 0;
         for(int i = 0;i < itemPanelSet.Length;i++) {
             // A slot is shown only when an item ID exists for it and the player owns at least one
             // of that item.
             if (i < itemIdSet.Count) {
-                num = biz.QueryItemNum(itemIdSet[i]);
-                if (num > 0) {
+                ownedCount = biz.QueryItemNum(itemIdSet[i]);
+                if (ownedCount > 0) {
                     itemPanelSet[i].SetActive(true);
                     itemPanelSet[i].Init(itemIdSet[i],biz);
                 }
