@@ -7,13 +7,13 @@ public class RobAvoidWarModel
     private int id;
     private int itemId;
     private int price;
-    private int num;
+    private int heldCount;
     private int quality;
     private int hour;
     private string name;
     
     /// <summary>
-    /// The same ID keys both config tables, and index is kept as the model's own id. Only num
+    /// The same ID keys both config tables, and index is kept as the model's own id. Only heldCount
     /// changes later; the held count is fixed when the model is built unless a caller sets it
     /// through GetNum.
     /// </summary>
@@ -25,7 +25,7 @@ public class RobAvoidWarModel
         RefRobProtection refttem = RefRobProtection.GetRefData(itemId);
         hour = refttem.protectTime;
         price =  refttem.price;
-        num = Singleton<ItemManager>.Instance.GetItemNum(data.ItemID);
+        heldCount = Singleton<ItemManager>.Instance.GetItemNum(data.ItemID);
         quality = data.Quality;
         name = GameMessage.GetLang(data.Name);
     }
@@ -47,8 +47,8 @@ public class RobAvoidWarModel
 
     public int GetNum
     {
-        get { return num; }
-        set { num = value; }
+        get { return heldCount; }
+        set { heldCount = value; }
     }
 
     public int GetQuality
