@@ -76,9 +76,9 @@ public class RobPlayerListWin : UIBaseWindow, IEscapeClickHandler
         winBiz.ComposeOkEvent -= ComposeOkEvent;
     }
 
-    void OnEnergytChange(int num)
+    void OnEnergytChange(int energy)
     {
-        currentEnergyText.text = num.ToString();
+        currentEnergyText.text = energy.ToString();
     }
 
     void InitPlayerData(List<RobPlayerListModel> list)
