@@ -178,11 +178,11 @@ public class RobWin : UIBaseWindow, IEscapeClickHandler
             for (int i = 0; i < list.Count; i++)
             {
                 RobComposeItemModel model = list[i];
-                GameObject obj = Instantiate(prefab) as GameObject;
+                GameObject iconObject = Instantiate(prefab) as GameObject;
 
-                UGUITool.SwitchParent(layoutGroup.transform, obj.transform);
+                UGUITool.SwitchParent(layoutGroup.transform, iconObject.transform);
 
-                RobIconItem behaviour = UGUITool.AddMissingComponent<RobIconItem>(obj);
+                RobIconItem behaviour = UGUITool.AddMissingComponent<RobIconItem>(iconObject);
                 behaviour.init(winBiz, model, i);
                 itemList.Add(behaviour);
             }
@@ -200,11 +200,11 @@ public class RobWin : UIBaseWindow, IEscapeClickHandler
         {
             for (int i = 0; i < Mathf.Abs(dis); i++)
             {
-                GameObject obj = Instantiate(prefab) as GameObject;
+                GameObject iconObject = Instantiate(prefab) as GameObject;
 
-                UGUITool.SwitchParent(layoutGroup.transform, obj.transform);
+                UGUITool.SwitchParent(layoutGroup.transform, iconObject.transform);
 
-                RobIconItem behaviour = UGUITool.AddMissingComponent<RobIconItem>(obj);
+                RobIconItem behaviour = UGUITool.AddMissingComponent<RobIconItem>(iconObject);
                 itemList.Add(behaviour);
             }
         }
@@ -339,15 +339,15 @@ public class RobWin : UIBaseWindow, IEscapeClickHandler
         tipWin.SetActive(false);
     }
 
-    private void OnDiamondCountChange(int num)
+    private void OnDiamondCountChange(int diamondCount)
     {
-        diamondText.text = num.ToString();
+        diamondText.text = diamondCount.ToString();
     }
 
-    private void OnVigorCountChange(int num)
+    private void OnVigorCountChange(int vigor)
     {
         // Shows the current value over the limit, e.g. 12/100.
-        energyText.text = num + "/" + Singleton<CurrencyMgr>.Instance.VigorUpperLimit.Value;
+        energyText.text = vigor + "/" + Singleton<CurrencyMgr>.Instance.VigorUpperLimit.Value;
     }
 
     private void ItemOnClickEvent(int id, int index)
