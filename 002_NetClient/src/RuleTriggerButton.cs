@@ -53,9 +53,9 @@ public class RuleTriggerButton : MonoBehaviour
                 }
             }
         }
-        catch (Exception obj)
+        catch (Exception e)
         {
-            CatDebugger.Log(obj);
+            CatDebugger.Log(e);
         }
     }
 }
