@@ -264,12 +264,12 @@ public class SFXEventHelper : MonoBehaviour
     {
         if (warnEffectDic.ContainsKey(_key))
         {
-            EffectCtrl temp = warnEffectDic[_key];
-            if (temp != null)
+            EffectCtrl warnEffect = warnEffectDic[_key];
+            if (warnEffect != null)
             {
-                if ((temp as EffectCtrl).gameObject.activeSelf)
+                if ((warnEffect as EffectCtrl).gameObject.activeSelf)
                 {
-                    Singleton<SFXPlay>.Instance.StopSfx(temp);
+                    Singleton<SFXPlay>.Instance.StopSfx(warnEffect);
                 }
             }
 
@@ -449,18 +449,18 @@ public class SFXEventHelper : MonoBehaviour
 			return;
 		}
 		
-		string[] array = param.Split(new char[]{';'});
+		string[] fields = param.Split(new char[]{';'});
 
-        if (array.Length < 3)
+        if (fields.Length < 3)
         {
             return;
         }
 
-        string materialName = array[0];
+        string materialName = fields[0];
         // A second field of 0 means the dissolve runs from full to zero. Any other value runs
         // upward.
-        m_AddOtDel = int.Parse(array[1]) == 0 ? true : false;
-        m_ChangeTime = float.Parse(array[2]);
+        m_AddOtDel = int.Parse(fields[1]) == 0 ? true : false;
+        m_ChangeTime = float.Parse(fields[2]);
 
         // A change already running is cancelled and the original materials are put back first.
         // This keeps a swapped material from being stored as the original.
@@ -652,38 +652,38 @@ public class SFXEventHelper : MonoBehaviour
 
             // The last digit picks the entry within the group, so slot 23 reads
             // RageSkill_1_Ids[2].
-            int num = _skillNo % 10;
+            int entryNo = _skillNo % 10;
             if (_skillNo > 10 && _skillNo < 20)
             {
-                if (num - 1 >= actorCache.ActorData.Refdata.mobaSkillIds.Count)
+                if (entryNo - 1 >= actorCache.ActorData.Refdata.mobaSkillIds.Count)
                 {
                     CatDebugger.LogError(string.Format("{0}的插帧中填写的技能id:{1}格式不对, mobaSkillIds并没有那么多的技能数据", actorCache.ActorData.Refdata.Id, _skillNo));
                 }
                 else
                 {
-                    SkillId = actorCache.ActorData.Refdata.mobaSkillIds[num - 1];
+                    SkillId = actorCache.ActorData.Refdata.mobaSkillIds[entryNo - 1];
                 }
             }
             else if (_skillNo > 20 && _skillNo < 30)
             {
-                if (num - 1 >= actorCache.ActorData.Refdata.RageSkill_1_Ids.Count)
+                if (entryNo - 1 >= actorCache.ActorData.Refdata.RageSkill_1_Ids.Count)
                 {
                     CatDebugger.LogError(string.Format("{0}的插帧中填写的技能id:{1}格式不对, RageSkill_1_Ids并没有那么多的技能数据", actorCache.ActorData.Refdata.Id, _skillNo));
                 }
                 else
                 {
-                    SkillId = actorCache.ActorData.Refdata.RageSkill_1_Ids[num - 1];
+                    SkillId = actorCache.ActorData.Refdata.RageSkill_1_Ids[entryNo - 1];
                 }
             }
             else if (_skillNo > 30 && _skillNo < 40)
             {
-                if (num - 1 >= actorCache.ActorData.Refdata.RageSkill_2_Ids.Count)
+                if (entryNo - 1 >= actorCache.ActorData.Refdata.RageSkill_2_Ids.Count)
                 {
                     CatDebugger.LogError(string.Format("{0}的插帧中填写的技能id:{1}格式不对, RageSkill_2_Ids并没有那么多的技能数据", actorCache.ActorData.Refdata.Id, _skillNo));
                 }
                 else
                 {
-                    SkillId = actorCache.ActorData.Refdata.RageSkill_2_Ids[num - 1];
+                    SkillId = actorCache.ActorData.Refdata.RageSkill_2_Ids[entryNo - 1];
                 }
             }
         }
@@ -707,19 +707,19 @@ public class SFXEventHelper : MonoBehaviour
         // in the middle.
         __skillStarting = true;
         int hash = Animator.StringToHash(_param);
-        string[] array = null;
+        string[] fields = null;
 
         // Parsed event parameters are cached by string hash. Each distinct parameter string is
         // split only once.
         if (skillevent_param_dic.ContainsKey(hash))
         {
-            array = skillevent_param_dic[hash];
+            fields = skillevent_param_dic[hash];
         }
 
-        if (array == null)
+        if (fields == null)
         {
-            array = _param.Split(new char[] { ';' });
-            skillevent_param_dic[hash] = array;
+            fields = _param.Split(new char[] { ';' });
+            skillevent_param_dic[hash] = fields;
         }
         
         int SkillId = 0;
@@ -727,7 +727,7 @@ public class SFXEventHelper : MonoBehaviour
         int EffectId = 0;
 
         // 技能ID
-        if (int.TryParse(array[0], out SkillNo))
+        if (int.TryParse(fields[0], out SkillNo))
         {
             // Values below 100 are slot numbers that map to real skill ids: 1-4 normal attack,
             // 11-19 moba, 21-29 and 31-39 rage, 61 offsetting, 71 team. Larger values are skill
@@ -852,7 +852,7 @@ public class SFXEventHelper : MonoBehaviour
 
         // The second field is an effect id, and 0 or a missing field means no effect. Its object
         // name is stored on the skill info.
-        if (array.Length > 1 && int.TryParse(array[1], out EffectId) && EffectId != 0)
+        if (fields.Length > 1 && int.TryParse(fields[1], out EffectId) && EffectId != 0)
         {
             if (!actorCache.donotNeedEffect)
             {
@@ -867,13 +867,13 @@ public class SFXEventHelper : MonoBehaviour
         }
 
         // 屏幕震动技能特效
-        if (array.Length > 2 && DungeonMgr.Instance.EDungeonType != EDungeonType.UGCMode)
+        if (fields.Length > 2 && DungeonMgr.Instance.EDungeonType != EDungeonType.UGCMode)
         {
             if (actorCache.ActorType == EActorType.Boss || actorCache.Equals(PlayerMgr.Instance.GetMainHero()))
             {
                 if (SingletonMonoBehaviour<PostEffect>.Instance)
                 {
-                    SingletonMonoBehaviour<PostEffect>.Instance.DO_CameraShake(array[2]);
+                    SingletonMonoBehaviour<PostEffect>.Instance.DO_CameraShake(fields[2]);
                 }
             }
         }
@@ -1248,8 +1248,8 @@ public class SFXEventHelper : MonoBehaviour
             }
             else
             {
-                GameObject obj = new GameObject();
-                effectCtrl = obj.AddComponent<EffectCtrl>();
+                GameObject placeholder = new GameObject();
+                effectCtrl = placeholder.AddComponent<EffectCtrl>();
             }
             if (effectCtrl != null)
             {
@@ -1912,13 +1912,13 @@ public class SFXEventHelper : MonoBehaviour
                 // extraEffectVals is expected to read "count;UnderControlName;seconds". Enum.Parse
                 // throws on an unknown control name. Fewer than three fields throws on the array
                 // index.
-                string[] array = phaseRef.extraEffectVals.Split(new char[] { ';' });
+                string[] fields = phaseRef.extraEffectVals.Split(new char[] { ';' });
                 UnderControl control = UnderControl.None;
                 int controlCount = 0;
                 float controlSeconds = 0.0f;
-                int.TryParse(array[0], out controlCount);
-                control = (UnderControl)Enum.Parse(typeof(UnderControl), array[1]);
-                float.TryParse(array[2], out controlSeconds);
+                int.TryParse(fields[0], out controlCount);
+                control = (UnderControl)Enum.Parse(typeof(UnderControl), fields[1]);
+                float.TryParse(fields[2], out controlSeconds);
                 
                 // The loop removes entries while picking at random, so it works on a copy of
                 // hitedActorList.
@@ -2300,17 +2300,17 @@ public class SFXEventHelper : MonoBehaviour
 	public void StartRecordingPlay(string _param)
 	{
         int hash = Animator.StringToHash(_param);
-        string[] array = null;
+        string[] fields = null;
 
         if (skillevent_param_dic.ContainsKey(hash))
         {
-            array = skillevent_param_dic[hash];
+            fields = skillevent_param_dic[hash];
         }
 
-        if (array == null)
+        if (fields == null)
         {
-            array = _param.Split(new char[] { ';' });
-            skillevent_param_dic[hash] = array;
+            fields = _param.Split(new char[] { ';' });
+            skillevent_param_dic[hash] = fields;
         }
 
         isCyclemooe = true;
@@ -2319,17 +2319,17 @@ public class SFXEventHelper : MonoBehaviour
         curAnim = anim.GetCurrentAnimatorStateInfo(0).nameHash;
 
         EffectCtrl parentEffectCtrl;
-        for (int i = 0; i < array.Length;i++ )
+        for (int i = 0; i < fields.Length;i++ )
         {
             int parentEffectID;
-            if (int.TryParse(array[i], out parentEffectID))
+            if (int.TryParse(fields[i], out parentEffectID))
             {
                 if (parentEffectID == 0)
                 {
                     continue;
                 }
 
-                parentEffectCtrl = PlaySkillEffect(gameObject, int.Parse(array[i]));
+                parentEffectCtrl = PlaySkillEffect(gameObject, int.Parse(fields[i]));
                 if (parentEffectCtrl != null)
                 {
                     recordEffectList.Add(parentEffectCtrl);
@@ -2352,21 +2352,21 @@ public class SFXEventHelper : MonoBehaviour
     public void BackPlay(string _param)
 	{
         int hash = Animator.StringToHash(_param);
-        string[] array = null;
+        string[] fields = null;
 
         if (skillevent_param_dic.ContainsKey(hash))
         {
-            array = skillevent_param_dic[hash];
+            fields = skillevent_param_dic[hash];
         }
 
-        if (array == null)
+        if (fields == null)
         {
-            array = _param.Split(new char[] { ';' });
-            skillevent_param_dic[hash] = array;
+            fields = _param.Split(new char[] { ';' });
+            skillevent_param_dic[hash] = fields;
         }
 
         int playTimes;
-        if (int.TryParse(array[0], out playTimes))
+        if (int.TryParse(fields[0], out playTimes))
         {
 		    // The first field is the number of repeats. Once it is reached, the loop effects stop
 		    // and any further effect ids listed are played as finishing effects.
@@ -2381,16 +2381,16 @@ public class SFXEventHelper : MonoBehaviour
                 }
                 recordEffectList.Clear();
 
-                for (int i = 1; i < array.Length; i++)
+                for (int i = 1; i < fields.Length; i++)
                 {
-                    if (int.TryParse(array[i], out parentEffectID))
+                    if (int.TryParse(fields[i], out parentEffectID))
                     {
                         if (parentEffectID == 0)
                         {
                             continue;
                         }
 
-                        PlaySkillEffect(gameObject, int.Parse(array[i]));
+                        PlaySkillEffect(gameObject, int.Parse(fields[i]));
                     }
                     else
                     {
