@@ -20,8 +20,8 @@ public class SFXPlay : Singleton<SFXPlay>
 
         if (effectCtrl == null)
         {
-            GameObject obj = new GameObject();
-            return obj.AddComponent<EffectCtrl>();
+            GameObject placeholder = new GameObject();
+            return placeholder.AddComponent<EffectCtrl>();
         }
         else
         {
@@ -38,8 +38,8 @@ public class SFXPlay : Singleton<SFXPlay>
 		
 		if (effectCtrl == null)
 		{
-			GameObject obj = new GameObject();
-			return obj.AddComponent<EffectCtrl>();
+			GameObject placeholder = new GameObject();
+			return placeholder.AddComponent<EffectCtrl>();
 		}
 		else
         {          
