@@ -386,22 +386,22 @@ public class SecretaryRemindModel : IPersistent
         // out of the list.
         if (heroRedPointBiz != null)
         {
-            bool flag = false;
+            bool hasRedPoint = false;
             for (int i = 0; i < GeneralDefine.HeroList.Count; ++i)
             {
                 HeroRedPoint redpoint = heroRedPointBiz.GetHeroRedPoint(GeneralDefine.HeroList[i]);
                 if (redpoint != null)
                 {
-                    // The flag is overwritten for each hero and stops at the first true. A later
+                    // hasRedPoint is overwritten for each hero and stops at the first true. A later
                     // null red point does not reset an earlier true.
-                    flag = redpoint.SkillRedPointState.Value;
-                    if (flag)
+                    hasRedPoint = redpoint.SkillRedPointState.Value;
+                    if (hasRedPoint)
                     {
                         break;
                     }
                 }
             }
-            return flag;
+            return hasRedPoint;
         }
         return false;
     }
@@ -411,27 +411,27 @@ public class SecretaryRemindModel : IPersistent
         if (heroRedPointBiz != null)
         {
 
-            bool flag = false;
+            bool hasRedPoint = false;
             for (int i = 0; i < GeneralDefine.HeroList.Count; ++i)
             {
                 HeroRedPoint redpoint = heroRedPointBiz.GetHeroRedPoint(GeneralDefine.HeroList[i]);
                 if (redpoint != null)
                 {
-                    flag = redpoint.InfoRedPointState.Value;
-                    if (flag)
+                    hasRedPoint = redpoint.InfoRedPointState.Value;
+                    if (hasRedPoint)
                     {
                         break;
                     }
                 }
             }
-            return flag;
+            return hasRedPoint;
         }
         return false;
     }
 
     bool IsAnyEquipLevelUp()
     {
-        bool flag = false;
+        bool canUpgrade = false;
         for (int i = 0; i < GeneralDefine.HeroList.Count; ++i)
         {
             // Inactive heroes are skipped, so their equipment never raises a reminder.
@@ -444,16 +444,16 @@ public class SecretaryRemindModel : IPersistent
                 // a non-null equip value.
                 if (slot[j].Equip.Value.CheckCanUpgrade())
                 {
-                    flag = true;
+                    canUpgrade = true;
                     break;
                 }
             }
-            if (flag)
+            if (canUpgrade)
             {
                 break;
             }
         }
-        return flag;
+        return canUpgrade;
     }
 
     bool IsAnyRankLevelUp()
@@ -461,27 +461,27 @@ public class SecretaryRemindModel : IPersistent
         if (heroRedPointBiz != null)
         {
 
-            bool flag = false;
+            bool hasRedPoint = false;
             for (int i = 0; i < GeneralDefine.HeroList.Count; ++i)
             {
                 HeroRedPoint redpoint = heroRedPointBiz.GetHeroRedPoint(GeneralDefine.HeroList[i]);
                 if (redpoint != null)
                 {
-                    flag = redpoint.RuneRedPointState.Value;
-                    if (flag)
+                    hasRedPoint = redpoint.RuneRedPointState.Value;
+                    if (hasRedPoint)
                     {
                         break;
                     }
                 }
             }
-            return flag;
+            return hasRedPoint;
         }
         return false;
     }
 
     bool IsAnyEquipRefine()
     {
-        bool flag = false;
+        bool canRefine = false;
         for (int i = 0; i < GeneralDefine.HeroList.Count; ++i)
         {
             if (!HeroModule.BizHero.IsHeroActived(GeneralDefine.HeroList[i]))
@@ -491,16 +491,16 @@ public class SecretaryRemindModel : IPersistent
             {
                 if (slot[j].Equip.Value.CheckCanRefine())
                 {
-                    flag = true;
+                    canRefine = true;
                     break;
                 }
             }
-            if (flag)
+            if (canRefine)
             {
                 break;
             }
         }
-        return flag;
+        return canRefine;
     }
 
     bool IsAnyHeroWeaponUp()
@@ -508,20 +508,20 @@ public class SecretaryRemindModel : IPersistent
         if (heroRedPointBiz != null)
         {
 
-            bool flag = false;
+            bool hasRedPoint = false;
             for (int i = 0; i < GeneralDefine.HeroList.Count; ++i)
             {
                 HeroRedPoint redpoint = heroRedPointBiz.GetHeroRedPoint(GeneralDefine.HeroList[i]);
                 if (redpoint != null)
                 {
-                    flag = redpoint.UniqueWeaponsRedPointState.Value;
-                    if (flag)
+                    hasRedPoint = redpoint.UniqueWeaponsRedPointState.Value;
+                    if (hasRedPoint)
                     {
                         break;
                     }
                 }
             }
-            return flag;
+            return hasRedPoint;
         }
         return false;
     }
@@ -531,27 +531,27 @@ public class SecretaryRemindModel : IPersistent
         if (heroRedPointBiz != null)
         {
 
-            bool flag = false;
+            bool hasRedPoint = false;
             for (int i = 0; i < GeneralDefine.HeroList.Count; ++i)
             {
                 HeroRedPoint redpoint = heroRedPointBiz.GetHeroRedPoint(GeneralDefine.HeroList[i]);
                 if (redpoint != null)
                 {
-                    flag = redpoint.HeroBreakRedPointState.Value;
-                    if (flag)
+                    hasRedPoint = redpoint.HeroBreakRedPointState.Value;
+                    if (hasRedPoint)
                     {
                         break;
                     }
                 }
             }
-            return flag;
+            return hasRedPoint;
         }
         return false;
     }
 
     bool IsAnyEquipStarUp()
     {
-        bool flag = false;
+        bool canStarUp = false;
         for (int i = 0; i < GeneralDefine.HeroList.Count; ++i)
         {
             if (!HeroModule.BizHero.IsHeroActived(GeneralDefine.HeroList[i]))
@@ -561,21 +561,21 @@ public class SecretaryRemindModel : IPersistent
             {
                 if (slot[j].Equip.Value.CheckequipUpStar())
                 {
-                    flag = true;
+                    canStarUp = true;
                     break;
                 }
             }
-            if (flag)
+            if (canStarUp)
             {
                 break;
             }
         }
-        return flag;
+        return canStarUp;
     }
 
     bool IsAnyPyxBreak()
     {
-        bool flag = false;
+        bool canBreak = false;
         for (int i = 0; i < GeneralDefine.HeroList.Count; ++i)
         {
             if (!HeroModule.BizHero.IsHeroActived(GeneralDefine.HeroList[i]))
@@ -585,37 +585,37 @@ public class SecretaryRemindModel : IPersistent
             {
                 if (slot[j].Equip.Value.CheckPyxCanBreak())
                 {
-                    flag = true;
+                    canBreak = true;
                     break;
                 }
             }
-            if (flag)
+            if (canBreak)
             {
                 break;
             }
         }
-        return flag;
+        return canBreak;
     }
 
     bool IsAnyHeroTrain()
     {
         if (heroRedPointBiz != null)
         {
-            bool flag = false;
+            bool hasRedPoint = false;
             for (int i = 0; i < GeneralDefine.HeroList.Count; ++i)
             {
                 int heroId = GeneralDefine.HeroList[i];
                 HeroRedPoint redpoint = heroRedPointBiz.GetHeroRedPoint(heroId);
                 if (redpoint != null)
                 {
-                    flag = redpoint.HeroTrainRedPointState.Value;
-                    if (flag)
+                    hasRedPoint = redpoint.HeroTrainRedPointState.Value;
+                    if (hasRedPoint)
                     {
                         break;
                     }
                 }
             }
-            return flag;
+            return hasRedPoint;
         }
         return false;
     }
@@ -624,22 +624,22 @@ public class SecretaryRemindModel : IPersistent
     {
         if (heroRedPointBiz != null)
         {
-            bool flag = false;
+            bool hasRedPoint = false;
             for (int i = 0; i < GeneralDefine.HeroList.Count; ++i)
             {
                 int heroId = GeneralDefine.HeroList[i];
                 HeroRedPoint redpoint = heroRedPointBiz.GetHeroRedPoint(heroId);
                 if (redpoint != null)
                 {
-                    flag = redpoint.StarSoulRedPointState.Value;
-                    if (flag)
+                    hasRedPoint = redpoint.StarSoulRedPointState.Value;
+                    if (hasRedPoint)
                     {
                         break;
                     }
                 }
             }
 
-            return flag;
+            return hasRedPoint;
         }
 
         return false;
