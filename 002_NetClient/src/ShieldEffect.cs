@@ -90,23 +90,23 @@ public class ShieldEffect
         this.__BeganTime = Time.time;
 
         // lifeFrom picks whether the caster's or the target's stat sizes the shield.
-        ActorInfo tmp = this.RefData.lifeFrom == LifeFrom.caster ? _caster : _target;
+        ActorInfo lifeSource = this.RefData.lifeFrom == LifeFrom.caster ? _caster : _target;
         switch (this.RefData.lifeBase)
         {
             case ShieldLifeBase.hpMax:
-                __life = tmp.Properties.Get(ActorPropertyType.MaxHp).Value;
+                __life = lifeSource.Properties.Get(ActorPropertyType.MaxHp).Value;
                 break;
             case ShieldLifeBase.magAtk:
-                __life = tmp.Properties.Get(ActorPropertyType.MagicAtk).Value;
+                __life = lifeSource.Properties.Get(ActorPropertyType.MagicAtk).Value;
                 break;
             case ShieldLifeBase.magDef:
-                __life = tmp.Properties.Get(ActorPropertyType.MagicDef).Value;
+                __life = lifeSource.Properties.Get(ActorPropertyType.MagicDef).Value;
                 break;
             case ShieldLifeBase.phyAtk:
-                __life = tmp.Properties.Get(ActorPropertyType.PhysAtk).Value;
+                __life = lifeSource.Properties.Get(ActorPropertyType.PhysAtk).Value;
                 break;
             case ShieldLifeBase.phyDef:
-                __life = tmp.Properties.Get(ActorPropertyType.PhysDef).Value;
+                __life = lifeSource.Properties.Get(ActorPropertyType.PhysDef).Value;
                 break;
         }
         // valPer is a percent plus flat val, e.g. max hp 5000, valPer 20, val 100 gives 1100.
