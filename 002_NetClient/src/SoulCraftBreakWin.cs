@@ -175,13 +175,13 @@ public class SoulCraftBreakWin : UIBaseWindow,IEscapeClickHandler
 
         if(refbreak.samePyxCost > 0)
         {
-            foreach(var temp in Singleton<ItemManager>.Instance.EquipBackpackDict)
+            foreach(var entry in Singleton<ItemManager>.Instance.EquipBackpackDict)
             {
-                if(temp.Value.Item.UniformRefdata.ItemID == equip.Item.UniformRefdata.ItemID 
-                    && temp.Value.PyxBreakLv.Value == 0
-                    && temp.Value.EnchantLvl.Value == 1)
+                if(entry.Value.Item.UniformRefdata.ItemID == equip.Item.UniformRefdata.ItemID 
+                    && entry.Value.PyxBreakLv.Value == 0
+                    && entry.Value.EnchantLvl.Value == 1)
                 {
-                    same.Add((uint)temp.Value.InstanceId);
+                    same.Add((uint)entry.Value.InstanceId);
                     // Stop once enough copies are collected, so DoPyxBreak never receives more
                     // than samePyxCost ids.
                     if(same.Count >= refbreak.samePyxCost)
@@ -313,24 +313,24 @@ public class SoulCraftBreakWin : UIBaseWindow,IEscapeClickHandler
         RefIcon.SetSprite(Img_ItemIcon2, equip.Item.UniformRefdata.Icon);
         RefIcon.SetSprite(Img_ItemFrame2, string.Format("equipQualityFrame_{0}", equip.Item.UniformRefdata.Quality));
 
-        int num = 0;
+        int ownedCount = 0;
 
         // The match rules here must stay the same as in Btn_Break_OnClick. Otherwise the owned
         // count shown would differ from what a click can actually consume.
-        foreach (var temp in Singleton<ItemManager>.Instance.EquipBackpackDict)
+        foreach (var entry in Singleton<ItemManager>.Instance.EquipBackpackDict)
         {
-            if (temp.Value.Item.UniformRefdata.ItemID == equip.Item.UniformRefdata.ItemID
-                && temp.Value.PyxBreakLv.Value == 0
-                && temp.Value.EnchantLvl.Value == 1)
+            if (entry.Value.Item.UniformRefdata.ItemID == equip.Item.UniformRefdata.ItemID
+                && entry.Value.PyxBreakLv.Value == 0
+                && entry.Value.EnchantLvl.Value == 1)
             {
-                num++;
+                ownedCount++;
             }
         }
         
-        Text_Num2.text = num.ToString();
+        Text_Num2.text = ownedCount.ToString();
         Text_TotalNum2.text = refbreak.samePyxCost.ToString();
 
-        if (num >= refbreak.samePyxCost)
+        if (ownedCount >= refbreak.samePyxCost)
         {
             Text_Num2.color = Constant.CatColorWhite;
         }
