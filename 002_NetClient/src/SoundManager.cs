@@ -20,11 +20,11 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
         {
             return;
         }
-        float temp = _vale < 1 ? 0 : 1;
+        float trackIndex = _vale < 1 ? 0 : 1;
         // Cancels any pending switch so only the newest request plays; the string must match the
         // coroutine name.
         StopCoroutine("ChaneFight");
-        StartCoroutine("ChaneFight",temp);
+        StartCoroutine("ChaneFight",trackIndex);
     }
 
     IEnumerator ChaneFight(float _vale)
