@@ -332,15 +332,14 @@ public class StageInfoWin : UIBaseWindow
         this.Go_Clear.transform.SetAsLastSibling();
     }
 
-    int GetRushNum(int num)
+    int GetRushNum(int rushCount)
     {
-        num = StageInfoMgr.Instance.GetRushNum(num);
-        return num;
+        return StageInfoMgr.Instance.GetRushNum(rushCount);
     }
 
 
 
-    void Btn_Rush(int num, bool oneRush = false)
+    void Btn_Rush(int rushCount, bool oneRush = false)
     {
         // This check runs before the count is resolved, so a counter of 0 shows the no-times tip
         // even for a one-off sweep.
@@ -355,19 +354,19 @@ public class StageInfoWin : UIBaseWindow
             return;
         }
 
-        // The count is replaced in both branches, so the num passed in only matters through
+        // The count is replaced in both branches, so the rushCount passed in only matters through
         // StageInfoMgr.GetRushNum.
         if (oneRush)
-            num = 1;
+            rushCount = 1;
         else
-            num = GetRushNum(num);
+            rushCount = GetRushNum(rushCount);
 
-        if (!StageInfoMgr.Instance.IsCanVanquish(num))
+        if (!StageInfoMgr.Instance.IsCanVanquish(rushCount))
             return;
         // The resolved count is stored before sending so later code reading lastVanquishTimes sees
         // the number actually requested.
-        StageInfoMgr.Instance.lastVanquishTimes = num;
-        StageInfoMgr.Instance.SendVanquish(num);
+        StageInfoMgr.Instance.lastVanquishTimes = rushCount;
+        StageInfoMgr.Instance.SendVanquish(rushCount);
     }
 
     private void OnTeamLevelChange()
