@@ -677,11 +677,11 @@ public class StageMgr : Singleton<StageMgr>
         yield return null;
 
         CatDebugger.LogWarning(string.Format("{0}|UnLoadSceneBg: UnLoad_Scene = {1}", TimeUtil.GetNowTimeString(), arg.sceneName + preScenePart));
-        GameObject obj = GameObject.Find(arg.sceneName + arg.partBIndex);
+        GameObject scenePartObject = GameObject.Find(arg.sceneName + arg.partBIndex);
         preScenePart = 0;
-        if (obj != null)
+        if (scenePartObject != null)
         {
-            obj.Destroy();
+            scenePartObject.Destroy();
         }
         yield return null;
 
