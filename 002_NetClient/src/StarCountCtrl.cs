@@ -8,9 +8,9 @@ public class StarCountCtrl : MonoBehaviour
     int mStarNum;
     List<GameObject> mGoStars = new List<GameObject>();
 
-    public void ShowStar(int num)
+    public void ShowStar(int starCount)
     {
-        mStarNum = num;
+        mStarNum = starCount;
         ShowStarInfo();
     }
 
@@ -28,8 +28,8 @@ public class StarCountCtrl : MonoBehaviour
 
     void ShowStarInfo()
     {
-        // With 5 children and num 3, the first three stars are shown and the last two hidden; zero
-        // or a negative num hides all.
+        // With 5 children and starCount 3, the first three stars are shown and the last two hidden; zero
+        // or a negative starCount hides all.
         int count = Mathf.Min(mStarNum, transform.childCount);
         int i = 0;
         for (i = 0; i < count; i++) { mGoStars[i].SetActive(true); }
