@@ -10,7 +10,7 @@ public class StarRatingController_PlayerHP : MonoBehaviour
     private int index;
     private int condition;
     private bool isInit;
-    private float tempValue;
+    private float hpFraction;
     private float intervalTime;
     private bool isFinish = true;
     public void Init(DungeonStage _stage, int _index, int _condition)
@@ -38,39 +38,39 @@ public class StarRatingController_PlayerHP : MonoBehaviour
         }
 
         // Starts at 100 so that, with no heroes present, the result is full health.
-        float temp = 100;
+        float lowestHpPercent = 100;
 
         if (Singleton<PlayerMgr>.Instance.GetMainHero() != null)
         {
             // Health over max health gives a fraction; 300 of 1200 is 0.25, shown as 25 percent.
-            tempValue = (float)Singleton<PlayerMgr>.Instance.GetMainHero().ActorData.Properties.Hp.Value / (float)Singleton<PlayerMgr>.Instance.GetMainHero().ActorData.Properties.MaxHp.Value;
-            if (tempValue * 100 < temp)
+            hpFraction = (float)Singleton<PlayerMgr>.Instance.GetMainHero().ActorData.Properties.Hp.Value / (float)Singleton<PlayerMgr>.Instance.GetMainHero().ActorData.Properties.MaxHp.Value;
+            if (hpFraction * 100 < lowestHpPercent)
             {
-                temp = tempValue * 100;
+                lowestHpPercent = hpFraction * 100;
             }
         }
 
         if (Singleton<PlayerMgr>.Instance.GetSecondHero() != null)
         {
-            tempValue = (float)Singleton<PlayerMgr>.Instance.GetSecondHero().ActorData.Properties.Hp.Value / (float)Singleton<PlayerMgr>.Instance.GetSecondHero().ActorData.Properties.MaxHp.Value;
-            if (tempValue * 100 < temp)
+            hpFraction = (float)Singleton<PlayerMgr>.Instance.GetSecondHero().ActorData.Properties.Hp.Value / (float)Singleton<PlayerMgr>.Instance.GetSecondHero().ActorData.Properties.MaxHp.Value;
+            if (hpFraction * 100 < lowestHpPercent)
             {
-                temp = tempValue * 100;
+                lowestHpPercent = hpFraction * 100;
             }
         }
 
         if (Singleton<PlayerMgr>.Instance.GetThirdHero() != null)
         {
-            tempValue = (float)Singleton<PlayerMgr>.Instance.GetThirdHero().ActorData.Properties.Hp.Value / (float)Singleton<PlayerMgr>.Instance.GetThirdHero().ActorData.Properties.MaxHp.Value;
-            if (tempValue * 100 < temp)
+            hpFraction = (float)Singleton<PlayerMgr>.Instance.GetThirdHero().ActorData.Properties.Hp.Value / (float)Singleton<PlayerMgr>.Instance.GetThirdHero().ActorData.Properties.MaxHp.Value;
+            if (hpFraction * 100 < lowestHpPercent)
             {
-                temp = tempValue * 100;
+                lowestHpPercent = hpFraction * 100;
             }
         }
 
         // Re-evaluated on every check, so the goal can be lost and regained while the battle goes
         // on.
-        if (temp >= condition)
+        if (lowestHpPercent >= condition)
         {
             isFinish = true;
         }
@@ -80,7 +80,7 @@ public class StarRatingController_PlayerHP : MonoBehaviour
         }
 
         // The shown percent is truncated, so 24.9 displays as 24.
-        content = GameMessage.GetLang("StageStarRatingTypePlayerHP", condition, (int)temp, condition);
+        content = GameMessage.GetLang("StageStarRatingTypePlayerHP", condition, (int)lowestHpPercent, condition);
 
         SendMsgToBattleWin();
 
