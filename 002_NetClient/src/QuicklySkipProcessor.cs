@@ -1323,8 +1323,8 @@ public static class QuicklySkipProcessor
         // The building id is cast directly to BuildingType, so both numberings must agree for this
         // building.
         mainStage.MainCityPresent.LookAtBuilding((BuildingType)biz.buildingData.buildingId);
-        BuildingViewBiz biz2 = new BuildingViewBiz(biz, BuildingViewBiz.ViewType.Upgrade);
-        Singleton<UIWindowController>.Instance.OpenWindow("BuildingViewWin", biz2, delegate(UIBaseWindow win)
+        BuildingViewBiz viewBiz = new BuildingViewBiz(biz, BuildingViewBiz.ViewType.Upgrade);
+        Singleton<UIWindowController>.Instance.OpenWindow("BuildingViewWin", viewBiz, delegate(UIBaseWindow win)
         {
             Singleton<RollBackKeyMgr>.Instance.TryAddQuicklySkipEscapeHandler();
         });
@@ -1349,8 +1349,8 @@ public static class QuicklySkipProcessor
         Singleton<UIWindowController>.Instance.CloseAllWindow();
         mainStage.AreaConverter.ConvertToAirShipImmediately();
         mainStage.MainCityPresent.LookAtBuilding((BuildingType)biz.buildingData.buildingId);
-        BuildingViewBiz biz2 = new BuildingViewBiz(biz, BuildingViewBiz.ViewType.Station);
-        Singleton<UIWindowController>.Instance.OpenWindow("BuildingViewWin", biz2, delegate(UIBaseWindow win)
+        BuildingViewBiz viewBiz = new BuildingViewBiz(biz, BuildingViewBiz.ViewType.Station);
+        Singleton<UIWindowController>.Instance.OpenWindow("BuildingViewWin", viewBiz, delegate(UIBaseWindow win)
         {
             Singleton<RollBackKeyMgr>.Instance.TryAddQuicklySkipEscapeHandler();
         });
@@ -1713,8 +1713,8 @@ public static class QuicklySkipProcessor
             return;
         }
         IShopData biz = Singleton<PersistentMgr>.Instance.GetInterface<IShopData>(); 
-        ItemPurchaseBiz biz2 = new ItemPurchaseBiz(biz, 4001);
-        Singleton<UIWindowController>.Instance.OpenWindow("ResourcePurchaseWin", biz2);
+        ItemPurchaseBiz purchaseBiz = new ItemPurchaseBiz(biz, 4001);
+        Singleton<UIWindowController>.Instance.OpenWindow("ResourcePurchaseWin", purchaseBiz);
     }
 
     /// <summary>
@@ -1728,8 +1728,8 @@ public static class QuicklySkipProcessor
             return;
         }
         IShopData biz = Singleton<PersistentMgr>.Instance.GetInterface<IShopData>(); 
-        ItemPurchaseBiz biz2 = new ItemPurchaseBiz(biz, 4003);
-        Singleton<UIWindowController>.Instance.OpenWindow("ResourcePurchaseWin", biz2);
+        ItemPurchaseBiz purchaseBiz = new ItemPurchaseBiz(biz, 4003);
+        Singleton<UIWindowController>.Instance.OpenWindow("ResourcePurchaseWin", purchaseBiz);
     }
 
     /// <summary>
@@ -1738,15 +1738,15 @@ public static class QuicklySkipProcessor
     public static void GotoBuyGold()
     {
         IShopData biz = Singleton<PersistentMgr>.Instance.GetInterface<IShopData>(); 
-        ItemPurchaseBiz biz2 = new ItemPurchaseBiz(biz, 4004);
-        Singleton<UIWindowController>.Instance.OpenWindow("ResourcePurchaseWin", biz2);
+        ItemPurchaseBiz purchaseBiz = new ItemPurchaseBiz(biz, 4004);
+        Singleton<UIWindowController>.Instance.OpenWindow("ResourcePurchaseWin", purchaseBiz);
     }
 
     public static void GotoBuyPetroleum()
     {
         IShopData biz = Singleton<PersistentMgr>.Instance.GetInterface<IShopData>(); 
-        ItemPurchaseBiz biz2 = new ItemPurchaseBiz(biz, 4010);
-        Singleton<UIWindowController>.Instance.OpenWindow("ResourcePurchaseWin", biz2);
+        ItemPurchaseBiz purchaseBiz = new ItemPurchaseBiz(biz, 4010);
+        Singleton<UIWindowController>.Instance.OpenWindow("ResourcePurchaseWin", purchaseBiz);
     }
 
     /// <summary>
