@@ -137,8 +137,7 @@ public class RefGeneral : CatConfigDataBase<RefGeneral>, IDirectSQLiteData
             float.TryParse(tmpStrings[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x);
             float.TryParse(tmpStrings[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y);
             float.TryParse(tmpStrings[2], NumberStyles.Float, CultureInfo.InvariantCulture, out z);
-            Vector3 v3 = new Vector3(x, y, z);
-            return v3;
+            return new Vector3(x, y, z);
         }
         catch (Exception)
         {
