@@ -55,8 +55,7 @@ public class RefAssetVersion : CatConfigDataBase<RefAssetVersion>
     {
         get
         {
-            string paths = !Path.Contains(".") ? Path : Path.Substring(0, Path.LastIndexOf("."));
-            return paths;
+            return !Path.Contains(".") ? Path : Path.Substring(0, Path.LastIndexOf("."));
         }
     }
 
