@@ -17,8 +17,7 @@ public class RefSecretaryRemind : CatConfigDataBase<RefSecretaryRemind>, IDirect
     /// </summary>
     static public RefSecretaryRemind GetRefData(int _id)
     {
-        var refData = GetDataByKey(_id, true);
-        return refData;
+        return GetDataByKey(_id, true);
     }
 
     /// <summary>
