@@ -16,8 +16,7 @@ public class RefSelectItemPond : CatConfigDataBase<RefSelectItemPond>, IDirectSQ
     /// </summary>
     static public RefSelectItemPond GetRefData(int _id)
     {
-        var refData = GetDataByKey(_id, true);
-        return refData;
+        return GetDataByKey(_id, true);
     }
 
     /// <summary>
