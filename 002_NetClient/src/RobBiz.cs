@@ -97,8 +97,7 @@ public class RobBiz : CatBizBase
 
     public RobComposeItemModel GetRobFragmentModelWithItemId(int itemId)
     {
-        RobComposeItemModel model = robModel.GetRobFragmentModelWithItemId(itemId);
-        return model;
+        return robModel.GetRobFragmentModelWithItemId(itemId);
     }
 
     #region function
