@@ -1163,8 +1163,7 @@ public class SFXEventHelper : MonoBehaviour
 
     EffectCtrl PlayEffect(GameObject _go, string _effectName, Vector3 _offset, float _scale = 1, bool _modifyParent = true)
     {
-        EffectCtrl effectCtrl = Singleton<SFXPlay>.Instance.PlayOnActorGameObject(gameObject, _go, _effectName, _offset, _scale, _modifyParent);
-        return effectCtrl;
+        return Singleton<SFXPlay>.Instance.PlayOnActorGameObject(gameObject, _go, _effectName, _offset, _scale, _modifyParent);
     }
 
     void ChangeSFXSpeed(EffectCtrl effect, float _speed)
