@@ -548,34 +548,34 @@ public class UGCModuleBattleManager : BaseBattleManager
 
         // Passive 27 gives the attacker extra seconds. The percent form is scaled by 0.01, so 500
         // adds 5 s. The flat form adds its value directly as seconds.
-        float temp = -1;
-        if (atkPassvitySkillTypePer.TryGetValue(27, out temp))
+        float percentValue = -1;
+        if (atkPassvitySkillTypePer.TryGetValue(27, out percentValue))
         {
-            gameOverCd += temp*0.01f;
-            CatDebugger.Log(string.Format("进攻方由于被动技能增加了进攻时间{0}", temp*0.01f));
+            gameOverCd += percentValue*0.01f;
+            CatDebugger.Log(string.Format("进攻方由于被动技能增加了进攻时间{0}", percentValue*0.01f));
         }
-        int tempI = -1;
-        if (atkPassvitySkillTypeNoPer.TryGetValue(27, out tempI))
+        int flatSeconds = -1;
+        if (atkPassvitySkillTypeNoPer.TryGetValue(27, out flatSeconds))
         {
-            gameOverCd += tempI;
-            CatDebugger.Log(string.Format("进攻方由于被动技能增加了进攻时间{0}", tempI));
+            gameOverCd += flatSeconds;
+            CatDebugger.Log(string.Format("进攻方由于被动技能增加了进攻时间{0}", flatSeconds));
         }
 
 
         // Passive 28 on the defender shortens the attacker's clock by the same rules. gameOverCd
         // can go below timeLimit this way.
-        temp = -1;
-        if (defPassvitySkillTypePer.TryGetValue(28, out temp))
+        percentValue = -1;
+        if (defPassvitySkillTypePer.TryGetValue(28, out percentValue))
         {
-            gameOverCd -= temp * 0.01f;
-            CatDebugger.Log(string.Format("防守方由于被动技能减少了进攻方的进攻时间{0}", temp * 0.01f));
+            gameOverCd -= percentValue * 0.01f;
+            CatDebugger.Log(string.Format("防守方由于被动技能减少了进攻方的进攻时间{0}", percentValue * 0.01f));
         }
 
-        tempI = -1;
-        if (defPassvitySkillTypeNoPer.TryGetValue(28, out tempI))
+        flatSeconds = -1;
+        if (defPassvitySkillTypeNoPer.TryGetValue(28, out flatSeconds))
         {
-            gameOverCd -= tempI;
-            CatDebugger.Log(string.Format("防守方由于被动技能减少了进攻方的进攻时间{0}", tempI * 0.01f));
+            gameOverCd -= flatSeconds;
+            CatDebugger.Log(string.Format("防守方由于被动技能减少了进攻方的进攻时间{0}", flatSeconds * 0.01f));
         }
 
         #endregion
@@ -1636,8 +1636,8 @@ public class UGCModuleBattleManager : BaseBattleManager
             }
         }
 
-        Vector2 temp = m_WayConnerList[wayIndex][turningPointIndex];
-        result = new Vector3(temp.x, 0, m_WayConnerList[wayIndex][turningPointIndex].y);
+        Vector2 corner = m_WayConnerList[wayIndex][turningPointIndex];
+        result = new Vector3(corner.x, 0, m_WayConnerList[wayIndex][turningPointIndex].y);
         return result;
     }
 
@@ -1681,12 +1681,12 @@ public class UGCModuleBattleManager : BaseBattleManager
             {
                 for (int j = 0; j < m_WayCount; j++)
                 {
-                    Vector2 temp = new Vector2(
+                    Vector2 corner = new Vector2(
                         (point.y + 1.0f)*UGCModuleDungeon.TILE_SIZE - offset*(j + 1),
                         point.x*UGCModuleDungeon.TILE_SIZE + UGCModuleDungeon.TILE_SIZE*0.5f
                         );
 
-                    m_WayConnerList[j].Add(temp);
+                    m_WayConnerList[j].Add(corner);
                 }
                 m_WayPointIndexList.Add(i);
 
@@ -1749,13 +1749,13 @@ public class UGCModuleBattleManager : BaseBattleManager
                 {
                     for (int j = 0; j < m_WayCount; j++)
                     {
-                        Vector2 temp = new Vector2(
+                        Vector2 corner = new Vector2(
                             point.y*UGCModuleDungeon.TILE_SIZE +
                             UGCModuleDungeon.TILE_SIZE*0.5f,
                             (point.x + 1.0f)*UGCModuleDungeon.TILE_SIZE - offset*(j + 1)
                             );
 
-                        m_WayConnerList[j].Add(temp);
+                        m_WayConnerList[j].Add(corner);
                     }
                     if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1 && diff.y > 0)
                     {
@@ -1766,13 +1766,13 @@ public class UGCModuleBattleManager : BaseBattleManager
                 {
                     for (int j = 0; j < m_WayCount; j++)
                     {
-                        Vector2 temp = new Vector2(
+                        Vector2 corner = new Vector2(
                             (point.y + 1.0f)*UGCModuleDungeon.TILE_SIZE - offset*(j + 1),
                             point.x*UGCModuleDungeon.TILE_SIZE +
                             UGCModuleDungeon.TILE_SIZE*0.5f
                             );
 
-                        m_WayConnerList[j].Add(temp);
+                        m_WayConnerList[j].Add(corner);
                     }
                     if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
                     {
@@ -1835,14 +1835,14 @@ public class UGCModuleBattleManager : BaseBattleManager
                     {
                         for (int j = 0; j < m_WayCount; j++)
                         {
-                            Vector2 temp = new Vector2(
+                            Vector2 corner = new Vector2(
                                 point.y*UGCModuleDungeon.TILE_SIZE +
                                 offset*(j + 1),
                                 point.x*UGCModuleDungeon.TILE_SIZE +
                                 offset*(j + 1)
                                 );
 
-                            m_WayConnerList[j].Add(temp);
+                            m_WayConnerList[j].Add(corner);
                         }
 
                         if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
@@ -1864,13 +1864,13 @@ public class UGCModuleBattleManager : BaseBattleManager
                     {
                         for (int j = 0; j < m_WayCount; j++)
                         {
-                            Vector2 temp = new Vector2(
+                            Vector2 corner = new Vector2(
                                 point.y*UGCModuleDungeon.TILE_SIZE +
                                 offset*(j + 1),
                                 (point.x + 1f)*UGCModuleDungeon.TILE_SIZE - offset*(j + 1)
                                 );
 
-                            m_WayConnerList[j].Add(temp);
+                            m_WayConnerList[j].Add(corner);
                         }
 
                         if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
@@ -1894,14 +1894,14 @@ public class UGCModuleBattleManager : BaseBattleManager
                     {
                         for (int j = 0; j < m_WayCount; j++)
                         {
-                            Vector2 temp = new Vector2(
+                            Vector2 corner = new Vector2(
                                 (point.y + 1.0f)*UGCModuleDungeon.TILE_SIZE -
                                 offset*(j + 1),
                                 point.x*UGCModuleDungeon.TILE_SIZE +
                                 offset*(j + 1)
                                 );
 
-                            m_WayConnerList[j].Add(temp);
+                            m_WayConnerList[j].Add(corner);
                         }
                         if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
                         {
@@ -1922,13 +1922,13 @@ public class UGCModuleBattleManager : BaseBattleManager
                     {
                         for (int j = 0; j < m_WayCount; j++)
                         {
-                            Vector2 temp = new Vector2(
+                            Vector2 corner = new Vector2(
                                 (point.y + 1.0f)*UGCModuleDungeon.TILE_SIZE -
                                 offset*(j + 1),
                                 (point.x + 1.0f)*UGCModuleDungeon.TILE_SIZE - offset*(j + 1)
                                 );
 
-                            m_WayConnerList[j].Add(temp);
+                            m_WayConnerList[j].Add(corner);
                         }
 
                         if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
@@ -1953,14 +1953,14 @@ public class UGCModuleBattleManager : BaseBattleManager
                     {
                         for (int j = 0; j < m_WayCount; j++)
                         {
-                            Vector2 temp = new Vector2(
+                            Vector2 corner = new Vector2(
                                 point.y*UGCModuleDungeon.TILE_SIZE +
                                 offset*(j + 1),
                                 point.x*UGCModuleDungeon.TILE_SIZE +
                                 offset*(j + 1)
                                 );
 
-                            m_WayConnerList[j].Add(temp);
+                            m_WayConnerList[j].Add(corner);
                         }
                         if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
                         {
@@ -1981,14 +1981,14 @@ public class UGCModuleBattleManager : BaseBattleManager
                     {
                         for (int j = 0; j < m_WayCount; j++)
                         {
-                            Vector2 temp = new Vector2(
+                            Vector2 corner = new Vector2(
                                 (point.y + 1.0f)*UGCModuleDungeon.TILE_SIZE -
                                 offset*(j + 1),
                                 point.x*UGCModuleDungeon.TILE_SIZE +
                                 offset*(j + 1)
                                 );
 
-                            m_WayConnerList[j].Add(temp);
+                            m_WayConnerList[j].Add(corner);
                         }
                         if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
                         {
@@ -2011,13 +2011,13 @@ public class UGCModuleBattleManager : BaseBattleManager
                     {
                         for (int j = 0; j < m_WayCount; j++)
                         {
-                            Vector2 temp = new Vector2(
+                            Vector2 corner = new Vector2(
                                 point.y*UGCModuleDungeon.TILE_SIZE +
                                 offset*(j + 1),
                                 (point.x + 1.0f)*UGCModuleDungeon.TILE_SIZE - offset*(j + 1)
                                 );
 
-                            m_WayConnerList[j].Add(temp);
+                            m_WayConnerList[j].Add(corner);
                         }
                         if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
                         {
@@ -2037,13 +2037,13 @@ public class UGCModuleBattleManager : BaseBattleManager
                     {
                         for (int j = 0; j < m_WayCount; j++)
                         {
-                            Vector2 temp = new Vector2(
+                            Vector2 corner = new Vector2(
                                 (point.y + 1.0f)*UGCModuleDungeon.TILE_SIZE -
                                 offset*(j + 1),
                                 (point.x + 1.0f)*UGCModuleDungeon.TILE_SIZE - offset*(j + 1)
                                 );
 
-                            m_WayConnerList[j].Add(temp);
+                            m_WayConnerList[j].Add(corner);
                         }
                         if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
                         {
@@ -2118,10 +2118,10 @@ public class UGCModuleBattleManager : BaseBattleManager
             if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
             {
                 // Scenery names are 1-based, so tile (0, 0) is Stuff_1-1.
-                GameObject temp = GameObject.Find(string.Format("Group_Stuff11X11/Stuff_{0}-{1}", ps[i].x+1, ps[i].y+1));
-                if (temp)
+                GameObject scenery = GameObject.Find(string.Format("Group_Stuff11X11/Stuff_{0}-{1}", ps[i].x+1, ps[i].y+1));
+                if (scenery)
                 {
-                    temp.SetActive(false);
+                    scenery.SetActive(false);
                 }
             }
         }
