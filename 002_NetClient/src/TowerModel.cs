@@ -144,21 +144,21 @@ public class TowerModel : IPersistent, ITowerModel {
     //检测星级奖励红点
     void CheckStarRewardFlag()
     {
-        bool flag = false;
+        bool hasUnclaimed = false;
         // Scans from the current star total down to 1. The red dot is set if any milestone already
         // reached is still unclaimed, and milestones above the total are ignored.
         for(int i = this.totalStars;i>0;i--)
         {
             if (starRewardInfos.ContainsKey(i))
             {
-                // A claimed milestone leaves flag false and the scan goes on, so only an unclaimed
+                // A claimed milestone leaves hasUnclaimed false and the scan goes on, so only an unclaimed
                 // one ends the loop with true.
-                flag = !starRewardInfos[i].gained;
-                if (flag)
+                hasUnclaimed = !starRewardInfos[i].gained;
+                if (hasUnclaimed)
                     break;
             }
         }
-        TowerStarsRewardsFlag.Value = flag;
+        TowerStarsRewardsFlag.Value = hasUnclaimed;
     }
 
     public ReactiveProperty<bool> TowerSweepFlag
@@ -289,21 +289,21 @@ public class TowerModel : IPersistent, ITowerModel {
         {
             //查询爬塔当前进度成功
             case InCodes.TowerQueryProgress2Ok:
-                TowerQueryProgress2Ok tempObj3 = new TowerQueryProgress2Ok();
-                _protoRecv.UnPack<TowerQueryProgress2Ok>(tempObj3);
+                TowerQueryProgress2Ok reply = new TowerQueryProgress2Ok();
+                _protoRecv.UnPack<TowerQueryProgress2Ok>(reply);
 
-                resetCount = tempObj3._reset_count;
+                resetCount = reply._reset_count;
 
                 ushort stars = 0;
                 maxProgressTowerId = 0;
                 showFightTowerId = 0;
-                bool flag = false;
+                bool nextFightFound = false;
                 // The progress list is rebuilt from scratch. The highest floor id seen becomes the
                 // progress, and the first floor listed with zero stars becomes the floor shown for
                 // the next fight.
-                for (int i = 0; i < tempObj3._tower_set.Count;i++)
+                for (int i = 0; i < reply._tower_set.Count;i++)
                 {
-                    TowerClient2 towerClient = tempObj3._tower_set[i];
+                    TowerClient2 towerClient = reply._tower_set[i];
                     ushort towerId = towerClient._tower_id;
                     if (towerId > maxProgressTowerId)
                     {
@@ -317,9 +317,9 @@ public class TowerModel : IPersistent, ITowerModel {
                         towerInfos[towerId].star = towerClient._star;
                         towerInfos[towerId].historystar = towerClient._history_star;
                         towerInfos[towerId].inLock = false;
-                        if(towerClient._star == 0 && !flag)
+                        if(towerClient._star == 0 && !nextFightFound)
                         {
-                            flag = true;
+                            nextFightFound = true;
                             showFightTowerId = towerId;
                         }
                     }
@@ -382,21 +382,21 @@ public class TowerModel : IPersistent, ITowerModel {
         {
             //查询爬塔当前进度成功
             case InCodes.TowerQueryProgressOk:
-                TowerQueryProgressOk tempObj = new TowerQueryProgressOk();
-                _protoRecv.UnPack<TowerQueryProgressOk>(tempObj);
+                TowerQueryProgressOk reply = new TowerQueryProgressOk();
+                _protoRecv.UnPack<TowerQueryProgressOk>(reply);
                 // This is the older progress reply. It also carries the daily and next-day rewards
                 // that GainDailyReward and GetTomorrowRewardQuality read. Without it those lists
                 // stay null and both methods throw.
-                dailyRewardList = tempObj._daily_rewards;
-                tomorrowRewardList = tempObj._tmr_rewards;
+                dailyRewardList = reply._daily_rewards;
+                tomorrowRewardList = reply._tmr_rewards;
 
                 ushort stars = 0;
                 maxProgressTowerId = 0;
                 showFightTowerId = 0;
                 bool needRecommend = false;
-                for (int i = 0; i < tempObj._tower_set.Count; i++)
+                for (int i = 0; i < reply._tower_set.Count; i++)
                 {
-                    TowerClient towerClient = tempObj._tower_set[i];
+                    TowerClient towerClient = reply._tower_set[i];
                     ushort towerId = towerClient._tower_id;
                     if (towerId > maxProgressTowerId)
                     {
@@ -557,11 +557,11 @@ public class TowerModel : IPersistent, ITowerModel {
         switch (_protoRecv.InCode)
         {
             case InCodes.TowerQueryStarRewardsOk:
-                TowerQueryStarRewardsOk tempObj = new TowerQueryStarRewardsOk();
-                _protoRecv.UnPack<TowerQueryStarRewardsOk>(tempObj);
-                for (int i = 0; i < tempObj._list.Count; i++)
+                TowerQueryStarRewardsOk reply = new TowerQueryStarRewardsOk();
+                _protoRecv.UnPack<TowerQueryStarRewardsOk>(reply);
+                for (int i = 0; i < reply._list.Count; i++)
                 {
-                    int starNum = tempObj._list[i];
+                    int starNum = reply._list[i];
                     if (starRewardInfos.ContainsKey(starNum))
                         starRewardInfos[starNum].gained = true;
                 }
@@ -594,12 +594,12 @@ public class TowerModel : IPersistent, ITowerModel {
         switch (_protoRecv.InCode)
         {
             case InCodes.TowerQueryGainStarRewardOk:
-                TowerQueryGainStarRewardOk tempObj = new TowerQueryGainStarRewardOk();
-                _protoRecv.UnPack<TowerQueryGainStarRewardOk>(tempObj);
+                TowerQueryGainStarRewardOk reply = new TowerQueryGainStarRewardOk();
+                _protoRecv.UnPack<TowerQueryGainStarRewardOk>(reply);
 
                 List<EquipInfo1> _equipItemList = new List<EquipInfo1>();
                 List<OtherItem2> _newList = new List<OtherItem2>();
-                _newList.AddRange(tempObj._rewards);
+                _newList.AddRange(reply._rewards);
                 AwardReceiveBiz biz = new AwardReceiveBiz(null, _equipItemList, _newList);
                 Singleton<UIWindowController>.Instance.OpenWindow("AwardReceiveWin",biz);
                 if(_equipItemList.Count > 0)
@@ -700,8 +700,8 @@ public class TowerModel : IPersistent, ITowerModel {
         if(needRequestTowInfo)
         {
             requestCallBack = _callBack;
-            TowerQueryProgress2 tempObj2 = new TowerQueryProgress2();
-            ProtoSend proto = new ProtoSend(OutCodes.TowerQueryProgress2, MessageType.Request, GameServerId, tempObj2);
+            TowerQueryProgress2 request = new TowerQueryProgress2();
+            ProtoSend proto = new ProtoSend(OutCodes.TowerQueryProgress2, MessageType.Request, GameServerId, request);
             LogicSession.Instance.Send(proto, OnRecvQueryTowerInfoNew);
         }
         else
@@ -719,8 +719,8 @@ public class TowerModel : IPersistent, ITowerModel {
         if (needRequestTowInfo || dailyRewardList == null || tomorrowRewardList == null)
         {
             requestCallBack = _callBack;
-            TowerQueryProgress tempObj = new TowerQueryProgress();
-            ProtoSend proto = new ProtoSend(OutCodes.TowerQueryProgress, MessageType.Request, GameServerId, tempObj);
+            TowerQueryProgress request = new TowerQueryProgress();
+            ProtoSend proto = new ProtoSend(OutCodes.TowerQueryProgress, MessageType.Request, GameServerId, request);
             LogicSession.Instance.Send(proto, OnRecvQueryTowerInfo);
         }
         else
@@ -781,11 +781,11 @@ public class TowerModel : IPersistent, ITowerModel {
         winTemp._check_info = _cheatList;
         // At most three battle entries are sent, as "actor,damage" pairs joined with ';'. For
         // example, two entries give "11,500;12,300".
-        int num = Mathf.Min(_battleData.Count, 3);
-        for (int i = 1; i <= num;i++ )
+        int entryCount = Mathf.Min(_battleData.Count, 3);
+        for (int i = 1; i <= entryCount;i++ )
         {
             winTemp._record = winTemp._record + _battleData[i - 1].ActorId.ToString() + "," + _battleData[i - 1].Damage.ToString();
-            if(i != num)
+            if(i != entryCount)
             {
                 winTemp._record = winTemp._record + ";";
             }
@@ -800,11 +800,11 @@ public class TowerModel : IPersistent, ITowerModel {
     {
         requestCallBack = _callBack;
         TowerFightLose2 loseTemp = new TowerFightLose2();
-        int num = Mathf.Min(_battleData.Count, 3);
-        for (int i = 1; i <= num;i++ )
+        int entryCount = Mathf.Min(_battleData.Count, 3);
+        for (int i = 1; i <= entryCount;i++ )
         {
             loseTemp._record = loseTemp._record + _battleData[i - 1].ActorId.ToString() + "," + _battleData[i - 1].Damage.ToString();
-            if (i != num)
+            if (i != entryCount)
             {
                 loseTemp._record = loseTemp._record + ";";
             }
@@ -821,8 +821,8 @@ public class TowerModel : IPersistent, ITowerModel {
         if(needQueryStarRewards)
         {
             requestCallBack = _callBack;
-            TowerQueryStarRewards temp = new TowerQueryStarRewards();
-            ProtoSend send = new ProtoSend(OutCodes.TowerQueryStarRewards, MessageType.Request, GameServerId, temp);
+            TowerQueryStarRewards request = new TowerQueryStarRewards();
+            ProtoSend send = new ProtoSend(OutCodes.TowerQueryStarRewards, MessageType.Request, GameServerId, request);
             LogicSession.Instance.Send(send, OnRecvTowerQueryStarRewards);
         }
         else
@@ -839,9 +839,9 @@ public class TowerModel : IPersistent, ITowerModel {
     public void TowerQueryGainStarReward(ushort _star, System.Action<bool> _callBack)
     {
         requestCallBack = _callBack;
-        TowerQueryGainStarReward temp = new TowerQueryGainStarReward();
-        temp._stars = _star;
-        ProtoSend send = new ProtoSend(OutCodes.TowerQueryGainStarReward, MessageType.Request, GameServerId, temp);
+        TowerQueryGainStarReward request = new TowerQueryGainStarReward();
+        request._stars = _star;
+        ProtoSend send = new ProtoSend(OutCodes.TowerQueryGainStarReward, MessageType.Request, GameServerId, request);
         // Must be set before sending, because the reply handler reads it to mark the milestone as
         // claimed.
         pendingStarNum = _star;
