@@ -717,14 +717,14 @@ public class UIWindowController : Singleton<UIWindowController>
     /// <returns></returns>
     public GameObject GetWindowGameObject(string _winName)
     {
-        GameObject obj = null;
+        GameObject windowObject = null;
         UIBaseWindow window = null;
         allWinInstDict.TryGetValue(_winName, out window);
         if (window != null)
         {
-            obj = window.gameObject;
+            windowObject = window.gameObject;
         }
-        return obj;
+        return windowObject;
     }
 
     /// <summary>
@@ -813,11 +813,11 @@ public class UIWindowController : Singleton<UIWindowController>
                 CatDebugger.LogWarning("无法获得窗口" + winName + "资源！");
                 return null;
             }
-            GameObject tmp = (GameObject)GameObject.Instantiate(winObj);
-            tmp.name = winName;
+            GameObject windowObject = (GameObject)GameObject.Instantiate(winObj);
+            windowObject.name = winName;
             // New instances start inactive, so nothing shows until DoOpenWindow runs.
-            tmp.SetActive(false);
-            window = tmp.GetComponent<UIBaseWindow>();
+            windowObject.SetActive(false);
+            window = windowObject.GetComponent<UIBaseWindow>();
             // The parent is chosen by layer; a window on any other layer keeps no parent.
             WinSetParent(window);
             allWinInstDict.Add(winName, window);
@@ -886,8 +886,8 @@ public class UIWindowController : Singleton<UIWindowController>
         {
             // Only the head request is checked, so requests complete strictly in queue order; a
             // finished request behind a slow one waits until the slow one is done.
-            UIRequest obj = requestQueue.Peek();
-            if (obj.assetBundleReq.isDone)
+            UIRequest request = requestQueue.Peek();
+            if (request.assetBundleReq.isDone)
             {
                 // The waiting clock is hidden only when the last request is finishing, so one
                 // clock covers a whole batch of queued loads.
@@ -899,30 +899,30 @@ public class UIWindowController : Singleton<UIWindowController>
                 // the head and block the queue; the exception is swallowed without being logged.
                 try
                 {
-                    GameObject assetObj = obj.assetBundleReq.asset as GameObject;
+                    GameObject assetObj = request.assetBundleReq.asset as GameObject;
                     if (null == assetObj)
                     {
-                        CatDebugger.LogWarning("没有找到" + obj.name + "窗口预制");
+                        CatDebugger.LogWarning("没有找到" + request.name + "窗口预制");
                     }
                     else
                     {
                         // A prefab may already be stored by a synchronous load or an earlier
                         // request for the same name, so it is overwritten rather than added twice,
                         // which would throw.
-                        if (allWinPrefabDict.ContainsKey(obj.name))
+                        if (allWinPrefabDict.ContainsKey(request.name))
                         {
-                            allWinPrefabDict[obj.name] = assetObj;
+                            allWinPrefabDict[request.name] = assetObj;
                         }
                         else
                         {
-                            allWinPrefabDict.Add(obj.name, assetObj);
+                            allWinPrefabDict.Add(request.name, assetObj);
                         }
                     }
                     // A cancelled request still stores its prefab above; only the callback is
                     // skipped.
-                    if (null != obj.callback && false == obj.cancel)
+                    if (null != request.callback && false == request.cancel)
                     {
-                        obj.callback();
+                        request.callback();
                     }
                 }
                 catch
@@ -1035,23 +1035,23 @@ public class UIWindowController : Singleton<UIWindowController>
 
     private GameObject LoadResource(string windowName, bool fromLoading = false, bool fromLocal = false)
     {
-        GameObject obj = null;
+        GameObject prefab = null;
         if (!fromLoading)
         {
             // Same naming rule as the async path: the last three characters are cut and "Win_" is
             // prefixed, so the name must be at least three characters long.
-            obj = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("Win_" + windowName.Substring(0, windowName.Length - 3), fromLocal, true);
+            prefab = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("Win_" + windowName.Substring(0, windowName.Length - 3), fromLocal, true);
         }
         else
         {
-            obj = Singleton<LocalAssetMgr>.Instance.Load_LoadScenes("Win_" + windowName.Substring(0, windowName.Length - 3), fromLocal, true);
+            prefab = Singleton<LocalAssetMgr>.Instance.Load_LoadScenes("Win_" + windowName.Substring(0, windowName.Length - 3), fromLocal, true);
         }
-        if (null == obj)
+        if (null == prefab)
         {
             CatDebugger.LogWarning("无法获得" + windowName + "窗体的资源！");
             return null;
         }
-        return obj;
+        return prefab;
     }
 
     #region 未激活和激活列表操作
