@@ -257,24 +257,24 @@ public class WorldBossWin : UIBaseWindow,IEscapeClickHandler
 
     private void WorldBossChangeListenerCallBack(WorldBossChangeListenerOk _ok)
     {
-        ulong num = _ok._hurt_high32;
+        ulong totalDamage = _ok._hurt_high32;
         // The server splits the total damage into two 32-bit halves. High 1 and low 5 rebuild to
         // 4294967301.
-        num = (num << 32) + _ok._hurt_low32;
+        totalDamage = (totalDamage << 32) + _ok._hurt_low32;
         // Values of 100000000 and up are shown in millions, values of 100000 and up in thousands,
         // and both round down. For example, 123456789 shows as 123 with the NumAbbreviation2
         // suffix, and 234567 shows as 234 with the NumAbbreviation1 suffix.
-        if (num >= 100000000)
+        if (totalDamage >= 100000000)
         {
-            txtMyRankDamage.text = StringUtil.StringBuild((num / 1000000),GameMessage.GetLang("NumAbbreviation2"));
+            txtMyRankDamage.text = StringUtil.StringBuild((totalDamage / 1000000),GameMessage.GetLang("NumAbbreviation2"));
         }
-        else if (num >= 100000)
+        else if (totalDamage >= 100000)
         {
-            txtMyRankDamage.text = StringUtil.StringBuild((num / 1000), GameMessage.GetLang("NumAbbreviation1"));
+            txtMyRankDamage.text = StringUtil.StringBuild((totalDamage / 1000), GameMessage.GetLang("NumAbbreviation1"));
         }
         else
         {
-            txtMyRankDamage.text = num.ToString();
+            txtMyRankDamage.text = totalDamage.ToString();
         }
         if (RankListType == 0)
         {
@@ -343,11 +343,11 @@ public class WorldBossWin : UIBaseWindow,IEscapeClickHandler
             if (_list != null && i<_list.Count)
             {
                 goOtherRankArray[i].SetActive(true);
-                ulong num = _list[i]._hurt_high32;
+                ulong totalDamage = _list[i]._hurt_high32;
                 // Same 32-bit rebuild as the own-rank row. The cast to long keeps values up to
                 // long.MaxValue.
-                num = (num << 32) + _list[i]._hurt_low32;
-                SetOtherRankInfo(goOtherRankArray[i], _list[i]._name,(int)(_list[i]._rank), (long)num);
+                totalDamage = (totalDamage << 32) + _list[i]._hurt_low32;
+                SetOtherRankInfo(goOtherRankArray[i], _list[i]._name,(int)(_list[i]._rank), (long)totalDamage);
             }
             else
             {
@@ -439,7 +439,7 @@ public class WorldBossWin : UIBaseWindow,IEscapeClickHandler
     {
         string str = RefGeneral.GetStringValue("worldBossOpenTimeRange", string.Empty);
         string[] strs = str.Split(';');
-        int[] num = new int[4];
+        int[] boundSeconds = new int[4];
         int index = 0;
         for (int i = 0; i < strs.Length; i++)
         {
@@ -450,14 +450,14 @@ public class WorldBossWin : UIBaseWindow,IEscapeClickHandler
             {
                 // Each ';'-separated group is one "[start,end]" pair given in minutes and turned
                 // into seconds here. It must hold exactly two groups of two numbers: a fifth
-                // number overflows num, and fewer leave zeros that show as 00:00. For example,
+                // number overflows boundSeconds, and fewer leave zeros that show as 00:00. For example,
                 // "[720,780];[1200,1260]" gives 43200-46800 and 72000-75600 seconds.
-                num[index] = int.Parse(subStrs[j]) * 60;
+                boundSeconds[index] = int.Parse(subStrs[j]) * 60;
                 index++;
             }
         }
-        txtTime1.text = TimeUtil.ConvertSecondsToFormatStringHM(num[0]) + " - " + TimeUtil.ConvertSecondsToFormatStringHM(num[1]);
-        txtTime2.text = TimeUtil.ConvertSecondsToFormatStringHM(num[2]) + " - " + TimeUtil.ConvertSecondsToFormatStringHM(num[3]);
+        txtTime1.text = TimeUtil.ConvertSecondsToFormatStringHM(boundSeconds[0]) + " - " + TimeUtil.ConvertSecondsToFormatStringHM(boundSeconds[1]);
+        txtTime2.text = TimeUtil.ConvertSecondsToFormatStringHM(boundSeconds[2]) + " - " + TimeUtil.ConvertSecondsToFormatStringHM(boundSeconds[3]);
     }
 
     private void OnAfterReconnectedCallBack()
@@ -480,10 +480,10 @@ public class WorldBossWin : UIBaseWindow,IEscapeClickHandler
         string[] rewards = RefGeneral.GetStringValue("WorldBossRewardPreview", String.Empty).Split(';');
         for (int i = 0; i < rewards.Length; i++)
         {
-            int num = 0;
-            if (int.TryParse(rewards[i], out num))
+            int rewardId = 0;
+            if (int.TryParse(rewards[i], out rewardId))
             {
-                itemId.Add(num);
+                itemId.Add(rewardId);
             }
         }
         for (int i = 0; i < itemArray.Length; i++)
