@@ -136,8 +136,8 @@ public class UGCBiz : CatBizBase {
         List<int> list = new List<int>();
         for (int i = 0; i < allCard.Count; i++) {
             int itemId = allCard[i].GetItemId();
-            int num = reactiveCollection.IndexOf(itemId);
-            if (num == -1) {
+            int usedIndex = reactiveCollection.IndexOf(itemId);
+            if (usedIndex == -1) {
                 list.Add(itemId);
             }
         }
@@ -163,13 +163,13 @@ public class UGCBiz : CatBizBase {
     /// gives 2 &gt;= 3, refused.
     /// </summary>
     public bool CheckDefCardReplacable(int _old, int _new) {
-        bool flag = false;
-        UGCItemCard cardById = this.mBoUGCItem.GetCardById(_old);
-        UGCItemCard cardById2 = this.mBoUGCItem.GetCardById(_new);
-        int iCost = cardById.GetRefData().cardRound;
-        int iNewCost = cardById2.GetRefData().cardRound;
+        bool canReplace = false;
+        UGCItemCard oldCard = this.mBoUGCItem.GetCardById(_old);
+        UGCItemCard newCard = this.mBoUGCItem.GetCardById(_new);
+        int iCost = oldCard.GetRefData().cardRound;
+        int iNewCost = newCard.GetRefData().cardRound;
         if (iNewCost <= iCost) {
-            flag = true;
+            canReplace = true;
         } else {
             // The total still includes the old card, so only the cost difference is checked
             // against the remaining room.
@@ -180,22 +180,22 @@ public class UGCBiz : CatBizBase {
             RefFloatIslandRank refData = RefFloatIslandRank.GetRefData(value);
             int cardCostLimit = refData.cardCostLimit[0];
             if (cardCostLimit - defCardTotalCost >= iNewCost - iCost) {
-                flag = true;
+                canReplace = true;
             } else {
-                flag = false;
+                canReplace = false;
             }
         }
-        return flag;
+        return canReplace;
     }
 
     public bool CheckAtkCardReplacable(int _old, int _new) {
-        bool flag = false;
-        UGCItemCard cardById = this.mBoUGCItem.GetCardById(_old);
-        UGCItemCard cardById2 = this.mBoUGCItem.GetCardById(_new);
-        int iCost = cardById.GetRefData().cardRound;
-        int iNewCost = cardById2.GetRefData().cardRound;
+        bool canReplace = false;
+        UGCItemCard oldCard = this.mBoUGCItem.GetCardById(_old);
+        UGCItemCard newCard = this.mBoUGCItem.GetCardById(_new);
+        int iCost = oldCard.GetRefData().cardRound;
+        int iNewCost = newCard.GetRefData().cardRound;
         if (iNewCost <= iCost) {
-            flag = true;
+            canReplace = true;
         } else {
             int atkCardTotalCost = this.GetAtkCardTotalCost();
             IBuildingData buildingData = Singleton<PersistentMgr>.Instance.GetInterface<IMainCityData>().
@@ -204,12 +204,12 @@ public class UGCBiz : CatBizBase {
             RefFloatIslandRank refData = RefFloatIslandRank.GetRefData(value);
             int cardCostLimit = refData.cardCostLimit[0];
             if (cardCostLimit - atkCardTotalCost >= iNewCost - iCost) {
-                flag = true;
+                canReplace = true;
             } else {
-                flag = false;
+                canReplace = false;
             }
         }
-        return flag;
+        return canReplace;
     }
 
     /// <summary>
@@ -251,8 +251,8 @@ public class UGCBiz : CatBizBase {
     /// index defaults to slot 0.
     /// </summary>
     public void SwitchSkillId(int oldInUsedId, int avaliableId, int index = 0) {
-        bool flag = this.mUGCData.AtkSwitchSkill(oldInUsedId, avaliableId, index);
-        if (flag) {
+        bool switched = this.mUGCData.AtkSwitchSkill(oldInUsedId, avaliableId, index);
+        if (switched) {
             this.mAtkInUsedSkillIds[index] = avaliableId;
             this.mAtkAvaliableSkillIds.Value = this.GetAtkAvaliableSkillList();
         }
