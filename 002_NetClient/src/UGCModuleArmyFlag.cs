@@ -179,14 +179,14 @@ public class UGCModuleArmyFlag
 
         if (m_HasCreateArmy)
         {
-            int num = m_MonsterInfoList.Count;
+            int releaseCount = m_MonsterInfoList.Count;
             // At most 3 monsters are released every 0.5 seconds. For example, 7 cards come out as
             // 3, 3 and then 1 over about one second.
-            if (num > 0 && (Time.time - m_CreateEscapeTime) > 0.5f)
+            if (releaseCount > 0 && (Time.time - m_CreateEscapeTime) > 0.5f)
             {
-                if (num > 3)
-                    num = 3;
-                for (int i = 0; i < num; i++)
+                if (releaseCount > 3)
+                    releaseCount = 3;
+                for (int i = 0; i < releaseCount; i++)
                 {
                     UGCBuildingMapInfo.MonsterCard monsterCard = m_MonsterInfoList[i];
                     // In any guide mission, monsters spawn at level 1 whatever the card level.
@@ -198,7 +198,7 @@ public class UGCModuleArmyFlag
                 }
                 // Cards are removed only after they are spawned, so each card is used exactly
                 // once.
-                m_MonsterInfoList.RemoveRange(0, num);
+                m_MonsterInfoList.RemoveRange(0, releaseCount);
                 m_CreateEscapeTime = Time.time;
             }
         }
