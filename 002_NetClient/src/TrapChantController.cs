@@ -167,11 +167,11 @@ public class TrapChantController : MonoBehaviour
                     _sweep_pts.Clear();
                     if (hitData.SweepPos.Count > 0)
                     {
-                        Vector3 tmp = Vector3.zero;
+                        Vector3 sweepPoint = Vector3.zero;
                         for (int i = 0; i < hitData.SweepPos.Count; i++)
                         {
-                            tmp = transform.TransformPoint(hitData.SweepPos[i] * rangeScale);
-                            _sweep_pts.Add(tmp);
+                            sweepPoint = transform.TransformPoint(hitData.SweepPos[i] * rangeScale);
+                            _sweep_pts.Add(sweepPoint);
                         }
                     }
                 }
@@ -187,11 +187,11 @@ public class TrapChantController : MonoBehaviour
                         _sweep_pts.Clear();
                         if (hitData.SweepPos.Count > 0)
                         {
-                            Vector3 tmp = Vector3.zero;
+                            Vector3 sweepPoint = Vector3.zero;
                             for (int i = 0; i < hitData.SweepPos.Count; i++)
                             {
-                                tmp = transform.TransformPoint(hitData.SweepPos[i] * rangeScale);
-                                _sweep_pts.Add(tmp);
+                                sweepPoint = transform.TransformPoint(hitData.SweepPos[i] * rangeScale);
+                                _sweep_pts.Add(sweepPoint);
                             }
                         }
                     }
@@ -204,12 +204,12 @@ public class TrapChantController : MonoBehaviour
                     _sweep_pts.Clear();
                     if (hitData.SweepPos.Count > 0)
                     {
-                        Vector3 tmp = Vector3.zero;
+                        Vector3 sweepPoint = Vector3.zero;
                         for (int i = 0; i < hitData.SweepPos.Count; i++)
                         {
                             // followBone 部分,原来的逻辑中以及写死,忽略掉pose 自己原本朝向.
-                            tmp = transform.position + transform.TransformDirection(hitData.SweepPos[i] * rangeScale);
-                            _sweep_pts.Add(tmp);
+                            sweepPoint = transform.position + transform.TransformDirection(hitData.SweepPos[i] * rangeScale);
+                            _sweep_pts.Add(sweepPoint);
                         }
                     }
                 }
@@ -221,11 +221,11 @@ public class TrapChantController : MonoBehaviour
                     _sweep_pts.Clear();
                     if (hitData.SweepPos.Count > 0)
                     {
-                        Vector3 tmp = Vector3.zero;
+                        Vector3 sweepPoint = Vector3.zero;
                         for (int i = 0; i < hitData.SweepPos.Count; i++)
                         {
-                            tmp = transform.TransformPoint(hitData.SweepPos[i] * rangeScale);// 多段检测点
-                            _sweep_pts.Add(tmp);
+                            sweepPoint = transform.TransformPoint(hitData.SweepPos[i] * rangeScale);// 多段检测点
+                            _sweep_pts.Add(sweepPoint);
                         }
                     }
                 }
