@@ -14,10 +14,10 @@ public class ZipProxy
 	/// </summary>
 	public static bool unzip(string srcPath, string _dstPath, Action<float, long> processCallback, Action<bool> endCallback)
 	{
-		string text = Path.GetDirectoryName(_dstPath);
-		if (!text.EndsWith("/"))
+		string dstDirectory = Path.GetDirectoryName(_dstPath);
+		if (!dstDirectory.EndsWith("/"))
 		{
-			text += "/";
+			dstDirectory += "/";
 		}
 		if (srcPath.StartsWith("file://"))
 		{
@@ -31,12 +31,12 @@ public class ZipProxy
 		}
 		// A return code of 1 means success. It stays 0 when the directory can't be made, and -5
 		// marks an exception, so both count as failure.
-		int num = 0;
+		int resultCode = 0;
 		try
 		{
-			if (LocalSave.MakeSureDir(text))
+			if (LocalSave.MakeSureDir(dstDirectory))
 			{
-				num = lzma.doDecompress7zip(srcPath, text, false, false, null, null);
+				resultCode = lzma.doDecompress7zip(srcPath, dstDirectory, false, false, null, null);
 			}
 			if (processCallback != null)
 			{
@@ -46,9 +46,9 @@ public class ZipProxy
 		catch (Exception e)
 		{
 			CatDebugger.LogError(e.Message);
-			num = -5;
+			resultCode = -5;
 		}
-		if (num == 1)
+		if (resultCode == 1)
 		{
 			if (endCallback != null)
 			{
@@ -56,7 +56,7 @@ public class ZipProxy
 			}
 			return true;
 		}
-		CatDebugger.LogError("lzma.doDecompress7zip: failed, by reason = " + num);
+		CatDebugger.LogError("lzma.doDecompress7zip: failed, by reason = " + resultCode);
 		if (endCallback != null)
 		{
 			endCallback(false);
@@ -75,28 +75,28 @@ public class ZipProxy
 			return false;
 		}
 		string localPath = LocalSave.GetLocalPath();
-		string text = localPath + string.Format(ZIPTEMPFILE_FORMAT, input.Length);
-		LocalSave.SaveFile(text, input);
+		string tempFilePath = localPath + string.Format(ZIPTEMPFILE_FORMAT, input.Length);
+		LocalSave.SaveFile(tempFilePath, input);
 		if (!directoryName.EndsWith("/"))
 		{
 			directoryName += "/";
 		}
-		int num = 0;
+		int resultCode = 0;
 		try
 		{
 			if (LocalSave.MakeSureDir(directoryName))
 			{
 				// Archives over 6291456 * 2 = 12,582,912 bytes pass true as the third argument.
-				num = lzma.doDecompress7zip(text, directoryName, input.Length > 6291456 * 2, false, null, null);
-				LocalSave.DeleteFile(text);
+				resultCode = lzma.doDecompress7zip(tempFilePath, directoryName, input.Length > 6291456 * 2, false, null, null);
+				LocalSave.DeleteFile(tempFilePath);
 			}
 		}
 		catch (Exception e)
 		{
 			CatDebugger.LogError(e.Message);
-			num = -5;
+			resultCode = -5;
 		}
-		if (num == 1)
+		if (resultCode == 1)
 		{
 			if (endCallback != null)
 			{
@@ -104,7 +104,7 @@ public class ZipProxy
 			}
 			return true;
 		}
-		CatDebugger.LogError("lzma.doDecompress7zip: failed, by reason = " + num);
+		CatDebugger.LogError("lzma.doDecompress7zip: failed, by reason = " + resultCode);
 		if (endCallback != null)
 		{
 			endCallback(false);
