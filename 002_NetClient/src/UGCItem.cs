@@ -40,22 +40,22 @@ public abstract class UGCItem {
         return mFragmentNum.Value;
     }
 
-    public void AddFragment(int num)
+    public void AddFragment(int fragmentCount)
     {
         // The first non-negative fragment add activates the item; a zero add also activates it.
-        if (IsActive() == false && num >= 0)
+        if (IsActive() == false && fragmentCount >= 0)
         {
             mIsActive.Value = true;
             // Score is refreshed on activation, before the fragment count changes.
             RefreshItemScore();
         }
-        mFragmentNum.Value += num;
+        mFragmentNum.Value += fragmentCount;
     }
 
-    public bool CanReduceFragment(int num)
+    public bool CanReduceFragment(int fragmentCount)
     {
-        // Allows reducing to exactly zero; a negative num always passes and raises the count.
-        if(mFragmentNum.Value < num)
+        // Allows reducing to exactly zero; a negative fragmentCount always passes and raises the count.
+        if(mFragmentNum.Value < fragmentCount)
         {
             return false;
         }
@@ -63,14 +63,14 @@ public abstract class UGCItem {
         return true;
     }
 
-    public void ReduceFragment(int num)
+    public void ReduceFragment(int fragmentCount)
     {
-        if(CanReduceFragment(num) == false)
+        if(CanReduceFragment(fragmentCount) == false)
         {
-            CatDebugger.LogError(string.Format("TotalNum = {0}, ReduceNum = {1}", mFragmentNum.Value, num));
+            CatDebugger.LogError(string.Format("TotalNum = {0}, ReduceNum = {1}", mFragmentNum.Value, fragmentCount));
             return;
         }
-        mFragmentNum.Value -= num;
+        mFragmentNum.Value -= fragmentCount;
     }
 
     public int GetItemLevel()
