@@ -91,30 +91,30 @@ public class UGCCandidateMonsterAttack : MonoBehaviour, IPointerDownHandler, IPo
 	{
 		// A tap toggles: a selected monster is removed, any other one is added, and each step is
 		// gated by its Check call.
-		bool flag = this.biz.IsSelected(this.monster);
-		if (flag)
+		bool selected = this.biz.IsSelected(this.monster);
+		if (selected)
 		{
-			int num;
-			if (this.biz.CheckRemoveFromBattle(this.monster, out num))
+			int removeErrorId;
+			if (this.biz.CheckRemoveFromBattle(this.monster, out removeErrorId))
 			{
 				this.biz.RemoveFromBattle(this.monster);
 			}
 		}
 		else
 		{
-			int num2;
-			if (this.biz.CheckAddToBattle(this.monster, out num2))
+			int addErrorId;
+			if (this.biz.CheckAddToBattle(this.monster, out addErrorId))
 			{
 				this.biz.AddToBattle(this.monster);
 			}
 			else
 			{
-				int num3 = num2;
+				int errorId = addErrorId;
 				// Error 1 means the line-up is full and shows a tip; error 2 (already chosen) is
 				// only logged; other codes are ignored.
-				if (num3 != 1)
+				if (errorId != 1)
 				{
-					if (num3 == 2)
+					if (errorId == 2)
 					{
 						CatDebugger.Log("卡牌已经被选择!");
 					}
