@@ -82,19 +82,19 @@ public class UGCCandidateMonsterDefense : MonoBehaviour, IPointerDownHandler, IP
 		// The formation index is read at click time, so switching formations afterwards moves the
 		// target.
 		int currentMartixIndex = this.biz.currentMartixIndex;
-		int num;
-		if (this.biz.CheckAddToCombatMartix(currentMartixIndex, this.monster, out num))
+		int addErrorId;
+		if (this.biz.CheckAddToCombatMartix(currentMartixIndex, this.monster, out addErrorId))
 		{
 			this.biz.AddToCombatMartix(currentMartixIndex, this.monster);
 		}
 		else
 		{
-			int num2 = num;
+			int errorId = addErrorId;
 			// Error 2 means the formation is full and 3 means there is not enough population; any
 			// other failure stays silent.
-			if (num2 != 2)
+			if (errorId != 2)
 			{
-				if (num2 == 3)
+				if (errorId == 3)
 				{
 					GameMessage.TipsMessage(GameMessage.GetLang("UnderPpulationTips"), 200f, 1f);
 				}
