@@ -59,19 +59,19 @@ public class UGCCasteInfoBubble : FollowGameObject, IPointerClickHandler {
         // conversion gives.
         base.transform.localPosition = new Vector3(base.transform.localPosition.x, base.transform.localPosition.y,
                                                    0f);
-        Vector3 vector = CameraManager.UGCCamera.WorldToViewportPoint(this.followObj.position);
+        Vector3 viewportPoint = CameraManager.UGCCamera.WorldToViewportPoint(this.followObj.position);
         // Shown when either viewport axis is within 0.15-0.85, not both.
-        if (vector.x > 0.15f && vector.x < 0.85f || vector.y > 0.15f && vector.y < 0.85f) {
+        if (viewportPoint.x > 0.15f && viewportPoint.x < 0.85f || viewportPoint.y > 0.15f && viewportPoint.y < 0.85f) {
             this.goName.SetActive(true);
             // Alpha is the product of distances from centre on each axis, then square-rooted: x
             // 0.75, y 0.5 gives 0.5*1=0.5, sqrt about 0.71.
-            float num = 1f - Mathf.Clamp01(Mathf.Abs(vector.x - 0.5f) / 0.5f);
-            num *= 1f - Mathf.Clamp01(Mathf.Abs(vector.y - 0.5f) / 0.5f);
-            num = Mathf.Sqrt(num);
-            this.imgBg.color = this.imgBg.color.SetAlpha(num);
-            this.imgIcon.color = this.imgIcon.color.SetAlpha(num);
-            this.txtName.color = this.txtName.color.SetAlpha(num);
-            this.txtLv.color = this.txtLv.color.SetAlpha(num);
+            float alpha = 1f - Mathf.Clamp01(Mathf.Abs(viewportPoint.x - 0.5f) / 0.5f);
+            alpha *= 1f - Mathf.Clamp01(Mathf.Abs(viewportPoint.y - 0.5f) / 0.5f);
+            alpha = Mathf.Sqrt(alpha);
+            this.imgBg.color = this.imgBg.color.SetAlpha(alpha);
+            this.imgIcon.color = this.imgIcon.color.SetAlpha(alpha);
+            this.txtName.color = this.txtName.color.SetAlpha(alpha);
+            this.txtLv.color = this.txtLv.color.SetAlpha(alpha);
         } else {
             this.goName.SetActive(false);
         }
