@@ -206,11 +206,11 @@ public class UGCTotalScoreUpgradeBiz : CatBizBase
                         retPtyArray[i].Type = refLessTargets[0].AttrList[i];
                         retPtyArray[i].isPercentage = true;
 
-                        int temp = 0;
+                        int totalAddValue = 0;
                         for (int j = 0; j < refLessTargets.Length; j++)
-                            temp += refLessTargets[j].CardAddValueList[i];
+                            totalAddValue += refLessTargets[j].CardAddValueList[i];
 
-                        retPtyArray[i].ValueNow = temp * 0.0001f;
+                        retPtyArray[i].ValueNow = totalAddValue * 0.0001f;
                         retPtyArray[i].ValueNext = int.MaxValue;
                     }
                 }
@@ -223,14 +223,14 @@ public class UGCTotalScoreUpgradeBiz : CatBizBase
                         retPtyArray[i].Type = refNext.AttrList[i];
                         retPtyArray[i].isPercentage = true;
 
-                        int temp = 0;
+                        int totalAddValue = 0;
                         for (int j = 0; j < refLessTargets.Length; j++)
-                            temp += refLessTargets[j].CardAddValueList[i];
+                            totalAddValue += refLessTargets[j].CardAddValueList[i];
 
-                        retPtyArray[i].ValueNow = temp * 0.0001f;
+                        retPtyArray[i].ValueNow = totalAddValue * 0.0001f;
                         // The next value is the running total plus the increment of the next
                         // level's row.
-                        retPtyArray[i].ValueNext = (temp + refNext.CardAddValueList[i]) * 0.0001f;
+                        retPtyArray[i].ValueNext = (totalAddValue + refNext.CardAddValueList[i]) * 0.0001f;
                     }
                 }
 
