@@ -310,9 +310,9 @@ public class ThirdPlatformManager : Singleton<ThirdPlatformManager>
 	public void OnSDKLoginCallBack(string _callBack)
 	{
 		// 解析login服务器返回的数据
-        PhpLoginCallBackData temp = JsonMapper.ToObject<PhpLoginCallBackData>(_callBack);
+        PhpLoginCallBackData loginData = JsonMapper.ToObject<PhpLoginCallBackData>(_callBack);
         	
-		MsgSender.SendMsg(SendType.AccountLoginCallBack, temp.state, temp.msg, temp.id, temp.token, temp.player_info);
+		MsgSender.SendMsg(SendType.AccountLoginCallBack, loginData.state, loginData.msg, loginData.id, loginData.token, loginData.player_info);
 	}
     
     //登出账号祥光
@@ -757,12 +757,11 @@ public class ThirdPlatformManager : Singleton<ThirdPlatformManager>
 	public long GetRunMemory()
 	{	
 		
-		string strtemp = Singleton<ThirdPlatformManager>.Instance.getSDKConfigInfo("17");
+		string memoryText = Singleton<ThirdPlatformManager>.Instance.getSDKConfigInfo("17");
 		// An empty reply gives 0, and non-numeric text throws.
-		if(string.IsNullOrEmpty(strtemp))
+		if(string.IsNullOrEmpty(memoryText))
 			return 0;
-		long temp = long.Parse(strtemp);
-		return temp;
+		return long.Parse(memoryText);
 	}
 	
 	public string GetCPUInfo()
