@@ -366,14 +366,14 @@ public class TeamSkillManager : MonoBehaviour
     private void CalculateTargets()
     {
         Actor mainHero = Singleton<PlayerMgr>.Instance.GetMainHero();
-        float num = mainHero.AlertRange * mainHero.AlertRange;
+        float alertRangeSqr = mainHero.AlertRange * mainHero.AlertRange;
         DungeonStage dungeonStage = Singleton<StageMgr>.Instance.Stage as DungeonStage;
         List<ActorInfo> otherGroupActorList = dungeonStage.BattleMgr.GetOtherGroupActorList(mainHero.ActorData.GroupID, false);
         this.m_BaseTarget = null;
         ActorInfo activeActorInfo = null;
-        float num2 = 0f;
+        float sqrDistance = 0f;
         // float.MaxValue, so any in-range enemy beats it.
-        float num3 = 3.40282347E+38f;
+        float nearestSqrDistance = float.MaxValue;
         for (int i = 0; i < otherGroupActorList.Count; i++)
         {
             activeActorInfo = otherGroupActorList[i];
@@ -381,18 +381,18 @@ public class TeamSkillManager : MonoBehaviour
             {
                 if (!activeActorInfo.Actor.IsInvincible())
                 {
-                    num2 = VectorUtil.GetSqrMagnitudeFromXZ(activeActorInfo.Position, mainHero.Position);
-                    if (CatMathUtil.CompareTo(num, num2) >= 0)
+                    sqrDistance = VectorUtil.GetSqrMagnitudeFromXZ(activeActorInfo.Position, mainHero.Position);
+                    if (CatMathUtil.CompareTo(alertRangeSqr, sqrDistance) >= 0)
                     {
                         if (activeActorInfo.ActorType == EActorType.Boss)
                         {
                             this.m_BaseTarget = activeActorInfo;
                             break;
                         }
-                        if (num2 < num3)
+                        if (sqrDistance < nearestSqrDistance)
                         {
                             this.m_BaseTarget = activeActorInfo;
-                            num3 = num2;
+                            nearestSqrDistance = sqrDistance;
                         }
                     }
                 }
