@@ -125,13 +125,13 @@ public class StarSoulWin : UIBaseWindow
         for (int i = 0; i < PropertyArray.Length; i++)
         {
             ProPertyList.Add( (ActorPropertyType) int.Parse(PropertyArray[i]));
-            GameObject obj = GameObject.Instantiate(prafabAttribut) as GameObject;
+            GameObject attributeRow = GameObject.Instantiate(prafabAttribut) as GameObject;
             // Rows are parented once at load and reused by every refresh; SetUiInfo only rewrites
             // their text.
-            obj.transform.SetParent(Go_OtherAttribute.transform);
-            obj.transform.localPosition = new Vector3(0,0,0);
-            obj.transform.localScale = new Vector3(1, 1, 1);
-            Go_AttributList.Add(obj);
+            attributeRow.transform.SetParent(Go_OtherAttribute.transform);
+            attributeRow.transform.localPosition = new Vector3(0,0,0);
+            attributeRow.transform.localScale = new Vector3(1, 1, 1);
+            Go_AttributList.Add(attributeRow);
         }
     }
 
