@@ -132,7 +132,7 @@ public class StarSoulLuckdrawWin: UIBaseWindow,IEscapeClickHandler
 		btnDiamondBuy.onClick.RemoveAllListeners ();
 
 		// This also kills a result animation midway, so its own "showing = false" never runs. That
-		// is why 136 resets the flag here.
+		// is why showing is reset below.
 		StopAllCoroutines ();
 
 		biz.reconnectedEvent -= OnReconnected;
