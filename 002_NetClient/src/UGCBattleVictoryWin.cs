@@ -141,10 +141,10 @@ public class UGCBattleVictoryWin : UIBaseWindow {
     /// </summary>
     private IEnumerator NumberAnimation(Text text, int value) {
         yield return new WaitForSeconds(1f);
-        int num = 0;
-        while (num < value) {
-            num += Mathf.CeilToInt(value * Time.deltaTime);
-            text.text = num.ToString();
+        int shownValue = 0;
+        while (shownValue < value) {
+            shownValue += Mathf.CeilToInt(value * Time.deltaTime);
+            text.text = shownValue.ToString();
             yield return null;
         }
         text.text = value.ToString();
