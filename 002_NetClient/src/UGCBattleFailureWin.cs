@@ -137,12 +137,12 @@ public class UGCBattleFailureWin : UIBaseWindow
     private IEnumerator NumberAnimation(Text text, int value)
     {
         yield return new WaitForSeconds(1f);
-        int num = 0;
+        int shownValue = 0;
 
-        while (num < value)
+        while (shownValue < value)
         {
-            num += Mathf.CeilToInt(value * Time.deltaTime);
-            text.text = num.ToString();
+            shownValue += Mathf.CeilToInt(value * Time.deltaTime);
+            text.text = shownValue.ToString();
             yield return null;
         }
 
