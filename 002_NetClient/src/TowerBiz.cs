@@ -206,7 +206,7 @@ public class TowerBiz : CatBizBase
         }
     }
 
-    static bool flag = false;
+    static bool effectsPreloaded = false;
     static Action<bool> requestTowerInfoOkCallBack;
 
     public static void OpenTowerWin(Action<bool> _requestTowerInfoOkCallBack = null)
@@ -218,10 +218,10 @@ public class TowerBiz : CatBizBase
         ITowerModel _model = PersistentMgr.Instance.GetInterface<ITowerModel>();
         _model.RequestTowerInfo(RequestTowerInfoOk);
         // Effects are preloaded once per process, one per frame to spread the load.
-        if (!flag)
+        if (!effectsPreloaded)
         {
             CoDelegator.Instance.StartCoroutine(PreLoadTowerEffect());
-            flag = true;
+            effectsPreloaded = true;
         }
     }
 
