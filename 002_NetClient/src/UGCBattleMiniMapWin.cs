@@ -166,9 +166,9 @@ public class UGCBattleMiniMapWin : UIBaseWindow
         }
 
 
-        float temp = (indexInWalkableList * 1f) / battleManager.StageCache.mapInfo.walkableList.Count;
+        float pathFraction = (indexInWalkableList * 1f) / battleManager.StageCache.mapInfo.walkableList.Count;
 
-        posX = temp * (s_ContainerWidth);
+        posX = pathFraction * (s_ContainerWidth);
      
         // Flipped so index 0 sits at the right edge and the last tile nears x = 0.
         posX = s_ContainerWidth - posX;
