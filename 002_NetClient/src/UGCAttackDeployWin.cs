@@ -767,9 +767,9 @@ public class UGCAttackDeployWin : UIBaseWindow, IEscapeClickHandler
             // The two opponent panels take turns. The swap has to happen before the coroutine
             // starts, because the coroutine treats currentOpponentPanel as the one sliding in and
             // fills no content itself.
-            EmenyMonsterPanel temp = currentOpponentPanel;
+            EmenyMonsterPanel previousPanel = currentOpponentPanel;
             currentOpponentPanel = standbyOpponentPanel;
-            standbyOpponentPanel = temp;
+            standbyOpponentPanel = previousPanel;
 
             // Started by name so that StopCoroutine with the same string in OnPreClose can stop
             // it. A coroutine started by IEnumerator would not be stopped by the string overload.
@@ -786,9 +786,9 @@ public class UGCAttackDeployWin : UIBaseWindow, IEscapeClickHandler
         UGCCombatMartix martix;
         if (biz.TryGetOpponentCombatMartix(biz.opponentCombatMartixIndex - 1, out martix))
         {
-            EmenyMonsterPanel temp = currentOpponentPanel;
+            EmenyMonsterPanel previousPanel = currentOpponentPanel;
             currentOpponentPanel = standbyOpponentPanel;
-            standbyOpponentPanel = temp;
+            standbyOpponentPanel = previousPanel;
 
             StartCoroutine("Co_OppoenentCombatMartixPanelMove", false);
 
