@@ -404,11 +404,11 @@ public class UGCModuleMonster
                 // The summoned card is looked up without a level; its level is set later inside
                 // the new monster's constructor by the same rules as any spawn.
                 var refMonsterCard = RefMosterCard.GetRefData(this.refMonsterCard.summonCardId);
-                var vector3 = actorCache.Position;
+                var deadPos = actorCache.Position;
                 // Offsets come from __summon_pos scaled by 0.5, so the first minion spawns on the
                 // dead unit and the next eight ring it at half-unit steps; i % 9 wraps, so a tenth
                 // minion reuses the centre spot. Height is kept from the dead unit.
-                var bornPos = new Vector3(vector3.x + __summon_pos[i % 9, 0]*0.5f, actorCache.Position.y, actorCache.Position.z + __summon_pos[i % 9, 1] * 0.5f);
+                var bornPos = new Vector3(deadPos.x + __summon_pos[i % 9, 0]*0.5f, actorCache.Position.y, actorCache.Position.z + __summon_pos[i % 9, 1] * 0.5f);
                 // A spawn point outside every walkable polygon falls back to the dead unit's own
                 // position, so minions never start off the navigation mesh.
                 if (PF.MovingObject.GetPointInPolygonIndex(bornPos) == -1)
