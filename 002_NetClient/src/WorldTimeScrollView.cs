@@ -76,15 +76,15 @@ using System.Collections.Generic;
 
             for (int i = 0; i < infiniteItemList.Count; i++)
             {
-                WorldTimeInfiniteItem temp = infiniteItemList[i] as WorldTimeInfiniteItem;
+                WorldTimeInfiniteItem item = infiniteItemList[i] as WorldTimeInfiniteItem;
                 if (i < this.worldTimeList.Count)
                 {
-                    temp.gameObject.SetActive(true);
-                    temp.InitInfo(this.worldTimeList[i]);
+                    item.gameObject.SetActive(true);
+                    item.InitInfo(this.worldTimeList[i]);
                 }
                 else
                 {
-                    temp.gameObject.SetActive(false);
+                    item.gameObject.SetActive(false);
                 }
             }
         }
