@@ -65,15 +65,15 @@ public class WorldMapChapterRoad : MonoBehaviour {
 					{
 						if(i < index)
 						{
-							int index2 = 0;
+							int stepsBack = 0;
 							for(int j = index ; j > 0 ; j--)
 							{
 								// The highest alphas go to the most recent images; with index 2,
 								// image 1 gets 1.0 and image 0 gets 0.85.
-								int index3 = alphas.Length - 1 -index2;
-								index2++;
+								int alphaIndex = alphas.Length - 1 -stepsBack;
+								stepsBack++;
 								Image img2 = imgList[j-1];
-								img2.color = Unity.SetAlpha(img2.color,alphas[index3]);
+								img2.color = Unity.SetAlpha(img2.color,alphas[alphaIndex]);
 							}
 						}
 					}
