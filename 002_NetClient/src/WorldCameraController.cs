@@ -241,8 +241,8 @@ public class WorldCameraController : MonoBehaviour
     {
         if (Vector3.Distance(currentPostion, destPosition) > 0.001f)
         {
-            Vector3 temp = Vector3.SmoothDamp(currentPostion, destPosition, ref refVelocity, smoothTime);
-            currentPostion = new Vector3(temp.x, 0, temp.z);
+            Vector3 smoothed = Vector3.SmoothDamp(currentPostion, destPosition, ref refVelocity, smoothTime);
+            currentPostion = new Vector3(smoothed.x, 0, smoothed.z);
         }
         else
         {
@@ -271,8 +271,7 @@ public class WorldCameraController : MonoBehaviour
         {
             // Shares smoothTime with panning, so the last pan mode also sets the zoom easing
             // speed.
-            float temp = Mathf.SmoothDamp(currentZ, destZ, ref refVelocityZoomZ, smoothTime);
-            currentZ = temp;
+            currentZ = Mathf.SmoothDamp(currentZ, destZ, ref refVelocityZoomZ, smoothTime);
         }
     }
 
