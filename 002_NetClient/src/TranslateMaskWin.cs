@@ -57,12 +57,11 @@ public class TranslateMaskWin : UIBaseWindow
         // The payload is taken as an integer percentage; 45 gives a slider value of 0.45 and the
         // label "45%", and values outside 0..100 are clamped on the slider but shown raw in the
         // label.
-        int num = (int)_objs[0];
+        int percent = (int)_objs[0];
 
         // 记录资源加载的进度
-        float processnum = Mathf.Clamp01(num * 0.01f);
-        m_SliderProcess.value = processnum;
-        m_TxtProcessNum.text = num.ToString() + "%";
+        m_SliderProcess.value = Mathf.Clamp01(percent * 0.01f);
+        m_TxtProcessNum.text = percent.ToString() + "%";
     }
 
     void OnDungeonLoadFinished(params object[] objs)
