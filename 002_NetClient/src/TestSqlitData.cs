@@ -10,7 +10,7 @@ public class TestSqlitData : MonoBehaviour
 {
     public Text DebugText;
     private Stopwatch watch;
-    private bool flag = false;
+    private bool querying = false;
     /// <summary>
     /// The unit key alternates between 7 and 265 on each query.
     /// </summary>
@@ -40,7 +40,7 @@ public class TestSqlitData : MonoBehaviour
 
     void Update()
     {
-        if (flag)
+        if (querying)
         {
             QueryUnitData();
         }
@@ -50,7 +50,7 @@ public class TestSqlitData : MonoBehaviour
     {
         if (GUI.Button(new Rect(10f, 130f, 150f, 50f), "begin"))
         {
-            flag = !flag;
+            querying = !querying;
         }
         if (GUI.Button(new Rect(10f, 200f, 150f, 50f), "query UnitData"))
         {
