@@ -46,10 +46,10 @@ public class SubstitutionTeamItem : MonoBehaviour
         // A zero heroID means an empty slot, so cancel does nothing.
         if (heroID != 0 && Biz.mBattleTeamBiz.SubstitutionList.Contains(heroID))
         {
-            int temp;
-            temp = Biz.mBattleTeamBiz.SubstitutionList.IndexOf(heroID);
+            int slotIndex;
+            slotIndex = Biz.mBattleTeamBiz.SubstitutionList.IndexOf(heroID);
             // The slot is zeroed rather than removed so other heroes keep their slot positions.
-            Biz.mBattleTeamBiz.SubstitutionList[temp] = 0;
+            Biz.mBattleTeamBiz.SubstitutionList[slotIndex] = 0;
             if (Biz.mBattleTeamBiz.OnSubstitutionListChangeHandler != null)
             {
                 Biz.mBattleTeamBiz.OnSubstitutionListChangeHandler();
