@@ -23,8 +23,8 @@ public class UIToolTipTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHa
 	public void OnPointerDown(PointerEventData eventData)
 	{
         SingletonMonoBehaviour<UIRootTwoD>.Instance.SendUseInteractiveDataToPhp(gameObject);
-        GameObject obj = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("UIToolTip", false, true)) as GameObject;
-        toolTipRef = obj.GetComponent<UIToolTip>();
+        GameObject toolTipObject = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("UIToolTip", false, true)) as GameObject;
+        toolTipRef = toolTipObject.GetComponent<UIToolTip>();
         toolTipRef.SetContent(content);
 		// Placement waits one frame so the new tooltip's layout has run and its rect size is valid
 		// for CalShowPos.
