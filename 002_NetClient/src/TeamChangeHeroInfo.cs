@@ -111,12 +111,12 @@ public class TeamChangeHeroInfo : MonoBehaviour, IPointerClickHandler
 		{
 			// The shown break level is capped at the HeroBreakMaxLevel setting; with a cap of 5, a
 			// break level of 7 shows as "Name +5".
-			int num = Mathf.Clamp(this.heroInfo.breakLevel, 0, RefGeneral.GetIntValue("HeroBreakMaxLevel", 0));
+			int shownBreakLevel = Mathf.Clamp(this.heroInfo.breakLevel, 0, RefGeneral.GetIntValue("HeroBreakMaxLevel", 0));
 			this.txtName.text = StringUtil.StringBuild(new object[]
 			{
 				@lang,
 				" +",
-				num
+				shownBreakLevel
 			});
 		}
 		else
