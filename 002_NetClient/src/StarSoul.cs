@@ -27,11 +27,11 @@ public abstract class StarSoulEffect
 		int rangeRate = Random.Range(0, 100);
 		// These three types fire on every event regardless of the roll. They scale off current
 		// health or always apply.
-		bool flag = m_Refdata.FourSuitsType == E_StarSoulEffect.LoseLifeAddAttack 
+		bool alwaysTriggers = m_Refdata.FourSuitsType == E_StarSoulEffect.LoseLifeAddAttack 
 			|| m_Refdata.FourSuitsType == E_StarSoulEffect.LoseLifeAddCrit
 			|| m_Refdata.FourSuitsType == E_StarSoulEffect.AbsorbLifePercentHurt;
 
-        bool ret = (rangeRate < m_Rate) || flag;
+        bool ret = (rangeRate < m_Rate) || alwaysTriggers;
 
 		return ret;
 	}
