@@ -185,10 +185,10 @@ public class UGCCloseUpCameraMgr : SingletonMonoBehaviour<UGCCloseUpCameraMgr> {
         destZoomZ = defaultZoomZ;
 
         // Callback arguments are (at first point, at last point), in that order.
-        var cond1 = cameraPointIndex >= _point - 1;
-        var cond2 = cameraPointIndex <= 0;
+        var atLastPoint = cameraPointIndex >= _point - 1;
+        var atFirstPoint = cameraPointIndex <= 0;
         if (cameraMoveCallBack != null) {
-            cameraMoveCallBack.Invoke(cond2, cond1);
+            cameraMoveCallBack.Invoke(atFirstPoint, atLastPoint);
         }
     }
     //流程性调用的对镜头移动方式
@@ -213,10 +213,10 @@ public class UGCCloseUpCameraMgr : SingletonMonoBehaviour<UGCCloseUpCameraMgr> {
         destMovePos = _moveTarget;
         destZoomZ = defaultZoomZ;
 
-        var cond1 = cameraPointIndex >= _point - 1;
-        var cond2 = cameraPointIndex <= 0;
+        var atLastPoint = cameraPointIndex >= _point - 1;
+        var atFirstPoint = cameraPointIndex <= 0;
         if (cameraMoveCallBack != null) {
-            cameraMoveCallBack.Invoke(cond2, cond1);
+            cameraMoveCallBack.Invoke(atFirstPoint, atLastPoint);
         }
     }
 
@@ -472,10 +472,10 @@ public class UGCCloseUpCameraMgr : SingletonMonoBehaviour<UGCCloseUpCameraMgr> {
         // With no viewpoints this clamps to [0, -1]; otherwise the index is already in range.
         cameraPointIndex = Mathf.Clamp(cameraPointIndex, 0, _point - 1);
 
-        var cond1 = cameraPointIndex >= _point - 1;
-        var cond2 = cameraPointIndex <= 0;
+        var atLastPoint = cameraPointIndex >= _point - 1;
+        var atFirstPoint = cameraPointIndex <= 0;
         if (cameraMoveCallBack != null) {
-            cameraMoveCallBack.Invoke(cond2, cond1);
+            cameraMoveCallBack.Invoke(atFirstPoint, atLastPoint);
         }
         return _destPointPos;
     }
