@@ -173,11 +173,11 @@ public class UGCBattleWin : UIBaseWindow
         }
 
         // Only the first argument is shown; the sound plays even when it is empty.
-        var msg1 = _objs[0].ToString();
+        var tipText = _objs[0].ToString();
 
-        if (!string.IsNullOrEmpty(msg1)) {
+        if (!string.IsNullOrEmpty(tipText)) {
             m_GoTip.SetActive(true);
-            m_TxtTip.text = msg1;
+            m_TxtTip.text = tipText;
             // The tip stays visible for two seconds.
             m_TipLastTime = 2f;
         }
