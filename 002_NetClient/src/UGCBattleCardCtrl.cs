@@ -29,9 +29,9 @@ public class UGCBattleCardCtrl : MonoBehaviour
         m_BtnToClick = GetComponent<Button>();
         m_ImageFrame = UGUITool.GetChildControl<Image>(go, "Img_CardFrame");
         m_ImageAction = GetComponent<ImageAction>();
-        GameObject go0 = transform.Find("Go_Cd").gameObject;
-        m_TxtCd = UGUITool.GetChildControl<Text>(go0, "Txt_CD");
-        m_ImageMask = UGUITool.GetChildControl<Image>(go0, "Img_Mask");
+        GameObject goCd = transform.Find("Go_Cd").gameObject;
+        m_TxtCd = UGUITool.GetChildControl<Text>(goCd, "Txt_CD");
+        m_ImageMask = UGUITool.GetChildControl<Image>(goCd, "Img_Mask");
         if (__animator == null)
         {
             __animator = GetComponent<Animator>();
