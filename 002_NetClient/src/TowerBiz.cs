@@ -73,8 +73,7 @@ public class TowerBiz : CatBizBase
     public BattleTeamBiz GetBattleTeam()
     {
         int _battleTeamId = DungeonTeamIds.Get(EDungeonType.Tower, EDungeonTeamType.Attacker);
-        BattleTeamBiz _battleTeamBiz = BattleTeamMgr.Instance.GetBattleTeamBiz(_battleTeamId);
-        return _battleTeamBiz;
+        return BattleTeamMgr.Instance.GetBattleTeamBiz(_battleTeamId);
     }
 
     public bool CheckSweepable()
@@ -288,8 +287,7 @@ public class TowerBiz : CatBizBase
         var _sweepState = _stage.TowerRedPoint.TowerRedPointSweep.Value;
         var _starsRewardState = _stage.TowerRedPoint.TowerRedPointStarsReward.Value;
         // Either the sweep or the star-reward state lights the red point.
-        var _state = _sweepState ? true : _starsRewardState;
-        return _state;
+        return _sweepState ? true : _starsRewardState;
     }
 }
 /// <summary>
