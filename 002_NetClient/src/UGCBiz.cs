@@ -320,8 +320,7 @@ public class UGCBiz : CatBizBase {
     }
 
     public List<UGCItemTrap> GetTrapItemList() {
-        List<UGCItemTrap> allTrap = this.mBoUGCItem.GetAllTrap(UGCItemSelectType.OnlyActive);
-        return allTrap;
+        return this.mBoUGCItem.GetAllTrap(UGCItemSelectType.OnlyActive);
     }
 
     public void SaveDefenderFormToServer(Action callback) {
