@@ -252,8 +252,7 @@ public class WorldMap : MonoBehaviour
     /// <returns></returns>
 	public WorldMapFog GetWorldMapFog(int id) {
 		GameObject fog = FogName.transform.Find ("fogName_" + id).gameObject;
-		WorldMapFog worldFog = fog.GetComponent<WorldMapFog> ();
-		return worldFog;
+		return fog.GetComponent<WorldMapFog> ();
 	}
 
 	public void CreateBaseBuild(List<WorldMapModel.BuildInfo> builds)
@@ -372,8 +371,7 @@ public class WorldMap : MonoBehaviour
 			// CreateBaseBuild shows it again.
 			SetUgcOrnamentIsVisible (ugcBaseRef.id, false);
 			UgcResPrefabBuild ugcResIsland = UGUITool.AddMissingComponent<UgcResPrefabBuild>(resTransform);
-			WorldMapBuild worldBuild = ugcResIsland.Init (info, resTransform.gameObject);
-			return worldBuild;
+			return ugcResIsland.Init (info, resTransform.gameObject);
 		}
 		CatDebugger.LogError ("查询不到：" + ugcBaseRef.fixGoName);
 		return null;
@@ -392,8 +390,7 @@ public class WorldMap : MonoBehaviour
 		if (resTransform != null) {
 			SetUgcOrnamentIsVisible (ugcBaseRef.id, false);
 			UgcResBuild ugcResIsland = UGUITool.AddMissingComponent<UgcResBuild>(resTransform);
-			WorldMapBuild worldBuild = ugcResIsland.Init (info, ugcRes, resTransform.gameObject);
-			return worldBuild;
+			return ugcResIsland.Init (info, ugcRes, resTransform.gameObject);
 		}
 		CatDebugger.LogError ("查询不到：" + ugcBaseRef.fixGoName);
 		return null;
@@ -414,12 +411,10 @@ public class WorldMap : MonoBehaviour
 			// prefab base.
 			if(prefabId !=0) {
 				UgcBasePrefabBuild basePlayerBuild = UGUITool.AddMissingComponent<UgcBasePrefabBuild>(resPlayerTransform);
-				WorldMapBuild worldBuild = basePlayerBuild.Init (info, resPlayerTransform.gameObject);
-				return worldBuild;
+				return basePlayerBuild.Init (info, resPlayerTransform.gameObject);
 			} else {
 				UgcPlayerBuild basePlayerBuild = UGUITool.AddMissingComponent<UgcPlayerBuild>(resPlayerTransform);
-				WorldMapBuild worldBuild = basePlayerBuild.Init (info, resPlayerTransform.gameObject);
-				return worldBuild;
+				return basePlayerBuild.Init (info, resPlayerTransform.gameObject);
 			}
 		}
 		CatDebugger.LogError ("查询不到：" + ugcBaseRef.fixGoName);
@@ -438,8 +433,7 @@ public class WorldMap : MonoBehaviour
 		if (playerTransform) {
 			SetUgcOrnamentIsVisible (ugcBaseRef.id, false);
 			UgcMyselfBaseBuild ugcMyselfBase = UGUITool.AddMissingComponent<UgcMyselfBaseBuild> (playerTransform);
-			WorldMapBuild ugcBuild = ugcMyselfBase.Init (baseId, level, playerTransform.gameObject);
-			return ugcBuild;
+			return ugcMyselfBase.Init (baseId, level, playerTransform.gameObject);
 		}
 		CatDebugger.LogError ("查询不到：" + ugcBaseRef.fixGoName);
 		return null;
@@ -460,8 +454,7 @@ public class WorldMap : MonoBehaviour
 	public GameObject GetBossInvadeGo() {
 		int bossId = 14;
 		RefWorldBuilds build = RefWorldBuilds.GetRefData (bossId);
-		GameObject bossGo = worldMapBuilds.transform.Find (build.fixGoName).gameObject;
-		return bossGo;
+		return worldMapBuilds.transform.Find (build.fixGoName).gameObject;
 	}
 
     /// <summary>
@@ -521,8 +514,7 @@ public class WorldMap : MonoBehaviour
 	/// </summary>
 	public Vector3 WorldToViewportPoint(Vector3 _position) {
 		if (CameraManager.MainWorldCamera != null) {
-			var cameraPos = CameraManager.MainWorldCamera.WorldToViewportPoint (_position);
-			return cameraPos;
+			return CameraManager.MainWorldCamera.WorldToViewportPoint (_position);
 		}
 		return Vector3.zero;
 	}
