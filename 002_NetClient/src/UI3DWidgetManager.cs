@@ -102,8 +102,7 @@ public class UI3DWidgetManager {
         Vector3 viewPosPos = _wordCamera.WorldToViewportPoint(_pos);
 
         if (_targetCamera != null) {
-            Vector3 result = _targetCamera.ViewportToWorldPoint(viewPosPos);
-            return result;
+            return _targetCamera.ViewportToWorldPoint(viewPosPos);
         }
         return Vector3.zero;
     }
@@ -154,8 +153,7 @@ public class UI3DWidgetManager {
             return null;
         }
         var root = GetRoot(_prefab);
-        var component = _pool.Require(root, _prefab);
-        return component;
+        return _pool.Require(root, _prefab);
     }
     public static T IconRequire<T>(WidgetPool<T> _pool, GameObject _prefab) where T : Component {
         if (_prefab == null) {
@@ -163,8 +161,7 @@ public class UI3DWidgetManager {
             return null;
         }
         var root = GetIconRoot(_prefab);
-        var component = _pool.Require(root, _prefab);
-        return component;
+        return _pool.Require(root, _prefab);
     }
 
 }
