@@ -319,8 +319,7 @@ public class StoryModeWin : UIBaseWindow,IPointerClickHandler,IEscapeClickHandle
 			CurDialog.Txt_Dialog.font.GetCharacterInfo (_content [i], out info, CurDialog.Txt_Dialog.fontSize);
 			count += info.width;
 		}
-		int maxlength = (int)(count / 800f);
-		return maxlength;
+		return (int)(count / 800f);
 	}
 
 	// sort dialog box
