@@ -439,8 +439,7 @@ public class TimeShiftManager : MonoBehaviour
         {
             if (timeShiftData[i].ID == _id)
             {
-                TimeShiftData _data = timeShiftData[i];
-                return _data;
+                return timeShiftData[i];
             }
         }
         return null;
