@@ -39,8 +39,7 @@ public class TimeUtil
         // The local wall-clock form of the epoch, so subtracting it from a local time gives
         // seconds since 1970. The int result overflows after 2038.
         DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(dt_1970);
-        int utc = (int)(time.Subtract(startTime)).TotalSeconds;
-        return utc;
+        return (int)(time.Subtract(startTime)).TotalSeconds;
     }
 
     public static long GetNowTimeMs()
