@@ -31,7 +31,6 @@ public class TrialModeSelectionBiz : CatBizBase
     {
         // Reads the flag from the model on every call instead of using the stored field.
         ITrialModel trialModel = Singleton<PersistentMgr>.Instance.GetInterface<ITrialModel>();
-        bool isShow = trialModel.GetRedPointFlag();
-        return isShow;
+        return trialModel.GetRedPointFlag();
     }
 }
