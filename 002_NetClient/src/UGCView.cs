@@ -259,8 +259,7 @@ public class UGCView : MonoBehaviour
     private GameObject GetTileRes(string name)
     {
         GameObject res = Singleton<LocalAssetMgr>.Instance.Load_Map(name);
-        GameObject rt = Instantiate(res) as GameObject;
-        return rt;
+        return Instantiate(res) as GameObject;
     }
 
     /// <summary>
