@@ -1013,8 +1013,7 @@ public class UGCWarModel : IPersistent
 	//解析战力
 	UGCBattleProperty ParseBattleProperty()
 	{
-		UGCBattleProperty battleProperty = new UGCBattleProperty ();
-		return battleProperty;
+		return new UGCBattleProperty ();
 	}
 
 	//转换为对手防守阵容形式
