@@ -51,8 +51,7 @@ public class UncompressWin : UIBaseWindow
 
     public static UncompressWin GetInstance()
     {
-        UncompressWin win = Singleton<UIWindowController>.Instance.UncompressWin as UncompressWin;
-        return win;
+        return Singleton<UIWindowController>.Instance.UncompressWin as UncompressWin;
     }
 
     protected override void OnInitGUI()
