@@ -175,8 +175,7 @@ public class WorldMapBuildingNameCtrlMgr
         // The lookup is by name, so it relies on RequireChapterRold having renamed the instance
         // without the "(Clone)" suffix.
         var root = SingletonMonoBehaviour<HUDRoot>.Instance.canvas03.gameObject;
-        var tf = root.transform.Find(roadName);
-        return tf;
+        return root.transform.Find(roadName);
     }
 
     public static void Reycle(WorldMapBuildingNameCtrl _ctrl)
