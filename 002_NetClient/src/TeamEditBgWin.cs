@@ -213,16 +213,16 @@ public class TeamEditBgWin : UIBaseWindow
         mActorMin.gameObject.SetActive(true);
 
         //调整粒子系统 因为要缩放了 防止显示不正常
-        var component = mActorMin.GetComponentsInChildren<ParticleSystem>(true);
+        var particles = mActorMin.GetComponentsInChildren<ParticleSystem>(true);
         // Scaling the transform does not shrink particle start size or speed, so both are
         // multiplied by the same factor. For example, with a scale of 0.8, a startSize of 2
         // becomes 1.6.
-        if (component != null)
+        if (particles != null)
         {
-            for (int j = 0; j < component.Length; ++j)
+            for (int j = 0; j < particles.Length; ++j)
             {
-                component[j].startSize *= scale;
-                component[j].startSpeed *= scale;
+                particles[j].startSize *= scale;
+                particles[j].startSpeed *= scale;
             }
         }
     }
@@ -263,13 +263,13 @@ public class TeamEditBgWin : UIBaseWindow
 
 
         //调整粒子系统 因为要缩放了 防止显示不正常
-        var component = mActorLeft.GetComponentsInChildren<ParticleSystem>(true);
-        if (component != null)
+        var particles = mActorLeft.GetComponentsInChildren<ParticleSystem>(true);
+        if (particles != null)
         {
-            for (int j = 0; j < component.Length; ++j)
+            for (int j = 0; j < particles.Length; ++j)
             {
-                component[j].startSize *= scale;
-                component[j].startSpeed *= scale;
+                particles[j].startSize *= scale;
+                particles[j].startSpeed *= scale;
             }
         }
     }
@@ -307,13 +307,13 @@ public class TeamEditBgWin : UIBaseWindow
         mActorRight.gameObject.SetActive(true);
 
         //调整粒子系统 因为要缩放了 防止显示不正常
-        var component = mActorRight.GetComponentsInChildren<ParticleSystem>(true);
-        if (component != null)
+        var particles = mActorRight.GetComponentsInChildren<ParticleSystem>(true);
+        if (particles != null)
         {
-            for (int j = 0; j < component.Length; ++j)
+            for (int j = 0; j < particles.Length; ++j)
             {
-                component[j].startSize *= scale;
-                component[j].startSpeed *= scale;
+                particles[j].startSize *= scale;
+                particles[j].startSpeed *= scale;
             }
         }
     }
