@@ -38,10 +38,10 @@ public static partial class StringUtil
                 }
             }
         }
-        string text = _text.ToLowerInvariant();
+        string lowerText = _text.ToLowerInvariant();
         for (int i = 0; i < blockedWords.Count; i++)
         {
-            if (text.Contains(blockedWords[i]))
+            if (lowerText.Contains(blockedWords[i]))
             {
                 return true;
             }
