@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.Guild
 {
-    // Issue 52's guild jobs through the game's own models and bizes: the player ("Challenger") in a
+    // More guild jobs through the game's own models and bizes: the player ("Challenger") in a
     // guild the server's data holds before the login, its leader or member "Rival".
     [Collection("Engine")]
     public class GuildMoreTests : IClassFixture<ShippedConfigData>

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Guild
 {
-    // Issue 74: the guild war's squad slots through the game's own model and the slot window's biz.
+    // The guild war's squad slots through the game's own model and the slot window's biz.
     [Collection("Engine")]
     public class GuildWarSquadTests : IClassFixture<ShippedConfigData>
     {

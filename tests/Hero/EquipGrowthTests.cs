@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.Hero
 {
-    // The equipment's growth past strengthen and refine (issue 49) as the windows do it: the star-up
+    // The equipment's growth past strengthen and refine as the windows do it: the star-up
     // (EquipUpgradeWin), the one-key strengthen (EquipStrengthenChoiceWin), the glyphs
     // (EquipGlyphsWin) and the hallows (SoulCraftStrengthWin, SoulCraftBreakWin), through the
     // game's ItemManager against the logic server stand-in. A new role starts at team level 20 with

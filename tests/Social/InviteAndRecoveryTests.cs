@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.Social
 {
-    // Issue 52's friends' invitations, resource recovery and daily share, through the game's models
+    // The friends' invitations, resource recovery and daily share, through the game's models
     // and windows logged in to the logic server stand-in (SocialSession: the game plays Anna).
     [Collection("Engine")]
     public class InviteAndRecoveryTests : IClassFixture<ShippedConfigData>
