@@ -45,7 +45,7 @@ namespace Tests.Guild
             Assert.True(ok.Value);
         }
 
-        // Job 1: a name too short gets the game's tip and no request; a good one founds the guild,
+        // A name too short gets the game's tip and no request; a good one founds the guild,
         // which costs 50 of the role's 100 diamonds and makes the founder its leader. The name is
         // the guild's own: a second role founding one of that name hears it is taken (1).
         [Fact]
@@ -78,7 +78,7 @@ namespace Tests.Guild
             Assert.False(GuildWorld.Ask(Guild.RequestQueryGuildInfo));
         }
 
-        // Job 1 with a second role: it finds the guild among those to join and asks; the leader
+        // With a second role: it finds the guild among those to join and asks; the leader
         // sees the request and accepts; the new member's guild info then shows both, and the
         // guild's log tells who founded it and who joined.
         [Fact]
@@ -113,7 +113,7 @@ namespace Tests.Guild
             Assert.Equal(new[] { 1, 2 }, Guild.QueryGuildLogList().Select(x => x.LogType).ToArray());
         }
 
-        // Job 2: the leader writes the notice, makes the member an elite, then hands over the lead
+        // The leader writes the notice, makes the member an elite, then hands over the lead
         // (the old leader becomes a normal member) - as the next guild info shows them. A normal
         // member may not kick the new leader; leaving, the last member disbands the guild.
         [Fact]
@@ -153,7 +153,7 @@ namespace Tests.Guild
             Assert.Equal(0, Singleton<CharacterMgr>.Instance.GuildId.Value);
         }
 
-        // Job 3: the goddess prayer costs 100 gold and counts for the day (the guild's prayers, the
+        // The goddess prayer costs 100 gold and counts for the day (the guild's prayers, the
         // member's own, the goddess's exp); the day's limit is one, so a second prayer is refused.
         // The guild's first prayer of the day opens the first prayer chest. A guild chat line is
         // kept in the guild channel; the guild's gift chest is at level 1 with the prayer chest's gift waiting;
@@ -195,7 +195,7 @@ namespace Tests.Guild
             Assert.Equal(1, GuildWorld.Model<GuildCultivateModel>().GetSkillInfo()[1]);
         }
 
-        // Job 5: the guild war in its sign-up stage picks the war list; the leader signs the
+        // The guild war in its sign-up stage picks the war list; the leader signs the
         // guild up and the list of this week's guilds holds it.
         [Fact]
         public void TheWarIsInItsSignUpAndTheLeaderSignsTheGuildUp()

@@ -41,7 +41,7 @@ namespace Tests.Guild
             return lions;
         }
 
-        // Job 1: while the leader is in the world the member's impeachment is refused; the leader
+        // While the leader is in the world the member's impeachment is refused; the leader
         // gone (away longer than guildLeaderOfflineTime), the member takes the lead and the leader
         // becomes a normal member, as the open window's rows hear (by name) and the next guild
         // info shows.
@@ -77,7 +77,7 @@ namespace Tests.Guild
             }
         }
 
-        // Job 2: the war's fights the server ran are its records ("red:blue" by the side that won,
+        // The war's fights the server ran are its records ("red:blue" by the side that won,
         // the fight stage's round), and the guilds signed up this week stand by the fights they won.
         [Fact]
         public void TheWarListsItsFightsAndTheGuildsByWins()
@@ -103,7 +103,7 @@ namespace Tests.Guild
             }
         }
 
-        // Job 3: the leader buys the day's 10 skill badges with 100 of the guild's fund (10 a
+        // The leader buys the day's 10 skill badges with 100 of the guild's fund (10 a
         // badge); the fund and the badges come as notifies, which the open guild window hears,
         // the guild info counts the day's exchanges, so none is left, and the server refuses one
         // more.
@@ -138,7 +138,7 @@ namespace Tests.Guild
             }
         }
 
-        // Job 4: the leader's prayer chest gives each member a gift (its red point); with the one
+        // The leader's prayer chest gives each member a gift (its red point); with the one
         // it had, two are listed. Opening one gives RefGuildGift 1's reward (100 gold) and a
         // fragment to the guild's chest; opening all fills the chest (10 fragments), which opens
         // and gives a new gift.

@@ -51,7 +51,7 @@ namespace Tests.Hero
             }).ToArray();
         }
 
-        // Job 1: two star-up stones (item 16, half the success each, RefEquipUpgrade) make the necklace's
+        // Two star-up stones (item 16, half the success each, RefEquipUpgrade) make the necklace's
         // first star certain; the stones are spent and the star is seen again after a new login.
         [Fact]
         public void TwoStonesGiveTheNecklaceItsFirstStar()
@@ -72,7 +72,7 @@ namespace Tests.Hero
             Assert.Equal(1, Items.HeroEquipDict[necklace.InstanceId].StarLv.Value);
         }
 
-        // Job 2: the one-key strengthen raises the necklace and the helmet the hero wears, the lower one
+        // The one-key strengthen raises the necklace and the helmet the hero wears, the lower one
         // first, while the gold lasts.
         [Fact]
         public void OneKeyStrengthenRaisesEveryWornPieceWithinTheGold()
@@ -85,7 +85,7 @@ namespace Tests.Hero
             Assert.InRange(Math.Abs(worn[0].EnchantLvl.Value - worn[1].EnchantLvl.Value), 0, 1);
         }
 
-        // Job 3: the necklace's first glyph slot is unlocked (1000 gold, RefGlyphsUnlock), a glyph rolled
+        // The necklace's first glyph slot is unlocked (1000 gold, RefGlyphsUnlock), a glyph rolled
         // free (9 of the 10 free rolls left) and inlaid; the ten rolls take the 9 free ones, then a
         // roll stone, and their last is scrapped for shards, which level the inlaid glyph; the second
         // slot is unlocked (2000 gold), and all of it comes back after a new login (no free roll left).
@@ -128,7 +128,7 @@ namespace Tests.Hero
             Assert.Equal(2, again.UnlockSlotLevel);
         }
 
-        // Job 4: an exp stone (100 exp, RefPyxExp) takes the hallow to level 2 (RefPyxUp CostExp 100),
+        // An exp stone (100 exp, RefPyxExp) takes the hallow to level 2 (RefPyxUp CostExp 100),
         // a break stone breaks it through (RefPyxBreak 400), and both come back after a new login.
         [Fact]
         public void AHallowIsFedToItsNextLevelAndBrokenThrough()

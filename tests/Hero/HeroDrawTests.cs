@@ -24,7 +24,7 @@ namespace Tests.Hero
 
         static int Diamonds => Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Diamond);
 
-        // Job 5: at team level 25 hero 111 becomes array 1's main hero and hero 120 its first vice
+        // At team level 25 hero 111 becomes array 1's main hero and hero 120 its first vice
         // hero; the vice slot rises to level 2 for 2 stones, here all lacking, so 2 x 10 diamonds
         // (RefGeneral ArrayStonePrice). After a new login the arrays come back from the query the
         // client sends where it loads the heroes.
@@ -60,7 +60,7 @@ namespace Tests.Hero
             Assert.Equal(2, level);
         }
 
-        // Job 6: the soul box (VIP 1) opens a chest of each shown hero's shards for 100 diamonds; the
+        // The soul box (VIP 1) opens a chest of each shown hero's shards for 100 diamonds; the
         // first double (20 diamonds) gives the first chest's shards again.
         [Fact]
         public void TheSoulBoxDrawsAndDoublesAChest()
@@ -92,7 +92,7 @@ namespace Tests.Hero
             Assert.Equal(180, Diamonds);
         }
 
-        // Job 7: the day's first single draw is free and gives a star soul of RefStarSoul; a ten draw
+        // The day's first single draw is free and gives a star soul of RefStarSoul; a ten draw
         // beyond the VIP 0 allowance of diamond draws (RefVip starSoulDraw 5) is refused and costs nothing.
         [Fact]
         public void AStarSoulDrawIsFreeAndTenBeyondTheAllowanceAreRefused()
@@ -117,7 +117,7 @@ namespace Tests.Hero
             Assert.Equal(1000, Diamonds);
         }
 
-        // Job 5, the vice slot's own button (HeroArrayViceHeroBehavior): at team level 25, with hero
+        // The vice slot's own button (HeroArrayViceHeroBehavior): at team level 25, with hero
         // 111 array 1's main hero, hero 120 goes into the first vice slot through HeroArrayBiz, and
         // the answer reaches the button's callback, which redraws the slot.
         [Fact]

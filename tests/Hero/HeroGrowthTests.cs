@@ -41,7 +41,7 @@ namespace Tests.Hero
 
         static int[] Runes => Enumerable.Range(0, 3).Select(i => HeroModule.BizRune.GetRuneIdAtSlot(111, i)).ToArray();
 
-        // Job 2, runes: rank 0 asks no rune, so the first rank up goes through; rank 1's three slots
+        // Runes: rank 0 asks no rune, so the first rank up goes through; rank 1's three slots
         // are then filled as RunePromoteWin and RuneOperationWin do it: the Vigor Rune inlaid alone,
         // the Guard Rune composed from two Ember Runes for 100 gold, the rest at once; the second rank
         // up empties the slots. Each step raises the power the client computes, and the next login
@@ -88,7 +88,7 @@ namespace Tests.Hero
             Assert.Equal(2, Hero111.rankLevel);
         }
 
-        // Job 2, break: books take hero 111 to level 20 (10000 + 5 * 100 exp), where HeroBreakWin's
+        // Break: books take hero 111 to level 20 (10000 + 5 * 100 exp), where HeroBreakWin's
         // request breaks it for 5000 gold and 10 of its shards; the break's stats raise the power,
         // and the next login brings the break level back.
         [Fact]
@@ -118,7 +118,7 @@ namespace Tests.Hero
             Assert.Equal(1, Hero111.breakLevel);
         }
 
-        // Job 2, star soul: the Star of Valour goes into hero 111's first slot (StarSoulToolTipWin's
+        // Star soul: the Star of Valour goes into hero 111's first slot (StarSoulToolTipWin's
         // wear), then a Star of Life is fed to it for 100 gold: level 2, its physical attack 20 + 10%
         // (RefStarSoulStrengthen 102); the food is gone and the power the client computes rises.
         [Fact]
@@ -153,7 +153,7 @@ namespace Tests.Hero
             Assert.True(HeroModule.BizHero.GetFightPower(111) > wornPower);
         }
 
-        // Job 3, master: the candidate window puts the sword, helmet, armour and necklace on hero 111;
+        // Master: the candidate window puts the sword, helmet, armour and necklace on hero 111;
         // with the fourth all of them are at strengthening level 1, the first tier of
         // RefequipForgeMaster, whose 10 physical attack the necklace (magic defence alone) brings.
         [Fact]
@@ -178,7 +178,7 @@ namespace Tests.Hero
             Assert.Equal(attack + 10, HeroModule.BizHero.GetProperty(111, ActorPropertyType.PhysAtk));
         }
 
-        // Job 3, the smithy's CombineWin: the five old daggers (quality 1) make an Iron Sword
+        // The smithy's CombineWin: the five old daggers (quality 1) make an Iron Sword
         // (quality 2, the weapon slot) for RefEquipSmeltSet's 500 gold; the ten refining stones melt
         // into two fine ones.
         [Fact]
@@ -206,7 +206,7 @@ namespace Tests.Hero
             Assert.Equal(2, (int)Items.GetMaterialsItemStack().Single(i => i._item_id == 161)._quantity);
         }
 
-        // Job 3, inherit: hero 111, raised to level 6 and to rank 1 with its Vigor Rune inlaid,
+        // Inherit: hero 111, raised to level 6 and to rank 1 with its Vigor Rune inlaid,
         // hands its growth to the summoned hero 120 for the 30 diamonds RefHeroInherit asks of a
         // star 1, rank 1 sender: hero 120 takes level 6 and rank 1, hero 111 starts over at level 1
         // and rank 0, its rune back in the bag.
@@ -250,7 +250,7 @@ namespace Tests.Hero
             Assert.Equal(70, Singleton<CurrencyMgr>.Instance.DiamondCount.Value);
         }
 
-        // Job 2, runes: the hero window's data (BizHero.GetBoHero) made after a rune is inlaid
+        // Runes: the hero window's data (BizHero.GetBoHero) made after a rune is inlaid
         // shows that rune in its slot, not an empty one.
         [Fact]
         public void TheHeroWindowsDataShowsTheInlaidRune()

@@ -32,7 +32,7 @@ namespace Tests.Hero
 
         static int Gold => Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Gold);
 
-        // Job 1: a locked hero of the list whose shards are all there (hero 120: 30 of 30) is
+        // A locked hero of the list whose shards are all there (hero 120: 30 of 30) is
         // summoned as HeroListItem's confirm box does it; the shards are gone, the hero is owned at
         // star 1 with its power, and the server keeps it (the next login's snapshot has it).
         [Fact]
@@ -52,7 +52,7 @@ namespace Tests.Hero
             Assert.False(HeroModule.BizHero.IsHeroActived(129));
         }
 
-        // Job 2: the attribute window's exp books (two of 500 exp) take hero 111 from level 1 to 6
+        // The attribute window's exp books (two of 500 exp) take hero 111 from level 1 to 6
         // (100 + 150 + 200 + 250 + 300 exp, RefExp) and are used up; its star-up button then spends 10
         // of its 40 shards for phase 1 of star 1, and the power the client computes rises.
         [Fact]
@@ -78,7 +78,7 @@ namespace Tests.Hero
             Assert.True(HeroModule.BizHero.GetFightPower(111) > leveled);
         }
 
-        // Job 2, skills: the skill window's hold on a rage skill asks (one-key) for level 3 once
+        // Skills: the skill window's hold on a rage skill asks (one-key) for level 3 once
         // the hero is level 6; the three rage skills share the level, the others stay at 1. A level
         // above the hero's is refused. The levels come back with the next login.
         [Fact]
@@ -107,7 +107,7 @@ namespace Tests.Hero
             Assert.Equal(3, HeroModule.BizHero.GetHeroSkillTrainData(111).rageLevel03);
         }
 
-        // Job 2, the skill window: at hero level 6 the first moba skill is upable (its button is
+        // The skill window: at hero level 6 the first moba skill is upable (its button is
         // shown) for the 100 gold of its next level; a step of the held button and the request at
         // its end raise it to 2, and the server takes the gold. A skill at the hero's level waits
         // for the next hero level.
@@ -138,7 +138,7 @@ namespace Tests.Hero
             biz.Dispose();
         }
 
-        // Job 3: the candidate window's sword goes on hero 111 (EquipWearFree), then the strengthen
+        // The candidate window's sword goes on hero 111 (EquipWearFree), then the strengthen
         // window raises it to level 2 for the 200 gold RefEquUp asks (quality 2, level 2).
         [Fact]
         public void TheSwordIsWornAndStrengthened()
@@ -162,7 +162,7 @@ namespace Tests.Hero
             Assert.Equal(800, Gold);
         }
 
-        // Job 4: two gold pouches are used (500 gold each, their RefUniformItem row), then two
+        // Two gold pouches are used (500 gold each, their RefUniformItem row), then two
         // trinkets are sold for 200 gold each; the bag counts and the gold follow.
         [Fact]
         public void ItemsAreUsedAndSold()
@@ -183,7 +183,7 @@ namespace Tests.Hero
             Assert.Equal(2400, Gold);
         }
 
-        // Job 5: the first rename is free, the name of another role ("Taken") is refused, a second
+        // The first rename is free, the name of another role ("Taken") is refused, a second
         // rename takes 50 diamonds (TeamReName: had the taken name gone through, none would be left);
         // the head icon set to hero 120's comes back with the next login's snapshot.
         [Fact]
@@ -216,7 +216,7 @@ namespace Tests.Hero
             Assert.Equal("Warden", character.TeamName.Value);
         }
 
-        // Job 2, the skill window refused: a held step raises hero 111's first moba skill to 2 and
+        // The skill window refused: a held step raises hero 111's first moba skill to 2 and
         // takes its 100 gold off the shown balance, but the server refuses the request at its end
         // (skill level 2 needs hero level 2; the hero is at 1). The step is given back to hero 111,
         // though the window has moved on to hero 120 meanwhile, and so is the shown gold.

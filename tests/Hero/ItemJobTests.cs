@@ -32,7 +32,7 @@ namespace Tests.Hero
             return Items.EquipBackpackDict.Values.Count(e => e.Item.UniformRefdata.ItemID == _itemId);
         }
 
-        // Jobs 3 and 1: the equipment exchange buys the necklace (200 diamonds) and ten Iron Sword
+        // The equipment exchange buys the necklace (200 diamonds) and ten Iron Sword
         // shards (20 each); the compose window's "all" makes two swords of them for 100 gold each.
         [Fact]
         public void ExchangedShardsComposeTwoSwords()
@@ -64,7 +64,7 @@ namespace Tests.Hero
             }
         }
 
-        // Job 2: two old daggers give a refining stone each and their 50 gold back (RefEquUp
+        // Two old daggers give a refining stone each and their 50 gold back (RefEquUp
         // returnGold, quality 1, level 1), as RecycleWin previews; two hero shards 20 gold each.
         [Fact]
         public void RecyclingGivesWhatThePreviewShows()
@@ -88,7 +88,7 @@ namespace Tests.Hero
             }
         }
 
-        // Job 4: two exp books of 10 diamonds each from team level 10 (RefExpBook BuyLevel).
+        // Two exp books of 10 diamonds each from team level 10 (RefExpBook BuyLevel).
         [Fact]
         public void ExpBooksAreBoughtForDiamonds()
         {

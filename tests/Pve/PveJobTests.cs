@@ -23,7 +23,7 @@ namespace Tests.Pve
 
         private static int Energy { get { return Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Energy); } }
 
-        // Job 1: the snapshot's stars reach ChapterModel: stage 1001 three-starred opens 1002 only,
+        // The snapshot's stars reach ChapterModel: stage 1001 three-starred opens 1002 only,
         // the elite stage stays shut; the stage window shows the stage's runs left and the
         // ten-sweep's cost for the ten runs it makes (60, not 6 x 99).
         [Fact]
@@ -46,7 +46,7 @@ namespace Tests.Pve
             }
         }
 
-        // Job 1, the mistake: a start with 2 energy of the 6 the stage takes gives the game's tip and,
+        // A mistake: a start with 2 energy of the 6 the stage takes gives the game's tip and,
         // with no energy potion (RefGeneral EnergyPotionList) held, the offer to buy energy; a buy in it.
         [Fact]
         public void AStartWithoutTheEnergyOffersToBuyIt()
@@ -82,7 +82,7 @@ namespace Tests.Pve
             }
         }
 
-        // Job 2: the team picked for the campaign is saved (SetDungeonTeam), kept by the server and
+        // The team picked for the campaign is saved (SetDungeonTeam), kept by the server and
         // handed back by the next login's snapshot, its first hero leading.
         [Fact]
         public void TheSavedCampaignTeamComesBackWithTheNextLogin()
@@ -106,7 +106,7 @@ namespace Tests.Pve
             }
         }
 
-        // Job 3: the fight's end as DungeonStage reports it (CustomPassResult4 after CustomPassFight,
+        // The fight's end as DungeonStage reports it (CustomPassResult4 after CustomPassFight,
         // three stars won): the server's CustomPassResult2Ok opens BattleSettlementWin with 3/3,
         // the stars and the next stage count at once, the energy is spent and the server keeps
         // the stars. The won stage gives its gold and team exp (RefChallenge 1001: 100 and 10): at
@@ -181,7 +181,7 @@ namespace Tests.Pve
             }
         }
 
-        // Job 4: with all three normal stages three-starred the first star-total reward (3 stars:
+        // With all three normal stages three-starred the first star-total reward (3 stars:
         // 500 gold) and the chapter's normal chest (20 diamonds) are claimed once each.
         [Fact]
         public void TheStarRewardsAreClaimedOnce()
@@ -208,7 +208,7 @@ namespace Tests.Pve
             }
         }
 
-        // Job 5: a three-star stage swept ten times from its stage window: ten results in
+        // A three-star stage swept ten times from its stage window: ten results in
         // StageRushResultWin, 60 energy spent (and level 2's 10 given: the ten runs' exp levels the team), ten of today's runs counted (and kept by the server
         // for the next login's snapshot).
         [Fact]

@@ -24,7 +24,7 @@ namespace Tests.Shop
 
         private static int Diamond { get { return Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Diamond); } }
 
-        // Job 1: the draw counts and free-draw timers of the snapshot reach the luck draw model
+        // The draw counts and free-draw timers of the snapshot reach the luck draw model
         // (gold's free draw is waiting, diamond's is due); a free diamond draw gives a hero the
         // player does not own, marked new, and the server then refuses a second free one until
         // its timer runs out.
@@ -57,7 +57,7 @@ namespace Tests.Shop
             }
         }
 
-        // Job 2: the mystery store's goods; a good bought costs its first price, the next one the
+        // The mystery store's goods; a good bought costs its first price, the next one the
         // second (the client's n-th price), the bought count rises; a refresh costs the day's first
         // refresh price and restocks; a good the player cannot pay is refused.
         [Fact]
@@ -99,7 +99,7 @@ namespace Tests.Shop
             }
         }
 
-        // Job 3: a material draw of the VIP shop costs its single price in diamonds and its
+        // A material draw of the VIP shop costs its single price in diamonds and its
         // rewards reach the backpack.
         [Fact]
         public void VipShopMaterialDrawCostsDiamondsAndGivesMaterial()
@@ -115,7 +115,7 @@ namespace Tests.Shop
             }
         }
 
-        // Job 4: VIP experience bought in the VIP shop raises the VIP level (the level-up show is
+        // VIP experience bought in the VIP shop raises the VIP level (the level-up show is
         // due), and the new level's gift is bought once.
         [Fact]
         public void VipExperienceRaisesTheLevelAndItsGiftIsBoughtOnce()
@@ -145,7 +145,7 @@ namespace Tests.Shop
             }
         }
 
-        // Job 5: the products of the back end (/type/401), asked for as the start asks for them,
+        // The products of the back end (/type/401), asked for as the start asks for them,
         // are kept by ProductConfigMgr.
         [Fact]
         public void ProductsOfTheBackEndAreKept()

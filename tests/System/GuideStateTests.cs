@@ -25,7 +25,7 @@ namespace Tests.SystemArea
             world.Dispose();
         }
 
-        // Job 5: a new role's guide state is stamped at its first EnterWorld; a guide step saved
+        // A new role's guide state is stamped at its first EnterWorld; a guide step saved
         // (SetGuideData) comes back with the next login's snapshot, and the guide picked next is
         // the one after it.
         [Fact]
