@@ -1218,7 +1218,7 @@ namespace GameServer
             int level;
             guild.Skills.TryGetValue(10, out level);
             int limit = level == 0 ? HeroConfig.GeneralInt("guildMoneyExchangeDailyLimitDef") : HeroConfig.Int(HeroConfig.Row("RefGuildSkill", "id", 10 * 100 + level), "value");
-            long cost = (long)body._quantity * HeroConfig.GeneralInt("guildMoneyExchangeRate");
+            long cost = body._quantity * HeroConfig.GeneralInt("guildMoneyExchangeRate");
             if (guild.MedalExchanges + body._quantity > limit || guild.Fund < cost)
             {
                 Ng(_c, _p);
@@ -1297,7 +1297,7 @@ namespace GameServer
 
         private static uint WeeklyContrib(PlayerStore.Guild _guild)
         {
-            return (uint)_guild.Members.Sum(m => (long)m.WeeklyContrib);
+            return (uint)_guild.Members.Sum(m => m.WeeklyContrib);
         }
 
         /// <summary>The week (Monday to Sunday, this machine's time) as the Unix second of its Monday.</summary>

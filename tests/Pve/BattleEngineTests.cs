@@ -49,7 +49,7 @@ namespace Tests.Pve
 
             // The stage's trigger box, 5 m ahead: nothing until the hero walks into it.
             fighter.Calls.Clear();
-            GameObject box = (GameObject)Object.Instantiate(Resources.Load<GameObject>("MapTrigger_Box"));
+            GameObject box = Object.Instantiate(Resources.Load<GameObject>("MapTrigger_Box"));
             box.name = "trigger";
             box.transform.position = new Vector3(0, 0, 5);
             Assert.True(box.GetComponent<BoxCollider>().isTrigger);
