@@ -109,7 +109,7 @@ namespace Tests.Hero
             using (new ShopSession(data, r => { r.Items[6501] = 4; r.Diamond = 50; }))
             {
                 bool failed = false;
-                LogicSession.Instance.Send(new ProtoSend(OutCodes.EquipCompose, MessageType.Request, 122, new EquipCompose { _item_id = 6501, _total = true }, true), (s, r) => failed = r.InCode == InCodes.OpNg);
+                LogicSession.Instance.Send(new ProtoSend(OutCodes.EquipCompose, MessageType.Request, Proto.dest_z, new EquipCompose { _item_id = 6501, _total = true }, true), (s, r) => failed = r.InCode == InCodes.OpNg);
                 ShopSession.Pump(() => failed);
 
                 bool? exchanged = null;

@@ -28,7 +28,7 @@ namespace Tests.Modes
             using (new ModesSession(data, "Ashe", "Bron", "Cato"))
             {
                 UIWindowController windows = Singleton<UIWindowController>.Instance;
-                ProtoSend send = new ProtoSend(OutCodes.DailyPlayChallengeQuery, MessageType.Request, (byte)122, new DailyPlayChallengeQuery(), true);
+                ProtoSend send = new ProtoSend(OutCodes.DailyPlayChallengeQuery, MessageType.Request, Proto.dest_z, new DailyPlayChallengeQuery(), true);
                 LogicSession.Instance.Send(send, (_send, _recv) =>
                 {
                     DailyPlayChallengeQueryOk ok = new DailyPlayChallengeQueryOk();

@@ -27,7 +27,7 @@ namespace Tests.Net
         [Fact]
         public void ARequestWithoutABodyPacksToItsHeaderOnly()
         {
-            byte[] bytes = new ProtoSend(OutCodes.GetServerTime, MessageType.Request, 122, (IProtoBody)null).Pack();
+            byte[] bytes = new ProtoSend(OutCodes.GetServerTime, MessageType.Request, Proto.dest_z, (IProtoBody)null).Pack();
             Assert.Equal(0, bytes[0] & 0xC0);
         }
     }

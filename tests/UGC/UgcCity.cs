@@ -137,7 +137,7 @@ namespace Tests.UGC
         public static ProtoRecv Ask(OutCodes _code, IProtoBody _body)
         {
             ProtoRecv reply = null;
-            LogicSession.Instance.Send(new ProtoSend(_code, MessageType.Request, (byte)122, _body, true), (s, r) => reply = r, false);
+            LogicSession.Instance.Send(new ProtoSend(_code, MessageType.Request, Proto.dest_z, _body, true), (s, r) => reply = r, false);
             Pump(() => reply != null);
             return reply;
         }
