@@ -60,7 +60,7 @@ namespace GameServer
             DrawHeroSoulBox body = LogicConnection.Unpack<DrawHeroSoulBox>(_p);
             long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             if (_c.Role == null || body == null || body._box_id != SoulBoxToday() || _c.Role.VipLevel < SoulBoxVip
-                || now < _c.Role.SoulBoxDrawnAt + DrawsGeneral("HeroSoulBoxCoolDown", 4) || !HeroSpend(_c.Role, 1, (int)SoulBoxPrice))
+                || now < _c.Role.SoulBoxDrawnAt + DrawsGeneral("HeroSoulBoxCoolDown", 4) || !HeroSpend(_c.Role, DiamondItem, (int)SoulBoxPrice))
             {
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
@@ -94,7 +94,7 @@ namespace GameServer
             DrawHeroSoulBoxDouble body = LogicConnection.Unpack<DrawHeroSoulBoxDouble>(_p);
             PlayerStore.Role role = _c.Role;
             if (role == null || body == null || body._box_id != role.SoulBoxId || body._double_idx != role.SoulBoxDoubled + 1
-                || role.SoulBoxDoubled >= Math.Min(SoulBoxDoubles.Length, role.SoulBoxItems.Count) || !HeroSpend(role, 1, (int)SoulBoxDoubles[role.SoulBoxDoubled]))
+                || role.SoulBoxDoubled >= Math.Min(SoulBoxDoubles.Length, role.SoulBoxItems.Count) || !HeroSpend(role, DiamondItem, (int)SoulBoxDoubles[role.SoulBoxDoubled]))
             {
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
@@ -138,7 +138,7 @@ namespace GameServer
             int cost = paid == 0 ? 0 : body._times == 10 && priority == 0 ? HeroConfig.Int(draw, "tenCost") : HeroConfig.Int(draw, "itemNum") * paid;
             int allowance = HeroConfig.Int(HeroConfig.Row("RefVip", "vipLv", role.VipLevel), "starSoulDraw");
             int have = (int)Held(role, costItem);
-            if ((costItem == 1 && role.StarSoulDiamondToday + paid > allowance) || have < cost)
+            if ((costItem == DiamondItem && role.StarSoulDiamondToday + paid > allowance) || have < cost)
             {
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
@@ -146,7 +146,7 @@ namespace GameServer
             HeroSpend(role, priorityItem, priority);
             HeroSpend(role, costItem, cost);
             role.StarSoulFreeToday += free ? 1 : 0;
-            role.StarSoulDiamondToday += costItem == 1 ? paid : 0;
+            role.StarSoulDiamondToday += costItem == DiamondItem ? paid : 0;
             List<Dictionary<string, string>> souls = HeroConfig.Rows("RefStarSoul");
             StarSoulGainOk ok = new StarSoulGainOk();
             for (int i = 0; i < body._times; i++)

@@ -141,7 +141,7 @@ namespace GameServer
                 return;
             }
             HeroSpend(_c.Role, stone, stones);
-            HeroSpend(_c.Role, 1, diamonds);
+            HeroSpend(_c.Role, DiamondItem, diamonds);
             HeroArrayOf(_c.Role, body._main_slot).Levels[body._slot] = level + 1;
             store.Save();
             HeroNotifyItems(_c, _c.Role, stone, 1);

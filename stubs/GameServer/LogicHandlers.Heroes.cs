@@ -561,7 +561,7 @@ namespace GameServer
             _c.Role.Gold -= cost;
             store.Save();
             NotifyCurrencies(_c, _c.Role);
-            _c.Reply(_p, InCodes.EquipUpgradeOk, new EquipUpgradeOk { _new_level = (byte)equip.Level, _cost_item = new OtherItem2 { _item_id = 2, _quantity = cost } });
+            _c.Reply(_p, InCodes.EquipUpgradeOk, new EquipUpgradeOk { _new_level = (byte)equip.Level, _cost_item = new OtherItem2 { _item_id = GoldItem, _quantity = cost } });
         }
 
         /// <summary>
@@ -655,7 +655,7 @@ namespace GameServer
             int slot = pieces.Count == 0 ? 0 : HeroConfig.Int(HeroConfig.Row("RefEquip", "ItemID", pieces[0].ItemId), "Slot");
             Dictionary<string, string> made = set == null ? null : HeroConfig.Rows("RefEquip").Find(r => HeroConfig.Int(r, "Slot") == slot
                 && HeroConfig.Int(HeroConfig.Row("RefUniformItem", "ItemID", HeroConfig.Int(r, "ItemID")), "Quality") == qualities[0] + 1);
-            if (pieces.Count != 5 || pieces.Count != body._equips.Count || made == null || !HeroSpend(_c.Role, 2, HeroConfig.Int(set, "cost")))
+            if (pieces.Count != 5 || pieces.Count != body._equips.Count || made == null || !HeroSpend(_c.Role, GoldItem, HeroConfig.Int(set, "cost")))
             {
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
@@ -764,7 +764,7 @@ namespace GameServer
                 PlayerStore.Equip low = worn.OrderBy(e => e.Level).ThenBy(e => e.Slot).First();
                 int quality = HeroConfig.Int(HeroConfig.Row("RefUniformItem", "ItemID", low.ItemId), "Quality");
                 Dictionary<string, string> step = HeroConfig.Rows("RefEquUp").Find(r => HeroConfig.Int(r, "Quality") == quality && HeroConfig.Int(r, "UpgradeLevel") == low.Level + 1);
-                if (low.Level >= _c.Role.Level || step == null || !HeroSpend(_c.Role, 2, HeroConfig.Int(step, "UpgradeCostGold")))
+                if (low.Level >= _c.Role.Level || step == null || !HeroSpend(_c.Role, GoldItem, HeroConfig.Int(step, "UpgradeCostGold")))
                 {
                     break;
                 }
@@ -894,7 +894,7 @@ namespace GameServer
             {
                 _ok._stone_tms++;
             }
-            else if (dia != null && HeroSpend(_role, 1, HeroConfig.Int(dia, "costDia")))
+            else if (dia != null && HeroSpend(_role, DiamondItem, HeroConfig.Int(dia, "costDia")))
             {
                 _ok._dia_tms++;
                 _role.GlyphDiaRolls++;
@@ -1163,7 +1163,7 @@ namespace GameServer
             List<PlayerStore.StarSoul> fed = soul == null ? new List<PlayerStore.StarSoul>() : _c.Role.StarSouls.FindAll(s => s.HeroId == 0 && s != soul && body._cost_inst_ids.Contains(s.InstId));
             Func<PlayerStore.StarSoul, Dictionary<string, string>> strengthen = s => HeroConfig.Row("RefStarSoulStrengthen", "id", HeroConfig.Int(HeroConfig.Row("RefStarSoul", "Id", s.ItemId), "StarLevel") * 100 + s.Level);
             int gold = fed.Sum(s => HeroConfig.Int(strengthen(s), "UpgradeCostGold"));
-            if (soul == null || fed.Count == 0 || fed.Count != body._cost_inst_ids.Count || soul.Level >= 15 || !HeroSpend(_c.Role, 2, gold))
+            if (soul == null || fed.Count == 0 || fed.Count != body._cost_inst_ids.Count || soul.Level >= 15 || !HeroSpend(_c.Role, GoldItem, gold))
             {
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;

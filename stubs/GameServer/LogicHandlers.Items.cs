@@ -40,8 +40,8 @@ namespace GameServer
                 return;
             }
             HeroSpend(role, body._item_id, shards * times);
-            HeroSpend(role, 2, gold * times);
-            HeroSpend(role, 1, diamond * times);
+            HeroSpend(role, GoldItem, gold * times);
+            HeroSpend(role, DiamondItem, diamond * times);
             EquipComposeOk ok = new EquipComposeOk();
             for (int i = 0; i < times; i++)
             {
@@ -145,7 +145,7 @@ namespace GameServer
             BuyExpBook body = LogicConnection.Unpack<BuyExpBook>(_p);
             Dictionary<string, string> book = body == null ? null : HeroConfig.Row("RefExpBook", "ItemID", body._item_id);
             if (_c.Role == null || book == null || body._count == 0 || _c.Role.Level < HeroConfig.Int(book, "BuyLevel")
-                || !HeroSpend(_c.Role, 1, HeroConfig.Int(book, "CostDiamond") * body._count))
+                || !HeroSpend(_c.Role, DiamondItem, HeroConfig.Int(book, "CostDiamond") * body._count))
             {
                 _c.Reply(_p, InCodes.OpNg, null);
                 return;
