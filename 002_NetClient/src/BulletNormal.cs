@@ -34,13 +34,13 @@ public class BulletNormal : BulletObject
 			__move_time += _delta;
 			// Curve value is a lateral offset, scaled by speed, so it does not depend on frame
 			// time. With time scale 2 and 0.5 s flown, the curve is sampled at 1.
-			float num = __hit_data.animationCure.Evaluate(base.__time_scale * __move_time) * base.__z_axis_speed;
+			float lateralOffset = __hit_data.animationCure.Evaluate(base.__time_scale * __move_time) * base.__z_axis_speed;
 			// Base path advances as if straight, so the lateral offset never feeds back into
 			// forward motion.
 			__temp_move_position += base.__z_axis_speed * base.__move_direction * _delta;
 			// Offset is applied on the horizontal plane only, to the left of the move direction.
 			Vector3 vector = CatMathUtil.RotateCCW90(base.__move_direction);
-			base.__move_position = __temp_move_position + new Vector3(num * vector.x, 0f, num * vector.z);
+			base.__move_position = __temp_move_position + new Vector3(lateralOffset * vector.x, 0f, lateralOffset * vector.z);
 		}
 		else
 		{
@@ -62,53 +62,51 @@ public class BulletNormal : BulletObject
 		}
 		else
 		{
-			Vector3 localScale = __caster.transform.localScale;
-			float num = localScale.x;
+			float rangeScale = __caster.transform.localScale.x;
 			// Per-skill range scale overrides the caster's X scale; on failure the caster's X
 			// scale is used.
-			if (!RefSkillRangeScale.TryGetScale(__caster.ActorData.Refdata.Id, base.__skill_id, out num))
+			if (!RefSkillRangeScale.TryGetScale(__caster.ActorData.Refdata.Id, base.__skill_id, out rangeScale))
 			{
-				Vector3 localScale2 = __caster.transform.localScale;
-				num = localScale2.x;
+				rangeScale = __caster.transform.localScale.x;
 			}
-			Collider[] array = Physics.OverlapSphere(base.__move_position, __hit_data.Radius * num, base.__attack_layermask);
-			for (int i = 0; i < array.Length; i++)
+			Collider[] colliders = Physics.OverlapSphere(base.__move_position, __hit_data.Radius * rangeScale, base.__attack_layermask);
+			for (int i = 0; i < colliders.Length; i++)
 			{
-				PowderKeg component = array[i].GetComponent<PowderKeg>();
-				if (component != null && __caster.ActorType == EActorType.Player)
+				PowderKeg powderKeg = colliders[i].GetComponent<PowderKeg>();
+				if (powderKeg != null && __caster.ActorType == EActorType.Player)
 				{
-					component.DoPreExplosion();
+					powderKeg.DoPreExplosion();
 				}
-				WindWallController component2 = array[i].GetComponent<WindWallController>();
-				if (component2 != null)
+				WindWallController windWall = colliders[i].GetComponent<WindWallController>();
+				if (windWall != null)
 				{
 					// A wind wall ends the shot even on the shooter's own layer; the devour effect
 					// plays only for a wall on another layer.
-					if (component2.gameObject.layer != base.__object_layer && component2.GetHitData().WindWallDevourEffect != 0)
+					if (windWall.gameObject.layer != base.__object_layer && windWall.GetHitData().WindWallDevourEffect != 0)
 					{
-						EffectCtrl effectCtrl = Singleton<SFXPlay>.Instance.PlayInPos(array[i].ClosestPointOnBounds(base.__move_position), RefSkillEffect.GetRefData(component2.GetHitData().WindWallDevourEffect).EffectName, 1f);
-						effectCtrl.transform.eulerAngles = Unity.SetY(effectCtrl.transform.eulerAngles, component2.gameObject.transform.eulerAngles.y);
+						EffectCtrl effectCtrl = Singleton<SFXPlay>.Instance.PlayInPos(colliders[i].ClosestPointOnBounds(base.__move_position), RefSkillEffect.GetRefData(windWall.GetHitData().WindWallDevourEffect).EffectName, 1f);
+						effectCtrl.transform.eulerAngles = Unity.SetY(effectCtrl.transform.eulerAngles, windWall.gameObject.transform.eulerAngles.y);
 					}
 					base.__is_need_destory = true;
 					return;
 				}
 				else
 				{
-					UnderAttackDealwithBase component3 = array[i].GetComponent<UnderAttackDealwithBase>();
-					if (component3 == null)
+					UnderAttackDealwithBase attackedDeal = colliders[i].GetComponent<UnderAttackDealwithBase>();
+					if (attackedDeal == null)
 					{
 						continue;
 					}
-					if (component3 is ActorAttackedDeal)
+					if (attackedDeal is ActorAttackedDeal)
 					{
-						Actor component4 = array[i].GetComponent<Actor>();
+						Actor targetActor = colliders[i].GetComponent<Actor>();
 						// Dead targets stay hittable while a team skill is casting.
-						if (component4.ActorData == null || (component4.ActorData.IsDead() && !TeamSkillManager.Instance.IsTeamSkillCasting) || !__caster.ActorData.CheckCanDamageTarget(component4.ActorData, base.__hit_data.effectTargetType))
+						if (targetActor.ActorData == null || (targetActor.ActorData.IsDead() && !TeamSkillManager.Instance.IsTeamSkillCasting) || !__caster.ActorData.CheckCanDamageTarget(targetActor.ActorData, base.__hit_data.effectTargetType))
 						{
 							continue;
 						}
 						// Single-hit shots record every struck actor and skip it afterwards.
-						if (!__hit_data.MultiHit && __id_to_last_hit_time.ContainsKey(component4.InstId))
+						if (!__hit_data.MultiHit && __id_to_last_hit_time.ContainsKey(targetActor.InstId))
 						{
 							continue;
 						}
@@ -116,20 +114,20 @@ public class BulletNormal : BulletObject
 						// server, and non-actor targets are not hit at all online.
 						if (Singleton<DungeonMgr>.Instance.CurrentGameplayType != GameplayType.Online)
 						{
-							HitTargetClient(component3);
-							if (__caster is TrapActor && component4.InstId == Singleton<PlayerMgr>.Instance.GetMainHero().InstId)
+							HitTargetClient(attackedDeal);
+							if (__caster is TrapActor && targetActor.InstId == Singleton<PlayerMgr>.Instance.GetMainHero().InstId)
 							{
 								MsgSender.SendMsg(SendType.HeroHurtByTrap, null);
 							}
 						}
 						else
 						{
-							HitTargetNet(component4);
+							HitTargetNet(targetActor);
 						}
 					}
 					else if (Singleton<DungeonMgr>.Instance.CurrentGameplayType != GameplayType.Online)
 					{
-						HitTargetClient(component3);
+						HitTargetClient(attackedDeal);
 					}
 				}
 			}
