@@ -193,12 +193,12 @@ public class ActorInfo
         }
     }
 
-    public bool TryGetValue<T>(string key, out T obj)
+    public bool TryGetValue<T>(string key, out T value)
     {
-        obj = default(T);
+        value = default(T);
         if (m_Blackboard.ContainsKey(key))
         {
-            obj = (T)m_Blackboard[key];
+            value = (T)m_Blackboard[key];
             return true;
         }
         return false;
@@ -380,7 +380,7 @@ public class ActorInfo
         // UGC mode never gains rage.
         if (Singleton<DungeonMgr>.Instance.EDungeonType == EDungeonType.UGCMode)
             return;
-        int temp = __rage.Value + value;
+        int newRage = __rage.Value + value;
         // With _isStatistics, rage gains are recorded in battle stats through the cure counter,
         // before any clamping.
         if (_isStatistics)
@@ -390,39 +390,39 @@ public class ActorInfo
         // property's own limit, set in Init, still applies.
         if (activateAllRageSkill || refdata.ActorType != EActorType.Player)
         {
-            __rage.Value = temp;
+            __rage.Value = newRage;
             return;
         }
         // Player rage is capped at the ceiling of the highest stage whose rage skill is unlocked
         // and present. Example: stage 2 unlocked only clamps any total at or above ceiling 01 to
         // ceiling 01. Note that the 02 branch tests the stage-3 unlock.
-        if (temp >= RefGeneral.GetIntValue("RageSkillStageCeiling03"))
+        if (newRage >= RefGeneral.GetIntValue("RageSkillStageCeiling03"))
         {
             if (refdata.RageSkill_1_Ids.Count > 2 && HeroModule.BizHero.IsSkillUnlock(SkillCategory.RageSkill03))
             {
-                __rage.Value = temp;
+                __rage.Value = newRage;
             }
             else
             {
                 __rage.Value = RefGeneral.GetIntValue("RageSkillStageCeiling03");
             }
         }
-        else if (temp >= RefGeneral.GetIntValue("RageSkillStageCeiling02"))
+        else if (newRage >= RefGeneral.GetIntValue("RageSkillStageCeiling02"))
         {
             if (refdata.RageSkill_1_Ids.Count > 2 && HeroModule.BizHero.IsSkillUnlock(SkillCategory.RageSkill03))
             {
-                __rage.Value = temp;
+                __rage.Value = newRage;
             }
             else
             {
                 __rage.Value = RefGeneral.GetIntValue("RageSkillStageCeiling02");
             }
         }
-        else if (temp >= RefGeneral.GetIntValue("RageSkillStageCeiling01"))
+        else if (newRage >= RefGeneral.GetIntValue("RageSkillStageCeiling01"))
         {
             if (refdata.RageSkill_1_Ids.Count > 1 && HeroModule.BizHero.IsSkillUnlock(SkillCategory.RageSkill02))
             {
-                __rage.Value = temp;
+                __rage.Value = newRage;
             }
             else
             {
@@ -431,7 +431,7 @@ public class ActorInfo
         }
         else
         {
-            __rage.Value = temp;
+            __rage.Value = newRage;
         }
     }
 
@@ -620,17 +620,16 @@ public class ActorInfo
             {
                 // In UGC mode, shadows are turned off below High quality, and for mobs at any
                 // quality.
-                var flag1 = Singleton<CatQualitySetting>.Instance.GetQualityLevel() != QualityLevel.High;
-                var flag2 = flag1;
-                if (!flag2)
+                var disableShadows = Singleton<CatQualitySetting>.Instance.GetQualityLevel() != QualityLevel.High;
+                if (!disableShadows)
                 {
                     if(refActorInfo.ActorType == EActorType.Mob)
                     {
-                        flag2 = true;
+                        disableShadows = true;
                     }
                 }
 
-                if (flag2)
+                if (disableShadows)
                 {
                     if (actor.BodyRender != null)
                     {
@@ -1339,8 +1338,8 @@ public class ActorInfo
 	{
 		if(refdata.RageSkill_1_Ids.IndexOf(_skillID) != -1)
 		{
-			int temp = RangeUseTime[refdata.RageSkill_1_Ids.IndexOf(_skillID)];
-			RangeUseTime[refdata.RageSkill_1_Ids.IndexOf(_skillID)] = temp + 1;
+			int useCount = RangeUseTime[refdata.RageSkill_1_Ids.IndexOf(_skillID)];
+			RangeUseTime[refdata.RageSkill_1_Ids.IndexOf(_skillID)] = useCount + 1;
 		}
 	}
 
