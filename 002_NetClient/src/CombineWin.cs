@@ -43,7 +43,7 @@ public class CombineWin : UIBaseWindow
     private Go_CombineItem[] CombineItemArray = new Go_CombineItem[5];
     private Go_CombineItem Go_CombineResult;
     private List<ItemStack> itemList = new List<ItemStack>();
-    private List<ItemStack> temp = new List<ItemStack>();
+    private List<ItemStack> sameQualityRun = new List<ItemStack>();
     private ItemStack resultItem;
     private RecycleScrollRect recycleScrollRect;
     private Text txtRate;
@@ -352,8 +352,8 @@ public class CombineWin : UIBaseWindow
                     itemObj = MaterialItemArray[i];
             }
 
-            // num depends on Biz.chooseNumType: one, ten or all.
-            int num = Biz.GetChooseNum(_item);
+            // chooseCount depends on Biz.chooseNumType: one, ten or all.
+            int chooseCount = Biz.GetChooseNum(_item);
 
             // When no slot matches and none is free, itemObj stays null and is still passed to
             // SelectMaterialsAdd.
@@ -362,18 +362,17 @@ public class CombineWin : UIBaseWindow
                 if (selectObj != null)
                 {
                     selectObj.SetBackupsEuqip(_item, Biz);
-                    // The slot gets a new stack of num, and the backpack stack is reduced by the
+                    // The slot gets a new stack of chooseCount, and the backpack stack is reduced by the
                     // same amount, so the total stays the same.
-                    ItemStack tempStack = new ItemStack(num, _item.Item);
-                    selectObj.Euqip.Value = tempStack;
+                    selectObj.Euqip.Value = new ItemStack(chooseCount, _item.Item);
                     itemObj = selectObj;
-                    _item.Count.Value -= num;
+                    _item.Count.Value -= chooseCount;
                 }
             }
             else
             {
-                _item.Count.Value -= num;
-                itemObj.Euqip.Value.Count.Value += num;
+                _item.Count.Value -= chooseCount;
+                itemObj.Euqip.Value.Count.Value += chooseCount;
             }
             Biz.SelectMaterialsAdd(itemObj);
             // The first material picked narrows the list to its quality and synthesis type.
@@ -559,7 +558,7 @@ public class CombineWin : UIBaseWindow
         {
             itemList.Sort(Singleton<BackpackManager>.Instance.EquipSort);
         }
-        temp.Clear();
+        sameQualityRun.Clear();
         // Throws on an empty list; BtnAddAllOnClick returns before this point when itemList is
         // empty.
         int quality = itemList[0].Item.UniformRefdata.Quality;
@@ -572,29 +571,29 @@ public class CombineWin : UIBaseWindow
             // first 3 and stops after five.
             if (itemList[i].Item.UniformRefdata.Quality != quality)
             {
-                if (temp.Count <= 4)
+                if (sameQualityRun.Count <= 4)
                 {
-                    temp.Clear();
-                    temp.Add(itemList[i]);
+                    sameQualityRun.Clear();
+                    sameQualityRun.Add(itemList[i]);
                 }
             }
             else
             {
-                temp.Add(itemList[i]);
+                sameQualityRun.Add(itemList[i]);
             }
-            if (temp.Count == 5)
+            if (sameQualityRun.Count == 5)
                 break;
 
             quality = itemList[i].Item.UniformRefdata.Quality;
         }
         // This stops once five are picked, so with two picks already made, only three more are
         // added.
-        for (int i = 0; i < temp.Count; i++)
+        for (int i = 0; i < sameQualityRun.Count; i++)
         {
             if (Biz.CurEquipList.Count == 5)
                 break;
-            if (!Biz.IsInSelect((HeroEquip)temp[i]))
-                Biz.SelectSetEquipEvent((HeroEquip)temp[i]);
+            if (!Biz.IsInSelect((HeroEquip)sameQualityRun[i]))
+                Biz.SelectSetEquipEvent((HeroEquip)sameQualityRun[i]);
         }
     }
 
