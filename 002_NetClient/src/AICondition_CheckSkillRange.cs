@@ -94,7 +94,7 @@ public class AICondition_CheckSkillRange : AIConditionNode
         ActorInfo ai = ActorObj.ActorData;
         stage = Singleton<StageMgr>.Instance.Stage as DungeonStage;
         List<ActorInfo> enemyActorList = stage.BattleMgr.GetOtherGroupActorList(ai.GroupID,false);
-        int num = 0;
+        int enemyInRangeCount = 0;
         switch (rangeType)
         {
             case SkillRange.SideSpecialRectangle:
@@ -123,11 +123,11 @@ public class AICondition_CheckSkillRange : AIConditionNode
                             , enemyActorList[i].Actor.GetHeight(), enemyActorList[i].Actor.GetRadius());
                         if (enemyIn)
                         {
-                            num++;
+                            enemyInRangeCount++;
                         }
                     }
-                    CurEnemy = num;
-                    return num >= EnemyNum;
+                    CurEnemy = enemyInRangeCount;
+                    return enemyInRangeCount >= EnemyNum;
                 }
             case SkillRange.Circle:
                 {
@@ -138,11 +138,11 @@ public class AICondition_CheckSkillRange : AIConditionNode
 
                         if (dis <= CircleLength)
                         {
-                            num++;
+                            enemyInRangeCount++;
                         }
                     }
-                    CurEnemy = num;
-                    return num >= EnemyNum;
+                    CurEnemy = enemyInRangeCount;
+                    return enemyInRangeCount >= EnemyNum;
                 }
             case SkillRange.Rectangle:
                 {
@@ -168,11 +168,11 @@ public class AICondition_CheckSkillRange : AIConditionNode
                                 , enemyActorList[i].Actor.GetHeight(), enemyActorList[i].Actor.GetRadius());
                             if (enemyIn)
                             {
-                                num++;
+                                enemyInRangeCount++;
                             }
                         }
-                        CurEnemy = num;
-                        return num >= EnemyNum;
+                        CurEnemy = enemyInRangeCount;
+                        return enemyInRangeCount >= EnemyNum;
                     }
                 }
                 break;
@@ -199,11 +199,11 @@ public class AICondition_CheckSkillRange : AIConditionNode
                             // within 45 degrees on either side of the target direction.
                             if (faceAngle <= SectorAngle * 0.5f)
                             {
-                                num++;
+                                enemyInRangeCount++;
                             }
                         }
-                        CurEnemy = num;
-                        return num >= EnemyNum;
+                        CurEnemy = enemyInRangeCount;
+                        return enemyInRangeCount >= EnemyNum;
                     }
                 }
                 break;
@@ -220,11 +220,11 @@ public class AICondition_CheckSkillRange : AIConditionNode
 
                             if (dis <= CircleLength)
                             {
-                                num++;
+                                enemyInRangeCount++;
                             }
                         }
-                        CurEnemy = num;
-                        return num >= EnemyNum;
+                        CurEnemy = enemyInRangeCount;
+                        return enemyInRangeCount >= EnemyNum;
                     }
                 }
                 break;
