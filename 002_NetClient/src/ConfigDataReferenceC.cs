@@ -402,9 +402,9 @@ public class RefignoreClikeButton : CatConfigDataBase<RefignoreClikeButton>, IDi
     static public System.Collections.Generic.List<RefignoreClikeButton> GetAllRefignoreClikeButton()
     {
         System.Collections.Generic.List<RefignoreClikeButton> tableList = new System.Collections.Generic.List<RefignoreClikeButton>();
-        RefignoreClikeButton[] array = CatConfigDataBase<RefignoreClikeButton>.GetAll();
-        for (int i = 0; i < array.Length; i++)
-            tableList.Add(array[i]);
+        RefignoreClikeButton[] rows = CatConfigDataBase<RefignoreClikeButton>.GetAll();
+        for (int i = 0; i < rows.Length; i++)
+            tableList.Add(rows[i]);
         return tableList;
     }
 
@@ -569,9 +569,9 @@ public class RefquickEnter : CatConfigDataBase<RefquickEnter>, IDirectSQLiteData
     static public System.Collections.Generic.List<RefquickEnter> GetAllRefquickEnter()
     {
         System.Collections.Generic.List<RefquickEnter> tableList = new System.Collections.Generic.List<RefquickEnter>();
-        RefquickEnter[] array = CatConfigDataBase<RefquickEnter>.GetAll();
-        for (int i = 0; i < array.Length; i++)
-            tableList.Add(array[i]);
+        RefquickEnter[] rows = CatConfigDataBase<RefquickEnter>.GetAll();
+        for (int i = 0; i < rows.Length; i++)
+            tableList.Add(rows[i]);
         return tableList;
     }
 
@@ -649,9 +649,9 @@ public class RefworldBossGuildRank : CatConfigDataBase<RefworldBossGuildRank>, I
     static public System.Collections.Generic.List<RefworldBossGuildRank> GetAllRefWorldBossGuildRank()
     {
         System.Collections.Generic.List<RefworldBossGuildRank> tableList = new System.Collections.Generic.List<RefworldBossGuildRank>();
-        RefworldBossGuildRank[] array = CatConfigDataBase<RefworldBossGuildRank>.GetAll();
-        for (int i = 0; i < array.Length; i++)
-            tableList.Add(array[i]);
+        RefworldBossGuildRank[] rows = CatConfigDataBase<RefworldBossGuildRank>.GetAll();
+        for (int i = 0; i < rows.Length; i++)
+            tableList.Add(rows[i]);
         return tableList;
     }
 
@@ -695,9 +695,9 @@ public class RefworldBossPersonalRank : CatConfigDataBase<RefworldBossPersonalRa
     static public System.Collections.Generic.List<RefworldBossPersonalRank> GetAllRefWorldBossPersonalRank()
     {
         System.Collections.Generic.List<RefworldBossPersonalRank> tableList = new System.Collections.Generic.List<RefworldBossPersonalRank>();
-        RefworldBossPersonalRank[] array = CatConfigDataBase<RefworldBossPersonalRank>.GetAll();
-        for (int i = 0; i < array.Length; i++)
-            tableList.Add(array[i]);
+        RefworldBossPersonalRank[] rows = CatConfigDataBase<RefworldBossPersonalRank>.GetAll();
+        for (int i = 0; i < rows.Length; i++)
+            tableList.Add(rows[i]);
         return tableList;
     }
 
