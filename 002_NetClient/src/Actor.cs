@@ -2228,11 +2228,11 @@ public class Actor : ActionObj, ICoroutineDisposable
     {
         // Re-enables exactly the components that OnDead disabled, then clears the list. Entries
         // destroyed in the meantime are skipped as null.
-        foreach (var obj in disableObjList)
+        foreach (var behaviour in disableObjList)
         {
-            if (obj != null)
+            if (behaviour != null)
             {
-                obj.enabled = true;
+                behaviour.enabled = true;
             }
         }
 
@@ -2282,11 +2282,11 @@ public class Actor : ActionObj, ICoroutineDisposable
         disableObjList.Add(SFXEventHelperCache);
         disableObjList.Add(pathFindingAI);
 
-        foreach (var obj in disableObjList)
+        foreach (var behaviour in disableObjList)
         {
-            if (obj != null)
+            if (behaviour != null)
             {
-                obj.enabled = false;
+                behaviour.enabled = false;
             }
         }
 
@@ -3904,8 +3904,7 @@ public class Actor : ActionObj, ICoroutineDisposable
                 {
                     if (actorData.ActorType == EActorType.Player)
                     {
-                        RefSkillLevel temp = RefSkillLevel.GetRefData(_skill_id);
-                        switch (temp.Category)
+                        switch (RefSkillLevel.GetRefData(_skill_id).Category)
                         {
                             case SkillCategory.MobaSkill01:
                                 resultB = ActorInfo.Moba1_Unlock;
