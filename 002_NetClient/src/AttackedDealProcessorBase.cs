@@ -162,8 +162,7 @@ public class AttackedDealProcessorBase
         {
             return;
         }
-        float num = Mathf.Clamp01(this.ActorCache.AnimatorStateInfo_BaseLayer.normalizedTime);
-        float d = this.knockFlySpeedCurve.Step(num);
+        float d = this.knockFlySpeedCurve.Step(Mathf.Clamp01(this.ActorCache.AnimatorStateInfo_BaseLayer.normalizedTime));
         float d2 = this.knockFlyVelocity * d;
         float d3 = d2 * Time.deltaTime;
         Vector3 dest = this.ActorCache.Position + this.konckFlyDir.normalized * d3;
@@ -302,13 +301,13 @@ public class AttackedDealProcessorBase
         float deltaTime = Time.deltaTime;
         // The drag divisor is the actor's mass: MassFator_f in ten-thousandths, or 1 when the table
         // leaves it 0.
-        float num = this.ActorCache.ActorMass;
+        float mass = this.ActorCache.ActorMass;
         Vector3 vector = this.lastKnockDeadDropSpeed - new Vector3(0f, this.ActorCache.KnockDeadDropStrength, 0f) * deltaTime;
         // v*|v| keeps the sign, so the drag always opposes motion on each axis.
         float d = vector.x * vector.x * ((vector.x <= 0f) ? -1f : 1f);
         float d2 = vector.y * vector.y * ((vector.y <= 0f) ? -1f : 1f);
         float d3 = vector.z * vector.z * ((vector.z <= 0f) ? -1f : 1f);
-        vector -= new Vector3(d, d2, d3) * this.ActorCache.KnockDeadDropFactor / num * deltaTime;
+        vector -= new Vector3(d, d2, d3) * this.ActorCache.KnockDeadDropFactor / mass * deltaTime;
         this.ActorCache.Position += vector * deltaTime;
         // Below y = -50 the fall ends. The later assignment still stores the last velocity, so the
         // zero reset here does not persist.
@@ -341,12 +340,12 @@ public class AttackedDealProcessorBase
             this.lastKnockDeadDropSpeed *= this.ActorCache.KonckFlyStrength;
         }
         float deltaTime = Time.deltaTime;
-        float num = this.ActorCache.ActorMass;
+        float mass = this.ActorCache.ActorMass;
         Vector3 vector = this.lastKnockDeadDropSpeed - new Vector3(0f, this.ActorCache.KnockDeadDropStrength, 0f) * deltaTime;
         float d = vector.x * vector.x * ((vector.x <= 0f) ? -1f : 1f);
         float d2 = vector.y * vector.y * ((vector.y <= 0f) ? -1f : 1f);
         float d3 = vector.z * vector.z * ((vector.z <= 0f) ? -1f : 1f);
-        vector -= new Vector3(d, d2, d3) * this.ActorCache.KnockDeadDropFactor / num * deltaTime;
+        vector -= new Vector3(d, d2, d3) * this.ActorCache.KnockDeadDropFactor / mass * deltaTime;
         this.ActorCache.Position += vector * deltaTime;
         if (this.ActorCache.Position.y < -50f)
         {
@@ -375,20 +374,20 @@ public class AttackedDealProcessorBase
         {
             return;
         }
-        float num = 1f;
-        num = this.knockBackSpeedCurve.Step(_duration / _knockBackDuration);
-        if (float.IsNaN(num))
+        float speedFactor = 1f;
+        speedFactor = this.knockBackSpeedCurve.Step(_duration / _knockBackDuration);
+        if (float.IsNaN(speedFactor))
         {
             CatDebugger.LogError("击退速度系数未定义！");
             return;
         }
-        num = Mathf.Clamp01(num);
-        float num2 = this.knockBackVelocity * num;
-        if (num2 < 0.0001f || float.IsNaN(num2))
+        speedFactor = Mathf.Clamp01(speedFactor);
+        float speed = this.knockBackVelocity * speedFactor;
+        if (speed < 0.0001f || float.IsNaN(speed))
         {
             return;
         }
-        Vector3 vector = _knockBackDir.normalized * num2 * Time.deltaTime;
+        Vector3 vector = _knockBackDir.normalized * speed * Time.deltaTime;
         Vector3 dest = this.ActorCache.Position + vector;
         // If the destination is blocked, the frame is skipped whole rather than sliding.
         if (!this.ActorCache.IsActorCanMove(dest))
