@@ -223,7 +223,7 @@ public class BulletObject
 		if (__is_need_destory)
 		{
 			ProcessDestory();
-			bool flag = false;
+			bool stoppedInCallback = false;
 			if (!string.IsNullOrEmpty(__hit_data.triggerTrapIds))
 			{
 				// Trap position is read from the effect, so this path assumes the effect exists.
@@ -244,7 +244,7 @@ public class BulletObject
 								__bullet_tf = null;
 							}
 						});
-						flag = true;
+						stoppedInCallback = true;
 					}
 				}
 				else
@@ -252,7 +252,7 @@ public class BulletObject
 					Singleton<TrapFactory>.Instance.CreateTraps(__bullet_tf.transform, position3.x, position3.z, y, __caster, __hit_event, __hit_data.triggerTrapIds, __target, true, __emitId);
 				}
 			}
-			if (!flag && __bullet_tf != null)
+			if (!stoppedInCallback && __bullet_tf != null)
 			{
 				Singleton<SFXPlay>.Instance.StopSfx(__bullet_tf);
 				__bullet_tf = null;
@@ -341,17 +341,17 @@ public class BulletObject
 			{
 				// A negative dot product means the target faces the shot, so the hit lands on the
 				// special skill's hit transform instead of the body.
-				float num = Vector3.Dot(__move_direction, component.Direction);
-				if (num < 0f)
+				float facingDot = Vector3.Dot(__move_direction, component.Direction);
+				if (facingDot < 0f)
 				{
 					Transform hitTransform = component.UnderControlMgr.GetEffect(UnderControl.SpecailSkill).GetHitTransform();
 					if (hitTransform != null)
 					{
-						Collider component2 = hitTransform.GetComponent<Collider>();
-						if ((bool)component2)
+						Collider hitCollider = hitTransform.GetComponent<Collider>();
+						if ((bool)hitCollider)
 						{
-							Vector3 position = component2.ClosestPointOnBounds(__start_position);
-							attackInfo.hitPos = component2.ClosestPointOnBounds(position);
+							Vector3 position = hitCollider.ClosestPointOnBounds(__start_position);
+							attackInfo.hitPos = hitCollider.ClosestPointOnBounds(position);
 						}
 						else
 						{
