@@ -674,13 +674,13 @@ public class BattleTeamControl : MonoBehaviour
 		#region 切换队长
 		Actor secondHero = Singleton<PlayerMgr>.Instance.GetSecondHero();
 
-        int index01 = _actor01 == mainHero ? 0 : (_actor01 == secondHero ? 1 : 2);
-        int index02 = _actor02 == mainHero ? 0 : (_actor02 == secondHero ? 1 : 2);
+        int slotOfActor01 = _actor01 == mainHero ? 0 : (_actor01 == secondHero ? 1 : 2);
+        int slotOfActor02 = _actor02 == mainHero ? 0 : (_actor02 == secondHero ? 1 : 2);
 
         // Both slots are computed before either write. Each SetActor call then changes the
         // PlayerMgr lookups that the index calculation relied on.
-        SetActor(index01, _actor02);
-        SetActor(index02, _actor01);
+        SetActor(slotOfActor01, _actor02);
+        SetActor(slotOfActor02, _actor01);
 		#endregion
 	}
 
