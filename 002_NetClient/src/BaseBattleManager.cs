@@ -279,7 +279,7 @@ public class BaseBattleManager : MonoBehaviour
 		// A null defender returns early. The attacker is still dereferenced below, so it must be
 		// non-null.
 		if(_defend == null) return false;
-		bool flag = _defend != null 
+		bool defenderAttackable = _defend != null 
 					&& _defend.ActorData != null 
 					&& !_defend.ActorData.IsDead() 
 					&& !_defend.IsInvincible() 
@@ -292,7 +292,7 @@ public class BaseBattleManager : MonoBehaviour
 			if (!_attack.PathFindingAI.FindPath(_defend.Position)) return false;
 		}
 			
-		return flag;
+		return defenderAttackable;
 	}
 	
 	/// <summary>
@@ -722,11 +722,11 @@ public class BaseBattleManager : MonoBehaviour
 			ActorInfo actorInfo = _actorInfoList[i];
 			if(isCanattack(_info.Actor, actorInfo.Actor))
 			{
-				float temp = VectorUtil.GetSqrMagnitudeFromXZ(_info.Position, actorInfo.Position);
+				float sqrDistance = VectorUtil.GetSqrMagnitudeFromXZ(_info.Position, actorInfo.Position);
 				// minDis is compared with a squared XZ distance, so callers pass a squared value.
 				// The result keeps input order rather than nearest-first, and stops once _maxCount
 				// entries are collected.
-				if (CatMathUtil.CompareTo(temp, minDis) <= 0)
+				if (CatMathUtil.CompareTo(sqrDistance, minDis) <= 0)
 				{
 					retList.Add(actorInfo);
 					if (retList.Count >= _maxCount)
@@ -747,8 +747,8 @@ public class BaseBattleManager : MonoBehaviour
 			ActorInfo actorInfo = _actorInfoList[i];
 			if(actorInfo.Actor != null && !actorInfo.IsDead())
 			{
-				float temp = VectorUtil.GetSqrMagnitudeFromXZ(_srcPos, actorInfo.Position);
-				if (CatMathUtil.CompareTo(temp, _minSqlDistance) <= 0)
+				float sqrDistance = VectorUtil.GetSqrMagnitudeFromXZ(_srcPos, actorInfo.Position);
+				if (CatMathUtil.CompareTo(sqrDistance, _minSqlDistance) <= 0)
 				{
 					return actorInfo;
 				}
@@ -767,16 +767,16 @@ public class BaseBattleManager : MonoBehaviour
 			ActorInfo actorInfo = _actorInfoList[i];
 			if(actorInfo.Actor != null && !actorInfo.IsDead())
 			{
-				float temp = VectorUtil.GetSqrMagnitudeFromXZ(_srcPos, actorInfo.Position);
+				float sqrDistance = VectorUtil.GetSqrMagnitudeFromXZ(_srcPos, actorInfo.Position);
 				// Because the test is <=, a later actor at the same distance replaces an earlier
 				// one. Invincible units and traps are never picked.
-				if (CatMathUtil.CompareTo(temp, _minSqrDistance) <= 0 && temp <= dis)
+				if (CatMathUtil.CompareTo(sqrDistance, _minSqrDistance) <= 0 && sqrDistance <= dis)
 				{
 					// ! 不打无敌单位
 					if(actorInfo != null && actorInfo.Actor != null && !actorInfo.IsDead() 
 					   && !actorInfo.Actor.IsInvincible() && actorInfo.Actor as TrapActor == null)
 					{
-						dis = temp;
+						dis = sqrDistance;
 						ret = actorInfo;
 					}
 				}
