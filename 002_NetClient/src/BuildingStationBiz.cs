@@ -215,16 +215,16 @@ public class BuildingStationBiz : CatBizBase
 		heroStationCallBack                           = _callBack;
 		
 		// The request always sends four hero slots, with 0 filling any unused slot.
-		int index1                            = selectedHeroList.Count <= 0 ? 0 : selectedHeroList[0];
-		int index2                            = selectedHeroList.Count <= 1 ? 0 : selectedHeroList[1];
-		int index3                            = selectedHeroList.Count <= 2 ? 0 : selectedHeroList[2];
-		int index4                            = selectedHeroList.Count <= 3 ? 0 : selectedHeroList[3];
+		int hero01                            = selectedHeroList.Count <= 0 ? 0 : selectedHeroList[0];
+		int hero02                            = selectedHeroList.Count <= 1 ? 0 : selectedHeroList[1];
+		int hero03                            = selectedHeroList.Count <= 2 ? 0 : selectedHeroList[2];
+		int hero04                            = selectedHeroList.Count <= 3 ? 0 : selectedHeroList[3];
 		
 		mainCityNet.RequestBuildingStation                           (buildingData.buildingId,
-		                                              index1, 
-		                                              index2, 
-		                                              index3, 
-		                                              index4,
+		                                              hero01, 
+		                                              hero02, 
+		                                              hero03, 
+		                                              hero04,
 		                                              stationType,
 		                                              HeroStationCallBack);
 	}
