@@ -84,11 +84,11 @@ public class AICondition_CheckComposite : AIConditionNode
         {
             if (!string.IsNullOrEmpty(actorClassListStr))
             {
-                string[] temp = actorClassListStr.Split(';');
-                for (int i = 0; i < temp.Length; i++)
+                string[] parts = actorClassListStr.Split(';');
+                for (int i = 0; i < parts.Length; i++)
                 {
                     int _A = -1;
-                    int.TryParse(temp[i], out _A);
+                    int.TryParse(parts[i], out _A);
                     if (_A != -1)
                     {
                         actorClassList.Add((ActorClass)_A);
@@ -97,11 +97,11 @@ public class AICondition_CheckComposite : AIConditionNode
             }
             if (!string.IsNullOrEmpty(armsTypeListStr))
             {
-                string[] temp = armsTypeListStr.Split(';');
-                for (int i = 0; i < temp.Length; i++)
+                string[] parts = armsTypeListStr.Split(';');
+                for (int i = 0; i < parts.Length; i++)
                 {
                     int _A = -1;
-                    int.TryParse(temp[i], out _A);
+                    int.TryParse(parts[i], out _A);
                     if (_A != -1)
                     {
                         armsTypeList.Add((ArmsType)_A);
@@ -110,11 +110,11 @@ public class AICondition_CheckComposite : AIConditionNode
             }
             if (!string.IsNullOrEmpty(eActorTypeStr))
             {
-                string[] temp = eActorTypeStr.Split(';');
-                for (int i = 0; i < temp.Length; i++)
+                string[] parts = eActorTypeStr.Split(';');
+                for (int i = 0; i < parts.Length; i++)
                 {
                     int _A = -1;
-                    int.TryParse(temp[i], out _A);
+                    int.TryParse(parts[i], out _A);
                     if (_A != -1)
                     {
                         eActorTypeList.Add((EActorType)_A);
