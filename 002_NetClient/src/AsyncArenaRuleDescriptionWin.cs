@@ -62,7 +62,7 @@ public class AsyncArenaRuleDescriptionWin : UIBaseWindow, IEscapeClickHandler
     }
     private void InitInfo()
     {
-        int num = 0;
+        int ruleCount = 0;
         string Prefix =null;
         if (biz.type == EDungeonType.AsyncBattle)
         {
@@ -71,7 +71,7 @@ public class AsyncArenaRuleDescriptionWin : UIBaseWindow, IEscapeClickHandler
             Go_Layout.transform.localPosition = new Vector3(Go_Layout.transform.localPosition.x, -610, Go_Layout.transform.localPosition.z);
             Go_RewardList.gameObject.SetActive(true);
             Go_DailyReward.SetActive(true);
-            num = RefGeneral.GetIntValue("AsyPvpRuleNum", 0);
+            ruleCount = RefGeneral.GetIntValue("AsyPvpRuleNum", 0);
             Prefix = "$ArenaRule_";
             for (int i = 0; i < ItemList.Length; i++)
             {
@@ -95,7 +95,7 @@ public class AsyncArenaRuleDescriptionWin : UIBaseWindow, IEscapeClickHandler
             Go_Layout.transform.localPosition = new Vector3(Go_Layout.transform.localPosition.x, -1100, Go_Layout.transform.localPosition.z);
             Go_RewardList.gameObject.SetActive(true);
             Go_DailyReward.SetActive(true);
-            num = RefGeneral.GetIntValue("DuelistNum", 0);
+            ruleCount = RefGeneral.GetIntValue("DuelistNum", 0);
             Prefix = "$DuelistRule_";
             List<RefDuelistTitle> ScoreRanks = new List<RefDuelistTitle>();
             // Returning false from the callback keeps iterating, so every duelist title is
@@ -123,7 +123,7 @@ public class AsyncArenaRuleDescriptionWin : UIBaseWindow, IEscapeClickHandler
             Go_Layout.transform.localPosition = new Vector3(Go_Layout.transform.localPosition.x, -610, Go_Layout.transform.localPosition.z);
             Go_RewardList.gameObject.SetActive(false);
             Go_DailyReward.SetActive(false);
-            num = RefGeneral.GetIntValue("ugcRuleNum", 0);
+            ruleCount = RefGeneral.GetIntValue("ugcRuleNum", 0);
             // Keys are formed as prefix plus 1-based index. With this prefix, rule 1 reads
             // "UgcCupRule_01".
             Prefix = "UgcCupRule_0";
@@ -137,9 +137,9 @@ public class AsyncArenaRuleDescriptionWin : UIBaseWindow, IEscapeClickHandler
             Go_SeasonReward.SetActive(true);
             Go_SeasonRewardList.SetActive(true);
         }
-        // num comes from a config count, so the number of rule lines shown is driven by data and
+        // ruleCount comes from a config count, so the number of rule lines shown is driven by data and
         // defaults to 0 when the key is absent.
-        LoadRulePreset(num, Prefix);
+        LoadRulePreset(ruleCount, Prefix);
     }
     /// <summary>
     /// 加载规则展示
@@ -153,8 +153,8 @@ public class AsyncArenaRuleDescriptionWin : UIBaseWindow, IEscapeClickHandler
         // hidden so they can be reused.
         if (_rule > RuleList.Count)
         {
-            int num = _rule - RuleList.Count;
-            for (int i = 0; i < num; i++)
+            int missingRowCount = _rule - RuleList.Count;
+            for (int i = 0; i < missingRowCount; i++)
             {
                 GameObject go = UnityEngine.Object.Instantiate(Go_RulePrefab) as GameObject;
                 go.transform.SetParent(Go_RuleList.transform);
