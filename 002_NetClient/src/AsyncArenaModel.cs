@@ -787,11 +787,11 @@ public class AsyncArenaModel : IAsyncArenaData, IAyncArenaTeam, IAsyncBattleHero
         switch (_protoRecv.InCode)
         {
             case InCodes.ArenaFightMatchOk:
-                var temp = RefGeneral.GetIntValue("SyncArenaChallengeCost");
+                var challengeCost = RefGeneral.GetIntValue("SyncArenaChallengeCost");
                 // One attempt is taken on success before the reply is unpacked. The configured
                 // cost read above is only logged.
                 CharacterMgr.Instance.PvpRefreshNum.Value -= 1;
-                CatDebugger.Log("挑战申请成功，扣除精力" + temp);
+                CatDebugger.Log("挑战申请成功，扣除精力" + challengeCost);
                 // Cleared before refilling so the level lookups see only this opponent's team.
                 fightDataList.Clear();
                 var ReceivedData = new ArenaFightMatchOk();
@@ -1300,7 +1300,7 @@ public class AsyncArenaModel : IAsyncArenaData, IAyncArenaTeam, IAsyncBattleHero
             case InCodes.ArenaQueryFightRecordOk2:
                 var receivedData = new ArenaQueryFightRecordOk2();
                 protoRecv.UnPack(receivedData);
-                List<ArenaRecordData> temp = new List<ArenaRecordData>();
+                List<ArenaRecordData> records = new List<ArenaRecordData>();
                 List<ArenaFightRecord2> fightRecordSeq = receivedData._record;
                 for (int i = 0; i < fightRecordSeq.Count; i++)
                 {
@@ -1324,16 +1324,16 @@ public class AsyncArenaModel : IAsyncArenaData, IAyncArenaTeam, IAsyncBattleHero
                     }
                     dataInfo.mRankChange = singleFightRecord._rank_up;
                     dataInfo.mTime = (int)singleFightRecord._ts;
-                    temp.Add(dataInfo);
+                    records.Add(dataInfo);
                 }
 
                 // Records are ordered newest first by timestamp.
-                temp.Sort((data1, data2) =>
+                records.Sort((data1, data2) =>
                 {
                     return data1.mTime <= data2.mTime ? 1 : -1;
                 });
 
-                SetArenaRecord(temp);
+                SetArenaRecord(records);
                 if (requestArenaRecordCallBack != null)
                     requestArenaRecordCallBack(true);
                 break;
