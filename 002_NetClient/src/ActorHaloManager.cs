@@ -138,17 +138,17 @@ public class ActorHaloManager
 
         tempAttackerInfoList = battleMgr.GetGroupActorList(parent.GroupID);
         tempDefencerInfoList = battleMgr.GetOtherGroupActorList(parent.GroupID, false);
-        List<ActorInfo> temp = null;
+        List<ActorInfo> targetCampActors = null;
 
         for (int j = 0; j < aurasList.Count; j++)
         {
             if (aurasList[j].camp == EFighterType.Attacker)
             {
-                temp = tempAttackerInfoList;
+                targetCampActors = tempAttackerInfoList;
             }
             else if (aurasList[j].camp == EFighterType.Defencer)
             {
-                temp = tempDefencerInfoList;
+                targetCampActors = tempDefencerInfoList;
             }
             else
             {
@@ -157,22 +157,22 @@ public class ActorHaloManager
 
 
             // If camp is neither Attacker nor Defencer, the aura is skipped.
-            for (int i = 0; i < temp.Count; i++)
+            for (int i = 0; i < targetCampActors.Count; i++)
             {
                 for (int k = 0; k < aurasList[j].target.Count; k++)
                 {
-                    if (temp[i].ActorType==aurasList[j].target[k])
+                    if (targetCampActors[i].ActorType==aurasList[j].target[k])
                     {
                         // Squared distance on the x/z plane only, compared with radius squared to
                         // avoid a square root; height is ignored.
-                        distance = (temp[i].Position.x - parent.Position.x)*(temp[i].Position.x - parent.Position.x) +
-                                   (temp[i].Position.z - parent.Position.z) * (temp[i].Position.z - parent.Position.z);
+                        distance = (targetCampActors[i].Position.x - parent.Position.x)*(targetCampActors[i].Position.x - parent.Position.x) +
+                                   (targetCampActors[i].Position.z - parent.Position.z) * (targetCampActors[i].Position.z - parent.Position.z);
 
                         if (distance <= aurasList[j].radius * aurasList[j].radius)
                         {
                             // The parent's own group list can include the parent, which then
                             // receives its own aura and plays casterEffect.
-                            temp[i].HaloMgr.AddHalo(parent, aurasList[j].id);
+                            targetCampActors[i].HaloMgr.AddHalo(parent, aurasList[j].id);
                         }
                     }
                 }
