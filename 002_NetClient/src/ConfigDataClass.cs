@@ -90,9 +90,9 @@ public partial class RefmailList
     static public System.Collections.Generic.List<RefmailList> GetAllRefrmailList()
     {
         System.Collections.Generic.List<RefmailList> tableList = new System.Collections.Generic.List<RefmailList>();
-        RefmailList[] array = CatConfigDataBase<RefmailList>.GetAll();
-        for (int i = 0; i < array.Length; i++)
-            tableList.Add(array[i]);
+        RefmailList[] rows = CatConfigDataBase<RefmailList>.GetAll();
+        for (int i = 0; i < rows.Length; i++)
+            tableList.Add(rows[i]);
         return tableList;
     }
 }
@@ -139,9 +139,9 @@ public partial class RefrookieCopyDialogue
     static public System.Collections.Generic.List<RefrookieCopyDialogue> GetAllRefrookieCopyDialogue()
     {
         System.Collections.Generic.List<RefrookieCopyDialogue> tableList = new System.Collections.Generic.List<RefrookieCopyDialogue>();
-        RefrookieCopyDialogue[] array = CatConfigDataBase<RefrookieCopyDialogue>.GetAll();
-        for (int i = 0; i < array.Length; i++)
-            tableList.Add(array[i]);
+        RefrookieCopyDialogue[] rows = CatConfigDataBase<RefrookieCopyDialogue>.GetAll();
+        for (int i = 0; i < rows.Length; i++)
+            tableList.Add(rows[i]);
         return tableList;
     }
 }
