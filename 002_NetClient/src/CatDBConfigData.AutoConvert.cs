@@ -77,25 +77,25 @@ public class RefVip : CatConfigDataBase<RefVip>, IDirectSQLiteData
 	{
 		RefVip vipData = GetRefData(vipLevel);
 		if (vipData == null) return 0;
-		int num = 0;
+		int maxBuyCount = 0;
 		RefUniformItem refItem = RefUniformItem.GetRefdata(itemId);
 		// The item lookup result is used without a null check, so this relies on itemId existing.
 		switch (refItem.ItemType)
 		{
 		case ItemType.EnergyDan:
-			num = vipData.energyDan;
+			maxBuyCount = vipData.energyDan;
 			break;
 		case ItemType.VigourDan:
-			num = vipData.vigourDan;
+			maxBuyCount = vipData.vigourDan;
 			break;
 		case ItemType.Gold:
-			num = vipData.goldBuy;
+			maxBuyCount = vipData.goldBuy;
 			break;
 		case ItemType.Crystal:
-			num = vipData.crystalBuy;
+			maxBuyCount = vipData.crystalBuy;
 			break;
 		}
-		return num;
+		return maxBuyCount;
 	}
 	public static string GetVipPrivilegeDes(int id, int index)
 	{
