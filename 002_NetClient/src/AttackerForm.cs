@@ -15,15 +15,15 @@ public class AttackerForm
     /// </summary>
     public AttackerForm(string formCode)
     {
-        string[] array = formCode.Split('.');
+        string[] sections = formCode.Split('.');
         // Parsing stops here if the version is not an integer, so every later array stays zero.
-        if(!int.TryParse(array[0], out mVersion))
+        if(!int.TryParse(sections[0], out mVersion))
         {
             CatDebugger.Log("版本号解析错误");
             return;
         }
 
-        string[] skillIdArr = array[1].Split(',');
+        string[] skillIdArr = sections[1].Split(',');
         if (skillIdArr.Length != 2)
         {
             CatDebugger.LogError("攻击者上阵全局技能数量 != " + 2);
@@ -39,7 +39,7 @@ public class AttackerForm
             }
         }
 
-        string[] cardIdArr = array[2].Split(',');
+        string[] cardIdArr = sections[2].Split(',');
         if (cardIdArr.Length != 12)
         {
             CatDebugger.LogError("攻击者上阵全局技能数量 != " + 12);
@@ -59,7 +59,7 @@ public class AttackerForm
 
         //英雄, id:
         //C.1.2.3.4.5.6.7.8.9.10.11.12.1,2
-        string[] heroIdArr = array[3].Split(',');
+        string[] heroIdArr = sections[3].Split(',');
         //最大3个英雄
         if (heroIdArr.Length > 3)
         {
