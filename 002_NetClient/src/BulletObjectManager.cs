@@ -141,8 +141,7 @@ public class BulletObjectManager : Singleton<BulletObjectManager>
         {
             CatDebugger.LogWarning(string.Format("无法找到发射骨骼{0}！", _hit_data.ShootBoneName));
             CatDebugger.LogWarning(string.Format("当前发射骨骼特效{0}",_parent_effect != null ? _parent_effect.name : "null"));
-            string temp = _hit_data.ShootBoneType == ShootBoneParentType.Model ? "ShootBoneParentType.Model" : " ShootBoneParentType.Effect";
-            CatDebugger.LogWarning(string.Format("当前骨骼寻找模式{0}",temp));
+            CatDebugger.LogWarning(string.Format("当前骨骼寻找模式{0}",_hit_data.ShootBoneType == ShootBoneParentType.Model ? "ShootBoneParentType.Model" : " ShootBoneParentType.Effect"));
             effectResult = false;
             return effectResult;
         }
@@ -232,12 +231,12 @@ public class BulletObjectManager : Singleton<BulletObjectManager>
             {
                 // Curve throws get a horizontal direction; their height comes from the curve
                 // itself.
-                Vector3 temp = dirvalue;
-                temp.y = 0;
+                Vector3 flatDirection = dirvalue;
+                flatDirection.y = 0;
                 _bullet = BulletObjectManager.Instance.Request(AmmoType.BulletCurveThrow);
                 if (_bullet != null)
                 {
-                    _bullet.Initialize(_caster.Actor, _hitEvent.SkillId, _hitEvent, _hit_data, _emit_id, _skill_inst_id, b.position, temp, b, quavalue);
+                    _bullet.Initialize(_caster.Actor, _hitEvent.SkillId, _hitEvent, _hit_data, _emit_id, _skill_inst_id, b.position, flatDirection, b, quavalue);
                     BulletObjectManager.Instance.Add(_bullet);
                 }
             }
