@@ -46,16 +46,16 @@ public class BuildingTimer :Singleton<BuildingTimer>
 	{
 		BuildingData data = null;
 		buildingDataList = iMainCityData.GetAllBuildingData();
-		float temp = 0;
+		float remainTime = 0;
 		for (int i = 0; i < buildingDataList.Count; i++)
 		{
 			data = buildingDataList[i];
 			if (data.upGradeRemainTime.Value > 0)
 			{
-				temp = data.upGradeRemainTime.Value;
+				remainTime = data.upGradeRemainTime.Value;
 				// The result is rounded to whole seconds. For example, 10 left with 1.4 elapsed
 				// gives 9.
-				data.upGradeRemainTime.Value =UnityEngine.Mathf.RoundToInt(temp - _deltime);
+				data.upGradeRemainTime.Value =UnityEngine.Mathf.RoundToInt(remainTime - _deltime);
 				if (data.upGradeRemainTime.Value <= 0)
 				{
 					// The level rises locally when the countdown reaches zero, and completion is
@@ -67,8 +67,8 @@ public class BuildingTimer :Singleton<BuildingTimer>
 			}
 			if (data.stationReduceTime > 0 || data.stationState == BuildingStationState.HadSettled)
 			{
-				temp = data.stationReduceTime;
-				data.stationReduceTime = UnityEngine.Mathf.RoundToInt(temp - _deltime);
+				remainTime = data.stationReduceTime;
+				data.stationReduceTime = UnityEngine.Mathf.RoundToInt(remainTime - _deltime);
 				if (data.stationReduceTime <= 0)
 				{
 					// When the garrison countdown ends, the reward becomes claimable.
