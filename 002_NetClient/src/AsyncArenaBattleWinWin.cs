@@ -656,19 +656,19 @@ public class AsyncArenaBattleWinWin : UIBaseWindow
     /// </summary>
     IEnumerator CO_EnarningValuceAnim(TextInfo _info)
     {
-        float temp = 0;
+        float shownValue = 0;
         float duration;
         float t = 0;
 
-        temp = 0;
+        shownValue = 0;
         duration = 1f;
         t = 0;
         while (t < duration)
         {
             t += Time.deltaTime;
             t = Mathf.Clamp(t, 0, duration);
-            temp = Mathf.Lerp(0, _info.EndValue, t / duration);
-            _info.ShowText.text = ((int)temp).ToString();
+            shownValue = Mathf.Lerp(0, _info.EndValue, t / duration);
+            _info.ShowText.text = ((int)shownValue).ToString();
             yield return null;
         }
 
