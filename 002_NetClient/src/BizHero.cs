@@ -439,7 +439,7 @@ public partial class HeroModule
                 return 0;
             }
             RefEquipSuit refItem = RefEquipSuit.GetRefData(_suitID);
-            int num = 0;
+            int matchCount = 0;
             // Counts every pair of equipped item and suit entry that match. An item listed more
             // than once in the suit counts more than once.
             for (int i = 0; i < dataHero.HeroEquipSlotList.Count; i++)
@@ -448,12 +448,12 @@ public partial class HeroModule
                 {
                     if (dataHero.HeroEquipSlotList[i].Equip.Value.refEquipData.ItemID == refItem.equipId[j])
                     {
-                        num++;
+                        matchCount++;
                     }
                 }
             }
 
-            return num;
+            return matchCount;
         }
 
         /// <summary>
