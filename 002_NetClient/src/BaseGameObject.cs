@@ -314,14 +314,14 @@ public abstract class BaseGameObject : MonoBehaviour
         }
     }
 
-    public void Outline(bool flag) {
+    public void Outline(bool showOutline) {
         // While a replacement material is active, outline toggling is ignored.
         if (renderer == null || replaceMaterial != null)
         {
             return;
         }
 
-        if (flag)
+        if (showOutline)
         {
             renderer.materials = outLineMats;
         }
