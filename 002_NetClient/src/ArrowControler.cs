@@ -236,11 +236,11 @@ public class ArrowControler : MonoBehaviour
     /// <summary>
     /// flag true hides the particle; SetActive is called only on an actual change.
     /// </summary>
-    public void Hide(bool flag)
+    public void Hide(bool hide)
     {
-        if (__particleObject.activeSelf == flag)
+        if (__particleObject.activeSelf == hide)
         {
-            __particleObject.SetActive(!flag);
+            __particleObject.SetActive(!hide);
         }
     }
 
