@@ -90,7 +90,7 @@ public class AICondition_FarmFromOrFlash : AIConditionNode
                 //如果距离太短。
                 if (displacement < 2 * 1.0f) continue;
 
-                bool flag = false;
+                bool blockedByDoor = false;
                 //遍历是否符合不穿墙的条件。
                 for (int j = 0; j < stage.GetDoorDic().Count; j++)
                 {
@@ -109,7 +109,7 @@ public class AICondition_FarmFromOrFlash : AIConditionNode
                         ActorObj.AI.FaromPos.z < Mathf.Max(stage.GetDoorDic()[doorId[j]].GetLeftTop().y
                         , stage.GetDoorDic()[doorId[j]].GetRightDown().y))
                     {
-                        flag = true;
+                        blockedByDoor = true;
                         break;
                     }
 
@@ -124,12 +124,12 @@ public class AICondition_FarmFromOrFlash : AIConditionNode
                     //判断线是否交叉。
                     if (CatMathUtil.Check4Line(p1, p2, leftDown, rightDown, rightTop, leftTop))
                     {
-                        flag = true;
+                        blockedByDoor = true;
                         break;
                     }
                 }
 
-                if (flag)
+                if (blockedByDoor)
                 {
                     continue;
                 }
