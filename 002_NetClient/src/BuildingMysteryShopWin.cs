@@ -40,12 +40,12 @@ public class BuildingMysteryShopWin : UIBaseWindow
     protected override void OnInitGUI()
     {
         base.OnInitGUI();
-        var obj = this.transform.Find("Go_ResourceBar").gameObject;
-        goDiamond = obj.transform.Find("Diamond").gameObject;
-        goMagicSpar = obj.transform.Find("MagicSpar").gameObject;
+        var resourceBar = this.transform.Find("Go_ResourceBar").gameObject;
+        goDiamond = resourceBar.transform.Find("Diamond").gameObject;
+        goMagicSpar = resourceBar.transform.Find("MagicSpar").gameObject;
         txtMagicSpar = UGUITool.GetChildControl<Text>(goMagicSpar.gameObject, "Txt_Num");
-        btnAddDiamond = UGUITool.GetChildControl<Button>(obj, "Diamond/Img_Bg");
-        txtDiamondNum = UGUITool.GetChildControl<Text>(obj, "Diamond/Txt_Num");
+        btnAddDiamond = UGUITool.GetChildControl<Button>(resourceBar, "Diamond/Img_Bg");
+        txtDiamondNum = UGUITool.GetChildControl<Text>(resourceBar, "Diamond/Txt_Num");
 
         goRefresh = transform.Find("Go_Refresh").gameObject;
         txtRefreshTime = UGUITool.GetChildControl<Text>(goRefresh, "Txt_Refreshtime");
