@@ -1127,13 +1127,13 @@ public class ChapterModel : IPersistent
     /// <param name="challengeId"></param>
     public void SetPassChallengeId(int challengeId)
     {
-        RefChallenge temp = RefChallenge.GetRefdata(challengeId);
-        ChapterItemModel itemModel = chapterDict[temp.chapterId];
-        if (temp.challengeType == ChapterLevelType.Normal)
+        RefChallenge refChallenge = RefChallenge.GetRefdata(challengeId);
+        ChapterItemModel itemModel = chapterDict[refChallenge.chapterId];
+        if (refChallenge.challengeType == ChapterLevelType.Normal)
         {
             itemModel.normalPassChallengeId = challengeId;
         }
-        else if (temp.challengeType == ChapterLevelType.Elite)
+        else if (refChallenge.challengeType == ChapterLevelType.Elite)
         {
             itemModel.elitePassChallengeId = challengeId;
         }
