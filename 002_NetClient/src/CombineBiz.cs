@@ -114,7 +114,7 @@ public class CombineBiz : CatBizBase
             if (CurMaterials[i] != null && currentNum != 0)
             {
                 var itemId = CurMaterials[i].Item.UniformRefdata.ItemID;
-                var num = currentNum;
+                var neededBefore = currentNum;
                 if (CurMaterials[i].Count.Value > currentNum)
                 {
                     CurMaterials[i].Count.Value -= currentNum;
@@ -129,9 +129,9 @@ public class CombineBiz : CatBizBase
                 {
                     if (_materialList[j].Item.UniformRefdata.ItemID == itemId)
                     {
-                        // num − currentNum is how many were taken from this slot: all 3 if the
+                        // neededBefore − currentNum is how many were taken from this slot: all 3 if the
                         // slot had more, or the whole slot count if it emptied.
-                        _materialList[j].Count.Value += num - currentNum;
+                        _materialList[j].Count.Value += neededBefore - currentNum;
                         break;
                     }
                 }
