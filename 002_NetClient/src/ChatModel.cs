@@ -362,17 +362,17 @@ public class ChatModel : IChatData,IPersistent {
                 // already in the server list is not added.
                 for (int i = 0; i < LocalityFriendDataList.Count; i++)
                 {
-                    var flag = false;
+                    var alreadyListed = false;
                     for (int j = 0; j < chatFriendDataList.Count; j++)
                     {
                         var chat = chatFriendDataList[j];
                         if (chat.PlayName.Equals(LocalityFriendDataList[i].PlayName))
                         {
-                            flag = true;
+                            alreadyListed = true;
                             break;
                         }
                     }
-                    if (!flag)
+                    if (!alreadyListed)
                     {
                         chatFriendDataList.Add(LocalityFriendDataList[i]);
                     }
