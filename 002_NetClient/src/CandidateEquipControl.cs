@@ -206,14 +206,14 @@ public class CandidateEquipControl : CandidateEquipInfiniteItem {
         __StarRoot.SetActive(true);
 
         // Every 5 levels fill one tier across all five stars, and the remainder raises the first
-        // stars by one tier, capped at 3. For example, level 7 gives star 1 and num 2, so stars
+        // stars by one tier, capped at 3. For example, level 7 gives star 1 and raisedStarCount 2, so stars
         // show 2,2,1,1,1.
         int star = _level / 5;
-        int num = _level % 5;
+        int raisedStarCount = _level % 5;
 
         for (int i = 0; i < 5; i++)
         {
-            string starLvl = i >= num ? star.ToString() : Mathf.Clamp(star + 1, 0, 3).ToString();
+            string starLvl = i >= raisedStarCount ? star.ToString() : Mathf.Clamp(star + 1, 0, 3).ToString();
             RefIcon.SetSprite(Img_StarList[i], string.Format("Icon_Star_Lv_{0}", starLvl));
         }
     }
