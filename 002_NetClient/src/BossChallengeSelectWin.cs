@@ -177,11 +177,11 @@ public class BossChallengeSelectWin : UIBaseWindow, IEscapeClickHandler {
 		Singleton<UIWindowController>.Instance.OpenWindow("BossInvadeLuckyHeroWin", biz);
 	}
 	private void BtnRandomReward_OnClick() {
-		int num = biz.selectedBoss;
+		int selectedBoss = biz.selectedBoss;
 		BossChallenge bossChallenge = default(BossChallenge);
-		if(biz.TryGetBossChallenge(num, out bossChallenge)) {
+		if(biz.TryGetBossChallenge(selectedBoss, out bossChallenge)) {
 			int level = bossChallenge.level;
-			BossRandomRewardBiz biz1 = new BossRandomRewardBiz(num, level);
+			BossRandomRewardBiz biz1 = new BossRandomRewardBiz(selectedBoss, level);
 			Singleton<UIWindowController>.Instance.OpenWindow("BossRandomRewardWin", biz1);
 		}
 	}
