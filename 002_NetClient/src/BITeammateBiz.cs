@@ -231,7 +231,7 @@ public class BITeammateBiz : CatBizBase
     public bool IsDuringActivity()
     {
         DateTime now = TimeUtil.GetCurrentTimeByClient();
-        bool flag = false;
+        bool inActivity = false;
         for (int i = 0; i < activityTimeSet.Count; i++)
         {
             // Both bounds are strict, so the exact start and end instants are outside.
@@ -239,12 +239,12 @@ public class BITeammateBiz : CatBizBase
             {
                 if (now < activityTimeSet[i].end)
                 {
-                    flag = true;
+                    inActivity = true;
                     break;
                 }
             }
         }
-        return flag;
+        return inActivity;
     }
 
     /// <summary>
