@@ -55,13 +55,13 @@ public class AttackedDealState : AnimatorState, ICatGameInputHandler, INormalAtt
             // yaw, unless another hit reaction is queued next.
             if (attackedDealState.bodyState == EActorBodyState.KnockBack || attackedDealState.bodyState == EActorBodyState.Lie2Stand || attackedDealState.bodyState == EActorBodyState.BlackHole)
             {
-                bool flag = true;
+                bool noHitReactionQueued = true;
                 EActorBodyState nextAtkDealState = this.actorCache.AttackedDeal.NextAtkDealState;
                 if (nextAtkDealState == EActorBodyState.KnockBack || nextAtkDealState == EActorBodyState.KnockDown || nextAtkDealState == EActorBodyState.KnockFly || nextAtkDealState == EActorBodyState.Juggled || nextAtkDealState == EActorBodyState.BlackHole)
                 {
-                    flag = false;
+                    noHitReactionQueued = false;
                 }
-                if (flag)
+                if (noHitReactionQueued)
                 {
                     NetHero netHero = Singleton<NetBattleMgr>.Instance.GetNetHero((ushort)this.actorCache.InstId);
                     Vector3 position = this.actorCache.Position;
