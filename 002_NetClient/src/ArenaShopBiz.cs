@@ -76,14 +76,14 @@ public class ArenaShopBiz : CatBizBase
         }
     }
 
-    public void Purchase(Good good, int num)
+    public void Purchase(Good good, int count)
     {
         if (!CheckBuyCondition(good))
         {
             return;
         }
 
-        int costCurrencyNum = good.GetCostCurrencyNum(num);
+        int costCurrencyNum = good.GetCostCurrencyNum(count);
         int currencyOwn = good.GetCurrencyOwn();
         RefUniformItem refData = RefUniformItem.GetRefdata((int)good.currencyType);
 
@@ -96,7 +96,7 @@ public class ArenaShopBiz : CatBizBase
             return;
         }
 
-        good.Purchase(num);
+        good.Purchase(count);
     }
 
     public bool CheckBuyCondition(Good good)
