@@ -38,15 +38,15 @@ public class AnnouncePortraitWin : UIBaseWindow
         // Range with int bounds excludes the max, so every list index can come up; an empty list
         // makes the indexer throw.
         int index = UnityEngine.Random.Range(0, GeneralDefine.AnnouncementPortraitList.Count);
-        int index0 = GeneralDefine.AnnouncementPortraitList[index];
+        int portraitId = GeneralDefine.AnnouncementPortraitList[index];
 
         // The chosen entry picks both the material and the bubble text, so each entry needs a
         // matching material and a matching language key.
-        string materialName = StringUtil.StringBuild("Loading_Character_", index0);
+        string materialName = StringUtil.StringBuild("Loading_Character_", portraitId);
         var materail = Singleton<LocalAssetMgr>.Instance.Load_LoadScenesMaterial(materialName);
         meshRenderer.material = materail;
 
-        txtBubble.text = GameMessage.GetLang(StringUtil.StringBuild("AnnouncementWords_", index0));
+        txtBubble.text = GameMessage.GetLang(StringUtil.StringBuild("AnnouncementWords_", portraitId));
     }
 
     #endregion
