@@ -761,17 +761,17 @@ public class AsyncBattleDungeonStage : DungeonStage
         if (OrbitFollowCameraCtrl.Instance != null)
         {
             Vector3 pos = Vector3.zero;
-            int num = 0;
+            int aliveCount = 0;
             BattleMgr.GetAllActorList(allactor);
             for (int i = 0; i < allactor.Count; i++)
             {
                 if (!allactor[i].IsDead() && !allactor[i].IsSubstitutionHero)
                 {
                     pos += allactor[i].Actor.gameObject.transform.position;
-                    num += 1;
+                    aliveCount += 1;
                 }
             }
-            pos /= num;
+            pos /= aliveCount;
 
             Vector3 vec = new Vector3(pos.x, OrbitFollowCameraCtrl.Instance.gameObject.transform.position.y, pos.z);
             OrbitFollowCameraCtrl.Instance.gameObject.transform.position = vec;
