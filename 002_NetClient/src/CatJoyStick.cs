@@ -46,10 +46,10 @@ public class CatJoyStick : MonoBehaviour
 		}
 	}
 
-	public void SetVirtualStickDisp(bool flag)
+	public void SetVirtualStickDisp(bool show)
 	{
-		IsDispVirtualStick = flag;
-		powerController.SetVisible(flag);
+		IsDispVirtualStick = show;
+		powerController.SetVisible(show);
 	}
 
 	void Awake()
