@@ -46,9 +46,9 @@ public class BattleTeamMgr : Singleton<BattleTeamMgr>
                 return battleTeamList[i];
             }
         }
-        var tmp = new BattleTeamBiz(this, _dungeonTeamId);
-        battleTeamList.Add(tmp);
-        return tmp;
+        var battleTeam = new BattleTeamBiz(this, _dungeonTeamId);
+        battleTeamList.Add(battleTeam);
+        return battleTeam;
     }
 
     public List<BattleTeamBiz> GetAllBattleTeamBiz() {
