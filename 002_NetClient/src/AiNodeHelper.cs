@@ -336,8 +336,7 @@ public static class AiNodeHelper
             JsonWriter jw = new JsonWriter(ws);
 
             // Private and NonSerialized fields are left out of the saved map.
-            IDictionary<string, object> temp = CommonUtility.FieldsToMap(_ctrl, _field => _field.IsNotSerialized || _field.IsPrivate, null);
-            string strJson = jw.Write(temp);
+            string strJson = jw.Write(CommonUtility.FieldsToMap(_ctrl, _field => _field.IsNotSerialized || _field.IsPrivate, null));
             File.WriteAllText(_filePath, strJson);
 
             return true;
