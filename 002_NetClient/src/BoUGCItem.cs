@@ -178,7 +178,7 @@ public class BoUGCItem
         UGCItemCard ugcItemCard = mUGCItemCardDict[cardId];
         ugcItemCard.AddFragment(cardNum);
     }
-    public void AddUGCItemGlobalSkill(int skillId, int num)
+    public void AddUGCItemGlobalSkill(int skillId, int fragmentCount)
     {
         if (!mUGCItemGlobalSkillDict.ContainsKey(skillId))
         {
@@ -187,7 +187,7 @@ public class BoUGCItem
             return;
         }
         UGCItemGlobalSkill ugcMap = mUGCItemGlobalSkillDict[skillId];
-        ugcMap.AddFragment(num);
+        ugcMap.AddFragment(fragmentCount);
     }
     public void AddUGCItemTrap(int trapId)
     {
