@@ -295,8 +295,8 @@ public class AIAction_SearchOneEnemyByDistance : AIActionNode
                             // can't be attacked, the defender gets no target.
                             if (isCanattack(mainHero, _selfActorInfo))
                             {
-                                var temp = VectorUtil.GetSqrMagnitudeFromXZ(_selfActor.Position, mainHero.Position);
-                                if (temp < SqrAlertRage)
+                                var sqrDistance = VectorUtil.GetSqrMagnitudeFromXZ(_selfActor.Position, mainHero.Position);
+                                if (sqrDistance < SqrAlertRage)
                                 {
                                     _selfActor.TargetActor = mainHero;
                                 }
@@ -352,10 +352,10 @@ public class AIAction_SearchOneEnemyByDistance : AIActionNode
             }
             else
             {
-                var temp1 = BaseBattleManager.GetActorByMinDistanceHit(actorListwithin, _selfActorInfo.Position, SqrAlertRage);
-                if (temp1 != null && isCanattack(temp1.Actor, _selfActorInfo))
+                var nearestEnemy = BaseBattleManager.GetActorByMinDistanceHit(actorListwithin, _selfActorInfo.Position, SqrAlertRage);
+                if (nearestEnemy != null && isCanattack(nearestEnemy.Actor, _selfActorInfo))
                 {
-                    var newTarget = _selfActorInfo.CheckEnmityList(temp1, 0);
+                    var newTarget = _selfActorInfo.CheckEnmityList(nearestEnemy, 0);
                     if (newTarget != null && isCanattack(newTarget.Actor, _selfActorInfo))
                     {
                         _selfActor.TargetActor = newTarget.Actor;
@@ -389,8 +389,8 @@ public class AIAction_SearchOneEnemyByDistance : AIActionNode
         {
             // UGC skips enmity tracking; the nearest in-range actor is passed on as the unfiltered
             // choice.
-            ActorInfo temp1 = BaseBattleManager.GetActorByMinDistanceHit(actorListwithin, _selfActorInfo.Position, SqrAlertRage);
-            UgcSearchOneEnemy(temp1, actorListwithin, treamList, _selfActorInfo);
+            ActorInfo nearestEnemy = BaseBattleManager.GetActorByMinDistanceHit(actorListwithin, _selfActorInfo.Position, SqrAlertRage);
+            UgcSearchOneEnemy(nearestEnemy, actorListwithin, treamList, _selfActorInfo);
         }
         // Cleared so the member list holds no actors between ticks.
         actorListwithin.Clear();
