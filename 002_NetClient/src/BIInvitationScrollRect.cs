@@ -30,8 +30,8 @@ public class BIInvitationScrollRect : InfiniteScrollRect {
         currentList.Clear();
         rearList.Clear();
         // For example, 5 rows and 12 ids put ids 0–4 in currentList and ids 5–11 in rearList.
-        int num = Mathf.Min(itemArray.Length, notifyList.Count);
-        currentList.AddRange(notifyList.GetRange(0, num));
+        int currentCount = Mathf.Min(itemArray.Length, notifyList.Count);
+        currentList.AddRange(notifyList.GetRange(0, currentCount));
         if (notifyList.Count > itemArray.Length)
         {
             rearList.AddRange(notifyList.GetRange(itemArray.Length, notifyList.Count - itemArray.Length));
