@@ -204,10 +204,10 @@ public class BITeammateBiz : CatBizBase
     {
         int remainderSec = 0;
         DateTime now = TimeUtil.GetCurrentTimeByClient();
-        bool bool1 = false;
+        bool beforeLastWindowEnd = false;
         // True while the last window of today has not ended yet.
-        bool1 = (activityTimeSet.Count > 0) && (now < activityTimeSet[activityTimeSet.Count - 1].end);
-        if (bool1)
+        beforeLastWindowEnd = (activityTimeSet.Count > 0) && (now < activityTimeSet[activityTimeSet.Count - 1].end);
+        if (beforeLastWindowEnd)
         {
             for (int i = 0; i < activityTimeSet.Count; i++)
             {
