@@ -116,14 +116,14 @@ public class AICondition_CheckFarmFrom : AIConditionNode
 
                 Vector2 p = new Vector2(info.Position.x, info.Position.z);
                 Vector2 q = new Vector2(ActorObj.AI.FaromPos.x, ActorObj.AI.FaromPos.z);
-                var hphp = stage.GetDoorDic()[doorIdList[i_door_index]].GetLeftDown();
-                Vector2 a = new Vector2(hphp.x, hphp.y);
-                var hphp2 = stage.GetDoorDic()[doorIdList[i_door_index]].GetRightDown();
-                Vector2 b = new Vector2(hphp2.x, hphp2.y);
-                var hphp3 = stage.GetDoorDic()[doorIdList[i_door_index]].GetRightTop();
-                Vector2 c = new Vector2(hphp3.x, hphp3.y);
-                var hphp4 = stage.GetDoorDic()[doorIdList[i_door_index]].GetLeftTop();
-                Vector2 d = new Vector2(hphp4.x, hphp4.y);
+                var leftDown = stage.GetDoorDic()[doorIdList[i_door_index]].GetLeftDown();
+                Vector2 a = new Vector2(leftDown.x, leftDown.y);
+                var rightDown = stage.GetDoorDic()[doorIdList[i_door_index]].GetRightDown();
+                Vector2 b = new Vector2(rightDown.x, rightDown.y);
+                var rightTop = stage.GetDoorDic()[doorIdList[i_door_index]].GetRightTop();
+                Vector2 c = new Vector2(rightTop.x, rightTop.y);
+                var leftTop = stage.GetDoorDic()[doorIdList[i_door_index]].GetLeftTop();
+                Vector2 d = new Vector2(leftTop.x, leftTop.y);
                 // Even when the end point is outside a closed door, the path is rejected if the
                 // segment crosses any of the door's four edges.
                 if (CatMathUtil.Check4Line(p, q, a, b, c, d))
