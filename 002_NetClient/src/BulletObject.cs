@@ -206,16 +206,16 @@ public class BulletObject
 			__is_need_destory = true;
 			if (!string.IsNullOrEmpty(__hit_data.blastEffectName) && !m_HasPlayBlastEffect)
 			{
-				Vector3 moveDirection2 = __move_direction;
-				moveDirection2.y = 0f;
-				Vector3 position2 = __move_position;
+				Vector3 flatDirection = __move_direction;
+				flatDirection.y = 0f;
+				Vector3 blastPosition = __move_position;
 				if (__hit_data.collideWithGround)
 				{
 					// Ground-colliding shots blast at the caster's height rather than the shot's
 					// own height.
-					position2.y = __caster.Position.y;
+					blastPosition.y = __caster.Position.y;
 				}
-				Singleton<SFXPlay>.Instance.PlayInPos(position2, Quaternion.LookRotation(-moveDirection2), __hit_data.blastEffectName, 1f);
+				Singleton<SFXPlay>.Instance.PlayInPos(blastPosition, Quaternion.LookRotation(-flatDirection), __hit_data.blastEffectName, 1f);
 				m_HasPlayBlastEffect = true;
 			}
 		}
@@ -227,7 +227,7 @@ public class BulletObject
 			if (!string.IsNullOrEmpty(__hit_data.triggerTrapIds))
 			{
 				// Trap position is read from the effect, so this path assumes the effect exists.
-				Vector3 position3 = __bullet_tf.transform.position;
+				Vector3 trapPosition = __bullet_tf.transform.position;
 				float y = __bullet_tf.transform.rotation.eulerAngles.y;
 				if (Singleton<DungeonMgr>.Instance.CurrentGameplayType == GameplayType.Online)
 				{
@@ -235,7 +235,7 @@ public class BulletObject
 					{
 						// Online, traps are made when the server answers; the effect is then
 						// stopped in the callback, so it must not be stopped below.
-						__caster.OnCreateBulletGroundTrap(__skill_inst_id, __emitId, position3.x, position3.z, y, delegate(float _x, float _z, float _rot)
+						__caster.OnCreateBulletGroundTrap(__skill_inst_id, __emitId, trapPosition.x, trapPosition.z, y, delegate(float _x, float _z, float _rot)
 						{
 							Singleton<TrapFactory>.Instance.CreateTraps(__bullet_tf.transform, _x, _z, _rot, __caster, __hit_event, __hit_data.triggerTrapIds, __target, true, __emitId);
 							if (__bullet_tf != null)
@@ -249,7 +249,7 @@ public class BulletObject
 				}
 				else
 				{
-					Singleton<TrapFactory>.Instance.CreateTraps(__bullet_tf.transform, position3.x, position3.z, y, __caster, __hit_event, __hit_data.triggerTrapIds, __target, true, __emitId);
+					Singleton<TrapFactory>.Instance.CreateTraps(__bullet_tf.transform, trapPosition.x, trapPosition.z, y, __caster, __hit_event, __hit_data.triggerTrapIds, __target, true, __emitId);
 				}
 			}
 			if (!stoppedInCallback && __bullet_tf != null)
