@@ -43,8 +43,8 @@ public class BattleDateInfoWin : UIBaseWindow, IEscapeClickHandler
         {
             var go = goPlayerHero.transform.Find(string.Format("Go_PlayerHero{0}", i + 1)).gameObject;
             mPlayerHeroList.Add(go);
-            var go2 = goOpponentHero.transform.Find(string.Format("Go_PlayerHero{0}", i + 1)).gameObject;
-            enemyPlayerHeroList.Add(go2);
+            var opponentHeroGo = goOpponentHero.transform.Find(string.Format("Go_PlayerHero{0}", i + 1)).gameObject;
+            enemyPlayerHeroList.Add(opponentHeroGo);
         }
         txtPlayerName = UGUITool.GetChildControl<Text>(gameObject, "Go_DateInfo/Txt_PlayerName");
         txtEnemyName = UGUITool.GetChildControl<Text>(gameObject, "Go_DateInfo/Txt_EnemyName");
