@@ -452,14 +452,14 @@ public class AttackedDealProcessorBase
     protected CharacterController SpawnPlaceHolder()
     {
         CharacterController characterController = null;
-        GameObject gameObject;
+        GameObject placeholderGo;
         if (this.ActorCache.AttackedDeal.placeholderGO == null)
         {
-            gameObject = new GameObject();
-            this.ActorCache.AttackedDeal.placeholderGO = gameObject;
-            gameObject.name = this.ActorCache.name + "_Placeholder";
-            gameObject.layer = this.ActorCache.ActorLayer;
-            characterController = UGUITool.AddMissingComponent<CharacterController>(gameObject);
+            placeholderGo = new GameObject();
+            this.ActorCache.AttackedDeal.placeholderGO = placeholderGo;
+            placeholderGo.name = this.ActorCache.name + "_Placeholder";
+            placeholderGo.layer = this.ActorCache.ActorLayer;
+            characterController = UGUITool.AddMissingComponent<CharacterController>(placeholderGo);
             characterController.height = 2f;
             characterController.radius = this.ActorCache.GetRadius();
             // Centre at 1 with height 2 puts the capsule's base at the object's origin.
@@ -467,8 +467,8 @@ public class AttackedDealProcessorBase
         }
         else
         {
-            gameObject = this.ActorCache.AttackedDeal.placeholderGO;
-            characterController = gameObject.GetComponent<CharacterController>();
+            placeholderGo = this.ActorCache.AttackedDeal.placeholderGO;
+            characterController = placeholderGo.GetComponent<CharacterController>();
         }
         characterController.transform.SetParent(null);
         return characterController;
