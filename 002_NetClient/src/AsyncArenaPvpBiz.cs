@@ -74,8 +74,7 @@ public class AsyncArenaPvpBiz : CatBizBase
     public int GetCost(int _time)
     {
        
-        int cost= PvpiAsyncArenaData.GetRefreshCost(_time);
-        return cost;
+        return PvpiAsyncArenaData.GetRefreshCost(_time);
       
 
     }
