@@ -42,7 +42,7 @@ public class ActorDotManager
             {
                 if (dotPileArray[i] != null)
                 {
-                    if (dotPileArray[i].RefDotType.Type == 5)
+                    if (dotPileArray[i].RefDotType.Type == (int)DotType.Slow)
                         continue;
 
                     dotPileArray[i].Remove();

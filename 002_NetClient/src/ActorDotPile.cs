@@ -111,13 +111,13 @@ public class ActorDotPile
         }
 
         // Types 1–4 are skipped for targets with the matching resistance flag.
-        if (refDotType.Type == 1 && parent.Refdata.poisonRes)//毒
+        if (refDotType.Type == (int)DotType.Poison && parent.Refdata.poisonRes)//毒
             return;
-        if (refDotType.Type == 2 && parent.Refdata.burnRes)//火
+        if (refDotType.Type == (int)DotType.Burn && parent.Refdata.burnRes)//火
             return;
-        if (refDotType.Type == 3 && parent.Refdata.bleedRes)//出血
+        if (refDotType.Type == (int)DotType.Bleed && parent.Refdata.bleedRes)//出血
             return;
-        if (refDotType.Type == 4 && parent.Refdata.plagueRes)//瘟疫
+        if (refDotType.Type == (int)DotType.Plague && parent.Refdata.plagueRes)//瘟疫
             return;
 
         dotInfo = RefDotInfo.GetRefData(_dotId);
@@ -176,7 +176,7 @@ public class ActorDotPile
         if (dotList.Count < 1) { return; }
 
         // Type 4 spreads every frame, not just on ticks.
-        if (refDotType.Type == 4)
+        if (refDotType.Type == (int)DotType.Plague)
         {
             for (int i = 0; i < dotList.Count; i++)
             {
@@ -252,7 +252,7 @@ public class ActorDotPile
             attackInfo.casterActorInfo = dotList[i].DotCaster;
 
             attackInfo.hitData = new HitData();
-            if (refDotType.Type == 5)
+            if (refDotType.Type == (int)DotType.Slow)
             {
                 attackInfo.hitData.effectTargetType = HitEffectTargetType.Allies;
             }
@@ -306,7 +306,7 @@ public class ActorDotPile
         int tmpSurplusTimes = 0;
 
         // 叠加规则
-        if (refDotType.Type == 6)
+        if (refDotType.Type == (int)DotType.Heal)
         {
             tmpSurplusTimes = _testTimes;
         }
