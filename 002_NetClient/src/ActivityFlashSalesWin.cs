@@ -231,7 +231,7 @@ public class ActivityFlashSalesWin : UIBaseWindow, IEscapeClickHandler
                 // set.
                 if (itemData.ItemID != 0)
                 {
-                    if (itemData.FrameType == 0)
+                    if (itemData.FrameType == (int)ItemFrameType.Normal)
                     {
                         RefIcon.SetSprite(imgFrame, string.Format("equipQualityFrame_{0}", itemData.Quality));
                     }
