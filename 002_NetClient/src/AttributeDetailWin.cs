@@ -122,9 +122,9 @@ public class AttributeDetailWin : UIBaseWindow, IEscapeClickHandler
 				attributeNameText.text = GameMessage.GetLang(((ActorPropertyType)refProperty.Property).ToString());
 				// Ids above 21 are stored scaled by 100 and shown as percentages, e.g. 1234 shows
 				// as 12.34%.
-				if (refProperty.Property > 21)
+				if (refProperty.Property > (int)ActorPropertyType.MovementSpeed)
 				{
-					if (refProperty.Property == 26)
+					if (refProperty.Property == (int)ActorPropertyType.AtkSpeedBounus)
 					{
 						float high_odds_hit_prob = HeroModule.BizHero.GetProperty((ActorPropertyType)refProperty.Property) * 0.01f;
 						attributeValueText.text = high_odds_hit_prob.ToString("f2") + "%";
