@@ -1911,8 +1911,7 @@ public class BossChallengeModel : IPersistent
     /// </summary>
     private void ProcessCreateTeamOpNg2(int _error)
     {
-        int _index = _error;
-        switch (_index)
+        switch (_error)
         {
             case 1:
                 CatDebugger.Log("传来的赏金ID不可识别");
@@ -1943,8 +1942,7 @@ public class BossChallengeModel : IPersistent
     /// </summary>
     private void ProcessJoinTeamOpNg2(int _error)
     {
-        int _index = _error;
-        switch (_index)
+        switch (_error)
         {
             case 1:
                 CatDebugger.Log("玩家已在boss来袭队伍中");
@@ -1972,8 +1970,7 @@ public class BossChallengeModel : IPersistent
 
     private void ProcessSetRewardOpNg2(int _error)
     {
-        int _index = _error;
-        switch (_index)
+        switch (_error)
         {
             case 1:
                 CatDebugger.Log("指定的赏金ID配置中未定义");
@@ -1992,8 +1989,7 @@ public class BossChallengeModel : IPersistent
 
     private void ProcessSetAssistOpNg2(int _error)
     {
-        int _index = _error;
-        switch (_index)
+        switch (_error)
         {
             case 1:
                 CatDebugger.Log("玩家不在队伍中");
@@ -2009,8 +2005,7 @@ public class BossChallengeModel : IPersistent
 
     private void ProcessInviteJoinOpNg2(int _error)
     {
-        int _index = _error;
-        switch (_index)
+        switch (_error)
         {
             case 1:
                 CatDebugger.Log("玩家不在队伍中或不是队长");
@@ -2026,8 +2021,7 @@ public class BossChallengeModel : IPersistent
 
     private void ProcessWorldInviteOpNg2(int _error)
     {
-        int _index = _error;
-        switch (_index)
+        switch (_error)
         {
             case 1:
                 CatDebugger.Log("玩家不在队伍中或不是队长");
@@ -2040,8 +2034,7 @@ public class BossChallengeModel : IPersistent
 
     private void ProcessBuyAttackTimes(int _error)
     {
-        int _index = _error;
-        switch (_index)
+        switch (_error)
         {
             case 1:
                 CatDebugger.Log("玩家的钻石不足");
