@@ -44,8 +44,7 @@ public class ActorSummonInfo
 
     public static ActorSummonInfo Create(ActorInfo _actorInfo)
     {
-        ActorSummonInfo _info = new ActorSummonInfo(_actorInfo);
-        return _info;
+        return new ActorSummonInfo(_actorInfo);
     }
 
     protected virtual void Init(ActorInfo _actorInfo)
