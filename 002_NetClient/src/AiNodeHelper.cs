@@ -86,8 +86,7 @@ public static class AiNodeHelper
     {
         InitAiNodeTypes();
         // Throws KeyNotFoundException for a name that is not a registered node type.
-        var newNode = Activator.CreateInstance(aiNodeTypeDict[_name]) as BaseActorAINode;
-        return newNode;
+        return Activator.CreateInstance(aiNodeTypeDict[_name]) as BaseActorAINode;
     }
 
     public static string[] GetAiCndNodeTypeNames()
