@@ -461,8 +461,7 @@ public class AssetVersionMgr : Singleton<AssetVersionMgr>
 		{
 			DownloadCDNURL += "/";
 		}
-		string cdnPath = DownloadCDNURL + Unity.GetPlatFormName() + "/";
-		return cdnPath;
+		return DownloadCDNURL + Unity.GetPlatFormName() + "/";
 	}
 
 	/// <summary>
