@@ -197,8 +197,7 @@ public class BITeamLeaderBiz : CatBizBase
 
     public float GetActivityRewardRate()
     {
-        float activityRate = IsDuringActivity() ? RefGeneral.GetFloatValue("BossRewardFixEvent", 0f) : 0;
-        return activityRate;
+        return IsDuringActivity() ? RefGeneral.GetFloatValue("BossRewardFixEvent", 0f) : 0;
     }
 
     /// <summary>
