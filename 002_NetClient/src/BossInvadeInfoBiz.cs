@@ -71,7 +71,6 @@ public class BossInvadeInfoBiz : CatBizBase
     public bool CheckRedPoint()
     {
         // Any nonzero rank-award flag means a reward is waiting to be claimed.
-        bool boo = Singleton<PersistentMgr>.Instance.GetInterface<BossInvadeModel>().bossRankAwardFlag > 0;
-        return boo;
+        return Singleton<PersistentMgr>.Instance.GetInterface<BossInvadeModel>().bossRankAwardFlag > 0;
     }
 }
