@@ -1345,8 +1345,7 @@ public class ChapterModel : IPersistent
         // If the config key is missing, the unlock level falls back to 0, so the check always
         // passes.
         int unlockLevel = RefGeneral.GetIntValue("MLToughStageUnlockLevel", 0);
-        bool isOpenEliteChallenge = Singleton<CharacterMgr>.Instance.TeamLevel.Value >= unlockLevel;
-        return isOpenEliteChallenge;
+        return Singleton<CharacterMgr>.Instance.TeamLevel.Value >= unlockLevel;
     }
 
     /// <summary>
