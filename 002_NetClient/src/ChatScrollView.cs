@@ -165,17 +165,17 @@ public class ChatScrollView :InfiniteScrollRect{
             //更改滚动范围 
             contentMinY = -(-contentMaxY + Mathf.Clamp(partsizeY * playerChatList.Count - mRectTransform.rect.height, 0, float.MaxValue));       
 
-            int yy = playerChatList.Count;
+            int messageIndex = playerChatList.Count;
             // Pooled items are filled from the end, so the last item gets the newest message and
             // spare items are hidden.
             for (int i = infiniteItemList.Count - 1; i >=0; i--)
             {
                 GoPlayerChat _scriptRef = infiniteItemList[i] as GoPlayerChat;
-                if (yy > 0)
+                if (messageIndex > 0)
                 {
                     _scriptRef.gameObject.SetActive(true);
-                    yy--;
-                    _scriptRef.InitInfo(playerChatList[yy]);
+                    messageIndex--;
+                    _scriptRef.InitInfo(playerChatList[messageIndex]);
                 }
                 else 
                 {
@@ -252,15 +252,15 @@ public class ChatScrollView :InfiniteScrollRect{
         // The current position after ArrangePositionFromBottom becomes the top bound.
         contentMaxY = this.content.localPosition.y;
         contentMinY = -(-contentMaxY + Mathf.Clamp(partsizeY * playerChatList.Count - mRectTransform.rect.height, 0, float.MaxValue));
-        int yy = playerChatList.Count;
+        int messageIndex = playerChatList.Count;
         for (int i = infiniteItemList.Count - 1; i >=0; i--)
         {
             GoPlayerChat _scriptRef = infiniteItemList[i] as GoPlayerChat;
-            if (yy > 0)
+            if (messageIndex > 0)
             {
                 _scriptRef.gameObject.SetActive(true);
-                yy--;
-                _scriptRef.InitInfo(playerChatList[yy]);
+                messageIndex--;
+                _scriptRef.InitInfo(playerChatList[messageIndex]);
             }
             else 
             {
