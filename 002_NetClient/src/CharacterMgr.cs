@@ -435,21 +435,21 @@ public class CharacterMgr : Singleton<CharacterMgr>, ICharacterCombatPower
         // being cleared.
         if (_flag != 0)
         {
-            int tempFlag = _flag;
+            int remainingBits = _flag;
             for (int _vipLv = 0; _vipLv < RefVip.Count; _vipLv++)
             {
                 // Bit N of the flag (lowest first) marks VIP level N as bought; e.g. 5 (binary
                 // 101) marks levels 0 and 2. Levels past the highest set bit read as false once
                 // the value has shifted down to 0.
-                vipGiftBuyFlag[_vipLv] = tempFlag % 2 == 1;
-                if (tempFlag != 0)
+                vipGiftBuyFlag[_vipLv] = remainingBits % 2 == 1;
+                if (remainingBits != 0)
                 {
                     // Integer division already floors, so this halves the value and drops the bit
                     // that was just read.
-                    tempFlag = Mathf.FloorToInt(tempFlag / 2); }
+                    remainingBits = Mathf.FloorToInt(remainingBits / 2); }
                 else
                 {
-                    tempFlag = 0;
+                    remainingBits = 0;
                 }
             }
         }
@@ -623,13 +623,13 @@ public class CharacterMgr : Singleton<CharacterMgr>, ICharacterCombatPower
         }
 
         //当过了开启等级,且尚有活动没领取,且开关1打开时时
-        bool tempFlag              = OnlineRewardsSwitch.Value;
+        bool wasSwitchOn           = OnlineRewardsSwitch.Value;
         // The switch is on only when all three hold: the team level has reached the configured
         // level, at least one reward is unclaimed, and the config flag is exactly 1.
         OnlineRewardsSwitch.Value = Singleton<CharacterMgr>.Instance.TeamLevel.Value >= RefGeneral.GetIntValue("ActivityOnlineLevel", 0) && !all && RefGeneral.GetIntValue("ActivityOnlineOpen", 0) == 1;
 
         //全局变量 OnlineRewardsSwitch 由 false ==> true 时
-        if (OnlineRewardsSwitch.Value && !tempFlag)
+        if (OnlineRewardsSwitch.Value && !wasSwitchOn)
         {
             // The reward timer restarts only on a false-to-true change, so repeated level notices
             // while it stays on do not reset the countdown.
