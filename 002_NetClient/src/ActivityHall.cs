@@ -22,7 +22,7 @@ public class ActivityHall : UnStableBuilding
     /// </summary>
     private void OnRedPointState(params object[] objs)
     {
-        bool isB = (bool)objs[0];
-        redpointState.Value = isUnLocked && (upgradable.Value || isB);
+        bool messageFlag = (bool)objs[0];
+        redpointState.Value = isUnLocked && (upgradable.Value || messageFlag);
     }
 }
