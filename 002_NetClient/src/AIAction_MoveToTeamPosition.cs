@@ -80,8 +80,8 @@ public class AIAction_MoveToTeamPosition : AIActionNode
         attackerActor.NormalizeSpeed = 1;
         // If the slot is off the walkable polygon (index -1), the unit follows the main hero
         // instead, stopping at their combined radius.
-        int gwas = PF.MovingObject.GetPointInPolygonIndex(targetpos);
-        if (gwas == -1)
+        int polygonIndex = PF.MovingObject.GetPointInPolygonIndex(targetpos);
+        if (polygonIndex == -1)
         {
             var mainActor = Singleton<PlayerMgr>.Instance.GetMainHero();
             if (mainActor != null)
