@@ -679,7 +679,7 @@ public class AsyncArenaWin : UIBaseWindow, IEscapeClickHandler
         MainStage stage = Singleton<StageMgr>.Instance.Stage as MainStage;
         if (stage != null && !stage.MainCityBiz.GetBuildingBiz(BuildingType.Rank).isUnLocked)
         {
-            var refBuilding = RefBuildingInfo.GetRefData(15);
+            var refBuilding = RefBuildingInfo.GetRefData((int)BuildingType.Rank);
             string text = string.Format(GameMessage.GetLang("BuildingHavenotUnLock"), GameMessage.GetLang(refBuilding.Name));
             GameMessage.TipsMessage(text, 200f, 1f);
             return;
