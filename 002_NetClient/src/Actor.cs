@@ -628,14 +628,14 @@ public class Actor : ActionObj, ICoroutineDisposable
 
             // Offline, each copy gets its layers from its group: group 2 sits on the mob layer
             // against players, and group 1 the reverse. Online, layers are left as they are.
-            if (actorinfo.GroupID == 2)
+            if (actorinfo.GroupID == (int)GroupID.Enemy)
             {
                 if (Singleton<DungeonMgr>.Instance.CurrentGameplayType != GameplayType.Online)
                 {
                     actorinfo.Actor.InitActorLayer(Layer.MobLayer, Layer.PlayerLayer);
                 }
             }
-            else if (actorinfo.GroupID == 1)
+            else if (actorinfo.GroupID == (int)GroupID.Friend)
             {
                 if (Singleton<DungeonMgr>.Instance.CurrentGameplayType != GameplayType.Online)
                 {
