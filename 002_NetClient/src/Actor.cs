@@ -1262,32 +1262,32 @@ public class Actor : ActionObj, ICoroutineDisposable
                     case EActorBodyState.Tornado:
                         // Each state is active only while its animator state plays and the attack
                         // is incomplete. The closure reads skillInfo for this loop pass.
-                        var ts = new TornadoState(EActorBodyState.Tornado, this, animatorFSM.stateMachine, () =>
+                        var tornadoState = new TornadoState(EActorBodyState.Tornado, this, animatorFSM.stateMachine, () =>
                         {
                             return AnimatorStateInfo_BaseLayer.IsName(skillInfo.Refdata.AnimatorStateName) && !IsAttackComplete;
                         });
-                        animatorFSM.AddState(ts);
+                        animatorFSM.AddState(tornadoState);
                         break;
                     case EActorBodyState.Turret:
-                        var ts2 = new TurretState(EActorBodyState.Turret, this, animatorFSM.stateMachine, () =>
+                        var turretState = new TurretState(EActorBodyState.Turret, this, animatorFSM.stateMachine, () =>
                         {
                             return AnimatorStateInfo_BaseLayer.IsName(skillInfo.Refdata.AnimatorStateName) && !IsAttackComplete;
                         });
-                        animatorFSM.AddState(ts2);
+                        animatorFSM.AddState(turretState);
                         break;
                     case EActorBodyState.Unreal:
-                        var ks = new UnRealState(EActorBodyState.Unreal, this, animatorFSM.stateMachine, () =>
+                        var unrealState = new UnRealState(EActorBodyState.Unreal, this, animatorFSM.stateMachine, () =>
                         {
                             return AnimatorStateInfo_BaseLayer.IsName(skillInfo.Refdata.AnimatorStateName) && !IsAttackComplete;
                         });
-                        animatorFSM.AddState(ks);
+                        animatorFSM.AddState(unrealState);
                         break;
                     case EActorBodyState.TeamSkill:
-                        var ds = new TeamSkillState(EActorBodyState.TeamSkill, this, animatorFSM.stateMachine, () =>
+                        var teamSkillState = new TeamSkillState(EActorBodyState.TeamSkill, this, animatorFSM.stateMachine, () =>
                         {
                             return AnimatorStateInfo_BaseLayer.IsName(skillInfo.Refdata.AnimatorStateName) && !IsAttackComplete;
                         });
-                        animatorFSM.AddState(ds);
+                        animatorFSM.AddState(teamSkillState);
                         break;
                     case EActorBodyState.Movement:
                         // Online play uses the networked movement variant. Both variants also stay
