@@ -227,14 +227,12 @@ public class BuildingSliderInfo : MonoBehaviour
                     txtCurrentCount.text = string.Format("{0}", currentCount);
                     // The 0.05 floor keeps a sliver of bar visible even when the value is tiny
                     // next to the maximum.
-                    float val = Mathf.Clamp((float)currentCount / maxCount, 0.05f, 1f);
-                    sldCurrentValue.value = val;
+                    sldCurrentValue.value = Mathf.Clamp((float)currentCount / maxCount, 0.05f, 1f);
                     if (nextCount - currentCount > 0)
                         txtPlusCount.text = string.Format("+{0}", nextCount - currentCount);
                     else
                         txtPlusCount.text = string.Empty;
-                    float val2 = Mathf.Clamp((float)nextCount / maxCount, 0.05f, 1f);
-                    sldNextValue.value = val2;
+                    sldNextValue.value = Mathf.Clamp((float)nextCount / maxCount, 0.05f, 1f);
                 }
                 break;
         }
@@ -286,8 +284,7 @@ public class BuildingSliderInfo : MonoBehaviour
 
                 // The rate divided by itself always gives 1, so the info-window output bar is full
                 // for any rate other than zero.
-                var val = Mathf.Clamp((float)curProductInfo.ResourcePerHour / (curProductInfo.ResourcePerHour), 0.05f, 1f);
-                sldCurrentValue.value = val;
+                sldCurrentValue.value = Mathf.Clamp((float)curProductInfo.ResourcePerHour / (curProductInfo.ResourcePerHour), 0.05f, 1f);
                 break;
             case ApplictionEnvironment.BuildingUpgradeWin:
                 {
@@ -298,14 +295,12 @@ public class BuildingSliderInfo : MonoBehaviour
                     int maxCount = maxProductInfo.ResourcePerHour;
 
                     txtCurrentCount.text = string.Format("{0}", currentCount);
-                    float val1 = Mathf.Clamp((float)currentCount / maxCount, 0.05f, 1f);
-                    sldCurrentValue.value = val1;
+                    sldCurrentValue.value = Mathf.Clamp((float)currentCount / maxCount, 0.05f, 1f);
                     if (nextCount - currentCount > 0)
                         txtPlusCount.text = string.Format("+{0}", nextCount - currentCount);
                     else
                         txtPlusCount.text = string.Empty;
-                    float val2 = Mathf.Clamp((float)nextCount / maxCount, 0.05f, 1f);
-                    sldNextValue.value = val2;
+                    sldNextValue.value = Mathf.Clamp((float)nextCount / maxCount, 0.05f, 1f);
                 }
                 break;
         }
@@ -319,8 +314,7 @@ public class BuildingSliderInfo : MonoBehaviour
             // The amount is cut to a whole number for the label, but the bar uses the fractional
             // value.
             txtCurrentCount.text = string.Format("{0}/{1}", ((int)_count).ToString(), curProductInfo.ResourceMax);
-            float val = Mathf.Clamp((_count / curProductInfo.ResourceMax), 0.05f, 1f);
-            sldCurrentValue.value = val;
+            sldCurrentValue.value = Mathf.Clamp((_count / curProductInfo.ResourceMax), 0.05f, 1f);
         }
     }
 
