@@ -204,10 +204,10 @@ public class BuildingStationBiz : CatBizBase
 		int _activeHeroCount                    = HeroModule.BizHero.GetActivedHeroCount         ();
 		int _stationHeroCount                   = GetStationingHeroList                          ().Count;
 
-		bool _result1                           = _slotCount                            <  stationSlotCount;
-		bool _result2                           = (_stationHeroCount + _slotCount)      <  _activeHeroCount;
+		bool _slotLeft                          = _slotCount                            <  stationSlotCount;
+		bool _heroLeft                          = (_stationHeroCount + _slotCount)      <  _activeHeroCount;
 		
-		return !_result1 || !_result2;
+		return !_slotLeft || !_heroLeft;
 	}
 	
 	public void                                 RequestStartStation             (System.Action<bool> _callBack)
