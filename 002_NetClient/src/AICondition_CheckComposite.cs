@@ -87,11 +87,11 @@ public class AICondition_CheckComposite : AIConditionNode
                 string[] parts = actorClassListStr.Split(';');
                 for (int i = 0; i < parts.Length; i++)
                 {
-                    int _A = -1;
-                    int.TryParse(parts[i], out _A);
-                    if (_A != -1)
+                    int parsed = -1;
+                    int.TryParse(parts[i], out parsed);
+                    if (parsed != -1)
                     {
-                        actorClassList.Add((ActorClass)_A);
+                        actorClassList.Add((ActorClass)parsed);
                     }
                 }
             }
@@ -100,11 +100,11 @@ public class AICondition_CheckComposite : AIConditionNode
                 string[] parts = armsTypeListStr.Split(';');
                 for (int i = 0; i < parts.Length; i++)
                 {
-                    int _A = -1;
-                    int.TryParse(parts[i], out _A);
-                    if (_A != -1)
+                    int parsed = -1;
+                    int.TryParse(parts[i], out parsed);
+                    if (parsed != -1)
                     {
-                        armsTypeList.Add((ArmsType)_A);
+                        armsTypeList.Add((ArmsType)parsed);
                     }
                 }
             }
@@ -113,11 +113,11 @@ public class AICondition_CheckComposite : AIConditionNode
                 string[] parts = eActorTypeStr.Split(';');
                 for (int i = 0; i < parts.Length; i++)
                 {
-                    int _A = -1;
-                    int.TryParse(parts[i], out _A);
-                    if (_A != -1)
+                    int parsed = -1;
+                    int.TryParse(parts[i], out parsed);
+                    if (parsed != -1)
                     {
-                        eActorTypeList.Add((EActorType)_A);
+                        eActorTypeList.Add((EActorType)parsed);
                     }
                 }
             }
