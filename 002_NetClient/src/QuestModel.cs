@@ -71,15 +71,15 @@ public class QuestModel : IPersistent, IQuest {
     /// </summary>
     public int CurrentAchievementPoint {
         get {
-            int num = 0;
+            int totalPoint = 0;
             if (this.catgeoryAchievementPoint != null) {
                 QuestCategory questCategory;
                 foreach (System.Collections.Generic.KeyValuePair<QuestCategory, int> current in this.catgeoryAchievementPoint) {
                     questCategory = current.Key;
-                    num += this.catgeoryAchievementPoint[questCategory];
+                    totalPoint += this.catgeoryAchievementPoint[questCategory];
                 }
             }
-            return num;
+            return totalPoint;
         }
     }
     public void Init() {
@@ -437,12 +437,11 @@ public class QuestModel : IPersistent, IQuest {
         }
         // The full shown list is sent each time, joined by ';', the same form read back in
         // OnRecv_RequestAchievement.
-        string[] array = new string[this.haveShowAchieventList.Count];
+        string[] shownIdTexts = new string[this.haveShowAchieventList.Count];
         for (int i = 0; i < this.haveShowAchieventList.Count; i++) {
-            array[i] = this.haveShowAchieventList[i].ToString();
+            shownIdTexts[i] = this.haveShowAchieventList[i].ToString();
         }
-        string show = string.Join(";", array);
-        ProtoSender.Send_StoreAhievementShow(show, null);
+        ProtoSender.Send_StoreAhievementShow(string.Join(";", shownIdTexts), null);
     }
     private void OnRecv_RequestQuestComplete(NetClient.ProtoSend _protoSend, NetClient.ProtoRecv _protoRecv) {
         this.isInQuiring = false;
@@ -457,21 +456,21 @@ public class QuestModel : IPersistent, IQuest {
                 AwardReceiveBiz data = new AwardReceiveBiz(taskQueryCompleteOk._rewards._hero_set, taskQueryCompleteOk._rewards._equip_set, taskQueryCompleteOk._rewards._item_set, null);
                 Singleton<UIWindowController>.Instance.OpenWindow("AwardReceiveWin", data, null);
                 NetClient.TaskQueryComplete taskQueryComplete = (NetClient.TaskQueryComplete)_protoSend.ProtoBody;
-                int num = (int)taskQueryComplete._task_id;
-                RefQuest refData = RefQuest.GetRefData(num);
+                int questId = (int)taskQueryComplete._task_id;
+                RefQuest refData = RefQuest.GetRefData(questId);
                 QuestType questType = refData.questType;
                 switch (questType) {
                 case QuestType.mainLine: {
-                    RefQuestGuide refData2 = RefQuestGuide.GetRefData(this.questGuideId);
+                    RefQuestGuide currentGuide = RefQuestGuide.GetRefData(this.questGuideId);
                     // The guide advances only when the rewarded quest is the one the current step
                     // points to, and the new id is stored on the server.
-                    if (refData2.questId == refData.id) {
+                    if (currentGuide.questId == refData.id) {
                         this.questGuideId = this.GetNextGuideId(this.questGuideId);
                         this.RequestSetMainLineGuideId(this.questGuideId, null);
                     }
                     // The completed id must be stored before the list is rebuilt, since the
                     // rebuild picks the next quest after the stored id in each chain.
-                    this.completedMainLineDict[refData.questContent] = num;
+                    this.completedMainLineDict[refData.questContent] = questId;
                     this.mainLineDict = this.RefreshMainLineQuestList(this.completedMainLineDict);
                     if (QuestModel.QuestDataCounter.IsClientCount(refData.questContent)) {
                         this.questDataSubscribe.RefreshClientQuestCount((QuestClientCountType)refData.questContent);
@@ -483,7 +482,7 @@ public class QuestModel : IPersistent, IQuest {
                     break;
                 }
                 case QuestType.daily:
-                    this.completedDailyQuestDict[refData.questContent] = num;
+                    this.completedDailyQuestDict[refData.questContent] = questId;
                     this.dailyQuestDict = this.RefreshDailyQuestList(this.completedDailyQuestDict);
                     if (QuestModel.QuestDataCounter.IsClientCount(refData.questContent)) {
                         this.questDataSubscribe.RefreshClientQuestCount((QuestClientCountType)refData.questContent);
@@ -491,7 +490,7 @@ public class QuestModel : IPersistent, IQuest {
                     this.RefreshCanAwardDailyList();
                     break;
                 case QuestType.achievement:
-                    this.completedAchievementDict[refData.questContent] = num;
+                    this.completedAchievementDict[refData.questContent] = questId;
                     this.achievementDict = this.RefreshAchievementList(this.completedAchievementDict);
                     if (QuestModel.QuestDataCounter.IsClientCount(refData.questContent)) {
                         this.questDataSubscribe.RefreshClientQuestCount((QuestClientCountType)refData.questContent);
@@ -526,17 +525,17 @@ public class QuestModel : IPersistent, IQuest {
                 AwardReceiveBiz data = new AwardReceiveBiz(taskQueryCompleteOk._rewards._hero_set, taskQueryCompleteOk._rewards._equip_set, taskQueryCompleteOk._rewards._item_set, null);
                 Singleton<UIWindowController>.Instance.OpenWindow("AwardReceiveWin", data, null);
                 NetClient.TaskFinishBind taskFinishBind = (NetClient.TaskFinishBind)_protoSend.ProtoBody;
-                int num = (int)taskFinishBind._task_id;
-                RefQuest refData = RefQuest.GetRefData(num);
+                int questId = (int)taskFinishBind._task_id;
+                RefQuest refData = RefQuest.GetRefData(questId);
                 QuestType questType = refData.questType;
                 switch (questType) {
                 case QuestType.mainLine: {
-                    RefQuestGuide refData2 = RefQuestGuide.GetRefData(this.questGuideId);
-                    if (refData2.questId == refData.id) {
+                    RefQuestGuide currentGuide = RefQuestGuide.GetRefData(this.questGuideId);
+                    if (currentGuide.questId == refData.id) {
                         this.questGuideId = this.GetNextGuideId(this.questGuideId);
                         this.RequestSetMainLineGuideId(this.questGuideId, null);
                     }
-                    this.completedMainLineDict[refData.questContent] = num;
+                    this.completedMainLineDict[refData.questContent] = questId;
                     this.mainLineDict = this.RefreshMainLineQuestList(this.completedMainLineDict);
                     if (QuestModel.QuestDataCounter.IsClientCount(refData.questContent)) {
                         this.questDataSubscribe.RefreshClientQuestCount((QuestClientCountType)refData.questContent);
@@ -548,7 +547,7 @@ public class QuestModel : IPersistent, IQuest {
                     break;
                 }
                 case QuestType.daily:
-                    this.completedDailyQuestDict[refData.questContent] = num;
+                    this.completedDailyQuestDict[refData.questContent] = questId;
                     this.dailyQuestDict = this.RefreshDailyQuestList(this.completedDailyQuestDict);
                     if (QuestModel.QuestDataCounter.IsClientCount(refData.questContent)) {
                         this.questDataSubscribe.RefreshClientQuestCount((QuestClientCountType)refData.questContent);
@@ -556,7 +555,7 @@ public class QuestModel : IPersistent, IQuest {
                     this.RefreshCanAwardDailyList();
                     break;
                 case QuestType.achievement:
-                    this.completedAchievementDict[refData.questContent] = num;
+                    this.completedAchievementDict[refData.questContent] = questId;
                     this.achievementDict = this.RefreshAchievementList(this.completedAchievementDict);
                     if (QuestModel.QuestDataCounter.IsClientCount(refData.questContent)) {
                         this.questDataSubscribe.RefreshClientQuestCount((QuestClientCountType)refData.questContent);
@@ -596,9 +595,9 @@ public class QuestModel : IPersistent, IQuest {
                 this.RefreshCanAwardMainLineList();
                 // The stored guide id is checked again against the new completed list so that a
                 // step already finished is skipped.
-                int num = this.AmendGuideId(this.questGuideId);
-                if (num != this.questGuideId) {
-                    this.questGuideId = num;
+                int amendedGuideId = this.AmendGuideId(this.questGuideId);
+                if (amendedGuideId != this.questGuideId) {
+                    this.questGuideId = amendedGuideId;
                 }
                 if (this.QuestGuideRefreshEvent != null) {
                     this.QuestGuideRefreshEvent();
@@ -623,13 +622,13 @@ public class QuestModel : IPersistent, IQuest {
                 // ids; an empty string leaves it empty.
                 this.haveShowAchieventList.Clear();
                 if (!string.IsNullOrEmpty(taskQueryAchievementOk._show_info)) {
-                    string[] array = taskQueryAchievementOk._show_info.Split(new char[] {
+                    string[] shownIdTexts = taskQueryAchievementOk._show_info.Split(new char[] {
                         ';'
                     });
-                    for (int i = 0; i < array.Length; i++) {
+                    for (int i = 0; i < shownIdTexts.Length; i++) {
                         // int.Parse throws on a part that is not a number, such as the empty part
                         // left by a trailing ';'.
-                        this.haveShowAchieventList.Add(int.Parse(array[i]));
+                        this.haveShowAchieventList.Add(int.Parse(shownIdTexts[i]));
                     }
                 }
                 for (int j = 0; j < taskQueryAchievementOk._completes.Count; j++) {
@@ -802,7 +801,7 @@ public class QuestModel : IPersistent, IQuest {
     /// </summary>
     private System.Collections.Generic.Dictionary<QuestContent, int> RefreshMainLineQuestList(System.Collections.Generic.Dictionary<QuestContent, int> _completedDict) {
         System.Collections.Generic.Dictionary<QuestContent, int> dictionary = new System.Collections.Generic.Dictionary<QuestContent, int>();
-        int num = 0;
+        int questId = 0;
         RefQuest refQuest = null;
         for (int i = 0; i < RefQuestBase.GetQuestContentList(QuestType.mainLine).Count; i++) {
             QuestContent questContent = RefQuestBase.GetQuestContentList(QuestType.mainLine)[i];
@@ -810,12 +809,12 @@ public class QuestModel : IPersistent, IQuest {
             // task.
             if (questContent != QuestContent.MLBinding || Singleton<ThirdPlatformManager>.Instance.GetIsHaveBindTask()) {
                 if (_completedDict.ContainsKey(questContent)) {
-                    num = _completedDict[questContent];
-                    num = this.GetNextQuestIdByContent(questContent, num);
-                    if (num > 0) {
-                        refQuest = RefQuest.GetRefData(num);
+                    questId = _completedDict[questContent];
+                    questId = this.GetNextQuestIdByContent(questContent, questId);
+                    if (questId > 0) {
+                        refQuest = RefQuest.GetRefData(questId);
                         if (refQuest.unlockLevel <= Singleton<CharacterMgr>.Instance.TeamLevel.Value) {
-                            dictionary.Add(questContent, num);
+                            dictionary.Add(questContent, questId);
                             // Counting right after adding keeps client progress in line with the
                             // newly current quest, since each update reads that quest's
                             // requirement.
@@ -826,10 +825,10 @@ public class QuestModel : IPersistent, IQuest {
                 else {
                     System.Collections.Generic.List<int> questListByContent = RefQuest.GetQuestListByContent(questContent);
                     if (questListByContent != null && questListByContent.Count > 0) {
-                        num = questListByContent[0];
-                        refQuest = RefQuest.GetRefData(num);
+                        questId = questListByContent[0];
+                        refQuest = RefQuest.GetRefData(questId);
                         if (refQuest.unlockLevel <= Singleton<CharacterMgr>.Instance.TeamLevel.Value) {
-                            dictionary.Add(questContent, num);
+                            dictionary.Add(questContent, questId);
                             this.questDataSubscribe.RefreshClientQuestCount((QuestClientCountType)refQuest.questContent);
                         }
                     }
@@ -857,19 +856,19 @@ public class QuestModel : IPersistent, IQuest {
     }
     private System.Collections.Generic.Dictionary<QuestContent, int> RefreshDailyQuestList(System.Collections.Generic.Dictionary<QuestContent, int> _completedDict) {
         System.Collections.Generic.Dictionary<QuestContent, int> dictionary = new System.Collections.Generic.Dictionary<QuestContent, int>();
-        int num = 0;
+        int questId = 0;
         RefQuest refQuest = null;
         for (int i = 0; i < RefQuestBase.GetQuestContentList(QuestType.daily).Count; i++) {
             QuestContent questContent = RefQuestBase.GetQuestContentList(QuestType.daily)[i];
             // The share quest appears only when function 64 or function 76 is open.
             if (questContent != QuestContent.DailyCommunityShare || RefFunctionOpen.IsFunctionOpen(64) || RefFunctionOpen.IsFunctionOpen(76)) {
                 if (_completedDict.ContainsKey(questContent)) {
-                    num = _completedDict[questContent];
-                    num = this.GetNextQuestIdByContent(questContent, num);
-                    if (num > 0) {
-                        refQuest = RefQuest.GetRefData(num);
+                    questId = _completedDict[questContent];
+                    questId = this.GetNextQuestIdByContent(questContent, questId);
+                    if (questId > 0) {
+                        refQuest = RefQuest.GetRefData(questId);
                         if (refQuest.unlockLevel <= Singleton<CharacterMgr>.Instance.TeamLevel.Value) {
-                            dictionary.Add(questContent, num);
+                            dictionary.Add(questContent, questId);
                             this.questDataSubscribe.RefreshClientQuestCount((QuestClientCountType)refQuest.questContent);
                         }
                     }
@@ -877,10 +876,10 @@ public class QuestModel : IPersistent, IQuest {
                 else {
                     System.Collections.Generic.List<int> questListByContent = RefQuest.GetQuestListByContent(questContent);
                     if (questListByContent != null && questListByContent.Count > 0) {
-                        num = questListByContent[0];
-                        refQuest = RefQuest.GetRefData(num);
+                        questId = questListByContent[0];
+                        refQuest = RefQuest.GetRefData(questId);
                         if (refQuest.unlockLevel <= Singleton<CharacterMgr>.Instance.TeamLevel.Value) {
-                            dictionary.Add(questContent, num);
+                            dictionary.Add(questContent, questId);
                             this.questDataSubscribe.RefreshClientQuestCount((QuestClientCountType)refQuest.questContent);
                         }
                     }
@@ -905,17 +904,17 @@ public class QuestModel : IPersistent, IQuest {
     }
     private System.Collections.Generic.Dictionary<QuestContent, int> RefreshAchievementList(System.Collections.Generic.Dictionary<QuestContent, int> _completedDict) {
         System.Collections.Generic.Dictionary<QuestContent, int> dictionary = new System.Collections.Generic.Dictionary<QuestContent, int>();
-        int num = 0;
+        int questId = 0;
         RefQuest refQuest = null;
         for (int i = 0; i < RefQuestBase.GetQuestContentList(QuestType.achievement).Count; i++) {
             QuestContent questContent = RefQuestBase.GetQuestContentList(QuestType.achievement)[i];
             if (_completedDict.ContainsKey(questContent)) {
-                num = _completedDict[questContent];
-                num = this.GetNextQuestIdByContent(questContent, num);
-                if (num > 0) {
-                    refQuest = RefQuest.GetRefData(num);
+                questId = _completedDict[questContent];
+                questId = this.GetNextQuestIdByContent(questContent, questId);
+                if (questId > 0) {
+                    refQuest = RefQuest.GetRefData(questId);
                     if (refQuest.unlockLevel <= Singleton<CharacterMgr>.Instance.TeamLevel.Value) {
-                        dictionary.Add(questContent, num);
+                        dictionary.Add(questContent, questId);
                         this.questDataSubscribe.RefreshClientQuestCount((QuestClientCountType)refQuest.questContent);
                     }
                 }
@@ -923,10 +922,10 @@ public class QuestModel : IPersistent, IQuest {
             else {
                 System.Collections.Generic.List<int> questListByContent = RefQuest.GetQuestListByContent(questContent);
                 if (questListByContent != null && questListByContent.Count > 0) {
-                    num = questListByContent[0];
-                    refQuest = RefQuest.GetRefData(num);
+                    questId = questListByContent[0];
+                    refQuest = RefQuest.GetRefData(questId);
                     if (refQuest.unlockLevel <= Singleton<CharacterMgr>.Instance.TeamLevel.Value) {
-                        dictionary.Add(questContent, num);
+                        dictionary.Add(questContent, questId);
                         this.questDataSubscribe.RefreshClientQuestCount((QuestClientCountType)refQuest.questContent);
                     }
                 }
@@ -979,12 +978,12 @@ public class QuestModel : IPersistent, IQuest {
     private int GetNextQuestIdByContent(QuestContent _content, int _id) {
         int result = 0;
         System.Collections.Generic.List<int> questListByContent = RefQuest.GetQuestListByContent(_content);
-        // IndexOf returns -1 for an id not in the chain, so num becomes 0 and the first quest of
-        // the chain is returned; for the last id num equals Count and the result stays 0, which
+        // IndexOf returns -1 for an id not in the chain, so nextIndex becomes 0 and the first quest of
+        // the chain is returned; for the last id nextIndex equals Count and the result stays 0, which
         // callers treat as "chain finished".
-        int num = questListByContent.IndexOf(_id) + 1;
-        if (num <= questListByContent.Count - 1) {
-            result = questListByContent[num];
+        int nextIndex = questListByContent.IndexOf(_id) + 1;
+        if (nextIndex <= questListByContent.Count - 1) {
+            result = questListByContent[nextIndex];
         }
         return result;
     }
@@ -1006,8 +1005,8 @@ public class QuestModel : IPersistent, IQuest {
             }
             else {
                 result = _currentGuideId;
-                RefQuestGuide refData2 = RefQuestGuide.GetRefData(result);
-                if (this.IsMainLineQuestCoverOver(refData2.questId)) {
+                RefQuestGuide currentGuide = RefQuestGuide.GetRefData(result);
+                if (this.IsMainLineQuestCoverOver(currentGuide.questId)) {
                     result = this.GetNextGuideId(result);
                 }
             }
@@ -1015,25 +1014,25 @@ public class QuestModel : IPersistent, IQuest {
         return result;
     }
     private int GetNextGuideId(int _currentGuideId) {
-        int num = 0;
+        int nextGuideId = 0;
         System.Collections.Generic.List<int> allGuide = RefQuestGuide.GetAllGuide();
         if (allGuide.Count == 0) {
-            num = 0;
+            nextGuideId = 0;
         }
         else if (!allGuide.Contains(_currentGuideId)) {
-            num = 0;
+            nextGuideId = 0;
         }
         else if (allGuide[allGuide.Count - 1] == _currentGuideId) {
             // On the last guide id the same id is returned, so the guide stays parked at the end.
-            num = _currentGuideId;
+            nextGuideId = _currentGuideId;
         }
         else {
-            int num2 = allGuide.IndexOf(_currentGuideId);
+            int currentIndex = allGuide.IndexOf(_currentGuideId);
             RefQuestGuide refData;
-            for (int i = num2 + 1; i < allGuide.Count; i++) {
+            for (int i = currentIndex + 1; i < allGuide.Count; i++) {
                 refData = RefQuestGuide.GetRefData(allGuide[i]);
                 if (!this.IsMainLineQuestCoverOver(refData.questId)) {
-                    num = allGuide[i];
+                    nextGuideId = allGuide[i];
                     break;
                 }
             }
@@ -1041,10 +1040,10 @@ public class QuestModel : IPersistent, IQuest {
         // Any result outside the guide list, including 0 when every later step is already covered,
         // falls back to the last guide id; the last id is the "all guides done" marker checked in
         // GetGuideQuestId.
-        if (!allGuide.Contains(num)) {
-            num = allGuide[allGuide.Count - 1];
+        if (!allGuide.Contains(nextGuideId)) {
+            nextGuideId = allGuide[allGuide.Count - 1];
         }
-        return num;
+        return nextGuideId;
     }
     private bool IsMainLineQuestCoverOver(int _id) {
         RefQuest refData = RefQuest.GetRefData(_id);
@@ -1270,144 +1269,144 @@ public class QuestModel : IPersistent, IQuest {
             this.UpdateClientCount(QuestClientCountType.MLHeroSkill);
         }
         private int GetHeroCount() {
-            int num = 0;
+            int heroCount = 0;
             System.Collections.Generic.List<int> heroList = GeneralDefine.HeroList;
             for (int i = 0; i < heroList.Count; i++) {
                 if (HeroModule.BizHero.IsHeroActived(heroList[i])) {
-                    num++;
+                    heroCount++;
                 }
             }
-            return num;
+            return heroCount;
         }
         private int GetHeroBySkillLevel(System.Collections.Generic.List<int> _skillIndexList, int _level) {
-            int num = 0;
-            int num2 = 0;
+            int heroCount = 0;
+            int heroId = 0;
             for (int i = 0; i < GeneralDefine.HeroList.Count; i++) {
-                num2 = GeneralDefine.HeroList[i];
-                if (HeroModule.BizHero.IsHeroActived(num2)) {
-                    SkillTrainData heroSkillTrainData = HeroModule.BizHero.GetHeroSkillTrainData(num2);
-                    bool flag = true;
+                heroId = GeneralDefine.HeroList[i];
+                if (HeroModule.BizHero.IsHeroActived(heroId)) {
+                    SkillTrainData heroSkillTrainData = HeroModule.BizHero.GetHeroSkillTrainData(heroId);
+                    bool allSkillsReached = true;
                     // A hero counts only if every listed skill index reaches the level; an empty
                     // index list counts every active hero, and unknown indexes keep the previous
                     // result.
                     for (int j = 0; j < _skillIndexList.Count; j++) {
                         switch (_skillIndexList[j]) {
                         case 1:
-                            flag = (heroSkillTrainData.specialLevel >= _level);
+                            allSkillsReached = (heroSkillTrainData.specialLevel >= _level);
                             break;
                         case 2:
-                            flag = (heroSkillTrainData.mobaLevel01 >= _level);
+                            allSkillsReached = (heroSkillTrainData.mobaLevel01 >= _level);
                             break;
                         case 3:
-                            flag = (heroSkillTrainData.mobaLevel02 >= _level);
+                            allSkillsReached = (heroSkillTrainData.mobaLevel02 >= _level);
                             break;
                         case 4:
-                            flag = (heroSkillTrainData.rageLevel01 >= _level);
+                            allSkillsReached = (heroSkillTrainData.rageLevel01 >= _level);
                             break;
                         case 5:
-                            flag = (heroSkillTrainData.rageLevel02 >= _level);
+                            allSkillsReached = (heroSkillTrainData.rageLevel02 >= _level);
                             break;
                         case 6:
-                            flag = (heroSkillTrainData.rageLevel03 >= _level);
+                            allSkillsReached = (heroSkillTrainData.rageLevel03 >= _level);
                             break;
                         }
-                        if (!flag) {
+                        if (!allSkillsReached) {
                             break;
                         }
                     }
-                    if (flag) {
-                        num++;
+                    if (allSkillsReached) {
+                        heroCount++;
                     }
                 }
             }
-            return num;
+            return heroCount;
         }
         private int GetHeroCountByStarLevel(int _starLevel) {
-            int num = 0;
-            int num2 = 0;
+            int heroCount = 0;
+            int heroId = 0;
             for (int i = 0; i < GeneralDefine.HeroList.Count; i++) {
-                num2 = GeneralDefine.HeroList[i];
-                if (HeroModule.BizHero.IsHeroActived(num2)) {
-                    HeroModule.BoHeroInfoStruct boHeroData = HeroModule.BizHero.GetBoHeroData(num2);
+                heroId = GeneralDefine.HeroList[i];
+                if (HeroModule.BizHero.IsHeroActived(heroId)) {
+                    HeroModule.BoHeroInfoStruct boHeroData = HeroModule.BizHero.GetBoHeroData(heroId);
                     if (boHeroData.starLevel >= _starLevel) {
-                        num++;
+                        heroCount++;
                     }
                 }
             }
-            return num;
+            return heroCount;
         }
         private int GetHeroCountByLevel(int _level) {
-            int num = 0;
-            int num2 = 0;
+            int heroCount = 0;
+            int heroId = 0;
             for (int i = 0; i < GeneralDefine.HeroList.Count; i++) {
-                num2 = GeneralDefine.HeroList[i];
-                if (HeroModule.BizHero.IsHeroActived(num2)) {
-                    HeroModule.BoHeroInfoStruct boHeroData = HeroModule.BizHero.GetBoHeroData(num2);
+                heroId = GeneralDefine.HeroList[i];
+                if (HeroModule.BizHero.IsHeroActived(heroId)) {
+                    HeroModule.BoHeroInfoStruct boHeroData = HeroModule.BizHero.GetBoHeroData(heroId);
                     if (boHeroData.level >= _level) {
-                        num++;
+                        heroCount++;
                     }
                 }
             }
-            return num;
+            return heroCount;
         }
         private int GetSingleHeroMaxRuneCount() {
-            int num = 0;
-            int num2 = 0;
-            int num3 = 0;
+            int maxRuneCount = 0;
+            int runeCount = 0;
+            int rankLevel = 0;
             RefRankInfo refData;
             for (int i = 0; i < GeneralDefine.HeroList.Count; i++) {
-                int num4 = GeneralDefine.HeroList[i];
-                if (HeroModule.BizHero.IsHeroActived(num4)) {
-                    HeroModule.BoHeroInfoStruct boHeroData = HeroModule.BizHero.GetBoHeroData(num4);
-                    num2 = 0;
-                    // num3 stays 0, so this loop never runs and only the hero's current rune count
+                int heroId = GeneralDefine.HeroList[i];
+                if (HeroModule.BizHero.IsHeroActived(heroId)) {
+                    HeroModule.BoHeroInfoStruct boHeroData = HeroModule.BizHero.GetBoHeroData(heroId);
+                    runeCount = 0;
+                    // rankLevel stays 0, so this loop never runs and only the hero's current rune count
                     // is compared.
-                    for (int j = 0; j < num3; j++) {
-                        refData = RefRankInfo.GetRefData(num4, num3);
-                        num2 += refData.RuneID.Count;
+                    for (int j = 0; j < rankLevel; j++) {
+                        refData = RefRankInfo.GetRefData(heroId, rankLevel);
+                        runeCount += refData.RuneID.Count;
                     }
-                    num2 += boHeroData.runeCount;
-                    if (num2 > num) {
-                        num = num2;
+                    runeCount += boHeroData.runeCount;
+                    if (runeCount > maxRuneCount) {
+                        maxRuneCount = runeCount;
                     }
                 }
             }
-            return num;
+            return maxRuneCount;
         }
         private int GetHeroCountByRankLevel(int _rankLevel) {
-            int num = 0;
-            int num2 = 0;
+            int heroCount = 0;
+            int heroId = 0;
             for (int i = 0; i < GeneralDefine.HeroList.Count; i++) {
-                num2 = GeneralDefine.HeroList[i];
-                if (HeroModule.BizHero.IsHeroActived(num2)) {
-                    HeroModule.BoHeroInfoStruct boHeroData = HeroModule.BizHero.GetBoHeroData(num2);
+                heroId = GeneralDefine.HeroList[i];
+                if (HeroModule.BizHero.IsHeroActived(heroId)) {
+                    HeroModule.BoHeroInfoStruct boHeroData = HeroModule.BizHero.GetBoHeroData(heroId);
                     if (boHeroData.rankLevel >= _rankLevel) {
-                        num++;
+                        heroCount++;
                     }
                 }
             }
-            return num;
+            return heroCount;
         }
         private int GetHeroCountByClass(ActorClass _class) {
-            int num = 0;
+            int heroCount = 0;
             System.Collections.Generic.List<int> heroList = GeneralDefine.HeroList;
             for (int i = 0; i < heroList.Count; i++) {
                 if (HeroModule.BizHero.IsHeroActived(heroList[i])) {
                     RefActor refData = RefActor.GetRefData(heroList[i]);
                     if (refData.Class == (int)_class) {
-                        num++;
+                        heroCount++;
                     }
                 }
             }
-            return num;
+            return heroCount;
         }
         private int GetAllHeroSerendipity() {
-            int num = 0;
+            int affinityCount = 0;
             System.Collections.Generic.List<int> heroList = GeneralDefine.HeroList;
             for (int i = 0; i < heroList.Count; i++) {
-                num += HeroModule.BizHero.GetHeroAffinityCount(heroList[i]);
+                affinityCount += HeroModule.BizHero.GetHeroAffinityCount(heroList[i]);
             }
-            return num;
+            return affinityCount;
         }
         private void OnEquipUpStar(params object[] _objs) {
             this.UpdateClientCount(QuestClientCountType.MLUpStarEquipment);
@@ -1632,17 +1631,17 @@ public class QuestModel : IPersistent, IQuest {
             System.Collections.Generic.List<int> requireId = refData.requireId2;
             IMainCityData mainCityData = Singleton<PersistentMgr>.Instance.GetInterface<IMainCityData>();
             BuildingData buildingData = null;
-            bool flag = true;
+            bool allAtLevel = true;
             // Done only when every listed building is at or above requireId1[0]; an empty building
             // list counts as done.
             for (int i = 0; i < requireId.Count; i++) {
                 buildingData = mainCityData.GetBuildingData((BuildingType)requireId[i]);
                 if (buildingData.level.Value < _level) {
-                    flag = false;
+                    allAtLevel = false;
                     break;
                 }
             }
-            if (flag) {
+            if (allAtLevel) {
                 value = 1;
             }
             else {
@@ -1825,16 +1824,16 @@ public class QuestModel : IPersistent, IQuest {
             }
             RefQuest refData = RefQuest.GetRefData(questId);
             System.Collections.Generic.List<int> requireId = refData.requireId1;
-            bool flag = true;
+            bool allActive = true;
             // Done only when every hero id in requireId1 is active; an empty list counts as done.
             for (int i = 0; i < requireId.Count; i++) {
                 if (!HeroModule.BizHero.IsHeroActived(requireId[i])) {
-                    flag = false;
+                    allActive = false;
                     break;
                 }
             }
             int value = 0;
-            if (flag) {
+            if (allActive) {
                 value = 1;
             }
             else {
