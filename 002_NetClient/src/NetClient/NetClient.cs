@@ -86,14 +86,14 @@ namespace NetClient {
                 _hero_inst_id = ps.ReadUInt32();
                 ushort len__buffs__0 = ps.ReadUInt16();
                 for (int i = 0; i < len__buffs__0; ++i) {
-                    FSBuff tmp;
-                    tmp = new FSBuff();
+                    FSBuff buff;
+                    buff = new FSBuff();
                     // A nested buff that fails to decode stops the whole message, leaving _buffs
                     // partly filled.
-                    if (!tmp.Unpack(ps)) {
+                    if (!buff.Unpack(ps)) {
                         return false;
                     }
-                    _buffs.Add(tmp);
+                    _buffs.Add(buff);
                 }
             } catch (ProtoBodyStream.EosException) {
                 return false;
@@ -216,21 +216,21 @@ namespace NetClient {
                 _timestamp = ps.ReadUInt32();
                 ushort len__heros__0 = ps.ReadUInt16();
                 for (int i = 0; i < len__heros__0; ++i) {
-                    FSHero tmp;
-                    tmp = new FSHero();
-                    if (!tmp.Unpack(ps)) {
+                    FSHero hero;
+                    hero = new FSHero();
+                    if (!hero.Unpack(ps)) {
                         return false;
                     }
-                    _heros.Add(tmp);
+                    _heros.Add(hero);
                 }
                 ushort len__stop_states__1 = ps.ReadUInt16();
                 for (int i = 0; i < len__stop_states__1; ++i) {
-                    FSStopState tmp;
-                    tmp = new FSStopState();
-                    if (!tmp.Unpack(ps)) {
+                    FSStopState stopState;
+                    stopState = new FSStopState();
+                    if (!stopState.Unpack(ps)) {
                         return false;
                     }
-                    _stop_states.Add(tmp);
+                    _stop_states.Add(stopState);
                 }
             } catch (ProtoBodyStream.EosException) {
                 return false;
@@ -476,12 +476,12 @@ namespace NetClient {
                 _enable_reconnect = ps.ReadBool();
                 ushort len__player_hero_infos__0 = ps.ReadUInt16();
                 for (int i = 0; i < len__player_hero_infos__0; ++i) {
-                    FSPlayerInfoForLoading tmp;
-                    tmp = new FSPlayerInfoForLoading();
-                    if (!tmp.Unpack(ps)) {
+                    FSPlayerInfoForLoading playerHeroInfo;
+                    playerHeroInfo = new FSPlayerInfoForLoading();
+                    if (!playerHeroInfo.Unpack(ps)) {
                         return false;
                     }
-                    _player_hero_infos.Add(tmp);
+                    _player_hero_infos.Add(playerHeroInfo);
                 }
             } catch (ProtoBodyStream.EosException) {
                 return false;
@@ -567,12 +567,12 @@ namespace NetClient {
                 _enable_reconnect = ps.ReadBool();
                 ushort len__player_infos__0 = ps.ReadUInt16();
                 for (int i = 0; i < len__player_infos__0; ++i) {
-                    FSPlayerInfoForLoading2 tmp;
-                    tmp = new FSPlayerInfoForLoading2();
-                    if (!tmp.Unpack(ps)) {
+                    FSPlayerInfoForLoading2 playerInfo;
+                    playerInfo = new FSPlayerInfoForLoading2();
+                    if (!playerInfo.Unpack(ps)) {
                         return false;
                     }
-                    _player_infos.Add(tmp);
+                    _player_infos.Add(playerInfo);
                 }
                 // This is read only after every player entry, matching the position Pack writes it
                 // in.
@@ -670,12 +670,12 @@ namespace NetClient {
                 _id = ps.ReadUInt16();
                 ushort len__props__0 = ps.ReadUInt16();
                 for (int i = 0; i < len__props__0; ++i) {
-                    FSProp tmp;
-                    tmp = new FSProp();
-                    if (!tmp.Unpack(ps)) {
+                    FSProp prop;
+                    prop = new FSProp();
+                    if (!prop.Unpack(ps)) {
                         return false;
                     }
-                    _props.Add(tmp);
+                    _props.Add(prop);
                 }
             } catch (ProtoBodyStream.EosException) {
                 return false;
@@ -740,12 +740,12 @@ namespace NetClient {
                 _rot = ps.ReadFloat();
                 ushort len__targets__0 = ps.ReadUInt16();
                 for (int i = 0; i < len__targets__0; ++i) {
-                    FSSkillHitTarget tmp;
-                    tmp = new FSSkillHitTarget();
-                    if (!tmp.Unpack(ps)) {
+                    FSSkillHitTarget target;
+                    target = new FSSkillHitTarget();
+                    if (!target.Unpack(ps)) {
                         return false;
                     }
-                    _targets.Add(tmp);
+                    _targets.Add(target);
                 }
                 ushort len__client_data__1 = ps.ReadUInt16();
                 for (int i = 0; i < len__client_data__1; ++i) {
@@ -837,12 +837,12 @@ namespace NetClient {
                 _z = ps.ReadFloat();
                 ushort len__targets__0 = ps.ReadUInt16();
                 for (int i = 0; i < len__targets__0; ++i) {
-                    FSBulletHitTarget tmp;
-                    tmp = new FSBulletHitTarget();
-                    if (!tmp.Unpack(ps)) {
+                    FSBulletHitTarget target;
+                    target = new FSBulletHitTarget();
+                    if (!target.Unpack(ps)) {
                         return false;
                     }
-                    _targets.Add(tmp);
+                    _targets.Add(target);
                 }
                 ushort len__client_data__1 = ps.ReadUInt16();
                 for (int i = 0; i < len__client_data__1; ++i) {
@@ -908,12 +908,12 @@ namespace NetClient {
                 _emit_id = ps.ReadByte();
                 ushort len__hit_results__0 = ps.ReadUInt16();
                 for (int i = 0; i < len__hit_results__0; ++i) {
-                    FSHitResult tmp;
-                    tmp = new FSHitResult();
-                    if (!tmp.Unpack(ps)) {
+                    FSHitResult hitResult;
+                    hitResult = new FSHitResult();
+                    if (!hitResult.Unpack(ps)) {
                         return false;
                     }
-                    _hit_results.Add(tmp);
+                    _hit_results.Add(hitResult);
                 }
                 ushort len__client_data__1 = ps.ReadUInt16();
                 for (int i = 0; i < len__client_data__1; ++i) {
@@ -959,12 +959,12 @@ namespace NetClient {
                 _anger = ps.ReadUInt16();
                 ushort len__hit_results__0 = ps.ReadUInt16();
                 for (int i = 0; i < len__hit_results__0; ++i) {
-                    FSHitResult tmp;
-                    tmp = new FSHitResult();
-                    if (!tmp.Unpack(ps)) {
+                    FSHitResult hitResult;
+                    hitResult = new FSHitResult();
+                    if (!hitResult.Unpack(ps)) {
                         return false;
                     }
-                    _hit_results.Add(tmp);
+                    _hit_results.Add(hitResult);
                 }
                 _send_timestamp = ps.ReadUInt32();
             } catch (ProtoBodyStream.EosException) {
@@ -1084,12 +1084,12 @@ namespace NetClient {
             try {
                 ushort len__summon_heros__0 = ps.ReadUInt16();
                 for (int i = 0; i < len__summon_heros__0; ++i) {
-                    FSSummonHero tmp;
-                    tmp = new FSSummonHero();
-                    if (!tmp.Unpack(ps)) {
+                    FSSummonHero summonHero;
+                    summonHero = new FSSummonHero();
+                    if (!summonHero.Unpack(ps)) {
                         return false;
                     }
-                    _summon_heros.Add(tmp);
+                    _summon_heros.Add(summonHero);
                 }
                 ushort len__remove_hero_inst_ids__1 = ps.ReadUInt16();
                 for (int i = 0; i < len__remove_hero_inst_ids__1; ++i) {
@@ -1134,12 +1134,12 @@ namespace NetClient {
             try {
                 ushort len__summon_heros__0 = ps.ReadUInt16();
                 for (int i = 0; i < len__summon_heros__0; ++i) {
-                    FSSummonHero tmp;
-                    tmp = new FSSummonHero();
-                    if (!tmp.Unpack(ps)) {
+                    FSSummonHero summonHero;
+                    summonHero = new FSSummonHero();
+                    if (!summonHero.Unpack(ps)) {
                         return false;
                     }
-                    _summon_heros.Add(tmp);
+                    _summon_heros.Add(summonHero);
                 }
                 ushort len__remove_hero_inst_ids__1 = ps.ReadUInt16();
                 for (int i = 0; i < len__remove_hero_inst_ids__1; ++i) {
