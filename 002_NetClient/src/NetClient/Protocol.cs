@@ -77,11 +77,11 @@ public class StarSoulGainOk : IProtoBody {
         try {
             ushort _result_count = ps.ReadUInt16();
             for (int i=0; i<_result_count; ++i) {
-                StarSoulGainInfo tmp = new StarSoulGainInfo();
+                StarSoulGainInfo gainInfo = new StarSoulGainInfo();
                 // A truncated element stops the whole message. The entries added so far stay in
                 // _result.
-                if (!tmp.Unpack(ps)) return false;
-                _result.Add(tmp);
+                if (!gainInfo.Unpack(ps)) return false;
+                _result.Add(gainInfo);
             }
             _next_slot = ps.ReadByte();
             _dia_buy_times = ps.ReadUInt16();
@@ -199,15 +199,15 @@ public class StarSoulUpgradeOk : IProtoBody {
             // Each list count is read right before its own elements, never both counts up front.
             ushort _main_attr_count = ps.ReadUInt16();
             for (int i=0; i<_main_attr_count; ++i) {
-                StarSoulAttr tmp = new StarSoulAttr();
-                if (!tmp.Unpack(ps)) return false;
-                _main_attr.Add(tmp);
+                StarSoulAttr mainAttr = new StarSoulAttr();
+                if (!mainAttr.Unpack(ps)) return false;
+                _main_attr.Add(mainAttr);
             }
             ushort _extra_attr_count = ps.ReadUInt16();
             for (int i=0; i<_extra_attr_count; ++i) {
-                StarSoulAttr tmp = new StarSoulAttr();
-                if (!tmp.Unpack(ps)) return false;
-                _extra_attr.Add(tmp);
+                StarSoulAttr extraAttr = new StarSoulAttr();
+                if (!extraAttr.Unpack(ps)) return false;
+                _extra_attr.Add(extraAttr);
             }
         } catch (ProtoBodyStream.EosException) { return false; }
         return true;
@@ -469,9 +469,9 @@ public class TaskQueryAchievementPandectOk : IProtoBody {
         try {
             ushort _achievements_count = ps.ReadUInt16();
             for (int i=0; i<_achievements_count; ++i) {
-                TaskAchievement tmp = new TaskAchievement();
-                if (!tmp.Unpack(ps)) return false;
-                _achievements.Add(tmp);
+                TaskAchievement achievement = new TaskAchievement();
+                if (!achievement.Unpack(ps)) return false;
+                _achievements.Add(achievement);
             }
             _point = ps.ReadUInt32();
         } catch (ProtoBodyStream.EosException) { return false; }
@@ -535,9 +535,9 @@ public class TaskQueryAchievementScoreRewardsOk : IProtoBody {
         try {
             ushort _box_reward_count = ps.ReadUInt16();
             for (int i=0; i<_box_reward_count; ++i) {
-                OtherItem2 tmp = new OtherItem2();
-                if (!tmp.Unpack(ps)) return false;
-                _box_reward.Add(tmp);
+                OtherItem2 rewardItem = new OtherItem2();
+                if (!rewardItem.Unpack(ps)) return false;
+                _box_reward.Add(rewardItem);
             }
             _point = ps.ReadUInt32();
         } catch (ProtoBodyStream.EosException) { return false; }
@@ -724,9 +724,9 @@ public class TaskQueryDailyVitalityRewardsOk : IProtoBody {
         try {
             ushort _rewards_count = ps.ReadUInt16();
             for (int i=0; i<_rewards_count; ++i) {
-                OtherItem2 tmp = new OtherItem2();
-                if (!tmp.Unpack(ps)) return false;
-                _rewards.Add(tmp);
+                OtherItem2 rewardItem = new OtherItem2();
+                if (!rewardItem.Unpack(ps)) return false;
+                _rewards.Add(rewardItem);
             }
         } catch (ProtoBodyStream.EosException) { return false; }
         return true;
@@ -795,9 +795,9 @@ public class TaskQueryMainLineOk : IProtoBody {
         try {
             ushort _main_line_count = ps.ReadUInt16();
             for (int i=0; i<_main_line_count; ++i) {
-                TaskMainLine tmp = new TaskMainLine();
-                if (!tmp.Unpack(ps)) return false;
-                _main_line.Add(tmp);
+                TaskMainLine mainLine = new TaskMainLine();
+                if (!mainLine.Unpack(ps)) return false;
+                _main_line.Add(mainLine);
             }
         } catch (ProtoBodyStream.EosException) { return false; }
         return true;
@@ -985,11 +985,11 @@ public class Test : IProtoBody {
             _u32 = ps.ReadUInt32();
             ushort _subs_count = ps.ReadUInt16();
             for (int i=0; i<_subs_count; ++i) {
-                SubTest tmp = new SubTest();
+                SubTest sub = new SubTest();
                 // A failed SubTest stops the whole read. The sub-records already read stay in
                 // _subs.
-                if (!tmp.Unpack(ps)) return false;
-                _subs.Add(tmp);
+                if (!sub.Unpack(ps)) return false;
+                _subs.Add(sub);
             }
             _i8 = ps.ReadSByte();
             _i16 = ps.ReadInt16();
