@@ -50,11 +50,11 @@ namespace NetClient
                 // Entries are appended to _cost, so unpacking into an instance that already holds
                 // items keeps the old ones.
                 for (int i = 0; i < _cost_size; ++i) {
-                    OtherItem2 tmp = new OtherItem2();
-                    if (!tmp.Unpack(ps)) {
+                    OtherItem2 costItem = new OtherItem2();
+                    if (!costItem.Unpack(ps)) {
                         return false;
                     }
-                    _cost.Add(tmp);
+                    _cost.Add(costItem);
                 }
             } catch (ProtoBodyStream.EosException) {
                 return false;

@@ -45,11 +45,11 @@ namespace NetClient
                 // Items are added to the existing list, so reuse an instance only after clearing
                 // _cost.
                 for (int i = 0; i < _cost_size; ++i) {
-                    OtherItem2 tmp = new OtherItem2();
-                    if (!tmp.Unpack(ps)) {
+                    OtherItem2 costItem = new OtherItem2();
+                    if (!costItem.Unpack(ps)) {
                         return false;
                     }
-                    _cost.Add(tmp);
+                    _cost.Add(costItem);
                 }
             } catch (ProtoBodyStream.EosException) {
                 return false;

@@ -47,11 +47,11 @@ namespace NetClient
                 var _cost_size = ps.ReadUInt16();
                 // Entries append to _cost rather than replacing it.
                 for (int i = 0; i < _cost_size; ++i) {
-                    OtherItem2 tmp = new OtherItem2();
-                    if (!tmp.Unpack(ps)) {
+                    OtherItem2 costItem = new OtherItem2();
+                    if (!costItem.Unpack(ps)) {
                         return false;
                     }
-                    _cost.Add(tmp);
+                    _cost.Add(costItem);
                 }
             } catch (ProtoBodyStream.EosException) {
                 return false;

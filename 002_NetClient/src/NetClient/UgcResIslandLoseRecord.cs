@@ -89,19 +89,19 @@ namespace NetClient
                 var _atk_hero_info_size = ps.ReadUInt16();
                 // Unpack appends, so lists must be empty on a fresh read.
                 for (int i = 0; i < _atk_hero_info_size; ++i) {
-                    UgcAttackerHeroInfo tmp = new UgcAttackerHeroInfo();
-                    if (!tmp.Unpack(ps)) {
+                    UgcAttackerHeroInfo heroInfo = new UgcAttackerHeroInfo();
+                    if (!heroInfo.Unpack(ps)) {
                         return false;
                     }
-                    _atk_hero_info.Add(tmp);
+                    _atk_hero_info.Add(heroInfo);
                 }
                 var _atk_card_info_size = ps.ReadUInt16();
                 for (int i = 0; i < _atk_card_info_size; ++i) {
-                    UgcAttackerCardInfo tmp = new UgcAttackerCardInfo();
-                    if (!tmp.Unpack(ps)) {
+                    UgcAttackerCardInfo cardInfo = new UgcAttackerCardInfo();
+                    if (!cardInfo.Unpack(ps)) {
                         return false;
                     }
-                    _atk_card_info.Add(tmp);
+                    _atk_card_info.Add(cardInfo);
                 }
                 _island_level = ps.ReadByte();
                 _res_type = ps.ReadByte();

@@ -53,11 +53,11 @@ namespace NetClient
                 }
                 var _beast_tides_size = ps.ReadUInt16();
                 for (int i = 0; i < _beast_tides_size; ++i) {
-                    UgcBeastTide tmp = new UgcBeastTide();
-                    if (!tmp.Unpack(ps)) {
+                    UgcBeastTide beastTide = new UgcBeastTide();
+                    if (!beastTide.Unpack(ps)) {
                         return false;
                     }
-                    _beast_tides.Add(tmp);
+                    _beast_tides.Add(beastTide);
                 }
             } catch (ProtoBodyStream.EosException) {
                 return false;

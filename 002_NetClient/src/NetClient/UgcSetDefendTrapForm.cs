@@ -61,19 +61,19 @@ namespace NetClient
                 var _trap_set_size = ps.ReadUInt16();
                 // Entries append, so a reused instance keeps earlier items.
                 for (int i = 0; i < _trap_set_size; ++i) {
-                    UgcTrapFormInfo tmp = new UgcTrapFormInfo();
-                    if (!tmp.Unpack(ps)) {
+                    UgcTrapFormInfo trapForm = new UgcTrapFormInfo();
+                    if (!trapForm.Unpack(ps)) {
                         return false;
                     }
-                    _trap_set.Add(tmp);
+                    _trap_set.Add(trapForm);
                 }
                 var _terrain_tile_set_size = ps.ReadUInt16();
                 for (int i = 0; i < _terrain_tile_set_size; ++i) {
-                    UgcTerrainTile tmp = new UgcTerrainTile();
-                    if (!tmp.Unpack(ps)) {
+                    UgcTerrainTile terrainTile = new UgcTerrainTile();
+                    if (!terrainTile.Unpack(ps)) {
                         return false;
                     }
-                    _terrain_tile_set.Add(tmp);
+                    _terrain_tile_set.Add(terrainTile);
                 }
             } catch (ProtoBodyStream.EosException) {
                 return false;

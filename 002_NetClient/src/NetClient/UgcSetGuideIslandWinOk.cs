@@ -86,20 +86,20 @@ namespace NetClient
                 // All four lists append to their existing contents.
                 var _mob_cards_size = ps.ReadUInt16();
                 for (int i = 0; i < _mob_cards_size; ++i) {
-                    UgcDropMobCard tmp = new UgcDropMobCard();
+                    UgcDropMobCard mobCard = new UgcDropMobCard();
                     // A failed nested read stops here, leaving the lists partly filled.
-                    if (!tmp.Unpack(ps)) {
+                    if (!mobCard.Unpack(ps)) {
                         return false;
                     }
-                    _mob_cards.Add(tmp);
+                    _mob_cards.Add(mobCard);
                 }
                 var _map_skills_size = ps.ReadUInt16();
                 for (int i = 0; i < _map_skills_size; ++i) {
-                    UgcDropMapSkill tmp = new UgcDropMapSkill();
-                    if (!tmp.Unpack(ps)) {
+                    UgcDropMapSkill mapSkill = new UgcDropMapSkill();
+                    if (!mapSkill.Unpack(ps)) {
                         return false;
                     }
-                    _map_skills.Add(tmp);
+                    _map_skills.Add(mapSkill);
                 }
                 var _unit_ids_size = ps.ReadUInt16();
                 for (int i = 0; i < _unit_ids_size; ++i) {
@@ -107,11 +107,11 @@ namespace NetClient
                 }
                 var _other_items_size = ps.ReadUInt16();
                 for (int i = 0; i < _other_items_size; ++i) {
-                    UgcDropOtherItem tmp = new UgcDropOtherItem();
-                    if (!tmp.Unpack(ps)) {
+                    UgcDropOtherItem otherItem = new UgcDropOtherItem();
+                    if (!otherItem.Unpack(ps)) {
                         return false;
                     }
-                    _other_items.Add(tmp);
+                    _other_items.Add(otherItem);
                 }
                 _gain_crystal = ps.ReadUInt32();
                 _final_crystal = ps.ReadUInt32();
