@@ -99,11 +99,11 @@ namespace NetClient {
 				_record = ps.ReadUtf8StringZ();
 				ushort _check_info_size = ps.ReadUInt16();
 				for (int i = 0; i < _check_info_size; ++i) {
-					FightDataCheatCheck obj = new FightDataCheatCheck();
-					if (!obj.Unpack(ps)) {
+					FightDataCheatCheck checkInfo = new FightDataCheatCheck();
+					if (!checkInfo.Unpack(ps)) {
 						return false;
 					}
-					_check_info.Add(obj);
+					_check_info.Add(checkInfo);
 				}
 			}
 			catch (ProtoBodyStream.EosException) {
@@ -150,11 +150,11 @@ namespace NetClient {
 				_stars = ps.ReadByte();
 				ushort _rewards_size = ps.ReadUInt16();
 				for (int i = 0; i < _rewards_size; ++i) {
-					OtherItem2 obj = new OtherItem2();
-					if (!obj.Unpack(ps)) {
+					OtherItem2 rewardItem = new OtherItem2();
+					if (!rewardItem.Unpack(ps)) {
 						return false;
 					}
-					_rewards.Add(obj);
+					_rewards.Add(rewardItem);
 				}
 			}
 			catch (ProtoBodyStream.EosException) {
@@ -302,11 +302,11 @@ namespace NetClient {
 			try {
 				ushort _rewards_size = ps.ReadUInt16();
 				for (int i = 0; i < _rewards_size; ++i) {
-					OtherItem2 obj = new OtherItem2();
-					if (!obj.Unpack(ps)) {
+					OtherItem2 rewardItem = new OtherItem2();
+					if (!rewardItem.Unpack(ps)) {
 						return false;
 					}
-					_rewards.Add(obj);
+					_rewards.Add(rewardItem);
 				}
 			}
 			catch (ProtoBodyStream.EosException) {
@@ -440,11 +440,11 @@ namespace NetClient {
 				_reset_count = ps.ReadByte();
 				ushort _tower_set_size = ps.ReadUInt16();
 				for (int i = 0; i < _tower_set_size; ++i) {
-					TowerClient2 obj = new TowerClient2();
-					if (!obj.Unpack(ps)) {
+					TowerClient2 tower = new TowerClient2();
+					if (!tower.Unpack(ps)) {
 						return false;
 					}
-					_tower_set.Add(obj);
+					_tower_set.Add(tower);
 				}
 			}
 			catch (ProtoBodyStream.EosException) {
@@ -508,27 +508,27 @@ namespace NetClient {
 			try {
 				ushort _daily_rewards_size = ps.ReadUInt16();
 				for (int i = 0; i < _daily_rewards_size; ++i) {
-					OtherItem2 obj = new OtherItem2();
-					if (!obj.Unpack(ps)) {
+					OtherItem2 dailyReward = new OtherItem2();
+					if (!dailyReward.Unpack(ps)) {
 						return false;
 					}
-					_daily_rewards.Add(obj);
+					_daily_rewards.Add(dailyReward);
 				}
 				ushort _tmr_rewards_size = ps.ReadUInt16();
 				for (int i = 0; i < _tmr_rewards_size; ++i) {
-					OtherItem2 obj = new OtherItem2();
-					if (!obj.Unpack(ps)) {
+					OtherItem2 tmrReward = new OtherItem2();
+					if (!tmrReward.Unpack(ps)) {
 						return false;
 					}
-					_tmr_rewards.Add(obj);
+					_tmr_rewards.Add(tmrReward);
 				}
 				ushort _tower_set_size = ps.ReadUInt16();
 				for (int i = 0; i < _tower_set_size; ++i) {
-					TowerClient obj = new TowerClient();
-					if (!obj.Unpack(ps)) {
+					TowerClient tower = new TowerClient();
+					if (!tower.Unpack(ps)) {
 						return false;
 					}
-					_tower_set.Add(obj);
+					_tower_set.Add(tower);
 				}
 			}
 			catch (ProtoBodyStream.EosException) {
@@ -599,11 +599,11 @@ namespace NetClient {
 			try {
 				ushort _heros_size = ps.ReadUInt16();
 				for (int i = 0; i < _heros_size; ++i) {
-					HeroInfo3 obj = new HeroInfo3();
-					if (!obj.Unpack(ps)) {
+					HeroInfo3 hero = new HeroInfo3();
+					if (!hero.Unpack(ps)) {
 						return false;
 					}
-					_heros.Add(obj);
+					_heros.Add(hero);
 				}
 			}
 			catch (ProtoBodyStream.EosException) {
@@ -675,11 +675,11 @@ namespace NetClient {
 				_my_layer = ps.ReadUInt16();
 				ushort _rank_infos_size = ps.ReadUInt16();
 				for (int i = 0; i < _rank_infos_size; ++i) {
-					TowerRankInfo obj = new TowerRankInfo();
-					if (!obj.Unpack(ps)) {
+					TowerRankInfo rankInfo = new TowerRankInfo();
+					if (!rankInfo.Unpack(ps)) {
 						return false;
 					}
-					_rank_infos.Add(obj);
+					_rank_infos.Add(rankInfo);
 				}
 			}
 			catch (ProtoBodyStream.EosException) {
@@ -878,11 +878,11 @@ namespace NetClient {
 			try {
 				ushort _res_size = ps.ReadUInt16();
 				for (int i = 0; i < _res_size; ++i) {
-					TowerSweepClient obj = new TowerSweepClient();
-					if (!obj.Unpack(ps)) {
+					TowerSweepClient sweepResult = new TowerSweepClient();
+					if (!sweepResult.Unpack(ps)) {
 						return false;
 					}
-					_res.Add(obj);
+					_res.Add(sweepResult);
 				}
 			}
 			catch (ProtoBodyStream.EosException) {
@@ -1154,11 +1154,11 @@ namespace NetClient {
 			try {
 				ushort _res_size = ps.ReadUInt16();
 				for (int i = 0; i < _res_size; ++i) {
-					TriaResult obj = new TriaResult();
-					if (!obj.Unpack(ps)) {
+					TriaResult trialResult = new TriaResult();
+					if (!trialResult.Unpack(ps)) {
 						return false;
 					}
-					_res.Add(obj);
+					_res.Add(trialResult);
 				}
 				_record = ps.ReadUtf8StringZ();
 			}
@@ -1259,20 +1259,20 @@ namespace NetClient {
 			try {
 				ushort _res_size = ps.ReadUInt16();
 				for (int i = 0; i < _res_size; ++i) {
-					TriaResult obj = new TriaResult();
-					if (!obj.Unpack(ps)) {
+					TriaResult trialResult = new TriaResult();
+					if (!trialResult.Unpack(ps)) {
 						return false;
 					}
-					_res.Add(obj);
+					_res.Add(trialResult);
 				}
 				_record = ps.ReadUtf8StringZ();
 				ushort _check_info_size = ps.ReadUInt16();
 				for (int i = 0; i < _check_info_size; ++i) {
-					FightDataCheatCheck obj = new FightDataCheatCheck();
-					if (!obj.Unpack(ps)) {
+					FightDataCheatCheck checkInfo = new FightDataCheatCheck();
+					if (!checkInfo.Unpack(ps)) {
 						return false;
 					}
-					_check_info.Add(obj);
+					_check_info.Add(checkInfo);
 				}
 			}
 			catch (ProtoBodyStream.EosException) {
@@ -1442,11 +1442,11 @@ namespace NetClient {
 			try {
 				ushort _trials_size = ps.ReadUInt16();
 				for (int i = 0; i < _trials_size; ++i) {
-					TrialClient obj = new TrialClient();
-					if (!obj.Unpack(ps)) {
+					TrialClient trial = new TrialClient();
+					if (!trial.Unpack(ps)) {
 						return false;
 					}
-					_trials.Add(obj);
+					_trials.Add(trial);
 				}
 			}
 			catch (ProtoBodyStream.EosException) {
@@ -1517,11 +1517,11 @@ namespace NetClient {
 			try {
 				ushort _grades_size = ps.ReadUInt16();
 				for (int i = 0; i < _grades_size; ++i) {
-					TrialGradeKillsClient obj = new TrialGradeKillsClient();
-					if (!obj.Unpack(ps)) {
+					TrialGradeKillsClient grade = new TrialGradeKillsClient();
+					if (!grade.Unpack(ps)) {
 						return false;
 					}
-					_grades.Add(obj);
+					_grades.Add(grade);
 				}
 			}
 			catch (ProtoBodyStream.EosException) {
