@@ -1033,10 +1033,10 @@ public class UGCCardSettingRollProcessor : MonoBehaviour, IBeginDragHandler, IEn
 		if (!RectTransformUtility.ScreenPointToLocalPointInRectangle(mRectTransform, eventData.position, eventData.pressEventCamera, out  endMousePosition))
 			return;
 
-		Vector2 temp = endMousePosition - startMousePosition;
+		Vector2 dragDelta = endMousePosition - startMousePosition;
 
 		// Only the vertical local distance counts. Positive means the drag went up the rect.
-		float fratio = temp.y;
+		float fratio = dragDelta.y;
 
 		if (Mathf.Abs(fratio) > m_Sensitiveness)
 		{
