@@ -203,7 +203,7 @@ using System.Collections.Generic;
 
             LineIndex = 0;
             float length = 0;
-            float temp = 0;
+            float previousLength = 0;
             Normaltxt.font.RequestCharactersInTexture(_content, Normaltxt.fontSize, FontStyle.Normal);
             contentList.Clear();
             int anotherLineindex = -1;
@@ -216,36 +216,36 @@ using System.Collections.Generic;
                 anotherLineindex = 0;
                 CharacterInfo characterInfo;
                 Normaltxt.font.GetCharacterInfo(_content[i], out characterInfo, Normaltxt.fontSize);
-                temp = length;
+                previousLength = length;
                 length += characterInfo.width;
                 bool haveFace = false;
                 // Same split as the main window chat, but with a 500 width limit instead of 640.
-                if (temp < 500 && length >= 500)
+                if (previousLength < 500 && length >= 500)
                 {
-                    string temp2;
-                    temp2 = _content.Substring(LineIndex, i - LineIndex);
+                    string lineText;
+                    lineText = _content.Substring(LineIndex, i - LineIndex);
                     //检查下一行开始是不是一个字符串
-                    int startIndex = temp2.LastIndexOf("<");
+                    int startIndex = lineText.LastIndexOf("<");
                     int nextIndex = 0;
                     if (startIndex != -1)
                     {
                         startIndex = startIndex + LineIndex;
-                        string subTemp2 = _content.Substring(i);
-                        nextIndex = subTemp2.IndexOf(">");
+                        string restText = _content.Substring(i);
+                        nextIndex = restText.IndexOf(">");
                         if (nextIndex != -1)
                         {
                             nextIndex = nextIndex + i + 1;
                             haveFace = IsFaceStr(_content.Substring(startIndex, nextIndex - startIndex));
                             if (haveFace)
                             {
-                                temp2 = _content.Substring(LineIndex, nextIndex - LineIndex);
+                                lineText = _content.Substring(LineIndex, nextIndex - LineIndex);
                                 anotherLineindex = nextIndex;
                             }
                         }
                     }
                     LineIndex = haveFace ? nextIndex : i;
-                    temp = length = 0;
-                    contentList.Add(temp2);
+                    previousLength = length = 0;
+                    contentList.Add(lineText);
                 }
             }
             if (LineIndex == 0)
