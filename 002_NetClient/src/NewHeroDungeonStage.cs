@@ -146,8 +146,8 @@ public class NewHeroDungeonStage : DungeonStage
                     // The int Range excludes its upper bound, so passing Count lets every entry
                     // of unitDataIds be picked; with a single entry the range is (0,1) and index 0
                     // is returned.
-                    int num = UnityEngine.Random.Range(0, DungeonStage.stageData.unitDataIds.Count);
-                    RefreshMonster(DungeonStage.stageData.unitDataIds[num], EFighterType.Defencer,true);
+                    int unitIndex = UnityEngine.Random.Range(0, DungeonStage.stageData.unitDataIds.Count);
+                    RefreshMonster(DungeonStage.stageData.unitDataIds[unitIndex], EFighterType.Defencer,true);
                 }
             }
         }
