@@ -641,10 +641,10 @@ public class NewTeamSkillMgr : FSMBase
             // This throws if the hero has no entry. Action returns early for heroes missing from
             // desiredPosDic, so this lookup is only reached for heroes with an entry.
             float desiredDistance = __mgr.desiredDistance[_actor.InstId];
-            float flag = CatMathUtil.CompareTo(distance, desiredDistance);
+            float comparison = CatMathUtil.CompareTo(distance, desiredDistance);
             // Arrival means the hero is within its own reach of the target, measured in the XZ
             // plane.
-            if (flag <= 0.0f)
+            if (comparison <= 0.0f)
             {
                 return true;
             }
@@ -1282,10 +1282,10 @@ public class NewTeamSkillMgr : FSMBase
     /// <returns>在同一平面上其他角色是不是出现在角色1是前方，如果在后方那么返回值就是true.</returns>
     private bool IsBack(Transform _base, Transform _trTarget)
     {
-        Vector3 vector3 = _base.InverseTransformPoint(_trTarget.position.x, _trTarget.position.y, _trTarget.position.z);
+        Vector3 localPos = _base.InverseTransformPoint(_trTarget.position.x, _trTarget.position.y, _trTarget.position.z);
 
         // Points level with the base, within 0.001 in front, also count as behind.
-        return (vector3.z < 0.001f);
+        return (localPos.z < 0.001f);
     }
 
     /// <summary>
