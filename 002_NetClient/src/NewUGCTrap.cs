@@ -101,8 +101,8 @@ public class NewUGCTrap : NewUGCBuilding {
             } else {
                 actorInfoCache.Properties.Set(ActorPropertyType.MonstetLevel, _baseBuildingInfo.level, 0, 0);
             }
-            GameObject obj = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Map("UGCBuildingBloodBar")) as GameObject;
-            m_BloodBar = obj.GetComponent<UGCBuildingBloodBar>();
+            GameObject bloodBarObj = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Map("UGCBuildingBloodBar")) as GameObject;
+            m_BloodBar = bloodBarObj.GetComponent<UGCBuildingBloodBar>();
             m_BloodBar.gameObject.transform.SetParent(actorCache.transform);
             m_BloodBar.gameObject.transform.localPosition = new Vector3(0, 0.6f, 0);
             m_BloodBar.gameObject.transform.localRotation = Quaternion.identity;
