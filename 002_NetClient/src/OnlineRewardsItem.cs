@@ -144,7 +144,7 @@ public class OnlineRewardsItem : MonoBehaviour {
         Image bg = UGUITool.GetChildControl<Image>(_go, "Img_BG");
         Image icon = UGUITool.GetChildControl<Image>(_go, "Img_Icon");
         Image frame = UGUITool.GetChildControl<Image>(_go, "Img_Frame");
-        Text num = UGUITool.GetChildControl<Text>(_go, "Txt_Num");
+        Text countText = UGUITool.GetChildControl<Text>(_go, "Txt_Num");
         ImageAction btn = UGUITool.AddMissingComponent<ImageAction>(_go);
         // Pressing the icon shows the item's tooltip and releasing hides it; AddMissingComponent
         // keeps one handler per slot across refreshes.
@@ -164,8 +164,8 @@ public class OnlineRewardsItem : MonoBehaviour {
         }
 
         // A count of 1 hides the number.
-        num.gameObject.SetActive(_num > 1);
-        num.text = _num.ToString();
+        countText.gameObject.SetActive(_num > 1);
+        countText.text = _num.ToString();
     }
     void onBtnRewardClick()
     {
