@@ -26,9 +26,9 @@ public class PlayerHead : MonoBehaviour
             RefIcon.SetSprite(icon, refData.HeadIcon);
             level.text = _level.ToString();
         }
-        catch (Exception obj)
+        catch (Exception ex)
         {
-            CatDebugger.Log(obj);
+            CatDebugger.Log(ex);
         }
     }
 }
