@@ -206,16 +206,16 @@ public class PlayerMgr : Singleton<PlayerMgr>
     /// </summary>
     public void CheckChaneNow(float _deltaTimie)
     {
-        var temp = GetMainHero();
-        if (temp == null)
+        var mainHero = GetMainHero();
+        if (mainHero == null)
         {
             GameTimer.Instance.UpdateCallBack.Del(this.CheckChaneNow);
             return;
         }
-        if (temp.IsArrivePosition(Singleton<PlayerMgr>.Instance.OldLeaderPos, 0.25f))
+        if (mainHero.IsArrivePosition(Singleton<PlayerMgr>.Instance.OldLeaderPos, 0.25f))
         {
-            temp.UsePathFinding = false;
-            temp.PushAct(ActionCmd.Stand());
+            mainHero.UsePathFinding = false;
+            mainHero.PushAct(ActionCmd.Stand());
             GameTimer.Instance.UpdateCallBack.Del(this.CheckChaneNow);
         }
     }
