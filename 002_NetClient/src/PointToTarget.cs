@@ -144,8 +144,8 @@ public class PointToTarget : MonoBehaviour
         Vector2 pToC = ptCenter - ptEnd;
         float vLineLen = vLine.magnitude;
         float pToCLen = pToC.magnitude;
-        float temp = Vector2.Dot(vLine, pToC);
-        float cosAngle = temp / (vLineLen * pToCLen);
+        float dot = Vector2.Dot(vLine, pToC);
+        float cosAngle = dot / (vLineLen * pToCLen);
         Vector2 centerProject = ptEnd + cosAngle * pToCLen * vLine.normalized;
         float dProject2Center = (centerProject - ptCenter).magnitude;
         float dis = Mathf.Sqrt(Radius2 * Radius2 - dProject2Center * dProject2Center);
