@@ -327,12 +327,12 @@ public class PowerUpWin : UIBaseWindow,IEscapeClickHandler
             case CombatPowerFristGuideType.getRes:
                 Go_Layout.SetActive(true);
                 Go_EquipLayout.SetActive(false);
-                List<CombatPowerSecondGuideData> list2 = new List<CombatPowerSecondGuideData>();
+                List<CombatPowerSecondGuideData> resGuideList = new List<CombatPowerSecondGuideData>();
                 for (int i = 0; i < data.index.Count; i++)
                 {
-                    list2.Add(new CombatPowerSecondGuideData(data.type,CombatPowerSecondGuideType.GetRes, data.index[i]));
+                    resGuideList.Add(new CombatPowerSecondGuideData(data.type,CombatPowerSecondGuideType.GetRes, data.index[i]));
                 }
-                SetPagingItem(list2);
+                SetPagingItem(resGuideList);
                 break;
             default:
                 break;
