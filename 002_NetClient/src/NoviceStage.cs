@@ -416,12 +416,12 @@ public class NoviceStage : DungeonStage
 
                 if (info.CombinedPartId > 0)
                 {
-                    RefActor info1 = RefActor.GetRefData(info.CombinedPartId);
-                    controllerName = "Actor_" + info1.ModelId.ToString() + "_Animator_Controller";
+                    RefActor combinedPartInfo = RefActor.GetRefData(info.CombinedPartId);
+                    controllerName = "Actor_" + combinedPartInfo.ModelId.ToString() + "_Animator_Controller";
                     Singleton<LocalAssetMgr>.Instance.Load_BattleAnimatorController(controllerName);
-                    RefActorEffects.PreLoadActorEffect(info1.Id,1);
+                    RefActorEffects.PreLoadActorEffect(combinedPartInfo.Id,1);
 
-                    PreLoadAllSkillHitEvent(info1);
+                    PreLoadAllSkillHitEvent(combinedPartInfo);
                 }
             }
 
@@ -711,9 +711,9 @@ public class NoviceStage : DungeonStage
             Actor actor = FindActorByInstId(instId);
             yield return new WaitForSeconds(0.5f);
 
-            ActionCmd ac1 = ActionCmd.TrackingPositionStand(MobTeam2_MoveToPosArray[i],actor.ActorRadius + actor.SkinWidth);
-            ac1.waitForFinish = true;
-            actor.PushAct(ac1);
+            ActionCmd moveCmd = ActionCmd.TrackingPositionStand(MobTeam2_MoveToPosArray[i],actor.ActorRadius + actor.SkinWidth);
+            moveCmd.waitForFinish = true;
+            actor.PushAct(moveCmd);
             actor.EnableAIControl(false);
         }
 
@@ -2113,9 +2113,9 @@ Button commonAttackButton = UGUITool.GetChildControl<Button>(UIRoot2D, "NormalPa
             Actor actor = FindActorByInstId(instIdList[i]);
             // Each mob stops at its radius plus skin width from the target point, so it does not
             // run into it.
-            ActionCmd ac1 = ActionCmd.TrackingPositionStand(MobTeam2_MoveToPosArray[i], actor.ActorRadius + actor.SkinWidth);
-            ac1.waitForFinish = true;
-            actor.PushAct(ac1);
+            ActionCmd moveCmd = ActionCmd.TrackingPositionStand(MobTeam2_MoveToPosArray[i], actor.ActorRadius + actor.SkinWidth);
+            moveCmd.waitForFinish = true;
+            actor.PushAct(moveCmd);
             actor.EnableAIControl(false);
             actor.UsePathFinding = true;//寻路
 
