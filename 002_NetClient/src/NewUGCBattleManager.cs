@@ -344,15 +344,15 @@ public class NewUGCBattleManager : BaseBattleManager
 
             case BattlePhase.ShowTime:
                 {
-                    Player player3 =  Singleton<PlayerMgr>.Instance.GetMainHero();
+                    Player mainHero =  Singleton<PlayerMgr>.Instance.GetMainHero();
 
                     // ShowTime waits 3 seconds after a barracks falls, then walks the hero by
                     // pathfinding to 10 units along z past the new stronghold.
                     if (Time.time - ChangeToNextTime > 3)
                     {
-                        player3.UsePathFinding = true;
-                        player3.NormalizeSpeed = 7f;
-                        player3.PushAct(ActionCmd.TrackingPosition(attackStrongHold+new Vector3(0,0,10)));
+                        mainHero.UsePathFinding = true;
+                        mainHero.NormalizeSpeed = 7f;
+                        mainHero.PushAct(ActionCmd.TrackingPosition(attackStrongHold+new Vector3(0,0,10)));
                         battlePhase = BattlePhase.ChangeToNext;
                         ChangeToNextTime = Time.time;
                     }
