@@ -57,12 +57,9 @@ public class NewGuideSkipConfirmBox : MonoBehaviour
         txtContent.text = content;
         content = RefLanguage.GetLanguage("GuideSkipWarning").Content;
         txtWaring.text = content;
-        string content2 = RefLanguage.GetLanguage("Confirm").Content;
-        txtEnsure.text = content2;
-        string content3 = RefLanguage.GetLanguage("Cancel").Content;
-        txtCancel.text = content3;
-        string content4 = RefLanguage.GetLanguage("GuideSkipTitle").Content;
-        txtTitle.text = content4;
+        txtEnsure.text = RefLanguage.GetLanguage("Confirm").Content;
+        txtCancel.text = RefLanguage.GetLanguage("Cancel").Content;
+        txtTitle.text = RefLanguage.GetLanguage("GuideSkipTitle").Content;
     }
 
     /// <summary>
