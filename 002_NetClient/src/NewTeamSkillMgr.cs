@@ -250,8 +250,7 @@ public class NewTeamSkillMgr : FSMBase
         Vector3 faceDirection;
         if(targetActor != null && targetActor.ActorData != null && !targetActor.ActorData.IsDead())
         {
-            Vector3 tempV3 = targetActor.Position - _actor.Position;
-            faceDirection = tempV3.normalized;
+            faceDirection = (targetActor.Position - _actor.Position).normalized;
         }
         else
         {
@@ -683,13 +682,11 @@ public class NewTeamSkillMgr : FSMBase
                 Vector3 faceDirection;
                 if (__mgr.TargetActor != null)
                 {
-                    Vector3 tempV3 = __mgr.TargetActor.Position - _actor.Position;
-                    faceDirection = tempV3.normalized;
+                    faceDirection = (__mgr.TargetActor.Position - _actor.Position).normalized;
                 }
                 else
                 {
-                    Vector3 tempV3 = (__mgr.desiredPosDic[_actor.InstId] - _actor.Position);
-                    faceDirection = tempV3.normalized;
+                    faceDirection = (__mgr.desiredPosDic[_actor.InstId] - _actor.Position).normalized;
                 }
                 _actor.ProcessMoveDir(faceDirection, _actor.FlySpeed);
                 float distance;
