@@ -105,8 +105,7 @@ public class NetMines
         float y = _caster.ActorInfo.Position.y;
         ammoGo.transform.position = new Vector3(_x, y, _z);
         ammoGo.gameObject.SetActive(_visible);
-        NetMines netMine = new NetMines(_skillId, _skillInstId, _idx, ammoGo, hitIdx, hitData);
-        return netMine;
+        return new NetMines(_skillId, _skillInstId, _idx, ammoGo, hitIdx, hitData);
     }
 
     /// <summary>
