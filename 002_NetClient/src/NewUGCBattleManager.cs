@@ -1331,8 +1331,7 @@ public class NewUGCBattleManager : BaseBattleManager
 
     public NewUGCBuilding InstantiateTrapBuilding(UGC_BUILDING_TYPE _type, int _Id)
     {
-        NewUGCBuilding tempBuilding = new NewUGCBuilding(new UGCBuildingMapInfo.UGCBuildingBase { type = _type, id = _Id }, (int)EFighterType.Defencer);
-        return tempBuilding;
+        return new NewUGCBuilding(new UGCBuildingMapInfo.UGCBuildingBase { type = _type, id = _Id }, (int)EFighterType.Defencer);
     }
 
     private void UpdateSceneBuff()
