@@ -770,8 +770,7 @@ namespace NetClient
         internal override int Size
         {
             get {
-                int ret = 0;
-                return ret;
+                return 0;
             }
         }
 
@@ -800,8 +799,7 @@ namespace NetClient
         internal override int Size
         {
             get {
-                int ret = 0;
-                return ret;
+                return 0;
             }
         }
 
@@ -974,8 +972,7 @@ namespace NetClient
         internal override int Size
         {
             get {
-                int ret = 0;
-                return ret;
+                return 0;
             }
         }
 
@@ -1004,8 +1001,7 @@ namespace NetClient
         internal override int Size
         {
             get {
-                int ret = 0;
-                return ret;
+                return 0;
             }
         }
 
@@ -1246,8 +1242,7 @@ namespace NetClient
         internal override int Size
         {
             get {
-                int ret = 0;
-                return ret;
+                return 0;
             }
         }
 
@@ -1276,8 +1271,7 @@ namespace NetClient
         internal override int Size
         {
             get {
-                int ret = 0;
-                return ret;
+                return 0;
             }
         }
 
