@@ -630,8 +630,7 @@ namespace NetClient {
     public class FSBossEnterFinalStageNotify : IProtoBody {
         internal override int Size {
             get {
-                int len = 0;
-                return len;
+                return 0;
             }
         }
         internal override void Pack(ProtoBodyStream ps) {
@@ -1158,8 +1157,7 @@ namespace NetClient {
     public class FSBuyRelive : IProtoBody {
         internal override int Size {
             get {
-                int len = 0;
-                return len;
+                return 0;
             }
         }
         internal override void Pack(ProtoBodyStream ps) {
