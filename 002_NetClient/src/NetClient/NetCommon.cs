@@ -185,8 +185,7 @@ namespace NetClient {
 		//SERVERENV
 		internal override int Size {
 			get {
-				int __size = 0;
-				return __size;
+				return 0;
 			}
 		}
 
@@ -396,8 +395,7 @@ namespace NetClient {
 		//SERVERENV
 		internal override int Size {
 			get {
-				int __size = 0;
-				return __size;
+				return 0;
 			}
 		}
 
@@ -417,8 +415,7 @@ namespace NetClient {
 		//SERVERENV
 		internal override int Size {
 			get {
-				int __size = 0;
-				return __size;
+				return 0;
 			}
 		}
 
@@ -438,8 +435,7 @@ namespace NetClient {
 		//SERVERENV
 		internal override int Size {
 			get {
-				int __size = 0;
-				return __size;
+				return 0;
 			}
 		}
 
@@ -494,8 +490,7 @@ namespace NetClient {
 		//SERVERENV
 		internal override int Size {
 			get {
-				int __size = 0;
-				return __size;
+				return 0;
 			}
 		}
 
@@ -515,8 +510,7 @@ namespace NetClient {
 		//SERVERENV
 		internal override int Size {
 			get {
-				int __size = 0;
-				return __size;
+				return 0;
 			}
 		}
 
@@ -621,8 +615,7 @@ namespace NetClient {
 		//SERVERENV
 		internal override int Size {
 			get {
-				int __size = 0;
-				return __size;
+				return 0;
 			}
 		}
 
@@ -642,8 +635,7 @@ namespace NetClient {
 		//SERVERENV
 		internal override int Size {
 			get {
-				int __size = 0;
-				return __size;
+				return 0;
 			}
 		}
 
@@ -663,8 +655,7 @@ namespace NetClient {
 		//SERVERENV
 		internal override int Size {
 			get {
-				int __size = 0;
-				return __size;
+				return 0;
 			}
 		}
 
@@ -684,8 +675,7 @@ namespace NetClient {
 		//SERVERENV
 		internal override int Size {
 			get {
-				int __size = 0;
-				return __size;
+				return 0;
 			}
 		}
 
@@ -885,8 +875,7 @@ namespace NetClient {
 		//SERVERENV
 		internal override int Size {
 			get {
-				int __size = 0;
-				return __size;
+				return 0;
 			}
 		}
 
@@ -1142,8 +1131,7 @@ namespace NetClient {
 		//SERVERENV
 		internal override int Size {
 			get {
-				int __size = 0;
-				return __size;
+				return 0;
 			}
 		}
 
@@ -1368,8 +1356,7 @@ namespace NetClient {
 		//SERVERENV
 		internal override int Size {
 			get {
-				int __size = 0;
-				return __size;
+				return 0;
 			}
 		}
 
@@ -1467,8 +1454,7 @@ namespace NetClient {
 		//SERVERENV
 		internal override int Size {
 			get {
-				int __size = 0;
-				return __size;
+				return 0;
 			}
 		}
 
