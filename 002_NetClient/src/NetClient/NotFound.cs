@@ -7,8 +7,7 @@ namespace NetClient {
         internal override int
         Size {
             get {
-                int s = 0;
-                return s;
+                return 0;
             }
         }
         internal override void
