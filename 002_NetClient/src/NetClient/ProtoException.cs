@@ -10,8 +10,7 @@ public class ExistInOther : IProtoBody
 	internal override int Size
 	{
 		get {
-			int size = 0;
-			return size;
+			return 0;
 		}
 	}
 	internal override void Pack(ProtoBodyStream ps)
@@ -37,8 +36,7 @@ public class ExistInSelf : IProtoBody
 	internal override int Size
 	{
 		get {
-			int size = 0;
-			return size;
+			return 0;
 		}
 	}
 	internal override void Pack(ProtoBodyStream ps)
