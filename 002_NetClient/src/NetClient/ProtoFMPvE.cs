@@ -125,8 +125,7 @@ public class FMPvECancelMatch : IProtoBody
 	internal override int Size
 	{
 		get {
-			int size = 0;
-			return size;
+			return 0;
 		}
 	}
 	internal override void Pack(ProtoBodyStream ps)
@@ -152,8 +151,7 @@ public class FMPvECancelMatchNotify : IProtoBody
 	internal override int Size
 	{
 		get {
-			int size = 0;
-			return size;
+			return 0;
 		}
 	}
 	internal override void Pack(ProtoBodyStream ps)
@@ -179,8 +177,7 @@ public class FMPvECancelReady : IProtoBody
 	internal override int Size
 	{
 		get {
-			int size = 0;
-			return size;
+			return 0;
 		}
 	}
 	internal override void Pack(ProtoBodyStream ps)
@@ -206,8 +203,7 @@ public class FMPvECreateTeam : IProtoBody
 	internal override int Size
 	{
 		get {
-			int size = 0;
-			return size;
+			return 0;
 		}
 	}
 	internal override void Pack(ProtoBodyStream ps)
@@ -233,8 +229,7 @@ public class FMPvEDestroyTeam : IProtoBody
 	internal override int Size
 	{
 		get {
-			int size = 0;
-			return size;
+			return 0;
 		}
 	}
 	internal override void Pack(ProtoBodyStream ps)
@@ -260,8 +255,7 @@ public class FMPvEDestroyTeamNotify : IProtoBody
 	internal override int Size
 	{
 		get {
-			int size = 0;
-			return size;
+			return 0;
 		}
 	}
 	internal override void Pack(ProtoBodyStream ps)
@@ -454,8 +448,7 @@ public class FMPvEKickedNotify : IProtoBody
 	internal override int Size
 	{
 		get {
-			int size = 0;
-			return size;
+			return 0;
 		}
 	}
 	internal override void Pack(ProtoBodyStream ps)
@@ -481,8 +474,7 @@ public class FMPvELeaveTeam : IProtoBody
 	internal override int Size
 	{
 		get {
-			int size = 0;
-			return size;
+			return 0;
 		}
 	}
 	internal override void Pack(ProtoBodyStream ps)
@@ -604,8 +596,7 @@ public class FMPvESetMatch : IProtoBody
 	internal override int Size
 	{
 		get {
-			int size = 0;
-			return size;
+			return 0;
 		}
 	}
 	internal override void Pack(ProtoBodyStream ps)
@@ -631,8 +622,7 @@ public class FMPvESetMatchNotify : IProtoBody
 	internal override int Size
 	{
 		get {
-			int size = 0;
-			return size;
+			return 0;
 		}
 	}
 	internal override void Pack(ProtoBodyStream ps)
@@ -658,8 +648,7 @@ public class FMPvESetReady : IProtoBody
 	internal override int Size
 	{
 		get {
-			int size = 0;
-			return size;
+			return 0;
 		}
 	}
 	internal override void Pack(ProtoBodyStream ps)
