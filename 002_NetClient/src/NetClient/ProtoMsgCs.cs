@@ -258,8 +258,7 @@ namespace NetClient {
         }
         internal override Int32 Size {
             get {
-                Int32 size = 0;
-                return size;
+                return 0;
             }
         }
 
@@ -278,8 +277,7 @@ namespace NetClient {
         }
         internal override Int32 Size {
             get {
-                Int32 size = 0;
-                return size;
+                return 0;
             }
         }
 
@@ -401,8 +399,7 @@ namespace NetClient {
         }
         internal override Int32 Size {
             get {
-                Int32 size = 0;
-                return size;
+                return 0;
             }
         }
 
@@ -418,8 +415,7 @@ namespace NetClient {
         }
         internal override Int32 Size {
             get {
-                Int32 size = 0;
-                return size;
+                return 0;
             }
         }
 
@@ -435,8 +431,7 @@ namespace NetClient {
         }
         internal override Int32 Size {
             get {
-                Int32 size = 0;
-                return size;
+                return 0;
             }
         }
 
@@ -452,8 +447,7 @@ namespace NetClient {
         }
         internal override Int32 Size {
             get {
-                Int32 size = 0;
-                return size;
+                return 0;
             }
         }
 
@@ -469,8 +463,7 @@ namespace NetClient {
         }
         internal override Int32 Size {
             get {
-                Int32 size = 0;
-                return size;
+                return 0;
             }
         }
 
@@ -486,8 +479,7 @@ namespace NetClient {
         }
         internal override Int32 Size {
             get {
-                Int32 size = 0;
-                return size;
+                return 0;
             }
         }
 
@@ -710,8 +702,7 @@ namespace NetClient {
         }
         internal override Int32 Size {
             get {
-                Int32 size = 0;
-                return size;
+                return 0;
             }
         }
 
@@ -727,8 +718,7 @@ namespace NetClient {
         }
         internal override Int32 Size {
             get {
-                Int32 size = 0;
-                return size;
+                return 0;
             }
         }
 
@@ -872,8 +862,7 @@ namespace NetClient {
         }
         internal override Int32 Size {
             get {
-                Int32 size = 0;
-                return size;
+                return 0;
             }
         }
 
@@ -889,8 +878,7 @@ namespace NetClient {
         }
         internal override Int32 Size {
             get {
-                Int32 size = 0;
-                return size;
+                return 0;
             }
         }
 
@@ -906,8 +894,7 @@ namespace NetClient {
         }
         internal override Int32 Size {
             get {
-                Int32 size = 0;
-                return size;
+                return 0;
             }
         }
 
