@@ -380,8 +380,7 @@ public class TaskQueryAchievement : IProtoBody {
     public TaskQueryAchievement() { }
     internal override int Size {
         get {
-            int s = 0;
-            return s;
+            return 0;
         }
     }
     internal override void Pack(ProtoBodyStream ps) {
@@ -432,8 +431,7 @@ public class TaskQueryAchievementPandect : IProtoBody {
     public TaskQueryAchievementPandect() { }
     internal override int Size {
         get {
-            int s = 0;
-            return s;
+            return 0;
         }
     }
     internal override void Pack(ProtoBodyStream ps) {
@@ -483,8 +481,7 @@ public class TaskQueryAchievementScoreRewards : IProtoBody {
     public TaskQueryAchievementScoreRewards() { }
     internal override int Size {
         get {
-            int s = 0;
-            return s;
+            return 0;
         }
     }
     internal override void Pack(ProtoBodyStream ps) {
@@ -502,8 +499,7 @@ public class TaskQueryAchievementScoreRewards2 : IProtoBody {
     public TaskQueryAchievementScoreRewards2() { }
     internal override int Size {
         get {
-            int s = 0;
-            return s;
+            return 0;
         }
     }
     internal override void Pack(ProtoBodyStream ps) {
@@ -629,8 +625,7 @@ public class TaskQueryDaily : IProtoBody {
     public TaskQueryDaily() { }
     internal override int Size {
         get {
-            int s = 0;
-            return s;
+            return 0;
         }
     }
     internal override void Pack(ProtoBodyStream ps) {
@@ -676,8 +671,7 @@ public class TaskQueryDailyVitalityRewards : IProtoBody {
     public TaskQueryDailyVitalityRewards() { }
     internal override int Size {
         get {
-            int s = 0;
-            return s;
+            return 0;
         }
     }
     internal override void Pack(ProtoBodyStream ps) {
@@ -691,8 +685,7 @@ public class TaskQueryDailyVitalityRewards2 : IProtoBody {
     public TaskQueryDailyVitalityRewards2() { }
     internal override int Size {
         get {
-            int s = 0;
-            return s;
+            return 0;
         }
     }
     internal override void Pack(ProtoBodyStream ps) {
@@ -762,8 +755,7 @@ public class TaskQueryMainLine : IProtoBody {
     public TaskQueryMainLine() { }
     internal override int Size {
         get {
-            int s = 0;
-            return s;
+            return 0;
         }
     }
     internal override void Pack(ProtoBodyStream ps) {
@@ -834,8 +826,7 @@ public class TaskRequireGuideData : IProtoBody {
     public TaskRequireGuideData() { }
     internal override int Size {
         get {
-            int s = 0;
-            return s;
+            return 0;
         }
     }
     internal override void Pack(ProtoBodyStream ps) {
@@ -1127,8 +1118,7 @@ public class TowerFightLose : IProtoBody {
     public TowerFightLose() { }
     internal override int Size {
         get {
-            int s = 0;
-            return s;
+            return 0;
         }
     }
     internal override void Pack(ProtoBodyStream ps) {
