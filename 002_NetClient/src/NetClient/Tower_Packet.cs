@@ -358,8 +358,7 @@ namespace NetClient {
 
 		internal override int Size {
 			get {
-				int size = 0;
-				return size;
+				return 0;
 			}
 		}
 
@@ -380,8 +379,7 @@ namespace NetClient {
 
 		internal override int Size {
 			get {
-				int size = 0;
-				return size;
+				return 0;
 			}
 		}
 
@@ -622,8 +620,7 @@ namespace NetClient {
 
 		internal override int Size {
 			get {
-				int size = 0;
-				return size;
+				return 0;
 			}
 		}
 
@@ -698,8 +695,7 @@ namespace NetClient {
 
 		internal override int Size {
 			get {
-				int size = 0;
-				return size;
+				return 0;
 			}
 		}
 
@@ -813,8 +809,7 @@ namespace NetClient {
 
 		internal override int Size {
 			get {
-				int size = 0;
-				return size;
+				return 0;
 			}
 		}
 
@@ -835,8 +830,7 @@ namespace NetClient {
 
 		internal override int Size {
 			get {
-				int size = 0;
-				return size;
+				return 0;
 			}
 		}
 
@@ -1036,8 +1030,7 @@ namespace NetClient {
 
 		internal override int Size {
 			get {
-				int size = 0;
-				return size;
+				return 0;
 			}
 		}
 
@@ -1399,8 +1392,7 @@ namespace NetClient {
 
 		internal override int Size {
 			get {
-				int size = 0;
-				return size;
+				return 0;
 			}
 		}
 
