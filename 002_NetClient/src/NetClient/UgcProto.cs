@@ -684,8 +684,7 @@ namespace NetClient {
 
     internal override int Size {
       get {
-        var _size = 0;
-        return _size;
+        return 0;
       }
     }
 
@@ -788,8 +787,7 @@ namespace NetClient {
 
     internal override int Size {
       get {
-        var _size = 0;
-        return _size;
+        return 0;
       }
     }
 
@@ -909,8 +907,7 @@ namespace NetClient {
 
     internal override int Size {
       get {
-        var _size = 0;
-        return _size;
+        return 0;
       }
     }
 
@@ -1389,8 +1386,7 @@ namespace NetClient {
 
     internal override int Size {
       get {
-        var _size = 0;
-        return _size;
+        return 0;
       }
     }
 
@@ -1492,8 +1488,7 @@ namespace NetClient {
 
     internal override int Size {
       get {
-        var _size = 0;
-        return _size;
+        return 0;
       }
     }
 
@@ -1511,8 +1506,7 @@ namespace NetClient {
 
     internal override int Size {
       get {
-        var _size = 0;
-        return _size;
+        return 0;
       }
     }
 
