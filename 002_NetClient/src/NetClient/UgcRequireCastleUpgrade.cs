@@ -13,8 +13,7 @@ namespace NetClient
         {
             get
             {
-                int sz = 0;
-                return sz;
+                return 0;
             }
         }
 
