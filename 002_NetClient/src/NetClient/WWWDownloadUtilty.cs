@@ -444,8 +444,7 @@ public class WWWDownloadUtilty : MonoBehaviour
 
             // The returned DownloadID is a fresh record. It does not point to the shared
             // DownloadInfo, so changing it does not affect the running download.
-            DownloadID _dID = new DownloadID(_shortURL, _url, _onComplete, _onProgressUpdate, _version);
-            return _dID;
+            return new DownloadID(_shortURL, _url, _onComplete, _onProgressUpdate, _version);
         }
         _info = new DownloadInfo(_shortURL, _url, _loadUrl, _timeout, _onComplete, _onProgressUpdate, _version);
         processingDownloads[_shortURL] = _info;
@@ -689,8 +688,7 @@ public class BossQueryInviteeList:IProtoBody
     {
         get
         {
-            int size = 0;
-            return size;
+            return 0;
         }
     }
     internal override void Pack(ProtoBodyStream ps)
@@ -815,8 +813,7 @@ public class BossRefreshBestRewards:IProtoBody
     {
         get
         {
-            int size = 0;
-            return size;
+            return 0;
         }
     }
     internal override void Pack(ProtoBodyStream ps)
@@ -840,8 +837,7 @@ public class BossRefreshRewards:IProtoBody
     {
         get
         {
-            int size = 0;
-            return size;
+            return 0;
         }
     }
     internal override void Pack(ProtoBodyStream ps)
