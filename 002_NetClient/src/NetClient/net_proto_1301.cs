@@ -17,8 +17,7 @@ namespace NetClient
         override internal int Size
         {
             get {
-                int size = 0;
-                return size;
+                return 0;
             }
         }
 
