@@ -12,8 +12,7 @@ public class Boss2BeginFightNotify : IProtoBody
 
 	internal override int Size {
 		get {
-			int size = 0;
-			return size;
+			return 0;
 		}
 	}
 

@@ -12,8 +12,7 @@ public class Boss2CancelFightNotify : IProtoBody
 
 	internal override int Size {
 		get {
-			int size = 0;
-			return size;
+			return 0;
 		}
 	}
 

@@ -12,8 +12,7 @@ namespace NetClient {
 		override
 		internal int Size {
 			get {
-				int body_size = 0;
-				return body_size;
+				return 0;
 			}
 		}
 

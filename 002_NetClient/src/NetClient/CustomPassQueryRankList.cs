@@ -13,9 +13,7 @@ namespace NetClient
         {
             get
             {
-                int size = 0;
-
-                return size;
+                return 0;
             }
         }
 

@@ -20,9 +20,7 @@ namespace NetClient
         {
             get
             {
-                int size = 0;
-
-                return size;
+                return 0;
             }
         }
 

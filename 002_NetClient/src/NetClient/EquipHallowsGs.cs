@@ -82,9 +82,7 @@ namespace NetClient
         {
             get
             {
-                int size = 0;
-
-                return size;
+                return 0;
             }
         }
 

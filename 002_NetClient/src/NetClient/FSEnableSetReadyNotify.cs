@@ -15,8 +15,7 @@ public class FSEnableSetReadyNotify : IProtoBody
     {
         get
         {
-            int size = 0;
-            return size;
+            return 0;
         }
     }
 

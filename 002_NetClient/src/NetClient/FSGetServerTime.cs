@@ -15,8 +15,7 @@ public class FSGetServerTime : IProtoBody
     {
         get
         {
-            int size = 0;
-            return size;
+            return 0;
         }
     }
 

@@ -14,8 +14,7 @@ namespace NetClient
         {
             get
             {
-                int size = 0;
-                return size;
+                return 0;
             }
         }
         internal override void Pack(ProtoBodyStream ps)

@@ -17,8 +17,7 @@ namespace NetClient
         {
             get
             {
-                int size = 0;
-                return size;
+                return 0;
             }
         }
         internal override void Pack(ProtoBodyStream ps)

@@ -407,8 +407,7 @@ namespace NetClient
         {
             get
             {
-                int __size = 0;
-                return __size;
+                return 0;
             }
         }
         internal override void Pack(ProtoBodyStream ps)
@@ -431,8 +430,7 @@ namespace NetClient
         {
             get
             {
-                int __size = 0;
-                return __size;
+                return 0;
             }
         }
         internal override void Pack(ProtoBodyStream ps)
@@ -455,8 +453,7 @@ namespace NetClient
         {
             get
             {
-                int __size = 0;
-                return __size;
+                return 0;
             }
         }
         internal override void Pack(ProtoBodyStream ps)
@@ -542,8 +539,7 @@ namespace NetClient
         {
             get
             {
-                int __size = 0;
-                return __size;
+                return 0;
             }
         }
         internal override void Pack(ProtoBodyStream ps)
@@ -670,8 +666,7 @@ namespace NetClient
         {
             get
             {
-                int __size = 0;
-                return __size;
+                return 0;
             }
         }
         internal override void Pack(ProtoBodyStream ps)
@@ -1020,8 +1015,7 @@ namespace NetClient
         {
             get
             {
-                int __size = 0;
-                return __size;
+                return 0;
             }
         }
         internal override void Pack(ProtoBodyStream ps)
@@ -1247,8 +1241,7 @@ namespace NetClient
         {
             get
             {
-                int __size = 0;
-                return __size;
+                return 0;
             }
         }
         internal override void Pack(ProtoBodyStream ps)
@@ -1345,8 +1338,7 @@ namespace NetClient
         {
             get
             {
-                int __size = 0;
-                return __size;
+                return 0;
             }
         }
         internal override void Pack(ProtoBodyStream ps)
@@ -1427,8 +1419,7 @@ namespace NetClient
         {
             get
             {
-                int __size = 0;
-                return __size;
+                return 0;
             }
         }
         internal override void Pack(ProtoBodyStream ps)
@@ -1486,8 +1477,7 @@ namespace NetClient
         {
             get
             {
-                int __size = 0;
-                return __size;
+                return 0;
             }
         }
         internal override void Pack(ProtoBodyStream ps)
@@ -1584,8 +1574,7 @@ namespace NetClient
         {
             get
             {
-                int __size = 0;
-                return __size;
+                return 0;
             }
         }
         internal override void Pack(ProtoBodyStream ps)
