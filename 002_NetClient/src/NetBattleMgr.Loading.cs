@@ -49,7 +49,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr> {
         this.a_onFightResEvent = _onFightResCallBack;
 
         // The built-session callback is registered before Build, so it is in place when the
-        // session comes up. Once bound, the battle field is entered (NetBattleMgr.7.cs: the
+        // session comes up. Once bound, the battle field is entered (NetBattleMgr.Session.cs: the
         // preload, the clock, then the stage); fight responses start only after the server time
         // offset is known.
         FightSession.Instance.RegSessionBuiltEvent(
