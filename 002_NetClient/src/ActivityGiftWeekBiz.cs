@@ -58,10 +58,10 @@ public class ActivityGiftWeekBiz : CatBizBase
     public ActivityGiftWeekBiz(OpenServiceActivityJsonData _data, Action _closeWinCallBack = null)
     {
         // 赋值
-        sevenDayFlag = (int)_data._f;
+        sevenDayFlag = _data._f;
         curDay = _data._d;
-        endTime = (int)_data._t;
-        sevenHalfFlag = (int)_data._h;
+        endTime = _data._t;
+        sevenHalfFlag = _data._h;
 
         // 处理数组数据
         for (int i = 0; i < _data._a.Count; i++)
@@ -422,7 +422,7 @@ public class ActivityGiftWeekBiz : CatBizBase
                         }
                         // The day's bit is cleared only when no activity flag is left and no
                         // half-price bundle is pending for that day.
-                        if (state == false && (sevenHalfFlag & ((int)(1 << _curDayIndex))) == 0)
+                        if (state == false && (sevenHalfFlag & (1 << _curDayIndex)) == 0)
                         {
                             // Clears the day's bit with a mask, leaving other days' bits as they
                             // are. Day index 3 clears 8.

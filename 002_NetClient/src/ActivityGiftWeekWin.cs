@@ -91,7 +91,7 @@ public class ActivityGiftWeekWin : UIBaseWindow,IEscapeClickHandler
         // A fixed pool of ten rows; an activity with more than ten tasks shows only its first ten.
         for(int i = 0; i < 10; i++)
         {
-            GameObject go = GameObject.Instantiate(prefab) as GameObject;
+            GameObject go = GameObject.Instantiate(prefab);
             go.transform.SetParent(Go_List.transform);
             ItemList.Add(go.GetComponent<ActivityOpenServiceListItem>());
         }

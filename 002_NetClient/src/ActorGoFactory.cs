@@ -56,7 +56,7 @@ public class ActorGoFactory : Singleton<ActorGoFactory>
         for (int i = 0; i < count; i++)
         {
 
-            GameObject go = (GameObject)GameObject.Instantiate(m_ActorPrefabDict[_actor_id]);
+            GameObject go = GameObject.Instantiate(m_ActorPrefabDict[_actor_id]);
             go.transform.position = Vector3.zero;
             go.transform.localRotation = Quaternion.identity;
             go.name = string.Format("Race_{0}", refData.ModelId);

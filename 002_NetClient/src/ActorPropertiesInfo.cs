@@ -398,7 +398,7 @@ public class ActorPropertiesInfo
 			Set(ActorPropertyType.Constitution,parent.Refdata.Constitution);
 			
 			// Hp rounds up. For example, 333 × 1.5 = 499.5 gives 500, and 1000 × 1.25 gives 1250.
-			maxHp = (int)Mathf.CeilToInt(parent.Refdata.MaxHP* hp_multi);
+			maxHp = Mathf.CeilToInt(parent.Refdata.MaxHP* hp_multi);
 			Set(ActorPropertyType.MaxHp,_maxHp == -1 ? maxHp : _maxHp);
 			// An explicit _hp replaces the scaled value. Its bound is MaxHp after any _maxHp
 			// override.

@@ -226,7 +226,7 @@ public class ActorSkillInfo
                 // back.
                 float leftCost = lastUseSkillTime + totalCost - _now;
                 if(leftCost > 0)
-                    leftCDTime = (int)(((int)(leftCost * 1000) % SkillCD)) / 1000f;
+                    leftCDTime = ((int)(leftCost * 1000) % SkillCD) / 1000f;
             }
             else
             {

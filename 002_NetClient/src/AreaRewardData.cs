@@ -17,7 +17,7 @@ public class AreaRewardData : CatConfigDataBase<AreaRewardData>,IDirectSQLiteDat
     public AreaRewardData() {
     }
     public static AreaRewardData GetRefData(int _id) {
-        return GetDataByKey(_id) as AreaRewardData;
+        return GetDataByKey(_id);
     }
 
 	/// <summary>

@@ -85,7 +85,7 @@ public class ArenaMopupWin : UIBaseWindow,IPointerClickHandler
             else
             {
                 GameObject mGoItemPrefab = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("Go_AsyncArenaSwipeBonusItem");
-                mGoBonusItem = Instantiate(mGoItemPrefab) as GameObject;
+                mGoBonusItem = Instantiate(mGoItemPrefab);
                 mGoSwipeItemList.Add(mGoBonusItem);
                
             }

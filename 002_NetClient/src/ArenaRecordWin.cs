@@ -98,7 +98,7 @@ public class ArenaRecordWin : UIBaseWindow, IEscapeClickHandler
 
 		for (int i = 0; i < recordList.Count; i++)
 		{
-			GameObject recordData = Instantiate(prefab) as GameObject;
+			GameObject recordData = Instantiate(prefab);
 			recordData.SetActive(true);
 			mGoRecordGrid.transform.SetParentEx(recordData.transform);
 			recordData.GetComponent<ArenaRecordItemCtrl>().InitCtrl(recordList[i]);
@@ -129,7 +129,7 @@ public class ArenaRecordWin : UIBaseWindow, IEscapeClickHandler
 			int count = _ugcFight.Count - mailAbstractList.Count;
 			for (int i = 0; i < count ; i++)
 			{
-				GameObject abstractGo = Instantiate(prefab) as GameObject;
+				GameObject abstractGo = Instantiate(prefab);
 				Transform goTransform = abstractGo.transform;
 				abstractGo.transform.SetParent(mGoRecordGrid.transform);
 				ArenaRecordItemCtrl mailItemCtrl = abstractGo.GetComponent<ArenaRecordItemCtrl>();

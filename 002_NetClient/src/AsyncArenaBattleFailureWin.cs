@@ -194,7 +194,7 @@ public class AsyncArenaBattleFailureWin : UIBaseWindow
 
             // The rank is cast to int before it is animated. Any fractional part is dropped, and a
             // rank of 0 or below shows "OutLeaderboard".
-            int intextscore = (int)failBiz.rank;
+            int intextscore = failBiz.rank;
             info = new TextInfo(intextscore, arena_Rank);
             StartCoroutine("CO_EnarningShrink", info);
 

@@ -960,7 +960,7 @@ public class AsyncArenaModel : IAsyncArenaData, IAyncArenaTeam, IAsyncBattleHero
                     var singleSweepResult = sweepResultSeq[i];
                     var swipeData = new SwipeData();
                     // mOrder is 1-based in reply order.
-                    swipeData.mOrder = (int)(i + 1);
+                    swipeData.mOrder = i + 1;
                     swipeData.mIsWin = singleSweepResult._win;
                     swipeData.mNormalBonusList = new List<AsyncArenaSwipeBonusData>();
 
@@ -1089,14 +1089,14 @@ public class AsyncArenaModel : IAsyncArenaData, IAyncArenaTeam, IAsyncBattleHero
                     OtherItem2 Draw = DrawList[i];
                     CatDebugger.Log(string.Format("获得 ID：{0} 的道具 {1} 个", Draw._item_id, Draw._quantity));
                     // Items and equipment go into one draw list, items first.
-                    ItemStack itemstack = new ItemStack((int)Draw._quantity, new Item((int)Draw._item_id));
+                    ItemStack itemstack = new ItemStack((int)Draw._quantity, new Item(Draw._item_id));
                     this.DrawItem.Add(itemstack);
                 }
                 List<EquipInfo1> EquipDrawList = resp._flop_reward._equip_set;
                 for (int i = 0; i < EquipDrawList.Count; i++)
                 {
                     EquipInfo1 Draw = EquipDrawList[i];
-                    HeroEquip equip = new HeroEquip((int)Draw._inst_id, new Item((int)Draw._item_id),
+                    HeroEquip equip = new HeroEquip((int)Draw._inst_id, new Item(Draw._item_id),
                         0, 0, 0, 1, 0, 0, 0, 0, null, false, null, Draw._rand_attr);
                     CatDebugger.Log("添加装备：" + Draw._item_id);
                     this.DrawItem.Add(equip);

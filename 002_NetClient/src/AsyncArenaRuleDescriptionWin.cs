@@ -156,7 +156,7 @@ public class AsyncArenaRuleDescriptionWin : UIBaseWindow, IEscapeClickHandler
             int missingRowCount = _rule - RuleList.Count;
             for (int i = 0; i < missingRowCount; i++)
             {
-                GameObject go = UnityEngine.Object.Instantiate(Go_RulePrefab) as GameObject;
+                GameObject go = UnityEngine.Object.Instantiate(Go_RulePrefab);
                 go.transform.SetParent(Go_RuleList.transform);
                 // Z is reset to 0 and the scale to one after reparenting, so a new row sits flat
                 // in the list at normal size.

@@ -205,7 +205,7 @@ public class AttackedDealProcessorBase
         this.m_UseDeadFly2 = false;
         if (_attackInfo.hitData != null)
         {
-            this.knockFlyVelocity = (float)_attackInfo.hitData.KnockDeadFlySpeed;
+            this.knockFlyVelocity = _attackInfo.hitData.KnockDeadFlySpeed;
         }
         else
         {

@@ -38,7 +38,7 @@ public class AttributeDetailWin : UIBaseWindow, IEscapeClickHandler
 		}
 		for (int i = 0; i < RefProperties.GetCount(); i++)
 		{
-			GameObject attributInstanceGO = UnityEngine.Object.Instantiate(perfabGO) as GameObject;
+			GameObject attributInstanceGO = UnityEngine.Object.Instantiate(perfabGO);
 			attributInstanceGO.transform.SetParent(Go_BaseAttribut.transform);
 			attributInstanceGO.transform.localPosition = new Vector3(0f, 0f, 0f);
 			attributInstanceGO.transform.localScale = new Vector3(1f, 1f, 1f);

@@ -230,7 +230,7 @@ public class AwardReceiveWin : UIBaseWindow, IEscapeClickHandler
             int createCount = _rewardCount - itemSlotCtrlPool.Count;
             for (int i = 0; i < createCount; i++)
             {
-                GameObject go = UnityEngine.Object.Instantiate(prefab) as GameObject;
+                GameObject go = UnityEngine.Object.Instantiate(prefab);
                 itemSlotCtrlPool.Add(go.GetComponent<ItemSlotCtrl>());
                 go.SetActive(false);
             }

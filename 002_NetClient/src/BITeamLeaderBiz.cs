@@ -326,7 +326,7 @@ public class BITeamLeaderBiz : CatBizBase
     public int GetTotalRewardTimes()
     {
         int ret = 0;
-        ret = model.bossBuyTimes + (int)RefGeneral.GetIntValue("BossDailyKillChance", 0);
+        ret = model.bossBuyTimes + RefGeneral.GetIntValue("BossDailyKillChance", 0);
         return ret;
     }
 

@@ -154,7 +154,7 @@ public class BackPackItemSaleWin : UIBaseWindow, IEscapeClickHandler
         txtCurNum.text = curNum.ToString();
         // Slider is a 0..1 fraction of maxNum: 3 of 12 sets 0.25. Setting it also fires
         // OnSldValueChange, which refreshes the total price.
-        sldNum.value = (float)curNum / (float)maxNum;
+        sldNum.value = curNum / (float)maxNum;
     }
 
     private void OnSldValueChange(float _value)

@@ -442,7 +442,7 @@ public class BackpackManager : Singleton<BackpackManager>
             {
                 continue;
             }
-            itemList.Add(value as ItemStack);
+            itemList.Add(value);
         }
         return itemList;
     }

@@ -83,7 +83,7 @@ public class BattleDrawWin : UIBaseWindow, IPointerClickHandler, IEscapeClickHan
     IEnumerator PlayEffect()
     {
         //宝箱
-        if (Mathf.Abs((float)Screen.width / (float)Screen.height - 1.3333334f) <= 0.01f)
+        if (Mathf.Abs(Screen.width / (float)Screen.height - 1.3333334f) <= 0.01f)
         {
             chestgo = Singleton<SFXPlay>.Instance.PlayUIEffect(goChest, "UI_ChestsEffect_1", 3.75f, false, winInfo.windowType, 0);
             yield return new WaitForSeconds(RefGeneral.GetFloatValue("Chestsblink", 0));

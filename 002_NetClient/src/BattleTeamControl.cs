@@ -328,7 +328,7 @@ public class BattleTeamControl : MonoBehaviour
 			// In UGC mode the captain and a living target are swapped in the UGC battle manager
 			// first, then in PlayerMgr.
 			UGCModuleBattleManager battleMan = (Singleton <DungeonMgr>.Instance.GetCurrentDungeonStage() as UGCModuleDungeon).BattleMgr as UGCModuleBattleManager;
-			Actor san = _player as Actor;
+			Actor san = _player;
 			if (mainHero == san)
 				return;
 			if (!battleMan.IsHeroSwitchEnable())
@@ -601,7 +601,7 @@ public class BattleTeamControl : MonoBehaviour
 
     private void OnActorDead(Player _hero)
     {
-        Actor actorDead = _hero as Actor;
+        Actor actorDead = _hero;
         Actor actor01 = Singleton<PlayerMgr>.Instance.GetMainHero();
         Actor actor02 = Singleton<PlayerMgr>.Instance.GetSecondHero();
         Actor actor03 = Singleton<PlayerMgr>.Instance.GetThirdHero();

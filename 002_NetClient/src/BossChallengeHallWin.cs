@@ -680,7 +680,7 @@ public class BossChallengeHallWin : UIBaseWindow, IEscapeClickHandler
                 GameObject prefab = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("BossChallengeBossMenuItem", false, true);
                 for (int i = 0; i < instantiateCount; i++)
                 {
-                    GameObject go = GameObject.Instantiate(prefab) as GameObject;
+                    GameObject go = GameObject.Instantiate(prefab);
                     BossChallengeBossMenuItem item = go.GetComponent<BossChallengeBossMenuItem>();
                     item.transform.SetParentEx(_container, Vector3.zero, Quaternion.identity, Vector3.one);
                     items.Add(item);

@@ -236,8 +236,8 @@ public class BossChallengeModel : IPersistent
             // Each configured number counts units of ten minutes from today's local midnight, so
             // an entry "[54,60]" gives a window from 09:00 to 10:00; the window is rebuilt when
             // Init runs and on each IsDuringActivity check.
-            DateTime _start = new DateTime(_dateTimeNow.Year, _dateTimeNow.Month, _dateTimeNow.Day) + new TimeSpan((long)(int.Parse(_startEndTime[0]) * TimeSpan.TicksPerMinute * 10)); // 10min
-            DateTime _end = new DateTime(_dateTimeNow.Year, _dateTimeNow.Month, _dateTimeNow.Day) + new TimeSpan((long)(int.Parse(_startEndTime[1]) * TimeSpan.TicksPerMinute * 10));
+            DateTime _start = new DateTime(_dateTimeNow.Year, _dateTimeNow.Month, _dateTimeNow.Day) + new TimeSpan(int.Parse(_startEndTime[0]) * TimeSpan.TicksPerMinute * 10); // 10min
+            DateTime _end = new DateTime(_dateTimeNow.Year, _dateTimeNow.Month, _dateTimeNow.Day) + new TimeSpan(int.Parse(_startEndTime[1]) * TimeSpan.TicksPerMinute * 10);
 
             activityTimeSet.Add(new BossChallengeActivityTime(_start, _end));
         }
@@ -869,8 +869,8 @@ public class BossChallengeModel : IPersistent
                 mateDict.Clear();
                 mateDict[_slot] = _teammate;
                 challengingBossId = _proto._boss_id;
-                challengingBossLevel = (int)_proto._boss_level;
-                challengingRewardId = (int)_proto._reward_id;
+                challengingBossLevel = _proto._boss_level;
+                challengingRewardId = _proto._reward_id;
                 // The dungeon type in use before entering the room is saved so ClearRoom can put
                 // it back; if a second create or join succeeded without a ClearRoom in between,
                 // the saved value would already be BossInvade.
@@ -966,9 +966,9 @@ public class BossChallengeModel : IPersistent
             case InCodes.Boss2JoinTeamOk:
                 Boss2JoinTeamOk _protoBody = new Boss2JoinTeamOk();
                 _callBack.UnPack(_protoBody);
-                challengingBossId = (int)_protoBody._boss_id;
-                challengingBossLevel = (int)_protoBody._boss_level;
-                challengingRewardId = (int)_protoBody._reward_id;
+                challengingBossId = _protoBody._boss_id;
+                challengingBossLevel = _protoBody._boss_level;
+                challengingRewardId = _protoBody._reward_id;
 
                 role = Role.Mate;
                 for (int i = 0; i < _protoBody._player_infos.Count; i++)
@@ -1081,7 +1081,7 @@ public class BossChallengeModel : IPersistent
             case InCodes.OpOk:
                 // The reward id is read back from the request body and is applied only on OpOk.
                 Boss2SetRewardId _proto = _send.ProtoBody as Boss2SetRewardId;
-                challengingRewardId = (int)_proto._reward_id;
+                challengingRewardId = _proto._reward_id;
                 int _playerid = Singleton<CharacterMgr>.Instance.PlayerId.Value;
                 foreach (var _slot in mateDict.Keys)
                 {
@@ -1888,7 +1888,7 @@ public class BossChallengeModel : IPersistent
             byte _bossId = _serverBoss[i]._boss_id;
             byte _bossLevel = _serverBoss[i]._boss_level;
             BossChallenge _bossChallenge = new BossChallenge(_bossId, _bossLevel, true);
-            _bossChallenges[(int)_bossId] = _bossChallenge;
+            _bossChallenges[_bossId] = _bossChallenge;
         }
     }
 

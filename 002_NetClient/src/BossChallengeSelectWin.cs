@@ -353,7 +353,7 @@ public class BossChallengeSelectWin : UIBaseWindow, IEscapeClickHandler {
 		RefActor cfg = RefActor.GetRefData(_actorId);
 		GameObject actorObj = Singleton<LocalAssetMgr>.Instance.Load_Actor(cfg.ModelId, false);
 		// Spawned at the origin and then re-parented under heroContainer further down.
-		GameObject model = Instantiate(actorObj, Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject model = Instantiate(actorObj, Vector3.zero, Quaternion.identity);
 		if(model != null) {
 			boss = UGUITool.AddMissingComponent<Actor>(model);
 			UGUITool.AddMissingComponent<SFXEventHelper>(model);

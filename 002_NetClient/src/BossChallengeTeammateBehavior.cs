@@ -275,7 +275,7 @@ public class BossChallengeTeammateBehavior : MonoBehaviour {
                 }
                 GameObject heroPortraitPrefab = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab(
                     StringUtil.StringBuild("HeroPortrait_", firstHero.id), false, true);
-                heroPortrait = Instantiate(heroPortraitPrefab) as GameObject;
+                heroPortrait = Instantiate(heroPortraitPrefab);
                 ExtensionMethod.SetParentEx(heroPortrait.transform, firstHeroPoint.transform,
                     Vector3.zero, Quaternion.identity, Vector3.one);
             }else{

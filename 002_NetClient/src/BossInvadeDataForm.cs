@@ -245,13 +245,13 @@ public struct BIFightResult
                 {
                     for (int j=0;j<_result._player_stats[i]._hero_stats.Count;j++)
                     {
-                        playerOneBattleRecorder.HeroId.Add((int)(_result._player_stats[i]._hero_stats[j]._hero_id));
+                        playerOneBattleRecorder.HeroId.Add(_result._player_stats[i]._hero_stats[j]._hero_id);
                         playerOneBattleRecorder.HeroHurt.Add((int)(_result._player_stats[i]._hero_stats[j]._hurt));
-                        playerOneBattleRecorder.heroLevel.Add((int)(_result._player_stats[i]._hero_stats[j]._level));
-                        playerOneBattleRecorder.heroRankLevel.Add((int)(_result._player_stats[i]._hero_stats[j]._rank));
+                        playerOneBattleRecorder.heroLevel.Add(_result._player_stats[i]._hero_stats[j]._level);
+                        playerOneBattleRecorder.heroRankLevel.Add(_result._player_stats[i]._hero_stats[j]._rank);
                         // Same scaling as BIHero: the server star value divided by 10.
                         playerOneBattleRecorder.heroStarLevel.Add((_result._player_stats[i]._hero_stats[j]._star / 10));
-                        playerOneBattleRecorder.heroBreakLevel.Add((int)(_result._player_stats[i]._hero_stats[j]._breach_level));
+                        playerOneBattleRecorder.heroBreakLevel.Add(_result._player_stats[i]._hero_stats[j]._breach_level);
                     }
                 }
                 BattleRecorder.Add(playerOneBattleRecorder);

@@ -117,7 +117,7 @@ public class BossInvadeLuckyHeroWin : UIBaseWindow,IEscapeClickHandler
             GameObject _item;
             for (int i = 0; i < _more; i++)
             {
-                _item = GameObject.Instantiate(_prefab) as GameObject;
+                _item = GameObject.Instantiate(_prefab);
                 _item.transform.SetParentEx(_parent, Vector3.zero, Quaternion.identity, Vector3.one);
                 this.controllerList.Add(_item.GetComponent<BossInvadeLuckyHeroController>());
             }

@@ -633,7 +633,7 @@ public class BossInvadePrepareWin : UIBaseWindow, IEscapeClickHandler
     {
         RefActor cfg = RefActor.GetRefData(_actorId);
         GameObject resource = Singleton<LocalAssetMgr>.Instance.Load_Actor(cfg.ModelId, false);
-        GameObject o = Instantiate(resource, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject o = Instantiate(resource, Vector3.zero, Quaternion.identity);
         if (o != null)
         {
             boss = UGUITool.AddMissingComponent<Actor>(o);
@@ -720,10 +720,10 @@ public class BossInvadePrepareWin : UIBaseWindow, IEscapeClickHandler
         // The leader is always slot 0, and a member's own slot comes from the biz; isSelf on each
         // panel drives its name colour and which buttons it shows.
         int selfIndex = isLeader? 0 : teammateBiz.myIndex;
-        leaderPanel.Init(isLeader ? (CatBizBase)teamLeaderBiz : (CatBizBase)teammateBiz, 0, isLeader, selfIndex == 0);
+        leaderPanel.Init(isLeader ? teamLeaderBiz : teammateBiz, 0, isLeader, selfIndex == 0);
         leaderPanel.SetOperative(TeammatePanel.OperationState.Details);
         leaderPanel.DisplayTeammateInfo(isLeader ? teamLeaderBiz.TeamLeader : teammateBiz.TeamLeader);
-        teammatePanel01.Init(isLeader ? (CatBizBase)teamLeaderBiz : (CatBizBase)teammateBiz, 1, isLeader, selfIndex == 1);
+        teammatePanel01.Init(isLeader ? teamLeaderBiz : teammateBiz, 1, isLeader, selfIndex == 1);
         if (isLeader)
         {
             // A PlayerId of zero or less marks an empty slot: the leader sees Invite, and members
@@ -736,7 +736,7 @@ public class BossInvadePrepareWin : UIBaseWindow, IEscapeClickHandler
         }
         teammatePanel01.DisplayTeammateInfo(isLeader ? teamLeaderBiz.Teammate01 : teammateBiz.Teammate01);
 
-        teammatePanel02.Init(isLeader ? (CatBizBase)teamLeaderBiz : (CatBizBase)teammateBiz, 2, isLeader, selfIndex == 2);
+        teammatePanel02.Init(isLeader ? teamLeaderBiz : teammateBiz, 2, isLeader, selfIndex == 2);
         if (isLeader)
         {
             teammatePanel02.SetOperative(teamLeaderBiz.Teammate02.PlayerId <= 0 ? TeammatePanel.OperationState.Invite : TeammatePanel.OperationState.Details);
@@ -747,7 +747,7 @@ public class BossInvadePrepareWin : UIBaseWindow, IEscapeClickHandler
         }
         teammatePanel02.DisplayTeammateInfo(isLeader ? teamLeaderBiz.Teammate02 : teammateBiz.Teammate02);
 
-        rewardPanel.Init(isLeader ? (CatBizBase)teamLeaderBiz : (CatBizBase)teammateBiz, isLeader);
+        rewardPanel.Init(isLeader ? teamLeaderBiz : teammateBiz, isLeader);
 
         // boss name, level
         int bossId = isLeader? teamLeaderBiz.BossId : teammateBiz.BossId;

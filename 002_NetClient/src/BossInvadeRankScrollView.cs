@@ -81,7 +81,7 @@ public class BossInvadeRankScrollView : InfiniteScrollRect
         if (reardataList.Count > 0)
         {
             //上滚动物品信息重新排队   
-            result = (BossAttackRankPlayerData)reardataList[0];
+            result = reardataList[0];
             reardataList.RemoveAt(0);
             currentdataList.Add(result);
 
@@ -104,7 +104,7 @@ public class BossInvadeRankScrollView : InfiniteScrollRect
         if (predataList.Count > 0)
         {
             //下滚动物品信息重新排队   
-            result = (BossAttackRankPlayerData)predataList[predataList.Count - 1];
+            result = predataList[predataList.Count - 1];
             predataList.RemoveAt(predataList.Count - 1);
             currentdataList.Insert(0, result);
 

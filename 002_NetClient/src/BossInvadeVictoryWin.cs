@@ -67,7 +67,7 @@ public class BossInvadeVictoryWin : UIBaseWindow
                     ItemSlotCtrl ctrl = null;
                     for (int i = 0; i < dec; i++)
                     {
-                        go = Object.Instantiate(prefab) as GameObject;
+                        go = Object.Instantiate(prefab);
                         go.transform.SetParentEx(goAwardContent.transform, Vector3.zero, Quaternion.identity, Vector3.one);
 
                         ctrl = go.GetComponent<ItemSlotCtrl>();

@@ -52,7 +52,7 @@ public class BuildingInfoWin : UIBaseWindow
 			txtPointLevel.text = StringUtil.StringBuild (GameMessage.GetLang ("LvKey"), _pointLevel);
 			// Both values are cast to float so the ratio is fractional; for example 30 of 120
 			// gives 0.25. A zero _maxPoint divides by zero as a float, not as an exception.
-			sldPoint.value = (float)_currentPoint / (float)_maxPoint;
+			sldPoint.value = _currentPoint / (float)_maxPoint;
 			RefIcon.SetSprite (imgPoint, _iconKey);
 			txtCurrentPoint.text = StringUtil.StringBuild (_currentPoint, "/", _maxPoint);
 		}

@@ -112,7 +112,7 @@ public class BuildingStationRandomRewardWin : UIBaseWindow,IEscapeClickHandler
 			GameObject goSingleCtrl = null;
 			BuildingStationRandomRewardCtrl stationSingleReward = null;
 			for (int i = 0; i < needLoad; i++) {
-				goSingleCtrl = Instantiate (goSourceCtrl) as GameObject;
+				goSingleCtrl = Instantiate (goSourceCtrl);
 				stationSingleReward = goSingleCtrl.GetComponent<BuildingStationRandomRewardCtrl> ();
 				// A prefab instance without the component is not parented or tracked, so the list
 				// can end up shorter than _count, and the loop below then draws only as many

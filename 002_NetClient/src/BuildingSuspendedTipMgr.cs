@@ -39,7 +39,7 @@ public class BuildingSuspendedTipMgr
                 bubbleName = buildingData.FlexibleBubble;
                 break;
         }
-        bubbleObj = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab(bubbleName, false, true)) as GameObject;
+        bubbleObj = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab(bubbleName, false, true));
         
         // The object name joins bubble type and building type, for example "Mail_" followed by the
         // building type.

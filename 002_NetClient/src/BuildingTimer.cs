@@ -62,7 +62,7 @@ public class BuildingTimer :Singleton<BuildingTimer>
 					// broadcast with the building id.
 					data.level.Value += 1;
 
-					MsgSender.SendMsg(SendType.BuildingUpgradeComplete, new object[] { (int)data.buildingId });
+					MsgSender.SendMsg(SendType.BuildingUpgradeComplete, new object[] { data.buildingId });
 				}
 			}
 			if (data.stationReduceTime > 0 || data.stationState == BuildingStationState.HadSettled)

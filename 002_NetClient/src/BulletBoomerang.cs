@@ -120,7 +120,7 @@ public class BulletBoomerang : BulletObject
                 return;
             }
 
-            UnderAttackDealwithBase _uaDdeal = (UnderAttackDealwithBase)_colliders[_col_idx].GetComponent<UnderAttackDealwithBase>();
+            UnderAttackDealwithBase _uaDdeal = _colliders[_col_idx].GetComponent<UnderAttackDealwithBase>();
             if (_uaDdeal == null)
             {
                 continue;

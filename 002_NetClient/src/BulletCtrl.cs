@@ -669,7 +669,7 @@ public class BulletCtrl : MonoBehaviour
         {
             // The caller must pass a non-null target. Lines like this one and the powder keg check
             // use it without a null test.
-            UnderAttackDealwithBase _uaDdeal = (UnderAttackDealwithBase)_target.GetComponent<UnderAttackDealwithBase>();
+            UnderAttackDealwithBase _uaDdeal = _target.GetComponent<UnderAttackDealwithBase>();
 
             if (_uaDdeal != null)
             {

@@ -159,7 +159,7 @@ public class BulletObject
 			UGCModuleDungeon uGCModuleDungeon = Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage() as UGCModuleDungeon;
 			// Player shots in this mode end after a fixed distance: 10 range at speed 20 gives 0.5
 			// s. Speed must be non-zero.
-			__move_time_limit = (float)uGCModuleDungeon.ugcConfig.normalAttackMaxRange / __z_axis_speed;
+			__move_time_limit = uGCModuleDungeon.ugcConfig.normalAttackMaxRange / __z_axis_speed;
 		}
 		__move_duration = 0f;
 		__start_time = Time.time;
@@ -391,7 +391,7 @@ public class BulletObject
 		if (attackInfo.skillPhaseInfo != null)
 		{
 			// Anger bonus is in units of 1/10000: base 100 with bonus 5000 adds 150 rage.
-			__caster.ActorData.AddRage((int)((float)attackInfo.skillPhaseInfo.AddAnger * (1f + (float)__caster.ActorData.Properties.AngerBounus * 0.0001f)));
+			__caster.ActorData.AddRage((int)(attackInfo.skillPhaseInfo.AddAnger * (1f + __caster.ActorData.Properties.AngerBounus * 0.0001f)));
 		}
 		_attack_deal.PushAttacked(attackInfo);
 		__last_hit_time = Time.time;

@@ -178,7 +178,7 @@ public class CameraRoamMgr : Singleton<CameraRoamMgr> {
         if (null == BossDeathCameraCrtl)
         {
             string path = "Camera/TeamSkillCameraAnimation/BossDeathCamera";
-            var go = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(path)) as GameObject;
+            var go = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(path));
             if (go)
             {
                 BossDeathCameraCrtl = go.GetComponent<BossDeathCamera>();

@@ -77,7 +77,7 @@ public class CampEditArrangeCtrl : MonoBehaviour
 		// when the panel is disabled.
 		for(int i=0;i<ugcBuildingDataList.Count;i++)
 		{
-			GameObject goBuilding = GameObject.Instantiate(itemPrefab) as GameObject;
+			GameObject goBuilding = GameObject.Instantiate(itemPrefab);
 			UGUITool.SetParentEx(mGoBuildingItemList.transform,goBuilding.transform);
 			goBuilding.name = "BuildingItem_" + i;
 			goBuilding.SetActive(true);

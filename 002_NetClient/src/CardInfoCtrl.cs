@@ -168,7 +168,7 @@ public class CardInfoCtrl : MonoBehaviour, IPointerClickHandler
 		DragAndDropMgr.SetDragItemParent(uiWin.gameObject);
 	
 		GameObject cardItem = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("Go_UGCCardSettingItem",false,true);
-		GameObject goDrag = GameObject.Instantiate(cardItem) as GameObject;
+		GameObject goDrag = GameObject.Instantiate(cardItem);
 		UGUITool.SetParentEx(DragAndDropMgr.GetDragItemParent().transform,goDrag.transform);
 		goDrag.SetActive(true);
 		CardInfoCtrl cardInfoCtrl = goDrag.GetComponent<CardInfoCtrl>();

@@ -184,7 +184,7 @@ public class CatJoyStick : MonoBehaviour
 		get
 		{
 			// Keeps the screen's aspect ratio at the reference height.
-			return (int)(Screen.width * ((float)ScreenHeight/(float)Screen.height));
+			return (int)(Screen.width * (ScreenHeight/(float)Screen.height));
 		}
 	}
 

@@ -308,7 +308,7 @@ public class ChapterView : MonoBehaviour
         {
             CatDebugger.LogError("加载不到Anchor.prefab,请检查map/prefab目录下是否存在Anchor.prefab");
         }
-        GameObject go = GameObject.Instantiate(goTemplete) as GameObject;
+        GameObject go = GameObject.Instantiate(goTemplete);
         UGUITool.SetParentEx(gochapter.transform, go.transform);
         go.transform.localPosition = _refChapter.AnchorPos;
         go.name = "Anchor";

@@ -926,7 +926,7 @@ public class CharacterMgr : Singleton<CharacterMgr>, ICharacterCombatPower
             _protoRecv.UnPack(_response);
             // The six server fields are cast to int for the DateTime constructor, which throws if
             // any of them is out of range.
-            createRoleTime = new System.DateTime((int) (_response._year), (int) (_response._month), (int) (_response._day), (int) (_response._hour), (int) (_response._minute), (int) (_response._second));
+            createRoleTime = new System.DateTime(_response._year, _response._month, _response._day, _response._hour, _response._minute, _response._second);
 
             CatDebugger.LogWarning("---------------------DataCollectionTimeLimit----:" +
                                    RefGeneral.GetIntValue("DataCollectionTimeLimit", 0));

@@ -26,6 +26,6 @@ public struct ClientGuildLog
     {
         PlayerName = _playname;
         LogType = _logtype;
-        LogTime = TimeUtil.GetDataTime((int)_logts);
+        LogTime = TimeUtil.GetDataTime(_logts);
     }
 }

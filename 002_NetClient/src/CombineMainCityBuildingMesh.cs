@@ -174,7 +174,7 @@ public class CombineMainCityBuildingMesh : Singleton<CombineMainCityBuildingMesh
 
         if (resLoadGo != null)
         {
-            go = UnityEngine.Object.Instantiate(resLoadGo) as GameObject;
+            go = UnityEngine.Object.Instantiate(resLoadGo);
         }
         else
         {

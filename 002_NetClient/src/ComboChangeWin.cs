@@ -105,7 +105,7 @@ public class ComboChangeWin : UIBaseWindow
 
         for (int i = 0; i < mComboList.Count; i++)
         {
-            GameObject go = Instantiate(goEffect) as GameObject;
+            GameObject go = Instantiate(goEffect);
 
             go.name = "Effect" + i;
             go.transform.SetParent(mGoEffectRoot.transform);

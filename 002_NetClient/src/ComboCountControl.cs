@@ -147,7 +147,7 @@ public class ComboCountControl : MonoBehaviour
 			if (isMax)
 			  Pgb_Hit.value = 100f;
             else
-              Pgb_Hit.value = (float)lastEnergy;
+              Pgb_Hit.value = lastEnergy;
 			 
 			// Sprite, crit bonus, decay speed and decay coroutine change only when the tier
 			// changes, not on every energy update.

@@ -266,7 +266,7 @@ public class CreateRoleStage : DungeonStage
         // throw.
         if (raw.Id != 0)
         {
-            go = UnityEngine.Object.Instantiate(LocalAssetMgr.Instance.Load_Actor(raw.ModelId, false)) as GameObject;
+            go = UnityEngine.Object.Instantiate(LocalAssetMgr.Instance.Load_Actor(raw.ModelId, false));
             go.transform.position = Vector3.zero;
             go.transform.localRotation = Quaternion.identity;
             go.name = string.Format("Race_{0}", raw.ModelId);

@@ -315,7 +315,7 @@ public class CurrencyMgr : Singleton<CurrencyMgr>
         _retItem._item_id = 1;
         // The gained and extra amounts are summed only for display. The stored balance comes from
         // _final_diamond below and is never computed by addition.
-        _retItem._quantity = (uint)packet._gain_diamond + (uint)packet._extra_diamond;
+        _retItem._quantity = packet._gain_diamond + (uint)packet._extra_diamond;
         // Skips the reward popup when the charge granted nothing.
         if (_retItem._quantity != 0)
         {
@@ -699,7 +699,7 @@ public class CurrencyMgr : Singleton<CurrencyMgr>
 		public void SetEnergyNextRecoverTime(DateTime lastRecoverDateTime)
 		{
 			int intValue = RefGeneral.GetIntValue("EnergyRecoverTimeOffset", 0);
-			this.mgr.EnergyNextRecoverTime.Value = lastRecoverDateTime.AddMinutes((double)intValue);
+			this.mgr.EnergyNextRecoverTime.Value = lastRecoverDateTime.AddMinutes(intValue);
 			this.mgr.EnergyRecoverTimeLeft.Value = (int)TimeUtil.GetDeltaTimeInSeconds(this.mgr.EnergyNextRecoverTime.Value, DateTime.Now);
 		}
 
@@ -711,7 +711,7 @@ public class CurrencyMgr : Singleton<CurrencyMgr>
 		public void SetVigorNextRecoverTime(DateTime lastRecoverDateTime)
 		{
 			int intValue = RefGeneral.GetIntValue("VigorRecoverTimeOffset", 0);
-			this.mgr.VigorNextRecoverTime.Value = lastRecoverDateTime.AddMinutes((double)intValue);
+			this.mgr.VigorNextRecoverTime.Value = lastRecoverDateTime.AddMinutes(intValue);
 			this.mgr.VigorRecoverTimeLeft.Value = (int)TimeUtil.GetDeltaTimeInSeconds(this.mgr.VigorNextRecoverTime.Value, DateTime.Now);
 		}
 
@@ -725,7 +725,7 @@ public class CurrencyMgr : Singleton<CurrencyMgr>
 			// This key is named "PetroleumTimeOffset", unlike the "...RecoverTimeOffset" keys used
 			// for energy and vigor.
 			int intValue = RefGeneral.GetIntValue("PetroleumTimeOffset", 0);
-			this.mgr.PetroleumNextRecoverTime.Value = lastRecoverDateTime.AddMinutes((double)intValue);
+			this.mgr.PetroleumNextRecoverTime.Value = lastRecoverDateTime.AddMinutes(intValue);
 			this.mgr.PetroleumRecoverTimeLeft.Value = (int)TimeUtil.GetDeltaTimeInSeconds(this.mgr.PetroleumNextRecoverTime.Value, DateTime.Now);
 		}
 

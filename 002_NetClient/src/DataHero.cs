@@ -536,9 +536,9 @@ public partial class HeroModule
                     // minLevel of 7, tier 201 is applied.
                     for (int j = 1; j >= 0; j++)
                     {
-                        if (masterDataList.ContainsKey(((int)i) * 100 + j))
+                        if (masterDataList.ContainsKey(i * 100 + j))
                         {
-                            var masterData = masterDataList[((int)i) * 100 + j];
+                            var masterData = masterDataList[i * 100 + j];
                             if (masterData.RequireLevel > minLevel)
                             {                                
                                 if (j != 1)
@@ -546,7 +546,7 @@ public partial class HeroModule
                                     // The previous tier is loaded through GetRefData here, but the
                                     // run-off case below reads it from masterDataList. Both use
                                     // the same id, type * 100 + j - 1.
-                                    masterData = RefequipForgeMaster.GetRefData(((int)i) * 100 + j - 1);
+                                    masterData = RefequipForgeMaster.GetRefData(i * 100 + j - 1);
                                     for (int k = 0; k < masterData.AttrList.Count; k++)
                                     {
                                         CalculateEquipProperties(masterData.AttrList[k], masterData.ValueList[k]);
@@ -559,7 +559,7 @@ public partial class HeroModule
                         {
                             if (j != 1)
                             {
-                                var masterData = masterDataList[((int)i) * 100 + j - 1];
+                                var masterData = masterDataList[i * 100 + j - 1];
                                 for (int k = 0; k < masterData.AttrList.Count; k++)
                                 {
                                     CalculateEquipProperties(masterData.AttrList[k], masterData.ValueList[k]);
@@ -593,14 +593,14 @@ public partial class HeroModule
                     // first tier above minLevel and apply the one before it.
                     for (int j = 1; j >= 0; j++)
                     {
-                        if (masterDataList.ContainsKey(((int)i) * 100 + j))
+                        if (masterDataList.ContainsKey(i * 100 + j))
                         {
-                            var masterData = masterDataList[((int)i) * 100 + j];
+                            var masterData = masterDataList[i * 100 + j];
                             if (masterData.RequireLevel > minLevel)
                             {                                
                                 if (j != 1)
                                 {
-                                    masterData = RefequipForgeMaster.GetRefData(((int)i) * 100 + j - 1);
+                                    masterData = RefequipForgeMaster.GetRefData(i * 100 + j - 1);
                                     for (int k = 0; k < masterData.AttrList.Count; k++)
                                     {
                                         CalculateEquipProperties(masterData.AttrList[k], masterData.ValueList[k]);
@@ -613,7 +613,7 @@ public partial class HeroModule
                         {
                             if (j != 1)
                             {
-                                var masterData = masterDataList[((int)i) * 100 + j - 1];
+                                var masterData = masterDataList[i * 100 + j - 1];
                                 for (int k = 0; k < masterData.AttrList.Count; k++)
                                 {
                                     CalculateEquipProperties(masterData.AttrList[k], masterData.ValueList[k]);
@@ -664,7 +664,7 @@ public partial class HeroModule
                     {
                         ActorPropertyType type = equips[i].refEquipData.GetRandomPropertyName(equips[i].equipRandAttrList[j]._id);
                         int value = equips[i].equipRandAttrList[j]._value;
-                        CalculateEquipProperties(type, (float)value);
+                        CalculateEquipProperties(type, value);
                     }
 
                     // Refine data is keyed by quality, slot and refine level. Refine level 0 adds
@@ -690,7 +690,7 @@ public partial class HeroModule
                                 // it by level growth, then multiply by 10000. For example, 0.05
                                 // with growth 0.2 gives 600. Flat glyphs are only scaled by (1 +
                                 // growth).
-                                float attrNum = refGlyphsData.ifPer != 0 ? (float)(System.Math.Round((double)refGlyphsData.value,2) * (1 + refGlyphsUpdata.growth) * 10000) : (float)(refGlyphsData.value * (1 + refGlyphsUpdata.growth));
+                                float attrNum = refGlyphsData.ifPer != 0 ? (float)(System.Math.Round(refGlyphsData.value,2) * (1 + refGlyphsUpdata.growth) * 10000) : (float)(refGlyphsData.value * (1 + refGlyphsUpdata.growth));
 
                                 CalculateEquipProperties(refGlyphsData.attr, attrNum);
                             }

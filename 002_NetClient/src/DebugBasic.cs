@@ -61,7 +61,7 @@ public class DebugBasic : MonoBehaviour
 		float realtimeSinceStartup = Time.realtimeSinceStartup;
 		// With 60 frames counted over 1.0 s this gives 60.0. The first tick runs at time zero, so
 		// the divisor is the time since startup.
-		this.fps = (float)this.frames / (realtimeSinceStartup - this.lastInterval);
+		this.fps = this.frames / (realtimeSinceStartup - this.lastInterval);
 		this.frames = 0;
 		this.lastInterval = realtimeSinceStartup;
 	}
@@ -73,9 +73,9 @@ public class DebugBasic : MonoBehaviour
 		{
 			gUIStyle.normal.textColor = Color.yellow;
 			gUIStyle.fontSize = 24;
-			GUI.Label(new Rect((float)this.posX, (float)this.posY, 60f, (float)this.height), string.Format("FPS:", new object[0]), gUIStyle);
+			GUI.Label(new Rect(this.posX, this.posY, 60f, this.height), string.Format("FPS:", new object[0]), gUIStyle);
 			gUIStyle.normal.textColor = Color.red;
-			GUI.Label(new Rect((float)(this.posX + 60), (float)this.posY, 200f, (float)this.height), string.Format("{0}", this.fps.ToString("f1")), gUIStyle);
+			GUI.Label(new Rect(this.posX + 60, this.posY, 200f, this.height), string.Format("{0}", this.fps.ToString("f1")), gUIStyle);
 			// The FPS row takes 36 pixels so the open panel starts below the 24-point text rather
 			// than overlapping it.
 			this.posY += 36;
@@ -87,7 +87,7 @@ public class DebugBasic : MonoBehaviour
 		GUIStyle gUIStyle = new GUIStyle();
 		this.posX = 10;
 		gUIStyle.normal.textColor = Color.yellow;
-		GUI.Label(new Rect((float)this.posX, (float)this.posY, (float)this.width, (float)this.height), string.Format("Mouse:{0}", Input.mousePosition), gUIStyle);
+		GUI.Label(new Rect(this.posX, this.posY, this.width, this.height), string.Format("Mouse:{0}", Input.mousePosition), gUIStyle);
 		// (-1,-1,-1) is shown when there is no camera or the ray hits no ground.
 		Vector3 groundPoint = new Vector3(-1f, -1f, -1f);
 		try
@@ -108,15 +108,15 @@ public class DebugBasic : MonoBehaviour
 		{
 		}
 		this.posX += this.width;
-		GUI.Label(new Rect((float)this.posX, (float)this.posY, (float)this.width, (float)this.height), string.Format("Ground:{0}", groundPoint), gUIStyle);
+		GUI.Label(new Rect(this.posX, this.posY, this.width, this.height), string.Format("Ground:{0}", groundPoint), gUIStyle);
 		this.posX = 10;
 		this.posY += 20;
-		GUI.Label(new Rect((float)this.posX, (float)this.posY, (float)this.width, (float)this.height), string.Format("GameVersion:{0}", Config.GetConfig().version), gUIStyle);
+		GUI.Label(new Rect(this.posX, this.posY, this.width, this.height), string.Format("GameVersion:{0}", Config.GetConfig().version), gUIStyle);
 		this.posX += 200;
 		// Bytes per megabyte; 3,145,728 bytes allocated shows as 3M. Integer division truncates,
 		// so anything under 1 MB shows as 0.
 		int bytesPerMegabyte = 1048576;
-		GUI.Label(new Rect((float)this.posX, (float)this.posY, (float)this.width, (float)this.height), string.Format("Mem:(TA:{0}M| TR:{1}M| TUR:{2}M| MH:{3}|MU:{4})", new object[]
+		GUI.Label(new Rect(this.posX, this.posY, this.width, this.height), string.Format("Mem:(TA:{0}M| TR:{1}M| TUR:{2}M| MH:{3}|MU:{4})", new object[]
 		{
 			(long)Profiler.GetTotalAllocatedMemory() / (long)bytesPerMegabyte,
 			(long)Profiler.GetTotalReservedMemory() / (long)bytesPerMegabyte,
@@ -126,15 +126,15 @@ public class DebugBasic : MonoBehaviour
 		}), gUIStyle);
 		this.posX = 10;
 		this.posY += 20;
-		GUI.Label(new Rect((float)this.posX, (float)this.posY, (float)this.width, (float)this.height), string.Format("Platform:({0}|{1})", Unity.GetPlatFormName(), Singleton<ThirdPlatformConfig>.Instance.GetThirdPlatformAccessType().ToString()), gUIStyle);
+		GUI.Label(new Rect(this.posX, this.posY, this.width, this.height), string.Format("Platform:({0}|{1})", Unity.GetPlatFormName(), Singleton<ThirdPlatformConfig>.Instance.GetThirdPlatformAccessType().ToString()), gUIStyle);
 		this.posX += 220;
-		GUI.Label(new Rect((float)this.posX, (float)this.posY, (float)this.width, (float)this.height), string.Format("NetType:({0})", Unity.GetNetTypeName()), gUIStyle);
+		GUI.Label(new Rect(this.posX, this.posY, this.width, this.height), string.Format("NetType:({0})", Unity.GetNetTypeName()), gUIStyle);
 		this.posX += 100;
-		GUI.Label(new Rect((float)this.posX, (float)this.posY, (float)this.width, (float)this.height), string.Format("Resolution:({0})", UICameraAdjustor.GetResolution()), gUIStyle);
+		GUI.Label(new Rect(this.posX, this.posY, this.width, this.height), string.Format("Resolution:({0})", UICameraAdjustor.GetResolution()), gUIStyle);
 		this.posX += 120;
-		GUI.Label(new Rect((float)this.posX, (float)this.posY, (float)this.width, (float)this.height), string.Format("HD_AB:({0})", UICameraAdjustor.IsHD()), gUIStyle);
+		GUI.Label(new Rect(this.posX, this.posY, this.width, this.height), string.Format("HD_AB:({0})", UICameraAdjustor.IsHD()), gUIStyle);
 		this.posX = 10;
 		this.posY += 20;
-		GUI.Label(new Rect((float)this.posX, (float)this.posY, (float)this.width, (float)this.height), string.Format("AssetBundleUrl:({0})", DebugAsset.Asset_Url), gUIStyle);
+		GUI.Label(new Rect(this.posX, this.posY, this.width, this.height), string.Format("AssetBundleUrl:({0})", DebugAsset.Asset_Url), gUIStyle);
 	}
 }

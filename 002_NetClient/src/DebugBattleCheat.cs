@@ -68,7 +68,7 @@ public class DebugBattleCheat : MonoBehaviour
 		// Row height scales with screen height against a 640-pixel base; at 1280 pixels tall a row
 		// is 80 pixels.
 		int height = 40 * Screen.height / 640;
-		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "Close"))
+		if (GUI.Button(new Rect(left, top, width, height), "Close"))
 		{
 			DebugBattleCheat.isOpen = false;
 		}
@@ -76,23 +76,23 @@ public class DebugBattleCheat : MonoBehaviour
 		GUILayout.BeginHorizontal(new GUILayoutOption[0]);
 		// The scroll box is pushed right so it ends near the Close button column, which sits 150
 		// pixels from the right edge.
-		GUILayout.Space((float)(left - 200));
+		GUILayout.Space(left - 200);
 		GUILayout.BeginVertical(new GUILayoutOption[0]);
-		GUILayout.Space((float)top);
+		GUILayout.Space(top);
 		this.scrollValue = GUILayout.BeginScrollView(this.scrollValue, false, true, new GUILayoutOption[]
 		{
-			GUILayout.Width((float)(width + 200)),
-			GUILayout.Height((float)this.boxHeight)
+			GUILayout.Width(width + 200),
+			GUILayout.Height(this.boxHeight)
 		});
 		GUILayout.TextArea(this.recordString, new GUILayoutOption[0]);
 		GUILayout.EndScrollView();
 		GUILayout.EndVertical();
 		GUILayout.EndHorizontal();
 		top += this.boxHeight;
-		GUI.Label(new Rect((float)(left - 150), (float)top, (float)width, (float)height), "命令:");
-		this.cheatString = GUI.TextField(new Rect((float)(left - 100), (float)top, (float)(width + 100), (float)height), this.cheatString);
+		GUI.Label(new Rect(left - 150, top, width, height), "命令:");
+		this.cheatString = GUI.TextField(new Rect(left - 100, top, width + 100, height), this.cheatString);
 		top += height;
-		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "Send"))
+		if (GUI.Button(new Rect(left, top, width, height), "Send"))
 		{
 			this.SendCheatMessage(this.cheatString);
 		}

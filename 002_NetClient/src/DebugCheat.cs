@@ -46,34 +46,34 @@ public class DebugCheat : MonoBehaviour
 		int top = 10;
 		int width = 100;
 		int height = 40 * Screen.height / 640;
-		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "Close"))
+		if (GUI.Button(new Rect(left, top, width, height), "Close"))
 		{
 			DebugCheat.isOpen = false;
 		}
 		top += height;
 		GUILayout.BeginHorizontal(new GUILayoutOption[0]);
-		GUILayout.Space((float)(left - 200));
+		GUILayout.Space(left - 200);
 		GUILayout.BeginVertical(new GUILayoutOption[0]);
-		GUILayout.Space((float)top);
+		GUILayout.Space(top);
 		this.scrollValue = GUILayout.BeginScrollView(this.scrollValue, false, true, new GUILayoutOption[]
 		{
-			GUILayout.Width((float)(width + 200)),
-			GUILayout.Height((float)this.boxHeight)
+			GUILayout.Width(width + 200),
+			GUILayout.Height(this.boxHeight)
 		});
 		GUILayout.TextArea(this.recordString, new GUILayoutOption[0]);
 		GUILayout.EndScrollView();
 		GUILayout.EndVertical();
 		GUILayout.EndHorizontal();
 		top += this.boxHeight;
-		GUI.Label(new Rect((float)(left - 150), (float)top, (float)width, (float)height), "命令:");
-		this.cheatString = GUI.TextField(new Rect((float)(left - 100), (float)top, (float)(width + 100), (float)height), this.cheatString);
+		GUI.Label(new Rect(left - 150, top, width, height), "命令:");
+		this.cheatString = GUI.TextField(new Rect(left - 100, top, width + 100, height), this.cheatString);
 		top += height;
-		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "Send"))
+		if (GUI.Button(new Rect(left, top, width, height), "Send"))
 		{
 			this.SendCheatMessage(this.cheatString);
 		}
 		top += height;
-		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "Clear"))
+		if (GUI.Button(new Rect(left, top, width, height), "Clear"))
 		{
 			this.recordString = string.Empty;
 		}

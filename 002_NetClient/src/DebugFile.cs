@@ -40,57 +40,57 @@ public class DebugFile : MonoBehaviour
 		int top = 10;
 		int width = 100;
 		int height = 40 * Screen.height / 640;
-		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "Close"))
+		if (GUI.Button(new Rect(left, top, width, height), "Close"))
 		{
 			DebugFile.isOpen = false;
 		}
 		top += height;
 		top += height;
-		GUI.Label(new Rect((float)left, (float)top, (float)width, (float)height), "LocalPath");
+		GUI.Label(new Rect(left, top, width, height), "LocalPath");
 		top += height;
 		// The label is widened by 5 pixels per character of the path and right-aligned to the
 		// screen edge so a long path stays on screen.
 		int pathWidth = 5 * LocalSave.GetLocalPath().Length + width;
-		GUI.Label(new Rect((float)(Screen.width - pathWidth), (float)top, (float)pathWidth, (float)height), LocalSave.GetLocalPath());
+		GUI.Label(new Rect(Screen.width - pathWidth, top, pathWidth, height), LocalSave.GetLocalPath());
 		top += height;
-		GUI.Label(new Rect((float)(left - 200), (float)top, (float)width, (float)height), "toWrite");
-		this.toWrite = GUI.TextField(new Rect((float)(left - 100), (float)top, (float)width, (float)height), this.toWrite);
-		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "Save"))
+		GUI.Label(new Rect(left - 200, top, width, height), "toWrite");
+		this.toWrite = GUI.TextField(new Rect(left - 100, top, width, height), this.toWrite);
+		if (GUI.Button(new Rect(left, top, width, height), "Save"))
 		{
 			// Saving and reading use the same Test.txt under the local path, so Read returns the
 			// last saved text.
 			LocalSave.SaveFile(LocalSave.GetLocalPath() + "Test.txt", Encoding.Default.GetBytes(this.toWrite));
 		}
 		top += height;
-		GUI.Label(new Rect((float)left, (float)top, (float)width, (float)height), "readed::");
+		GUI.Label(new Rect(left, top, width, height), "readed::");
 		top += height;
-		GUI.Label(new Rect((float)(left - 200), (float)top, (float)width, (float)height), this.readed);
-		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "Read"))
+		GUI.Label(new Rect(left - 200, top, width, height), this.readed);
+		if (GUI.Button(new Rect(left, top, width, height), "Read"))
 		{
 			string text = string.Empty;
 			text = LocalSave.readFile(LocalSave.GetLocalPath() + "Test.txt");
 			this.readed = text;
 		}
 		top += height;
-		GUI.Label(new Rect((float)left, (float)top, (float)width, (float)height), "streamingAssetsPath");
+		GUI.Label(new Rect(left, top, width, height), "streamingAssetsPath");
 		top += height;
-		GUI.Label(new Rect((float)(left - 200), (float)top, 350f, (float)height), Application.streamingAssetsPath);
+		GUI.Label(new Rect(left - 200, top, 350f, height), Application.streamingAssetsPath);
 		top += height;
-		GUI.Label(new Rect((float)left, (float)top, (float)width, (float)height), "dataPath");
+		GUI.Label(new Rect(left, top, width, height), "dataPath");
 		top += height;
-		GUI.Label(new Rect((float)(left - 200), (float)top, 350f, (float)height), Application.dataPath);
+		GUI.Label(new Rect(left - 200, top, 350f, height), Application.dataPath);
 		top += height;
-		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "Load File"))
+		if (GUI.Button(new Rect(left, top, width, height), "Load File"))
 		{
 			base.StartCoroutine(this.loadFile("txt.unity3d"));
 		}
 		top += height;
-		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "Load FromCatch"))
+		if (GUI.Button(new Rect(left, top, width, height), "Load FromCatch"))
 		{
 			base.StartCoroutine(this.loadFromCatch("txt.unity3d"));
 		}
 		top += height;
-		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "ClearWWW"))
+		if (GUI.Button(new Rect(left, top, width, height), "ClearWWW"))
 		{
 			this.ClearWWW(DebugFile.fileWWW);
 			this.ClearWWW(DebugFile.cacheWWW);

@@ -97,7 +97,7 @@ public class DebugFunction : MonoBehaviour
 		// Rows start at the shared debug UI origin; two row heights are skipped after Close before
 		// the first toggle.
 		int top = MJDebug.UI_POSY;
-		if (GUI.Button(new Rect((float)MJDebug.UI_POSX, (float)MJDebug.UI_POSY, (float)MJDebug.UI_WIDTH, (float)MJDebug.UI_HEIGHT), "Close"))
+		if (GUI.Button(new Rect(MJDebug.UI_POSX, MJDebug.UI_POSY, MJDebug.UI_WIDTH, MJDebug.UI_HEIGHT), "Close"))
 		{
 			DebugFunction.isOpen = false;
 		}
@@ -105,16 +105,16 @@ public class DebugFunction : MonoBehaviour
 		top += MJDebug.UI_HEIGHT;
 		// Assigning the toggle result every frame writes to LocalSave on each OnGUI call, even
 		// when the value is unchanged.
-		DebugFunction.ShowRoam = GUI.Toggle(new Rect((float)MJDebug.UI_POSX, (float)top, (float)MJDebug.UI_WIDTH, (float)MJDebug.UI_HEIGHT), DebugFunction.ShowRoam, "进场景摄像机漫游");
+		DebugFunction.ShowRoam = GUI.Toggle(new Rect(MJDebug.UI_POSX, top, MJDebug.UI_WIDTH, MJDebug.UI_HEIGHT), DebugFunction.ShowRoam, "进场景摄像机漫游");
 		top += MJDebug.UI_HEIGHT;
-		DebugFunction.GCAfterWinOpen = GUI.Toggle(new Rect((float)MJDebug.UI_POSX, (float)top, (float)MJDebug.UI_WIDTH, (float)MJDebug.UI_HEIGHT), DebugFunction.GCAfterWinOpen, "窗口打开后GC");
+		DebugFunction.GCAfterWinOpen = GUI.Toggle(new Rect(MJDebug.UI_POSX, top, MJDebug.UI_WIDTH, MJDebug.UI_HEIGHT), DebugFunction.GCAfterWinOpen, "窗口打开后GC");
 		top += MJDebug.UI_HEIGHT;
-		DebugFunction.FullKeyboardOperation = GUI.Toggle(new Rect((float)MJDebug.UI_POSX, (float)top, (float)MJDebug.UI_WIDTH, (float)MJDebug.UI_HEIGHT), DebugFunction.FullKeyboardOperation, "全键盘操作");
+		DebugFunction.FullKeyboardOperation = GUI.Toggle(new Rect(MJDebug.UI_POSX, top, MJDebug.UI_WIDTH, MJDebug.UI_HEIGHT), DebugFunction.FullKeyboardOperation, "全键盘操作");
 		top += MJDebug.UI_HEIGHT;
-		DebugFunction.UseTeamSkillTerritory = GUI.Toggle(new Rect((float)MJDebug.UI_POSX, (float)top, (float)MJDebug.UI_WIDTH, (float)MJDebug.UI_HEIGHT), DebugFunction.UseTeamSkillTerritory, "使用团队技能领域");
+		DebugFunction.UseTeamSkillTerritory = GUI.Toggle(new Rect(MJDebug.UI_POSX, top, MJDebug.UI_WIDTH, MJDebug.UI_HEIGHT), DebugFunction.UseTeamSkillTerritory, "使用团队技能领域");
 		top += MJDebug.UI_HEIGHT;
-		DebugFunction.UseTeamSkillCamera = GUI.Toggle(new Rect((float)MJDebug.UI_POSX, (float)top, (float)MJDebug.UI_WIDTH, (float)MJDebug.UI_HEIGHT), DebugFunction.UseTeamSkillCamera, "使用团队技能镜头");
+		DebugFunction.UseTeamSkillCamera = GUI.Toggle(new Rect(MJDebug.UI_POSX, top, MJDebug.UI_WIDTH, MJDebug.UI_HEIGHT), DebugFunction.UseTeamSkillCamera, "使用团队技能镜头");
 		top += MJDebug.UI_HEIGHT;
-		DebugFunction.UseTeamSkillBlackDrop = GUI.Toggle(new Rect((float)MJDebug.UI_POSX, (float)top, (float)MJDebug.UI_WIDTH, (float)MJDebug.UI_HEIGHT), DebugFunction.UseTeamSkillBlackDrop, "使用团队技能黑幕效果");
+		DebugFunction.UseTeamSkillBlackDrop = GUI.Toggle(new Rect(MJDebug.UI_POSX, top, MJDebug.UI_WIDTH, MJDebug.UI_HEIGHT), DebugFunction.UseTeamSkillBlackDrop, "使用团队技能黑幕效果");
 	}
 }

@@ -49,7 +49,7 @@ public class DebugGuide : MonoBehaviour
 		int height = 40 * Screen.height / 640;
 		GUIStyle gUIStyle = new GUIStyle();
 		gUIStyle.normal.textColor = Color.green;
-		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "Close"))
+		if (GUI.Button(new Rect(left, top, width, height), "Close"))
 		{
 			DebugGuide.isOpen = false;
 		}

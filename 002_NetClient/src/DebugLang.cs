@@ -27,26 +27,26 @@ public class DebugLang : MonoBehaviour
 		int top = 10;
 		int width = 100;
 		int height = 40 * Screen.height / 640;
-		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "Close"))
+		if (GUI.Button(new Rect(left, top, width, height), "Close"))
 		{
 			DebugLang.isOpen = false;
 		}
 		top += height;
 		top += height;
-		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "Create Sound"))
+		if (GUI.Button(new Rect(left, top, width, height), "Create Sound"))
 		{
 		}
 		top += height;
-		GUI.Label(new Rect((float)left, (float)top, (float)width, (float)height), "SoundName: ");
+		GUI.Label(new Rect(left, top, width, height), "SoundName: ");
 		top += height;
 		// The text fields are offset 40 pixels right of their labels, one row below each label.
-		this.soundName = GUI.TextField(new Rect((float)(left + 40), (float)top, (float)width, (float)height), this.soundName);
+		this.soundName = GUI.TextField(new Rect(left + 40, top, width, height), this.soundName);
 		top += height;
-		GUI.Label(new Rect((float)left, (float)top, (float)width, (float)height), "effectName: ");
+		GUI.Label(new Rect(left, top, width, height), "effectName: ");
 		top += height;
-		this.effectName = GUI.TextField(new Rect((float)(left + 40), (float)top, (float)width, (float)height), this.effectName);
+		this.effectName = GUI.TextField(new Rect(left + 40, top, width, height), this.effectName);
 		top += height;
-		if (GUI.Button(new Rect((float)left, (float)top, (float)width, (float)height), "Play"))
+		if (GUI.Button(new Rect(left, top, width, height), "Play"))
 		{
 			// The name typed in the field is passed as is, with true and -1 as the remaining
 			// arguments.

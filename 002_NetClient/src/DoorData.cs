@@ -36,7 +36,7 @@ public class DoorData : CatConfigDataBase<DoorData>, IDirectSQLiteData {
     public DoorData() {
     }
     public static DoorData GetRefData(int _id) {
-        return GetDataByKey(_id) as DoorData;
+        return GetDataByKey(_id);
     }
 
     public void LoadFromSO(SoStageData.SoDoorData _data) {

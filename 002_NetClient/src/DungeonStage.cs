@@ -465,7 +465,7 @@ public class DungeonStage : Stage
 
         if (joyStickTran == null)
         {
-            GameObject joyStick = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("CatJoyStick"), CameraManager.UGUICamera.transform.position, Quaternion.identity) as GameObject;
+            GameObject joyStick = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("CatJoyStick"), CameraManager.UGUICamera.transform.position, Quaternion.identity);
 
             joyStick.name = "CatJoyStick";
             joyStick.transform.SetParent(CameraManager.UGUICamera.transform);
@@ -599,7 +599,7 @@ public class DungeonStage : Stage
 
             if (!string.IsNullOrEmpty(stageData.EnvironmentAreaName))//环境盒子
             {
-                GameObject environmentArea = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_EnvironmentArea(stageData.EnvironmentAreaName)) as GameObject;
+                GameObject environmentArea = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_EnvironmentArea(stageData.EnvironmentAreaName));
                 environmentArea.name = stageData.EnvironmentAreaName;
                 environmentArea.transform.localPosition = Vector3.zero;
                 environmentArea.transform.localScale = Vector3.one;
@@ -1029,7 +1029,7 @@ public class DungeonStage : Stage
             int tDoorId = stageData.doorIds[i];
             DoorData tData = DoorData.GetRefData(tDoorId);
 
-            GameObject tDoor = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_SceneDoor(tData.Prefab)) as GameObject;
+            GameObject tDoor = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_SceneDoor(tData.Prefab));
             if (null == tDoor)
             {
                 CatDebugger.LogError(string.Format("no this air wall prefab is -> {0}", tData.Prefab));
@@ -1142,7 +1142,7 @@ public class DungeonStage : Stage
         GameObject prefab = Singleton<LocalAssetMgr>.Instance.Load_DungeonStatic(triggerData.Prefab);
         if (prefab != null)
         {
-            GameObject triggerGo = Instantiate(prefab) as GameObject;
+            GameObject triggerGo = Instantiate(prefab);
             triggerGo.name = "mapTrigger_" + triggerId.ToString();
             triggerGo.transform.position = triggerData.Position;
             triggerGo.transform.eulerAngles = triggerData.EulerAngles;
@@ -1657,7 +1657,7 @@ public class DungeonStage : Stage
             {
                 prefab_cage = Singleton<LocalAssetMgr>.Instance.Load_SceneDoor("Ironcage");
             }
-            GameObject cageGo = Instantiate(prefab_cage) as GameObject;
+            GameObject cageGo = Instantiate(prefab_cage);
             cageGo.transform.position = actorInfo.Position;
             cageGo.transform.eulerAngles = _unitData.EulerAngles;
             Cage cage = cageGo.GetComponent<Cage>();
@@ -1820,7 +1820,7 @@ public class DungeonStage : Stage
             {
                 prefab_cage = Singleton<LocalAssetMgr>.Instance.Load_SceneDoor("Ironcage");
             }
-            GameObject cageGo = Instantiate(prefab_cage) as GameObject;
+            GameObject cageGo = Instantiate(prefab_cage);
             cageGo.transform.position = _mob.Position;
             cageGo.transform.eulerAngles = unitData.EulerAngles;
             Cage cage = cageGo.GetComponent<Cage>();
@@ -2176,7 +2176,7 @@ public class DungeonStage : Stage
         if (isUsingTpsCamera)
             UseTpsCamera(false);
         Singleton<UIWindowController>.Instance.CloseWindow("BattleWin", true);
-        ((Actor)Singleton<PlayerMgr>.Instance.GetMainHero()).PushAct(ActionCmd.Stand());
+        Singleton<PlayerMgr>.Instance.GetMainHero().PushAct(ActionCmd.Stand());
         Singleton<PlayerMgr>.Instance.GetMainHero().RefreshAct();
         JoyStick.Disable();
 
@@ -3865,9 +3865,9 @@ public class DungeonStage : Stage
                 Item_total += (int)_rewards[i]._quantity;
                 // Each non-gold reward is expanded into one pool entry per unit of quantity. For
                 // example, item 40 with quantity 3 adds three 40s.
-                for (int j = 0; j < (long)_rewards[i]._quantity; j++)
+                for (int j = 0; j < _rewards[i]._quantity; j++)
                 {
-                    Mob_Item_Reward.Add((int)_rewards[i]._item_id);
+                    Mob_Item_Reward.Add(_rewards[i]._item_id);
                 }
             }
         }
@@ -3875,11 +3875,11 @@ public class DungeonStage : Stage
         // stage and rounded up. For example, 250 gold over 12 units gives ceil(20.83) = 21 per
         // mob. A stage with no units divides by zero. For gold this casts Infinity to int, and for
         // items it gives Infinity or NaN.
-        EachMobCanGetGlod = (int)Math.Ceiling((float)Glod_total / (float)stageData.unitDataIds.Count);
+        EachMobCanGetGlod = (int)Math.Ceiling(Glod_total / (float)stageData.unitDataIds.Count);
         // The item count per unit is used as a drop probability in DoMobDrop. For example, 3 items
         // over 12 units gives a 0.25 chance per kill. Values of 1 or more mean every kill drops an
         // item while any remain.
-        EachMobCanGetItem = (float)Item_total / (float)stageData.unitDataIds.Count;
+        EachMobCanGetItem = Item_total / (float)stageData.unitDataIds.Count;
     }
 
     private void DoMobDrop(Actor _actor)

@@ -245,7 +245,7 @@ public class DungeonStagePlotController : MonoBehaviour
     GameObject CreatPerformerGo(int _modelId)
     {
         GameObject go = null;
-        go = GameObject.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Actor(_modelId, false)) as GameObject;
+        go = GameObject.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Actor(_modelId, false));
         if (null == go)
         {
             return null;

@@ -45,7 +45,7 @@ public class ElectromagneticAreasController
             case 0:
                 {
                     Singleton<SFXPlay>.Instance.PlayInPos(__attack_pos, __ref_data.FlareEffect, 1);
-                    __skill_circle = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Actor(9000, false)) as GameObject;
+                    __skill_circle = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Actor(9000, false));
                     __skill_circle.SetActive(true);
 
                     __warnning_effect = Singleton<SFXPlay>.Instance.PlayInPos(__attack_pos, __skill_scale_effect_name, __scale);

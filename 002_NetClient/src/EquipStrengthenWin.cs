@@ -217,7 +217,7 @@ public class EquipStrengthenWin : UIBaseWindow, IEscapeClickHandler
         // The floating text object is created once and reused on later calls.
         if (hikeup == null)
         {
-            hikeup = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("Txt_Hikeup")) as GameObject;
+            hikeup = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("Txt_Hikeup"));
         }
         hikeup.transform.SetParent(gameObject.transform);
         hikeup.transform.localScale = Vector3.one * 0.8f;
@@ -315,7 +315,7 @@ public class EquipStrengthenWin : UIBaseWindow, IEscapeClickHandler
             txtAttrNames[i].gameObject.SetActive(true);
             txtAttrNames[i].text = GameMessage.GetLang(refEquip.BaseAttributeType[i].ToString());
             txtAttrValues[i].gameObject.SetActive(true);
-            txtAttrValues[i].text = string.Format("+{0}", (int)refEquip.GetBasePropertyValue(i, equip.EnchantLvl.Value, equip.RefineLv.Value, equip.StarLv.Value, equip.StarPhase.Value, (int)equip.UnlockSlotLevel));
+            txtAttrValues[i].text = string.Format("+{0}", (int)refEquip.GetBasePropertyValue(i, equip.EnchantLvl.Value, equip.RefineLv.Value, equip.StarLv.Value, equip.StarPhase.Value, equip.UnlockSlotLevel));
             attrGos[i].gameObject.SetActive(true);
         }
         // Rows past the attribute count are hidden, so an item with one attribute shows only the
@@ -361,7 +361,7 @@ public class EquipStrengthenWin : UIBaseWindow, IEscapeClickHandler
                 txtAttrValuesAfter[j].gameObject.SetActive(true);
                 // The "after" value is computed at EnchantLvl + 1 with the other upgrade inputs
                 // unchanged, so it previews exactly one level.
-                txtAttrValuesAfter[j].text = string.Format("+{0}", (int)refEquip.GetBasePropertyValue(j, equip.EnchantLvl.Value + 1, equip.RefineLv.Value, equip.StarLv.Value, equip.StarPhase.Value, (int)equip.UnlockSlotLevel));
+                txtAttrValuesAfter[j].text = string.Format("+{0}", (int)refEquip.GetBasePropertyValue(j, equip.EnchantLvl.Value + 1, equip.RefineLv.Value, equip.StarLv.Value, equip.StarPhase.Value, equip.UnlockSlotLevel));
             }
             for (int j = refEquip.BaseAttributeValue.Count; j < MAX_BASICPROPERTY_COUNT; ++j)
             {

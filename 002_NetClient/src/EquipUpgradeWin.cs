@@ -451,7 +451,7 @@ public class EquipUpgradeWin : UIBaseWindow, IEscapeClickHandler
         // call makes a new one.
         if (hikeup == null)
         {
-            hikeup = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("Txt_Hikeup", false, true)) as GameObject;
+            hikeup = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("Txt_Hikeup", false, true));
         }
         hikeup.transform.SetParent(gameObject.transform);
         hikeup.transform.localScale = Vector3.one * 0.8f;

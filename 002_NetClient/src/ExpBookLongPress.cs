@@ -304,7 +304,7 @@ public class ExpBookLongPress : MonoBehaviour, IPointerDownHandler, IPointerUpHa
         int res = 0;
         // Rounded up so a partial book that would finish the remaining experience still counts.
         // Example: 250 exp left with 100-exp books gives 3.
-        res = Mathf.CeilToInt((float)this.GetHeroLevelLimitExp() / (float)this.expBookData.Exp);
+        res = Mathf.CeilToInt(this.GetHeroLevelLimitExp() / (float)this.expBookData.Exp);
         return res;
     }
 

@@ -35,7 +35,7 @@ public class FirstScreen : MonoBehaviour
 			//インスタンス作成
 			GameObject firstPrefab = Resources.Load("Prefab/FirstScreen") as GameObject;
 
-			firstScreen = GameObject.Instantiate(firstPrefab) as GameObject;
+			firstScreen = GameObject.Instantiate(firstPrefab);
 			//コンポーネント
 			UGUITool.AddMissingComponent<FirstScreen>(firstScreen);
 			firstScreen.transform.SetParent (UIRootOverLay.Instance.loadingCanvas.transform);

@@ -113,7 +113,7 @@ public class FloatIslandUpgradeWin : UIBaseWindow
                 prefab = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("Go_UGCBuildingUnlockTrapItem", false, true);
                 for (int i = 0; i < lDesCount; i++)
                 {
-                    GameObject lGo = Instantiate(prefab) as GameObject;
+                    GameObject lGo = Instantiate(prefab);
                     lGo.transform.SetParent(layOut.transform);
                     lGo.transform.localPosition = Vector3.zero;
         			lGo.transform.localRotation = Quaternion.identity;

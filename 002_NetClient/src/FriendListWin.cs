@@ -482,13 +482,13 @@ public class FriendListWin : UIBaseWindow, IEscapeClickHandler
 
     private void CrossBottomCallBack(int _index, RectTransform _rectTransform)
     {
-        FriendInviteItemCtrl _ctrl = UGUITool.AddMissingComponent<FriendInviteItemCtrl>((Component)_rectTransform);
+        FriendInviteItemCtrl _ctrl = UGUITool.AddMissingComponent<FriendInviteItemCtrl>(_rectTransform);
         _ctrl.InitCtrl(biz, _index);
     }
 
     private void CrossTopCallBack(int _index, RectTransform _rectTransform)
     {
-        FriendInviteItemCtrl _ctrl = UGUITool.AddMissingComponent<FriendInviteItemCtrl>((Component)_rectTransform);
+        FriendInviteItemCtrl _ctrl = UGUITool.AddMissingComponent<FriendInviteItemCtrl>(_rectTransform);
         _ctrl.InitCtrl(biz, _index);
     }
 

@@ -1077,7 +1077,7 @@ public class FriendModel : IPersistent
                     // The flag change only lands in the list because of that write-back. The same
                     // loop also recomputes whether any friend still has energy to collect, which
                     // drives the badge.
-                    if (item.PlayerId == (long)friendReceiveEnergy._sender_id)
+                    if (item.PlayerId == friendReceiveEnergy._sender_id)
                     { 
                         friend = friendList[i];
                         friend.ReceiveFlag = false;
@@ -1126,7 +1126,7 @@ public class FriendModel : IPersistent
 
                 for (int i = 0; i < friendList.Count; i++)
                 {
-                    if (friendList[i].PlayerId == (long)FriendSendEnergy._receive_id)
+                    if (friendList[i].PlayerId == FriendSendEnergy._receive_id)
                     {
                         // Only the matching friend's SendFlag changes; FriendListChangeEvent is
                         // not raised here.

@@ -36,7 +36,7 @@ public class FrostAreasController  {
 		{
 		case 0:
 			Singleton<SFXPlay>.Instance.PlayInPos(__attack_pos, __ref_data.FlareEffect, 1f);
-			__skill_circle = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Actor(9000, false)) as GameObject;
+			__skill_circle = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Actor(9000, false));
 			__skill_circle.SetActive(true);
 			__warnning_effect = Singleton<SFXPlay>.Instance.PlayInPos(__attack_pos, "E_UGC_Byj_1", __scale);
 			__time_escape = Time.time;

@@ -147,7 +147,7 @@ public class FuncGuideMessageBox : MonoBehaviour {
 				CatDebugger.LogError (string.Format ("无法获得功能指引提示{0}预制体！", prefabName));
 				return;
 			}
-			goBox = GameObject.Instantiate(prefab) as GameObject;
+			goBox = GameObject.Instantiate(prefab);
 			ChangeChildGameObjectLayer (goBox, Layer.GameGuideLayer);
 			box = goBox.AddComponent<FuncGuideMessageBox> ();
 			box.rectDialog = UGUITool.GetChildControl<RectTransform> (goBox, "Go_NewbieGuide");

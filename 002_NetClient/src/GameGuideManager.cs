@@ -327,7 +327,7 @@ public class GameGuideManager : Singleton<GameGuideManager>
     /// </summary>
     public void SaveGuideStep(int _guideStep)
     {
-        int step = (int)_guideStep;
+        int step = _guideStep;
         int byteIndex = step / 8;
         int bit = step % 8;
         steps[byteIndex] |= (byte)(1 << bit);

@@ -54,7 +54,7 @@ public class GameObjectPoolEx
         }
         if (go == null)
         {
-            go = Object.Instantiate(_prefab) as GameObject;
+            go = Object.Instantiate(_prefab);
             go.name = _prefab.name;
             prefabOfCopy[go] = _prefab;
         }

@@ -33,7 +33,7 @@ public class GamePlayBuild : WorldMapBuild
     {
 		// GetGamePlayId also sets _type, so it must run before anything that reads _type, such as
 		// SetRedPoint or CheckRedPoint.
-		type = (WorldBuildITemType)refData.itemType;
+		type = refData.itemType;
 		int gamePlayId = GetGamePlayId(type);
         biz = new PlayModeSelectionBiz();
         // Name and dot objects are only acquired once, so calling Init again keeps the first ones
@@ -89,7 +89,7 @@ public class GamePlayBuild : WorldMapBuild
 	{
 		RefActor refData = RefActor.GetRefData(actorId);
 		GameObject m_Prefab = Singleton<LocalAssetMgr>.Instance.Load_Actor(refData.ModelId);
-		GameObject m_PlayerObj = (GameObject)GameObject.Instantiate(m_Prefab, Vector3.zero, Quaternion.identity);
+		GameObject m_PlayerObj = GameObject.Instantiate(m_Prefab, Vector3.zero, Quaternion.identity);
 		SFXEventHelper m_Sefx = UGUITool.AddMissingComponent< SFXEventHelper >(m_PlayerObj);
 		RobBattleActor m_Actor = UGUITool.AddMissingComponent< RobBattleActor >(m_PlayerObj);
 		m_PlayerObj.SetActive(true);

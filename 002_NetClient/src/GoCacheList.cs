@@ -94,7 +94,7 @@ public class GoCacheList
 
     private GameObject NewCopy()
     {
-        GameObject go = Object.Instantiate(prefab) as GameObject;
+        GameObject go = Object.Instantiate(prefab);
         go.name = prefab.name;
         return go;
     }

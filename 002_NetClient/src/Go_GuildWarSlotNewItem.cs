@@ -115,7 +115,7 @@ public class Go_GuildWarSlotNewItem : MonoBehaviour
             GameObject prefab = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab(StringUtil.StringBuild("HeroPortrait_", _slotInfo.info[0].hero_id), false, true);
             if (prefab != null)
             {
-                loadingCharacter = Instantiate(prefab) as GameObject;
+                loadingCharacter = Instantiate(prefab);
                 loadingCharacter.transform.SetParentEx(LoadingParent, Vector3.zero, Quaternion.identity, Vector3.one);
                 loadingCharacter.SetActive(true);
                 // Putting the portrait first keeps it behind the other children of its parent.

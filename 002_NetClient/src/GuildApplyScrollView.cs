@@ -36,7 +36,7 @@ public class GuildApplyScrollView : InfiniteScrollRect
 		float itemHeight = component.sizeDelta.y;
 		// Scroll range is total rows times row height minus the viewport plus 80 of padding, never
 		// below zero; e.g. 20 rows of 100 in a 600 viewport gives 1480.
-		this.contentMaxY = this.contentMinY + Mathf.Clamp(itemHeight * (float)this.biz.CurguildList.Count - this.mRectTransform.rect.height + 80f, 0f, float.MaxValue);
+		this.contentMaxY = this.contentMinY + Mathf.Clamp(itemHeight * this.biz.CurguildList.Count - this.mRectTransform.rect.height + 80f, 0f, float.MaxValue);
 		int newRecommendNum = this.biz.GetNewRecommendNum();
 		// Only the newly loaded entries, the last GetNewRecommendNum of the list, are appended
 		// below the window; the count must not exceed the list length.
@@ -80,7 +80,7 @@ public class GuildApplyScrollView : InfiniteScrollRect
 		RectTransform component = this.infiniteItemList[0].GetComponent<RectTransform>();
 		float itemHeight = component.sizeDelta.y;
 		this.contentMinY = this.content.localPosition.y;
-		this.contentMaxY = this.contentMinY + Mathf.Clamp(itemHeight * (float)this.biz.CurguildList.Count - this.mRectTransform.rect.height + 80f, 0f, float.MaxValue);
+		this.contentMaxY = this.contentMinY + Mathf.Clamp(itemHeight * this.biz.CurguildList.Count - this.mRectTransform.rect.height + 80f, 0f, float.MaxValue);
 		for (int i = 0; i < this.infiniteItemList.Count; i++)
 		{
 			GuildListGroup guildListGroup = this.infiniteItemList[i] as GuildListGroup;

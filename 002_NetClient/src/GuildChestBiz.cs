@@ -51,7 +51,7 @@ public class GuildChestBiz : CatBizBase
 		{
 			GuildChest chest = cultivateModel.guildChest;
 			// An expNeed of 0 counts as full progress instead of dividing by zero.
-			return UnityEngine.Mathf.Clamp01(chest.expNeed == 0 ? 1f : (float)chest.exp / (float)chest.expNeed);
+			return UnityEngine.Mathf.Clamp01(chest.expNeed == 0 ? 1f : chest.exp / (float)chest.expNeed);
 		}
 	}
 

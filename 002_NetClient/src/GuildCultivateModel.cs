@@ -298,7 +298,7 @@ public class GuildCultivateModel : IPersistent
                         ++giftInstanceId;
                         // Gifts granted by the open reply carry the local player id as source
                         // value and no player name.
-                        giftDict[giftInstanceId] = new GuildGift(giftInstanceId, (int)_protoBody._new_gift_from_type_set[i], Singleton<CharacterMgr>.Instance.PlayerId.Value);
+                        giftDict[giftInstanceId] = new GuildGift(giftInstanceId, _protoBody._new_gift_from_type_set[i], Singleton<CharacterMgr>.Instance.PlayerId.Value);
                     }
 
                     NetClient.GainItemBatch _gainItemBatch = _protoBody._gain_item_batch;
@@ -397,7 +397,7 @@ public class GuildCultivateModel : IPersistent
                     for (int i = 0; i < _protoBody._new_gift_from_type_set.Count; i++)
                     {
                         ++giftInstanceId;
-                        giftDict[giftInstanceId] = new GuildGift(giftInstanceId, (int)_protoBody._new_gift_from_type_set[i], Singleton<CharacterMgr>.Instance.PlayerId.Value);
+                        giftDict[giftInstanceId] = new GuildGift(giftInstanceId, _protoBody._new_gift_from_type_set[i], Singleton<CharacterMgr>.Instance.PlayerId.Value);
                     }
 
                     guildChestRedpoint = giftDict.Count > 0;
@@ -476,9 +476,9 @@ public class GuildCultivateModel : IPersistent
         // Skill ids outside the seeded 1 to 10 are ignored rather than added.
         for (int i = 0; i < _skillInfo.Count; i++)
         {
-            if (guildSkill.ContainsKey((int)_skillInfo[i]._id))
+            if (guildSkill.ContainsKey(_skillInfo[i]._id))
             {
-                guildSkill[(int)_skillInfo[i]._id] = (int)_skillInfo[i]._level;
+                guildSkill[_skillInfo[i]._id] = _skillInfo[i]._level;
             }
         }
     }
@@ -554,7 +554,7 @@ public class GuildCultivateModel : IPersistent
                     _protoRecv.UnPack(_protoBody);
                     // Uses the last requested id, so a second study sent before this reply would
                     // write to the wrong skill.
-                    guildSkill[curLeanStudyID] = (int)_protoBody._level;
+                    guildSkill[curLeanStudyID] = _protoBody._level;
                     GuildSkillChange();
                     if (queryGuildSkillStudyByPlayerCallBack != null)
                     {
@@ -591,7 +591,7 @@ public class GuildCultivateModel : IPersistent
                     _protoRecv.UnPack(_protoBody);
                     // Research levels are written to the guild's shared data, not the player's
                     // guildSkill, and power is not recalculated.
-                    guildModel.GetGuildBaseData().skillInfo[curGuildStudyID] = (int)_protoBody._level;
+                    guildModel.GetGuildBaseData().skillInfo[curGuildStudyID] = _protoBody._level;
                     if (queryGuildSkillStudyCallBack != null)
                     {
                         queryGuildSkillStudyCallBack(true);

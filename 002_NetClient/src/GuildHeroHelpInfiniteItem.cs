@@ -71,7 +71,7 @@ public class GuildHeroHelpInfiniteItem : InfiniteItem
         // Example: 3 shards given of the 10 the hero's table row needs shows 3/10 and 0.3.
         int count = RefGuildHeroesShard.GetRefData(_info.heroID).shardNum;
         txtShard.text = StringUtil.StringBuild(_info.completedonate, "/", count);
-        sliderShard.value = count > 0 ? (float)_info.completedonate / (float)count : 0f;
+        sliderShard.value = count > 0 ? _info.completedonate / (float)count : 0f;
         txtSendTime.text = TimeUtil.GetNormTimeFormat(_info.SetTime);
     }
 

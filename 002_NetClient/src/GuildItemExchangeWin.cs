@@ -166,7 +166,7 @@ public class GuildItemExchangeWin : UIBaseWindow, IEscapeClickHandler
     {
         // Setting the slider value fires onValueChanged again; this only settles if
         // SelectExchangeNum does not raise the event when the number is unchanged.
-        sldNum.value = (float)biz.selectedNum;
+        sldNum.value = biz.selectedNum;
         txtSelectNum.text = biz.selectedNum.ToString();
         int price_anount = biz.CalculateTotalPrice();
         txtTotalPrice.text = price_anount.ToString();
@@ -182,7 +182,7 @@ public class GuildItemExchangeWin : UIBaseWindow, IEscapeClickHandler
         sldNum.minValue = 0f;
         // The slider range is 0 to the current exchange limit, so a limit of 0 leaves the slider
         // fixed at 0.
-        sldNum.maxValue = (float)biz.curmaxExchangeNum;
+        sldNum.maxValue = biz.curmaxExchangeNum;
         sldNum.value = biz.selectedNum;
         txtSelectNum.text = biz.selectedNum.ToString();
         int price_amount = biz.CalculateTotalPrice();

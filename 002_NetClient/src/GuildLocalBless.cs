@@ -47,7 +47,7 @@ public struct GuildLocalBless
         for (int i = 0; i < _guildQueryBlessOk._god_bless_state.Count; i++)
         {
             // Each state entry is cast to int in the same order as received.
-            GodBlessState.Add((int)_guildQueryBlessOk._god_bless_state[i]);
+            GodBlessState.Add(_guildQueryBlessOk._god_bless_state[i]);
         }
     }
 }

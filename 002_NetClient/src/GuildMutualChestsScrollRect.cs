@@ -69,7 +69,7 @@ public class GuildChestsInfiniteItem : InfiniteItem
             txtShard.text = (StringUtil.StringBuild(_info.helpTime, "/", conut));
             // Example: 3 helps out of a speedUpChance of 5 gives 0.6. A speedUpChance of 0 divides
             // by zero.
-            sliderChests.value = (float)_info.helpTime / (float)conut;
+            sliderChests.value = _info.helpTime / (float)conut;
 
         }
     }
@@ -93,7 +93,7 @@ public class GuildChestsInfiniteItem : InfiniteItem
         RefIcon.SetSprite(imgIcon, refData.closeIcon);
         int count = refData.speedUpChance;
         txtShard.text = (StringUtil.StringBuild(_info.helpTime, "/", count));
-        sliderChests.value = (float)_info.helpTime / (float)count;
+        sliderChests.value = _info.helpTime / (float)count;
 
         txtSendTime.text = TimeUtil.GetNormTimeFormat(_info.SetTime);
         // The countdown restarts from the box's remaining seconds whenever the row is re-bound.

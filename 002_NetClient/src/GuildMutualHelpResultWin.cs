@@ -145,7 +145,7 @@ public class GuildMutualHelpResultWin : UIBaseWindow ,IEscapeClickHandler
 
             // The float casts avoid integer division, which would show 0 until full. For example,
             // 3 of 10 shards gives 0.3.
-            sliderShard.value = (float)shardNum / (float)allNum;
+            sliderShard.value = shardNum / (float)allNum;
 
             // The request counts as complete once donations reach the required count, so 10/10 or
             // 12/10 completes it and 9/10 does not. Closing the window then acts on this flag.
@@ -195,7 +195,7 @@ public class GuildMutualHelpResultWin : UIBaseWindow ,IEscapeClickHandler
         {
             for (int i = 0, len = _logList.Count - guildlogList.Count; i < len; i++)
             {
-                GameObject logObject = Instantiate(guildlogPrefab) as GameObject;
+                GameObject logObject = Instantiate(guildlogPrefab);
 
                 Transform rtf = logObject.transform;
 

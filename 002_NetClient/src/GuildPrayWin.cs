@@ -254,7 +254,7 @@ public class GuildPrayWin : UIBaseWindow, IEscapeClickHandler
 		// The fill is team prayer count over the third (largest) chest requirement, for example 30
 		// / 60 = 0.5. Unity's Slider clamps values above 1. A requirement of 0 would make this
 		// infinity or NaN.
-		sldExp.value = (float)Biz.GuildBless.BlessTimes / (float)guildData.prayRequirement[2];//箱子内的个数除以最大可开内的个数
+		sldExp.value = Biz.GuildBless.BlessTimes / (float)guildData.prayRequirement[2];//箱子内的个数除以最大可开内的个数
 		for (int i = 0; i < goPrayChestOpenList.Count; i++)// 宝箱已打开
 		{
 			// GodBlessState holds 1-based chest numbers that are already opened. The chest at

@@ -292,7 +292,7 @@ public class GuildStage : DungeonStage
         if (!string.IsNullOrEmpty(DungeonStage.stageData.EnvironmentAreaName))
         {
             //环境盒子
-            GameObject environment = Instantiate(LocalAssetMgr.Instance.Load_EnvironmentArea(DungeonStage.stageData.EnvironmentAreaName)) as GameObject;
+            GameObject environment = Instantiate(LocalAssetMgr.Instance.Load_EnvironmentArea(DungeonStage.stageData.EnvironmentAreaName));
             environment.name = DungeonStage.stageData.EnvironmentAreaName;
             environment.transform.localPosition = Vector3.zero;
             environment.transform.localScale = Vector3.one;
@@ -549,7 +549,7 @@ public class GuildStage : DungeonStage
         // an object to return.
         if (m_NameGoPool.countInactive == 0)
         {
-            GameObject go = Instantiate(LocalAssetMgr.Instance.Load_UIPrefab("PlayerName", false, true)) as GameObject;
+            GameObject go = Instantiate(LocalAssetMgr.Instance.Load_UIPrefab("PlayerName", false, true));
             m_NameGoPool.DirectCreate(go);
         }
         return m_NameGoPool.Get();
@@ -603,7 +603,7 @@ public class GuildStageBuilding
         RefGuildBuilding refGuildBuilding = RefGuildBuilding.GetRefData(m_BuildingId);
         if (!string.IsNullOrEmpty(refGuildBuilding.prefabName))
         {
-            m_Performer = GameObject.Instantiate(LocalAssetMgr.Instance.Load_Guild(refGuildBuilding.prefabName)) as GameObject;
+            m_Performer = GameObject.Instantiate(LocalAssetMgr.Instance.Load_Guild(refGuildBuilding.prefabName));
             m_Performer.transform.position = refGuildBuilding.buildingPos;
             m_Performer.SetActive(true);
             // The prefab must contain the child named by ChildGoName. Find returns null otherwise,
@@ -623,7 +623,7 @@ public class GuildStageBuilding
         // is stored as 16.
         m_SqrtResponRange = m_RespondRange * m_RespondRange;
         isPathNode = refGuildBuilding.isPathNode;
-        GameObject nameGo = GameObject.Instantiate(LocalAssetMgr.Instance.Load_UIPrefab("GuildBuildingNameCtrl", false, true)) as GameObject;
+        GameObject nameGo = GameObject.Instantiate(LocalAssetMgr.Instance.Load_UIPrefab("GuildBuildingNameCtrl", false, true));
         nameGo.transform.SetParent(SingletonMonoBehaviour<UIRootTwoD>.Instance.buildingNameContainer.transform);
         nameGo.transform.localScale = Vector3.one;
         nameGo.SetActive(true);

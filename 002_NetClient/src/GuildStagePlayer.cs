@@ -25,7 +25,7 @@ public class GuildStagePlayer
     {
         m_GuildStage = guildStage;
 
-        GameObject go = GameObject.Instantiate(LocalAssetMgr.Instance.Load_Actor(actorId, false)) as GameObject;
+        GameObject go = GameObject.Instantiate(LocalAssetMgr.Instance.Load_Actor(actorId, false));
         m_Player = UGUITool.AddMissingComponent<Player>(go);
         m_Player.AddComponentForGuild();
         // The instance id comes from the stage's generator, so it does not collide with the main

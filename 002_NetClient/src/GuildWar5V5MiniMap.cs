@@ -88,7 +88,7 @@ public class GuildWar5V5MiniMap : MonoBehaviour
         }
         if (m_GoPool[refSceneBuff.miniMapIcon].Count == 0)
         {
-            newGo = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab(refSceneBuff.miniMapIcon, false, true)) as GameObject;
+            newGo = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab(refSceneBuff.miniMapIcon, false, true));
         }
         else
         {
@@ -200,7 +200,7 @@ public class GuildWar5V5MiniMap : MonoBehaviour
 
         if (m_GoPool[prefabName].Count == 0)
         {
-            newGo = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab(prefabName)) as GameObject;
+            newGo = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab(prefabName));
         }
         else
         {

@@ -102,7 +102,7 @@ public class GuildWarCandidateListWin : UIBaseWindow
             GameObject prefab = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("Go_GuildWarCandidate");
             for (int i = 0; i < _count; i++)
             {
-                GameObject go = UnityEngine.Object.Instantiate(prefab) as GameObject;
+                GameObject go = UnityEngine.Object.Instantiate(prefab);
                 go.transform.SetParentEx(hero_Container.transform, Vector3.zero, Quaternion.identity, Vector3.one);
                 Go_GuildWarCandidate candidateCtrl = go.GetComponent<Go_GuildWarCandidate>();
                 candidateCtrlList.Add(candidateCtrl);

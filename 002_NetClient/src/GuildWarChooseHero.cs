@@ -365,7 +365,7 @@ public class GuildWarChooseHeroWin : UIBaseWindow {
             // When no portrait prefab exists the slot keeps its name and power but shows no model.
             if (goPrefeb != null)
             {
-                goCharactor = Object.Instantiate(goPrefeb) as GameObject;
+                goCharactor = Object.Instantiate(goPrefeb);
                 goCharactor.transform.SetParentEx(trfHeroPosition, Vector3.zero, Quaternion.identity, Vector3.one);
                 goCharactor.SetActive(true);
             }

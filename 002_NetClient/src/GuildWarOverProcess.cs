@@ -78,7 +78,7 @@ public class GuildWarOverProcess : MonoBehaviour
 
     private void CreateBlackDrop()
     {
-        GameObject ob = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("BlackDrop", false, true)) as GameObject;
+        GameObject ob = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("BlackDrop", false, true));
         m_BlackDropRenderer = ob.GetComponent<SpriteRenderer>();
         ob.transform.SetParent(OrbitFollowCameraCtrl.Instance.cam.transform);
         ob.transform.localRotation = Quaternion.identity;
@@ -178,8 +178,8 @@ public class GuildWarOverProcess : MonoBehaviour
         biz.actorId = m_ActorID;
         // Assumes the chosen team has at least one player; an empty list throws here.
         biz.playerName = _player_stats[0]._player_name;
-        biz.killCount = (int)_player_stats[0]._num_kills;
-        biz.deathCount = (int)_player_stats[0]._num_killed;
+        biz.killCount = _player_stats[0]._num_kills;
+        biz.deathCount = _player_stats[0]._num_killed;
         biz.totalDamage = (int)_player_stats[0]._total_hurt;
 
         return biz;

@@ -282,14 +282,14 @@ public class GuildWarRuleDescriptionWin : UIBaseWindow, IEscapeClickHandler
                     if (itemInfo.ItemID != 0)
                     {
                         RefIcon.SetSprite(Img_ItemIcon, itemInfo.Icon);
-                        RefIcon.SetSprite(Img_Q_Bg, Constant.itemBgKeySet[(int)itemInfo.Quality]);
+                        RefIcon.SetSprite(Img_Q_Bg, Constant.itemBgKeySet[itemInfo.Quality]);
                         switch ((ItemFrameType)itemInfo.FrameType)
                         {
                             case ItemFrameType.Normal:
-                                RefIcon.SetSprite(Img_QualityFrame, Constant.itemFrameKeySet[(int)itemInfo.Quality]);
+                                RefIcon.SetSprite(Img_QualityFrame, Constant.itemFrameKeySet[itemInfo.Quality]);
                                 break;
                             case ItemFrameType.Shard:
-                                RefIcon.SetSprite(Img_QualityFrame, Constant.itemShardFrameKeySet[(int)itemInfo.Quality]);
+                                RefIcon.SetSprite(Img_QualityFrame, Constant.itemShardFrameKeySet[itemInfo.Quality]);
                                 break;
                         }
                     }

@@ -291,7 +291,7 @@ public class HeadUpNumMgr
 				prefab = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("BloodLabel", false, true);
 			}
 			GameObject go = null;
-			go = UnityEngine.Object.Instantiate(prefab) as GameObject;
+			go = UnityEngine.Object.Instantiate(prefab);
 			_h = go.GetComponent<HeadUpNum>();
 			usedList.Add(_h);
 		}

@@ -36,7 +36,7 @@ public class HeroArrayRestrainBehavior : MonoBehaviour
         var isSpecial = type > ActorPropertyType.Defense;
         var value = !isSpecial
             ? data.attValue.ToString()
-            : StringUtil.StringBuild(((float)data.attValue * 0.01f).ToString("f2"), "%");
+            : StringUtil.StringBuild((data.attValue * 0.01f).ToString("f2"), "%");
 
         if (title != null)
         {

@@ -101,7 +101,7 @@ public class HeroArrayRestrainWin : UIBaseWindow,IEscapeClickHandler
         GameObject restrain_go = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("HeroArrayRestrain", false);
         for (int i = 0; i < condition_count; i++)
         {
-            GameObject go_instance = (GameObject)Object.Instantiate(restrain_go);
+            GameObject go_instance = Object.Instantiate(restrain_go);
             HeroArrayRestrainBehavior content = go_instance.GetComponent<HeroArrayRestrainBehavior>();
             content.transform.SetParentEx(scrollRect.content.transform, Vector3.zero, Quaternion.identity, Vector3.one);
             restrainBehaviors[i] = content;

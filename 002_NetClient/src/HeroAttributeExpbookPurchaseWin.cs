@@ -131,7 +131,7 @@ public class HeroAttributeExpbookPurchaseWin : UIBaseWindow, IEscapeClickHandler
             // land one below the count just chosen.
             isChange = false;
             // The slider holds the count as a fraction of the maximum, e.g. 3 of 6 gives 0.5.
-            Pgb_Num.value = (float)curBuyNum / (float)MaxCanBuy;
+            Pgb_Num.value = curBuyNum / (float)MaxCanBuy;
             isChange = true;
 
             Txt_Num_Buy.text = curBuyNum.ToString();
@@ -147,7 +147,7 @@ public class HeroAttributeExpbookPurchaseWin : UIBaseWindow, IEscapeClickHandler
             curBuyNum--;
 
             isChange = false;
-            Pgb_Num.value = (float)curBuyNum / (float)MaxCanBuy;
+            Pgb_Num.value = curBuyNum / (float)MaxCanBuy;
             isChange = true;
 
             Txt_Num_Buy.text = curBuyNum.ToString();

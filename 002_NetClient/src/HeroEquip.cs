@@ -502,7 +502,7 @@ public class HeroEquip : ItemStack
                             float v;
                             // The coefficient is in ten-thousandths of the hero's base property.
                             // For example, 2500 with a base attack of 800 gives 0.25 * 800 = 200.
-                            v = 0.0001f * (float)refbreak.coefficient * HeroModule.BizHero.GetBasicProperty(_heroID, refEquipData.SpecialAttributeType[i]);
+                            v = 0.0001f * refbreak.coefficient * HeroModule.BizHero.GetBasicProperty(_heroID, refEquipData.SpecialAttributeType[i]);
                             combatPower += GetPropertiesCombatPowerFix(refEquipData.SpecialAttributeType[i], v);
                         }
                     }

@@ -187,7 +187,7 @@ public class HeroHallController : BuildingController
 					skinMesh.material = heroSoulBoxEntranceMaterail;
 					// The loaded prefab has its animator and material set first, so the instance
 					// created here carries them.
-					goHeroSoulBoxEnterance = GameObject.Instantiate(go) as GameObject;
+					goHeroSoulBoxEnterance = GameObject.Instantiate(go);
 					goHeroSoulBoxEnterance.transform.SetParentEx(heroSoulBoxPoint, Vector3.zero, Quaternion.identity, Vector3.one);
 				}
 			}

@@ -207,7 +207,7 @@ public class HeroSoulBoxWin : UIBaseWindow, IEscapeClickHandler
             if (heroStage == null)
             {
                 GameObject prefab = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("HeroSoulBoxExhibitionStage");
-                GameObject stageObject = Instantiate(prefab) as GameObject;
+                GameObject stageObject = Instantiate(prefab);
                 heroStage = stageObject.GetComponent<HeroSoulBoxExhibitionStage>();
             }
 

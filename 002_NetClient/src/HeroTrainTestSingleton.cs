@@ -41,8 +41,8 @@ public class HeroTrainTestSingleton : Singleton<HeroTrainTestSingleton>
             heroTrainResultData.MagicDef = UnityEngine.Random.Range(0, refHeroTrain.MagDfLimit);
             // Entries are keyed by hero id and overwritten on each call, so calling again rerolls
             // the values.
-            heroTrainDataDict[(int)_heroSet[i]._hero_id] = heroTrainResultData;
-            heroInfoDict[(int)_heroSet[i]._hero_id] = _heroSet[i];
+            heroTrainDataDict[_heroSet[i]._hero_id] = heroTrainResultData;
+            heroInfoDict[_heroSet[i]._hero_id] = _heroSet[i];
         }
     }
 

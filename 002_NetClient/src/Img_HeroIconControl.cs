@@ -139,7 +139,7 @@ public class Img_HeroIconControl : MonoBehaviour
                     m_newExpProportion = m_newExpProportion + 1;
                 }
                 //升级后增加的经验
-                upExp = upExp - (int)bohero.exp + (int)_heroInfo._exp;
+                upExp = upExp - bohero.exp + (int)_heroInfo._exp;
 
                 
             }

@@ -206,7 +206,7 @@ public class ItemAcquiringWayWin : UIBaseWindow, IEscapeClickHandler
             GameObject _instGo = null;
             for (int i = 0; i < _addCount; ++i)
             {
-                _instGo = GameObject.Instantiate(_prefab) as GameObject;
+                _instGo = GameObject.Instantiate(_prefab);
                 _instGo.transform.SetParentEx(_parent, Vector3.zero, Quaternion.identity, Vector3.one);
                 controllerList.Add(UGUITool.AddMissingComponent<AcquiringItem>(_instGo));
             }

@@ -205,10 +205,10 @@ public class ItemExchangeWin : UIBaseWindow,IEscapeClickHandler
                         case UGCCardType.MonsterCard:
                             // The shard cost is read from the card table for the card type. Other
                             // card types leave it at 0 in the description.
-                            shardCost = (int)RefMosterCard.GetRefData(refUgcCardId.ugcCardId, 0).cardCost;
+                            shardCost = RefMosterCard.GetRefData(refUgcCardId.ugcCardId, 0).cardCost;
                             break;
                         case UGCCardType.TrapCard:
-                            shardCost = (int)RefUGCTrap.GetRefData(refUgcCardId.ugcCardId).shardCost;
+                            shardCost = RefUGCTrap.GetRefData(refUgcCardId.ugcCardId).shardCost;
                             break;
                     }
                     // cardName is passed three times to fill three placeholders in the localized

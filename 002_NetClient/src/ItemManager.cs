@@ -278,7 +278,7 @@ public class ItemManager : Singleton<ItemManager>
 		{
 			_vale++;
 		}
-		else if ((float)_phaseVale < flat - 1f)
+		else if (_phaseVale < flat - 1f)
 		{
 			_phaseVale++;
 		}
@@ -3648,7 +3648,7 @@ public class ItemManager : Singleton<ItemManager>
 		for (int i = 0; i < heroSet.Count; i++)
 		{
 			heroInfo = heroSet[i];
-			HeroModule.BizHero.ActiveHero((int)heroInfo._hero_id, (int)heroInfo._exp, (int)heroInfo._level, (int)heroInfo._star);
+			HeroModule.BizHero.ActiveHero(heroInfo._hero_id, (int)heroInfo._exp, heroInfo._level, heroInfo._star);
 			CatDebugger.Log(string.Format("获得英雄 : {0}, 等级 ： {1} , 经验 : {2} , 星级 : {3}", heroInfo._hero_id, heroInfo._level, (int)heroInfo._exp, heroInfo._star));
 		}
 	}
@@ -3664,7 +3664,7 @@ public class ItemManager : Singleton<ItemManager>
 		for (int i = 0; i < equipInfoList.Count; i++)
 		{
 			equipInfo = equipInfoList[i];
-			dictionary[(int)equipInfo._inst_id] = new HeroEquip((int)equipInfo._inst_id, new Item((int)equipInfo._item_id), 0, 0, 0, 1, 0, 0, 0, 0, (List<int>)null, false, (List<NetClient.GlyphsInfo>)null, equipInfo._rand_attr);
+			dictionary[(int)equipInfo._inst_id] = new HeroEquip((int)equipInfo._inst_id, new Item(equipInfo._item_id), 0, 0, 0, 1, 0, 0, 0, 0, null, false, null, equipInfo._rand_attr);
 		}
 		Singleton<ItemManager>.Instance.AddEquipment(dictionary);
 	}

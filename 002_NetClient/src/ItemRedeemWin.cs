@@ -92,7 +92,7 @@ public class ItemRedeemWin : UIBaseWindow,IEscapeClickHandler
         {       
             curBuyNum++;
             isChange = false;
-            Pgb_Num.value =(float)curBuyNum/(float)biz.maxCount;
+            Pgb_Num.value =curBuyNum/(float)biz.maxCount;
             isChange = true;
             Txt_Num.text = curBuyNum.ToString();
         }
@@ -106,7 +106,7 @@ public class ItemRedeemWin : UIBaseWindow,IEscapeClickHandler
         {      
             curBuyNum--;
             isChange = false;
-            Pgb_Num.value = (float)curBuyNum / (float)biz.maxCount;
+            Pgb_Num.value =curBuyNum/(float)biz.maxCount;
             isChange = true;
             Txt_Num.text = curBuyNum.ToString();
         }

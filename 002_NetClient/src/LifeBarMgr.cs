@@ -100,7 +100,7 @@ public class LifeBarMgr
             if (!SingletonMonoBehaviour<HUDRoot>.IsValid())
             {
                 GameObject go =
-                    GameObject.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("HUDRoot", false, true)) as GameObject;
+                    GameObject.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("HUDRoot", false, true));
                 go.name = "HUDRoot";
             }
             if (_style == LifeBarStyle.UGCAttack || _style == LifeBarStyle.UGCDefence)

@@ -91,7 +91,7 @@ public class LoadingForBossInvasionWin : UIBaseWindow
         GameObject bossCharacterPrefab = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("BossChallengeLoadingBg_" + biz.bossModelId, false, true);
         if (bossCharacterPrefab != null)
         {
-            bossCharacter = GameObject.Instantiate(bossCharacterPrefab) as GameObject;
+            bossCharacter = GameObject.Instantiate(bossCharacterPrefab);
             bossCharacter.transform.SetParentEx(bossPortraitPosition, Vector3.zero, Quaternion.identity, Vector3.one);
             bossCharacter.SetActive(true);
         }
@@ -161,7 +161,7 @@ public class LoadingForBossInvasionWin : UIBaseWindow
             {
                 // The leader portrait is spawned under the captain slot, and Dispose removes it.
                 GameObject playerCharacterPrefab = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("HeroPortrait_" + _heroes[0].HeroId, false, true);
-                loadingCharacter = GameObject.Instantiate(playerCharacterPrefab) as GameObject;
+                loadingCharacter = GameObject.Instantiate(playerCharacterPrefab);
                 loadingCharacter.transform.SetParentEx(captainPosition.transform, Vector3.zero, Quaternion.identity, Vector3.one);
                 // Star counts start at 1, so star N uses entry N-1 of the star key set.
                 RefIcon.SetSprite(imgFirstHeroStar, Constant.HeroStarKeySet[_heroes[0].Star - 1]);

@@ -218,7 +218,7 @@ public class LoadingForPVPWin : UIBaseWindow
             {
                 // Only the last instance is kept for Dispose, so calling this twice before Dispose
                 // leaves the first portrait in place.
-                loadingCharacter = GameObject.Instantiate(heroPrefab) as GameObject;
+                loadingCharacter = GameObject.Instantiate(heroPrefab);
                 loadingCharacter.transform.SetParentEx(heroPosition, Vector3.zero, Quaternion.identity, Vector3.one);
                 loadingCharacter.SetActive(true);
                 // First sibling so the portrait renders behind the other children of the anchor.

@@ -615,7 +615,7 @@ public class LocalAssetMgr : Singleton<LocalAssetMgr>
         if (goTemp == null)
         {
             GameObject prefab = Load_UIPrefab(name);
-            goTemp = MonoBehaviour.Instantiate(prefab) as GameObject;
+            goTemp = MonoBehaviour.Instantiate(prefab);
             return goTemp;
         }
         return null;
@@ -821,7 +821,7 @@ public class LocalAssetMgr : Singleton<LocalAssetMgr>
         }
 
         if (ter != null)
-            return MonoBehaviour.Instantiate(ter) as GameObject;
+            return MonoBehaviour.Instantiate(ter);
 
         return null;
     }
@@ -1075,7 +1075,7 @@ public class LocalAssetMgr : Singleton<LocalAssetMgr>
 			{
 				// On first load one instance is created and destroyed straight away, and the
 				// prefab stays cached.
-				GameObject cloneObject = MonoBehaviour.Instantiate(prefab) as GameObject;
+				GameObject cloneObject = MonoBehaviour.Instantiate(prefab);
 				if (cloneObject != null)
 				{
 					UnityEngineExtends.Destroy(cloneObject);
@@ -1727,7 +1727,7 @@ public class LocalAssetMgr : Singleton<LocalAssetMgr>
                         // count does not top up an existing pool.
                         for (int i = needCount - (pool.countInactive) - 1; 0 <= i; i--)
                         {
-                            GameObject goEffect = MonoBehaviour.Instantiate(effectPrefab) as GameObject;
+                            GameObject goEffect = MonoBehaviour.Instantiate(effectPrefab);
                             // Instantiate gives the clone a new name, so it is renamed back to the
                             // effect name. RecyleEffectCtrl and UnloadEffect look up the pool by
                             // the object's name and need this to match.
@@ -1789,7 +1789,7 @@ public class LocalAssetMgr : Singleton<LocalAssetMgr>
                 GameObject goEffect = GetEffectPrefab(name);
                 if (goEffect != null)
                 {
-                    goEffect = MonoBehaviour.Instantiate(goEffect) as GameObject;
+                    goEffect = MonoBehaviour.Instantiate(goEffect);
                     goEffect.name = name;
                     EffectCtrl effectAlone = UGUITool.AddMissingComponent<EffectCtrl>(goEffect);
                     m_EffectPool[name].DirectCreate(effectAlone);
@@ -1958,7 +1958,7 @@ public class LocalAssetMgr : Singleton<LocalAssetMgr>
         }
 
         // Returns a new instance of the cached prefab, or null when it is not found.
-        return go != null ? MonoBehaviour.Instantiate(go) as GameObject : null;
+        return go != null ? MonoBehaviour.Instantiate(go) : null;
     }
     public bool PreLoadBreakable(string _name)
     {
@@ -1995,7 +1995,7 @@ public class LocalAssetMgr : Singleton<LocalAssetMgr>
         }
         if (needDestroy && go != null)
         {
-            GameObject cloneObject = MonoBehaviour.Instantiate(go) as GameObject;
+            GameObject cloneObject = MonoBehaviour.Instantiate(go);
             if (cloneObject != null)
             {
                 UnityEngineExtends.Destroy(cloneObject);

@@ -149,7 +149,7 @@ public class LoginWin : UIBaseWindow , IEscapeClickHandler
     /// </summary>
     private bool IsValidCharactor(char _c) {
         bool retValue = false;
-        int value = (int)_c;
+        int value = _c;
         if (65 <= value && value <= 90) {
             retValue = true;
         }

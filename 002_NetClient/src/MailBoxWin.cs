@@ -225,7 +225,7 @@ public class MailBoxWin : UIBaseWindow, IEscapeClickHandler
             int missingRows = _maillist.Count - mailAbstractList.Count;
             for (int j = 0; j < missingRows; j++)
             {
-                GameObject objMail = Instantiate(mailRowPrefab) as GameObject;
+                GameObject objMail = Instantiate(mailRowPrefab);
                 Transform transMail = objMail.transform;
                 objMail.transform.SetParent(goGridMailList.transform);
                 Go_MailAbstract mailAbstract = UGUITool.AddMissingComponent<Go_MailAbstract>(objMail);
@@ -388,7 +388,7 @@ public class MailBoxWin : UIBaseWindow, IEscapeClickHandler
             int missingSlots = _data.MainItem.Count - mailItemList.Count;
             for (int j = 0; j < missingSlots; j++)
             {
-                GameObject objMailItem = Instantiate(mailItemPrefab) as GameObject;
+                GameObject objMailItem = Instantiate(mailItemPrefab);
                 Transform transMailItem = objMailItem.transform;
                 objMailItem.transform.SetParent(goItemList.transform);                
                 ItemSlotCtrl mailItem = UGUITool.AddMissingComponent<ItemSlotCtrl>(objMailItem);

@@ -158,7 +158,7 @@ public partial class MainCityModel : IMainCityData, IMainCityNetWork,IPersistent
                 BuildingData data = GetBuildingData((BuildingType)bldgUpgrade._bldg_id);
                 // The duration is looked up for the current level, which has not been raised yet;
                 // the level changes only through the speed-up reply or later base data.
-                data.upGradeTotalTime = RefNormalBuildingRank.GetRefData(CatMathUtil.GetBuildingRankKey((int)data.buildingId, data.level.Value)).TimeCost;
+                data.upGradeTotalTime = RefNormalBuildingRank.GetRefData(CatMathUtil.GetBuildingRankKey(data.buildingId, data.level.Value)).TimeCost;
                 // Setting the remaining time also sets isUpgrading to true through the
                 // subscription from the constructor.
                 data.upGradeRemainTime.Value = data.upGradeTotalTime;
@@ -445,7 +445,7 @@ public partial class MainCityModel : IMainCityData, IMainCityNetWork,IPersistent
                 data.hero04 = !string.IsNullOrEmpty(_data[8]) ? int.Parse(_data[8]) : 0;
                 // Only the total is set; the remaining time comes from SetBuildingTimerData, so
                 // both are needed to show progress.
-                data.upGradeTotalTime = RefNormalBuildingRank.GetRefData(CatMathUtil.GetBuildingRankKey((int)data.buildingId, data.level.Value)).TimeCost;
+                data.upGradeTotalTime = RefNormalBuildingRank.GetRefData(CatMathUtil.GetBuildingRankKey(data.buildingId, data.level.Value)).TimeCost;
             }
         }
     }
@@ -466,7 +466,7 @@ public partial class MainCityModel : IMainCityData, IMainCityNetWork,IPersistent
             // The cast keeps only the low 32 bits; a remaining time above int.MaxValue would wrap.
             remainTime = (int)_timeList[i]._remain_tm;
 
-            if (buildingDataDict.TryGetValue((int)_timeList[i]._id, out data))
+            if (buildingDataDict.TryGetValue(_timeList[i]._id, out data))
             {
                 switch ((PlayerTimerType)_timeList[i]._etype)
                 {

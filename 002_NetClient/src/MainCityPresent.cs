@@ -176,7 +176,7 @@ public class MainCityPresent
         }
         else
         {
-            go = Object.Instantiate(buildingAsset) as GameObject;
+            go = Object.Instantiate(buildingAsset);
         }
 
         BuildingController controller = null;

@@ -125,7 +125,7 @@ public class MainStage : Stage
         //主城关闭偏移
         SingletonMonoBehaviour<UIRootTwoD>.Instance.ShutUpPiexPerfect();
 
-        var HeroLuckDrawProcessorObj = GameObject.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("LuckDrawHeroProcessor", false, true)) as GameObject;
+        var HeroLuckDrawProcessorObj = GameObject.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("LuckDrawHeroProcessor", false, true));
         Singleton<LuckDrawBehaviorMgr>.Instance.Init();
 
         //----------------初始化主城

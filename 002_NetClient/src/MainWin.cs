@@ -496,7 +496,7 @@ public class MainWin : UIBaseWindow
         NetClient.ProtoSend dailyPlayChallengeQuerySend = new NetClient.ProtoSend(
             NetClient.OutCodes.DailyPlayChallengeQuery,
             NetClient.MessageType.Request,
-            (byte)122,
+            122,
             new NetClient.DailyPlayChallengeQuery(),
             true);
         // Once the player has opened the challenge list, the red point stays off. Otherwise the
@@ -1287,7 +1287,7 @@ public class MainWin : UIBaseWindow
 
     private void BtnFirstRecharge_OnClick()
     {
-        LuaFramework.AppFacade.Instance.SendMessageCommand("UIMessage", "FirstRecharge", (object)null);
+        LuaFramework.AppFacade.Instance.SendMessageCommand("UIMessage", "FirstRecharge", null);
     }
 
     // #TabOpenServiceR
@@ -1382,7 +1382,7 @@ public class MainWin : UIBaseWindow
         NetClient.ProtoSend send = new NetClient.ProtoSend(
             NetClient.OutCodes.DailyPlayChallengeQuery,
                 NetClient.MessageType.Request,
-                (byte)122,
+                122,
                 new NetClient.DailyPlayChallengeQuery(),
                 true);
         NetClient.LogicSession.Instance.Send(send, DailyPlayChallengeInfoCallBack);

@@ -293,7 +293,7 @@ public class MeleeBattleDeathWin : UIBaseWindow
             GameObject _go = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("HeroPortrait_" + _heroId, false, true);
             if (_go != null)
             {
-                goCharactor = UnityEngine.Object.Instantiate(_go) as GameObject;
+                goCharactor = UnityEngine.Object.Instantiate(_go);
                 goCharactor.transform.SetParentEx(trfHeroPosition, Vector3.zero, Quaternion.identity, Vector3.one);
                 goCharactor.SetActive(true);
             }

@@ -97,7 +97,7 @@ public class MeleeBattleOverProcess : MonoBehaviour
     /// </summary>
     void CreateBlackDrop()
     {
-        var blackDrop = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("BlackDrop")) as GameObject;
+        var blackDrop = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("BlackDrop"));
         m_BlackDropRenderer = blackDrop.GetComponent<SpriteRenderer>();
         // Parented to the camera 3.2 units ahead at scale 90 so it covers the whole view wherever
         // the camera moves.

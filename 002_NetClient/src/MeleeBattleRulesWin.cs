@@ -96,7 +96,7 @@ using UnityEngine.UI;
                 int count = _rule - RuleList.Count;
                 for (int i = 0; i < count; i++)
                 {
-                    go = GameObject.Instantiate(Go_RulePrefab) as GameObject;
+                    go = GameObject.Instantiate(Go_RulePrefab);
                     go.transform.SetParent(Go_RuleList.transform);
                     go.transform.localPosition = new Vector3(go.transform.localPosition.x, go.transform.localPosition.y, 0);
                     go.transform.localScale = Vector3.one;

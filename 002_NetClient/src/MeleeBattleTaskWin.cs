@@ -105,7 +105,7 @@ public class MeleeBattleTaskWin : UIBaseWindow, IEscapeClickHandler
             GameObject goTalentSkillItem = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("Go_MeleeBattleTaskItem", false, true);
             for (int i = 0; i < _count; ++i)
             {
-                GameObject creatGo = GameObject.Instantiate(goTalentSkillItem) as GameObject;
+                GameObject creatGo = GameObject.Instantiate(goTalentSkillItem);
                 creatGo.transform.SetParentEx(goList.transform, Vector3.zero, Quaternion.identity, Vector3.one);
                 Go_MeleeBattleTaskItem talentSkillItem = creatGo.AddComponentEx<Go_MeleeBattleTaskItem>();
 

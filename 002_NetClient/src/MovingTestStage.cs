@@ -86,7 +86,7 @@ public class MovingTestStage : DungeonStage
             {
                 // The environment box is reset to identity local position, scale and rotation
                 // after it is instantiated.
-                GameObject box = Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_EnvironmentArea(stageData.EnvironmentAreaName)) as GameObject;
+                GameObject box = Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_EnvironmentArea(stageData.EnvironmentAreaName));
                 box.name = stageData.EnvironmentAreaName;
                 box.transform.localPosition = Vector3.zero;
                 box.transform.localScale = Vector3.one;

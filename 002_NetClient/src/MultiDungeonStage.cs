@@ -94,7 +94,7 @@ public class MultiDungeonStage : DungeonStage
 		
         if (!string.IsNullOrEmpty(stageData.EnvironmentAreaName))
         {
-            GameObject environmentArea = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_EnvironmentArea(stageData.EnvironmentAreaName)) as GameObject;
+            GameObject environmentArea = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_EnvironmentArea(stageData.EnvironmentAreaName));
             if (environmentArea != null)
             {
                 environmentArea.name = stageData.EnvironmentAreaName;

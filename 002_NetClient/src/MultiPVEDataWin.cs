@@ -81,7 +81,7 @@ public class MultiPVEDataWin : UIBaseWindow, IEscapeClickHandler
             GameObject instance = null;
             for (int i = 0; i < needCount; ++i)
             {
-                instance = GameObject.Instantiate(prefab) as GameObject;
+                instance = GameObject.Instantiate(prefab);
                 recorderCtrl = instance.GetComponent<MultiHeroBattleRecorderCtrl>();
                 recorderCtrlList.Add(recorderCtrl);
                 recorderCtrl.transform.SetParentEx(goRecorderContainer.transform, Vector3.zero, Quaternion.identity, Vector3.one);

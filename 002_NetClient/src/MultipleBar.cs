@@ -175,8 +175,8 @@ public class MultipleBar : MonoBehaviour
         // The integer part counts full bars below and the fraction is the fill of the top bar.
         // E.g. 730 of 1000 over 5 bars gives 3.64999, a fill of 0.65. The 1E-05 makes an exact
         // boundary such as 600 (3.0) show a full bar instead of an empty one.
-        float barLevel = this.curValue / this.maxValue * (float)_count - 1E-05f;
-        this.imageFore.fillAmount = barLevel - (float)((long)barLevel);
+        float barLevel = this.curValue / this.maxValue * _count - 1E-05f;
+        this.imageFore.fillAmount = barLevel - (long)barLevel;
         this.imageTransition.fillAmount = this.imageFore.fillAmount;
         if (this.isShowBarSurplus)
         {
@@ -453,7 +453,7 @@ public class MultipleBar : MonoBehaviour
         }
         else
         {
-            result = (int)(this.curValue / this.maxValue * (float)this.sliderCount - 1E-05f) + 1;
+            result = (int)(this.curValue / this.maxValue * this.sliderCount - 1E-05f) + 1;
         }
         return result;
     }

@@ -13,7 +13,7 @@ public class NavigationPathData : CatConfigDataBase<NavigationPathData>,IDirectS
     public NavigationPathData() {
     }
     public static NavigationPathData GetRefData(int _id) {
-        return GetDataByKey(_id) as NavigationPathData;
+        return GetDataByKey(_id);
     }
 
     public void LoadFromSO(SoStageData.SoNavigationPathData _data) {

@@ -641,7 +641,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
       LocalTimeMs
       );
     newHero.ActorInfo.Actor.InitLifeBar(true, newHero.PlayerName);
-    OnSwitchHeroAction(newHero.GroupId, (int)protoBody._remove_hero_inst_id, newHero.ActorInfo.Actor, null);
+    OnSwitchHeroAction(newHero.GroupId, protoBody._remove_hero_inst_id, newHero.ActorInfo.Actor, null);
   }
 
   void OnRecv_FSGvGSwitchHeroNotify(NetClient.ProtoRecv _protoRecv)
@@ -672,7 +672,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
         switchFromHeroBaseData.CoolDown
         );
       d_otherDeadHerosOnField.Add(protoBody._to_hero_inst_id, switchToHero);
-      OnSwitchHeroAction(switchFromHeroBaseData.GroupId, (int)protoBody._from_hero_inst_id, null, switchToHero);
+      OnSwitchHeroAction(switchFromHeroBaseData.GroupId, protoBody._from_hero_inst_id, null, switchToHero);
     }
     else
     {
@@ -920,7 +920,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
       retBuffIds.Clear();
       for (int buffIdx = 0; buffIdx < eatRes._add_buffs.Count; buffIdx++)
       {
-        retBuffIds.Add((int)eatRes._add_buffs[buffIdx]._id);
+        retBuffIds.Add(eatRes._add_buffs[buffIdx]._id);
       }
       hero.OnEatDropGroundItem(eatRes._add_hp, retBuffIds);
     }

@@ -14,7 +14,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
         for (int i = 0; i < protoBody._item_inst_ids.Count; i++)
         {
             NetSceneBuffItem netSceneBuffItem = null;
-            ushort removedId = (ushort)protoBody._item_inst_ids[i];
+            ushort removedId = protoBody._item_inst_ids[i];
             if (!d_allDropGroundItems.TryGetValue(removedId, out netSceneBuffItem))
             {
                 continue;
@@ -161,9 +161,9 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
         FSRemoveItemNotify protoBody = new FSRemoveItemNotify();
         _protoRecv.UnPack(protoBody);
         NetSceneBuffItem buffItem = null;
-        if (d_allSceneBuffItems.TryGetValue((ushort)protoBody._id, out buffItem))
+        if (d_allSceneBuffItems.TryGetValue(protoBody._id, out buffItem))
         {
-            d_allSceneBuffItems.Remove((ushort)protoBody._id);
+            d_allSceneBuffItems.Remove(protoBody._id);
             // The removal message is sent before Destroy while the item is still whole.
             MsgSender.SendMsg(SendType.GB5v5BuffRemove, buffItem);
             buffItem.Destroy();
@@ -239,29 +239,29 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
                 OnUpdateScore(
                     myGroupScore,
                     opponentScore,
-                    (int)protoBody._score_max
+                    protoBody._score_max
                     );
             }
 
             if (OnUpdateOwner != null)
             {
-                OnUpdateOwner((int)protoBody._owner_camp);
+                OnUpdateOwner(protoBody._owner_camp);
             }
 
             if (OnSwitchingCamp != null)
             {
                 OnSwitchingCamp(
-                    (int)protoBody._switching_camp,
-                    (int)protoBody._switching_step,
-                    (int)protoBody._switching_step_max
+                    protoBody._switching_camp,
+                    protoBody._switching_step,
+                    protoBody._switching_step_max
                     );
             }
 
             if (OnOvertime != null)
             {
                 OnOvertime(
-                    (int)protoBody._overtime,
-                    (int)protoBody._overtime_max
+                    protoBody._overtime,
+                    protoBody._overtime_max
                     );
             }
         }
@@ -426,9 +426,9 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
             FSGvGPlayerInfo pi = protoBody._player_infos[i];
             // Existing entries are kept unchanged. A resent player list does not refresh names or
             // camps already known.
-            if (!d_allNetGvGPlayerInfos.ContainsKey((int)pi._player_id))
+            if (!d_allNetGvGPlayerInfos.ContainsKey(pi._player_id))
             {
-                d_allNetGvGPlayerInfos.Add((int)pi._player_id, new NetGvGPlayerInfo(pi._player_id, pi._name, pi._hero_inst_id, pi._camp,pi._relive_seconds_left, pi._level));
+                d_allNetGvGPlayerInfos.Add(pi._player_id, new NetGvGPlayerInfo(pi._player_id, pi._name, pi._hero_inst_id, pi._camp,pi._relive_seconds_left, pi._level));
             }
 
             // Other players whose revive timer is nonzero are treated as dead. They get a
@@ -439,7 +439,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
                 if (!d_allAliveHerosOnField.ContainsKey(pi._hero_inst_id))
                 {
                     // 英雄死亡状态下，初始化英雄HP,SuperArmor的方式，最大值为指定值，当前值为0
-                    NetHeroBaseData nhbd = new NetHeroBaseData(pi._player_id, pi._hero_inst_id, pi._hero_id, pi._camp, 1, (uint)0, (uint)0, false, 1, 1, 1, 0);
+                    NetHeroBaseData nhbd = new NetHeroBaseData(pi._player_id, pi._hero_inst_id, pi._hero_id, pi._camp, 1, 0, 0, false, 1, 1, 1, 0);
                     // An entry already stored for this instance id is kept, so a repeated full
                     // player list for the same dead hero is accepted.
                     if (!d_otherDeadHerosOnField.ContainsKey(nhbd.HeroInstId))
@@ -462,9 +462,9 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
         FSGvGAddNewPlayerNotify protoBody = new FSGvGAddNewPlayerNotify();
         _protoRecv.UnPack(protoBody);
 
-        if (!d_allNetGvGPlayerInfos.ContainsKey((int)protoBody._player_id))
+        if (!d_allNetGvGPlayerInfos.ContainsKey(protoBody._player_id))
         {
-            d_allNetGvGPlayerInfos.Add((int)protoBody._player_id, new NetGvGPlayerInfo(
+            d_allNetGvGPlayerInfos.Add(protoBody._player_id, new NetGvGPlayerInfo(
                 protoBody._player_id,
                 protoBody._name,
                 protoBody._hero_inst_id,
@@ -484,7 +484,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
                 NetHeroBaseData nhbd;
                 if (!d_otherDeadHerosOnField.TryGetValue(protoBody._hero_inst_id, out nhbd))
                 {
-                    nhbd = new NetHeroBaseData(protoBody._player_id, protoBody._hero_inst_id, protoBody._hero_id, protoBody._camp, 1, (uint)0, (uint)0, false, 1, 1, 1, 0);
+                    nhbd = new NetHeroBaseData(protoBody._player_id, protoBody._hero_inst_id, protoBody._hero_id, protoBody._camp, 1, 0, 0, false, 1, 1, 1, 0);
                     d_otherDeadHerosOnField.Add(nhbd.HeroInstId, nhbd);
                 }
                 
@@ -532,14 +532,14 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
 
 
         NetGvGPlayerInfo pi = null;
-        if (!d_allNetGvGPlayerInfos.TryGetValue((int)protoBody._player_id, out pi))
+        if (!d_allNetGvGPlayerInfos.TryGetValue(protoBody._player_id, out pi))
         {
             CatDebugger.LogError("NetBattleMgr.OnRecv_FSGvGRemovePlayerNotify()， ‘d_allNetGvGPlayerInfos.TryGetValue(protoBody._player_id, out pi) == false’");
             return;
         }
         // The player info is removed before the hero cleanup, so later kill notices naming this
         // player produce no message.
-        d_allNetGvGPlayerInfos.Remove((int)protoBody._player_id);
+        d_allNetGvGPlayerInfos.Remove(protoBody._player_id);
 
         ///////////////删除角色/////////////
         OnPlayerOffLineAction((int)pi.Group, (int)protoBody._player_id);
@@ -588,16 +588,16 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
         // The old item with this id is destroyed without sending the removal message before the
         // new one is created. The create message is sent for the new item only.
         NetSceneBuffItem buffItem = null;
-        if (d_allSceneBuffItems.TryGetValue((ushort)protoBody._id, out buffItem))
+        if (d_allSceneBuffItems.TryGetValue(protoBody._id, out buffItem))
         {
-            d_allSceneBuffItems.Remove((ushort)protoBody._id);
+            d_allSceneBuffItems.Remove(protoBody._id);
             buffItem.Destroy();
         }
         NetSceneBuffItem newBuffItem = NetSceneBuffItem.Create(protoBody._id, protoBody._item_id, protoBody._x, protoBody._z);
 
         MsgSender.SendMsg(SendType.GB5v5BuffCreate, newBuffItem);
         // The old entry was removed first, so Add does not throw for a reused id.
-        d_allSceneBuffItems.Add((ushort)protoBody._id, newBuffItem);
+        d_allSceneBuffItems.Add(protoBody._id, newBuffItem);
 
 
     }
@@ -609,7 +609,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
         _protoRecv.UnPack(protoBody);
 
         // This assumes the current stage is a MultiDungeonStage. Any other stage gives null here.
-        MultiDungeonStage mutiStage = CurStage() as MultiDungeonStage;
+        MultiDungeonStage mutiStage = CurStage();
         // 获取寻路列表
         PF.PathFinder pathFinder = mutiStage.GuildWar5V5ChgGuideData();
 
@@ -849,7 +849,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
         _protoRecv.UnPack(protoBody);
 
         if(OnRemovePlayer != null)
-            OnRemovePlayer((int)protoBody._player_id);
+            OnRemovePlayer(protoBody._player_id);
     }
 
     public bool IsMyGroupHero(ushort _instId)

@@ -602,7 +602,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr> {
                         this.l_allMyHeroOnFieldInstIds.Add(netHeroBaseData.HeroInstId);
                         // Without take-turns, a dead hero of mine still gets an actor as
                         // LeaderHero, even though it does not become a NetHero on the field.
-                        PlayerMgr.Instance.PlayerInfo.LeaderHero = new TeamMateInfo(ActorInfo.CreateActor((int)fsHero._hero_inst_id, fsHero._hero_id, false, true, 1.0f));
+                        PlayerMgr.Instance.PlayerInfo.LeaderHero = new TeamMateInfo(ActorInfo.CreateActor(fsHero._hero_inst_id, fsHero._hero_id, false, true, 1.0f));
                     } else {
                         NetHero netHero = this.CreateNetHero(fsHero, _fsPlayerInfo._name, true, _fsPlayerInfo._player_id, _isMyPlayer, _time);
                     }
@@ -680,15 +680,15 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr> {
         if (actorInfo.Actor is CombinedActor) {
             if (_fsHero._special_state == EnumNetHeroChangeState.Noumenon) {
                 RefSkill RefSkill1 = NetBehaviorObj.GetAssistChg2NoumenonRefSkill(actorInfo);
-                netHero.SetSkill(false, (ushort)0, 0f, 0f, 0f, actorInfo.Position.x, actorInfo.Position.z, actorInfo.Actor.transform.eulerAngles.y, (uint)RefSkill1.Id,0, new List<FSSummonHero>(), new List<ushort>(), this.LocalTimeMs, false);
+                netHero.SetSkill(false, 0, 0f, 0f, 0f, actorInfo.Position.x, actorInfo.Position.z, actorInfo.Actor.transform.eulerAngles.y, (uint)RefSkill1.Id,0, new List<FSSummonHero>(), new List<ushort>(), this.LocalTimeMs, false);
             } else if (_fsHero._special_state == EnumNetHeroChangeState.Spirit) {
                 RefSkill RefSkill1 = NetBehaviorObj.GetNoumenonChg2assistRefSkill(actorInfo);
-                netHero.SetSkill(false, (ushort)0, 0f, 0f, 0f, actorInfo.Position.x, actorInfo.Position.z, actorInfo.Actor.transform.eulerAngles.y, (uint)RefSkill1.Id, 0, new List<FSSummonHero>(), new List<ushort>(), this.LocalTimeMs, false);
+                netHero.SetSkill(false, 0, 0f, 0f, 0f, actorInfo.Position.x, actorInfo.Position.z, actorInfo.Actor.transform.eulerAngles.y, (uint)RefSkill1.Id, 0, new List<FSSummonHero>(), new List<ushort>(), this.LocalTimeMs, false);
             } else {
                 CombinedActor combinedActor = actorInfo.Actor as CombinedActor;
                 combinedActor.PartActorDead();
                 RefSkill RefSkill1 = NetBehaviorObj.GetAssistChg2NoumenonRefSkill(actorInfo);
-                netHero.SetSkill(false, (ushort)0, 0f, 0f, 0f, actorInfo.Position.x, actorInfo.Position.z, actorInfo.Actor.transform.eulerAngles.y, (uint)RefSkill1.Id, 0, new List<FSSummonHero>(), new List<ushort>(), this.LocalTimeMs, false);
+                netHero.SetSkill(false, 0, 0f, 0f, 0f, actorInfo.Position.x, actorInfo.Position.z, actorInfo.Actor.transform.eulerAngles.y, (uint)RefSkill1.Id, 0, new List<FSSummonHero>(), new List<ushort>(), this.LocalTimeMs, false);
             }
         }
         return netHero;

@@ -294,7 +294,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
                     if (i_netWorkInterval > _netWorkInterval)
                     {
                         i_netWorkInterval = _netWorkInterval;
-                        i_fsDuration = _recvGetServerTimeOk._server_time - (uint)i_netWorkInterval;
+                        i_fsDuration = _recvGetServerTimeOk._server_time - i_netWorkInterval;
                         i_fsDurationClientTickCountMs = LocalTimeMs;
                     }
                     // The request is repeated until i_synIntervalTimes replies have arrived. After

@@ -861,7 +861,7 @@ public partial class NetBattleMgr: Singleton<NetBattleMgr>
         this.b_setReadyStageInit = false;
         // Only a multi-dungeon stage has its joystick handlers removed here. The joystick stays
         // enabled for the reconnect.
-        MultiDungeonStage _multiDungeonStage = CurStage() as MultiDungeonStage;
+        MultiDungeonStage _multiDungeonStage = CurStage();
         if (_multiDungeonStage != null && _multiDungeonStage._JoyStick != null)
         {
             _multiDungeonStage._JoyStick.FingerTouchedEvent -= this.OnFingerTouched;

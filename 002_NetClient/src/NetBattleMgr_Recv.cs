@@ -38,7 +38,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
         {
             NetClient.FSDuelistPlayerInfo _playerInfo = _proto._player_infos[i];
             // Scores for unknown player ids are ignored.
-            if (d_allNetPlayerInfos.TryGetValue((int)_playerInfo._player_id, out _netPlayerInfo) && _netPlayerInfo != null)
+            if (d_allNetPlayerInfos.TryGetValue(_playerInfo._player_id, out _netPlayerInfo) && _netPlayerInfo != null)
             {
                 _netPlayerInfo.Score.Value = _playerInfo._score;
             }
@@ -207,7 +207,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
 
         _actorInfo.Actor.AttackedDeal.NextAtkDealState = EActorBodyState.None;
 
-        Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage().BattleMgr.CreatPlayerBattleData((int)_heroInstId, _refActor.Id);
+        Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage().BattleMgr.CreatPlayerBattleData(_heroInstId, _refActor.Id);
 
         return _actorInfo;
     }
@@ -977,7 +977,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
             return;
         }
 
-        _netHero.SetSkillMove(_proto._x, _proto._z, _proto._rot, _proto._dir, _proto._speed, (float)_proto._timestamp);
+        _netHero.SetSkillMove(_proto._x, _proto._z, _proto._rot, _proto._dir, _proto._speed, _proto._timestamp);
     }
 
     private void OnRecv_FSSkillMoveAlongNotify(NetClient.ProtoRecv _protoRecv)

@@ -153,7 +153,7 @@ public class NetBattleTeamControl : MonoBehaviour
             imgHero01.SetIcon(RefActor.GetRefData(heroBaseData01.HeroId).HeadIcon);
             // Health is fixed from the snapshot. Nothing is subscribed, so this bar stays static
             // until the slot gets a live actor.
-            mtbHeroBlood01.Init(new string[] { _leaderHeroIdx != 1 ? "TeammateBlood" : "CaptainBlood" }, 1, (float)heroBaseData01.Hp, (float)heroBaseData01.HpMax);
+            mtbHeroBlood01.Init(new string[] { _leaderHeroIdx != 1 ? "TeammateBlood" : "CaptainBlood" }, 1, heroBaseData01.Hp, heroBaseData01.HpMax);
             // Passing false means "not alive", which greys the portrait.
             OnHeroOnFieldDead(1, false);
         }
@@ -181,7 +181,7 @@ public class NetBattleTeamControl : MonoBehaviour
         else if (heroBaseData02 != null)
         {
             imgHero02.SetIcon(RefActor.GetRefData(heroBaseData02.HeroId).HeadIcon);
-            mtbHeroBlood02.Init(new string[] { _leaderHeroIdx != 2 ? "TeammateBlood" : "CaptainBlood" }, 1, (float)heroBaseData02.Hp, (float)heroBaseData02.HpMax);
+            mtbHeroBlood02.Init(new string[] { _leaderHeroIdx != 2 ? "TeammateBlood" : "CaptainBlood" }, 1, heroBaseData02.Hp, heroBaseData02.HpMax);
             OnHeroOnFieldDead(2, false);
         }
         else
@@ -208,7 +208,7 @@ public class NetBattleTeamControl : MonoBehaviour
         else if (heroBaseData03 != null)
         {
             imgHero03.SetIcon(RefActor.GetRefData(heroBaseData03.HeroId).HeadIcon);
-            mtbHeroBlood03.Init(new string[] { _leaderHeroIdx != 3 ? "TeammateBlood" : "CaptainBlood" }, 1, (float)heroBaseData03.Hp, (float)heroBaseData03.HpMax);
+            mtbHeroBlood03.Init(new string[] { _leaderHeroIdx != 3 ? "TeammateBlood" : "CaptainBlood" }, 1, heroBaseData03.Hp, heroBaseData03.HpMax);
             OnHeroOnFieldDead(3, false);
         }
         else
@@ -271,7 +271,7 @@ public class NetBattleTeamControl : MonoBehaviour
         {
             // Rage is shown as a fraction of the ceiling. For example, rage 30 with a ceiling of
             // 120 gives 0.25. Unity's Slider clamps the value to its own min and max.
-            pgbRageSkill01.value = (float)_value / (float)RageSkillStageCeiling04;
+            pgbRageSkill01.value = _value / (float)RageSkillStageCeiling04;
         }
     }
 
@@ -279,7 +279,7 @@ public class NetBattleTeamControl : MonoBehaviour
     {
         if (pgbRageSkill02 != null)
         {
-            pgbRageSkill02.value = (float)_value / (float)RageSkillStageCeiling04;
+            pgbRageSkill02.value = _value / (float)RageSkillStageCeiling04;
         }
     }
 
@@ -287,7 +287,7 @@ public class NetBattleTeamControl : MonoBehaviour
     {
         if (pgbRageSkill03 != null)
         {
-            pgbRageSkill03.value = (float)_value / (float)RageSkillStageCeiling04;
+            pgbRageSkill03.value = _value / (float)RageSkillStageCeiling04;
         }
     }
 
@@ -577,7 +577,7 @@ public class NetBattleTeamControl : MonoBehaviour
             hero01 = null;
             heroBaseData01 = _deadHeroBaseData;
             imgHero01.SetIcon(RefActor.GetRefData(heroBaseData01.HeroId).HeadIcon);
-            mtbHeroBlood01.Init(new string[] { _isLeader ? "CaptainBlood" : "TeammateBlood" }, 1, (float)heroBaseData01.Hp, (float)heroBaseData01.HpMax);
+            mtbHeroBlood01.Init(new string[] { _isLeader ? "CaptainBlood" : "TeammateBlood" }, 1, heroBaseData01.Hp, heroBaseData01.HpMax);
             // Greys the portrait explicitly, because the IsAlive subscription that would have done
             // it is already disposed.
             OnHeroOnFieldDead(1, false);
@@ -594,7 +594,7 @@ public class NetBattleTeamControl : MonoBehaviour
             hero02 = null;
             heroBaseData02 = _deadHeroBaseData;
             imgHero02.SetIcon(RefActor.GetRefData(heroBaseData02.HeroId).HeadIcon);
-            mtbHeroBlood02.Init(new string[] { _isLeader ? "CaptainBlood" : "TeammateBlood" }, 1, (float)heroBaseData02.Hp, (float)heroBaseData02.HpMax);
+            mtbHeroBlood02.Init(new string[] { _isLeader ? "CaptainBlood" : "TeammateBlood" }, 1, heroBaseData02.Hp, heroBaseData02.HpMax);
             OnHeroOnFieldDead(2, false);
             if (pgbRageSkill02 != null)
             {
@@ -607,7 +607,7 @@ public class NetBattleTeamControl : MonoBehaviour
             hero03 = null;
             heroBaseData03 = _deadHeroBaseData;
             imgHero03.SetIcon(RefActor.GetRefData(heroBaseData03.HeroId).HeadIcon);
-            mtbHeroBlood03.Init(new string[] { _isLeader ? "CaptainBlood" : "TeammateBlood" }, 1, (float)heroBaseData03.Hp, (float)heroBaseData03.HpMax);
+            mtbHeroBlood03.Init(new string[] { _isLeader ? "CaptainBlood" : "TeammateBlood" }, 1, heroBaseData03.Hp, heroBaseData03.HpMax);
             OnHeroOnFieldDead(3, false);
             if (pgbRageSkill03 != null)
             {

@@ -553,7 +553,7 @@ public class NetBehaviorObj
                 // The skill displacement is dead-reckoned from MoveTime. Lerping 95% of the way
                 // each frame pulls the character onto that line without a hard snap. A target
                 // outside the navigation polygons is skipped, so the character stays where it is.
-                float _timeSecond = ((float)this.LocalTimeMs - this.n_castSkillCmd.MoveTime) / 1000.0f;
+                float _timeSecond = (this.LocalTimeMs - this.n_castSkillCmd.MoveTime) / 1000.0f;
                 Vector2 _posV2 = this.n_castSkillCmd.MovePosV2 + this.n_castSkillCmd.MoveDirV2 * this.n_castSkillCmd.MoveSpeed * _timeSecond;
                 Vector2 _pos = new Vector2(this.a_actor.Position.x, this.a_actor.Position.z);
                 Vector2 _lerpV2 = Vector2.Lerp(_pos, _posV2, 0.95f);
@@ -2092,7 +2092,7 @@ public class NetBehaviorObj
 		// negative.
 		uint _deltaTimeMs = _currTimeMs - this.n_moveCmd.Time;
 		this.n_moveCmd.LastTime = this.LocalTimeMs;
-		float _moveTimeS = (float)_deltaTimeMs / 1000.0f;
+		float _moveTimeS = _deltaTimeMs / 1000.0f;
 		// Dead reckoning: where the server-side position should be now. For example, a start of
 		// (0,0), a direction of (1,0), 500 ms elapsed and a speed of 4 give (2,0).
 		Vector2 _currPosV2 = this.n_moveCmd.PosV2 + this.n_moveCmd.DirV2 * _moveTimeS * this.f_speed;
@@ -2174,7 +2174,7 @@ public class NetBehaviorObj
 		uint _currTimeMs = this.LocalTimeMs;
 		// Distance along the path since the last update, in world units. For example, a speed of 5
 		// over 200 ms gives 1.0.
-		float _deltaMoveLength = this.n_moveAlongCmd.Speed * ((float)(_currTimeMs - this.n_moveAlongCmd.LastUpdateTime) / 1000.0f);
+		float _deltaMoveLength = this.n_moveAlongCmd.Speed * ((_currTimeMs - this.n_moveAlongCmd.LastUpdateTime) / 1000.0f);
 
 		// Walks across as many segments as this frame's distance covers. The last point marks the
 		// path as reached and clamps SegIdx to Count - 1.
@@ -2245,7 +2245,7 @@ public class NetBehaviorObj
 		}
 
 		uint _currTimeMs = this.LocalTimeMs;
-		float _deltaMoveLength = this.n_castSkillCmd.Speed * ((float)(_currTimeMs - this.n_castSkillCmd.LastUpdateTime) / 1000.0f);
+		float _deltaMoveLength = this.n_castSkillCmd.Speed * ((_currTimeMs - this.n_castSkillCmd.LastUpdateTime) / 1000.0f);
 
 		while (_deltaMoveLength > 0.0f)
 		{

@@ -368,7 +368,7 @@ public class NetHero
         // compared against the local battle clock in milliseconds.
         if (b_isSummon && l_summonLifeTimeMs != -1)
         {
-            if ((long)LocalTime >= l_summonLifeTimeMs)//到时消失
+            if (LocalTime >= l_summonLifeTimeMs)//到时消失
             {
                 LogicDead(true);
             }
@@ -379,7 +379,7 @@ public class NetHero
     {
         if (b_isSplit && l_splitLifeTimeMs != -1)
         {
-            if ((long)LocalTime >= l_splitLifeTimeMs)//到时消失
+            if (LocalTime >= l_splitLifeTimeMs)//到时消失
             {
                 LogicDead(false);
             }
@@ -1624,15 +1624,15 @@ public class NetHero
         }
         for (int i = 0; i < _hitResult._buff_ids.Count; i++)
         {
-            _attackInfo.result.buffIds.Add((int)_hitResult._buff_ids[i]);
+            _attackInfo.result.buffIds.Add(_hitResult._buff_ids[i]);
         }
         for (int i = 0; i < _hitResult._dot_ids.Count; i++)
         {
-            _attackInfo.result.dotIds.Add((int)_hitResult._dot_ids[i]);
+            _attackInfo.result.dotIds.Add(_hitResult._dot_ids[i]);
         }
         for (int i = 0; i < _hitResult._shields_ids.Count; i++)
         {
-            _attackInfo.result.shieldsIds.Add((int)_hitResult._shields_ids[i]);
+            _attackInfo.result.shieldsIds.Add(_hitResult._shields_ids[i]);
         }
         for (int i = 0; i < _hitResult._mark_ids.Count; i++)
         {
@@ -1722,15 +1722,15 @@ public class NetHero
         _attackInfo.result.reflect = _hitResult._reflect;
         for (int i = 0; i < _hitResult._caster_buff_ids.Count; i++)
         {
-            _attackInfo.result.casterBuffIds.Add((int)_hitResult._caster_buff_ids[i]);
+            _attackInfo.result.casterBuffIds.Add(_hitResult._caster_buff_ids[i]);
         }
         for (int i = 0; i < _hitResult._caster_dot_ids.Count; i++)
         {
-            _attackInfo.result.casterDotIds.Add((int)_hitResult._caster_dot_ids[i]);
+            _attackInfo.result.casterDotIds.Add(_hitResult._caster_dot_ids[i]);
         }
         for (int i = 0; i < _hitResult._caster_shields_ids.Count; i++)
         {
-            _attackInfo.result.casterShieldsIds.Add((int)_hitResult._caster_shields_ids[i]);
+            _attackInfo.result.casterShieldsIds.Add(_hitResult._caster_shields_ids[i]);
         }
         //--攻击者信息
         _attackInfo.casterActorInfo = _casterInfo;

@@ -96,7 +96,7 @@ public class NetSceneBuffItem
             }
             // The label is placed at the anchor plus the configured offset and kept facing the
             // main camera.
-            netSceneBuffItem.goText = Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("sceneBuffNameCtrl", false, true)) as GameObject;
+            netSceneBuffItem.goText = Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("sceneBuffNameCtrl", false, true));
             Transform root = UI3DWidgetManager.GetRoot(netSceneBuffItem.goText).transform;
             netSceneBuffItem.goText.transform.SetParent(root);
             netSceneBuffItem.goText.transform.localScale = Vector3.one;

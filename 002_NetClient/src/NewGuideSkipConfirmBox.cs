@@ -140,7 +140,7 @@ public class NewGuideSkipConfirmBox : MonoBehaviour
                 CatDebugger.LogError($"无法获得功能指引提示{prefabName}预制体！");
                 return null;
             }
-            goBox = (Object.Instantiate(g) as GameObject);
+            goBox = Object.Instantiate(g);
             // The whole hierarchy is moved to the guide layer so the guide camera renders it.
             ChangeChildGameObjectLayer(goBox, Layer.GameGuideLayer);
             newGuideSkipConfirmBox = goBox.AddComponent<NewGuideSkipConfirmBox>();

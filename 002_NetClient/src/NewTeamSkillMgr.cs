@@ -1230,7 +1230,7 @@ public class NewTeamSkillMgr : FSMBase
         if (teamSkillEffectCameraCtrl == null)
         {
             // The effect camera is created once, kept inactive, and reused for every combo.
-            GameObject teamSkillEffectCameraCtrl_Obj = (GameObject)Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("TeamSkillEffectCamera", false, true));
+            GameObject teamSkillEffectCameraCtrl_Obj = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("TeamSkillEffectCamera", false, true));
             teamSkillEffectCameraCtrl = teamSkillEffectCameraCtrl_Obj.GetComponent<TeamSkillEffectCameraCtrl>();
             teamSkillEffectCameraCtrl.gameObject.SetActive(false);
         }

@@ -16,7 +16,7 @@ public class NewUGCAttackHq : NewUGCHq {
     public NewUGCAttackHq(UGCBuildingMapInfo.UGCBuildingBase _baseBuildingInfo, int _group) : base(_baseBuildingInfo, _group)
     {
         UGCModuleDungeon stage = Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage() as UGCModuleDungeon;
-        m_GoMatrix = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Map("UGC_Ground_Matrix")) as GameObject;
+        m_GoMatrix = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Map("UGC_Ground_Matrix"));
         Singleton<LocalAssetMgr>.Instance.PreLoadEffectCtrl("E_UGC_Ground_Matrix_03", 1);
         if(!string.IsNullOrEmpty(stage.ugcConfig.protectEffectName))
         {

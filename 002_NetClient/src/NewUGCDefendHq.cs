@@ -70,7 +70,7 @@ public class NewUGCDefendHq : NewUGCHq
 
         Singleton<MaterialFactory>.Instance.DirectCreateCache("Race_851_Dead");
         Singleton<LocalAssetMgr>.Instance.PreLoadEffectCtrl("E_803_Smoke_01");
-        GameObject bloodBar = Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Map("UGCBuildingBloodBar")) as GameObject;
+        GameObject bloodBar = Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Map("UGCBuildingBloodBar"));
         m_BloodBar = bloodBar.GetComponent<UGCBuildingBloodBar>();
         m_BloodBar.gameObject.transform.SetParent(this.actorCache.transform);
         m_BloodBar.gameObject.transform.localPosition = new Vector3(0, 0.1f, 17);
@@ -358,7 +358,7 @@ public class NewUGCDefendHq : NewUGCHq
         base.OnHurtHandler(_value);
         int hp = actorInfoCache.Properties.Get(ActorPropertyType.Hp).Value;
         int maxHp = actorInfoCache.Properties.Get(ActorPropertyType.MaxHp).Value;
-        m_BloodBar.SetProgress((float)hp / (float)maxHp);
+        m_BloodBar.SetProgress(hp / (float)maxHp);
         if (actorCache != null && actorCache.Animator)
         {
             Singleton<SFXPlay>.Instance.Play(actorCache.gameObject, "E_803_Smoke_01", 1);
@@ -510,7 +510,7 @@ public class NewUGCDefendHq : NewUGCHq
             for (int i = 0; i < positionarr.Length; i++)
             {
                 positionarr[i].occupiedActorInstId = 0;
-                positionarr[i].position = this.Position + new Vector3(((int)i / 2) * 0.8f * m_DirArray[i%2], 0, -distance - 21);
+                positionarr[i].position = this.Position + new Vector3((i / 2) * 0.8f * m_DirArray[i%2], 0, -distance - 21);
             }
             m_KeepDistanceList.Add(realKeepDistance);
             m_DistanceToPosIndexDict.Add(realKeepDistance, positionarr);

@@ -83,7 +83,7 @@ public class NewUGCDungeonStage : DungeonStage
 
         // The airship is spawned hidden at the attacking HQ; ContinueFight shows it and plays its
         // intro animation.
-        __ugc_battle_manager.airShip = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Actor(9001)) as GameObject;
+        __ugc_battle_manager.airShip = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Actor(9001));
         __ugc_battle_manager.airShip.transform.position = __ugc_battle_manager.attackHq.Position;
         __ugc_battle_manager.airShip.SetActive(false);
 

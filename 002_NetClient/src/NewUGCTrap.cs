@@ -101,7 +101,7 @@ public class NewUGCTrap : NewUGCBuilding {
             } else {
                 actorInfoCache.Properties.Set(ActorPropertyType.MonstetLevel, _baseBuildingInfo.level, 0, 0);
             }
-            GameObject bloodBarObj = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Map("UGCBuildingBloodBar")) as GameObject;
+            GameObject bloodBarObj = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Map("UGCBuildingBloodBar"));
             m_BloodBar = bloodBarObj.GetComponent<UGCBuildingBloodBar>();
             m_BloodBar.gameObject.transform.SetParent(actorCache.transform);
             m_BloodBar.gameObject.transform.localPosition = new Vector3(0, 0.6f, 0);

@@ -290,7 +290,7 @@ public class NoviceStage : DungeonStage
         RuntimeManager.LoadBank("novice_vocal");//加载声音
         RuntimeManager.LoadBank("hit.bank");
 
-        Go_AirShip = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Actor(9001)) as GameObject;
+        Go_AirShip = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Actor(9001));
         Go_AirShip.SetActive(false);
 
         Singleton<UIWindowController>.Instance.PreCreateWins("NoviceCreateRoleWin");
@@ -475,7 +475,7 @@ public class NoviceStage : DungeonStage
         Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("TeamSkillEffectCamera");
 
         //初始化HUDRoot 引导界面相关
-        GameObject _go2 = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("HUDRoot")) as GameObject;
+        GameObject _go2 = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("HUDRoot"));
         _go2.name = "HUDRoot";
 
         Singleton<LocalAssetMgr>.Instance.Load_ExhibitionAnimatorController("Exhibition_1_Animator_Controller");
@@ -505,7 +505,7 @@ public class NoviceStage : DungeonStage
         HeadUpNumMgr.ShowDamageNum(Race_111,1);
         HeadUpDialogueMgr.RequireActorHeadUpDialogue(Race_111, GameMessage.GetLang("HelpTips_2"));//默认头上冒泡
 
-        BlackDrop = (GameObject)Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("TeamSkillEffectCamera"));
+        BlackDrop = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("TeamSkillEffectCamera"));
         if (BlackDrop != null)
         {
             BlackDrop.SetActive(false);
@@ -531,7 +531,7 @@ public class NoviceStage : DungeonStage
 
         for (int i = 0; i < _actorIds.Length; i++)
         {
-            GameObject model = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Actor(_actorIds[i])) as GameObject;
+            GameObject model = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Actor(_actorIds[i]));
             Actor mod = model.AddMissingComponent<Actor>();
             mod.SwitchMatByType(ActorMatType.InGame, _actorIds[i]);
 
@@ -745,7 +745,7 @@ public class NoviceStage : DungeonStage
         if (StoryPrefab == null)
         {
             StoryPrefab = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("HeroStroy");//加载UI
-            StoryGo = Instantiate(StoryPrefab) as GameObject;
+            StoryGo = Instantiate(StoryPrefab);
             StoryGo.name = "HeroStroy";
         }
 
@@ -1836,7 +1836,7 @@ Button commonAttackButton = UGUITool.GetChildControl<Button>(UIRoot2D, "NormalPa
 
     public void CreateCage(Vector3 _pos, Vector3 _rot)
     {
-        GameObject _cage = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_SceneDoor("Ironcage")) as GameObject;
+        GameObject _cage = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_SceneDoor("Ironcage"));
         _cage.transform.position = _pos;
         _cage.transform.eulerAngles = _rot;
         cage = _cage.GetComponent<Cage>();

@@ -26,7 +26,7 @@ public class OnlineRewardsWin : UIBaseWindow, IEscapeClickHandler {
         // table.
         for (int i = 0; i < RefActivityOnline.GetCount(); i++)
         {
-            GameObject itemgo = Instantiate(go) as GameObject;
+            GameObject itemgo = Instantiate(go);
             OnlineRewardsItem item = UGUITool.AddMissingComponent<OnlineRewardsItem>(itemgo);
             OnlineRewardsItemList.Add(item);
 

@@ -170,7 +170,7 @@ public class PVEBattleDateInfoWin : UIBaseWindow, IEscapeClickHandler
         else
         {
             // Example: 300 damage against a top of 1200 gives a bar value of 0.25.
-            Pgb_CurExp[_index].value = (float)_data.Damage / (float)totalDamage;
+            Pgb_CurExp[_index].value = _data.Damage / (float)totalDamage;
         }
 
         heroProtrait[_index].SetContent(_data.ActorId, hero.rankLevel);

@@ -35,7 +35,7 @@ public class ParticleCannonController  {
 		{
 		case 0:
 			Singleton<SFXPlay>.Instance.PlayInPos(__attack_pos, __ref_data.FlareEffect, 1f);
-			__skill_circle = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Actor(9000, false)) as GameObject;
+			__skill_circle = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Actor(9000, false));
 			__skill_circle.SetActive(true);
 			__time_escape = Time.time;
 			__phase = 1;

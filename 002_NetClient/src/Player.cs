@@ -82,11 +82,11 @@ public class Player : Actor
 
                 // The object casts allow a check for a skinned mesh on renderers of any kind;
                 // others leave the combo trail's Body or Weapon unset.
-                if (BodyRender && (object)BodyRender is SkinnedMeshRenderer)
+                if (BodyRender && BodyRender is SkinnedMeshRenderer)
                 {
                     ComboTrailCache.Body = (object)BodyRender as SkinnedMeshRenderer;
                 }
-                if (WeaponRender && (object)WeaponRender is SkinnedMeshRenderer)
+                if (WeaponRender && WeaponRender is SkinnedMeshRenderer)
                 {
                     ComboTrailCache.Weapon = (object)WeaponRender as SkinnedMeshRenderer;
                 }

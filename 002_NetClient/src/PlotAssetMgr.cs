@@ -141,7 +141,7 @@ public class PlotAssetMgr : MonoBehaviour
             // A failed or wrong-typed prefab load leaves no usable entry here, and the caller then
             // gets a null GameObject.
             GameObject go = plot_asset_list[plot_asset_index_dic[index]] as GameObject;
-            goActorExhibition = Object.Instantiate(go) as GameObject;
+            goActorExhibition = Object.Instantiate(go);
             goActorExhibition.AddMissingComponent<SFXEventHelper>();
 
             //展示动画

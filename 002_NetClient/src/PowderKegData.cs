@@ -29,7 +29,7 @@ public class PowderKegData : CatConfigDataBase<PowderKegData>, IDirectSQLiteData
     public PowderKegData() {
     }
     public static PowderKegData GetRefData(int _id) {
-        return GetDataByKey(_id) as PowderKegData;
+        return GetDataByKey(_id);
     }
 
     public void LoadFromSO(SoStageData.SoPowderKegData _data) {

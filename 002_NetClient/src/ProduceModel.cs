@@ -87,7 +87,7 @@ public class ProduceModel : IProduceData, IProduceNet, IPersistent
 
             buildingData = MainCityData.GetBuildingData((BuildingType)buildingId);
             float speed = CalProductSpeed(buildingData.BuildingId);
-            pData.ACapacity.Value += (float)_timeList[i]._remain_tm * speed;
+            pData.ACapacity.Value += _timeList[i]._remain_tm * speed;
         }
     }
 
@@ -112,7 +112,7 @@ public class ProduceModel : IProduceData, IProduceNet, IPersistent
                 _protoRecv.UnPack(protoBody);
                 NetClient.BldgCollect reqBody = (NetClient.BldgCollect)_protoSend.ProtoBody;
                 ProduceData pData = null;
-                produceDataDict.TryGetValue((int)reqBody._bldg_id, out pData);
+                produceDataDict.TryGetValue(reqBody._bldg_id, out pData);
                 if (pData != null)
                 {
                     // After a successful reply, stored capacity is cleared locally before the

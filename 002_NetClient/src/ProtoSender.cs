@@ -1253,8 +1253,8 @@ public class ProtoSender
         // The skill id and hit-data index travel as floats in _client_data, with the skill first
         // and the index second. The float conversion is exact only up to 16777216, so a larger
         // skill id would lose precision.
-        _pb._client_data.Add((float)_skillId);
-        _pb._client_data.Add((float)_hitDataIdx);
+        _pb._client_data.Add(_skillId);
+        _pb._client_data.Add(_hitDataIdx);
 
         // The caller's targets are copied into the message's own list, so changing the caller's
         // list afterwards does not affect this message.
@@ -1293,8 +1293,8 @@ public class ProtoSender
         _pb._emit_id = _emitId;
         _pb._x = _bulletPosX;
         _pb._z = _bulletPosZ;
-        _pb._client_data.Add((float)_skillId);
-        _pb._client_data.Add((float)_hitDataIdx);
+        _pb._client_data.Add(_skillId);
+        _pb._client_data.Add(_hitDataIdx);
         _pb._targets.AddRange(_targets);
         _pb._timestamp = _timestamp;
 
@@ -1349,8 +1349,8 @@ public class ProtoSender
         _pb._hit_id = _hitId;
         _pb._rot = _rot;
         _pb._hit_idx = _hitIdx;
-        _pb._client_data.Add((float)_skillId);
-        _pb._client_data.Add((float)_hitDataIdx);
+        _pb._client_data.Add(_skillId);
+        _pb._client_data.Add(_hitDataIdx);
         _pb._targets.AddRange(_targets);
 
         _pb._timestamp = _timestamp;
@@ -1367,8 +1367,8 @@ public class ProtoSender
         _pb._z = _z;
         _pb._rot = _rot;
         _pb._hit_idx = _hitIdx;
-        _pb._client_data.Add((float)_skillId);
-        _pb._client_data.Add((float)_hitDataIdx);
+        _pb._client_data.Add(_skillId);
+        _pb._client_data.Add(_hitDataIdx);
         _pb._targets.AddRange(_targets);
         _pb._timestamp = _timestamp;
         ProtoSend _ps = new ProtoSend(OutCodes.FSCasterTrapHit, MessageType.Request, EncType.Raw, _pb);

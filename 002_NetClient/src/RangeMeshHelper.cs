@@ -67,11 +67,11 @@ public class RangeMeshHelper
             float startAngle = 0f;
             if (rayCount % 2 == 0)
             {
-                startAngle = -(int)((float)rayCount * 0.5f - 1f) * 10f - 5f;
+                startAngle = -(int)(rayCount * 0.5f - 1f) * 10f - 5f;
             }
             else
             {
-                startAngle = -(int)((float)rayCount * 0.5f) * 10f;
+                startAngle = -(int)(rayCount * 0.5f) * 10f;
             }
             if (startAngle < 0f)
             {

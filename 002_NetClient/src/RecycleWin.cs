@@ -538,7 +538,7 @@ public class RecycleWin : UIBaseWindow,
         txtCurNum.text = curNum.ToString();
         // With maxNum 0 this divides by zero; OnSelectChange sets maxNum from the picked stack's
         // count before this is reached for shards.
-        sldShardNum.value = (float)curNum / (float)maxNum;
+        sldShardNum.value = curNum / (float)maxNum;
     }
 
     /// <summary>
@@ -763,7 +763,7 @@ public class RecycleWin : UIBaseWindow,
 
         for (int p = refreshCount; p < resultList.Count; p++)
         {
-            GameObject go = Instantiate(resolveItemPrefab) as GameObject;
+            GameObject go = Instantiate(resolveItemPrefab);
             go.SetActive(true);
             UGUITool.SetParentEx(resolveLayout.transform, go.transform);
             ResolveItemProxy item = go.GetComponent<ResolveItemProxy>();

@@ -10,9 +10,9 @@ public class FreePvPDailyTask
     public int progress;
     public FreePvPDailyTask(FreePvPDailyTaskInfo info)
     {
-        this.id = (int)info._id;
+        this.id = info._id;
         this.isGet = info._got;
-        this.progress = (int)info._progress;
+        this.progress = info._progress;
     }
 }
 /// <summary>

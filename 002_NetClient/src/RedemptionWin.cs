@@ -145,7 +145,7 @@ public class RedemptionWin : UIBaseWindow ,IEscapeClickHandler{
             GameObject goLoad = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("Go_RedemptionItem", false, true);
             for (int i = 0; i < _count; i++)
             {
-                GameObject go = Instantiate(goLoad) as GameObject;
+                GameObject go = Instantiate(goLoad);
                 go.transform.SetParentEx(goList.transform, Vector3.zero, Quaternion.identity, Vector3.one);
                 Go_RedemptionItem ctrl = go.GetComponent<Go_RedemptionItem>();
                 redemptionItemList.Add(ctrl);

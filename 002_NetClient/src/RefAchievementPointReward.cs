@@ -18,7 +18,7 @@ public class RefAchievementPointReward : CatConfigDataBase<RefAchievementPointRe
 
 	public static RefAchievementPointReward GetRefData(int _id) {
         RefAchievementPointReward data = null;
-        data = GetDataByKey(_id) as RefAchievementPointReward;
+        data = GetDataByKey(_id);
         return data;
 	}
 

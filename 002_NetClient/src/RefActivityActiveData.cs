@@ -46,7 +46,7 @@ public class RefActivityActiveData : CatConfigDataBase<RefActivityActiveData>, I
 	/// </summary>
 	public static RefActivityActiveData GetRefData(int _id) {
 		RefActivityActiveData data = null;
-        data = GetDataByKey(_id) as RefActivityActiveData;
+        data = GetDataByKey(_id);
         if (data== null) {
             data = new RefActivityActiveData();
 

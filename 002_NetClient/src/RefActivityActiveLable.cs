@@ -25,7 +25,7 @@ public class RefActivityActiveLable : CatConfigDataBase<RefActivityActiveLable>,
 	/// </summary>
 	public static RefActivityActiveLable GetRefData(int _id) {
 		RefActivityActiveLable data = null;
-        data = GetDataByKey(_id) as RefActivityActiveLable;
+        data = GetDataByKey(_id);
         if (data== null) {
             data = new RefActivityActiveLable();
 

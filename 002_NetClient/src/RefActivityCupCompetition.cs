@@ -41,7 +41,7 @@ public class RefActivityCupCompetition : CatConfigDataBase<RefActivityCupCompeti
 	/// </summary>
 	public static RefActivityCupCompetition GetRefData(int _id) {
 		RefActivityCupCompetition data = null;
-        data = GetDataByKey(_id) as RefActivityCupCompetition;
+        data = GetDataByKey(_id);
         if (data== null) {
             data = new RefActivityCupCompetition();
 

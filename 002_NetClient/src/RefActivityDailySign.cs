@@ -39,7 +39,7 @@ public class RefActivityDailySign : CatConfigDataBase<RefActivityDailySign>, IDi
 	/// </summary>
 	public static RefActivityDailySign GetRefData(int _id) {
         RefActivityDailySign data = null;
-        data = GetDataByKey(_id) as RefActivityDailySign;
+        data = GetDataByKey(_id);
         if (data== null) {
             data = new RefActivityDailySign();
 

@@ -41,7 +41,7 @@ public class RefActivityLevelCompetition : CatConfigDataBase<RefActivityLevelCom
 	/// </summary>
 	public static RefActivityLevelCompetition GetRefData(int _id) {
 		RefActivityLevelCompetition data = null;
-        data = GetDataByKey(_id) as RefActivityLevelCompetition;
+        data = GetDataByKey(_id);
         if (data== null) {
             data = new RefActivityLevelCompetition();
 

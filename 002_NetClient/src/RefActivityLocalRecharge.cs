@@ -40,7 +40,7 @@ public class RefActivityLocalRecharge : CatConfigDataBase<RefActivityLocalRechar
     /// </summary>
     public static RefActivityLocalRecharge GetRefData(int _id) {
         RefActivityLocalRecharge _data = null;
-        _data = GetDataByKey(_id) as RefActivityLocalRecharge;
+        _data = GetDataByKey(_id);
         if (_data == null) {
             CatDebugger.LogError(string.Format("RefActivityLocalRecharge doesn't exist key : {0}", _id));
         }

@@ -24,7 +24,7 @@ public class RefActivityOnline : CatConfigDataBase<RefActivityOnline>,IDirectSQL
 	public static RefActivityOnline GetRefData(int id) {
 
         RefActivityOnline _data = null;
-        _data = GetDataByKey(id) as RefActivityOnline;
+        _data = GetDataByKey(id);
         if (_data == null) {
             Debug.LogError(string.Format("RefActivityOnline doesn't exist key : {0}", id));
         }

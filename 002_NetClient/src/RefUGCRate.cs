@@ -29,7 +29,7 @@ public class RefUGCRate : CatConfigDataBase<RefUGCRate>
 	public static RefUGCRate GetRefData(UGCTotalScoreType _type, int _level)
 	{
 		RefUGCRate tempData = null;
-		int _id = ((int)_type) * 100 + (int)_level;
+		int _id = ((int)_type) * 100 + _level;
 		tempData = CatConfigDataBase<RefUGCRate>.GetDataByKey(_id);
 		if (tempData == null)
 		{

@@ -63,7 +63,7 @@ public class RobBattleWin : UIBaseWindow
         // A separate camera rig is spawned; actors are parented under its Hero_Position.
         GameObject prefab = Resources.Load("Camera/RobBattle") as GameObject;
 
-        GameObject came = Instantiate(prefab) as GameObject;
+        GameObject came = Instantiate(prefab);
         Hero_Position = came.transform.Find("Hero_Position").transform;
         HeroStroycamera = came.transform.Find("HeroCamera").GetComponent<Camera>();
 
@@ -84,7 +84,7 @@ public class RobBattleWin : UIBaseWindow
 
             GameObject prefab = Resources.Load("Camera/RobBattle") as GameObject;
 
-            GameObject came = Instantiate(prefab) as GameObject;
+            GameObject came = Instantiate(prefab);
             Hero_Position = came.transform.Find("Hero_Position").transform;
             HeroStroycamera = came.transform.Find("HeroCamera").GetComponent<Camera>();
         }
@@ -230,7 +230,7 @@ public class RobBattleWin : UIBaseWindow
         RefActor refActor = RefActor.GetRefData(actorId);
         GameObject actorPrefab = Singleton<LocalAssetMgr>.Instance.Load_Actor(refActor.ModelId);
 
-        GameObject actorLocalPlayer = Instantiate(actorPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject actorLocalPlayer = Instantiate(actorPrefab, Vector3.zero, Quaternion.identity);
 
         hideActor(actorLocalPlayer, refActor.ModelId);
         RobBattleActor actor = actorLocalPlayer.AddMissingComponent<RobBattleActor>();

@@ -90,7 +90,7 @@ public class RobBiz : CatBizBase
             MsgRemainTime time = _timerList[i];
             if (time._etype == 9)
             {
-                avoidWarTime = (float) time._remain_tm;
+                avoidWarTime = time._remain_tm;
             }
         }
     }

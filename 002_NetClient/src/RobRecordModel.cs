@@ -20,7 +20,7 @@ public class RobRecordModel
 
         int hours = (int)deltaTime / 3600;
         // Whole minutes within the hour, for example 3725 s gives hours 1 and minutes 2.
-        int minutes = (int)((int)deltaTime / 60 % 60);
+        int minutes = (int)deltaTime / 60 % 60;
         int seconds = (int)deltaTime % 60;
 
         if (hours >= 24)

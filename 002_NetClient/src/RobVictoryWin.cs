@@ -86,7 +86,7 @@ public class RobVictoryWin : UIBaseWindow, IEscapeClickHandler
             for (int i = 0; i < robBiz.robResultModel.GetGainItemBatch._equip_set.Count; i++)
             {
                 // Each equipment entry counts as a stack of one.
-                Item item = new Item((int)robBiz.robResultModel.GetGainItemBatch._equip_set[i]._item_id);
+                Item item = new Item(robBiz.robResultModel.GetGainItemBatch._equip_set[i]._item_id);
                 ItemStack st = new ItemStack(1, item);
                 list.Add(st);
     
@@ -97,7 +97,7 @@ public class RobVictoryWin : UIBaseWindow, IEscapeClickHandler
                 {
                     continue;
                 }
-                Item item = new Item((int)robBiz.robResultModel.GetGainItemBatch._item_set[j]._item_id);
+                Item item = new Item(robBiz.robResultModel.GetGainItemBatch._item_set[j]._item_id);
                 ItemStack st = new ItemStack((int)robBiz.robResultModel.GetGainItemBatch._item_set[j]._quantity, item);
                 list.Add(st);
             }

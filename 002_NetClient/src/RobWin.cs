@@ -178,7 +178,7 @@ public class RobWin : UIBaseWindow, IEscapeClickHandler
             for (int i = 0; i < list.Count; i++)
             {
                 RobComposeItemModel model = list[i];
-                GameObject iconObject = Instantiate(prefab) as GameObject;
+                GameObject iconObject = Instantiate(prefab);
 
                 UGUITool.SwitchParent(layoutGroup.transform, iconObject.transform);
 
@@ -200,7 +200,7 @@ public class RobWin : UIBaseWindow, IEscapeClickHandler
         {
             for (int i = 0; i < Mathf.Abs(dis); i++)
             {
-                GameObject iconObject = Instantiate(prefab) as GameObject;
+                GameObject iconObject = Instantiate(prefab);
 
                 UGUITool.SwitchParent(layoutGroup.transform, iconObject.transform);
 

@@ -164,7 +164,7 @@ public class RollBackKeyMgr : Singleton<RollBackKeyMgr>
         NetClient.ProtoSend send = new NetClient.ProtoSend(
             NetClient.OutCodes.DailyPlayChallengeQuery,
             NetClient.MessageType.Request,
-            (byte)122,
+            122,
             new NetClient.DailyPlayChallengeQuery(),
             true);
         NetClient.LogicSession.Instance.Send(send, (_send, _callBack) =>

@@ -516,7 +516,7 @@ public class RuneOperationWin : UIBaseWindow, IEscapeClickHandler
                     continue;
             }
 
-            GameObject _item_root = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("AcquiringItem")) as GameObject;
+            GameObject _item_root = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("AcquiringItem"));
             UGUITool.SetParentEx(__root_acquiring.transform, _item_root.transform);
             AcquiringItem _item_acquire = UGUITool.AddMissingComponent<AcquiringItem>(_item_root);
             _item_acquire.Initialize(_item.ProduceIdList[i]);
@@ -639,7 +639,7 @@ public class RuneOperationWin : UIBaseWindow, IEscapeClickHandler
 
                 for (int i = 0; i < _rune_ref.CostMaterialList.Count; i++)
                 {
-                    GameObject _rune_obj = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("UIRune")) as GameObject;
+                    GameObject _rune_obj = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("UIRune"));
                     UGUITool.SetParentEx(__root_compose.transform, _rune_obj.transform);
                     RectTransform _rt = _rune_obj.GetComponent<RectTransform>();
                     // Spaces the materials evenly around x = 0, 2 * _start (80) apart. With _start
@@ -698,7 +698,7 @@ public class RuneOperationWin : UIBaseWindow, IEscapeClickHandler
 
         for (int i = 0; i < _data.Count; i++)
         {
-            GameObject _rune_obj = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("UIRune")) as GameObject;
+            GameObject _rune_obj = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("UIRune"));
             UGUITool.SetParentEx(__comp_top_group_root, _rune_obj.transform);
             UIRune _rune_script = _rune_obj.GetComponent<UIRune>();
             _rune_script.SetComposeTopRune(_data[i], i == _data.Count - 1);

@@ -267,7 +267,7 @@ public class SFXEventHelper : MonoBehaviour
             EffectCtrl warnEffect = warnEffectDic[_key];
             if (warnEffect != null)
             {
-                if ((warnEffect as EffectCtrl).gameObject.activeSelf)
+                if (warnEffect.gameObject.activeSelf)
                 {
                     Singleton<SFXPlay>.Instance.StopSfx(warnEffect);
                 }

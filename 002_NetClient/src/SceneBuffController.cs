@@ -28,7 +28,7 @@ public class SceneBuffController : MonoBehaviour
 	{
 		// The name label lives on the HUD canvas, not under this object, so DoDestroy has to
 		// destroy it separately.
-		goText = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("sceneBuffNameCtrl", false)) as GameObject;
+		goText = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("sceneBuffNameCtrl", false));
 		goText.transform.SetParent(HUDRoot.Instance.canvas01.transform);
 		goText.transform.localScale = Vector3.one;
 		goText.transform.position = new Vector3(
@@ -55,8 +55,8 @@ public class SceneBuffController : MonoBehaviour
 			skillLevel = _skillLevel;
 			// Radii are stored in ten-thousandths, so 25000 becomes 2.5 units; both are then
 			// squared to compare against SqrMagnitude without a square root.
-			__cast_radius = (float)__ref_data.castRadius * 0.0001f;
-			__effect_radius = (float)__ref_data.effectRadius * 0.0001f;
+			__cast_radius = __ref_data.castRadius * 0.0001f;
+			__effect_radius = __ref_data.effectRadius * 0.0001f;
 			__cast_radius *= __cast_radius;
 			__effect_radius *= __effect_radius;
 			txtName.text = GameMessage.GetLang (__ref_data.name);

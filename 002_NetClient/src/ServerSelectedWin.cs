@@ -127,7 +127,7 @@ public partial class ServerSelectedWin : UIBaseWindow, IEscapeClickHandler {
             GameObject tempObj = null;
             ServerGroupTogCtrl tempCom = null;
             for (int i = 0; i < needCreateCount; i++) {
-                tempObj = Object.Instantiate(prefab) as GameObject;
+                tempObj = Object.Instantiate(prefab);
                 tempCom = tempObj.GetComponent<ServerGroupTogCtrl>();
                 serverGroupTogList.Add(tempCom);
                 // Local position, rotation and scale are reset after parenting so the layout group

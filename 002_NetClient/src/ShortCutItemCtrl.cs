@@ -191,7 +191,7 @@ public class ShortCutItemCtrl : MonoBehaviour,IPointerClickHandler
         isOpend = CharacterMgr.Instance.TeamLevel.Value >= refFunctionOpenData.TeamLevelNeed;
         // Count-based cases show "used/total" from a "a,b" info string; timed cases parse
         // "start,end|start,end;doubleStart,doubleEnd" in minutes.
-        switch ((QuickEnterType)_refdata.type)
+        switch (_refdata.type)
         {
             case QuickEnterType.Arena:
                 Adorn_PVP.gameObject.SetActive(true);
@@ -438,7 +438,7 @@ public class ShortCutItemCtrl : MonoBehaviour,IPointerClickHandler
         {
             return;
         }
-        switch ((QuickEnterType)refquickEnterData.type)
+        switch (refquickEnterData.type)
         {
             case QuickEnterType.Arena:
                 QuicklySkipProcessor.GotoAsyncArea();

@@ -66,7 +66,7 @@ public class SinglePlayerDungeonStage : DungeonStage
     {
         if(BlackDrop==null)
         {
-            BlackDrop = GameObject.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("TeamSkillEffectCamera")) as GameObject;
+            BlackDrop = GameObject.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("TeamSkillEffectCamera"));
             if (BlackDrop != null)
             {
                 BlackDrop.SetActive(false);
@@ -529,19 +529,19 @@ public class SinglePlayerDungeonStage : DungeonStage
         // 特殊处理升天章
         if (DungeonStage.stageData.Id == 209)
         {
-            m_StoryCage = GameObject.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_SceneDoor("Ironcage")) as GameObject;
+            m_StoryCage = GameObject.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_SceneDoor("Ironcage"));
             m_StoryCage.GetComponent<Animator>().SetTrigger("Closed");
             RefDungeonStagePlotPerformer data = RefDungeonStagePlotPerformer.GetRefData(62);
             m_StoryCage.transform.position = data.pos;
             m_StoryCage.transform.eulerAngles = data.rot;
 
-            var _actorGO = GameObject.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Actor(data.modelId)) as GameObject;
+            var _actorGO = GameObject.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Actor(data.modelId));
             m_StoryMonster = UGUITool.AddMissingComponent<Actor>(_actorGO);
             UGUITool.AddMissingComponent<SFXEventHelper>(m_StoryMonster);
             RefActor refActor = RefActor.GetRefData(data.modelId);
             m_StoryMonster.Exhibition(true, refActor);
             m_StoryMonster.Animator.runtimeAnimatorController =
-                (RuntimeAnimatorController)Singleton<LocalAssetMgr>.Instance.ChangeAnimation(refActor.Id, m_StoryMonster.Animator, "NoneShow", "Idle_1");
+                Singleton<LocalAssetMgr>.Instance.ChangeAnimation(refActor.Id, m_StoryMonster.Animator, "NoneShow", "Idle_1");
             m_StoryMonster.gameObject.SetActive(true);
             m_StoryMonster.Animator.Play("Show");
             m_StoryMonster.transform.position = data.pos;
@@ -672,7 +672,7 @@ public class SinglePlayerDungeonStage : DungeonStage
         yield return null;
         // This black drop is a separate instance from the one StartBlackDrop reuses, and it is
         // destroyed once the boss demo begins.
-        GameObject _blackDrop = GameObject.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("BlackDrop")) as GameObject;
+        GameObject _blackDrop = GameObject.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("BlackDrop"));
         SpriteRenderer _spriteRenderer = _blackDrop.GetComponent<SpriteRenderer>();
         _blackDrop.transform.SetParent(OrbitFollowCameraCtrl.Instance.cam.transform);
         _blackDrop.transform.localRotation = Quaternion.identity;

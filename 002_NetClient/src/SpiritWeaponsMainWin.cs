@@ -146,7 +146,7 @@ public class SpiritWeaponsMainWin : UIBaseWindow
         {
             if (i >= _goGrouplist.Count)
             {
-                GameObject go = GameObject.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("Go_SpiritWeapons", false, true)) as GameObject;
+                GameObject go = GameObject.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("Go_SpiritWeapons", false, true));
                 go.transform.SetParent(gocontentSpiritWeapons.transform);
                 // Sets local z to 0 after reparenting; x and y keep their prefab values.
                 go.transform.localPosition = new Vector3(go.transform.localPosition.x, go.transform.localPosition.y, 0);

@@ -222,7 +222,7 @@ public class StageBuilding : MonoBehaviour
         {
             RefActor actorData = RefActor.GetRefData(refChallengeData.HeroId);
             GameObject goPrefab = Singleton<LocalAssetMgr>.Instance.Load_Actor(actorData.ModelId);
-            GameObject go = Instantiate(goPrefab) as GameObject;
+            GameObject go = Instantiate(goPrefab);
             UGUITool.SetParentEx(transform, go.transform);
             Actor actor = go.GetComponent<Actor>();
             if (actor)

@@ -546,7 +546,7 @@ public class StageInfoWin : UIBaseWindow
                 GameObject item = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("Go_StageInfoReward");
                 for (int i = 0; i < _delta; i++)
                 {
-                    GameObject go = Instantiate(item) as GameObject;
+                    GameObject go = Instantiate(item);
                     Img_ItemControl controller = UGUITool.AddMissingComponent<Img_ItemControl>(go);
                     this.controllerList.Add(controller);
                     // The item is reparented with a zeroed local position and rotation and unit

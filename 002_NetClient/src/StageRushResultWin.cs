@@ -144,7 +144,7 @@ public class StageRushResultWin : UIBaseWindow, IPointerClickHandler, IEscapeCli
                 {
                     // Each shard id keeps one entry in the id and number lists, and both lists
                     // always stay the same length and index-aligned.
-                    if (heroShardIdList.Contains((int)_rewardList[i]._item_set[j]._item_id))
+                    if (heroShardIdList.Contains(_rewardList[i]._item_set[j]._item_id))
                     {
                         for (int heroShardIdIndex = 0; heroShardIdIndex < heroShardIdList.Count; heroShardIdIndex++)
                         {
@@ -156,13 +156,13 @@ public class StageRushResultWin : UIBaseWindow, IPointerClickHandler, IEscapeCli
                     }
                     else
                     {
-                        heroShardIdList.Add((int)_rewardList[i]._item_set[j]._item_id);
+                        heroShardIdList.Add(_rewardList[i]._item_set[j]._item_id);
                         heroShardNumList.Add(-(int)_rewardList[i]._item_set[j]._quantity);
                     }
                 }
                 else if (refdata.ItemType == ItemType.EquipShard)
                 {
-                    if (equipShardIdList.Contains((int)_rewardList[i]._item_set[j]._item_id))
+                    if (equipShardIdList.Contains(_rewardList[i]._item_set[j]._item_id))
                     {
                         for (int index = 0; index < equipShardIdList.Count; index++)
                         {
@@ -174,7 +174,7 @@ public class StageRushResultWin : UIBaseWindow, IPointerClickHandler, IEscapeCli
                     }
                     else
                     {
-                        equipShardIdList.Add((int)_rewardList[i]._item_set[j]._item_id);
+                        equipShardIdList.Add(_rewardList[i]._item_set[j]._item_id);
                         equipShardNumList.Add(-(int)_rewardList[i]._item_set[j]._quantity);
                     }
                 }

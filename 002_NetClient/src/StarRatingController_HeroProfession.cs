@@ -42,7 +42,7 @@ public class StarRatingController_HeroProfession : MonoBehaviour {
 			actor = RefActor.GetRefData (battleTeamHeroList [i]);
 			// The class value is compared as an int, so heroClass has to use the same numbering as
 			// actor.Class.
-			if ((int)actor.Class == heroClass) {
+			if (actor.Class == heroClass) {
 				curNum++;
 			}
 		}

@@ -118,7 +118,7 @@ public class StarSoulMainWin : UIBaseWindow,IEscapeClickHandler
         for (int i = 0; i < ProPertyArray.Length; i++)
         {
             ProPertyList.Add((ActorPropertyType)int.Parse(ProPertyArray[i]));
-            GameObject _attribute = Instantiate(prafabAttribut) as GameObject;
+            GameObject _attribute = Instantiate(prafabAttribut);
 
             _attribute.transform.SetParent(Go_OtherAttribute.transform);
             _attribute.transform.localPosition = new Vector3(0,0,0);

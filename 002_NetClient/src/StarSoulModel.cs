@@ -245,7 +245,7 @@ public class StarSoulModel : IPersistent
         _info._hero_id = (ushort)_heroId;
 		_info._inst_id = (uint)_instanceId;
 
-        ProtoSend _send = new ProtoSend(OutCodes.StarSoulWear, MessageType.Request, (byte)122, _info, true);
+        ProtoSend _send = new ProtoSend(OutCodes.StarSoulWear, MessageType.Request, 122, _info, true);
 		LogicSession.Instance.Send(_send, PutonStarSoulCallBack, false);
     }
 
@@ -261,7 +261,7 @@ public class StarSoulModel : IPersistent
         _info._hero_id = (ushort)_heroId;
 		_info._inst_id = (uint)_instanceId;
 
-        ProtoSend _send = new ProtoSend(OutCodes.StarSoulUnfix, MessageType.Request, (byte)122, _info, true);
+        ProtoSend _send = new ProtoSend(OutCodes.StarSoulUnfix, MessageType.Request, 122, _info, true);
 		LogicSession.Instance.Send(_send, PutoffStarSoulCallBack, false);
     }
 
@@ -283,7 +283,7 @@ public class StarSoulModel : IPersistent
 		}
 		_info._cost_inst_ids = _tempStarSoulInstList;
 
-        ProtoSend _send = new ProtoSend(OutCodes.StarSoulUpgrade, MessageType.Request, (byte)122, _info, true);
+        ProtoSend _send = new ProtoSend(OutCodes.StarSoulUpgrade, MessageType.Request, 122, _info, true);
 		LogicSession.Instance.Send(_send, UpgradeStarSoulCallBack, false);
 	}
 
@@ -301,7 +301,7 @@ public class StarSoulModel : IPersistent
         // The count is sent as a byte.
         _info._times = (byte)_times;
 
-        ProtoSend _send = new ProtoSend(OutCodes.StarSoulGain, MessageType.Request, (byte)122, _info, true);
+        ProtoSend _send = new ProtoSend(OutCodes.StarSoulGain, MessageType.Request, 122, _info, true);
 		LogicSession.Instance.Send(_send, StarSoulLuckdrawCallBack, false);
     }
 
@@ -311,7 +311,7 @@ public class StarSoulModel : IPersistent
         // Ids come back from the sent request body, not from the reply.
         StarSoulWear _info = _send.ProtoBody as StarSoulWear;
 	
-        switch ((InCodes)_callBack.InCode)
+        switch (_callBack.InCode)
         {
             case InCodes.OpNg:
 			{
@@ -331,14 +331,14 @@ public class StarSoulModel : IPersistent
 					// The gem already in the same slot on this hero goes back to the backpack
 					// before the new one is assigned. This keeps one gem per slot.
 					int _position = _starsoul.refStarSoulData.Situation;
-					if (TryGetStarSoul((int)_info._hero_id, _position, out _starsoul2))
+					if (TryGetStarSoul(_info._hero_id, _position, out _starsoul2))
 					{
 						_starsoul2.heroId = 0;
 					}
-					_starsoul.heroId = (int)_info._hero_id;
+					_starsoul.heroId = _info._hero_id;
 
 					// Properties are recalculated only when the gem is known locally.
-					HeroModule.BizHero.CalculateProperties((int)_info._hero_id, false);
+					HeroModule.BizHero.CalculateProperties(_info._hero_id, false);
 				}
 	            if (this.putonStarSoulCallBack != null)
 	            {
@@ -366,7 +366,7 @@ public class StarSoulModel : IPersistent
         this.isQuering = false;
         StarSoulUnfix _info = _send.ProtoBody as StarSoulUnfix;
 	
-        switch ((InCodes)_callBack.InCode)
+        switch (_callBack.InCode)
         {
             case InCodes.OpNg:
 			{
@@ -410,7 +410,7 @@ public class StarSoulModel : IPersistent
 		this.isQuering = false;
 		StarSoulUpgrade _infoSend = _send.ProtoBody as StarSoulUpgrade;
 
-		switch ((InCodes)_callBack.InCode)
+		switch (_callBack.InCode)
 		{
 		case InCodes.OpNg:
 		{
@@ -500,7 +500,7 @@ public class StarSoulModel : IPersistent
 	{
         this.isQuering = false;
 
-        switch ((InCodes)_callBack.InCode)
+        switch (_callBack.InCode)
         {
             case InCodes.OpNg:
 			{

@@ -316,7 +316,7 @@ public class StarSoulUpGradeWin:UIBaseWindow,IEscapeClickHandler
         // level 7 reads row 307.
         RefStarSoulStrengthen refStarSoulStrengthen=RefStarSoulStrengthen.GetRefData((RefStarSoul.GetRefData(starSoul.itemId).StarLevel)*100+(starSoul.level));
         Txt_Exp.text=starSoul.exp+"/"+refStarSoulStrengthen.StrengthenNeedExp;
-        Pgb_Exp.value=(float)starSoul.exp/(float)refStarSoulStrengthen.StrengthenNeedExp;
+        Pgb_Exp.value=starSoul.exp/(float)refStarSoulStrengthen.StrengthenNeedExp;
         Text_Level_After.gameObject.SetActive(false);
         Text_Level_Before.text=string.Format(GameMessage.GetLang("EquipUpgradeLevel"),starSoul.level);
 
@@ -402,7 +402,7 @@ public class StarSoulUpGradeWin:UIBaseWindow,IEscapeClickHandler
             Txt_Cost.color=Color.white;
             RefStarSoulStrengthen refStarSoulStrengthen=RefStarSoulStrengthen.GetRefData((RefStarSoul.GetRefData(starSoul.itemId).StarLevel)*100+(starSoul.level));
             Txt_Exp.text=starSoul.exp+"/"+refStarSoulStrengthen.StrengthenNeedExp;
-            Pgb_Exp.value=(float)starSoul.exp/(float)refStarSoulStrengthen.StrengthenNeedExp;
+            Pgb_Exp.value=starSoul.exp/(float)refStarSoulStrengthen.StrengthenNeedExp;
             for (int i=0;i<Go_MainAttrArray.Length;i++)
             {
                 Txt_MainAttrValueAfterArray[i].gameObject.SetActive(false);            
@@ -452,7 +452,7 @@ public class StarSoulUpGradeWin:UIBaseWindow,IEscapeClickHandler
             }
             else
             {
-                Pgb_Exp.value=(float)afterExp/(float)refStarSoulStrengthen.StrengthenNeedExp;
+                Pgb_Exp.value=afterExp/(float)refStarSoulStrengthen.StrengthenNeedExp;
             }
             int exp=afterExp;
             // Converts the projected exp into levels. Example: need 100, then 120, with 250 exp

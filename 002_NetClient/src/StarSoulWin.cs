@@ -125,7 +125,7 @@ public class StarSoulWin : UIBaseWindow
         for (int i = 0; i < PropertyArray.Length; i++)
         {
             ProPertyList.Add( (ActorPropertyType) int.Parse(PropertyArray[i]));
-            GameObject attributeRow = GameObject.Instantiate(prafabAttribut) as GameObject;
+            GameObject attributeRow = GameObject.Instantiate(prafabAttribut);
             // Rows are parented once at load and reused by every refresh; SetUiInfo only rewrites
             // their text.
             attributeRow.transform.SetParent(Go_OtherAttribute.transform);

@@ -131,7 +131,7 @@ public class StationCandidateListWin : UIBaseWindow, IEscapeClickHandler
             for (int i = 0; i < _count; i++)
             {
                 //实例化对象
-                GameObject go = Object.Instantiate(prefab) as GameObject;
+                GameObject go = Object.Instantiate(prefab);
                 //设置对象父节点
                 go.transform.SetParentEx(this.gridContainer.transform, Vector3.zero, Quaternion.identity, Vector3.one);
                 StationCandidateController ctrl = go.GetComponent<StationCandidateController>();

@@ -412,7 +412,7 @@ public class StoryModeNewWin : UIBaseWindow, IPointerClickHandler,IEscapeClickHa
         GameObject prefab = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab(StringUtil.StringBuild(CharacterString), false, true);
         if (prefab != null)
         {
-            GameObject go = UnityEngine.Object.Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject go = UnityEngine.Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
             RefIcon.SetSprite(go.GetComponent<Image>(), StringUtil.StringBuild("Race_", _newStrotyInfoData.refInfo.ActorID));
             _newStrotyInfoData.heroActor = go;
             _newStrotyInfoData.actorID = _newStrotyInfoData.refInfo.ActorID;

@@ -113,7 +113,7 @@ public class StoryModeWin : UIBaseWindow,IPointerClickHandler,IEscapeClickHandle
 		GameObject Actor = Singleton<LocalAssetMgr>.Instance.Load_Actor(actorinfodata.ModelId,false);
 		Vector3 pos = _Info.RefInfo.PosLeftorRight == 0 ? storyinfodata.LeftPos : storyinfodata.RightPos;
 		Vector3 angle = _Info.RefInfo.PosLeftorRight == 0 ? storyinfodata.LeftRotate : storyinfodata.RightRotate;
-		GameObject TempActor =  Instantiate(Actor,Vector3.zero,Quaternion.identity) as GameObject;
+		GameObject TempActor =  Instantiate(Actor,Vector3.zero,Quaternion.identity);
 		_Info.DefaultClip = "NoneEmotes";
 		if (TempActor != null) {
 			_Info.HeroActor = UGUITool.AddMissingComponent<Actor> (TempActor) as Actor;

@@ -397,7 +397,7 @@ public class TangledWarfareModel : IPersistent
         // and only the last caller is notified.
         this.m_FreePvPQuerySceneCallBack = callBack;
         FreePvPQueryScene _proto = new FreePvPQueryScene();
-        ProtoSend send = new ProtoSend(OutCodes.FreePvPQueryScene, MessageType.Request, (byte)122, _proto);
+        ProtoSend send = new ProtoSend(OutCodes.FreePvPQueryScene, MessageType.Request, 122, _proto);
         LogicSession.Instance.Send(send, OnRecv_FreePvPQueryScene);
     }
 
@@ -418,7 +418,7 @@ public class TangledWarfareModel : IPersistent
 
                 // The stats are written both to this model and to CharacterMgr, so other screens
                 // see the same values.
-                Singleton<CharacterMgr>.Instance.MeleeBattleRank = this.m_Ranking = (int)_Ok._my_rank;
+                Singleton<CharacterMgr>.Instance.MeleeBattleRank = this.m_Ranking = _Ok._my_rank;
                 Singleton<CharacterMgr>.Instance.MeleeBattleWeekJoinTimes = this.m_WeekJoinTimes = (int)_Ok._free_pvp_play_times;
                 Singleton<CharacterMgr>.Instance.MeleeBattleWeekKillNum = this.m_WeekKillCount = (int)_Ok._free_pvp_kill_times;
                 Singleton<CharacterMgr>.Instance.MeleeBattleWeekScore = this.m_Score = (int)_Ok._free_pvp_score;

@@ -401,7 +401,7 @@ public class TeamEditWin : UIBaseWindow, IEscapeClickHandler
             //补充至足够的英雄数量
             for (int i = 0; i < count; i++)
             {
-                var goTeamChangeHeroInfo = Instantiate(heroInfoPrefab) as GameObject;
+                var goTeamChangeHeroInfo = Instantiate(heroInfoPrefab);
                 goTeamChangeHeroInfo.transform.SetParentEx(mGoHeroListRoot.transform, Vector3.zero, Quaternion.identity, Vector3.one);
                 TeamChangeHeroInfo heroInfoCtrl = goTeamChangeHeroInfo.GetComponent<TeamChangeHeroInfo>();
 

@@ -25,7 +25,7 @@ public class TeamSkillManager : MonoBehaviour
         if (m_TeamSkillCameraCtrl == null)
         {
             string name = @"Camera/TeamSkillCameraAnimation/TeamSkillCamera";
-            GameObject gameObject = Object.Instantiate(Resources.Load<GameObject>(name)) as GameObject;
+            GameObject gameObject = Object.Instantiate(Resources.Load<GameObject>(name));
             if (gameObject)
             {
                 m_TeamSkillCameraCtrl = gameObject.GetComponent<TeamSkillCameraCtrl>();

@@ -637,7 +637,7 @@ public class ThirdPlatformManager : Singleton<ThirdPlatformManager>
 	{
 		string[] showList = System.Text.RegularExpressions.Regex.Split(_callBack, CONST.SPLIT_INFO);
 		
-		long needSpace = (long)BundleSizeConfig.Get().decompressABSpace;//解压需要的空间（单位：MB）
+		long needSpace = BundleSizeConfig.Get().decompressABSpace;//解压需要的空间（单位：MB）
 		// Only the second field of the reply is read, and it must be an integer count of
 		// megabytes. A reply with fewer than two fields makes the index throw.
 		long currentApaceSpace = long.Parse(showList[1]);//当前磁盘可用的空间（单位：MB）

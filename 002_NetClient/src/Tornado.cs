@@ -35,7 +35,7 @@ public class Tornado : MonoBehaviour {
     void Awake()
     {
         //初始化龙卷风
-        Go_Tornado = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_SceneDoor("Scene_Longjuanfeng")) as GameObject;
+        Go_Tornado = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_SceneDoor("Scene_Longjuanfeng"));
         Go_Tornado.SetActive(false);
 
         //添加旋转中心点

@@ -655,7 +655,7 @@ public class TowerModel : IPersistent, ITowerModel {
         if (_index < starRewardInfos.Keys.Count && _index >= 0)
         {
             int starNum = starRewardInfos.Keys[_index];
-            return starRewardInfos[starNum] as StarRewardInfo;
+            return starRewardInfos[starNum];
         }
         else 
             return null;

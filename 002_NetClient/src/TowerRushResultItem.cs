@@ -65,7 +65,7 @@ public class TowerRushResultItem : InfiniteItem {
             if (i < _info.item._item_set.Count)
             {
                 itemSet[i].gameObject.SetActive(true);
-                itemSet[i].Init((int)_info.item._item_set[i]._item_id, (int)_info.item._item_set[i]._quantity);
+                itemSet[i].Init(_info.item._item_set[i]._item_id, (int)_info.item._item_set[i]._quantity);
             }else
             {
                 itemSet[i].gameObject.SetActive(false);

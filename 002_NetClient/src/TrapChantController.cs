@@ -367,7 +367,7 @@ public class TrapChantController : MonoBehaviour
                                     emitIdx = emitId;
                                 }
                                 //广播技能击中事件
-                                shooter.OnCasterTrapHit((uint)skillId, skillInstId, (byte)(emitIdx), hitIdx, (byte)(byte.Parse(hitData.Tag) - 1), rotateY, shootPosx, shootPosz, l_target);
+                                shooter.OnCasterTrapHit((uint)skillId, skillInstId, emitIdx, hitIdx, (byte)(byte.Parse(hitData.Tag) - 1), rotateY, shootPosx, shootPosz, l_target);
                                 hitIdx++;
                             }
                         }
@@ -384,7 +384,7 @@ public class TrapChantController : MonoBehaviour
                                     emitIdx = emitId;
                                 }
                                 //广播技能击中事件
-                                shooter.OnTrapHit((uint)skillId, skillInstId, (byte)(emitIdx), hitIdx, (byte)(byte.Parse(hitData.Tag) - 1), rotateY, l_target);
+                                shooter.OnTrapHit((uint)skillId, skillInstId, emitIdx, hitIdx, (byte)(byte.Parse(hitData.Tag) - 1), rotateY, l_target);
                                 hitIdx++;
                             }
                         }

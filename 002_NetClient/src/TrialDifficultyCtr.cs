@@ -65,7 +65,7 @@ public class TrialDifficultyCtr : MonoBehaviour,IPointerClickHandler
                 goStar.SetActive(false);
                 txtProgress.gameObject.SetActive(true);
                 // Kill progress is capped at 100%; 7 kills of 10 shows 70, and 12 of 10 shows 100.
-                float killRatio = Mathf.Min((float)_data.killNum / (float)_data.refData.monsterMaxCount, 1);
+                float killRatio = Mathf.Min(_data.killNum / (float)_data.refData.monsterMaxCount, 1);
                 txtProgress.text = StringUtil.StringBuild(GameMessage.GetLang("$Win_TrialsInfo_11"), (int)(killRatio*100), "%");
             }
             else

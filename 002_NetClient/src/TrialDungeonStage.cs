@@ -606,7 +606,7 @@ public class TrialDungeonStage : DungeonStage
 
         // If dropTimes is 0, the float division yields infinity or NaN, the cast gives an
         // undefined int, and the loop never runs.
-        int avgValue = (int)((float)dropSum / (float)dropTimes);
+        int avgValue = (int)(dropSum / (float)dropTimes);
         int tmpPos = 0;
 
         for (int i = 0; i < dropTimes; i++)

@@ -136,7 +136,7 @@ public class TrialModel : IPersistent, ITrialModel
         requestCallBack = _requestTrialDailyActivityCallBack;
 
         TrialQueryDailyActivity trialQueryDailyActivity = new TrialQueryDailyActivity();
-        ProtoSend send = new ProtoSend(OutCodes.TrialQueryDailyActivity, MessageType.Request, (byte)122, trialQueryDailyActivity, true);
+        ProtoSend send = new ProtoSend(OutCodes.TrialQueryDailyActivity, MessageType.Request, 122, trialQueryDailyActivity, true);
         LogicSession.Instance.Send(send, OnTrialDailyActivityCallBack);
     }
 
@@ -187,7 +187,7 @@ public class TrialModel : IPersistent, ITrialModel
             case ETrialType.magicOnly:
                 TrialQueryGradeKillsProgress trialQueryGradeOffsProgress = new TrialQueryGradeKillsProgress();
                 trialQueryGradeOffsProgress._type = triaType;
-                ProtoSend send1 = new ProtoSend(OutCodes.TrialQueryGradeKillsProgress, MessageType.Request, (byte)122, trialQueryGradeOffsProgress, true);
+                ProtoSend send1 = new ProtoSend(OutCodes.TrialQueryGradeKillsProgress, MessageType.Request, 122, trialQueryGradeOffsProgress, true);
                 LogicSession.Instance.Send(send1, OnTrialQueryDifficultyGradeKillsInfoCallBack);
                 break;
             case ETrialType.poison:
@@ -196,7 +196,7 @@ public class TrialModel : IPersistent, ITrialModel
             case ETrialType.plague:
                 TrialQueryGradeStarProgress trialQueryGradeStarProgress = new TrialQueryGradeStarProgress();
                 trialQueryGradeStarProgress._type = triaType;
-                ProtoSend send2 = new ProtoSend(OutCodes.TrialQueryGradeStarProgress, MessageType.Request, (byte)122, trialQueryGradeStarProgress, true);
+                ProtoSend send2 = new ProtoSend(OutCodes.TrialQueryGradeStarProgress, MessageType.Request, 122, trialQueryGradeStarProgress, true);
                 LogicSession.Instance.Send(send2, OnTrialQueryDifficultyGradeStarInfoCallBack);
                 break;
         }
@@ -262,7 +262,7 @@ public class TrialModel : IPersistent, ITrialModel
 
         TrialBeginFight trialBeginFight = new TrialBeginFight();
         trialBeginFight._trial_id = (ushort)currentFightTrialId;
-        ProtoSend send = new ProtoSend(OutCodes.TrialBeginFight, MessageType.Request, (byte)122, trialBeginFight, true);
+        ProtoSend send = new ProtoSend(OutCodes.TrialBeginFight, MessageType.Request, 122, trialBeginFight, true);
         LogicSession.Instance.Send(send, OnTrialBeginFightCallBack);
     }
 
@@ -345,7 +345,7 @@ public class TrialModel : IPersistent, ITrialModel
         CatDebugger.LogWarning("试炼 : 普通" + _kill_mob + "精英" + _kill_elite + "Boss" + _kill_boss);
         CatDebugger.LogWarning("战斗数据 : " + trialFightWin3._record);
 
-        ProtoSend send = new ProtoSend(OutCodes.TrialFightWin3, MessageType.Request, (byte)122, trialFightWin3, true);
+        ProtoSend send = new ProtoSend(OutCodes.TrialFightWin3, MessageType.Request, 122, trialFightWin3, true);
         LogicSession.Instance.Send(send, onTrialFightWinCallBack);
     }
 
@@ -396,7 +396,7 @@ public class TrialModel : IPersistent, ITrialModel
         }
         CatDebugger.LogWarning("战斗数据 : " + trialFightLose2._record);
 
-        ProtoSend send = new ProtoSend(OutCodes.TrialFightLose2, MessageType.Request, (byte)122, trialFightLose2, true);
+        ProtoSend send = new ProtoSend(OutCodes.TrialFightLose2, MessageType.Request, 122, trialFightLose2, true);
         LogicSession.Instance.Send(send, onTrialFightLoseCallBack);
     }
 
@@ -427,7 +427,7 @@ public class TrialModel : IPersistent, ITrialModel
         trialQuerySweep2._trial_id = _trialId;
         trialQuerySweep2._times = times;
 
-        ProtoSend send = new ProtoSend(OutCodes.TrialQuerySweep2, MessageType.Request, (byte)122, trialQuerySweep2, true);
+        ProtoSend send = new ProtoSend(OutCodes.TrialQuerySweep2, MessageType.Request, 122, trialQuerySweep2, true);
         LogicSession.Instance.Send(send, onTrialQuerySweepCallBack);
     }
 

@@ -99,7 +99,7 @@ public class UGCBattleMiniMapWin : UIBaseWindow
 
         for (int i = 0; i < count; ++i)
         {
-            representObj = GameObject.Instantiate(m_Prefab_RedFlag) as GameObject;
+            representObj = GameObject.Instantiate(m_Prefab_RedFlag);
             m_RedFlag[i] = representObj.AddMissingComponent<UGCMiniMapElement>();
 
             m_RedFlag[i].transform.SetParent(m_Container);
@@ -119,7 +119,7 @@ public class UGCBattleMiniMapWin : UIBaseWindow
 
         }
 
-        representObj = GameObject.Instantiate(m_Prefab_BlueFlag) as GameObject;
+        representObj = GameObject.Instantiate(m_Prefab_BlueFlag);
 
         m_BlueFlag = representObj.AddMissingComponent<UGCMiniMapElement>();
         m_BlueFlag.transform.SetParent(m_Container);
@@ -283,12 +283,12 @@ public class UGCBattleMiniMapWin : UIBaseWindow
         {
             if (fightType == EFighterType.Attacker)
             {
-                representObj = GameObject.Instantiate(m_Prefab_BlueHero) as GameObject;
+                representObj = GameObject.Instantiate(m_Prefab_BlueHero);
                 element = representObj.AddMissingComponent<UGCMiniMapElement>();
             }
             else if (fightType == EFighterType.Defencer)
             {
-                representObj = GameObject.Instantiate(m_Prefab_RedHero) as GameObject;
+                representObj = GameObject.Instantiate(m_Prefab_RedHero);
                 element = representObj.AddMissingComponent<UGCMiniMapElement>();
             }
         }
@@ -303,7 +303,7 @@ public class UGCBattleMiniMapWin : UIBaseWindow
                 else
                 {
                     // New markers are not parented to m_Container here.
-                    representObj = GameObject.Instantiate(m_Prefab_BlueSoldier) as GameObject;
+                    representObj = GameObject.Instantiate(m_Prefab_BlueSoldier);
                     element = representObj.AddMissingComponent<UGCMiniMapElement>();
                 }
             }
@@ -315,7 +315,7 @@ public class UGCBattleMiniMapWin : UIBaseWindow
                 }
                 else
                 {
-                    representObj = GameObject.Instantiate(m_Prefab_RedSoldier) as GameObject;
+                    representObj = GameObject.Instantiate(m_Prefab_RedSoldier);
                     element = representObj.AddMissingComponent<UGCMiniMapElement>();
                 }
             }

@@ -93,7 +93,7 @@ public class UGCBattleWinWin : UIBaseWindow
             // The prefab is loaded on every pass of the loop; only the clones are parented and
             // shown.
             GameObject Go_HeroIconPrefab = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("Go_HeroIcon_BattleSettlement", false, true);
-            GameObject Hero_heroIcon = GameObject.Instantiate(Go_HeroIconPrefab) as GameObject;
+            GameObject Hero_heroIcon = GameObject.Instantiate(Go_HeroIconPrefab);
             Hero_heroIcon.SetActive(true);
             //重设显示
             Img_HeroIconControl tmpControl = UGUITool.AddMissingComponent<Img_HeroIconControl>(Hero_heroIcon);

@@ -154,7 +154,7 @@ public class UGCBuildingCardWin : UIBaseWindow
             int _count = _CardList.Count + _SkillList.Count - UGCItemCardList.Count;
             for (int i = 0; i < _count; i++)
             {
-                GameObject go = Instantiate(cardItemPrefab) as GameObject;
+                GameObject go = Instantiate(cardItemPrefab);
                 Transform trans = go.transform;
                 go.transform.SetParent(_GoCard.transform);
                 Go_UGCBuildingCardItem _script = go.AddMissingComponent<Go_UGCBuildingCardItem>();

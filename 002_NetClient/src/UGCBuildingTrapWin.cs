@@ -147,7 +147,7 @@ public class UGCBuildingTrapWin : UIBaseWindow
             int _count = _CardList.Count - UGCItemCardList.Count;
             for (int i = 0; i < _count; i++)
             {
-                GameObject go = Instantiate(cardItemPrefab) as GameObject;
+                GameObject go = Instantiate(cardItemPrefab);
                 Transform trans = go.transform;
                 go.transform.SetParent(_GoCard.transform);
                 Go_UGCBuildingCardItem _script = go.AddMissingComponent<Go_UGCBuildingCardItem>();

@@ -124,7 +124,7 @@ public class UGCCandidateMonsterSelectWin : UIBaseWindow, IEscapeClickHandler {
             GameObject prefab = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("UGCMonsterSelectController", false, true);
             GameObject controller = null;
             for (int i = 0; i < controllerCount; i++) {
-                controller = Instantiate(prefab) as GameObject;
+                controller = Instantiate(prefab);
                 controller.transform.SetParentEx(_parent, Vector3.zero, Quaternion.identity, Vector3.one);
                 controllerList.Add(controller.GetComponent<UGCMonsterSelectController>());
             }

@@ -65,7 +65,7 @@ public class UGCCandidateWin : UIBaseWindow
         {
             BoHeroInList _bo = _candidateHeroList[i];
 
-            var _goItem = Instantiate(_ItemPrefab) as GameObject;
+            var _goItem = Instantiate(_ItemPrefab);
             // Activates the item in case the prefab is saved inactive.
             this.mGoHeroContainer.transform.SetParentEx(_goItem.transform);
             _goItem.SetActive(true);

@@ -134,6 +134,6 @@ public class UGCCardCollectBonusScrollRect : InfiniteScrollRect
 		// fit. For example, 7 items of height 100 in a 500-high view give a range of 200.
 		float itemHeight = this.infiniteItemList[0].mRect.sizeDelta.y;
 		this.contentMinY = content.localPosition.y;
-		this.contentMaxY = this.contentMinY + Mathf.Clamp((float)itemHeight * (float)totalSet.Count - this.mRectTransform.rect.height , 0, float.MaxValue);
+		this.contentMaxY = this.contentMinY + Mathf.Clamp((float)itemHeight * totalSet.Count - this.mRectTransform.rect.height , 0, float.MaxValue);
 	}
 }

@@ -81,7 +81,7 @@ public class UGCCardReceiveWin : UIBaseWindow, IEscapeClickHandler {
         this.rewardList.Clear();
 
         for (int i = 0; i < _monsterList.Count; i++) {
-            go = Instantiate(go_UGCCardReceiveItem) as GameObject;
+            go = Instantiate(go_UGCCardReceiveItem);
             item = go.GetComponent<Go_UGCCardReceiveItem>();
             item.Init(_monsterList[i]);
             item.gameObject.SetActive(true);
@@ -90,7 +90,7 @@ public class UGCCardReceiveWin : UIBaseWindow, IEscapeClickHandler {
         }
 
         for (int i = 0; i < _tileList.Count; i++) {
-            go = Instantiate(go_UGCCardReceiveItem) as GameObject;
+            go = Instantiate(go_UGCCardReceiveItem);
             item = go.GetComponent<Go_UGCCardReceiveItem>();
             item.Init(_tileList[i]);
             item.gameObject.SetActive(true);

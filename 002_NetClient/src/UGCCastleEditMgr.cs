@@ -157,7 +157,7 @@ public class UGCCastleEditMgr : Singleton<UGCCastleEditMgr>
     /// </summary>
     public void StartEdit()
     {
-        GameObject go = GameObject.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Map("UGC_CloseUp_Camera")) as GameObject;
+        GameObject go = GameObject.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Map("UGC_CloseUp_Camera"));
         go.name = "UGC_CloseUp_Camera";
         switch (ugcCampAttr)
         {

@@ -278,7 +278,7 @@ public class UGCEditBarrack : UGCBuilding
 
         //取模型
         GameObject prefab = Singleton<LocalAssetMgr>.Instance.Load_Actor(actorRef.ModelId, false);
-        GameObject boardObj = UnityEngine.Object.Instantiate(prefab) as GameObject;
+        GameObject boardObj = UnityEngine.Object.Instantiate(prefab);
         Actor newActor = boardObj.GetComponent<Actor>();
         newActor.Exhibition(true, actorRef, ActorMatType.InGame);
         // Swaps in an animator controller made for this hero; the "Show" trigger set below depends

@@ -250,7 +250,7 @@ public class UGCEditCard : MonoBehaviour, IPointerClickHandler, IPointerDownHand
         {
             case UGCCardInfoBiz.UGCCardType.MonsterCard:
                 {
-                    go = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("Go_UGCCardPattern", false, true)) as GameObject;
+                    go = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("Go_UGCCardPattern", false, true));
                     UGCEditCardMove cardItem = go.GetComponent<UGCEditCardMove>();
                     // The drag copy is parented under the canvas root and starts at this card's
                     // world position.
@@ -264,7 +264,7 @@ public class UGCEditCard : MonoBehaviour, IPointerClickHandler, IPointerDownHand
                 break;
             case UGCCardInfoBiz.UGCCardType.GlobalSkill:
                 {
-                    go = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("Go_UGCSkillPattern", false, true)) as GameObject;
+                    go = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("Go_UGCSkillPattern", false, true));
                     UGCEditSkillMove cardItem = go.GetComponent<UGCEditSkillMove>();
                     cardItem.Init(_id, canvasScaler.transform, rectTransform.position, biz);
                     biz.SlideEnterSkillSlotIndex = 0;

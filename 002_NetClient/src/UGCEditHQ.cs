@@ -195,7 +195,7 @@ public class UGCEditHQ : UGCBuilding
     {
         RefActor refData = RefActor.GetRefData(_actorId);
         GameObject prefab = Singleton<LocalAssetMgr>.Instance.Load_Actor(refData.ModelId);
-        GameObject go = Object.Instantiate(prefab) as GameObject;
+        GameObject go = Object.Instantiate(prefab);
         Actor actor = go.GetComponent<Actor>();
         actor.Exhibition(true, refData, ActorMatType.InGame);
         actor.Animator.runtimeAnimatorController = Singleton<LocalAssetMgr>.Instance.ChangeAnimation(_actorId, actor.Animator, "NoneShow", "Victory_1");

@@ -88,7 +88,7 @@ public class UGCMapWin : UIBaseWindow
             return;
         }
         GameObject tmpObject = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab(tmpPrefabName, false, true);
-        GameObject tmpGo = Instantiate(tmpObject) as GameObject;
+        GameObject tmpGo = Instantiate(tmpObject);
         // The prefab's own local position, rotation and scale are kept while reparenting; the
         // position is then overwritten with the mapped world point.
         UGUITool.SetParentEx(mGoMap.transform, tmpGo.transform, tmpGo.transform.localPosition,

@@ -38,7 +38,7 @@ public class UGCModuleArmyFlag
         m_MonsterInfoList = new List<UGCBuildingMapInfo.MonsterCard>();
         // Load Effect & Prefab
         Singleton<LocalAssetMgr>.Instance.PreLoadEffectCtrl("E_UGC_Ground_Matrix_01", 1);
-        m_GoMatrix = GameObject.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Map("UGC_Ground_Matrix")) as GameObject;
+        m_GoMatrix = GameObject.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Map("UGC_Ground_Matrix"));
         m_GoMatrix.transform.position = Position;
 
         // cal posIndex

@@ -1699,23 +1699,23 @@ public class UGCModuleBattleManager : BaseBattleManager
                         Vector2 diff = next - ps[i];
                         if (diff.x < 0)
                         {
-                            addObj = (GameObject) GameObject.Instantiate(goEdge);
+                            addObj = GameObject.Instantiate(goEdge);
                             addObj.transform.eulerAngles = new Vector3(0, 90.0f, 0);
                         }
                         else if (diff.y > 0)
                         {
-                            addObj = (GameObject) GameObject.Instantiate(goLand);
+                            addObj = GameObject.Instantiate(goLand);
                             addObj.transform.eulerAngles = new Vector3(0, 180f, 0);
                         }
                         else if (diff.y < 0)
                         {
-                            addObj = (GameObject) GameObject.Instantiate(goLand);
+                            addObj = GameObject.Instantiate(goLand);
                             addObj.transform.eulerAngles = new Vector3(0, 90f, 0);
                         }
                     }
                     else
                     {
-                        addObj = (GameObject) GameObject.Instantiate(goCorner);
+                        addObj = GameObject.Instantiate(goCorner);
                         addObj.transform.eulerAngles = new Vector3(0, -90.0f, 0);
                     }
                     // Applies to all three branches above. If the start tile is also the last
@@ -1736,7 +1736,7 @@ public class UGCModuleBattleManager : BaseBattleManager
                 Vector2 diff = point - pre;
                 if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
                 {
-                    addObj = (GameObject) GameObject.Instantiate(goCorner);
+                    addObj = GameObject.Instantiate(goCorner);
                     addObj.transform.position = new Vector3(point.y*UGCModuleDungeon.TILE_SIZE +
                                                             UGCModuleDungeon.TILE_SIZE*0.5f, 0.5f,
                                                             point.x*UGCModuleDungeon.TILE_SIZE +
@@ -1801,7 +1801,7 @@ public class UGCModuleBattleManager : BaseBattleManager
                 {
                     if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
                     {
-                        addObj = (GameObject) GameObject.Instantiate(goEdge);
+                        addObj = GameObject.Instantiate(goEdge);
                         addObj.transform.position = new Vector3(point.y*UGCModuleDungeon.TILE_SIZE +
                                                                 UGCModuleDungeon.TILE_SIZE*0.5f, 0.5f,
                                                                 point.x*UGCModuleDungeon.TILE_SIZE +
@@ -1819,7 +1819,7 @@ public class UGCModuleBattleManager : BaseBattleManager
                 {
                     if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
                     {
-                        addObj = (GameObject) GameObject.Instantiate(goEdge);
+                        addObj = GameObject.Instantiate(goEdge);
                         addObj.transform.position = new Vector3(point.y*UGCModuleDungeon.TILE_SIZE +
                                                                 UGCModuleDungeon.TILE_SIZE*0.5f, 0.5f,
                                                                 point.x*UGCModuleDungeon.TILE_SIZE +
@@ -1847,7 +1847,7 @@ public class UGCModuleBattleManager : BaseBattleManager
 
                         if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
                         {
-                            addObj = (GameObject) GameObject.Instantiate(goLand);
+                            addObj = GameObject.Instantiate(goLand);
                             addObj.transform.position = new Vector3(point.y*UGCModuleDungeon.TILE_SIZE +
                                                                     UGCModuleDungeon.TILE_SIZE*0.5f, 0.5f,
                                                                     point.x*UGCModuleDungeon.TILE_SIZE +
@@ -1875,7 +1875,7 @@ public class UGCModuleBattleManager : BaseBattleManager
 
                         if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
                         {
-                            addObj = (GameObject) GameObject.Instantiate(goLand);
+                            addObj = GameObject.Instantiate(goLand);
                             addObj.transform.position = new Vector3(point.y*UGCModuleDungeon.TILE_SIZE +
                                                                     UGCModuleDungeon.TILE_SIZE*0.5f, 0.5f,
                                                                     point.x*UGCModuleDungeon.TILE_SIZE +
@@ -1905,7 +1905,7 @@ public class UGCModuleBattleManager : BaseBattleManager
                         }
                         if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
                         {
-                            addObj = (GameObject) GameObject.Instantiate(goLand);
+                            addObj = GameObject.Instantiate(goLand);
                             addObj.transform.position = new Vector3(point.y*UGCModuleDungeon.TILE_SIZE +
                                                                     UGCModuleDungeon.TILE_SIZE*0.5f, 0.5f,
                                                                     point.x*UGCModuleDungeon.TILE_SIZE +
@@ -1933,7 +1933,7 @@ public class UGCModuleBattleManager : BaseBattleManager
 
                         if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
                         {
-                            addObj = (GameObject) GameObject.Instantiate(goLand);
+                            addObj = GameObject.Instantiate(goLand);
                             addObj.transform.position = new Vector3(point.y*UGCModuleDungeon.TILE_SIZE +
                                                                     UGCModuleDungeon.TILE_SIZE*0.5f, 0.5f,
                                                                     point.x*UGCModuleDungeon.TILE_SIZE +
@@ -1964,7 +1964,7 @@ public class UGCModuleBattleManager : BaseBattleManager
                         }
                         if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
                         {
-                            addObj = (GameObject) GameObject.Instantiate(goLand);
+                            addObj = GameObject.Instantiate(goLand);
                             addObj.transform.position = new Vector3(point.y*UGCModuleDungeon.TILE_SIZE +
                                                                     UGCModuleDungeon.TILE_SIZE*0.5f, 0.5f,
                                                                     point.x*UGCModuleDungeon.TILE_SIZE +
@@ -1992,7 +1992,7 @@ public class UGCModuleBattleManager : BaseBattleManager
                         }
                         if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
                         {
-                            addObj = (GameObject) GameObject.Instantiate(goLand);
+                            addObj = GameObject.Instantiate(goLand);
                             addObj.transform.position = new Vector3(point.y*UGCModuleDungeon.TILE_SIZE +
                                                                     UGCModuleDungeon.TILE_SIZE*0.5f, 0.5f,
                                                                     point.x*UGCModuleDungeon.TILE_SIZE +
@@ -2021,7 +2021,7 @@ public class UGCModuleBattleManager : BaseBattleManager
                         }
                         if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
                         {
-                            addObj = (GameObject) GameObject.Instantiate(goLand);
+                            addObj = GameObject.Instantiate(goLand);
                             addObj.transform.position = new Vector3(point.y*UGCModuleDungeon.TILE_SIZE +
                                                                     UGCModuleDungeon.TILE_SIZE*0.5f, 0.5f,
                                                                     point.x*UGCModuleDungeon.TILE_SIZE +
@@ -2047,7 +2047,7 @@ public class UGCModuleBattleManager : BaseBattleManager
                         }
                         if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
                         {
-                            addObj = (GameObject) GameObject.Instantiate(goLand);
+                            addObj = GameObject.Instantiate(goLand);
                             addObj.transform.position = new Vector3(point.y*UGCModuleDungeon.TILE_SIZE +
                                                                     UGCModuleDungeon.TILE_SIZE*0.5f, 0.5f,
                                                                     point.x*UGCModuleDungeon.TILE_SIZE +
@@ -2761,7 +2761,7 @@ public class UGCModuleBattleManager : BaseBattleManager
         Singleton<UIWindowController>.Instance.PreCreateWins("UGCBattleVictoryWin");
         UgcAttackBaseIslandWin msg = new UgcAttackBaseIslandWin();
         msg._base_id = (byte) baseId;
-        ProtoSend st = new ProtoSend(OutCodes.UgcAttackBaseIslandWin, MessageType.Request, (byte) 122, msg);
+        ProtoSend st = new ProtoSend(OutCodes.UgcAttackBaseIslandWin, MessageType.Request, 122, msg);
         LogicSession.Instance.Send(st, BaseIslandWinCallBack);
     }
 
@@ -2814,7 +2814,7 @@ public class UGCModuleBattleManager : BaseBattleManager
                     foreach (OtherItem2 item in recv._gain_item_batch._item_set)
                     {
                         // Dictionary.Add throws if the server sends the same item id twice.
-                        ugcWinBiz.itemDict.Add((int) item._item_id, (int) item._quantity);
+                        ugcWinBiz.itemDict.Add(item._item_id, (int) item._quantity);
                     }
 
                     Singleton<UIWindowController>.Instance.OpenWindow("UGCBattleVictoryWin", ugcWinBiz);
@@ -2844,7 +2844,7 @@ public class UGCModuleBattleManager : BaseBattleManager
     {
         UgcAttackBaseIslandLose msg = new UgcAttackBaseIslandLose();
         msg._base_id = (byte) baseId;
-        ProtoSend st = new ProtoSend(OutCodes.UgcAttackBaseIslandLose, MessageType.Request, (byte) 122, msg);
+        ProtoSend st = new ProtoSend(OutCodes.UgcAttackBaseIslandLose, MessageType.Request, 122, msg);
         LogicSession.Instance.Send(st, BaseIslandLoseCallBack);
     }
 
@@ -2917,7 +2917,7 @@ public class UGCModuleBattleManager : BaseBattleManager
     {
         UgcAttackResIslandWin msg = new UgcAttackResIslandWin();
         msg._base_id = (byte) resIslandId;
-        ProtoSend st = new ProtoSend(OutCodes.UgcAttackResIslandWin, MessageType.Request, (byte) 122, msg);
+        ProtoSend st = new ProtoSend(OutCodes.UgcAttackResIslandWin, MessageType.Request, 122, msg);
         LogicSession.Instance.Send(st, ResIslandWinCallBack);
     }
 
@@ -2985,7 +2985,7 @@ public class UGCModuleBattleManager : BaseBattleManager
 
                     foreach (OtherItem2 item in recv._gain_item_batch._item_set)
                     {
-                        ugcWinBiz.itemDict.Add((int) item._item_id, (int) item._quantity);
+                        ugcWinBiz.itemDict.Add(item._item_id, (int) item._quantity);
                     }
 
                     Singleton<UIWindowController>.Instance.OpenWindow("UGCBattleVictoryWin", ugcWinBiz);
@@ -3006,7 +3006,7 @@ public class UGCModuleBattleManager : BaseBattleManager
     {
         UgcAttackResIslandLose msg = new UgcAttackResIslandLose();
         msg._base_id = (byte) resIslandId;
-        ProtoSend st = new ProtoSend(OutCodes.UgcAttackResIslandLose, MessageType.Request, (byte) 122, msg);
+        ProtoSend st = new ProtoSend(OutCodes.UgcAttackResIslandLose, MessageType.Request, 122, msg);
         LogicSession.Instance.Send(st, ResIslandLoseCallBack);
     }
 
@@ -3193,8 +3193,8 @@ public class UGCModuleBattleManager : BaseBattleManager
     {
         bool finish = false;
         List<int> value = new List<int>();
-        value.Add((int) 9990463);
-        value.Add((int) 9990464);
+        value.Add(9990463);
+        value.Add(9990464);
         StoryWinBiz storyBiz = new StoryWinBiz(value, false, null, () => { finish = true; });
         UIBaseWindow tempStoryWin = Singleton<UIWindowController>.Instance.OpenWindowSync("StoryModeNewWin", storyBiz);
         tempStoryWin.transform.SetAsLastSibling();
@@ -3243,9 +3243,9 @@ public class UGCModuleBattleManager : BaseBattleManager
                         Singleton<PlayerMgr>.Instance.GetMainHero().transform);
                     UGUITool.OpenEventSystem();
                     List<int> value = new List<int>();
-                    value.Add((int) 9990460);
-                    value.Add((int) 9990461);
-                    value.Add((int) 9990462);
+                    value.Add(9990460);
+                    value.Add(9990461);
+                    value.Add(9990462);
                     StoryWinBiz storyBiz = new StoryWinBiz(value, false, null, OnFisrtInsertChatFinished);
                     UIBaseWindow tempStoryWin =
                         Singleton<UIWindowController>.Instance.OpenWindowSync("StoryModeNewWin", storyBiz);

@@ -217,7 +217,7 @@ public class UGCModuleDungeon : DungeonStage
                     else
                     {
                         islandPrefabRef = RefUGCBaseIslandPrefab.GetRefData((int)currentAttackUGCIslandInfo.prefabId);
-                        ugcFormRef = RefUgcForm.GetRefData((int)islandPrefabRef.formId, (int)islandPrefabRef.level);
+                        ugcFormRef = RefUgcForm.GetRefData(islandPrefabRef.formId, islandPrefabRef.level);
                         // Prefab islands 1, 10 and 11 set the difficulty fix flag; island 1 also
                         // shows the guide point.
                         if (islandPrefabRef.id == 10 || islandPrefabRef.id == 11 || islandPrefabRef.id == 1)
@@ -609,7 +609,7 @@ public class UGCModuleDungeon : DungeonStage
             }
             else
             {
-                GameObject go = Instantiate(goEnvironmentArea) as GameObject;
+                GameObject go = Instantiate(goEnvironmentArea);
                 go.name = DungeonStage.stageData.EnvironmentAreaName;
                 go.transform.localPosition = Vector3.zero;
                 go.transform.localScale = Vector3.one;

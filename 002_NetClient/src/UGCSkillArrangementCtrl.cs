@@ -67,7 +67,7 @@ public class UGCSkillArrangementCtrl : MonoBehaviour{
         GameObject skillItemTemplate = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("Go_UGCSkillItem", false, true);
         for (int i= 0; i < avaliableList.Count;++i)
         {
-            GameObject skillItemGO = GameObject.Instantiate(skillItemTemplate) as GameObject;
+            GameObject skillItemGO = GameObject.Instantiate(skillItemTemplate);
             UGUITool.SetParentEx(mGoSkillItemList.transform, skillItemGO.transform);
             skillItemGO.name = "Skill_" + i;
             skillItemGO.GetComponent<UGCSkillItemCtrl>().InitCtrl(UGCItemCtrlState.DragSource, avaliableList[i], mUGCBiz, boUGCItem);

@@ -159,7 +159,7 @@ public class UGCSkillItemCtrl : MonoBehaviour, IPointerClickHandler
         UIBaseWindow uiWnd = UGUITool.FindInParents<UIBaseWindow>(gameObject);
         DragAndDropMgr.SetDragItemParent(uiWnd.gameObject);
         GameObject skillItemTemplate = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("Go_UGCSkillItem", false, true);
-        GameObject skillItemGO = GameObject.Instantiate(skillItemTemplate) as GameObject;
+        GameObject skillItemGO = GameObject.Instantiate(skillItemTemplate);
         UGUITool.SetParentEx(DragAndDropMgr.GetDragItemParent().transform, skillItemGO.transform);
         skillItemGO.GetComponent<UGCSkillItemCtrl>().InitCtrl(UGCItemCtrlState.DragDuration, mBindSkillId, mUGCBiz, mBoUGCItem);
         UGUITool.IgnoreRaycast(skillItemGO);

@@ -125,7 +125,7 @@ public class UGCTileResourcePool
 	{
 		UGCBuilding tile = null;
 		GameObject modelGo = Singleton<LocalAssetMgr>.Instance.Load_Actor (_modelId, false);
-		GameObject subGo = Object.Instantiate (modelGo) as GameObject;
+		GameObject subGo = Object.Instantiate (modelGo);
 		tile = subGo.AddMissingComponent<UGCBuilding> ();
 		return tile;
 	}

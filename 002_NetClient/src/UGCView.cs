@@ -259,7 +259,7 @@ public class UGCView : MonoBehaviour
     private GameObject GetTileRes(string name)
     {
         GameObject res = Singleton<LocalAssetMgr>.Instance.Load_Map(name);
-        return Instantiate(res) as GameObject;
+        return Instantiate(res);
     }
 
     /// <summary>

@@ -177,7 +177,7 @@ public class UGCWarModel : IPersistent
 		this.queryOppoentDefendFormCallBack = _callBack;
 		NetClient.UgcQueryBaseIslandDetail outBody = new NetClient.UgcQueryBaseIslandDetail();
 		outBody._base_id = (byte)_baseId;
-		NetClient.ProtoSend send = new NetClient.ProtoSend(NetClient.OutCodes.UgcQueryBaseIslandDetail,NetClient.MessageType.Request, (byte)122, outBody,true);
+		NetClient.ProtoSend send = new NetClient.ProtoSend(NetClient.OutCodes.UgcQueryBaseIslandDetail,NetClient.MessageType.Request, 122, outBody,true);
 		NetClient.LogicSession.Instance.Send(send, new System.Action<NetClient.ProtoSend, NetClient.ProtoRecv>(this.QueryOpponentDefendFormCallBack), false);
 	}
 
@@ -194,7 +194,7 @@ public class UGCWarModel : IPersistent
 			NetClient.UgcQueryBaseIslandDetail outBody = _send.ProtoBody as NetClient.UgcQueryBaseIslandDetail;
 			// The reply is stored under the base id taken from the request body that was sent, so
 			// the cache is keyed by what was asked for.
-			this.opponentDefendFormDict [(int)outBody._base_id] = new UGCDefendForm(inBody._oppo_defender_form);
+			this.opponentDefendFormDict [outBody._base_id] = new UGCDefendForm(inBody._oppo_defender_form);
 
 			if(this.queryOppoentDefendFormCallBack != null)
 				this.queryOppoentDefendFormCallBack(true);
@@ -238,7 +238,7 @@ public class UGCWarModel : IPersistent
 
 		this.saveAttackFromCallBack = _callBack;
 
-		NetClient.ProtoSend outProto = new NetClient.ProtoSend(NetClient.OutCodes.UgcSetAttackerForm2,NetClient.MessageType.Request, (byte)122, outBody,true);
+		NetClient.ProtoSend outProto = new NetClient.ProtoSend(NetClient.OutCodes.UgcSetAttackerForm2,NetClient.MessageType.Request, 122, outBody,true);
 		NetClient.LogicSession.Instance.Send(outProto, new System.Action<NetClient.ProtoSend, NetClient.ProtoRecv>(this.SaveAttackFormCallBack), false);
 	}
 
@@ -296,7 +296,7 @@ public class UGCWarModel : IPersistent
 
 		this.staionHeroCallBack = _callBack;
 
-		NetClient.ProtoSend outProto = new NetClient.ProtoSend(NetClient.OutCodes.UgcUpdateResIslandGarrisonInfo,NetClient.MessageType.Request, (byte)122, outBody,true);
+		NetClient.ProtoSend outProto = new NetClient.ProtoSend(NetClient.OutCodes.UgcUpdateResIslandGarrisonInfo,NetClient.MessageType.Request, 122, outBody,true);
 		NetClient.LogicSession.Instance.Send(outProto, new System.Action<NetClient.ProtoSend, NetClient.ProtoRecv>(this.StationHeroCallBack), false);
 	}
 
@@ -420,7 +420,7 @@ public class UGCWarModel : IPersistent
 
 		this.saveDefendFromCallBack = _callBack;
 
-		NetClient.ProtoSend outProto = new NetClient.ProtoSend(NetClient.OutCodes.UgcSetDefendTrapForm,NetClient.MessageType.Request, (byte)122, outBody,true);
+		NetClient.ProtoSend outProto = new NetClient.ProtoSend(NetClient.OutCodes.UgcSetDefendTrapForm,NetClient.MessageType.Request, 122, outBody,true);
 		NetClient.LogicSession.Instance.Send(outProto, new System.Action<NetClient.ProtoSend, NetClient.ProtoRecv>(this.SaveDefendTrapFormCallBack), false);
 	}
 
@@ -449,7 +449,7 @@ public class UGCWarModel : IPersistent
 					// The packed index goes through a byte. With an 11 by 11 grid the largest
 					// index is 120, which fits.
 					index = (byte)(terrainTile._x * UGCWarModel.MAP_COLUMN + terrainTile._z);
-					this.myDefendForm.terrainSet.Add((int)index);
+					this.myDefendForm.terrainSet.Add(index);
 				}
 
 				UGCTileGridData gridData;
@@ -563,7 +563,7 @@ public class UGCWarModel : IPersistent
 
 		this.saveDefendFromCallBack = _callBack;
 
-		NetClient.ProtoSend outProto = new NetClient.ProtoSend(NetClient.OutCodes.UgcSetDefendMonsterForm,NetClient.MessageType.Request, (byte)122, outBody,true);
+		NetClient.ProtoSend outProto = new NetClient.ProtoSend(NetClient.OutCodes.UgcSetDefendMonsterForm,NetClient.MessageType.Request, 122, outBody,true);
 		NetClient.LogicSession.Instance.Send(outProto, new System.Action<NetClient.ProtoSend, NetClient.ProtoRecv>(this.SaveDefendMonsterFormCallBack), false);
 	}
 
@@ -651,7 +651,7 @@ public class UGCWarModel : IPersistent
 		outBody._base_id = (byte)_base_id;
 		this.attackResIslandCallBack = _callBack;
 
-		NetClient.ProtoSend outProto = new NetClient.ProtoSend(NetClient.OutCodes.UgcAttackResIsland,NetClient.MessageType.Request, (byte)122, outBody,true);
+		NetClient.ProtoSend outProto = new NetClient.ProtoSend(NetClient.OutCodes.UgcAttackResIsland,NetClient.MessageType.Request, 122, outBody,true);
 		NetClient.LogicSession.Instance.Send(outProto, new System.Action<NetClient.ProtoSend, NetClient.ProtoRecv>(this.AttackResIslandCallBack), false);
 	}
 
@@ -696,7 +696,7 @@ public class UGCWarModel : IPersistent
 
 		this.attackBaseIslandCallBack = _callBack;
 
-		NetClient.ProtoSend outProto = new NetClient.ProtoSend(NetClient.OutCodes.UgcAttackBaseIsland,NetClient.MessageType.Request, (byte)122, outBody,true);
+		NetClient.ProtoSend outProto = new NetClient.ProtoSend(NetClient.OutCodes.UgcAttackBaseIsland,NetClient.MessageType.Request, 122, outBody,true);
 		NetClient.LogicSession.Instance.Send(outProto, new System.Action<NetClient.ProtoSend, NetClient.ProtoRecv>(this.AttackBaseIslandCallBack), false);
 	}
 
@@ -762,7 +762,7 @@ public class UGCWarModel : IPersistent
 		NetClient.UgcQueryRecord outBody = new NetClient.UgcQueryRecord ();
 		this.queryRecordsCallBack = _callBack;
 
-		NetClient.ProtoSend outProto = new NetClient.ProtoSend(NetClient.OutCodes.UgcQueryRecord,NetClient.MessageType.Request, (byte)122, outBody,true);
+		NetClient.ProtoSend outProto = new NetClient.ProtoSend(NetClient.OutCodes.UgcQueryRecord,NetClient.MessageType.Request, 122, outBody,true);
 		NetClient.LogicSession.Instance.Send(outProto, new System.Action<NetClient.ProtoSend, NetClient.ProtoRecv>(this.QueryFightRecordsCallBack), false);
 	}
 
@@ -856,7 +856,7 @@ public class UGCWarModel : IPersistent
 		NetClient.UgcReadRecord outBody = new NetClient.UgcReadRecord();
 		outBody._sn = (uint)_sn;
 
-		NetClient.ProtoSend outProto = new NetClient.ProtoSend(NetClient.OutCodes.UgcReadRecord,NetClient.MessageType.Request, (byte)122, outBody,true);
+		NetClient.ProtoSend outProto = new NetClient.ProtoSend(NetClient.OutCodes.UgcReadRecord,NetClient.MessageType.Request, 122, outBody,true);
 		NetClient.LogicSession.Instance.Send(outProto, new System.Action<NetClient.ProtoSend, NetClient.ProtoRecv>(this.ReadRecordCallBack), false);
 	}
 
@@ -893,7 +893,7 @@ public class UGCWarModel : IPersistent
 		NetClient.UgcGetRecordResource outBody = new NetClient.UgcGetRecordResource();
 		outBody._sn = (uint)_sn;
 
-		NetClient.ProtoSend outProto = new NetClient.ProtoSend(NetClient.OutCodes.UgcGetRecordResource,NetClient.MessageType.Request, (byte)122, outBody,true);
+		NetClient.ProtoSend outProto = new NetClient.ProtoSend(NetClient.OutCodes.UgcGetRecordResource,NetClient.MessageType.Request, 122, outBody,true);
 		NetClient.LogicSession.Instance.Send(outProto, new System.Action<NetClient.ProtoSend, NetClient.ProtoRecv>(this.GetRecordResourceCallBack), false);
 	}
 
@@ -920,7 +920,7 @@ public class UGCWarModel : IPersistent
 			{
 				// Only expired and lost resource-island records have a claimed flag. Other record
 				// types are left unchanged.
-				switch((UGCRecordType)record.type)
+				switch(record.type)
 				{
 				case UGCRecordType.ResIslandExpired:
 					UGCResIslandExpireRecord resIslandExpired = record as UGCResIslandExpireRecord;
@@ -957,7 +957,7 @@ public class UGCWarModel : IPersistent
 		outBody._rank = (ushort)_rank;
 		this.queryRankDefendFormCallBack = _callBack;
 
-		NetClient.ProtoSend outProto = new NetClient.ProtoSend(NetClient.OutCodes.UgcQueryRankDefenderFormDetail,NetClient.MessageType.Request, (byte)122, outBody,true);
+		NetClient.ProtoSend outProto = new NetClient.ProtoSend(NetClient.OutCodes.UgcQueryRankDefenderFormDetail,NetClient.MessageType.Request, 122, outBody,true);
 		NetClient.LogicSession.Instance.Send(outProto, new System.Action<NetClient.ProtoSend, NetClient.ProtoRecv>(this.QueryRankDefendFormCallBack), false);
 	}
 

@@ -468,7 +468,7 @@ public static class UGUITool
             CatDebugger.LogError("UI root prefab " + _prefabName + " is missing");
             return null;
         }
-        root = UnityEngine.Object.Instantiate(prefab) as GameObject;
+        root = UnityEngine.Object.Instantiate(prefab);
         root.name = _objectName;
         UnityEngine.Object.DontDestroyOnLoad(root);
         return root;

@@ -19,7 +19,7 @@ public class UI3DWidgetManager {
             // The HUD root is created from its prefab on first use, so the singleton is valid when
             // its canvas is read on the next line.
             if (!SingletonMonoBehaviour<HUDRoot>.IsValid()) {
-                GameObject hud = Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("HUDRoot")) as GameObject;
+                GameObject hud = Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("HUDRoot"));
                 hud.name = "HUDRoot";
             }
             root = SingletonMonoBehaviour<HUDRoot>.Instance.canvas01.gameObject;
@@ -37,7 +37,7 @@ public class UI3DWidgetManager {
         GameObject root = null;
         if (_prefab.layer == Layer.HUDLayer) {
             if (!SingletonMonoBehaviour<HUDRoot>.IsValid()) {
-                GameObject hud = Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("HUDRoot")) as GameObject;
+                GameObject hud = Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("HUDRoot"));
                 hud.name = "HUDRoot";
             }
             root = SingletonMonoBehaviour<HUDRoot>.Instance.canvas02.gameObject;
@@ -53,7 +53,7 @@ public class UI3DWidgetManager {
         GameObject root = null;
         if (_prefab.layer == Layer.HUDLayer) {
             if (!SingletonMonoBehaviour<HUDRoot>.IsValid()) {
-                GameObject hud = Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("HUDRoot")) as GameObject;
+                GameObject hud = Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("HUDRoot"));
                 hud.name = "HUDRoot";
             }
             root = SingletonMonoBehaviour<HUDRoot>.Instance.canvas03.gameObject;

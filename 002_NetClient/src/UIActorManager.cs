@@ -96,7 +96,7 @@ public class UIActorManager : Singleton<UIActorManager>
 
             if (characterPerfab != null)
             {
-                resGO = Object.Instantiate(characterPerfab) as GameObject;
+                resGO = Object.Instantiate(characterPerfab);
                 actor = resGO.AddMissingComponent<Actor>();
                 resGO.AddMissingComponent<SFXEventHelper>();
                 m_IdList.Add(actorId);

@@ -443,7 +443,7 @@ public class UIBaseWindow : MonoBehaviour
         {
             // Created once per window and made the first child, so it sits behind the content and
             // catches only clicks on empty space.
-            emptyClose = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("WindowEmptyCloseResponser")) as GameObject;
+            emptyClose = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("WindowEmptyCloseResponser"));
             emptyClose.layer = gameObject.layer;
             emptyClose.name = "EmptyCloseResponser";
             UGUITool.SwitchParent(transform, emptyClose.transform);

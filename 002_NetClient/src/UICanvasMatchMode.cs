@@ -9,7 +9,7 @@ public class UICanvasMatchMode : MonoBehaviour
         if (scaler != null
             &&  scaler.screenMatchMode == UnityEngine.UI.CanvasScaler.ScreenMatchMode.MatchWidthOrHeight)
         {
-            float deviceRatio = (float)Screen.width / (float)Screen.height;
+            float deviceRatio = Screen.width / (float)Screen.height;
             // 16: 9
             float benchmarkRatio = 1920f / 1080f;
             float epsilon = 0.0001f;

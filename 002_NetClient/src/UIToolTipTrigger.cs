@@ -23,7 +23,7 @@ public class UIToolTipTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHa
 	public void OnPointerDown(PointerEventData eventData)
 	{
         SingletonMonoBehaviour<UIRootTwoD>.Instance.SendUseInteractiveDataToPhp(gameObject);
-        GameObject toolTipObject = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("UIToolTip", false, true)) as GameObject;
+        GameObject toolTipObject = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("UIToolTip", false, true));
         toolTipRef = toolTipObject.GetComponent<UIToolTip>();
         toolTipRef.SetContent(content);
 		// Placement waits one frame so the new tooltip's layout has run and its rect size is valid

@@ -48,7 +48,7 @@ public class UIWindowController : Singleton<UIWindowController>
             if (null == m_WindowMask)
             {
                 GameObject objWindowMask = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("WindowMask", false, true);
-                m_WindowMask = (GameObject)GameObject.Instantiate(objWindowMask);
+                m_WindowMask = GameObject.Instantiate(objWindowMask);
                 m_WindowMask.name = "WindowMask";
             }
             return m_WindowMask;
@@ -736,7 +736,7 @@ public class UIWindowController : Singleton<UIWindowController>
         {
             GameObject objHeroExhibition = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("HeroExhibition", false, true);
             // Placed at height 5000 to keep the 3D display away from the scene.
-            m_HeroExhibition = (GameObject)GameObject.Instantiate(objHeroExhibition, new Vector3(0f, 5000f, 0f), Quaternion.identity);
+            m_HeroExhibition = GameObject.Instantiate(objHeroExhibition, new Vector3(0f, 5000f, 0f), Quaternion.identity);
             m_HeroExhibition.name = "HeroExhibition";
             CameraManager.HeroExhibitiomCamera = m_HeroExhibition.GetChildControl<Camera>("HeroCamera");
         }
@@ -750,7 +750,7 @@ public class UIWindowController : Singleton<UIWindowController>
         if (null == m_HeroStroy)
         {
             GameObject objHeroStroy = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("HeroStroy", false, true);
-            m_HeroStroy = (GameObject)GameObject.Instantiate(objHeroStroy, new Vector3(0f, 5000f, 0f), Quaternion.identity);
+            m_HeroStroy = GameObject.Instantiate(objHeroStroy, new Vector3(0f, 5000f, 0f), Quaternion.identity);
             m_HeroStroy.name = "HeroStroy";
         }
     }
@@ -760,7 +760,7 @@ public class UIWindowController : Singleton<UIWindowController>
         if (null == m_TeamEditExhibition)
         {
             GameObject objHeroStroy = Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("TeamEditExhibition", false, true);
-            m_TeamEditExhibition = (GameObject)GameObject.Instantiate(objHeroStroy, new Vector3(0f, 0f, 0f), Quaternion.identity);
+            m_TeamEditExhibition = GameObject.Instantiate(objHeroStroy, new Vector3(0f, 0f, 0f), Quaternion.identity);
             m_TeamEditExhibition.name = "TeamEditExhibition";
             CameraManager.TeamEditCamera = m_TeamEditExhibition.GetChildControl<Camera>("3DUICamera");
         }
@@ -813,7 +813,7 @@ public class UIWindowController : Singleton<UIWindowController>
                 CatDebugger.LogWarning("无法获得窗口" + winName + "资源！");
                 return null;
             }
-            GameObject windowObject = (GameObject)GameObject.Instantiate(winObj);
+            GameObject windowObject = GameObject.Instantiate(winObj);
             windowObject.name = winName;
             // New instances start inactive, so nothing shows until DoOpenWindow runs.
             windowObject.SetActive(false);
@@ -1138,7 +1138,7 @@ public class UIWindowController : Singleton<UIWindowController>
             {
                 return;
             }
-            UIBaseWindow window = _window as UIBaseWindow;
+            UIBaseWindow window = _window;
             UIWindowInfo info = window.winInfo;
             if (info == null)
             {
@@ -1204,7 +1204,7 @@ public class UIWindowController : Singleton<UIWindowController>
             {
                 return;
             }
-            UIBaseWindow window = _window as UIBaseWindow;
+            UIBaseWindow window = _window;
             UIWindowInfo info = window.winInfo;
             if (info == null)
             {

@@ -46,7 +46,7 @@ public class UgcBasePrefabBuild : WorldMapBuild
 
         GameObject prefab = Singleton<LocalAssetMgr>.Instance.Load_Map(buildingUgc.buildingPrefabName);
         // buildGo is owned here and destroyed in OnClearIconBubble.
-        buildGo = (GameObject)GameObject.Instantiate(prefab);
+        buildGo = GameObject.Instantiate(prefab);
 
         // parent is later used without a null check to find the anchors, so in practice it has to
         // be set.

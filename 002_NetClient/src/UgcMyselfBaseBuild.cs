@@ -52,7 +52,7 @@ public class UgcMyselfBaseBuild : WorldMapBuild
 
         string bulidPath = RefGeneral.GetStringValue("UgcMySelfBaseBuildPrefab", string.Empty);
         GameObject prefab = Singleton<LocalAssetMgr>.Instance.Load_Map(bulidPath);
-        buildGo = (GameObject)Instantiate(prefab);
+        buildGo = Instantiate(prefab);
 
         //挂载
         if (parent)

@@ -50,7 +50,7 @@ public class UgcPlayerBuild : WorldMapBuild
 
         string bulidPath = RefGeneral.GetStringValue("UgcEnemyBaseBuildPrefab", string.Empty);
         GameObject prefab = Singleton<LocalAssetMgr>.Instance.Load_Map(bulidPath);
-        buildGo = (GameObject)Instantiate(prefab);
+        buildGo = Instantiate(prefab);
 
         //挂载
         if (parent)

@@ -89,7 +89,7 @@ public class UgcResBuild : WorldMapBuild
         }
 
         GameObject prefab = Singleton<LocalAssetMgr>.Instance.Load_Map(ugcRes.buildingPrefabName);
-        buildGo = (GameObject)Instantiate(prefab);
+        buildGo = Instantiate(prefab);
 
         //挂载
         if (parent)

@@ -43,7 +43,7 @@ public class UgcResPrefabBuild : WorldMapBuild
         // prefabId must exist in the table; the path is read from refData straight away.
         RefUGCResIslandPrefab refData = RefUGCResIslandPrefab.GetRefData(info.prefabId);
         GameObject prefab = Singleton<LocalAssetMgr>.Instance.Load_Map(refData.buildingPrefabName);
-        buildGo = (GameObject)Instantiate(prefab);
+        buildGo = Instantiate(prefab);
 
         //挂载
         if (parent)

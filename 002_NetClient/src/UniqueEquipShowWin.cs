@@ -219,8 +219,8 @@ public class UniqueEquipShowWin : UIBaseWindow, IEscapeClickHandler
         int heroId = HeroModule.BizHero.GetCurrentHero();
         Singleton<UIWindowController>.Instance.CloseWindow("UniqueEquipShowWin", true);
         Actor actor = HeroInfoWin.GetShowHero();
-        actor.Animator.runtimeAnimatorController = Singleton<LocalAssetMgr>.Instance.ChangeAnimation(heroId, actor.Animator, "Weapon_1", "Idle_1") as RuntimeAnimatorController;
-        actor.Animator.runtimeAnimatorController = Singleton<LocalAssetMgr>.Instance.ChangeAnimation(heroId, actor.Animator, "NoneShow", "Victory_1") as RuntimeAnimatorController;
+        actor.Animator.runtimeAnimatorController = Singleton<LocalAssetMgr>.Instance.ChangeAnimation(heroId, actor.Animator, "Weapon_1", "Idle_1");
+        actor.Animator.runtimeAnimatorController = Singleton<LocalAssetMgr>.Instance.ChangeAnimation(heroId, actor.Animator, "NoneShow", "Victory_1");
 
         RefActor actorRef = RefActor.GetRefData(heroId);
         actor.HideExtraEffect(actorRef, true);

@@ -186,7 +186,7 @@ public static class Unity
         uint b = (_color >> 8) & 0xFF;
         uint a = _color & 0xFF;
 
-        return new Color((float)r / 255.0f, (float)g / 255.0f, (float)b / 255.0f, (float)a / 255.0f);
+        return new Color(r / 255.0f, g / 255.0f, b / 255.0f, a / 255.0f);
     }
 
     public static string GetPlatFormName()

@@ -166,7 +166,7 @@ public class VipShopPurchaseWin : UIBaseWindow, IEscapeClickHandler {
 
 	private void OnSelectedNumChange()
 	{
-		sldNum.value =  (float)biz.selectedNum;
+		sldNum.value = biz.selectedNum;
 		txtSelectNum.text = biz.selectedNum.ToString ();
 		txtTotalPrice.text = biz.GetTotalPrice (biz.selectedNum).ToString ();
 	}

@@ -96,7 +96,7 @@ public class WaitingLink : Singleton<WaitingLink>, INetWaitingWin
         {
             _state = 1;
         }
-        else if ((double)errorCount / (double)urls.Length < 0.9f)
+        else if (errorCount / (double)urls.Length < 0.9f)
         {
             _state = 1;
         }

@@ -168,7 +168,7 @@ public class WidgetPool<T> where T : Component
         {
             return null;
         }
-        GameObject gameObject = Object.Instantiate(prefab) as GameObject;
+        GameObject gameObject = Object.Instantiate(prefab);
         if (gameObject != null && parent != null)
         {
             Transform transform = gameObject.transform;

@@ -474,7 +474,7 @@ public class WorldBossBattleWin : UIBaseWindow
 			{
 				// Integer average over elapsed seconds. For example, 1,200,000 damage at 40 s
 				// gives 30000.
-				var curDps = (long)biz.TotalDemage / timeC;
+				var curDps = biz.TotalDemage / timeC;
 				// The number and its animation refresh only when the value changes, so a steady
 				// DPS does not replay the effect.
 				if (curDps != this.dps)

@@ -106,7 +106,7 @@ public class WorldBossLuckyHeroWin : UIBaseWindow, IEscapeClickHandler
 
             for (int i = 0; i < needCount; i++)
             {
-                luckyHeroGo = Instantiate(luckyPrefab) as GameObject;
+                luckyHeroGo = Instantiate(luckyPrefab);
                 // Each new row is parented with zero position, identity rotation and unit scale.
                 luckyHeroGo.transform.SetParentEx(_parent, Vector3.zero, Quaternion.identity, Vector3.one);
                 controllerList.Add(luckyHeroGo.GetComponent<BossInvadeLuckyHeroController>());

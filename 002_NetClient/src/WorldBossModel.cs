@@ -98,7 +98,7 @@ public class WorldBossModel : IPersistent, IWorldBossModel
         // Only one callback is stored; it is cleared after use so a later reply cannot fire it
         // again.
         requestWorldBossInfoCallBack = _callBack;
-        ProtoSend _protoSend = new ProtoSend(OutCodes.WorldBossQueryInfo, MessageType.Request, (byte)122, new WorldBossQueryInfo(), true);
+        ProtoSend _protoSend = new ProtoSend(OutCodes.WorldBossQueryInfo, MessageType.Request, 122, new WorldBossQueryInfo(), true);
         LogicSession.Instance.Send(_protoSend, WorldBossInfoCallBack);
     }
 
@@ -169,7 +169,7 @@ public class WorldBossModel : IPersistent, IWorldBossModel
         WorldBossChangeListener _worldBossChangeListener = new WorldBossChangeListener();
         // The channel is sent as a byte, so values above 255 wrap.
         _worldBossChangeListener._listen_channel = (byte)_listen_channel;
-        ProtoSend _protoSend = new ProtoSend(OutCodes.WorldBossChangeListener, MessageType.Request, (byte)122, _worldBossChangeListener, true);
+        ProtoSend _protoSend = new ProtoSend(OutCodes.WorldBossChangeListener, MessageType.Request, 122, _worldBossChangeListener, true);
         LogicSession.Instance.Send(_protoSend, WorldBossChangeListenerCallBack);
     }
     /// <summary>

@@ -72,7 +72,7 @@ public class WorldMap : MonoBehaviour
 
 		GameObject hudRoot = null;
 		if (!SingletonMonoBehaviour <HUDRoot>.IsValid ()) {
-			hudRoot = UnityEngine.Object.Instantiate (Singleton <LocalAssetMgr>.Instance.Load_UIPrefab ("HUDRoot")) as GameObject;
+			hudRoot = UnityEngine.Object.Instantiate (Singleton <LocalAssetMgr>.Instance.Load_UIPrefab ("HUDRoot"));
 			hudRoot.name = "HUDRoot";
 		}
         SingletonMonoBehaviour <HUDRoot>.Instance.SetCamera (CameraManager.MainWorldCamera);
@@ -80,10 +80,10 @@ public class WorldMap : MonoBehaviour
 		SingletonMonoBehaviour <HUDRoot>.Instance.SetGraphicRaycasterActive (false);
 		SetAllFowSplats (false, false);
 		GameObject worldMapGo = Singleton <LocalAssetMgr>.Instance.Load_DungeonStatic ("WorldMapBuild");
-		this.worldMapBuilds = GameObject.Instantiate (worldMapGo) as GameObject;
+		this.worldMapBuilds = GameObject.Instantiate (worldMapGo);
 		worldMapBuilds.transform.SetParent (new_world_static.transform);
 		GameObject fogNameGo = Singleton <LocalAssetMgr>.Instance.Load_DungeonStatic ("FogName");
-		FogName = UnityEngine.Object.Instantiate (fogNameGo) as GameObject;
+		FogName = UnityEngine.Object.Instantiate (fogNameGo);
 		FogName.transform.SetParent (new_world_static.transform);
 		worldCloudShader = new_world_static.transform.Find ("BACKGROUND/quad_cloud_center").gameObject;
 		airShipCloudShader = GameObject.Find ("City_Static/Background_Airship/Clouds").gameObject;
@@ -303,7 +303,7 @@ public class WorldMap : MonoBehaviour
 						try {
 							GameObject fixGo = worldMapBuilds.transform.Find (ugcBaseIdsRef.fixGoName).gameObject;
 							GameObject prefab = Singleton < LocalAssetMgr >.Instance.Load_Map (ugcBaseIdsRef.adornPrefabName);	//养殖粒子效果
-							ornamentGo = GameObject.Instantiate (prefab) as GameObject;
+							ornamentGo = GameObject.Instantiate (prefab);
 							if (fixGo) {
 								ornamentGo.transform.SetParentEx (fixGo.transform, Vector3.zero, Quaternion.identity, Vector3.one);
 							}

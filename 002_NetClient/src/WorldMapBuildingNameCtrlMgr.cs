@@ -141,7 +141,7 @@ public class WorldMapBuildingNameCtrlMgr
         // GetChapterRoldRoot first.
         GameObject root = UI3DWidgetManager.GetChapterRoldRoot(mprefab);
 
-        var newRoad = UnityEngine.Object.Instantiate(mprefab) as GameObject;
+        var newRoad = UnityEngine.Object.Instantiate(mprefab);
         if(newRoad == null)
         {
             CatDebugger.LogWarning("The Component doesn't exist!");
@@ -168,7 +168,7 @@ public class WorldMapBuildingNameCtrlMgr
         GameObject hud;
         // Creates the HUD root when none is valid so canvas03 can be read below.
         if (!SingletonMonoBehaviour<HUDRoot>.IsValid()) {
-            hud = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("HUDRoot")) as GameObject;
+            hud = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("HUDRoot"));
             hud.name = "HUDRoot";
         }
         string roadName = "StoryChapterRoad_" + id;

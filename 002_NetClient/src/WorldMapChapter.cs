@@ -569,7 +569,7 @@ public class WorldMapChapter : MonoBehaviour
         }
         // A prefab that fails to load is only logged; the Instantiate call below still runs with a
         // null prefab.
-        var goTemp = UnityEngine.Object.Instantiate(go) as GameObject;
+        var goTemp = UnityEngine.Object.Instantiate(go);
 
         // 设置到章节挂点上
         goTemp.transform.SetParent(mGoChapterParent.transform);

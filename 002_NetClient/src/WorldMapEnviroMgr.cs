@@ -523,13 +523,13 @@ public class WorldMapEnviroMgr : SingletonMonoBehaviour<WorldMapEnviroMgr>
                 if (chapter.mRefChapter.ChapterType == WorldBuildType.Dungeon)
                 {
                     RefChallenge _challenge = RefChallenge.GetRefdata(mChapterBiz.mChapterData.GetCurChallengeId().Value);
-                    mChapterBiz.mChapterData.SetChapterPassChanllenge(_challenge.chapterId, (ChapterLevelType)_challenge.challengeType);
+                    mChapterBiz.mChapterData.SetChapterPassChanllenge(_challenge.chapterId, _challenge.challengeType);
                     if (_challenge.challengeType == ChapterLevelType.Elite || _challenge.challengeType == ChapterLevelType.Normal)
                     {
-                        if ((ChapterLevelType)_challenge.challengeType != Singleton<DungeonMgr>.Instance.ChallengeDifficulty)
+                        if (_challenge.challengeType != Singleton<DungeonMgr>.Instance.ChallengeDifficulty)
                         {
-                            WinMsg.SendMsg(WinMsgType.SetNorOrEliteShader, (ChapterLevelType)_challenge.challengeType);
-                            Singleton<DungeonMgr>.Instance.ChallengeDifficulty = (ChapterLevelType)_challenge.challengeType;
+                            WinMsg.SendMsg(WinMsgType.SetNorOrEliteShader, _challenge.challengeType);
+                            Singleton<DungeonMgr>.Instance.ChallengeDifficulty = _challenge.challengeType;
                         }
                     }
                     WorldMapChapter.mOutOfChallenge = true;

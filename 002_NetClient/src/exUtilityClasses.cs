@@ -34,7 +34,7 @@ public class exGameObjectPool {
         if(prefab != null) {
             for(int i = 0; i < size; i++){    
                 //初始化对象
-                GameObject _go = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+                GameObject _go = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
                 // Strips the "(Clone)" suffix that Instantiate appends, so pooled items carry the
                 // prefab's own name.
                 _go.name = _go.name.Substring(0, _go.name.LastIndexOf("(Clone)"));
@@ -63,7 +63,7 @@ public class exGameObjectPool {
         if (prefab != null) {
             for (int i = 0; i < size; i++) {
                 //初始化对象
-                GameObject _go = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+                GameObject _go = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
                 _go.SetActive(false);
                 if (_Parent != null)
                     _go.transform.SetParent(_Parent.transform);
@@ -264,7 +264,7 @@ public class exEffectPool
 			__AvailableList.RemoveAt(0);
 		}
 		else{
-			result = GameObject.Instantiate(__Prefab, __Prefab.transform.position, __Prefab.transform.rotation) as GameObject;
+			result = GameObject.Instantiate(__Prefab, __Prefab.transform.position, __Prefab.transform.rotation);
 			result.name = __Name;
 			result.SetActive(false);
 		}
@@ -289,7 +289,7 @@ public class exEffectPool
 		// Creates only the shortfall, e.g. __size 3 and size 5 add 2 objects.
 		int delta = size -__size; 
 		for(int i=0;i<delta; ++i){
-			GameObject newObj = GameObject.Instantiate(__Prefab, __Prefab.transform.position, __Prefab.transform.rotation) as GameObject;
+			GameObject newObj = GameObject.Instantiate(__Prefab, __Prefab.transform.position, __Prefab.transform.rotation);
 			newObj.name = __Name;
 			newObj.SetActive(false);
 			__AvailableList.Add(newObj);
@@ -358,7 +358,7 @@ public class exUIPrefabPool
 		__EngageList = new List<GameObject>();
 		
 		for(int i = 0; i < maxCacheSize; ++i){
-			GameObject newObj = GameObject.Instantiate(__Prefab, __Prefab.transform.position, __Prefab.transform.rotation) as GameObject;
+			GameObject newObj = GameObject.Instantiate(__Prefab, __Prefab.transform.position, __Prefab.transform.rotation);
 			newObj.name = __Name;
 			newObj.SetActive(false);
 			__AvailableList.Add(newObj);
@@ -397,7 +397,7 @@ public class exUIPrefabPool
 			__AvailableList.RemoveAt(0);
 		}
 		else{
-			result = GameObject.Instantiate(__Prefab, __Prefab.transform.position, __Prefab.transform.rotation) as GameObject;
+			result = GameObject.Instantiate(__Prefab, __Prefab.transform.position, __Prefab.transform.rotation);
 			result.name = __Name;
 			result.SetActive(false);
 		}
@@ -420,7 +420,7 @@ public class exUIPrefabPool
 			return;
 	
 		for(int i=0;i<size; ++i){
-			GameObject newObj = GameObject.Instantiate(__Prefab, __Prefab.transform.position, __Prefab.transform.rotation) as GameObject;
+			GameObject newObj = GameObject.Instantiate(__Prefab, __Prefab.transform.position, __Prefab.transform.rotation);
 			newObj.name = __Name;
 			newObj.SetActive(false);
 			__AvailableList.Add(newObj);

@@ -627,7 +627,7 @@ namespace NetClient
             ps.WriteUInt16((ushort)_guide.Count);
             for (int i = 0; i < _guide.Count; ++i)
             {
-                ps.WriteByte((byte)_guide[i]);
+                ps.WriteByte(_guide[i]);
             }
             ps.WriteUInt32(_cloud_iron);
             ps.WriteUInt16((ushort)_mob_card_set.Count);

@@ -184,7 +184,7 @@ namespace NetClient
                 if (!b_isHeader1Set) throw new Exception("Get Header2Size when isHeader1Set = false");
                 // This is the sum of four one-byte sizes, so it is at most 4 * 255 = 1020. For
                 // example, 4 + 4 + 4 + 4 gives 16 bytes.
-                return (uint)b_body_size_size + (uint)b_code_size + b_receiver_size + b_sid_size;
+                return b_body_size_size + (uint)b_code_size + b_receiver_size + b_sid_size;
             }
         }
 

@@ -269,7 +269,7 @@ namespace NetClient
             UInt32 h1 = _buff[_read_idx++];
             UInt32 h2 = _buff[_read_idx++];
             // For bytes 0x78,0x56,0x34,0x12 the result is 0x12345678.
-            return (UInt32)((h2 << 24) | (h1 << 16) | (l2 << 8) | l1);
+            return (h2 << 24) | (h1 << 16) | (l2 << 8) | l1;
         }
 
         /// <summary>
@@ -323,7 +323,7 @@ namespace NetClient
             UInt64 h3 = _buff[_read_idx++];
             UInt64 h4 = _buff[_read_idx++];
 
-            return (UInt64)((h4 << 56) | (h3 << 48) | (h2 << 40) | (h1 << 32) | (l4 << 24) | (l3 << 16) | (l2 << 8) | l1);
+            return (h4 << 56) | (h3 << 48) | (h2 << 40) | (h1 << 32) | (l4 << 24) | (l3 << 16) | (l2 << 8) | l1;
         }
 
         /// <summary>

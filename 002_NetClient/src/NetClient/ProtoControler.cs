@@ -234,7 +234,7 @@ namespace NetClient
             }
 
             // 写出来
-            MemoryStream ms = new MemoryStream((Int32)length);
+            MemoryStream ms = new MemoryStream(length);
             ms.Write(proto, 0, length);
 
             // 经过Socket发送协议
@@ -566,7 +566,7 @@ namespace NetClient
             if (!BitConverter.IsLittleEndian)
                 Array.Reverse(ee);
 
-            Int32 f = (Int32)p_packetStruct.b_sid_size;
+            Int32 f = p_packetStruct.b_sid_size;
             if (f == 0)
                 p_packetStruct.i_sid = 0;
             else if (f == 1)

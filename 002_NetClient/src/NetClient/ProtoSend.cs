@@ -88,7 +88,7 @@ namespace NetClient
                     }
                     else
                     {
-                        byIdFmt |= (byte)(0x2 << 6);                   // 2バイトサイズ
+                        byIdFmt |= 0x2 << 6;                   // 2バイトサイズ
                         byte[] ushort2byte;
                         ushort2byte = BitConverter.GetBytes(Convert.ToUInt16(nBodySize));
                         if (!BitConverter.IsLittleEndian) { Array.Reverse(ushort2byte); }
@@ -97,7 +97,7 @@ namespace NetClient
                 }
                 else
                 {
-                    byIdFmt |= (byte)(0x1 << 6);                   // 1バイトサイズ
+                    byIdFmt |= 0x1 << 6;                   // 1バイトサイズ
                     byteHeaderList.Add(Convert.ToByte(nBodySize));
                 }
             }
@@ -117,7 +117,7 @@ namespace NetClient
                     }
                     else
                     {
-                        byIdFmt |= (byte)(0x2 << 4);                   // 2バイトデータ
+                        byIdFmt |= 0x2 << 4;                   // 2バイトデータ
                         byte[] ushort2byte;
                         ushort2byte = BitConverter.GetBytes(Convert.ToUInt16(ui_code));
                         if (!BitConverter.IsLittleEndian) { Array.Reverse(ushort2byte); }
@@ -126,7 +126,7 @@ namespace NetClient
                 }
                 else
                 {
-                    byIdFmt |= (byte)(0x1 << 4);                   // 1バイトデータ
+                    byIdFmt |= 0x1 << 4;                   // 1バイトデータ
                     byteHeaderList.Add(Convert.ToByte(ui_code));
                 }
             }
@@ -146,7 +146,7 @@ namespace NetClient
                     }
                     else
                     {
-                        byIdFmt |= (byte)(0x2 << 2);                   // 2バイトデータ
+                        byIdFmt |= 0x2 << 2;                   // 2バイトデータ
                         byte[] ushort2byte;
                         ushort2byte = BitConverter.GetBytes(Convert.ToUInt16(ui_receiver));
                         if (!BitConverter.IsLittleEndian) { Array.Reverse(ushort2byte); }
@@ -155,7 +155,7 @@ namespace NetClient
                 }
                 else
                 {
-                    byIdFmt |= (byte)(0x1 << 2);                   // 1バイトデータ
+                    byIdFmt |= 0x1 << 2;                   // 1バイトデータ
                     byteHeaderList.Add(Convert.ToByte(ui_receiver));
                 }
             }
@@ -195,7 +195,7 @@ namespace NetClient
 
             // An unset message type (0) is encoded the same as Request. Any other unexpected type
             // is logged and Pack returns null, so callers must check for null.
-            if ((int)e_msgType == 0)
+            if (e_msgType == 0)
             {
                 byFlag |= 0x2;
             }

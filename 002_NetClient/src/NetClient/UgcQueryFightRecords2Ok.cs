@@ -51,7 +51,7 @@ namespace NetClient
             {
                 UInt16 cnt;
                 cnt = ps.ReadUInt16();
-                for (int i = 0; i < (int)cnt; i++)
+                for (int i = 0; i < cnt; i++)
                 {
                     UgcFightRecord info = new UgcFightRecord();
                     if (!info.Unpack(ps))

@@ -49,7 +49,7 @@ namespace NetClient
             {
                 UInt16 cnt;
                 cnt = ps.ReadUInt16();
-                for (int i = 0; i < (int)cnt; i++)
+                for (int i = 0; i < cnt; i++)
                 {
                     _recs.Add(ps.ReadUtf8StringZ());
                 }

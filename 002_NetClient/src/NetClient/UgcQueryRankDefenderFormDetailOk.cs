@@ -94,7 +94,7 @@ namespace NetClient
                 _hero_z = ps.ReadByte();
                 UInt16 cnt0;
                 cnt0 = ps.ReadUInt16();
-                for (int i = 0; i < (int)cnt0; i++)
+                for (int i = 0; i < cnt0; i++)
                 {
                     UgcDefenderBeastTide info = new UgcDefenderBeastTide();
                     if (!info.Unpack(ps))
@@ -103,7 +103,7 @@ namespace NetClient
                 }
                 UInt16 cnt1;
                 cnt1 = ps.ReadUInt16();
-                for (int i = 0; i < (int)cnt1; i++)
+                for (int i = 0; i < cnt1; i++)
                 {
                     UgcTrapFormInfo info = new UgcTrapFormInfo();
                     if (!info.Unpack(ps))
@@ -112,7 +112,7 @@ namespace NetClient
                 }
                 UInt16 cnt2;
                 cnt2 = ps.ReadUInt16();
-                for (int i = 0; i < (int)cnt2; i++)
+                for (int i = 0; i < cnt2; i++)
                 {
                     UgcTerrainTile info = new UgcTerrainTile();
                     if (!info.Unpack(ps))

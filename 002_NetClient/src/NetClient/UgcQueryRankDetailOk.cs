@@ -48,7 +48,7 @@ namespace NetClient
             {
                 UInt16 cnt;
                 cnt = ps.ReadUInt16();
-                for (int i = 0; i < (int)cnt; i++)
+                for (int i = 0; i < cnt; i++)
                 {
                     HeroInfo3 info = new HeroInfo3();
                     if (!info.Unpack(ps))

@@ -52,7 +52,7 @@ namespace NetClient
                 _my_score = ps.ReadUInt16();
                 UInt16 cnt;
                 cnt = ps.ReadUInt16();
-                for (int i = 0; i < (int)cnt; i++)
+                for (int i = 0; i < cnt; i++)
                 {
                     DuelistRankInfo info = new DuelistRankInfo();
                     if (!info.Unpack(ps))

@@ -98,7 +98,7 @@ namespace NetClient
             {
                 UInt16 cnt0;
                 cnt0 = ps.ReadUInt16();
-                for (int i = 0; i < (int)cnt0; i++)
+                for (int i = 0; i < cnt0; i++)
                 {
                     UgcCastleLoseRecord info = new UgcCastleLoseRecord();
                     if (!info.Unpack(ps))
@@ -107,7 +107,7 @@ namespace NetClient
                 }
                 UInt16 cnt1;
                 cnt1 = ps.ReadUInt16();
-                for (int i = 0; i < (int)cnt1; i++)
+                for (int i = 0; i < cnt1; i++)
                 {
                     UgcResIslandLoseRecord info = new UgcResIslandLoseRecord();
                     if (!info.Unpack(ps))
@@ -116,7 +116,7 @@ namespace NetClient
                 }
                 UInt16 cnt2;
                 cnt2 = ps.ReadUInt16();
-                for (int i = 0; i < (int)cnt2; i++)
+                for (int i = 0; i < cnt2; i++)
                 {
                     UgcResIslandExpiredRecord info = new UgcResIslandExpiredRecord();
                     if (!info.Unpack(ps))
@@ -125,7 +125,7 @@ namespace NetClient
                 }
                 UInt16 cnt3;
                 cnt3 = ps.ReadUInt16();
-                for (int i = 0; i < (int)cnt3; i++)
+                for (int i = 0; i < cnt3; i++)
                 {
                     UgcCastleDefenseWinRecord info = new UgcCastleDefenseWinRecord();
                     if (!info.Unpack(ps))
@@ -134,7 +134,7 @@ namespace NetClient
                 }
                 UInt16 cnt4;
                 cnt4 = ps.ReadUInt16();
-                for (int i = 0; i < (int)cnt4; i++)
+                for (int i = 0; i < cnt4; i++)
                 {
                     UgcResIslandDefenseWinRecord info = new UgcResIslandDefenseWinRecord();
                     if (!info.Unpack(ps))

@@ -61,7 +61,7 @@ namespace NetClient
             {
                 UInt16 cnt0;
                 cnt0 = ps.ReadUInt16();
-                for (int i = 0; i < (int)cnt0; i++)
+                for (int i = 0; i < cnt0; i++)
                 {
                     UgcResIsland info = new UgcResIsland();
                     if (!info.Unpack(ps))
@@ -70,7 +70,7 @@ namespace NetClient
                 }
                 UInt16 cnt1;
                 cnt1 = ps.ReadUInt16();
-                for (int i = 0; i < (int)cnt1; i++)
+                for (int i = 0; i < cnt1; i++)
                 {
                     UgcBaseIsland info = new UgcBaseIsland();
                     if (!info.Unpack(ps))

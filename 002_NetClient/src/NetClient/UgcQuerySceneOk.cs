@@ -47,7 +47,7 @@ namespace NetClient
             {
                 UInt16 cnt;
                 cnt = ps.ReadUInt16();
-                for (int i = 0; i < (int)cnt; i++)
+                for (int i = 0; i < cnt; i++)
                 {
                     UgcOpponent info = new UgcOpponent();
                     if (!info.Unpack(ps))

@@ -55,7 +55,7 @@ namespace NetClient
                 _fragments = ps.ReadUInt16();
                 UInt16 cnt;
                 cnt = ps.ReadUInt16();
-                for (int i = 0; i < (int)cnt; i++)
+                for (int i = 0; i < cnt; i++)
                 {
                     OtherItem2 info = new OtherItem2();
                     if (!info.Unpack(ps))

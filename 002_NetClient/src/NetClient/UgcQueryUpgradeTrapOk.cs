@@ -51,7 +51,7 @@ namespace NetClient
                 _level = ps.ReadByte();
                 UInt16 cnt;
                 cnt = ps.ReadUInt16();
-                for (int i = 0; i < (int)cnt; i++)
+                for (int i = 0; i < cnt; i++)
                 {
                     OtherItem2 info = new OtherItem2();
                     if (!info.Unpack(ps))
