@@ -3,5 +3,5 @@ public interface IGoodPurchase
     /// <summary>
     /// The quantity is passed as a single count.
     /// </summary>
-    void Purchase(int num);
+    void Purchase(int count);
 }

@@ -41,7 +41,7 @@ public class StageInfoMgr :Singleton< StageInfoMgr >
 	/// <summary>
 	/// 是否可进入该副本
 	/// </summary>
-	public bool IsCanEnterStage (int _chanllengeID = -1, int num = 1)
+	public bool IsCanEnterStage (int _chanllengeID = -1, int _times = 1)
 	{
 		// This replaces chanllengeData.Value, which notifies its subscribers even when the check
 		// fails.
@@ -51,7 +51,7 @@ public class StageInfoMgr :Singleton< StageInfoMgr >
             chanllengeData.Value=RefChallenge.GetRefdata(stageID);
 		} 
 		//1.检测体力
-        if (Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Energy) < chanllengeData.Value.costActivity * num) {
+        if (Singleton<CurrencyMgr>.Instance.Data.GetCurrency(ItemType.Energy) < chanllengeData.Value.costActivity * _times) {
 			GameMessage.TipsMessage (GameMessage.GetLang ("EnergyLack"));
 			Singleton<ItemManager>.Instance.ProcessCurrencyLack(ItemType.Energy);
 			return false;
@@ -85,7 +85,7 @@ public class StageInfoMgr :Singleton< StageInfoMgr >
 	{
 		// The entry check runs on stageID and reloads chanllengeData before the star and attempt
 		// checks.
-		if (!IsCanEnterStage (num: _times))
+		if (!IsCanEnterStage (_times: _times))
 			return false;
 		if (_times <= 0)
 			return false;
