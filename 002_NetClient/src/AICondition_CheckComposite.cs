@@ -84,40 +84,40 @@ public class AICondition_CheckComposite : AIConditionNode
         {
             if (!string.IsNullOrEmpty(actorClassListStr))
             {
-                string[] temp = actorClassListStr.Split(';');
-                for (int i = 0; i < temp.Length; i++)
+                string[] parts = actorClassListStr.Split(';');
+                for (int i = 0; i < parts.Length; i++)
                 {
-                    int _A = -1;
-                    int.TryParse(temp[i], out _A);
-                    if (_A != -1)
+                    int parsed = -1;
+                    int.TryParse(parts[i], out parsed);
+                    if (parsed != -1)
                     {
-                        actorClassList.Add((ActorClass)_A);
+                        actorClassList.Add((ActorClass)parsed);
                     }
                 }
             }
             if (!string.IsNullOrEmpty(armsTypeListStr))
             {
-                string[] temp = armsTypeListStr.Split(';');
-                for (int i = 0; i < temp.Length; i++)
+                string[] parts = armsTypeListStr.Split(';');
+                for (int i = 0; i < parts.Length; i++)
                 {
-                    int _A = -1;
-                    int.TryParse(temp[i], out _A);
-                    if (_A != -1)
+                    int parsed = -1;
+                    int.TryParse(parts[i], out parsed);
+                    if (parsed != -1)
                     {
-                        armsTypeList.Add((ArmsType)_A);
+                        armsTypeList.Add((ArmsType)parsed);
                     }
                 }
             }
             if (!string.IsNullOrEmpty(eActorTypeStr))
             {
-                string[] temp = eActorTypeStr.Split(';');
-                for (int i = 0; i < temp.Length; i++)
+                string[] parts = eActorTypeStr.Split(';');
+                for (int i = 0; i < parts.Length; i++)
                 {
-                    int _A = -1;
-                    int.TryParse(temp[i], out _A);
-                    if (_A != -1)
+                    int parsed = -1;
+                    int.TryParse(parts[i], out parsed);
+                    if (parsed != -1)
                     {
-                        eActorTypeList.Add((EActorType)_A);
+                        eActorTypeList.Add((EActorType)parsed);
                     }
                 }
             }

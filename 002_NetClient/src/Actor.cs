@@ -628,14 +628,14 @@ public class Actor : ActionObj, ICoroutineDisposable
 
             // Offline, each copy gets its layers from its group: group 2 sits on the mob layer
             // against players, and group 1 the reverse. Online, layers are left as they are.
-            if (actorinfo.GroupID == 2)
+            if (actorinfo.GroupID == (int)GroupID.Enemy)
             {
                 if (Singleton<DungeonMgr>.Instance.CurrentGameplayType != GameplayType.Online)
                 {
                     actorinfo.Actor.InitActorLayer(Layer.MobLayer, Layer.PlayerLayer);
                 }
             }
-            else if (actorinfo.GroupID == 1)
+            else if (actorinfo.GroupID == (int)GroupID.Friend)
             {
                 if (Singleton<DungeonMgr>.Instance.CurrentGameplayType != GameplayType.Online)
                 {
@@ -1262,32 +1262,32 @@ public class Actor : ActionObj, ICoroutineDisposable
                     case EActorBodyState.Tornado:
                         // Each state is active only while its animator state plays and the attack
                         // is incomplete. The closure reads skillInfo for this loop pass.
-                        var ts = new TornadoState(EActorBodyState.Tornado, this, animatorFSM.stateMachine, () =>
+                        var tornadoState = new TornadoState(EActorBodyState.Tornado, this, animatorFSM.stateMachine, () =>
                         {
                             return AnimatorStateInfo_BaseLayer.IsName(skillInfo.Refdata.AnimatorStateName) && !IsAttackComplete;
                         });
-                        animatorFSM.AddState(ts);
+                        animatorFSM.AddState(tornadoState);
                         break;
                     case EActorBodyState.Turret:
-                        var ts2 = new TurretState(EActorBodyState.Turret, this, animatorFSM.stateMachine, () =>
+                        var turretState = new TurretState(EActorBodyState.Turret, this, animatorFSM.stateMachine, () =>
                         {
                             return AnimatorStateInfo_BaseLayer.IsName(skillInfo.Refdata.AnimatorStateName) && !IsAttackComplete;
                         });
-                        animatorFSM.AddState(ts2);
+                        animatorFSM.AddState(turretState);
                         break;
                     case EActorBodyState.Unreal:
-                        var ks = new UnRealState(EActorBodyState.Unreal, this, animatorFSM.stateMachine, () =>
+                        var unrealState = new UnRealState(EActorBodyState.Unreal, this, animatorFSM.stateMachine, () =>
                         {
                             return AnimatorStateInfo_BaseLayer.IsName(skillInfo.Refdata.AnimatorStateName) && !IsAttackComplete;
                         });
-                        animatorFSM.AddState(ks);
+                        animatorFSM.AddState(unrealState);
                         break;
                     case EActorBodyState.TeamSkill:
-                        var ds = new TeamSkillState(EActorBodyState.TeamSkill, this, animatorFSM.stateMachine, () =>
+                        var teamSkillState = new TeamSkillState(EActorBodyState.TeamSkill, this, animatorFSM.stateMachine, () =>
                         {
                             return AnimatorStateInfo_BaseLayer.IsName(skillInfo.Refdata.AnimatorStateName) && !IsAttackComplete;
                         });
-                        animatorFSM.AddState(ds);
+                        animatorFSM.AddState(teamSkillState);
                         break;
                     case EActorBodyState.Movement:
                         // Online play uses the networked movement variant. Both variants also stay
@@ -2228,11 +2228,11 @@ public class Actor : ActionObj, ICoroutineDisposable
     {
         // Re-enables exactly the components that OnDead disabled, then clears the list. Entries
         // destroyed in the meantime are skipped as null.
-        foreach (var obj in disableObjList)
+        foreach (var behaviour in disableObjList)
         {
-            if (obj != null)
+            if (behaviour != null)
             {
-                obj.enabled = true;
+                behaviour.enabled = true;
             }
         }
 
@@ -2282,11 +2282,11 @@ public class Actor : ActionObj, ICoroutineDisposable
         disableObjList.Add(SFXEventHelperCache);
         disableObjList.Add(pathFindingAI);
 
-        foreach (var obj in disableObjList)
+        foreach (var behaviour in disableObjList)
         {
-            if (obj != null)
+            if (behaviour != null)
             {
-                obj.enabled = false;
+                behaviour.enabled = false;
             }
         }
 
@@ -3904,8 +3904,7 @@ public class Actor : ActionObj, ICoroutineDisposable
                 {
                     if (actorData.ActorType == EActorType.Player)
                     {
-                        RefSkillLevel temp = RefSkillLevel.GetRefData(_skill_id);
-                        switch (temp.Category)
+                        switch (RefSkillLevel.GetRefData(_skill_id).Category)
                         {
                             case SkillCategory.MobaSkill01:
                                 resultB = ActorInfo.Moba1_Unlock;

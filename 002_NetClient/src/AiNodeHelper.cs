@@ -86,8 +86,7 @@ public static class AiNodeHelper
     {
         InitAiNodeTypes();
         // Throws KeyNotFoundException for a name that is not a registered node type.
-        var newNode = Activator.CreateInstance(aiNodeTypeDict[_name]) as BaseActorAINode;
-        return newNode;
+        return Activator.CreateInstance(aiNodeTypeDict[_name]) as BaseActorAINode;
     }
 
     public static string[] GetAiCndNodeTypeNames()
@@ -336,8 +335,7 @@ public static class AiNodeHelper
             JsonWriter jw = new JsonWriter(ws);
 
             // Private and NonSerialized fields are left out of the saved map.
-            IDictionary<string, object> temp = CommonUtility.FieldsToMap(_ctrl, _field => _field.IsNotSerialized || _field.IsPrivate, null);
-            string strJson = jw.Write(temp);
+            string strJson = jw.Write(CommonUtility.FieldsToMap(_ctrl, _field => _field.IsNotSerialized || _field.IsPrivate, null));
             File.WriteAllText(_filePath, strJson);
 
             return true;

@@ -38,7 +38,7 @@ public class AttributeDetailWin : UIBaseWindow, IEscapeClickHandler
 		}
 		for (int i = 0; i < RefProperties.GetCount(); i++)
 		{
-			GameObject attributInstanceGO = UnityEngine.Object.Instantiate(perfabGO) as GameObject;
+			GameObject attributInstanceGO = UnityEngine.Object.Instantiate(perfabGO);
 			attributInstanceGO.transform.SetParent(Go_BaseAttribut.transform);
 			attributInstanceGO.transform.localPosition = new Vector3(0f, 0f, 0f);
 			attributInstanceGO.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -122,9 +122,9 @@ public class AttributeDetailWin : UIBaseWindow, IEscapeClickHandler
 				attributeNameText.text = GameMessage.GetLang(((ActorPropertyType)refProperty.Property).ToString());
 				// Ids above 21 are stored scaled by 100 and shown as percentages, e.g. 1234 shows
 				// as 12.34%.
-				if (refProperty.Property > 21)
+				if (refProperty.Property > (int)ActorPropertyType.MovementSpeed)
 				{
-					if (refProperty.Property == 26)
+					if (refProperty.Property == (int)ActorPropertyType.AtkSpeedBounus)
 					{
 						float high_odds_hit_prob = HeroModule.BizHero.GetProperty((ActorPropertyType)refProperty.Property) * 0.01f;
 						attributeValueText.text = high_odds_hit_prob.ToString("f2") + "%";

@@ -197,8 +197,7 @@ public class BITeamLeaderBiz : CatBizBase
 
     public float GetActivityRewardRate()
     {
-        float activityRate = IsDuringActivity() ? RefGeneral.GetFloatValue("BossRewardFixEvent", 0f) : 0;
-        return activityRate;
+        return IsDuringActivity() ? RefGeneral.GetFloatValue("BossRewardFixEvent", 0f) : 0;
     }
 
     /// <summary>
@@ -327,7 +326,7 @@ public class BITeamLeaderBiz : CatBizBase
     public int GetTotalRewardTimes()
     {
         int ret = 0;
-        ret = model.bossBuyTimes + (int)RefGeneral.GetIntValue("BossDailyKillChance", 0);
+        ret = model.bossBuyTimes + RefGeneral.GetIntValue("BossDailyKillChance", 0);
         return ret;
     }
 

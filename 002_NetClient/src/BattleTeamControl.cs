@@ -328,7 +328,7 @@ public class BattleTeamControl : MonoBehaviour
 			// In UGC mode the captain and a living target are swapped in the UGC battle manager
 			// first, then in PlayerMgr.
 			UGCModuleBattleManager battleMan = (Singleton <DungeonMgr>.Instance.GetCurrentDungeonStage() as UGCModuleDungeon).BattleMgr as UGCModuleBattleManager;
-			Actor san = _player as Actor;
+			Actor san = _player;
 			if (mainHero == san)
 				return;
 			if (!battleMan.IsHeroSwitchEnable())
@@ -601,7 +601,7 @@ public class BattleTeamControl : MonoBehaviour
 
     private void OnActorDead(Player _hero)
     {
-        Actor actorDead = _hero as Actor;
+        Actor actorDead = _hero;
         Actor actor01 = Singleton<PlayerMgr>.Instance.GetMainHero();
         Actor actor02 = Singleton<PlayerMgr>.Instance.GetSecondHero();
         Actor actor03 = Singleton<PlayerMgr>.Instance.GetThirdHero();
@@ -674,13 +674,13 @@ public class BattleTeamControl : MonoBehaviour
 		#region 切换队长
 		Actor secondHero = Singleton<PlayerMgr>.Instance.GetSecondHero();
 
-        int index01 = _actor01 == mainHero ? 0 : (_actor01 == secondHero ? 1 : 2);
-        int index02 = _actor02 == mainHero ? 0 : (_actor02 == secondHero ? 1 : 2);
+        int slotOfActor01 = _actor01 == mainHero ? 0 : (_actor01 == secondHero ? 1 : 2);
+        int slotOfActor02 = _actor02 == mainHero ? 0 : (_actor02 == secondHero ? 1 : 2);
 
         // Both slots are computed before either write. Each SetActor call then changes the
         // PlayerMgr lookups that the index calculation relied on.
-        SetActor(index01, _actor02);
-        SetActor(index02, _actor01);
+        SetActor(slotOfActor01, _actor02);
+        SetActor(slotOfActor02, _actor01);
 		#endregion
 	}
 

@@ -177,11 +177,11 @@ public class BossChallengeSelectWin : UIBaseWindow, IEscapeClickHandler {
 		Singleton<UIWindowController>.Instance.OpenWindow("BossInvadeLuckyHeroWin", biz);
 	}
 	private void BtnRandomReward_OnClick() {
-		int num = biz.selectedBoss;
+		int selectedBoss = biz.selectedBoss;
 		BossChallenge bossChallenge = default(BossChallenge);
-		if(biz.TryGetBossChallenge(num, out bossChallenge)) {
+		if(biz.TryGetBossChallenge(selectedBoss, out bossChallenge)) {
 			int level = bossChallenge.level;
-			BossRandomRewardBiz biz1 = new BossRandomRewardBiz(num, level);
+			BossRandomRewardBiz biz1 = new BossRandomRewardBiz(selectedBoss, level);
 			Singleton<UIWindowController>.Instance.OpenWindow("BossRandomRewardWin", biz1);
 		}
 	}
@@ -353,7 +353,7 @@ public class BossChallengeSelectWin : UIBaseWindow, IEscapeClickHandler {
 		RefActor cfg = RefActor.GetRefData(_actorId);
 		GameObject actorObj = Singleton<LocalAssetMgr>.Instance.Load_Actor(cfg.ModelId, false);
 		// Spawned at the origin and then re-parented under heroContainer further down.
-		GameObject model = Instantiate(actorObj, Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject model = Instantiate(actorObj, Vector3.zero, Quaternion.identity);
 		if(model != null) {
 			boss = UGUITool.AddMissingComponent<Actor>(model);
 			UGUITool.AddMissingComponent<SFXEventHelper>(model);

@@ -159,7 +159,7 @@ public class BulletObject
 			UGCModuleDungeon uGCModuleDungeon = Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage() as UGCModuleDungeon;
 			// Player shots in this mode end after a fixed distance: 10 range at speed 20 gives 0.5
 			// s. Speed must be non-zero.
-			__move_time_limit = (float)uGCModuleDungeon.ugcConfig.normalAttackMaxRange / __z_axis_speed;
+			__move_time_limit = uGCModuleDungeon.ugcConfig.normalAttackMaxRange / __z_axis_speed;
 		}
 		__move_duration = 0f;
 		__start_time = Time.time;
@@ -206,16 +206,16 @@ public class BulletObject
 			__is_need_destory = true;
 			if (!string.IsNullOrEmpty(__hit_data.blastEffectName) && !m_HasPlayBlastEffect)
 			{
-				Vector3 moveDirection2 = __move_direction;
-				moveDirection2.y = 0f;
-				Vector3 position2 = __move_position;
+				Vector3 flatDirection = __move_direction;
+				flatDirection.y = 0f;
+				Vector3 blastPosition = __move_position;
 				if (__hit_data.collideWithGround)
 				{
 					// Ground-colliding shots blast at the caster's height rather than the shot's
 					// own height.
-					position2.y = __caster.Position.y;
+					blastPosition.y = __caster.Position.y;
 				}
-				Singleton<SFXPlay>.Instance.PlayInPos(position2, Quaternion.LookRotation(-moveDirection2), __hit_data.blastEffectName, 1f);
+				Singleton<SFXPlay>.Instance.PlayInPos(blastPosition, Quaternion.LookRotation(-flatDirection), __hit_data.blastEffectName, 1f);
 				m_HasPlayBlastEffect = true;
 			}
 		}
@@ -223,11 +223,11 @@ public class BulletObject
 		if (__is_need_destory)
 		{
 			ProcessDestory();
-			bool flag = false;
+			bool stoppedInCallback = false;
 			if (!string.IsNullOrEmpty(__hit_data.triggerTrapIds))
 			{
 				// Trap position is read from the effect, so this path assumes the effect exists.
-				Vector3 position3 = __bullet_tf.transform.position;
+				Vector3 trapPosition = __bullet_tf.transform.position;
 				float y = __bullet_tf.transform.rotation.eulerAngles.y;
 				if (Singleton<DungeonMgr>.Instance.CurrentGameplayType == GameplayType.Online)
 				{
@@ -235,7 +235,7 @@ public class BulletObject
 					{
 						// Online, traps are made when the server answers; the effect is then
 						// stopped in the callback, so it must not be stopped below.
-						__caster.OnCreateBulletGroundTrap(__skill_inst_id, __emitId, position3.x, position3.z, y, delegate(float _x, float _z, float _rot)
+						__caster.OnCreateBulletGroundTrap(__skill_inst_id, __emitId, trapPosition.x, trapPosition.z, y, delegate(float _x, float _z, float _rot)
 						{
 							Singleton<TrapFactory>.Instance.CreateTraps(__bullet_tf.transform, _x, _z, _rot, __caster, __hit_event, __hit_data.triggerTrapIds, __target, true, __emitId);
 							if (__bullet_tf != null)
@@ -244,15 +244,15 @@ public class BulletObject
 								__bullet_tf = null;
 							}
 						});
-						flag = true;
+						stoppedInCallback = true;
 					}
 				}
 				else
 				{
-					Singleton<TrapFactory>.Instance.CreateTraps(__bullet_tf.transform, position3.x, position3.z, y, __caster, __hit_event, __hit_data.triggerTrapIds, __target, true, __emitId);
+					Singleton<TrapFactory>.Instance.CreateTraps(__bullet_tf.transform, trapPosition.x, trapPosition.z, y, __caster, __hit_event, __hit_data.triggerTrapIds, __target, true, __emitId);
 				}
 			}
-			if (!flag && __bullet_tf != null)
+			if (!stoppedInCallback && __bullet_tf != null)
 			{
 				Singleton<SFXPlay>.Instance.StopSfx(__bullet_tf);
 				__bullet_tf = null;
@@ -341,17 +341,17 @@ public class BulletObject
 			{
 				// A negative dot product means the target faces the shot, so the hit lands on the
 				// special skill's hit transform instead of the body.
-				float num = Vector3.Dot(__move_direction, component.Direction);
-				if (num < 0f)
+				float facingDot = Vector3.Dot(__move_direction, component.Direction);
+				if (facingDot < 0f)
 				{
 					Transform hitTransform = component.UnderControlMgr.GetEffect(UnderControl.SpecailSkill).GetHitTransform();
 					if (hitTransform != null)
 					{
-						Collider component2 = hitTransform.GetComponent<Collider>();
-						if ((bool)component2)
+						Collider hitCollider = hitTransform.GetComponent<Collider>();
+						if ((bool)hitCollider)
 						{
-							Vector3 position = component2.ClosestPointOnBounds(__start_position);
-							attackInfo.hitPos = component2.ClosestPointOnBounds(position);
+							Vector3 position = hitCollider.ClosestPointOnBounds(__start_position);
+							attackInfo.hitPos = hitCollider.ClosestPointOnBounds(position);
 						}
 						else
 						{
@@ -391,7 +391,7 @@ public class BulletObject
 		if (attackInfo.skillPhaseInfo != null)
 		{
 			// Anger bonus is in units of 1/10000: base 100 with bonus 5000 adds 150 rage.
-			__caster.ActorData.AddRage((int)((float)attackInfo.skillPhaseInfo.AddAnger * (1f + (float)__caster.ActorData.Properties.AngerBounus * 0.0001f)));
+			__caster.ActorData.AddRage((int)(attackInfo.skillPhaseInfo.AddAnger * (1f + __caster.ActorData.Properties.AngerBounus * 0.0001f)));
 		}
 		_attack_deal.PushAttacked(attackInfo);
 		__last_hit_time = Time.time;

@@ -1127,13 +1127,13 @@ public class ChapterModel : IPersistent
     /// <param name="challengeId"></param>
     public void SetPassChallengeId(int challengeId)
     {
-        RefChallenge temp = RefChallenge.GetRefdata(challengeId);
-        ChapterItemModel itemModel = chapterDict[temp.chapterId];
-        if (temp.challengeType == ChapterLevelType.Normal)
+        RefChallenge refChallenge = RefChallenge.GetRefdata(challengeId);
+        ChapterItemModel itemModel = chapterDict[refChallenge.chapterId];
+        if (refChallenge.challengeType == ChapterLevelType.Normal)
         {
             itemModel.normalPassChallengeId = challengeId;
         }
-        else if (temp.challengeType == ChapterLevelType.Elite)
+        else if (refChallenge.challengeType == ChapterLevelType.Elite)
         {
             itemModel.elitePassChallengeId = challengeId;
         }
@@ -1345,8 +1345,7 @@ public class ChapterModel : IPersistent
         // If the config key is missing, the unlock level falls back to 0, so the check always
         // passes.
         int unlockLevel = RefGeneral.GetIntValue("MLToughStageUnlockLevel", 0);
-        bool isOpenEliteChallenge = Singleton<CharacterMgr>.Instance.TeamLevel.Value >= unlockLevel;
-        return isOpenEliteChallenge;
+        return Singleton<CharacterMgr>.Instance.TeamLevel.Value >= unlockLevel;
     }
 
     /// <summary>

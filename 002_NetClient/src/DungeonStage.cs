@@ -412,16 +412,16 @@ public class DungeonStage : Stage
         {
             if (DoorDic.ContainsKey(DoorIDList[i]))
             {
-                var temp = DoorDic[DoorIDList[i]];
+                var door = DoorDic[DoorIDList[i]];
                 DoorData data = DoorData.GetRefData(DoorIDList[i]);
 
                 if (data.State == DoorState.Opened)
                 {
-                    temp.OpenDoorComplete();
+                    door.OpenDoorComplete();
                 }
                 else
                 {
-                    temp.CloseDoorComplete();
+                    door.CloseDoorComplete();
                 }
             }
         }
@@ -440,10 +440,10 @@ public class DungeonStage : Stage
                 SingletonMonoBehaviour<SoundManager>.Instance.ChangeFightMusic(x);
             }));
         }
-        GameObject obj = GameObject.Find("PlayAmb_actor");
-        if (obj != null)
+        GameObject ambientObj = GameObject.Find("PlayAmb_actor");
+        if (ambientObj != null)
         {
-            playAmbient = obj.GetComponent<PlayAmbient>();
+            playAmbient = ambientObj.GetComponent<PlayAmbient>();
             if (playAmbient != null)
             {
                 playAmbient.StartAmbient();
@@ -465,7 +465,7 @@ public class DungeonStage : Stage
 
         if (joyStickTran == null)
         {
-            GameObject joyStick = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("CatJoyStick"), CameraManager.UGUICamera.transform.position, Quaternion.identity) as GameObject;
+            GameObject joyStick = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("CatJoyStick"), CameraManager.UGUICamera.transform.position, Quaternion.identity);
 
             joyStick.name = "CatJoyStick";
             joyStick.transform.SetParent(CameraManager.UGUICamera.transform);
@@ -599,7 +599,7 @@ public class DungeonStage : Stage
 
             if (!string.IsNullOrEmpty(stageData.EnvironmentAreaName))//环境盒子
             {
-                GameObject environmentArea = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_EnvironmentArea(stageData.EnvironmentAreaName)) as GameObject;
+                GameObject environmentArea = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_EnvironmentArea(stageData.EnvironmentAreaName));
                 environmentArea.name = stageData.EnvironmentAreaName;
                 environmentArea.transform.localPosition = Vector3.zero;
                 environmentArea.transform.localScale = Vector3.one;
@@ -1029,7 +1029,7 @@ public class DungeonStage : Stage
             int tDoorId = stageData.doorIds[i];
             DoorData tData = DoorData.GetRefData(tDoorId);
 
-            GameObject tDoor = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_SceneDoor(tData.Prefab)) as GameObject;
+            GameObject tDoor = Instantiate(Singleton<LocalAssetMgr>.Instance.Load_SceneDoor(tData.Prefab));
             if (null == tDoor)
             {
                 CatDebugger.LogError(string.Format("no this air wall prefab is -> {0}", tData.Prefab));
@@ -1142,7 +1142,7 @@ public class DungeonStage : Stage
         GameObject prefab = Singleton<LocalAssetMgr>.Instance.Load_DungeonStatic(triggerData.Prefab);
         if (prefab != null)
         {
-            GameObject triggerGo = Instantiate(prefab) as GameObject;
+            GameObject triggerGo = Instantiate(prefab);
             triggerGo.name = "mapTrigger_" + triggerId.ToString();
             triggerGo.transform.position = triggerData.Position;
             triggerGo.transform.eulerAngles = triggerData.EulerAngles;
@@ -1657,7 +1657,7 @@ public class DungeonStage : Stage
             {
                 prefab_cage = Singleton<LocalAssetMgr>.Instance.Load_SceneDoor("Ironcage");
             }
-            GameObject cageGo = Instantiate(prefab_cage) as GameObject;
+            GameObject cageGo = Instantiate(prefab_cage);
             cageGo.transform.position = actorInfo.Position;
             cageGo.transform.eulerAngles = _unitData.EulerAngles;
             Cage cage = cageGo.GetComponent<Cage>();
@@ -1820,7 +1820,7 @@ public class DungeonStage : Stage
             {
                 prefab_cage = Singleton<LocalAssetMgr>.Instance.Load_SceneDoor("Ironcage");
             }
-            GameObject cageGo = Instantiate(prefab_cage) as GameObject;
+            GameObject cageGo = Instantiate(prefab_cage);
             cageGo.transform.position = _mob.Position;
             cageGo.transform.eulerAngles = unitData.EulerAngles;
             Cage cage = cageGo.GetComponent<Cage>();
@@ -2176,7 +2176,7 @@ public class DungeonStage : Stage
         if (isUsingTpsCamera)
             UseTpsCamera(false);
         Singleton<UIWindowController>.Instance.CloseWindow("BattleWin", true);
-        ((Actor)Singleton<PlayerMgr>.Instance.GetMainHero()).PushAct(ActionCmd.Stand());
+        Singleton<PlayerMgr>.Instance.GetMainHero().PushAct(ActionCmd.Stand());
         Singleton<PlayerMgr>.Instance.GetMainHero().RefreshAct();
         JoyStick.Disable();
 
@@ -2960,24 +2960,23 @@ public class DungeonStage : Stage
 
     public Vector3 GetStandPos(Vector3 _startPos, Quaternion _rotaion, int _standId, float _standRadius)
     {
-        Vector3 t_vector3 = Vector3.zero;
+        Vector3 standOffset = Vector3.zero;
         switch (_standId)
         {
             case 0:
-                t_vector3 = Vector3.zero;
+                standOffset = Vector3.zero;
                 break;
             case 1:
-                t_vector3 = Vector3.left + Vector3.back;
+                standOffset = Vector3.left + Vector3.back;
                 break;
             case 2:
-                t_vector3 = Vector3.right + Vector3.back;
+                standOffset = Vector3.right + Vector3.back;
                 break;
             default:
-                t_vector3 = Vector3.back + Vector3.back;
+                standOffset = Vector3.back + Vector3.back;
                 break;
         }
-        Vector3 temp_ = _startPos + _rotaion * t_vector3 * _standRadius;
-        return temp_;
+        return _startPos + _rotaion * standOffset * _standRadius;
     }
 
     public void EnterMovieMode(bool _isShowTime = true)
@@ -3866,9 +3865,9 @@ public class DungeonStage : Stage
                 Item_total += (int)_rewards[i]._quantity;
                 // Each non-gold reward is expanded into one pool entry per unit of quantity. For
                 // example, item 40 with quantity 3 adds three 40s.
-                for (int j = 0; j < (long)_rewards[i]._quantity; j++)
+                for (int j = 0; j < _rewards[i]._quantity; j++)
                 {
-                    Mob_Item_Reward.Add((int)_rewards[i]._item_id);
+                    Mob_Item_Reward.Add(_rewards[i]._item_id);
                 }
             }
         }
@@ -3876,11 +3875,11 @@ public class DungeonStage : Stage
         // stage and rounded up. For example, 250 gold over 12 units gives ceil(20.83) = 21 per
         // mob. A stage with no units divides by zero. For gold this casts Infinity to int, and for
         // items it gives Infinity or NaN.
-        EachMobCanGetGlod = (int)Math.Ceiling((float)Glod_total / (float)stageData.unitDataIds.Count);
+        EachMobCanGetGlod = (int)Math.Ceiling(Glod_total / (float)stageData.unitDataIds.Count);
         // The item count per unit is used as a drop probability in DoMobDrop. For example, 3 items
         // over 12 units gives a 0.25 chance per kill. Values of 1 or more mean every kill drops an
         // item while any remain.
-        EachMobCanGetItem = (float)Item_total / (float)stageData.unitDataIds.Count;
+        EachMobCanGetItem = Item_total / (float)stageData.unitDataIds.Count;
     }
 
     private void DoMobDrop(Actor _actor)
@@ -3925,10 +3924,10 @@ public class DungeonStage : Stage
             // pool never drops more than the server granted.
             if (random1 <= EachMobCanGetItem)
             {
-                int temp = UnityEngine.Random.Range(0, Mob_Item_Reward.Count);
-                ItemDropManager.DropItem(new Vector3(_actor.Position.x, _actor.Position.y + _actor.GetHeight() / 2f, _actor.Position.z), Mob_Item_Reward[temp], 1, 2, 0.5f);
-                MsgSender.SendMsg(SendType.DungeonItemDrop, Mob_Item_Reward[temp], 1);
-                Mob_Item_Reward.Remove(Mob_Item_Reward[temp]);
+                int rewardIndex = UnityEngine.Random.Range(0, Mob_Item_Reward.Count);
+                ItemDropManager.DropItem(new Vector3(_actor.Position.x, _actor.Position.y + _actor.GetHeight() / 2f, _actor.Position.z), Mob_Item_Reward[rewardIndex], 1, 2, 0.5f);
+                MsgSender.SendMsg(SendType.DungeonItemDrop, Mob_Item_Reward[rewardIndex], 1);
+                Mob_Item_Reward.Remove(Mob_Item_Reward[rewardIndex]);
             }
         }
     }
@@ -3978,12 +3977,12 @@ public class DungeonStage : Stage
     private void DoBossDrop(Actor _actor)
     {
         // An online boss drops three times the usual amount: 30 and 9 pieces instead of 10 and 3.
-        int temp = Singleton<DungeonMgr>.Instance.CurrentGameplayType == GameplayType.Online && _actor.ActorType == EActorType.Boss ? 3 : 1;
-        for (int i = 10 * temp; i > 0; i--)
+        int dropMultiplier = Singleton<DungeonMgr>.Instance.CurrentGameplayType == GameplayType.Online && _actor.ActorType == EActorType.Boss ? 3 : 1;
+        for (int i = 10 * dropMultiplier; i > 0; i--)
         {
             ItemDropManager.DropItem(new Vector3(_actor.Position.x, _actor.Position.y + _actor.GetHeight() / 2f, _actor.Position.z), 2, 1, 2, _actor.GetRadius());
         }
-        for (int i = 3 * temp; i > 0; i--)
+        for (int i = 3 * dropMultiplier; i > 0; i--)
         {
             ItemDropManager.DropItem(new Vector3(_actor.Position.x, _actor.Position.y + _actor.GetHeight() / 2f, _actor.Position.z), 3, 1, 2, _actor.GetRadius());
         }

@@ -36,7 +36,7 @@ public class FrostAreasController  {
 		{
 		case 0:
 			Singleton<SFXPlay>.Instance.PlayInPos(__attack_pos, __ref_data.FlareEffect, 1f);
-			__skill_circle = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Actor(9000, false)) as GameObject;
+			__skill_circle = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Actor(9000, false));
 			__skill_circle.SetActive(true);
 			__warnning_effect = Singleton<SFXPlay>.Instance.PlayInPos(__attack_pos, "E_UGC_Byj_1", __scale);
 			__time_escape = Time.time;
@@ -129,9 +129,9 @@ public class FrostAreasController  {
 
 		float distance = Vector2.Distance(tempPoint[0],new Vector2(_point.x, _point.z));
 		for (int i = 1; i < tempPoint.Length; i++) {
-			float temp = Vector2.Distance(tempPoint[i],new Vector2(_point.x, _point.z));
-			if (distance > temp) {
-				distance = temp;
+			float pointDistance = Vector2.Distance(tempPoint[i],new Vector2(_point.x, _point.z));
+			if (distance > pointDistance) {
+				distance = pointDistance;
 			}
 		}
 		return distance;

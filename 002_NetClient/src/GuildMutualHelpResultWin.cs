@@ -145,7 +145,7 @@ public class GuildMutualHelpResultWin : UIBaseWindow ,IEscapeClickHandler
 
             // The float casts avoid integer division, which would show 0 until full. For example,
             // 3 of 10 shards gives 0.3.
-            sliderShard.value = (float)shardNum / (float)allNum;
+            sliderShard.value = shardNum / (float)allNum;
 
             // The request counts as complete once donations reach the required count, so 10/10 or
             // 12/10 completes it and 9/10 does not. Closing the window then acts on this flag.
@@ -195,13 +195,13 @@ public class GuildMutualHelpResultWin : UIBaseWindow ,IEscapeClickHandler
         {
             for (int i = 0, len = _logList.Count - guildlogList.Count; i < len; i++)
             {
-                GameObject obj = Instantiate(guildlogPrefab) as GameObject;
+                GameObject logObject = Instantiate(guildlogPrefab);
 
-                Transform rtf = obj.transform;
+                Transform rtf = logObject.transform;
 
-                obj.transform.SetParent(goContent.transform);
+                logObject.transform.SetParent(goContent.transform);
 
-                GuildMutualHelpResultLog ctrl = UGUITool.AddMissingComponent<GuildMutualHelpResultLog>(obj);
+                GuildMutualHelpResultLog ctrl = UGUITool.AddMissingComponent<GuildMutualHelpResultLog>(logObject);
 
                 // SetParent keeps the world position by default, so z and scale are reset to sit
                 // flat in the list.

@@ -199,8 +199,8 @@ public class GuildWarChooseHeroWin : UIBaseWindow {
         arrHeroPanels = new HeroPanel[3];
         for (int i = 0; i < 3; i++)
         {
-            GameObject obj = transform.Find("Go_PlayerInfo/Go_Player"+(i+1)).gameObject;
-            arrHeroPanels[i] = new HeroPanel(obj);
+            GameObject panelObject = transform.Find("Go_PlayerInfo/Go_Player"+(i+1)).gameObject;
+            arrHeroPanels[i] = new HeroPanel(panelObject);
         }
     }
 
@@ -365,7 +365,7 @@ public class GuildWarChooseHeroWin : UIBaseWindow {
             // When no portrait prefab exists the slot keeps its name and power but shows no model.
             if (goPrefeb != null)
             {
-                goCharactor = Object.Instantiate(goPrefeb) as GameObject;
+                goCharactor = Object.Instantiate(goPrefeb);
                 goCharactor.transform.SetParentEx(trfHeroPosition, Vector3.zero, Quaternion.identity, Vector3.one);
                 goCharactor.SetActive(true);
             }

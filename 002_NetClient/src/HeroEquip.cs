@@ -310,14 +310,14 @@ public class HeroEquip : ItemStack
             return false;
         }
         int[] upgradeItemList = new int[]{36, 37, 38, 39};
-        bool flag = false;
+        bool canUpgrade = false;
         // Owning any one of these items is enough, so the scan order does not change the result.
         for (int i = upgradeItemList.Length - 1; i >= 0; i--)
         {
             if (Singleton<ItemManager>.Instance.GetItemNum(upgradeItemList[i])>0)
             {
-                flag = true;
-                return flag;
+                canUpgrade = true;
+                return canUpgrade;
             }
         }
         // With none of those items owned, fragments of the same quality in the backpack also count
@@ -325,10 +325,10 @@ public class HeroEquip : ItemStack
         List<HeroEquip> Pyx1AndPyx12List = Singleton<ItemManager>.Instance.GetPyx1AndPyx2ListFromBackpack(Item.UniformRefdata.Quality);
         if (Pyx1AndPyx12List.Count > 0)
         {
-            flag = true;
-            return flag;
+            canUpgrade = true;
+            return canUpgrade;
         }
-        return flag;
+        return canUpgrade;
     }
 
     /// <summary>
@@ -502,7 +502,7 @@ public class HeroEquip : ItemStack
                             float v;
                             // The coefficient is in ten-thousandths of the hero's base property.
                             // For example, 2500 with a base attack of 800 gives 0.25 * 800 = 200.
-                            v = 0.0001f * (float)refbreak.coefficient * HeroModule.BizHero.GetBasicProperty(_heroID, refEquipData.SpecialAttributeType[i]);
+                            v = 0.0001f * refbreak.coefficient * HeroModule.BizHero.GetBasicProperty(_heroID, refEquipData.SpecialAttributeType[i]);
                             combatPower += GetPropertiesCombatPowerFix(refEquipData.SpecialAttributeType[i], v);
                         }
                     }

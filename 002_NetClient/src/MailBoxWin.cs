@@ -222,10 +222,10 @@ public class MailBoxWin : UIBaseWindow, IEscapeClickHandler
         // rows, and leftover rows are hidden rather than destroyed.
         if (_maillist.Count > mailAbstractList.Count)
         {
-            int num = _maillist.Count - mailAbstractList.Count;
-            for (int j = 0; j < num; j++)
+            int missingRows = _maillist.Count - mailAbstractList.Count;
+            for (int j = 0; j < missingRows; j++)
             {
-                GameObject objMail = Instantiate(mailRowPrefab) as GameObject;
+                GameObject objMail = Instantiate(mailRowPrefab);
                 Transform transMail = objMail.transform;
                 objMail.transform.SetParent(goGridMailList.transform);
                 Go_MailAbstract mailAbstract = UGUITool.AddMissingComponent<Go_MailAbstract>(objMail);
@@ -343,9 +343,9 @@ public class MailBoxWin : UIBaseWindow, IEscapeClickHandler
         // shows it raw, and both get the "MailFromText: " prefix.
         if (int.TryParse(senderArr[0], out senderType) && senderArr.Length >= 2)
         {
-            string LOZN1 = GameMessage.GetLang("MailFromText") + ": " + GameMessage.GetLang(senderArr[1]);
-            string LOZNoo = GameMessage.GetLang("MailFromText") + ": " + senderArr[1];
-            txtAddresser.text = senderType == 0 ? LOZN1 : LOZNoo;
+            string localizedSender = GameMessage.GetLang("MailFromText") + ": " + GameMessage.GetLang(senderArr[1]);
+            string rawSender = GameMessage.GetLang("MailFromText") + ": " + senderArr[1];
+            txtAddresser.text = senderType == 0 ? localizedSender : rawSender;
         }
         else
         {
@@ -385,10 +385,10 @@ public class MailBoxWin : UIBaseWindow, IEscapeClickHandler
         // Reward slots are pooled the same way as mail rows.
         if (_data.MainItem.Count > mailItemList.Count)
         {
-            int num = _data.MainItem.Count - mailItemList.Count;
-            for (int j = 0; j < num; j++)
+            int missingSlots = _data.MainItem.Count - mailItemList.Count;
+            for (int j = 0; j < missingSlots; j++)
             {
-                GameObject objMailItem = Instantiate(mailItemPrefab) as GameObject;
+                GameObject objMailItem = Instantiate(mailItemPrefab);
                 Transform transMailItem = objMailItem.transform;
                 objMailItem.transform.SetParent(goItemList.transform);                
                 ItemSlotCtrl mailItem = UGUITool.AddMissingComponent<ItemSlotCtrl>(objMailItem);

@@ -57,12 +57,9 @@ public class NewGuideSkipConfirmBox : MonoBehaviour
         txtContent.text = content;
         content = RefLanguage.GetLanguage("GuideSkipWarning").Content;
         txtWaring.text = content;
-        string content2 = RefLanguage.GetLanguage("Confirm").Content;
-        txtEnsure.text = content2;
-        string content3 = RefLanguage.GetLanguage("Cancel").Content;
-        txtCancel.text = content3;
-        string content4 = RefLanguage.GetLanguage("GuideSkipTitle").Content;
-        txtTitle.text = content4;
+        txtEnsure.text = RefLanguage.GetLanguage("Confirm").Content;
+        txtCancel.text = RefLanguage.GetLanguage("Cancel").Content;
+        txtTitle.text = RefLanguage.GetLanguage("GuideSkipTitle").Content;
     }
 
     /// <summary>
@@ -143,7 +140,7 @@ public class NewGuideSkipConfirmBox : MonoBehaviour
                 CatDebugger.LogError($"无法获得功能指引提示{prefabName}预制体！");
                 return null;
             }
-            goBox = (Object.Instantiate(g) as GameObject);
+            goBox = Object.Instantiate(g);
             // The whole hierarchy is moved to the guide layer so the guide camera renders it.
             ChangeChildGameObjectLayer(goBox, Layer.GameGuideLayer);
             newGuideSkipConfirmBox = goBox.AddComponent<NewGuideSkipConfirmBox>();

@@ -88,18 +88,18 @@ public class RefGeneral : CatConfigDataBase<RefGeneral>, IDirectSQLiteData
                 // other T leaves the list empty.
                 if (type == typeof(int))
                 {
-                    object obj = Convert.ChangeType(int.Parse(tmpStrArray[i]), type);
-                    list.Add((T)obj);
+                    object value = Convert.ChangeType(int.Parse(tmpStrArray[i]), type);
+                    list.Add((T)value);
                 }
                 else if (type == typeof(float))
                 {
-                    object obj = Convert.ChangeType(float.Parse(tmpStrArray[i], CultureInfo.InvariantCulture), type);
-                    list.Add((T)obj);
+                    object value = Convert.ChangeType(float.Parse(tmpStrArray[i], CultureInfo.InvariantCulture), type);
+                    list.Add((T)value);
                 }
                 else if (type == typeof(string))
                 {
-                    object obj = Convert.ChangeType(tmpStrArray[i], type);
-                    list.Add((T)obj);
+                    object value = Convert.ChangeType(tmpStrArray[i], type);
+                    list.Add((T)value);
                 }
             }
         }
@@ -137,8 +137,7 @@ public class RefGeneral : CatConfigDataBase<RefGeneral>, IDirectSQLiteData
             float.TryParse(tmpStrings[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x);
             float.TryParse(tmpStrings[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y);
             float.TryParse(tmpStrings[2], NumberStyles.Float, CultureInfo.InvariantCulture, out z);
-            Vector3 v3 = new Vector3(x, y, z);
-            return v3;
+            return new Vector3(x, y, z);
         }
         catch (Exception)
         {

@@ -90,15 +90,14 @@ public class RobBiz : CatBizBase
             MsgRemainTime time = _timerList[i];
             if (time._etype == 9)
             {
-                avoidWarTime = (float) time._remain_tm;
+                avoidWarTime = time._remain_tm;
             }
         }
     }
 
     public RobComposeItemModel GetRobFragmentModelWithItemId(int itemId)
     {
-        RobComposeItemModel model = robModel.GetRobFragmentModelWithItemId(itemId);
-        return model;
+        return robModel.GetRobFragmentModelWithItemId(itemId);
     }
 
     #region function

@@ -548,34 +548,34 @@ public class UGCModuleBattleManager : BaseBattleManager
 
         // Passive 27 gives the attacker extra seconds. The percent form is scaled by 0.01, so 500
         // adds 5 s. The flat form adds its value directly as seconds.
-        float temp = -1;
-        if (atkPassvitySkillTypePer.TryGetValue(27, out temp))
+        float percentValue = -1;
+        if (atkPassvitySkillTypePer.TryGetValue(27, out percentValue))
         {
-            gameOverCd += temp*0.01f;
-            CatDebugger.Log(string.Format("进攻方由于被动技能增加了进攻时间{0}", temp*0.01f));
+            gameOverCd += percentValue*0.01f;
+            CatDebugger.Log(string.Format("进攻方由于被动技能增加了进攻时间{0}", percentValue*0.01f));
         }
-        int tempI = -1;
-        if (atkPassvitySkillTypeNoPer.TryGetValue(27, out tempI))
+        int flatSeconds = -1;
+        if (atkPassvitySkillTypeNoPer.TryGetValue(27, out flatSeconds))
         {
-            gameOverCd += tempI;
-            CatDebugger.Log(string.Format("进攻方由于被动技能增加了进攻时间{0}", tempI));
+            gameOverCd += flatSeconds;
+            CatDebugger.Log(string.Format("进攻方由于被动技能增加了进攻时间{0}", flatSeconds));
         }
 
 
         // Passive 28 on the defender shortens the attacker's clock by the same rules. gameOverCd
         // can go below timeLimit this way.
-        temp = -1;
-        if (defPassvitySkillTypePer.TryGetValue(28, out temp))
+        percentValue = -1;
+        if (defPassvitySkillTypePer.TryGetValue(28, out percentValue))
         {
-            gameOverCd -= temp * 0.01f;
-            CatDebugger.Log(string.Format("防守方由于被动技能减少了进攻方的进攻时间{0}", temp * 0.01f));
+            gameOverCd -= percentValue * 0.01f;
+            CatDebugger.Log(string.Format("防守方由于被动技能减少了进攻方的进攻时间{0}", percentValue * 0.01f));
         }
 
-        tempI = -1;
-        if (defPassvitySkillTypeNoPer.TryGetValue(28, out tempI))
+        flatSeconds = -1;
+        if (defPassvitySkillTypeNoPer.TryGetValue(28, out flatSeconds))
         {
-            gameOverCd -= tempI;
-            CatDebugger.Log(string.Format("防守方由于被动技能减少了进攻方的进攻时间{0}", tempI * 0.01f));
+            gameOverCd -= flatSeconds;
+            CatDebugger.Log(string.Format("防守方由于被动技能减少了进攻方的进攻时间{0}", flatSeconds * 0.01f));
         }
 
         #endregion
@@ -1636,8 +1636,8 @@ public class UGCModuleBattleManager : BaseBattleManager
             }
         }
 
-        Vector2 temp = m_WayConnerList[wayIndex][turningPointIndex];
-        result = new Vector3(temp.x, 0, m_WayConnerList[wayIndex][turningPointIndex].y);
+        Vector2 corner = m_WayConnerList[wayIndex][turningPointIndex];
+        result = new Vector3(corner.x, 0, m_WayConnerList[wayIndex][turningPointIndex].y);
         return result;
     }
 
@@ -1681,12 +1681,12 @@ public class UGCModuleBattleManager : BaseBattleManager
             {
                 for (int j = 0; j < m_WayCount; j++)
                 {
-                    Vector2 temp = new Vector2(
+                    Vector2 corner = new Vector2(
                         (point.y + 1.0f)*UGCModuleDungeon.TILE_SIZE - offset*(j + 1),
                         point.x*UGCModuleDungeon.TILE_SIZE + UGCModuleDungeon.TILE_SIZE*0.5f
                         );
 
-                    m_WayConnerList[j].Add(temp);
+                    m_WayConnerList[j].Add(corner);
                 }
                 m_WayPointIndexList.Add(i);
 
@@ -1699,23 +1699,23 @@ public class UGCModuleBattleManager : BaseBattleManager
                         Vector2 diff = next - ps[i];
                         if (diff.x < 0)
                         {
-                            addObj = (GameObject) GameObject.Instantiate(goEdge);
+                            addObj = GameObject.Instantiate(goEdge);
                             addObj.transform.eulerAngles = new Vector3(0, 90.0f, 0);
                         }
                         else if (diff.y > 0)
                         {
-                            addObj = (GameObject) GameObject.Instantiate(goLand);
+                            addObj = GameObject.Instantiate(goLand);
                             addObj.transform.eulerAngles = new Vector3(0, 180f, 0);
                         }
                         else if (diff.y < 0)
                         {
-                            addObj = (GameObject) GameObject.Instantiate(goLand);
+                            addObj = GameObject.Instantiate(goLand);
                             addObj.transform.eulerAngles = new Vector3(0, 90f, 0);
                         }
                     }
                     else
                     {
-                        addObj = (GameObject) GameObject.Instantiate(goCorner);
+                        addObj = GameObject.Instantiate(goCorner);
                         addObj.transform.eulerAngles = new Vector3(0, -90.0f, 0);
                     }
                     // Applies to all three branches above. If the start tile is also the last
@@ -1736,7 +1736,7 @@ public class UGCModuleBattleManager : BaseBattleManager
                 Vector2 diff = point - pre;
                 if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
                 {
-                    addObj = (GameObject) GameObject.Instantiate(goCorner);
+                    addObj = GameObject.Instantiate(goCorner);
                     addObj.transform.position = new Vector3(point.y*UGCModuleDungeon.TILE_SIZE +
                                                             UGCModuleDungeon.TILE_SIZE*0.5f, 0.5f,
                                                             point.x*UGCModuleDungeon.TILE_SIZE +
@@ -1749,13 +1749,13 @@ public class UGCModuleBattleManager : BaseBattleManager
                 {
                     for (int j = 0; j < m_WayCount; j++)
                     {
-                        Vector2 temp = new Vector2(
+                        Vector2 corner = new Vector2(
                             point.y*UGCModuleDungeon.TILE_SIZE +
                             UGCModuleDungeon.TILE_SIZE*0.5f,
                             (point.x + 1.0f)*UGCModuleDungeon.TILE_SIZE - offset*(j + 1)
                             );
 
-                        m_WayConnerList[j].Add(temp);
+                        m_WayConnerList[j].Add(corner);
                     }
                     if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1 && diff.y > 0)
                     {
@@ -1766,13 +1766,13 @@ public class UGCModuleBattleManager : BaseBattleManager
                 {
                     for (int j = 0; j < m_WayCount; j++)
                     {
-                        Vector2 temp = new Vector2(
+                        Vector2 corner = new Vector2(
                             (point.y + 1.0f)*UGCModuleDungeon.TILE_SIZE - offset*(j + 1),
                             point.x*UGCModuleDungeon.TILE_SIZE +
                             UGCModuleDungeon.TILE_SIZE*0.5f
                             );
 
-                        m_WayConnerList[j].Add(temp);
+                        m_WayConnerList[j].Add(corner);
                     }
                     if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
                     {
@@ -1801,7 +1801,7 @@ public class UGCModuleBattleManager : BaseBattleManager
                 {
                     if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
                     {
-                        addObj = (GameObject) GameObject.Instantiate(goEdge);
+                        addObj = GameObject.Instantiate(goEdge);
                         addObj.transform.position = new Vector3(point.y*UGCModuleDungeon.TILE_SIZE +
                                                                 UGCModuleDungeon.TILE_SIZE*0.5f, 0.5f,
                                                                 point.x*UGCModuleDungeon.TILE_SIZE +
@@ -1819,7 +1819,7 @@ public class UGCModuleBattleManager : BaseBattleManager
                 {
                     if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
                     {
-                        addObj = (GameObject) GameObject.Instantiate(goEdge);
+                        addObj = GameObject.Instantiate(goEdge);
                         addObj.transform.position = new Vector3(point.y*UGCModuleDungeon.TILE_SIZE +
                                                                 UGCModuleDungeon.TILE_SIZE*0.5f, 0.5f,
                                                                 point.x*UGCModuleDungeon.TILE_SIZE +
@@ -1835,19 +1835,19 @@ public class UGCModuleBattleManager : BaseBattleManager
                     {
                         for (int j = 0; j < m_WayCount; j++)
                         {
-                            Vector2 temp = new Vector2(
+                            Vector2 corner = new Vector2(
                                 point.y*UGCModuleDungeon.TILE_SIZE +
                                 offset*(j + 1),
                                 point.x*UGCModuleDungeon.TILE_SIZE +
                                 offset*(j + 1)
                                 );
 
-                            m_WayConnerList[j].Add(temp);
+                            m_WayConnerList[j].Add(corner);
                         }
 
                         if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
                         {
-                            addObj = (GameObject) GameObject.Instantiate(goLand);
+                            addObj = GameObject.Instantiate(goLand);
                             addObj.transform.position = new Vector3(point.y*UGCModuleDungeon.TILE_SIZE +
                                                                     UGCModuleDungeon.TILE_SIZE*0.5f, 0.5f,
                                                                     point.x*UGCModuleDungeon.TILE_SIZE +
@@ -1864,18 +1864,18 @@ public class UGCModuleBattleManager : BaseBattleManager
                     {
                         for (int j = 0; j < m_WayCount; j++)
                         {
-                            Vector2 temp = new Vector2(
+                            Vector2 corner = new Vector2(
                                 point.y*UGCModuleDungeon.TILE_SIZE +
                                 offset*(j + 1),
                                 (point.x + 1f)*UGCModuleDungeon.TILE_SIZE - offset*(j + 1)
                                 );
 
-                            m_WayConnerList[j].Add(temp);
+                            m_WayConnerList[j].Add(corner);
                         }
 
                         if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
                         {
-                            addObj = (GameObject) GameObject.Instantiate(goLand);
+                            addObj = GameObject.Instantiate(goLand);
                             addObj.transform.position = new Vector3(point.y*UGCModuleDungeon.TILE_SIZE +
                                                                     UGCModuleDungeon.TILE_SIZE*0.5f, 0.5f,
                                                                     point.x*UGCModuleDungeon.TILE_SIZE +
@@ -1894,18 +1894,18 @@ public class UGCModuleBattleManager : BaseBattleManager
                     {
                         for (int j = 0; j < m_WayCount; j++)
                         {
-                            Vector2 temp = new Vector2(
+                            Vector2 corner = new Vector2(
                                 (point.y + 1.0f)*UGCModuleDungeon.TILE_SIZE -
                                 offset*(j + 1),
                                 point.x*UGCModuleDungeon.TILE_SIZE +
                                 offset*(j + 1)
                                 );
 
-                            m_WayConnerList[j].Add(temp);
+                            m_WayConnerList[j].Add(corner);
                         }
                         if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
                         {
-                            addObj = (GameObject) GameObject.Instantiate(goLand);
+                            addObj = GameObject.Instantiate(goLand);
                             addObj.transform.position = new Vector3(point.y*UGCModuleDungeon.TILE_SIZE +
                                                                     UGCModuleDungeon.TILE_SIZE*0.5f, 0.5f,
                                                                     point.x*UGCModuleDungeon.TILE_SIZE +
@@ -1922,18 +1922,18 @@ public class UGCModuleBattleManager : BaseBattleManager
                     {
                         for (int j = 0; j < m_WayCount; j++)
                         {
-                            Vector2 temp = new Vector2(
+                            Vector2 corner = new Vector2(
                                 (point.y + 1.0f)*UGCModuleDungeon.TILE_SIZE -
                                 offset*(j + 1),
                                 (point.x + 1.0f)*UGCModuleDungeon.TILE_SIZE - offset*(j + 1)
                                 );
 
-                            m_WayConnerList[j].Add(temp);
+                            m_WayConnerList[j].Add(corner);
                         }
 
                         if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
                         {
-                            addObj = (GameObject) GameObject.Instantiate(goLand);
+                            addObj = GameObject.Instantiate(goLand);
                             addObj.transform.position = new Vector3(point.y*UGCModuleDungeon.TILE_SIZE +
                                                                     UGCModuleDungeon.TILE_SIZE*0.5f, 0.5f,
                                                                     point.x*UGCModuleDungeon.TILE_SIZE +
@@ -1953,18 +1953,18 @@ public class UGCModuleBattleManager : BaseBattleManager
                     {
                         for (int j = 0; j < m_WayCount; j++)
                         {
-                            Vector2 temp = new Vector2(
+                            Vector2 corner = new Vector2(
                                 point.y*UGCModuleDungeon.TILE_SIZE +
                                 offset*(j + 1),
                                 point.x*UGCModuleDungeon.TILE_SIZE +
                                 offset*(j + 1)
                                 );
 
-                            m_WayConnerList[j].Add(temp);
+                            m_WayConnerList[j].Add(corner);
                         }
                         if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
                         {
-                            addObj = (GameObject) GameObject.Instantiate(goLand);
+                            addObj = GameObject.Instantiate(goLand);
                             addObj.transform.position = new Vector3(point.y*UGCModuleDungeon.TILE_SIZE +
                                                                     UGCModuleDungeon.TILE_SIZE*0.5f, 0.5f,
                                                                     point.x*UGCModuleDungeon.TILE_SIZE +
@@ -1981,18 +1981,18 @@ public class UGCModuleBattleManager : BaseBattleManager
                     {
                         for (int j = 0; j < m_WayCount; j++)
                         {
-                            Vector2 temp = new Vector2(
+                            Vector2 corner = new Vector2(
                                 (point.y + 1.0f)*UGCModuleDungeon.TILE_SIZE -
                                 offset*(j + 1),
                                 point.x*UGCModuleDungeon.TILE_SIZE +
                                 offset*(j + 1)
                                 );
 
-                            m_WayConnerList[j].Add(temp);
+                            m_WayConnerList[j].Add(corner);
                         }
                         if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
                         {
-                            addObj = (GameObject) GameObject.Instantiate(goLand);
+                            addObj = GameObject.Instantiate(goLand);
                             addObj.transform.position = new Vector3(point.y*UGCModuleDungeon.TILE_SIZE +
                                                                     UGCModuleDungeon.TILE_SIZE*0.5f, 0.5f,
                                                                     point.x*UGCModuleDungeon.TILE_SIZE +
@@ -2011,17 +2011,17 @@ public class UGCModuleBattleManager : BaseBattleManager
                     {
                         for (int j = 0; j < m_WayCount; j++)
                         {
-                            Vector2 temp = new Vector2(
+                            Vector2 corner = new Vector2(
                                 point.y*UGCModuleDungeon.TILE_SIZE +
                                 offset*(j + 1),
                                 (point.x + 1.0f)*UGCModuleDungeon.TILE_SIZE - offset*(j + 1)
                                 );
 
-                            m_WayConnerList[j].Add(temp);
+                            m_WayConnerList[j].Add(corner);
                         }
                         if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
                         {
-                            addObj = (GameObject) GameObject.Instantiate(goLand);
+                            addObj = GameObject.Instantiate(goLand);
                             addObj.transform.position = new Vector3(point.y*UGCModuleDungeon.TILE_SIZE +
                                                                     UGCModuleDungeon.TILE_SIZE*0.5f, 0.5f,
                                                                     point.x*UGCModuleDungeon.TILE_SIZE +
@@ -2037,17 +2037,17 @@ public class UGCModuleBattleManager : BaseBattleManager
                     {
                         for (int j = 0; j < m_WayCount; j++)
                         {
-                            Vector2 temp = new Vector2(
+                            Vector2 corner = new Vector2(
                                 (point.y + 1.0f)*UGCModuleDungeon.TILE_SIZE -
                                 offset*(j + 1),
                                 (point.x + 1.0f)*UGCModuleDungeon.TILE_SIZE - offset*(j + 1)
                                 );
 
-                            m_WayConnerList[j].Add(temp);
+                            m_WayConnerList[j].Add(corner);
                         }
                         if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
                         {
-                            addObj = (GameObject) GameObject.Instantiate(goLand);
+                            addObj = GameObject.Instantiate(goLand);
                             addObj.transform.position = new Vector3(point.y*UGCModuleDungeon.TILE_SIZE +
                                                                     UGCModuleDungeon.TILE_SIZE*0.5f, 0.5f,
                                                                     point.x*UGCModuleDungeon.TILE_SIZE +
@@ -2118,10 +2118,10 @@ public class UGCModuleBattleManager : BaseBattleManager
             if (UGCModuleDungeon.viewMode != UGCModuleDungeon.ViewMode.L_1_1)
             {
                 // Scenery names are 1-based, so tile (0, 0) is Stuff_1-1.
-                GameObject temp = GameObject.Find(string.Format("Group_Stuff11X11/Stuff_{0}-{1}", ps[i].x+1, ps[i].y+1));
-                if (temp)
+                GameObject scenery = GameObject.Find(string.Format("Group_Stuff11X11/Stuff_{0}-{1}", ps[i].x+1, ps[i].y+1));
+                if (scenery)
                 {
-                    temp.SetActive(false);
+                    scenery.SetActive(false);
                 }
             }
         }
@@ -2761,7 +2761,7 @@ public class UGCModuleBattleManager : BaseBattleManager
         Singleton<UIWindowController>.Instance.PreCreateWins("UGCBattleVictoryWin");
         UgcAttackBaseIslandWin msg = new UgcAttackBaseIslandWin();
         msg._base_id = (byte) baseId;
-        ProtoSend st = new ProtoSend(OutCodes.UgcAttackBaseIslandWin, MessageType.Request, (byte) 122, msg);
+        ProtoSend st = new ProtoSend(OutCodes.UgcAttackBaseIslandWin, MessageType.Request, 122, msg);
         LogicSession.Instance.Send(st, BaseIslandWinCallBack);
     }
 
@@ -2814,7 +2814,7 @@ public class UGCModuleBattleManager : BaseBattleManager
                     foreach (OtherItem2 item in recv._gain_item_batch._item_set)
                     {
                         // Dictionary.Add throws if the server sends the same item id twice.
-                        ugcWinBiz.itemDict.Add((int) item._item_id, (int) item._quantity);
+                        ugcWinBiz.itemDict.Add(item._item_id, (int) item._quantity);
                     }
 
                     Singleton<UIWindowController>.Instance.OpenWindow("UGCBattleVictoryWin", ugcWinBiz);
@@ -2844,7 +2844,7 @@ public class UGCModuleBattleManager : BaseBattleManager
     {
         UgcAttackBaseIslandLose msg = new UgcAttackBaseIslandLose();
         msg._base_id = (byte) baseId;
-        ProtoSend st = new ProtoSend(OutCodes.UgcAttackBaseIslandLose, MessageType.Request, (byte) 122, msg);
+        ProtoSend st = new ProtoSend(OutCodes.UgcAttackBaseIslandLose, MessageType.Request, 122, msg);
         LogicSession.Instance.Send(st, BaseIslandLoseCallBack);
     }
 
@@ -2917,7 +2917,7 @@ public class UGCModuleBattleManager : BaseBattleManager
     {
         UgcAttackResIslandWin msg = new UgcAttackResIslandWin();
         msg._base_id = (byte) resIslandId;
-        ProtoSend st = new ProtoSend(OutCodes.UgcAttackResIslandWin, MessageType.Request, (byte) 122, msg);
+        ProtoSend st = new ProtoSend(OutCodes.UgcAttackResIslandWin, MessageType.Request, 122, msg);
         LogicSession.Instance.Send(st, ResIslandWinCallBack);
     }
 
@@ -2985,7 +2985,7 @@ public class UGCModuleBattleManager : BaseBattleManager
 
                     foreach (OtherItem2 item in recv._gain_item_batch._item_set)
                     {
-                        ugcWinBiz.itemDict.Add((int) item._item_id, (int) item._quantity);
+                        ugcWinBiz.itemDict.Add(item._item_id, (int) item._quantity);
                     }
 
                     Singleton<UIWindowController>.Instance.OpenWindow("UGCBattleVictoryWin", ugcWinBiz);
@@ -3006,7 +3006,7 @@ public class UGCModuleBattleManager : BaseBattleManager
     {
         UgcAttackResIslandLose msg = new UgcAttackResIslandLose();
         msg._base_id = (byte) resIslandId;
-        ProtoSend st = new ProtoSend(OutCodes.UgcAttackResIslandLose, MessageType.Request, (byte) 122, msg);
+        ProtoSend st = new ProtoSend(OutCodes.UgcAttackResIslandLose, MessageType.Request, 122, msg);
         LogicSession.Instance.Send(st, ResIslandLoseCallBack);
     }
 
@@ -3193,8 +3193,8 @@ public class UGCModuleBattleManager : BaseBattleManager
     {
         bool finish = false;
         List<int> value = new List<int>();
-        value.Add((int) 9990463);
-        value.Add((int) 9990464);
+        value.Add(9990463);
+        value.Add(9990464);
         StoryWinBiz storyBiz = new StoryWinBiz(value, false, null, () => { finish = true; });
         UIBaseWindow tempStoryWin = Singleton<UIWindowController>.Instance.OpenWindowSync("StoryModeNewWin", storyBiz);
         tempStoryWin.transform.SetAsLastSibling();
@@ -3243,9 +3243,9 @@ public class UGCModuleBattleManager : BaseBattleManager
                         Singleton<PlayerMgr>.Instance.GetMainHero().transform);
                     UGUITool.OpenEventSystem();
                     List<int> value = new List<int>();
-                    value.Add((int) 9990460);
-                    value.Add((int) 9990461);
-                    value.Add((int) 9990462);
+                    value.Add(9990460);
+                    value.Add(9990461);
+                    value.Add(9990462);
                     StoryWinBiz storyBiz = new StoryWinBiz(value, false, null, OnFisrtInsertChatFinished);
                     UIBaseWindow tempStoryWin =
                         Singleton<UIWindowController>.Instance.OpenWindowSync("StoryModeNewWin", storyBiz);

@@ -19,7 +19,7 @@ public class UI3DWidgetManager {
             // The HUD root is created from its prefab on first use, so the singleton is valid when
             // its canvas is read on the next line.
             if (!SingletonMonoBehaviour<HUDRoot>.IsValid()) {
-                GameObject hud = Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("HUDRoot")) as GameObject;
+                GameObject hud = Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("HUDRoot"));
                 hud.name = "HUDRoot";
             }
             root = SingletonMonoBehaviour<HUDRoot>.Instance.canvas01.gameObject;
@@ -37,7 +37,7 @@ public class UI3DWidgetManager {
         GameObject root = null;
         if (_prefab.layer == Layer.HUDLayer) {
             if (!SingletonMonoBehaviour<HUDRoot>.IsValid()) {
-                GameObject hud = Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("HUDRoot")) as GameObject;
+                GameObject hud = Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("HUDRoot"));
                 hud.name = "HUDRoot";
             }
             root = SingletonMonoBehaviour<HUDRoot>.Instance.canvas02.gameObject;
@@ -53,7 +53,7 @@ public class UI3DWidgetManager {
         GameObject root = null;
         if (_prefab.layer == Layer.HUDLayer) {
             if (!SingletonMonoBehaviour<HUDRoot>.IsValid()) {
-                GameObject hud = Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("HUDRoot")) as GameObject;
+                GameObject hud = Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("HUDRoot"));
                 hud.name = "HUDRoot";
             }
             root = SingletonMonoBehaviour<HUDRoot>.Instance.canvas03.gameObject;
@@ -102,8 +102,7 @@ public class UI3DWidgetManager {
         Vector3 viewPosPos = _wordCamera.WorldToViewportPoint(_pos);
 
         if (_targetCamera != null) {
-            Vector3 result = _targetCamera.ViewportToWorldPoint(viewPosPos);
-            return result;
+            return _targetCamera.ViewportToWorldPoint(viewPosPos);
         }
         return Vector3.zero;
     }
@@ -154,8 +153,7 @@ public class UI3DWidgetManager {
             return null;
         }
         var root = GetRoot(_prefab);
-        var component = _pool.Require(root, _prefab);
-        return component;
+        return _pool.Require(root, _prefab);
     }
     public static T IconRequire<T>(WidgetPool<T> _pool, GameObject _prefab) where T : Component {
         if (_prefab == null) {
@@ -163,8 +161,7 @@ public class UI3DWidgetManager {
             return null;
         }
         var root = GetIconRoot(_prefab);
-        var component = _pool.Require(root, _prefab);
-        return component;
+        return _pool.Require(root, _prefab);
     }
 
 }

@@ -141,7 +141,7 @@ public class WorldMapBuildingNameCtrlMgr
         // GetChapterRoldRoot first.
         GameObject root = UI3DWidgetManager.GetChapterRoldRoot(mprefab);
 
-        var newRoad = UnityEngine.Object.Instantiate(mprefab) as GameObject;
+        var newRoad = UnityEngine.Object.Instantiate(mprefab);
         if(newRoad == null)
         {
             CatDebugger.LogWarning("The Component doesn't exist!");
@@ -168,15 +168,14 @@ public class WorldMapBuildingNameCtrlMgr
         GameObject hud;
         // Creates the HUD root when none is valid so canvas03 can be read below.
         if (!SingletonMonoBehaviour<HUDRoot>.IsValid()) {
-            hud = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("HUDRoot")) as GameObject;
+            hud = UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_UIPrefab("HUDRoot"));
             hud.name = "HUDRoot";
         }
         string roadName = "StoryChapterRoad_" + id;
         // The lookup is by name, so it relies on RequireChapterRold having renamed the instance
         // without the "(Clone)" suffix.
         var root = SingletonMonoBehaviour<HUDRoot>.Instance.canvas03.gameObject;
-        var tf = root.transform.Find(roadName);
-        return tf;
+        return root.transform.Find(roadName);
     }
 
     public static void Reycle(WorldMapBuildingNameCtrl _ctrl)

@@ -71,8 +71,8 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
                             if (Unity.IsHeroModel(_refData.Id))
                             {
                                 string _voiceType = VoiceConfig.GetVoice(LanguageSelectedWin.currentLanguageType);
-                                string _voiceType2 = VoiceConfig.GetVoice(Config.GetConfig().LanguageType);
-                                FMODBankManager.GetInstances().LoadHeroBank(string.Concat(_refData.ModelId, ".bank"), _voiceType, _voiceType2);
+                                string _configVoiceType = VoiceConfig.GetVoice(Config.GetConfig().LanguageType);
+                                FMODBankManager.GetInstances().LoadHeroBank(string.Concat(_refData.ModelId, ".bank"), _voiceType, _configVoiceType);
                             }
                             else
                             {
@@ -294,7 +294,7 @@ public partial class NetBattleMgr : Singleton<NetBattleMgr>
                     if (i_netWorkInterval > _netWorkInterval)
                     {
                         i_netWorkInterval = _netWorkInterval;
-                        i_fsDuration = _recvGetServerTimeOk._server_time - (uint)i_netWorkInterval;
+                        i_fsDuration = _recvGetServerTimeOk._server_time - i_netWorkInterval;
                         i_fsDurationClientTickCountMs = LocalTimeMs;
                     }
                     // The request is repeated until i_synIntervalTimes replies have arrived. After
