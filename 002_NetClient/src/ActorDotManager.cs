@@ -40,7 +40,7 @@ public class ActorDotManager
         {
             for (int i = 0; i < dotPileArray.Length; i++)
             {
-                if (dotPileArray[i] != null)
+                if (dotPileArray[i] != null && dotPileArray[i].DotList.Count > 0)
                 {
                     if (dotPileArray[i].RefDotType.Type == (int)DotType.Slow)
                         continue;

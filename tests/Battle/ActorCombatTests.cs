@@ -310,5 +310,24 @@ namespace Tests.Battle
             UnityEngine.Engine.Tick();
             Assert.Single(battle.powderKegList);
         }
+
+        // A mob with a poison that has run its course (its pile emptied, as the timer leaves it) and
+        // a burn still running: the removing DoT (id 777) takes the burn off.
+        [Fact]
+        public void TheRemovingDotTakesTheRunningDotNotASpentOne()
+        {
+            Tests.Hero.HeroTableRows.Add("RefDotType", ("Type", (int)DotType.Poison), ("Times", 1), ("OverLaps", 1));
+            Tests.Hero.HeroTableRows.Add("RefDotType", ("Type", (int)DotType.Burn), ("Times", 1), ("OverLaps", 1));
+            Tests.Hero.HeroTableRows.Add("RefDotInfo", ("Id", 901), ("Type", "Poison"));
+            Tests.Hero.HeroTableRows.Add("RefDotInfo", ("Id", 902), ("Type", "Burn"));
+            ActorInfo caster = AddMob("caster", Vector3.zero, 100, 1);
+            ActorInfo target = AddMob("target", new Vector3(2, 0, 0), 100, 2);
+            target.DotMgr.Add(901, caster, -1);
+            target.DotMgr.GetDotPile(DotType.Poison).Remove();
+            target.DotMgr.Add(902, caster, -1);
+
+            target.DotMgr.Add(777, caster, -1);
+            Assert.Null(target.DotMgr.GetDotPile(DotType.Burn));
+        }
     }
 }
