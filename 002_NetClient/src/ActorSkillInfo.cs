@@ -371,8 +371,6 @@ public class ActorSkillInfo
         lastUseSkillTime = 0;
         targetPos = Vector3.zero;
         targetObj = null;
-        // Clearing owner makes SkillCD fall back to the base cooldown with no reduction.
-        owner = null;
     }
 
     public void ReSetLastUseTime(float _time)

@@ -329,5 +329,20 @@ namespace Tests.Battle
             target.DotMgr.Add(777, caster, -1);
             Assert.Null(target.DotMgr.GetDotPile(DotType.Burn));
         }
+
+        // A mob with a fifth off its cooldowns (CoolDown 2000) has its 10 s skill reset, as the
+        // novice stage resets the hero's skill, then casts it: the skill is ready again 8 s later.
+        [Fact]
+        public void AResetSkillKeepsItsOwnersCooldownReduction()
+        {
+            Tests.Hero.HeroTableRows.Add("RefSkill", ("Id", 99001), ("SkillCD", 10000), ("CumulativeTimes", 1));
+            ActorInfo mob = AddMob("mob", Vector3.zero, 100, 1);
+            mob.Properties.Set(ActorPropertyType.CoolDown, 2000);
+            ActorSkillInfo skill = ActorSkillInfo.Create(99001, mob);
+
+            skill.Reset();
+            skill.SetSkillCDTime(100f);
+            Assert.True(skill.CheckSkillCanUse(109f));
+        }
     }
 }
