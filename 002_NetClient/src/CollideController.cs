@@ -43,11 +43,12 @@ public class CollideController : MonoBehaviour
     {
         if ( null != hitData)
         {
-            // Deactivating still lets this frame's check run, because the code goes on past
-            // SetActive.
+            // Deactivating ends this frame's check too: OnDisable, run by SetActive, has cleared
+            // shooter and hitData.
             if ( ( Time.time - startTime > hitData.Duration) || needtoDestroy)
             {
                 gameObject.SetActive(false);
+                return;
             }
             if (Time.time - lastHitTime >= hit_Interval )
             {   

@@ -344,5 +344,21 @@ namespace Tests.Battle
             skill.SetSkillCDTime(100f);
             Assert.True(skill.CheckSkillCanUse(109f));
         }
+
+        // A skill's hit area in an online fight (a duel) whose time is up: its update, called here
+        // directly so that a throw would show, puts it away and goes no further.
+        [Fact]
+        public void AnOnlineHitAreaWhoseTimeIsUpPutsItselfAway()
+        {
+            ActorInfo caster = AddMob("caster", Vector3.zero, 100, 1);
+            Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.Duelist;
+            UnityEngine.Engine.RunSeconds(0.1f);
+            CollideController area = new GameObject("area").AddComponent<CollideController>();
+            area.shooter = caster.Actor;
+            area.Init(0, new HitData { Duration = -1f, Tag = "1" });
+
+            typeof(CollideController).GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(area, null);
+            Assert.False(area.gameObject.activeSelf);
+        }
     }
 }
