@@ -91,9 +91,10 @@ public class NewUGCSceneBuff
                 }
                 else
                 {
-                    // When the target is not Self, the buff applies to every actor in the hero's
-                    // group, wherever they stand.
+                    // When the target is not Self, the buff applies to the actors in the hero's group
+                    // that stand within the effect radius of the buff.
                     __calu_actor_list.AddRange(Singleton<DungeonMgr>.Instance.GetCurrentDungeonStage().BattleMgr.GetGroupActorList(owner.ActorData.GroupID));
+                    __calu_actor_list.RemoveAll(x => Vector3.SqrMagnitude(x.Position - __pos) > __effect_radius_square);
                 }
 
                 for (int i = 0; i < __calu_actor_list.Count; i++)

@@ -76,6 +76,35 @@ namespace Tests.UGC
             Assert.Equal(hp - 100, barrier.GetActor().ActorData.Properties.Hp.Value);
         }
 
+        // A scene buff for the hero's team (target allies) that heals a fifth of MaxHp within 5 m,
+        // taken by the raid's hero standing on it: a teammate 2 m away is healed, one 40 m away is
+        // not.
+        [Fact]
+        public void ATeamSceneBuffHealsOnlyTheTeamWithinItsReach()
+        {
+            Tests.Hero.HeroTableRows.Add("RefSceneBuff", ("Id", 9001), ("healPer", 2000), ("castRadius", 30000), ("target", "allies"), ("effectRadius", 50000));
+            UGCModuleBattleManager battle = RaidOnAPath();
+            UGCModuleDungeon stage = battle.GetComponent<UGCModuleDungeon>();
+            ActorInfo hero = Singleton<PlayerMgr>.Instance.GetMainHero().ActorData;
+            battle.AddActor(hero, (int)EFighterType.Attacker, EFighterType.Attacker);
+            hero.Properties.Hp.Value = 1000;
+            ActorInfo near = ActorInfo.CreateActor(stage.GenerateActorInstId(), 120, true, false);
+            ActorInfo far = ActorInfo.CreateActor(stage.GenerateActorInstId(), 120, true, false);
+            foreach (ActorInfo mate in new[] { near, far })
+            {
+                battle.AddActor(mate, (int)EFighterType.Attacker, EFighterType.Attacker);
+                mate.Properties.Set(ActorPropertyType.MaxHp, 1000);
+                mate.Properties.Hp.Value = 100;
+            }
+            near.Position = hero.Position + new Vector3(2, 0, 0);
+            far.Position = hero.Position + new Vector3(40, 0, 0);
+
+            NewUGCSceneBuff buff = new NewUGCSceneBuff(hero.Position, 9001);
+            Assert.True(UnityEngine.Engine.RunUntil(() => { buff.Update(); return buff.isCastFinished; }, 200));
+            Assert.True(near.Properties.Hp.Value > 100);
+            Assert.Equal(100, far.Properties.Hp.Value);
+        }
+
         // A raid's stage whose raiders' path runs along column 4 over five rows, and the raid's hero.
         private static UGCModuleBattleManager RaidOnAPath()
         {
