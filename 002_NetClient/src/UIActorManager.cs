@@ -47,14 +47,11 @@ public class UIActorManager : Singleton<UIActorManager>
 
         if (m_IdList.Contains(actorId))
         {
-            // Moving a hit to the back only matters when the cache is full, since eviction only
-            // happens then.
-            if(m_IdList.Count == MAX_CACHE_COUNT)               //把找到的这个放到数组最后面 , 让这个不要被淘汰
-            {
-                int index = m_IdList.IndexOf(actorId);
-                m_IdList.RemoveAt(index);
-                m_IdList.Add(actorId);
-            }
+            // A hit always moves to the back, also when the cache is not full: Release put it at
+            // the front, and it must not be evicted first while it is in use again.
+            int index = m_IdList.IndexOf(actorId);              //把找到的这个放到数组最后面 , 让这个不要被淘汰
+            m_IdList.RemoveAt(index);
+            m_IdList.Add(actorId);
             
 
             actor = m_Id2Actor[actorId];

@@ -69,5 +69,37 @@ namespace Tests.Team
             Assert.Equal(Heroes[0], biz.mMyCaptainId.Value);
             Assert.Equal(30, biz.mMyTeamCombatPower.Value);
         }
+
+        // The team's models come from UIActorManager's cache of five, the oldest released first
+        // out: a model released and shown again is in use, so new models after it evict the others.
+        [Fact]
+        public void AModelShownAgainAfterReleaseIsNotEvictedWhileShown()
+        {
+            for (int id = 9301; id <= 9304; id++)
+            {
+                HeroTableRows.Add("RefActor", ("Id", id), ("Class", 1));
+            }
+            UIActorManager actors = Singleton<UIActorManager>.Instance;
+            actors.Initialize();
+            DebugAsset.Use_localMobAssets = true;
+            try
+            {
+                Actor shown = actors.Request(Heroes[0]);
+                actors.Release(Heroes[1], actors.Request(Heroes[1]));
+                actors.Release(Heroes[0], shown);
+                Assert.Same(shown, actors.Request(Heroes[0]));
+
+                for (int id = 9301; id <= 9304; id++)
+                {
+                    Assert.NotNull(actors.Request(id));
+                }
+                Assert.Same(shown, actors.Request(Heroes[0]));
+            }
+            finally
+            {
+                actors.UnInitialize();
+                DebugAsset.Use_localMobAssets = false;
+            }
+        }
     }
 }
