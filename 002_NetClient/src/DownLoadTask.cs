@@ -442,44 +442,41 @@ public class DownLoadTask
         foreach (RefAssetVersion item in toLoads)
         {
             pending++;
-            if (DebugAsset.CompressAsset_7z)
-            {
-                CoDelegator.Coroutine(AssetBundleMgr.CO_LoadAssetBundleFormLocal(item.Path, 4194304,
-                    delegate(float per, long total)
-                    {
-                        if (OnProcessLoad != null)
-                        {
-                            // total / 1024 is this file's KB. For example, 2048000 at 0.5 adds
-                            // 1000 to loadedKB.
-                            int loaded = loadedKB + (int)(total / 1024 * per);
-                            OnProcessLoad(loaded, totalKB, loaded / (float)totalKB);
-                        }
-                    },
-                delegate(AssetBundle ab)
+            CoDelegator.Coroutine(AssetBundleMgr.CO_LoadAssetBundleFormLocal(item.Path, 4194304,
+                delegate(float per, long total)
                 {
-                    if (ab != null)
-                        loadedKB += item.Size;
-                    else
+                    if (OnProcessLoad != null)
                     {
-                        isFailed = true;
-                        OnComplete(EResult.Failed, item.Path);
+                        // total / 1024 is this file's KB. For example, 2048000 at 0.5 adds
+                        // 1000 to loadedKB.
+                        int loaded = loadedKB + (int)(total / 1024 * per);
+                        OnProcessLoad(loaded, totalKB, loaded / (float)totalKB);
                     }
-                    pending--;
-                    loadedCnt++;
+                },
+            delegate(AssetBundle ab)
+            {
+                if (ab != null)
+                    loadedKB += item.Size;
+                else
+                {
+                    isFailed = true;
+                    OnComplete(EResult.Failed, item.Path);
+                }
+                pending--;
+                loadedCnt++;
 
-                    curTaskNum++;
+                curTaskNum++;
 
-                    if (taskTotal == 0)
-                    {
-                        CatDebugger.LogError("taskTotal = 0");
-                        taskTotal = 1;
-                    }
+                if (taskTotal == 0)
+                {
+                    CatDebugger.LogError("taskTotal = 0");
+                    taskTotal = 1;
+                }
 
-                    WinMsg.SendMsg(WinMsgType.LoadResource, curTaskNum, taskTotal);
-                }));
-                if (OnProcessLoad != null)
-                    OnProcessLoad(loadedKB, totalKB, loadedKB / (float)totalKB);
-            }
+                WinMsg.SendMsg(WinMsgType.LoadResource, curTaskNum, taskTotal);
+            }));
+            if (OnProcessLoad != null)
+                OnProcessLoad(loadedKB, totalKB, loadedKB / (float)totalKB);
 
             if (oneRun)
             {

@@ -89,6 +89,33 @@ namespace Tests.SystemArea
             bundles.UnLoadSomeAssetBundle("effect/fx", true);
         }
 
+        // With the bundles shipped as they are (not as .7z archives), a loading priority's bundle
+        // is still loaded into memory and the priority completes.
+        [Fact]
+        public void WithoutSevenZipArchivesAPriorityStillLoadsItsBundlesAndCompletes()
+        {
+            UnityEngine.Engine.Reset();
+            new GameObject("GameBase").AddComponent<GameBase>();   // the stage's unload reads its memory flag
+            DebugAsset.CompressAsset_7z = false;
+            RefAssetVersion entry = new RefAssetVersion { Path = "ui/uiwin.7z", Version = 1, Priority = 1, Size = 1 };
+            entry.SetLoadUrl(Path.Combine(root.Folder, "ui", "uiwin_ver1.unity3d"));
+            entry.SetFromInstal(true);
+            RefAssetVersionMgr versions = Singleton<RefAssetVersionMgr>.Instance;
+            versions.assetVersions[entry.Path] = entry;
+            versions.priorityVersions[1] = new System.Collections.Generic.Dictionary<string, RefAssetVersion> { { entry.Path, entry } };
+            try
+            {
+                int completed = 0;
+                CoDelegator.Coroutine(new DownLoadTask(1, _ => { }, _prority => completed = _prority).DownloadAndLoad());
+                Assert.True(Run(() => completed == 1));
+            }
+            finally
+            {
+                Singleton<UnLoadAssetBundle>.Instance.UnLoadAllAssetBundle(false, false);
+                typeof(Singleton<RefAssetVersionMgr>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            }
+        }
+
         // Frames at about the pace of the wall clock: the game's requests time out in game time.
         private static bool Run(Func<bool> _done)
         {
