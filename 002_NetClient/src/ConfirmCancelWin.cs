@@ -5,8 +5,8 @@ using UniRx;
 
 
 /// <summary>
-/// A generic prompt with up to two buttons, each with text and a callback. Escape can dismiss it
-/// only when both buttons are shown.
+/// A generic prompt with up to two buttons, each with text and a callback. Escape can dismiss it,
+/// as the cancel button does, only when both buttons are shown.
 /// </summary>
 public class ConfirmCancelWin : UIBaseWindow, IEscapeClickHandler
 {
@@ -151,6 +151,9 @@ public class ConfirmCancelWin : UIBaseWindow, IEscapeClickHandler
         // through to other handlers.
         if(windowState == WindowState.Opened)
         {
+            // Escape answers as the cancel side does: ensureEvent holds the caller's cancel
+            // callback (the Btn_Cancel button, see OnInitGUI).
+            ensureEvent();
             Singleton<UIWindowController>.Instance.CloseWindow(GetType().Name);
             return true;
         }

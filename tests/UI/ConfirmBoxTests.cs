@@ -74,5 +74,23 @@ namespace Tests.UI
             Assert.Equal(1, ensured);
             Assert.False(windows.IsWindowOpened("ConfirmCancelWin"));
         }
+
+        // The back key on an open two-button box dismisses it as its cancel button does: the
+        // caller's cancel callback runs and the box closes.
+        [Fact]
+        public void TheBackKeyCancelsTheBox()
+        {
+            UIWindowController windows = Singleton<UIWindowController>.Instance;
+            int cancelled = 0;
+            GameMessage.ConfirmCancelBox("Leave the guild?", "Cancel", "Confirm", () => cancelled++, () => { }, "Guild");
+            UnityEngine.Engine.Run(5);
+            Assert.True(windows.IsWindowOpened("ConfirmCancelWin"));
+
+            UnityEngine.Engine.PressKey(KeyCode.Escape);
+            UnityEngine.Engine.Run(5);
+
+            Assert.Equal(1, cancelled);
+            Assert.False(windows.IsWindowOpened("ConfirmCancelWin"));
+        }
     }
 }
