@@ -26,15 +26,16 @@ public class BuildingTimer :Singleton<BuildingTimer>
 	{
 
 		// Frame time only decides when to tick. The elapsed time passed on is measured by the wall
-		// clock, so a stall or pause is counted in full.
+		// clock, so a stall or pause is counted in full. Whole seconds are passed on; the fraction
+		// is carried to the next tick, as the countdowns hold whole seconds.
 		timer += _deltaTime;
 		if (timer < CLOCK_INTERVAL)
 		{
 			return;
 		}
 		timer = 0;
-		deltaTime = (float)(System.DateTime.Now - lastTime).TotalSeconds;
-		lastTime = System.DateTime.Now;
+		deltaTime = (int)(System.DateTime.Now - lastTime).TotalSeconds;
+		lastTime = lastTime.AddSeconds(deltaTime);
 		BuildingBaseFunctionTimer(deltaTime);
         LuckDrawTimer(deltaTime);
 	}
@@ -53,8 +54,8 @@ public class BuildingTimer :Singleton<BuildingTimer>
 			if (data.upGradeRemainTime.Value > 0)
 			{
 				remainTime = data.upGradeRemainTime.Value;
-				// The result is rounded to whole seconds. For example, 10 left with 1.4 elapsed
-				// gives 9.
+				// The elapsed time is whole seconds. For example, 10 left with 1.4 elapsed gives 9,
+				// and the 0.4 counts at the next tick.
 				data.upGradeRemainTime.Value =UnityEngine.Mathf.RoundToInt(remainTime - _deltime);
 				if (data.upGradeRemainTime.Value <= 0)
 				{

@@ -129,6 +129,29 @@ namespace Tests.UGC
             }
         }
 
+        // Four ticks of about 1.3 s each take about 5.2 s off a 10 s upgrade: 5 whole seconds,
+        // the fractions carried over rather than dropped at each tick.
+        [Fact]
+        public void TheCountdownKeepsPaceWithTheWallClock()
+        {
+            Hall.level.Value = 1;
+            Hall.upGradeRemainTime.Value = 10;
+            Singleton<BuildingTimer>.Instance.Init();
+            try
+            {
+                for (int i = 0; i < 4; i++)
+                {
+                    Thread.Sleep(1300);
+                    UnityEngine.Engine.RunSeconds(1.1f);
+                }
+                Assert.Equal(5, Hall.upGradeRemainTime.Value);
+            }
+            finally
+            {
+                Singleton<BuildingTimer>.Instance.UnInit();
+            }
+        }
+
         // Heroes stationed for the short mode stay the mode's four hours; the server keeps them,
         // so the next login's snapshot shows the station running with its hero; once its time is
         // over the snapshot shows it settled and the reward empties the building.
