@@ -154,13 +154,13 @@ public class CatJoyStick : MonoBehaviour
 
 	void OnTouchUp (Vector2 pos)
 	{
-		if (Input.touchCount == 1 && fingerId == Input.touches[0].fingerId)
+		// Only the lift of the finger that started the stick ends it, also while another finger
+		// is down; another finger's lift leaves the stick running.
+		if (fingerId == Input.touches[0].fingerId)
 		{
 			Clear();
+			powerController.EndController(false);
 		}
-
-		// Runs on every touch-up, whether or not the lifted finger matched.
-		powerController.EndController(false);
 	}
 
 	public void CancelTouch(bool iAttackFlag)
