@@ -48,10 +48,11 @@ public class LogicSessionFaker
 			var _handler = __handlerDic[_state];
 			try
 			{
+				// Dequeued also without a handler, so the queues stay in step for the next Send.
+				var _protoSend = __requestQueue.Dequeue();
+				var _protoRecv = __responseQueue.Dequeue();
 				if (_handler != null)
 				{
-					var _protoSend = __requestQueue.Dequeue();
-					var _protoRecv = __responseQueue.Dequeue();
 					_handler(_protoSend, _protoRecv);
 				}
 			}

@@ -163,4 +163,26 @@ namespace Tests.Net
             }
         }
     }
+
+    [Collection("Engine")]
+    public class LogicSessionFakerTests
+    {
+        // A request sent without a handler still takes its request and response off the queues,
+        // so the next code's handler is given its own.
+        [Fact]
+        public void AHandlerGetsItsOwnRequestAfterOneSentWithoutHandler()
+        {
+            LogicSessionFaker faker = new LogicSessionFaker();
+            ProtoSend second = new ProtoSend(OutCodes.EnterWorld, MessageType.Request, Proto.dest_z, (IProtoBody)null);
+            ProtoRecv secondReply = new ProtoRecv((uint)OutCodes.EnterWorld, 0, 0, MessageType.Response, Proto.dest_z, null, DateTime.Now);
+            ProtoSend gotSend = null;
+            ProtoRecv gotReply = null;
+            faker.Send(new ProtoSend(OutCodes.BindClient, MessageType.Request, Proto.dest_z, (IProtoBody)null),
+                new ProtoRecv((uint)OutCodes.BindClient, 0, 0, MessageType.Response, Proto.dest_z, null, DateTime.Now), null);
+            faker.Send(second, secondReply, (s, r) => { gotSend = s; gotReply = r; });
+            Assert.True(UnityEngine.Engine.RunUntil(() => gotSend != null, 100));
+            Assert.Same(second, gotSend);
+            Assert.Same(secondReply, gotReply);
+        }
+    }
 }
