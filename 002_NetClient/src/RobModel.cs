@@ -283,15 +283,15 @@ public class RobModel : IPersistent {
 	}
 
 	/// <summary>
-	/// selIcon indexes robFragmentList and must be in range. It is read again on every pass, so
-	/// after a removal the next pass looks at whichever model now has that index.
+	/// selIcon indexes robFragmentList and must be in range. The model is taken once, so every
+	/// pass looks at the selected set, even after it has been removed.
 	/// </summary>
 	public bool RemoveRobFragementModel(int selIcon, List<NetClient.OtherItem> list)
 	{
 		bool del = false;
+		RobComposeItemModel compose = robFragmentList[selIcon];
 		for (int i = 0; i < list.Count; i++)
 		{
-			RobComposeItemModel compose = robFragmentList[selIcon];
 			Reward fragmentReward = compose.GetFragmenRewardWithFragmentId(list[i]._item_id);
 			if (fragmentReward != null)
 			{

@@ -244,6 +244,25 @@ namespace Tests.Modes
             }
         }
 
+        // A non-base set of two shards (2500, sorted after the base treasure 2501) whose shards are
+        // all spent by a compose is removed; the second spent shard still looks at that set, not
+        // past the shortened list.
+        [Fact]
+        public void ComposeSpendingANonBaseSetRemovesOnlyThatSet()
+        {
+            Tests.Core.PlayerData.OpenConfig(data);
+            Tests.Hero.HeroTableRows.Add("RefRobFragmentData", ("id", 2500), ("compoundItem", 2501), ("requireShardId", "2521;2522"));
+            RobModel rob = new RobModel();
+            ShardOwnerListOk owned = new ShardOwnerListOk();
+            owned._shard.Add(new OtherItem { _item_id = 2521, _quantity = 0 });
+            owned._shard.Add(new OtherItem { _item_id = 2522, _quantity = 0 });
+            rob.initRobData(owned);
+            Assert.Equal(1, rob.GetIndexInRobFragmentList(2500));
+
+            Assert.True(rob.RemoveRobFragementModel(1, owned._shard));
+            Assert.Equal(2501, Assert.Single(rob.GetRobFragmentList()).GetItemID);
+        }
+
         // The boss challenge's first boss is open at level 1 (BossRaidId); a room made for it is
         // led by the player, shows in the room list of its boss and level range with its one
         // member, and the member's ready state is taken.
