@@ -82,9 +82,8 @@ public class TeamLevelUpBiz:CatBizBase
             }
             else
             {
-                // The original Reward object is added, so later merges also raise Count on the
-                // entry in AwardList; calling this twice counts again.
-                newAwardList.Add(AwardList[i]);
+                // A copy is added, so merges leave the entry in AwardList as it is.
+                newAwardList.Add(new Reward(rewardID, AwardList[i].StarLevel, rewardCount));
             }
         }
 

@@ -34,5 +34,23 @@ namespace Tests.Team
             Assert.False(character.hasNewTeamLevelBehavior);
             character.UnInit();
         }
+
+        // Two entries of the same item add up to one of 3 in the piled-up list, the same each
+        // time it is asked for, and the level-up's own list keeps its 1 and 2.
+        [Fact]
+        public void PilingUpTheRewardsLeavesTheLevelUpsListAsItIs()
+        {
+            var items = new System.Collections.Generic.List<OtherItem2>
+            {
+                new OtherItem2 { _item_id = 2511, _quantity = 1 },
+                new OtherItem2 { _item_id = 2511, _quantity = 2 },
+            };
+            using (TeamLevelUpBiz biz = new TeamLevelUpBiz(null, null, items))
+            {
+                Assert.Equal(3, Assert.Single(biz.GetPileUpAward()).Count);
+                Assert.Equal(3, Assert.Single(biz.GetPileUpAward()).Count);
+                Assert.Equal(new[] { 1, 2 }, biz.AwardList.ConvertAll(r => r.Count).ToArray());
+            }
+        }
     }
 }
