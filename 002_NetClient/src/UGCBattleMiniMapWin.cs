@@ -200,16 +200,8 @@ public class UGCBattleMiniMapWin : UIBaseWindow
     {
         base.OnAfterClose();
 
-        // Prefabs are loaded fresh in OnPreOpen, so they are unloaded on every close.
-        Resources.UnloadAsset(m_Prefab_BlueHero);
-        Resources.UnloadAsset(m_Prefab_BlueSoldier);
-
-        Resources.UnloadAsset(m_Prefab_BlueFlag);
-        Resources.UnloadAsset(m_Prefab_RedFlag);
-
-        Resources.UnloadAsset(m_Prefab_RedHero);
-        Resources.UnloadAsset(m_Prefab_RedSoldier);
-
+        // Prefabs are loaded fresh in OnPreOpen, so they are let go on every close. They are
+        // GameObjects, which Resources.UnloadAsset rejects; a later UnloadUnusedAssets frees them.
         m_Prefab_BlueHero = null;
         m_Prefab_BlueSoldier = null;
 
