@@ -187,6 +187,7 @@ public class UGCBattleWin : UIBaseWindow
 
     protected sealed override void OnPreClose() {
         base.OnPreClose();
+        MsgSender.UnregisterMsg(SendType.UGCShowMessage, OnShowMessage);
         // The light point and its effect are created lazily in Update and must be removed here so
         // a reopen creates fresh ones.
         if (Go_CountDownSliderShowPoint) {

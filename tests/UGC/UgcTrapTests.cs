@@ -105,6 +105,34 @@ namespace Tests.UGC
             Assert.Equal(100, far.Properties.Hp.Value);
         }
 
+        // The raid's battle window shows the tip the stage sends (UGCShowMessage) while it is open;
+        // once closed it shows it no more.
+        [Fact]
+        public void AClosedBattleWindowShowsNoMoreTips()
+        {
+            UGCModuleBattleManager battle = RaidOnAPath();
+            UIWindowController windows = Singleton<UIWindowController>.Instance;
+            windows.Init();
+            Singleton<BattleWinMgr>.Instance.Init();
+            try
+            {
+                UIBaseWindow win = windows.OpenWindowSync("UGCBattleWin", new UGCBattleWinBiz(battle.GetComponent<UGCModuleDungeon>(), battle));
+                GameObject tip = win.transform.Find("Go_BattleTip").gameObject;
+                MsgSender.SendMsg(SendType.UGCShowMessage, "open");
+                Assert.True(tip.activeSelf);
+
+                windows.CloseWindow("UGCBattleWin", false);
+                tip.SetActive(false);
+                MsgSender.SendMsg(SendType.UGCShowMessage, "closed");
+                Assert.False(tip.activeSelf);
+            }
+            finally
+            {
+                windows.ClearAll();
+                Singleton<BattleWinMgr>.Instance.UnInit();
+            }
+        }
+
         // A raid's stage whose raiders' path runs along column 4 over five rows, and the raid's hero.
         private static UGCModuleBattleManager RaidOnAPath()
         {
