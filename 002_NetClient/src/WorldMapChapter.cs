@@ -185,7 +185,11 @@ public class WorldMapChapter : MonoBehaviour
         stageList.Clear();
         UnityEngine.Object.Destroy(mGoChapterParent);
         mGoChapterParent = null;
-        mLineRenderer.gameObject.SetActive(false);
+        // initState finds the line only for Chapter-type chapters, so a gameplay chapter has none.
+        if (mLineRenderer)
+        {
+            mLineRenderer.gameObject.SetActive(false);
+        }
     }
 
     public void HideChapter()

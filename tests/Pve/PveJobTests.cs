@@ -248,5 +248,30 @@ namespace Tests.Pve
                 Assert.Equal(10, Chapters.GetDailyChallengeTimes(1001));
             }
         }
+
+        // A gameplay chapter (its island in World_Static) has no chapter line: taking it down
+        // removes its stage parent all the same.
+        [Fact]
+        public void AGameplayChapterIsTakenDown()
+        {
+            using (new PveSession(data, r => { }))
+            {
+                Tests.Hero.HeroTableRows.Add("RefChapter", ("ChapterId", 90), ("ChapterType", "GamePlay"), ("IslandResourceName", "Island_90"), ("PrefabName", "Chapter_90"));
+                UnityEngine.GameObject world = new UnityEngine.GameObject("World_Static");
+                new UnityEngine.GameObject("Island_90").transform.SetParent(world.transform);
+                UnityEngine.GameObject view = new UnityEngine.GameObject("ChapterView");
+                UnityEngine.GameObject island = new UnityEngine.GameObject("Chapter");
+                island.transform.SetParent(view.transform);
+                WorldMapChapter chapter = island.AddComponent<WorldMapChapter>();
+                chapter.BindChapterId(null, 90);
+                Assert.NotNull(UnityEngine.GameObject.Find("Chapter_90"));
+
+                chapter.DestroyChapter();
+                UnityEngine.Engine.Tick();
+                Assert.Null(UnityEngine.GameObject.Find("Chapter_90"));
+                UnityEngine.Object.Destroy(view);
+                UnityEngine.Object.Destroy(world);
+            }
+        }
     }
 }
