@@ -23,6 +23,7 @@ public class GamePlayBuild : WorldMapBuild
     protected override void OnDestroy()
     {
         base.OnDestroy();
+        WinMsg.UnregisterMsg (WinMsgType.GamePlayerIsRedPoint, SetRedPoint);
     }
 
 	public void RestGamePlayBuild(){

@@ -165,5 +165,28 @@ namespace Tests.Modes
                 Assert.Equal(InCodes.OpNg, answer);
             }
         }
+
+        // The boss hall's building on the world map, once destroyed (the map left or reloaded),
+        // no longer shows the boss mode's red dot when the dot's message comes.
+        [Fact]
+        public void ADestroyedGamePlayBuildingNoLongerHearsTheRedDot()
+        {
+            using (new ModesSession(data))
+            {
+                UnityEngine.GameObject parent = new UnityEngine.GameObject("GamePlay_Boss");
+                new UnityEngine.GameObject("NamePoint").transform.SetParent(parent.transform);
+                new UnityEngine.GameObject("RedPoint").transform.SetParent(parent.transform);
+                GamePlayBuild build = parent.AddComponent<GamePlayBuild>();
+                build.Init(new RefWorldBuilds { itemType = WorldBuildITemType.Boss, buildGoName = "GamePlay_Boss" }, parent);
+                UnityEngine.GameObject dot = new UnityEngine.GameObject("dot");
+                UnityEngine.GameObject.Find("GamePlay_Boss_redBubble").GetComponent<GamePlayRedBubble>().redPoint = dot.AddComponent<UnityEngine.UI.Image>();
+                dot.SetActive(false);
+
+                UnityEngine.Object.Destroy(parent);
+                UnityEngine.Engine.Tick();
+                WinMsg.SendMsg(WinMsgType.GamePlayerIsRedPoint, (int)PlayModeType.boss, true);
+                Assert.False(dot.activeSelf);
+            }
+        }
     }
 }
