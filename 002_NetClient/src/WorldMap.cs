@@ -577,16 +577,17 @@ public class WorldMap : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs one frame after UnlockEnd is set. It resets the state before invoking actionEnd, so the
-    /// callback may start a new SetAction without it being overwritten.
+    /// Runs one frame after UnlockEnd is set. It resets the state and turns the fog camera off
+    /// before invoking actionEnd, so the callback may start a new SetAction without it being
+    /// overwritten or hidden.
     /// </summary>
     private void FogActionEnd()
     {
         mActionState = WorldMapActionState.None;
+        OpenOrCloseCamera(false);
         if (actionEnd != null) {
 			actionEnd ();
 		}
-        OpenOrCloseCamera(false);
     }
 
     /// <summary>

@@ -273,5 +273,51 @@ namespace Tests.Pve
                 UnityEngine.Object.Destroy(world);
             }
         }
+
+        // A fog's unlock whose end callback starts the next unlock at once (as WorldMap allows
+        // actionEnd to): the fog camera and splats stay on for the new animation.
+        [Fact]
+        public void AFogUnlockStartedAtTheEndOfAnotherKeepsTheFogCameraOn()
+        {
+            using (new PveSession(data, r => { }))
+            {
+                UnityEngine.GameObject world = new UnityEngine.GameObject("new_world_static");
+                UnityEngine.GameObject splats = new UnityEngine.GameObject("FOW_SPLATS");
+                splats.transform.SetParent(world.transform);
+                new UnityEngine.GameObject("Fog_0").transform.SetParent(splats.transform);
+                UnityEngine.GameObject fowCamera = new UnityEngine.GameObject("FOW_CAMERA");
+                fowCamera.transform.SetParent(world.transform);
+                UnityEngine.GameObject background = new UnityEngine.GameObject("BACKGROUND");
+                background.transform.SetParent(world.transform);
+                new UnityEngine.GameObject("quad_cloud_center").transform.SetParent(background.transform);
+                UnityEngine.GameObject city = new UnityEngine.GameObject("City_Static");
+                UnityEngine.GameObject airship = new UnityEngine.GameObject("Background_Airship");
+                airship.transform.SetParent(city.transform);
+                new UnityEngine.GameObject("Clouds").transform.SetParent(airship.transform);
+                WorldMap map = new UnityEngine.GameObject("WorldMap").AddComponent<WorldMap>();
+                map.IntoWorldMapEvent = () => { };
+                MainStageAreaType area = MainStageAreaConverter.CurrentMainStageArea;
+                MainStageAreaConverter.CurrentMainStageArea = MainStageAreaType.WorldMap;
+                try
+                {
+                    map.SetAction(0, WorldMap.WorldMapActionState.Unlock);
+                    map.actionEnd = () =>
+                    {
+                        map.actionEnd = null;
+                        map.SetAction(0, WorldMap.WorldMapActionState.Unlock);
+                    };
+                    Assert.True(UnityEngine.Engine.RunUntil(() => map.actionEnd == null, 10));
+                    Assert.True(fowCamera.activeSelf);
+                    Assert.True(splats.activeSelf);
+                }
+                finally
+                {
+                    MainStageAreaConverter.CurrentMainStageArea = area;
+                    UnityEngine.Object.Destroy(map.gameObject);
+                    UnityEngine.Object.Destroy(world);
+                    UnityEngine.Object.Destroy(city);
+                }
+            }
+        }
     }
 }
