@@ -26,8 +26,8 @@ public class StageBuilding : MonoBehaviour
 
     void Awake()
     {
-        // Registered in Awake and never removed, so the listener exists before OnEnable attaches
-        // the click handler.
+        // The listener is added in Awake so it exists before OnEnable attaches the click handler;
+        // the UI3DRemoveEvent handler registered here is removed in OnDestroy.
         mListener = UGUITool.AddMissingComponent<UIEventListener>(gameObject);
         WinMsg.RegisterMsg(WinMsgType.UI3DRemoveEvent, OnUI3DRemoveEvent);
     }
@@ -56,7 +56,7 @@ public class StageBuilding : MonoBehaviour
 
     void OnDestroy()
     {
-        WinMsg.RegisterMsg(WinMsgType.UI3DRemoveEvent, OnUI3DRemoveEvent);
+        WinMsg.UnregisterMsg(WinMsgType.UI3DRemoveEvent, OnUI3DRemoveEvent);
         UGUITool.DisposeSubscribeList(subscribe);
         if (nameCtrl)
         {

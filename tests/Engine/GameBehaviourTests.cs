@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -43,6 +45,22 @@ namespace Tests.Engine
             heartObject.SetActive(true);
             UnityEngine.Engine.Run(3);
             Assert.Equal(2f, heartObject.transform.localScale.x, 3);
+        }
+
+        // A world-map StageBuilding hears UI3DRemoveEvent while it lives; once destroyed (the map
+        // unloading) it is off the message's handler list.
+        [Fact]
+        public void ADestroyedStageBuildingStopsHearingUI3DRemove()
+        {
+            UnityEngine.Engine.Reset();
+            GameObject stageObject = new GameObject("stage");
+            StageBuilding stage = stageObject.AddComponent<StageBuilding>();
+            FieldInfo table = typeof(BaseMsgManager<WinMsgType, WinMsg>).GetField("broadcastTable", BindingFlags.NonPublic | BindingFlags.Instance);
+            List<BroadcastCallBack> handlers = ((Dictionary<WinMsgType, List<BroadcastCallBack>>)table.GetValue(Singleton<WinMsg>.Instance))[WinMsgType.UI3DRemoveEvent];
+            Assert.Contains(handlers, h => ReferenceEquals(h.Target, stage));
+            Object.Destroy(stageObject);
+            UnityEngine.Engine.Tick();
+            Assert.DoesNotContain(handlers, h => ReferenceEquals(h.Target, stage));
         }
     }
 }
