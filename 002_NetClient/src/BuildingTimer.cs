@@ -54,8 +54,8 @@ public class BuildingTimer :Singleton<BuildingTimer>
 			if (data.upGradeRemainTime.Value > 0)
 			{
 				remainTime = data.upGradeRemainTime.Value;
-				// The elapsed time is whole seconds. For example, 10 left with 1.4 elapsed gives 9,
-				// and the 0.4 counts at the next tick.
+				// The elapsed time comes in whole seconds. For example, a tick of 1.4 seconds takes 10
+				// left to 9, and the 0.4 counts at the next tick.
 				data.upGradeRemainTime.Value =UnityEngine.Mathf.RoundToInt(remainTime - _deltime);
 				if (data.upGradeRemainTime.Value <= 0)
 				{
