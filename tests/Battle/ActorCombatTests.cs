@@ -310,5 +310,55 @@ namespace Tests.Battle
             UnityEngine.Engine.Tick();
             Assert.Single(battle.powderKegList);
         }
+
+        // A mob with a poison that has run its course (its pile emptied, as the timer leaves it) and
+        // a burn still running: the removing DoT (id 777) takes the burn off.
+        [Fact]
+        public void TheRemovingDotTakesTheRunningDotNotASpentOne()
+        {
+            Tests.Hero.HeroTableRows.Add("RefDotType", ("Type", (int)DotType.Poison), ("Times", 1), ("OverLaps", 1));
+            Tests.Hero.HeroTableRows.Add("RefDotType", ("Type", (int)DotType.Burn), ("Times", 1), ("OverLaps", 1));
+            Tests.Hero.HeroTableRows.Add("RefDotInfo", ("Id", 901), ("Type", "Poison"));
+            Tests.Hero.HeroTableRows.Add("RefDotInfo", ("Id", 902), ("Type", "Burn"));
+            ActorInfo caster = AddMob("caster", Vector3.zero, 100, 1);
+            ActorInfo target = AddMob("target", new Vector3(2, 0, 0), 100, 2);
+            target.DotMgr.Add(901, caster, -1);
+            target.DotMgr.GetDotPile(DotType.Poison).Remove();
+            target.DotMgr.Add(902, caster, -1);
+
+            target.DotMgr.Add(777, caster, -1);
+            Assert.Null(target.DotMgr.GetDotPile(DotType.Burn));
+        }
+
+        // A mob with a fifth off its cooldowns (CoolDown 2000) has its 10 s skill reset, as the
+        // novice stage resets the hero's skill, then casts it: the skill is ready again 8 s later.
+        [Fact]
+        public void AResetSkillKeepsItsOwnersCooldownReduction()
+        {
+            Tests.Hero.HeroTableRows.Add("RefSkill", ("Id", 99001), ("SkillCD", 10000), ("CumulativeTimes", 1));
+            ActorInfo mob = AddMob("mob", Vector3.zero, 100, 1);
+            mob.Properties.Set(ActorPropertyType.CoolDown, 2000);
+            ActorSkillInfo skill = ActorSkillInfo.Create(99001, mob);
+
+            skill.Reset();
+            skill.SetSkillCDTime(100f);
+            Assert.True(skill.CheckSkillCanUse(109f));
+        }
+
+        // A skill's hit area in an online fight (a duel) whose time is up: its update, called here
+        // directly so that a throw would show, puts it away and goes no further.
+        [Fact]
+        public void AnOnlineHitAreaWhoseTimeIsUpPutsItselfAway()
+        {
+            ActorInfo caster = AddMob("caster", Vector3.zero, 100, 1);
+            Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.Duelist;
+            UnityEngine.Engine.RunSeconds(0.1f);
+            CollideController area = new GameObject("area").AddComponent<CollideController>();
+            area.shooter = caster.Actor;
+            area.Init(0, new HitData { Duration = -1f, Tag = "1" });
+
+            typeof(CollideController).GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(area, null);
+            Assert.False(area.gameObject.activeSelf);
+        }
     }
 }
