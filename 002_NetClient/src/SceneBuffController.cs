@@ -121,6 +121,8 @@ public class SceneBuffController : MonoBehaviour
 				{
 					players.AddRange (
 						DungeonMgr.Instance.GetCurrentDungeonStage ().BattleMgr.GetGroupActorList (hero.ActorData.GroupID));
+					// Only the group's actors within the (squared) effect radius of the buff take it.
+					players.RemoveAll (x => Vector3.SqrMagnitude (x.Position - transform.position) > __effect_radius);
 				}
 				for (int i = 0; i < players.Count; i++)
 				{

@@ -103,6 +103,13 @@ namespace Tests.UGC
             Assert.True(UnityEngine.Engine.RunUntil(() => { buff.Update(); return buff.isCastFinished; }, 200));
             Assert.True(near.Properties.Hp.Value > 100);
             Assert.Equal(100, far.Properties.Hp.Value);
+
+            // The stage's own scene buff object keeps to the same reach.
+            near.Properties.Hp.Value = 100;
+            new GameObject("HUDRoot").AddComponent<HUDRoot>().canvas01 = new GameObject("HUD").AddComponent<Canvas>();
+            RefSceneBuff.CreateSceneBuff(9001, hero.Position);
+            Assert.True(UnityEngine.Engine.RunUntil(() => near.Properties.Hp.Value > 100, 200));
+            Assert.Equal(100, far.Properties.Hp.Value);
         }
 
         // The raid's battle window shows the tip the stage sends (UGCShowMessage) while it is open;
