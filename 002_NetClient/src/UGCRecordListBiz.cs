@@ -21,14 +21,14 @@ public class UGCRecordListBiz : CatBizBase{
         recordList = warModel.GetRecordList();
         SortRecord(recordList);
 
-        // Subscribes to the shared model; the finalizer unsubscribes, but the model's handler
-        // keeps this object alive until then.
+        // Subscribes to the shared model; OnDispose, run when the window closes, unsubscribes.
         warModel.RecordRewardReceiveEvent += OnRecordRewardReceive;
     }
 
-    ~UGCRecordListBiz()
+    protected override void OnDispose()
     {
         warModel.RecordRewardReceiveEvent -= OnRecordRewardReceive;
+        base.OnDispose();
     }
 
     public bool TryGetRecord(int _recordId, out UGCRecord _record)

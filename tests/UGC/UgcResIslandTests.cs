@@ -127,5 +127,26 @@ namespace Tests.UGC
             Assert.True(got);
             Assert.True(expired.got);
         }
+
+        // The report list's biz, let go as its window closes, no longer hears the shared model's
+        // reward event, so a later collection reaches no row of a closed list.
+        [Fact]
+        public void AClosedReportListHearsNoMoreRewards()
+        {
+            UGCWarModel war = city.Model<UGCWarModel>();
+            UGCRecordListBiz biz = new UGCRecordListBiz();
+            int heard = 0;
+            biz.RecordRewardReceiveEvent += _id => heard++;
+            biz.Dispose();
+
+            FieldInfo field = typeof(UGCWarModel).GetField("RecordRewardReceiveEvent", BindingFlags.Instance | BindingFlags.NonPublic);
+            UGCWarModel.UGCWarModelHandler2 received = (UGCWarModel.UGCWarModelHandler2)field.GetValue(war);
+            if (received != null)
+            {
+                received(7);
+            }
+
+            Assert.Equal(0, heard);
+        }
     }
 }
