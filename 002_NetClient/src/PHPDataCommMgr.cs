@@ -252,13 +252,11 @@ public class PHPDataCommMgr : Singleton<PHPDataCommMgr>
         {
             if (i > 0)
             {
-                // Keys and values are joined as they are, with no URL escaping, so a value holding
-                // '&' or '=' splits into extra fields.
-                sb.AppendFormat("&{0}={1}", pair.Key, pair.Value);
+                sb.AppendFormat("&{0}={1}", Uri.EscapeDataString(pair.Key), Uri.EscapeDataString(pair.Value ?? string.Empty));
             }
             else
             {
-                sb.AppendFormat("{0}={1}", pair.Key, pair.Value);
+                sb.AppendFormat("{0}={1}", Uri.EscapeDataString(pair.Key), Uri.EscapeDataString(pair.Value ?? string.Empty));
             }
             i++;
         }

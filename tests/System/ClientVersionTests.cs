@@ -61,5 +61,28 @@ namespace Tests.SystemArea
             Assert.Equal(_goesOn, ClientVersionMgr.sIsUpdateSuccess);
             Assert.True(_window == null || windows.IsWindowOpened(_window));
         }
+
+        // A form post of values holding '&', '=', '%' and '+' reaches the back end as the same
+        // fields with the same values.
+        [Fact]
+        public void APostedFormKeepsValuesWithFormCharacters()
+        {
+            GameServer.Settings settings = new GameServer.Settings { DataFolder = Path.Combine(root.Folder, "server") };
+            string url = GameServer.Host.Start(settings).PhpUrl + "/Guide/index";
+            global::System.Collections.Generic.Dictionary<string, string> form = new global::System.Collections.Generic.Dictionary<string, string>
+            {
+                { "name", "a&b=c" }, { "rate", "50%" }, { "sum", "1+1" }, { "title", "公告 1" },
+            };
+            bool ok = false;
+            global::System.Collections.IEnumerator post = Singleton<PHPDataCommMgr>.Instance.RequestDataForHttpPost(url, form, 1, (bool _ok, string _text) => ok = _ok);
+            while (post.MoveNext())
+            {
+                global::System.Threading.Thread.Sleep(5);
+            }
+
+            Assert.True(ok);
+            string sent = GameServer.Host.Http.Telemetry[GameServer.Host.Http.Telemetry.Count - 1];
+            Assert.Equal(form, global::System.Text.Json.JsonSerializer.Deserialize<global::System.Collections.Generic.Dictionary<string, string>>(sent.Substring(sent.IndexOf(' ') + 1)));
+        }
     }
 }
