@@ -689,9 +689,10 @@ public class SecretaryRemindModel : IPersistent
         else {
             for (int i = thresholdList.Count - 1; i >= 0; i--)
             {
-                if (MyTeamLevel > thresholdList[i])
+                if (MyTeamLevel >= thresholdList[i])
                 {
                     sortIndex = i;
+                    break;
                 }
             }
         }

@@ -1,6 +1,9 @@
+using System.Collections.Generic;
+using System.Reflection;
 using NetClient;
 using Tests.Config;
 using Tests.Core;
+using Tests.Hero;
 using Xunit;
 
 namespace Tests.Team
@@ -51,6 +54,37 @@ namespace Tests.Team
                 Assert.Equal(3, Assert.Single(biz.GetPileUpAward()).Count);
                 Assert.Equal(new[] { 1, 2 }, biz.AwardList.ConvertAll(r => r.Count).ToArray());
             }
+        }
+
+        // The secretary's reminders in the order SecretaryRemindModel sorts them at the given team
+        // level, with two weight columns: the second from team level 10.
+        static List<SecretaryRemindEvent> SortedReminders(int _teamLevel, params SecretaryRemindEvent[] _events)
+        {
+            GeneralDefine general = Singleton<GeneralDefine>.Instance;
+            List<int> thresholds = general.secretaryRemindSortIndexLevelRequirement;
+            general.secretaryRemindSortIndexLevelRequirement = new List<int> { 1, 10 };
+            CharacterMgr character = Singleton<CharacterMgr>.Instance;
+            character.Init();
+            character.TeamLevel.Value = _teamLevel;
+            object[] args = { new List<SecretaryRemindEvent>(_events) };
+            typeof(SecretaryRemindModel).GetMethod("SortsecretaryRemindEvent", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(new SecretaryRemindModel(), args);
+            character.UnInit();
+            general.secretaryRemindSortIndexLevelRequirement = thresholds;
+            return (List<SecretaryRemindEvent>)args[0];
+        }
+
+        // At team level 10 and above the reminders are sorted by the second weight column, highest
+        // first: reminder 901 (10, then 30) comes before 902 (20, then 5); below 10 by the first.
+        [Fact]
+        public void TheTeamLevelPicksTheRemindersWeightColumn()
+        {
+            HeroTableRows.Add("RefSecretaryRemind", ("id", 901), ("weight", "10;30"));
+            HeroTableRows.Add("RefSecretaryRemind", ("id", 902), ("weight", "20;5"));
+            SecretaryRemindEvent a = (SecretaryRemindEvent)901, b = (SecretaryRemindEvent)902;
+            Assert.Equal(new[] { a, b }, SortedReminders(10, b, a));
+            Assert.Equal(new[] { a, b }, SortedReminders(15, b, a));
+            Assert.Equal(new[] { b, a }, SortedReminders(9, a, b));
         }
     }
 }
