@@ -700,9 +700,7 @@ public class SecretaryRemindModel : IPersistent
         {
             RefSecretaryRemind eventInfoA = RefSecretaryRemind.GetRefData((int)a);
             RefSecretaryRemind eventInfoB = RefSecretaryRemind.GetRefData((int)b);
-            // Ties return 1 both ways, so the comparer is inconsistent and equal weights have no
-            // stable order.
-            return (eventInfoA.weight[sortIndex] > eventInfoB.weight[sortIndex]) ? -1 : 1;
+            return eventInfoB.weight[sortIndex].CompareTo(eventInfoA.weight[sortIndex]);
         });
     }
 

@@ -86,5 +86,16 @@ namespace Tests.Team
             Assert.Equal(new[] { a, b }, SortedReminders(15, b, a));
             Assert.Equal(new[] { b, a }, SortedReminders(9, a, b));
         }
+
+        // Two reminders of the same weight compare equal: the sort leaves them in the order they
+        // came in.
+        [Fact]
+        public void RemindersOfEqualWeightKeepTheirOrder()
+        {
+            HeroTableRows.Add("RefSecretaryRemind", ("id", 903), ("weight", "40;40"));
+            HeroTableRows.Add("RefSecretaryRemind", ("id", 904), ("weight", "40;40"));
+            SecretaryRemindEvent a = (SecretaryRemindEvent)903, b = (SecretaryRemindEvent)904;
+            Assert.Equal(new[] { a, b }, SortedReminders(1, a, b));
+        }
     }
 }
