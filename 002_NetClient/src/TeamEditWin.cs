@@ -1083,8 +1083,8 @@ public class TeamEditWin : UIBaseWindow, IEscapeClickHandler
         {
             GameMessage.ConfirmCancelBox(RefLanguage.GetLanguage("TeamNotFullTips").Content, GameMessage.GetLang("Cancel"), GameMessage.GetLang("Confirm"), ()=> { }, () =>
             {
-                // isStart is set only on confirm; cancel leaves the window usable, though Start
-                // still ignores raycasts.
+                // isStart is set only on confirm; cancel leaves the window usable, and Start takes
+                // taps again after its guard against a double tap.
                 isStart = true;
                 mTeamEditBiz.BlockOperation();
                 Singleton<BattleTeamMgr>.Instance.SetDungeonTeam(_type, EDungeonTeamType.Attacker, _setTeamCallBack);
