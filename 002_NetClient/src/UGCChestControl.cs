@@ -160,6 +160,7 @@ public class UGCChestControl
 		/* Start Card Receive */
 		awardReceiveBiz.AfterCloseWindownEvent += OpenCardAwardWindown;
 		/* End Card Receive */
+		Singleton<UIWindowController>.Instance.OpenWindow ( "AwardReceiveWin", awardReceiveBiz );
 		Singleton<ItemManager>.Instance.AddHeroList( _item_reward._hero_set );
 		Singleton<ItemManager>.Instance.AddEquipList( _item_reward._equip_set );
 	}

@@ -348,5 +348,48 @@ namespace Tests.UGC
                 DebugAsset.Use_localUIAssets = false;
             }
         }
+
+        // The reply to opening a UGC chest (GuildTurnOnTBOk) with two exp books (101) and monster
+        // card 11, handed to the chest's handler as the session hands a reply, with the windows
+        // from the UI prefabs; _then runs while they are up.
+        private static void OpenAChest(Action<UIWindowController> _then)
+        {
+            string repo = AppContext.BaseDirectory;
+            while (!System.IO.File.Exists(System.IO.Path.Combine(repo, "Game.sln")))
+            {
+                repo = System.IO.Path.GetDirectoryName(repo);
+            }
+            UnityEngine.Engine.PrefabListFile = System.IO.Path.Combine(repo, "examples", "Player", "prefabs.txt");
+            DebugAsset.Use_localUIAssets = true;
+            // The award window's effect is scaled by the game object's screen factor.
+            new UnityEngine.GameObject("CatGame").AddComponent<CatGame>().enabled = false;
+            UIWindowController windows = Singleton<UIWindowController>.Instance;
+            windows.Init();
+            try
+            {
+                GuildTurnOnTBOk ok = new GuildTurnOnTBOk();
+                ok._item_reward._item_set.Add(new OtherItem2 { _item_id = 101, _quantity = 2 });
+                ok._ugc_card.Add(new UGCCard { _type = 1, _id = 11, _quility = 1 });
+                ProtoBodyStream ps = new ProtoBodyStream(ok.Size);
+                ok.Pack(ps);
+                UGCChestControl chest = new UGCChestControl(new UGCTBSet());
+                typeof(UGCChestControl).GetMethod("OnRecv_GuildTurnOnTB", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(chest, new object[] { null, new ProtoRecv((uint)InCodes.GuildTurnOnTBOk, 0, 0, MessageType.Response, 0, ps.GetBytes(), DateTime.Now) });
+                _then(windows);
+            }
+            finally
+            {
+                windows.ClearAll();
+                UnityEngine.Engine.PrefabListFile = null;
+                DebugAsset.Use_localUIAssets = false;
+            }
+        }
+
+        // A chest's reward is shown: the award window opens.
+        [Fact]
+        public void AChestsRewardOpensTheAwardWindow()
+        {
+            OpenAChest(_windows => Assert.True(_windows.IsWindowOpened("AwardReceiveWin")));
+        }
     }
 }
