@@ -158,6 +158,7 @@ public class UGCChestControl
 	{
 		AwardReceiveBiz awardReceiveBiz = new AwardReceiveBiz ( _item_reward._hero_set, _item_reward._equip_set, _item_reward._item_set );
 		/* Start Card Receive */
+		cardReceiveBiz = new UGCCardReceiveBiz ( _ugc_card.FindAll ( c => c._type == 1 ).ConvertAll ( c => (int)c._id ), null );
 		awardReceiveBiz.AfterCloseWindownEvent += OpenCardAwardWindown;
 		/* End Card Receive */
 		Singleton<UIWindowController>.Instance.OpenWindow ( "AwardReceiveWin", awardReceiveBiz );

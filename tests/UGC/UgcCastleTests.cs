@@ -391,5 +391,17 @@ namespace Tests.UGC
         {
             OpenAChest(_windows => Assert.True(_windows.IsWindowOpened("AwardReceiveWin")));
         }
+
+        // The chest's cards follow in the card window once the award window closes: monster card 11.
+        [Fact]
+        public void AChestsCardsFollowInTheCardWindow()
+        {
+            OpenAChest(_windows =>
+            {
+                _windows.CloseWindow("AwardReceiveWin", false);
+                Assert.True(_windows.IsWindowOpened("UGCCardReceiveWin"));
+                Assert.Single(_windows.GetWindow<UGCCardReceiveWin>("UGCCardReceiveWin").transform.Find("Go_BuildingItemDrop/Go_Scroll/Go_Item"));
+            });
+        }
     }
 }
