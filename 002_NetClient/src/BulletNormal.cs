@@ -78,7 +78,7 @@ public class BulletNormal : BulletObject
 					powderKeg.DoPreExplosion();
 				}
 				WindWallController windWall = colliders[i].GetComponent<WindWallController>();
-				if (windWall != null)
+				if (windWall != null && !base.__is_ignoreWindWall)
 				{
 					// A wind wall ends the shot even on the shooter's own layer; the devour effect
 					// plays only for a wall on another layer.

@@ -360,5 +360,38 @@ namespace Tests.Battle
             typeof(CollideController).GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(area, null);
             Assert.False(area.gameObject.activeSelf);
         }
+
+        // A shot of a hit event set to ignore wind walls (HitEvent.IsIgnoreWindWall) meets an
+        // enemy's wind wall: it flies on through it.
+        [Fact]
+        public void AShotThatIgnoresWindWallsFliesThroughOne()
+        {
+            DebugAsset.Use_localLevelAssets = true;
+            try
+            {
+                DungeonStage.stageData = Row(new StageData());
+                UnityEngine.Engine.PrefabListFile = System.IO.Path.Combine(AppContext.BaseDirectory, "prefabs.txt");
+                UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Map("TeamComboArea"));
+                ActorInfo attacker = AddMob("attacker", Vector3.zero, 100, 1);
+                GameObject wall = new GameObject("wall", typeof(BoxCollider));
+                wall.layer = Layer.PlayerLayer;
+                wall.transform.position = new Vector3(5, 0, 0);
+                wall.AddComponent<WindWallController>().Init(attacker.Actor, 0, new HitData());
+                wall.GetComponent<BoxCollider>().enabled = true;
+                HitEvent hitEvent = ScriptableObject.CreateInstance<HitEvent>();
+                hitEvent.IsIgnoreWindWall = true;
+                HitData hitData = new HitData { effectTargetType = HitEffectTargetType.All, Radius = 1f, Duration = 10f };
+                BulletNormal bullet = new BulletNormal();
+                bullet.Initialize(attacker.Actor, 11000, hitEvent, hitData, 0, 0, new Vector3(5, 0, 0), Vector3.forward, null, Quaternion.identity);
+
+                bullet.Update(0.1f);
+                Assert.False(bullet.IsNeedDestory);
+            }
+            finally
+            {
+                UnityEngine.Engine.PrefabListFile = null;
+                DebugAsset.Use_localLevelAssets = false;
+            }
+        }
     }
 }
