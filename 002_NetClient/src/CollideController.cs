@@ -112,9 +112,8 @@ public class CollideController : MonoBehaviour
                     }
                 }
 
-                // hitTargets is never cleared, so each report resends every target gathered since
-                // Start. The Tag string must parse as a byte of 1 or more; the server index is Tag
-                // minus 1.
+                // Each report sends the targets gathered in this interval. The Tag string must
+                // parse as a byte of 1 or more; the server index is Tag minus 1.
                 if (Singleton<DungeonMgr>.Instance.CurrentGameplayType == GameplayType.Online)
                 {
                     if (shooter.OnSkillHit != null)
@@ -126,6 +125,7 @@ public class CollideController : MonoBehaviour
                         CatDebugger.Log("OnSkillHit is null");
                     }
                 }
+                hitTargets.Clear();
 				
                 lastHitTime = Time.time;
             }

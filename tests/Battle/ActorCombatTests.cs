@@ -393,5 +393,28 @@ namespace Tests.Battle
                 DebugAsset.Use_localLevelAssets = false;
             }
         }
+
+        // A skill's hit area in an online fight (a duel), over an enemy for two of its hit
+        // intervals: each interval's report names the enemy once, not again with the earlier hits.
+        [Fact]
+        public void AnOnlineHitAreaReportsEachIntervalsHitsOnce()
+        {
+            ActorInfo caster = AddMob("caster", Vector3.zero, 100, 1);
+            AddMob("enemy", new Vector3(10, 0, 0), 100, 2);
+            Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.Duelist;
+            List<int> reported = new List<int>();
+            caster.Actor.OnSkillHit = (_skillId, _hitId, _hitDataIdx, _targets) => reported.Add(_targets.Count);
+            GameObject go = new GameObject("area");
+            go.transform.position = new Vector3(10, 0, 0);
+            GameObject sphere = new GameObject("sphere", typeof(SphereCollider));
+            sphere.transform.SetParent(go.transform);
+            CollideController area = go.AddComponent<CollideController>();
+            area.shooter = caster.Actor;
+            area.Init(0, new HitData { Duration = 10f, Tag = "1", effectTargetType = HitEffectTargetType.Enemy, ColliderHit_Interval = 0.5f });
+
+            UnityEngine.Engine.RunSeconds(1.6f);
+            Assert.True(reported.Count >= 2);
+            Assert.All(reported, _count => Assert.Equal(1, _count));
+        }
     }
 }
