@@ -346,13 +346,14 @@ public class CooldownButton : Button {
                 _totalCD = _player.ActorData.Properties.CoolDown;
                 //调整技能已使用时间，以便调整剩余时间
                 for (int i = 0; i < heroSkillIds.Count; i++) {
+                    if (heroSkillIds[i] != actorMobaSkillID) {
+                        continue;
+                    }
                     ActorMobaSkillInfo _mobaSkillInfo = _player.ActorData.SkillMgr.GetMobaSkillInfo(heroSkillIds[i]);
-                    // The skills' last-use times are shifted by the rescaling so their own
-                    // cooldown checks stay in step with the shown countdown.
+                    // Only this button's own skill has its last-use time shifted by the rescaling,
+                    // so its cooldown check stays in step with the shown countdown.
                     _mobaSkillInfo.ReSetLastUseTime(timePass + _cdRemain - _cdTime);
                 }
-                ActorSkillInfo specialSkillInfo = _player.ActorData.SkillMgr.GetSpecialSkillInfo();
-                specialSkillInfo.ReSetLastUseTime(timePass + _cdRemain - _cdTime);
             }
             // The fill is measured against the unscaled total, so after a rescale the ring can
             // start below full.

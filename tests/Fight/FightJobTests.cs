@@ -550,5 +550,36 @@ namespace Tests.Fight
                 TimeUtil.serverTime = kept;
             }
         }
+        // The hero's cooldown reduction rises (by 2000, 20%) while both moba skill buttons count down
+        // (RefMobaSkill 11101 and 11102, 8 s, started 1.5 s apart): each button rescales its own
+        // countdown and shifts its own skill alone, so each skill is ready when its button says.
+        [Fact]
+        public void ACooldownChangeShiftsEachSkillByItsOwnButtonOnly()
+        {
+            InWorldBossFight(other =>
+            {
+                WorldBossBattleWin window = Singleton<UIWindowController>.Instance.GetWindow<WorldBossBattleWin>("WorldBossBattleWin");
+                HeroSkillControl control = window.transform.Find("Go_HeroSkill").GetComponent<HeroSkillControl>();
+                ActorInfo hero = Singleton<PlayerMgr>.Instance.GetMainHero().ActorData;
+                CooldownButton[] buttons = { control.btnSkill01, control.btnSkill02 };
+                int[] skillIds = { 11101, 11102 };
+                for (int i = 0; i < 2; i++)
+                {
+                    buttons[i].Init(null, 0, skillIds[i]);
+                    hero.SkillMgr.GetMobaSkillInfo(skillIds[i]).SetMobaSkillCD(UnityEngine.Time.time);
+                    Pump(() => buttons[i].IsInCoolDown);
+                    float later = UnityEngine.Time.time + 1.5f;
+                    Pump(() => UnityEngine.Time.time > later);
+                }
+                hero.Properties.Set(ActorPropertyType.CoolDown, hero.Properties.CoolDown + 2000);
+                float changed = UnityEngine.Time.time + 0.2f;
+                Pump(() => UnityEngine.Time.time > changed);
+                for (int i = 0; i < 2; i++)
+                {
+                    float shown = float.Parse(buttons[i].gameObject.GetChildControl<UnityEngine.UI.Text>("Txt_CD").text, System.Globalization.CultureInfo.InvariantCulture);
+                    Assert.InRange(hero.SkillMgr.GetMobaSkillInfo(skillIds[i]).GetResidueCD(UnityEngine.Time.time), shown - 0.15f, shown + 0.15f);
+                }
+            });
+        }
     }
 }
