@@ -19,12 +19,14 @@ public class ComboTrail : MonoBehaviour
             Mesh mesh1 = new Mesh();
             Body.BakeMesh(mesh1);
             ComboTrailGhostMgr.RequireComboTrailGhost(Body.transform, _lifeCycle, mesh1, Body.material, ghostColor, ShaderType);
+            Destroy(mesh1, _lifeCycle);
         }
         if (Weapon)
         {
             Mesh mesh2 = new Mesh();
             Weapon.BakeMesh(mesh2);
             ComboTrailGhostMgr.RequireComboTrailGhost(Weapon.transform, _lifeCycle, mesh2, Weapon.material, ghostColor, ShaderType);
+            Destroy(mesh2, _lifeCycle);
         }
     }
 }

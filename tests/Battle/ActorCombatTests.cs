@@ -416,5 +416,31 @@ namespace Tests.Battle
             Assert.True(reported.Count >= 2);
             Assert.All(reported, _count => Assert.Equal(1, _count));
         }
+
+        // A combo's ghost (the skill's ghost event): the body's pose is baked into a new mesh for
+        // a ghost that lives 0.5 s; once the ghost's life is over its mesh is gone too, so the
+        // ghosts of long combos leave no meshes behind.
+        [Fact]
+        public void AComboGhostsBakedMeshGoesWhenTheGhostsLifeIsOver()
+        {
+            bool kept = DebugAsset.Use_localDungeonStaticAssets;
+            DebugAsset.Use_localDungeonStaticAssets = true;
+            try
+            {
+                ComboTrail trail = new GameObject("trail").AddComponent<ComboTrail>();
+                trail.Body = new GameObject("body").AddComponent<SkinnedMeshRenderer>();
+                trail.GenerateGhost(0.5f);
+                Mesh mesh = UnityEngine.Object.FindObjectOfType<ComboTrailGhost>().meshFilter.sharedMesh;
+                Assert.True(mesh != null);
+
+                UnityEngine.Engine.RunSeconds(1f);
+                Assert.True(mesh == null);
+            }
+            finally
+            {
+                DebugAsset.Use_localDungeonStaticAssets = kept;
+                ComboTrailGhostMgr.ClearAll();
+            }
+        }
     }
 }
