@@ -266,7 +266,7 @@ public class NetHero
         else
         {
             a_actor.Position = new Vector3(_fsMove._x, a_actor.GroundHeight, _fsMove._z);
-            a_actor.FaceDirectionImmediately(new Vector3(Mathf.Sin(_fsMove._dir), 0, Mathf.Cos(_fsMove._dir)).normalized);
+            a_actor.FaceDirectionImmediately(new Vector3(Mathf.Sin(_fsMove._dir * Mathf.Deg2Rad), 0, Mathf.Cos(_fsMove._dir * Mathf.Deg2Rad)).normalized);
             SetMoveCmd(_fsMove._x, _fsMove._z, _fsMove._rot, _fsMove._dir, _fsMove._speed);
         }
         if (_fsMoveAlong == null)
@@ -436,9 +436,9 @@ public class NetHero
                 , i_instId, a_actorInfo.Refdata.ModelId));
             return;
         }
-        // The server direction for vector moves is in degrees. Elsewhere in this class (Init,
-        // SetSkillMove, FSSkillRotateToNotify) the direction is used as radians. For example, 90
-        // degrees gives 1.5708 rad and a direction of (1, 0).
+        // The server direction for vector moves is in degrees. Elsewhere in this class (SetSkillMove,
+        // FSSkillRotateToNotify) the direction is used as radians. For example, 90 degrees gives
+        // 1.5708 rad and a direction of (1, 0).
         float _angle = 3.1415927f * _dir / 180.0f;
         n_netBehaviorObj.SetMoveCmd(new Vector2(_x, _z), new Vector2(Mathf.Sin(_angle), Mathf.Cos(_angle)).normalized, false);//矢量移动
     }

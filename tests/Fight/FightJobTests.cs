@@ -579,6 +579,29 @@ namespace Tests.Fight
                     float shown = float.Parse(buttons[i].gameObject.GetChildControl<UnityEngine.UI.Text>("Txt_CD").text, System.Globalization.CultureInfo.InvariantCulture);
                     Assert.InRange(hero.SkillMgr.GetMobaSkillInfo(skillIds[i]).GetResidueCD(UnityEngine.Time.time), shown - 0.15f, shown + 0.15f);
                 }
+
+
+        // Another player's leader set up from a move state (as the ready reply brings it) with the
+        // direction 90, in degrees as the client sends FSMove and FSMoveNotify carries it: the hero
+        // faces +X and its move order heads +X too.
+        [Fact]
+        public void AMoveStatesHeroFacesTheWayItMoves()
+        {
+            InWorldBossFight(other =>
+            {
+                NetHero hero = null;
+                Singleton<NetBattleMgr>.Instance.ForEachAllNetHero(h => { if (!h.IsMainPlayer && h.IsLeader) hero = h; return hero == null; });
+                Assert.NotNull(hero);
+                UnityEngine.Vector3 at = hero.ActorInfo.Actor.Position;
+                hero.Clear();
+                hero.Init(hero.ActorInfo, null, new FSMoveState { _hero_inst_id = hero.InstId, _x = at.x, _z = at.z, _rot = 90f, _dir = 90f, _speed = 3f }, null
+                    , true, false, hero.GroupId, false, 0, null, 0f, null, false, 0, 0, 0, hero.DragBackSn);
+                object behavior = typeof(NetHero).GetField("n_netBehaviorObj", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(hero);
+                NetMoveCmd move = (NetMoveCmd)typeof(NetBehaviorObj).GetField("n_moveCmd", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(behavior);
+                Assert.Equal(1f, move.DirV2.x, 3);
+                UnityEngine.Vector3 facing = hero.ActorInfo.Actor.Direction;
+                Assert.Equal(1f, facing.x, 3);
+                Assert.Equal(0f, facing.z, 3);
             });
         }
     }
