@@ -162,6 +162,45 @@ namespace Tests.Net
                 Assert.Equal(InCodes.LuckyDiscountNotify, notified);
             }
         }
+
+        // A server that sends a lot at once: the socket's receives keep completing at once, and
+        // each is handed to the receive event at the same stack depth (not one call deeper each
+        // time), with every byte in order.
+        [Fact]
+        public void ReceivesThatCompleteAtOnceDoNotDeepenTheStack()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            byte[] sent = new byte[1 << 20];
+            for (int i = 0; i < sent.Length; i++) sent[i] = (byte)(i * 7);
+            SocketClient client = new SocketClient(4096);
+            List<byte> got = new List<byte>();
+            int minDepth = int.MaxValue, maxDepth = 0;
+            client.a_ReceiveEvent = (c, e) =>
+            {
+                int depth = new System.Diagnostics.StackTrace().FrameCount;
+                lock (got)
+                {
+                    minDepth = Math.Min(minDepth, depth);
+                    maxDepth = Math.Max(maxDepth, depth);
+                    got.AddRange(e.Data);
+                }
+            };
+            client.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port, true);
+            using (TcpClient peer = listener.AcceptTcpClient())
+            {
+                peer.GetStream().Write(sent, 0, sent.Length);
+                DateTime start = DateTime.Now;
+                while (got.Count < sent.Length && (DateTime.Now - start).TotalSeconds < 10)
+                {
+                    Thread.Sleep(5);
+                }
+                client.Disconnect();
+            }
+            listener.Stop();
+            Assert.Equal(sent, got.ToArray());
+            Assert.True(maxDepth - minDepth < 20, string.Format("receive depth from {0} to {1}", minDepth, maxDepth));
+        }
     }
 
     [Collection("Engine")]

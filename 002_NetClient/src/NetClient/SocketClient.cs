@@ -220,38 +220,53 @@ namespace NetClient {
             }
         }
         /// <summary>
+        /// Set while PostReceive handles a receive that completed synchronously: the next receive
+        /// that ProcessReceive then asks for is posted by PostReceive's loop, not by recursion.
+        /// </summary>
+        private bool b_receivingInline;
+        private bool b_receiveAgain;
+        /// <summary>
         /// Each receive borrows a slice from the pool; ProcessReceive frees it before posting the
         /// next.
         /// </summary>
         private void PostReceive() {
-            Socket socket = s_clientSocket;
-            if (!enable || socket == null) {
+            if (b_receivingInline) {
+                b_receiveAgain = true;
                 return;
             }
-            //分配这个异步接收相关联的内存缓冲区
-            if (!b_bufferMgr.SetBuffer(s_recvAsyncEventArgs)) {
-                //如果内存缓冲区不够,则抛出错误信息并断开客户端连接
-                CatDebugger.LogError("网络IO错误:接收错误:缓存空间不足");
-
-                // Raised before Disconnect, because Disconnect clears enable and would suppress
-                // the event.
-                fireErrorEvent(new SocketException(-1));
-                Disconnect();
-
-                return;
-            }
-
             bool status;
-            try {
-                status = socket.ReceiveAsync(s_recvAsyncEventArgs);
-            } catch (ObjectDisposedException) {
-                b_bufferMgr.FreeBuffer(s_recvAsyncEventArgs);
-                return;
-            }
-            //如果同步完成，则直接调用IO_Completed处理
-            if (!status) {
-                IO_Completed(socket, s_recvAsyncEventArgs);
-            }
+            do {
+                b_receiveAgain = false;
+                Socket socket = s_clientSocket;
+                if (!enable || socket == null) {
+                    return;
+                }
+                //分配这个异步接收相关联的内存缓冲区
+                if (!b_bufferMgr.SetBuffer(s_recvAsyncEventArgs)) {
+                    //如果内存缓冲区不够,则抛出错误信息并断开客户端连接
+                    CatDebugger.LogError("网络IO错误:接收错误:缓存空间不足");
+
+                    // Raised before Disconnect, because Disconnect clears enable and would suppress
+                    // the event.
+                    fireErrorEvent(new SocketException(-1));
+                    Disconnect();
+
+                    return;
+                }
+
+                try {
+                    status = socket.ReceiveAsync(s_recvAsyncEventArgs);
+                } catch (ObjectDisposedException) {
+                    b_bufferMgr.FreeBuffer(s_recvAsyncEventArgs);
+                    return;
+                }
+                //如果同步完成，则直接调用IO_Completed处理
+                if (!status) {
+                    b_receivingInline = true;
+                    IO_Completed(socket, s_recvAsyncEventArgs);
+                    b_receivingInline = false;
+                }
+            } while (!status && b_receiveAgain);
         }
 
         /// <summary>
