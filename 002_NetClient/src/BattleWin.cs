@@ -103,6 +103,7 @@ public class BattleWin : UIBaseWindow
             float _residue = _info.GetResidueCD(Time.time);
             if (_residue > 0f)
             {
+                _button.Init(null, 0, _info.MobaSkillID);
                 _button.StartCoolDown(_info.MobaSkillCDms, _residue);
             }
             else

@@ -354,6 +354,8 @@ public class CooldownButton : Button {
                     // so its cooldown check stays in step with the shown countdown.
                     _mobaSkillInfo.ReSetLastUseTime(timePass + _cdRemain - _cdTime);
                 }
+                ActorSkillInfo specialSkillInfo = _player.ActorData.SkillMgr.GetSpecialSkillInfo();
+                specialSkillInfo.ReSetLastUseTime(timePass + _cdRemain - _cdTime);
             }
             // The fill is measured against the unscaled total, so after a rescale the ring can
             // start below full.

@@ -44,6 +44,7 @@ public class HeroSkillControl : MonoBehaviour
         if (_hero != null && _info.Owner == _hero.ActorData)
         {
             CooldownButton _button = _info.GetMobaSkillIndex() == 0 ? btnSkill01 : btnSkill02;
+            _button.Init(null, 0, _info.MobaSkillID);
             _button.StartCoolDown(_info.MobaSkillCDms, _info.GetResidueCD(Time.time));
         }
     }

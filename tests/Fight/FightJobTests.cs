@@ -550,6 +550,7 @@ namespace Tests.Fight
                 TimeUtil.serverTime = kept;
             }
         }
+
         // The hero's cooldown reduction rises (by 2000, 20%) while both moba skill buttons count down
         // (RefMobaSkill 11101 and 11102, 8 s, started 1.5 s apart): each button rescales its own
         // countdown and shifts its own skill alone, so each skill is ready when its button says.
@@ -565,7 +566,6 @@ namespace Tests.Fight
                 int[] skillIds = { 11101, 11102 };
                 for (int i = 0; i < 2; i++)
                 {
-                    buttons[i].Init(null, 0, skillIds[i]);
                     hero.SkillMgr.GetMobaSkillInfo(skillIds[i]).SetMobaSkillCD(UnityEngine.Time.time);
                     Pump(() => buttons[i].IsInCoolDown);
                     float later = UnityEngine.Time.time + 1.5f;
@@ -579,7 +579,8 @@ namespace Tests.Fight
                     float shown = float.Parse(buttons[i].gameObject.GetChildControl<UnityEngine.UI.Text>("Txt_CD").text, System.Globalization.CultureInfo.InvariantCulture);
                     Assert.InRange(hero.SkillMgr.GetMobaSkillInfo(skillIds[i]).GetResidueCD(UnityEngine.Time.time), shown - 0.15f, shown + 0.15f);
                 }
-
+            });
+        }
 
         // Another player's leader set up from a move state (as the ready reply brings it) with the
         // direction 90, in degrees as the client sends FSMove and FSMoveNotify carries it: the hero
