@@ -107,7 +107,7 @@ public class BulletBoomerang : BulletObject
         for (int _col_idx = 0; _col_idx < _colliders.Length; _col_idx++)
         {
             WindWallController wind_wall_controller = _colliders[_col_idx].GetComponent<WindWallController>();
-            if (wind_wall_controller != null)
+            if (wind_wall_controller != null && !__is_ignoreWindWall)
             {
                 // The devour effect plays only when the wall is on a different layer from the
                 // bullet and the wall has an effect configured.

@@ -236,7 +236,7 @@ public class BulletCurveThrow : BulletObject
                 }
                 _wind_wall = _overacts[i].GetComponent<WindWallController>();
                 
-                if (_wind_wall != null)
+                if (_wind_wall != null && !this.__is_ignoreWindWall)
                 {
                     // A wind wall on the throw's own layer still destroys it, only without the
                     // devour effect.

@@ -52,7 +52,7 @@ public class BulletFollow : BulletObject
         for (int i = 0; i < _overacts.Length; ++i)
         {
             _wind_wall = _overacts[i].GetComponent<WindWallController>();
-            if (_wind_wall != null)
+            if (_wind_wall != null && !this.__is_ignoreWindWall)
             {
                 if (_wind_wall.gameObject.layer != this.__object_layer)
                 {

@@ -110,7 +110,7 @@ public class BulletWaveFollow : BulletObject
             // A wind wall absorbs the bullet and stops further hit checks. The absorb effect plays
             // only on walls of another layer that have one set.
             WindWallController windCtrl = _overlay_actors[i].GetComponent<WindWallController>();
-            if (windCtrl != null)
+            if (windCtrl != null && !__is_ignoreWindWall)
             {
                 if (windCtrl.gameObject.layer != __object_layer && windCtrl.GetHitData().WindWallDevourEffect != 0)
                 {

@@ -362,9 +362,13 @@ namespace Tests.Battle
         }
 
         // A shot of a hit event set to ignore wind walls (HitEvent.IsIgnoreWindWall) meets an
-        // enemy's wind wall: it flies on through it.
-        [Fact]
-        public void AShotThatIgnoresWindWallsFliesThroughOne()
+        // enemy's wind wall: it flies on through it, whatever kind of shot it is.
+        [Theory]
+        [InlineData(typeof(BulletNormal))]
+        [InlineData(typeof(BulletBoomerang))]
+        [InlineData(typeof(BulletFollow))]
+        [InlineData(typeof(BulletWaveFollow))]
+        public void AShotThatIgnoresWindWallsFliesThroughOne(Type _kind)
         {
             DebugAsset.Use_localLevelAssets = true;
             try
@@ -381,7 +385,7 @@ namespace Tests.Battle
                 HitEvent hitEvent = ScriptableObject.CreateInstance<HitEvent>();
                 hitEvent.IsIgnoreWindWall = true;
                 HitData hitData = new HitData { effectTargetType = HitEffectTargetType.All, Radius = 1f, Duration = 10f };
-                BulletNormal bullet = new BulletNormal();
+                BulletObject bullet = (BulletObject)Activator.CreateInstance(_kind);
                 bullet.Initialize(attacker.Actor, 11000, hitEvent, hitData, 0, 0, new Vector3(5, 0, 0), Vector3.forward, null, Quaternion.identity);
 
                 bullet.Update(0.1f);
