@@ -229,7 +229,7 @@ namespace GameServer
             return buf;
         }
 
-        /// <summary>Form fields of a=b&amp;c=d (the game's own PostEncode does not escape; '+' stays as sent).</summary>
+        /// <summary>Form fields of a=b&amp;c=d, '+' read as a space and percent escapes decoded (as the game's PostEncode sends them).</summary>
         private static void ParseUrlEncoded(string _text, Dictionary<string, string> _form)
         {
             foreach (string pair in _text.Split('&'))
