@@ -25,6 +25,11 @@ public class UGCRecordListBiz : CatBizBase{
         warModel.RecordRewardReceiveEvent += OnRecordRewardReceive;
     }
 
+    ~UGCRecordListBiz()
+    {
+        warModel.RecordRewardReceiveEvent -= OnRecordRewardReceive;
+    }
+
     protected override void OnDispose()
     {
         warModel.RecordRewardReceiveEvent -= OnRecordRewardReceive;
