@@ -689,9 +689,10 @@ public class SecretaryRemindModel : IPersistent
         else {
             for (int i = thresholdList.Count - 1; i >= 0; i--)
             {
-                if (MyTeamLevel > thresholdList[i])
+                if (MyTeamLevel >= thresholdList[i])
                 {
                     sortIndex = i;
+                    break;
                 }
             }
         }
@@ -699,9 +700,7 @@ public class SecretaryRemindModel : IPersistent
         {
             RefSecretaryRemind eventInfoA = RefSecretaryRemind.GetRefData((int)a);
             RefSecretaryRemind eventInfoB = RefSecretaryRemind.GetRefData((int)b);
-            // Ties return 1 both ways, so the comparer is inconsistent and equal weights have no
-            // stable order.
-            return (eventInfoA.weight[sortIndex] > eventInfoB.weight[sortIndex]) ? -1 : 1;
+            return eventInfoB.weight[sortIndex].CompareTo(eventInfoA.weight[sortIndex]);
         });
     }
 

@@ -360,5 +360,91 @@ namespace Tests.Battle
             typeof(CollideController).GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(area, null);
             Assert.False(area.gameObject.activeSelf);
         }
+
+        // A shot of a hit event set to ignore wind walls (HitEvent.IsIgnoreWindWall) meets an
+        // enemy's wind wall: it flies on through it, whatever kind of shot it is.
+        [Theory]
+        [InlineData(typeof(BulletNormal))]
+        [InlineData(typeof(BulletBoomerang))]
+        [InlineData(typeof(BulletFollow))]
+        [InlineData(typeof(BulletWaveFollow))]
+        public void AShotThatIgnoresWindWallsFliesThroughOne(Type _kind)
+        {
+            DebugAsset.Use_localLevelAssets = true;
+            try
+            {
+                DungeonStage.stageData = Row(new StageData());
+                UnityEngine.Engine.PrefabListFile = System.IO.Path.Combine(AppContext.BaseDirectory, "prefabs.txt");
+                UnityEngine.Object.Instantiate(Singleton<LocalAssetMgr>.Instance.Load_Map("TeamComboArea"));
+                ActorInfo attacker = AddMob("attacker", Vector3.zero, 100, 1);
+                GameObject wall = new GameObject("wall", typeof(BoxCollider));
+                wall.layer = Layer.PlayerLayer;
+                wall.transform.position = new Vector3(5, 0, 0);
+                wall.AddComponent<WindWallController>().Init(attacker.Actor, 0, new HitData());
+                wall.GetComponent<BoxCollider>().enabled = true;
+                HitEvent hitEvent = ScriptableObject.CreateInstance<HitEvent>();
+                hitEvent.IsIgnoreWindWall = true;
+                HitData hitData = new HitData { effectTargetType = HitEffectTargetType.All, Radius = 1f, Duration = 10f };
+                BulletObject bullet = (BulletObject)Activator.CreateInstance(_kind);
+                bullet.Initialize(attacker.Actor, 11000, hitEvent, hitData, 0, 0, new Vector3(5, 0, 0), Vector3.forward, null, Quaternion.identity);
+
+                bullet.Update(0.1f);
+                Assert.False(bullet.IsNeedDestory);
+            }
+            finally
+            {
+                UnityEngine.Engine.PrefabListFile = null;
+                DebugAsset.Use_localLevelAssets = false;
+            }
+        }
+
+        // A skill's hit area in an online fight (a duel), over an enemy for two of its hit
+        // intervals: each interval's report names the enemy once, not again with the earlier hits.
+        [Fact]
+        public void AnOnlineHitAreaReportsEachIntervalsHitsOnce()
+        {
+            ActorInfo caster = AddMob("caster", Vector3.zero, 100, 1);
+            AddMob("enemy", new Vector3(10, 0, 0), 100, 2);
+            Singleton<DungeonMgr>.Instance.EDungeonType = EDungeonType.Duelist;
+            List<int> reported = new List<int>();
+            caster.Actor.OnSkillHit = (_skillId, _hitId, _hitDataIdx, _targets) => reported.Add(_targets.Count);
+            GameObject go = new GameObject("area");
+            go.transform.position = new Vector3(10, 0, 0);
+            GameObject sphere = new GameObject("sphere", typeof(SphereCollider));
+            sphere.transform.SetParent(go.transform);
+            CollideController area = go.AddComponent<CollideController>();
+            area.shooter = caster.Actor;
+            area.Init(0, new HitData { Duration = 10f, Tag = "1", effectTargetType = HitEffectTargetType.Enemy, ColliderHit_Interval = 0.5f });
+
+            UnityEngine.Engine.RunSeconds(1.6f);
+            Assert.True(reported.Count >= 2);
+            Assert.All(reported, _count => Assert.Equal(1, _count));
+        }
+
+        // A combo's ghost (the skill's ghost event): the body's pose is baked into a new mesh for
+        // a ghost that lives 0.5 s; once the ghost's life is over its mesh is gone too, so the
+        // ghosts of long combos leave no meshes behind.
+        [Fact]
+        public void AComboGhostsBakedMeshGoesWhenTheGhostsLifeIsOver()
+        {
+            bool kept = DebugAsset.Use_localDungeonStaticAssets;
+            DebugAsset.Use_localDungeonStaticAssets = true;
+            try
+            {
+                ComboTrail trail = new GameObject("trail").AddComponent<ComboTrail>();
+                trail.Body = new GameObject("body").AddComponent<SkinnedMeshRenderer>();
+                trail.GenerateGhost(0.5f);
+                Mesh mesh = UnityEngine.Object.FindObjectOfType<ComboTrailGhost>().meshFilter.sharedMesh;
+                Assert.True(mesh != null);
+
+                UnityEngine.Engine.RunSeconds(1f);
+                Assert.True(mesh == null);
+            }
+            finally
+            {
+                DebugAsset.Use_localDungeonStaticAssets = kept;
+                ComboTrailGhostMgr.ClearAll();
+            }
+        }
     }
 }

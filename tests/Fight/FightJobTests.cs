@@ -550,5 +550,60 @@ namespace Tests.Fight
                 TimeUtil.serverTime = kept;
             }
         }
+
+        // The hero's cooldown reduction rises (by 2000, 20%) while both moba skill buttons count down
+        // (RefMobaSkill 11101 and 11102, 8 s, started 1.5 s apart): each button rescales its own
+        // countdown and shifts its own skill alone, so each skill is ready when its button says.
+        [Fact]
+        public void ACooldownChangeShiftsEachSkillByItsOwnButtonOnly()
+        {
+            InWorldBossFight(other =>
+            {
+                WorldBossBattleWin window = Singleton<UIWindowController>.Instance.GetWindow<WorldBossBattleWin>("WorldBossBattleWin");
+                HeroSkillControl control = window.transform.Find("Go_HeroSkill").GetComponent<HeroSkillControl>();
+                ActorInfo hero = Singleton<PlayerMgr>.Instance.GetMainHero().ActorData;
+                CooldownButton[] buttons = { control.btnSkill01, control.btnSkill02 };
+                int[] skillIds = { 11101, 11102 };
+                for (int i = 0; i < 2; i++)
+                {
+                    hero.SkillMgr.GetMobaSkillInfo(skillIds[i]).SetMobaSkillCD(UnityEngine.Time.time);
+                    Pump(() => buttons[i].IsInCoolDown);
+                    float later = UnityEngine.Time.time + 1.5f;
+                    Pump(() => UnityEngine.Time.time > later);
+                }
+                hero.Properties.Set(ActorPropertyType.CoolDown, hero.Properties.CoolDown + 2000);
+                float changed = UnityEngine.Time.time + 0.2f;
+                Pump(() => UnityEngine.Time.time > changed);
+                for (int i = 0; i < 2; i++)
+                {
+                    float shown = float.Parse(buttons[i].gameObject.GetChildControl<UnityEngine.UI.Text>("Txt_CD").text, System.Globalization.CultureInfo.InvariantCulture);
+                    Assert.InRange(hero.SkillMgr.GetMobaSkillInfo(skillIds[i]).GetResidueCD(UnityEngine.Time.time), shown - 0.15f, shown + 0.15f);
+                }
+            });
+        }
+
+        // Another player's leader set up from a move state (as the ready reply brings it) with the
+        // direction 90, in degrees as the client sends FSMove and FSMoveNotify carries it: the hero
+        // faces +X and its move order heads +X too.
+        [Fact]
+        public void AMoveStatesHeroFacesTheWayItMoves()
+        {
+            InWorldBossFight(other =>
+            {
+                NetHero hero = null;
+                Singleton<NetBattleMgr>.Instance.ForEachAllNetHero(h => { if (!h.IsMainPlayer && h.IsLeader) hero = h; return hero == null; });
+                Assert.NotNull(hero);
+                UnityEngine.Vector3 at = hero.ActorInfo.Actor.Position;
+                hero.Clear();
+                hero.Init(hero.ActorInfo, null, new FSMoveState { _hero_inst_id = hero.InstId, _x = at.x, _z = at.z, _rot = 90f, _dir = 90f, _speed = 3f }, null
+                    , true, false, hero.GroupId, false, 0, null, 0f, null, false, 0, 0, 0, hero.DragBackSn);
+                object behavior = typeof(NetHero).GetField("n_netBehaviorObj", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(hero);
+                NetMoveCmd move = (NetMoveCmd)typeof(NetBehaviorObj).GetField("n_moveCmd", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(behavior);
+                Assert.Equal(1f, move.DirV2.x, 3);
+                UnityEngine.Vector3 facing = hero.ActorInfo.Actor.Direction;
+                Assert.Equal(1f, facing.x, 3);
+                Assert.Equal(0f, facing.z, 3);
+            });
+        }
     }
 }
