@@ -354,12 +354,7 @@ namespace Tests.UGC
         // from the UI prefabs; _then runs while they are up.
         private static void OpenAChest(Action<UIWindowController> _then)
         {
-            string repo = AppContext.BaseDirectory;
-            while (!System.IO.File.Exists(System.IO.Path.Combine(repo, "Game.sln")))
-            {
-                repo = System.IO.Path.GetDirectoryName(repo);
-            }
-            UnityEngine.Engine.PrefabListFile = System.IO.Path.Combine(repo, "examples", "Player", "prefabs.txt");
+            UnityEngine.Engine.PrefabListFile = System.IO.Path.Combine(AppContext.BaseDirectory, "prefabs.txt");
             DebugAsset.Use_localUIAssets = true;
             // The award window's effect is scaled by the game object's screen factor.
             new UnityEngine.GameObject("CatGame").AddComponent<CatGame>().enabled = false;
